@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Serializable so Unity saves these public fields with the scene.
+/// </summary>
+[Serializable]
+public class ColorStruct
+{
+    public Color backColor;
+
+    public string backName;
+
+    public string backTexName;
+
+    public Color frontColor;
+
+    public string frontTexName;
+
+    public Color middleColor;
+
+    public string middleTexName;
+
+    public SELSARENSprite spt;
+
+    public float texScale;
+}

@@ -1,0 +1,13 @@
+using fortress.DataClasses.KnightSkillLib;
+
+namespace fortress.Views.KnightSkillLib
+{
+    /// <summary>
+    /// Callbacks the knight skill library screen receives.
+    /// </summary>
+    public interface IKnightSkillLibView
+    {
+        void OnReqKnightSkillLibraryInfo();
+        void OnReqUnlockKnightSkill(KNSkillUnlockNetReqData data);
+    }
+}

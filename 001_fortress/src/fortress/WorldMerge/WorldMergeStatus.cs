@@ -1,0 +1,12 @@
+namespace fortress.WorldMerge
+{
+    /// <summary>
+    /// Close is 0, the default value.
+    /// </summary>
+    public enum WorldMergeStatus
+    {
+        Close,
+        BeforeMerge,
+        AfterMerge
+    }
+}

@@ -1,0 +1,623 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using fortress;
+using fortress.Controllers.AllianceWar;
+using fortress.Models.AllianceWar;
+using Array = UnityScript.Lang.Array;
+using Hash = Boo.Lang.Hash;
+using ICallable = Boo.Lang.ICallable;
+
+[Serializable]
+public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceWarNetRequest
+{
+	public AllianceWarNetRequest()
+	{
+	}
+	public virtual void ReqCastleInfo()
+	{
+		string url = "allianceCastle.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"castleInfo");
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			// Defaults assume the player is in an alliance without a castle; a failed "ok" or an
+			// empty currentInfo reaches the controller with these defaults.
+			AlliWarDataClass.CastleData castleData = new AlliWarDataClass.CastleData();
+			castleData.isHaveAlliance = true;
+			castleData.isHaveCastle = false;
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				HashObject hashObject = result["data"] as HashObject;
+				if (hashObject != null && !RuntimeServices.EqualityOperator(hashObject["currentInfo"], null) && !hashObject["currentInfo"].IsEmpty)
+				{
+					castleData.isHaveCastle = true;
+					castleData.castleXCoord = Global.INT32(hashObject["currentInfo"]["xcoord"]);
+					castleData.castleYCoord = Global.INT32(hashObject["currentInfo"]["ycoord"]);
+				}
+			}
+			((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqCastleInfo(castleData);
+		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		{
+			// Error code 132 is handled as "player has no alliance": the controller still gets
+			// castle data, with both flags false, instead of an error popup.
+			if (Global.INT32(errCode) == 132)
+			{
+				AlliWarDataClass.CastleData castleData2 = new AlliWarDataClass.CastleData();
+				castleData2.isHaveAlliance = false;
+				castleData2.isHaveCastle = false;
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqCastleInfo(castleData2);
+			}
+			else
+			{
+				// An error string is shown only when a localized text exists for the code;
+				// otherwise the failure passes silently and the controller is not called.
+				string text = fortress.Data.getArString("Error.err_" + errCode);
+				if (text != null)
+				{
+					ErrorMgr.instance().PushError(string.Empty, text);
+				}
+			}
+		}));
+	}
+	public virtual void ReqSiegeInfo()
+	{
+		string url = "allianceSiege.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"getSiege");
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			// With no error callback and a false "ok", the controller is never notified, so the
+			// siege view keeps its previous state.
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				AlliWarDataClass.SiegeData siegeData = new AlliWarDataClass.SiegeData();
+				HashObject hashObject = result["data"];
+				// An absent or empty siege entry marks the siege invalid but still parses the
+				// participant detail below.
+				if (!RuntimeServices.EqualityOperator(hashObject["siege"], null) && !hashObject["siege"].IsEmpty)
+				{
+					siegeData.siegeIsValid = true;
+					HashObject hashObject2 = hashObject["siege"] as HashObject;
+					siegeData.siegeFromXCoord = Global.INT32(hashObject2["fromXCoord"]);
+					siegeData.siegeFromYCoord = Global.INT32(hashObject2["fromYCoord"]);
+					siegeData.siegeAttackXCoord = Global.INT32(hashObject2["toXCoord"]);
+					siegeData.siegeAttackYCoord = Global.INT32(hashObject2["toYCoord"]);
+					siegeData.siegeAttackCityName = Global.ToString(hashObject2["defendCityName"]);
+					siegeData.siegeStartTime = Global.INT64(hashObject2["siegeBeginTS"]);
+					siegeData.siegeEndTime = Global.INT64(hashObject2["siegeEndTS"]);
+					siegeData.siegeMarchEndTime = Global.INT64(hashObject2["marchedEtaTS"]);
+					siegeData.siegeSlot = Global.INT32(hashObject2["siegeSlot"]);
+					siegeData.siegeCnt = Global.INT32(hashObject2["aVehicleNum"]);
+					siegeData.siegeCntAddTime = Global.INT32(hashObject2["aVehicleNextUT"]);
+				}
+				else
+				{
+					siegeData.siegeIsValid = false;
+				}
+				if (!RuntimeServices.EqualityOperator(hashObject["detail"], null) && !hashObject["detail"].IsEmpty)
+				{
+					Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["detail"]);
+					for (int i = 0; i < array.length; i++)
+					{
+						object obj = array[i];
+						if (!(obj is HashObject))
+						{
+							obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+						}
+						HashObject hashObject3 = (HashObject)obj;
+						AlliWarDataClass.SiegeTroopData siegeTroopData = new AlliWarDataClass.SiegeTroopData();
+						siegeTroopData.playerName = Global.ToString(hashObject3["playerName"]);
+						siegeTroopData.playerId = Global.INT32(hashObject3["fromPlayerId"]);
+						siegeTroopData.knightId = Global.INT32(hashObject3["knightId"]);
+						siegeTroopData.knightName = Global.INT32(hashObject3["knightName"]);
+						siegeTroopData.starLev = Global.INT32(hashObject3["knightStar"]);
+						siegeTroopData.knigthLev = Global.INT32(hashObject3["knightLevel"]);
+						siegeTroopData.cityId = Global.INT32(hashObject3["fromCityId"]);
+						siegeTroopData.cityOrder = Global.INT32(hashObject3["fromCityOrder"]);
+						siegeTroopData.raceId = Global.INT32(hashObject3["fromRace"]);
+						siegeTroopData.troopAmount = Global.INT32(hashObject3["unitCount"]);
+						// A zero or negative unitCount means the server sent per-unit counts
+						// instead; the total is rebuilt by summing every "unit{typeId}Count" key
+						// for the known troop types, and types absent from the entry add nothing.
+						if (siegeTroopData.troopAmount <= 0)
+						{
+							Array unitsList = GDS_Troop.instance().GetUnitsList();
+							int length = unitsList.length;
+							for (int j = 0; j < length; j++)
+							{
+								int typeId = ((Barracks.TroopInfo)unitsList[j]).typeId;
+								if (!RuntimeServices.EqualityOperator(hashObject3["unit" + typeId + "Count"], null))
+								{
+									siegeTroopData.troopAmount += Global.INT32(hashObject3["unit" + typeId + "Count"]);
+								}
+							}
+						}
+						siegeData.troops.Add(siegeTroopData);
+					}
+				}
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqSiegeInfo(siegeData);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqStartSiege(int allianceId, string siegeToCityName, Action<bool> callback)
+	{
+		string url = "allianceSiege.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"start");
+		((Hashtable)@params).Add((object)"toAllianceId", (object)allianceId);
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqStartSiege(result["data"], siegeToCityName);
+			}
+			// The callback fires on both success and failure with the server's ok flag; the
+			// controller is notified only on success.
+			if (callback != null)
+			{
+				callback(RuntimeServices.UnboxBoolean(result["ok"].Value));
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqAttendSiege(int knightId, List<int> troop)
+	{
+		Hashtable hashtable = new Hash();
+		hashtable[(object)"_ac"] = (object)"siege";
+		hashtable[(object)"knightId"] = (object)knightId;
+		hashtable[(object)"cid"] = (object)GameMain.instance().getCurCityId();
+		AlliWarDataClass.SiegeTroopData troopData = new AlliWarDataClass.SiegeTroopData();
+		troopData.playerName = SELSARENPlayer.CurrentPlayer.Name;
+		// The local record is filled from the current player and city so the controller can show
+		// the new participant without waiting for a siege refresh.
+		troopData.playerId = (int)SELSARENPlayer.CurrentPlayer.Tvuid;
+		troopData.knightId = knightId;
+		troopData.cityId = GameMain.instance().getCurCityId();
+		troopData.cityOrder = GameMain.instance().getCurCityOrder();
+		troopData.knightName = Global.INT32(General.instance().getKnightName(knightId, troopData.cityId));
+		troopData.raceId = fortress.Data.Instance().getRaceId();
+		// The troop list is flat pairs: even index is the unit type id, the following odd index is
+		// its count. For example [3, 500, 7, 200] sends u3=500 and u7=200 and sets troopAmount to
+		// 700. An odd-length list makes troop[i + 1] run past the end.
+		for (int i = 0; i < troop.Count; i += 2)
+		{
+			hashtable[(object)("u" + troop[i])] = (object)(string.Empty + troop[i + 1]);
+			troopData.troopAmount += troop[i + 1];
+		}
+		UnityNet.reqWWW("allianceSiege.php", (object)hashtable, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(true, troopData);
+				// On success the knight's status is set to 10, and to 1 again on recall, so the
+				// general list reflects that the knight is away on the siege.
+				General.instance().setGeneralStatus(GameMain.instance().getCurCityId(), knightId, 10);
+			}
+			else
+			{
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(false, troopData);
+			}
+			// The march menu is closed on success, on server refusal and on request error alike.
+			MenuMgr.instance.PopMenu("MarchMenu");
+		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		{
+			string text = fortress.Data.getArString("Error.err_" + errCode);
+			if (text != null)
+			{
+				ErrorMgr.instance().PushError(string.Empty, text);
+			}
+			((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(false, troopData);
+			MenuMgr.instance.PopMenu("MarchMenu");
+		}));
+	}
+	public virtual void ReqRecallSiegeTroop(AlliWarDataClass.SiegeTroopData troopData)
+	{
+		string url = "allianceSiege.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"recall");
+		((Hashtable)@params).Add((object)"knightId", (object)troopData.knightId);
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqRecallSiegeTroop(RuntimeServices.UnboxBoolean(result["ok"].Value), troopData);
+				// Only a successful recall notifies the controller and restores the knight status;
+				// a refused recall leaves both unchanged.
+				General.instance().setGeneralStatus(GameMain.instance().getCurCityId(), troopData.knightId, 1);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqEnforceTroops(int page)
+	{
+		string url = "allianceWar.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"getReinforceList");
+		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
+		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				// One reinforcement entry per value in data, in the order Global.GetObjectValues
+				// returns them; the page argument is not sent.
+				AlliWarDataClass.AlliReinForceData[] array2 = new AlliWarDataClass.AlliReinForceData[array.length];
+				for (int i = 0; i < array.length; i++)
+				{
+					object obj = array[i];
+					if (!(obj is HashObject))
+					{
+						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+					}
+					HashObject hashObject = (HashObject)obj;
+					array2[i] = new AlliWarDataClass.AlliReinForceData();
+					array2[i].fromPlayerName = Global.ToString(hashObject["playerName"]);
+					array2[i].fromPlayerId = Global.INT32(hashObject["playerId"]);
+					array2[i].fromXCoord = Global.INT32(hashObject["x"]);
+					array2[i].fromYCoord = Global.INT32(hashObject["y"]);
+					array2[i].fromRace = Global.INT32(hashObject["race"]);
+				}
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqEnforceTroops(array2);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqBuyAlliAttackCnt(Action<bool> callback)
+	{
+		string url = "allianceWar.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"buyVehicle");
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			// The callback gets true only when the purchase succeeded and the server returned
+			// non-empty vehicle info; otherwise false.
+			bool flag = false;
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				HashObject hashObject = result["pVehicleInfo"];
+				if (hashObject != null && !hashObject.IsEmpty)
+				{
+					AlliWarDataClass.BuyPAttackCntRetData buyPAttackCntRetData = new AlliWarDataClass.BuyPAttackCntRetData();
+					buyPAttackCntRetData.curCnt = Global.INT32(hashObject["num"]);
+					buyPAttackCntRetData.maxCnt = Global.INT32(hashObject["base"]);
+					buyPAttackCntRetData.nextAutoAddTime = Global.INT32(hashObject["nextUT"]);
+					SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqBuyAlliAttackCnt(buyPAttackCntRetData);
+					flag = true;
+				}
+			}
+			if (callback != null)
+			{
+				callback(flag);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqAttackers(int page)
+	{
+		string url = "allianceWar.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"getIncomingAttack");
+		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
+		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				AlliWarDataClass.CommingAttackData[] array2 = new AlliWarDataClass.CommingAttackData[array.length];
+				List<AlliWarDataClass.ResearchData> list = new List<AlliWarDataClass.ResearchData>();
+				List<AlliWarDataClass.TroopData> list2 = new List<AlliWarDataClass.TroopData>();
+				for (int i = 0; i < array.length; i++)
+				{
+					object obj = array[i];
+					if (!(obj is HashObject))
+					{
+						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+					}
+					HashObject hashObject = (HashObject)obj;
+					array2[i] = new AlliWarDataClass.CommingAttackData();
+					array2[i].arrivalTime = Global.INT64(hashObject["arrivalTime"]);
+					array2[i].marchType = Global.INT32(hashObject["marchType"]);
+					array2[i].attackerUserName = Global.ToString(hashObject["attackerUserName"]);
+					array2[i].attackerAllyName = Global.ToString(hashObject["attackerAllyName"]);
+					array2[i].attackerCityName = Global.ToString(hashObject["attackerCityName"]);
+					array2[i].fromAllianceLev = Global.INT32(hashObject["fromAllianceLv"]);
+					array2[i].troopSum = Global.INT32(hashObject["troop_sum"]);
+					array2[i].fromAllianceId = Global.INT32(hashObject["fromAllianceId"]);
+					array2[i].fromPlayerId = Global.INT32(hashObject["fromPlayerId"]);
+					array2[i].fromXCoord = Global.INT32(hashObject["fromXCoord"]);
+					array2[i].fromYCoord = Global.INT32(hashObject["fromYCoord"]);
+					array2[i].toAllianceId = Global.INT32(hashObject["toAllianceId"]);
+					array2[i].toXCoord = Global.INT32(hashObject["toXCoord"]);
+					array2[i].toYCoord = Global.INT32(hashObject["toYCoord"]);
+					// The castle level is set only when the attacker's alliance has a castle
+					// entry; otherwise it keeps its default.
+					if (!RuntimeServices.EqualityOperator(hashObject["castle"], null) && !((HashObject)hashObject["castle"]).IsEmpty)
+					{
+						array2[i].fromAlliCastleLev = Global.INT32(hashObject["castle"]["lv"]);
+					}
+					// The two lists are reused across attacks and cleared here; ToArray below
+					// copies them, so each attack keeps its own research and troop arrays.
+					list.Clear();
+					// A missing tech or troop hash is treated as an empty key list, giving empty
+					// arrays instead of a failure.
+					object keys = (hashObject["tech"] != null) ? (object)_Global.GetObjectKeys(hashObject["tech"]) : new object[0];
+					if (!(keys is Array))
+					{
+						keys = RuntimeServices.Coerce(keys, typeof(Array));
+					}
+					Array array3 = (Array)keys;
+					for (int j = 0; j < array3.length; j++)
+					{
+						AlliWarDataClass.ResearchData researchData = new AlliWarDataClass.ResearchData();
+						// Tech keys are expected as "t" followed by the research id, so "t12"
+						// yields 12. A key with no 't' leaves Split with one element and index 1
+						// throws.
+						researchData.researchId = Global.INT32(((string)array3[j]).Split('t')[1]);
+						researchData.researchLev = Global.INT32(((HashObject)hashObject["tech"])[(string)array3[j]]);
+						list.Add(researchData);
+					}
+					array2[i].research = list.ToArray();
+					list2.Clear();
+					object keys2 = (hashObject["troop"] != null) ? (object)_Global.GetObjectKeys(hashObject["troop"]) : new object[0];
+					if (!(keys2 is Array))
+					{
+						keys2 = RuntimeServices.Coerce(keys2, typeof(Array));
+					}
+					Array array4 = (Array)keys2;
+					for (int k = 0; k < array4.length; k++)
+					{
+						object obj2;
+						if (((HashObject)hashObject["troop"])[(string)array4[k]] != null)
+						{
+							HashObject hashObject2 = hashObject["troop"];
+							object obj3 = array4[k];
+							if (!(obj3 is string))
+							{
+								obj3 = RuntimeServices.Coerce(obj3, typeof(string));
+							}
+							obj2 = _Global.GetObjectKeys(hashObject2[(string)obj3]);
+						}
+						else
+						{
+							obj2 = new object[0];
+						}
+						if (!(obj2 is Array))
+						{
+							obj2 = RuntimeServices.Coerce(obj2, typeof(Array));
+						}
+						Array array5 = (Array)obj2;
+						for (int l = 0; l < array5.length; l++)
+						{
+							AlliWarDataClass.TroopData troopData = new AlliWarDataClass.TroopData();
+							// Troop keys are expected as "u" followed by the unit id, so "u5"
+							// yields 5. Troop data is nested one level deeper than tech: each
+							// outer key maps to a hash of unit keys to amounts, and all of them
+							// are flattened into one list.
+							troopData.troopId = Global.INT32(((string)array5[l]).Split('u')[1]);
+							troopData.amount = Global.INT32(((HashObject)((HashObject)hashObject["troop"])[(string)array4[k]])[(string)array5[l]]);
+							// Every troop gets the attacker's race from the attack entry, not from
+							// the troop data.
+							troopData.raceId = Global.INT32(hashObject["fromRace"]);
+							list2.Add(troopData);
+						}
+					}
+					array2[i].troops = list2.ToArray();
+				}
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttackers(array2);
+			}
+		}), (ICallable)null);
+	}
+	/// <summary>
+	/// Parses one ranking row. Missing alliance or user reward lists become empty arrays, so
+	/// callers never see null reward arrays; a missing "reward" hash itself is not guarded.
+	/// </summary>
+	public virtual AlliWarDataClass.ItemAlliHonorRankData ParseItemAlliHonorRankData(HashObject data)
+	{
+		AlliWarDataClass.ItemAlliHonorRankData itemAlliHonorRankData = new AlliWarDataClass.ItemAlliHonorRankData();
+		itemAlliHonorRankData.rank = Global.INT32(data["rank"]);
+		itemAlliHonorRankData.allianceName = Global.ToString(data["name"]);
+		itemAlliHonorRankData.score = Global.INT32(data["score"]);
+		HashObject hashObject = data["reward"];
+		itemAlliHonorRankData.rewards = new AlliWarDataClass.AlliRankAwardData();
+		if (hashObject["alliance"] != null)
+		{
+			Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["alliance"]);
+			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[array.length];
+			HashObject hashObject2 = null;
+			for (int i = 0; i < array.length; i++)
+			{
+				object obj = array[i];
+				if (!(obj is HashObject))
+				{
+					obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+				}
+				hashObject2 = (HashObject)obj;
+				itemAlliHonorRankData.rewards.alliReward[i] = new AlliWarDataClass.ItemRewardData();
+				itemAlliHonorRankData.rewards.alliReward[i].iconId = Global.INT32(hashObject2["id"]);
+				itemAlliHonorRankData.rewards.alliReward[i].num = Global.INT32(hashObject2["num"]);
+			}
+		}
+		else
+		{
+			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[0];
+		}
+		if (hashObject["user"] != null)
+		{
+			Array array2 = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["user"]);
+			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[array2.length];
+			HashObject hashObject3 = null;
+			for (int j = 0; j < array2.length; j++)
+			{
+				object obj2 = array2[j];
+				if (!(obj2 is HashObject))
+				{
+					obj2 = RuntimeServices.Coerce(obj2, typeof(HashObject));
+				}
+				hashObject3 = (HashObject)obj2;
+				itemAlliHonorRankData.rewards.personalReward[j] = new AlliWarDataClass.ItemRewardData();
+				itemAlliHonorRankData.rewards.personalReward[j].iconId = Global.INT32(hashObject3["id"]);
+				itemAlliHonorRankData.rewards.personalReward[j].num = Global.INT32(hashObject3["num"]);
+			}
+		}
+		else
+		{
+			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[0];
+		}
+		return itemAlliHonorRankData;
+	}
+	public virtual void ReqAllianceHonorRank(int page)
+	{
+		string url = "allianceWarEvent.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"type", (object)"ranking");
+		((Hashtable)@params).Add((object)"eventId", (object)5);
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				HashObject hashObject = result["ranking"];
+				AlliWarDataClass.AlliHonorRankData alliHonorRankData = new AlliWarDataClass.AlliHonorRankData();
+				alliHonorRankData.curPage = Global.INT32(hashObject["page"]);
+				alliHonorRankData.maxPage = Global.INT32(hashObject["total"]);
+				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["ranks"]);
+				alliHonorRankData.data = new AlliWarDataClass.ItemAlliHonorRankData[array.length];
+				for (int i = 0; i < array.length; i++)
+				{
+					object obj = array[i];
+					if (!(obj is HashObject))
+					{
+						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+					}
+					alliHonorRankData.data[i] = this.ParseItemAlliHonorRankData((HashObject)obj);
+				}
+				// The player's own row is parsed only when myScore is present and non-empty;
+				// otherwise myData keeps its default.
+				if (hashObject["myScore"] != null && !((HashObject)hashObject["myScore"]).IsEmpty)
+				{
+					alliHonorRankData.myData = this.ParseItemAlliHonorRankData(hashObject["myScore"]);
+				}
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAllianceHonorRank(alliHonorRankData);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqPersonalHonor()
+	{
+		string url = "allianceHonor.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"_ac", (object)"privateStat");
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				HashObject hashObject = result["data"];
+				// An empty data hash sends nothing to the controller.
+				if (hashObject != null && !hashObject.IsEmpty)
+				{
+					AlliWarDataClass.PersonalHonorData personalHonorData = new AlliWarDataClass.PersonalHonorData();
+					personalHonorData.totalHonor = Global.INT32(hashObject["p_htotal"]);
+					personalHonorData.honorFromAttack = Global.INT32(hashObject["p_hattack"]);
+					personalHonorData.honorFromSiege = Global.INT32(hashObject["p_hsiege"]);
+					SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqPersonalHonor(personalHonorData);
+				}
+			}
+		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		{
+			// Same code 132 as in the castle request; the controller receives an empty honor
+			// record so its view still updates.
+			if (RuntimeServices.EqualityOperator(errCode, "132"))
+			{
+				AlliWarDataClass.PersonalHonorData personalHonorData2 = new AlliWarDataClass.PersonalHonorData();
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqPersonalHonor(personalHonorData2);
+			}
+			else
+			{
+				string text = fortress.Data.getArString("Error.err_" + errCode);
+				if (text != null)
+				{
+					ErrorMgr.instance().PushError(string.Empty, text);
+				}
+			}
+		}));
+	}
+	public virtual void ReqAllianceWarRewardData()
+	{
+		string url = "allianceWarEvent.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"type", (object)"playerReward");
+		((Hashtable)@params).Add((object)"eventId", (object)5);
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				AlliWarDataClass.RewardData rewardData = new AlliWarDataClass.RewardData();
+				// A status below 2 marks the reward as Dealt and skips the rest of the parse, so
+				// prize, honor conversion and bonus items are read only when status is 2 or more.
+				if (Global.INT32(result["status"]) < 2)
+				{
+					rewardData.awardState = AlliWarDataClass.RewardData.AwardState.Dealt;
+				}
+				if (rewardData.awardState != AlliWarDataClass.RewardData.AwardState.Dealt)
+				{
+					// When status allows parsing, the prize value itself becomes the award state,
+					// so it must match the AwardState numbering.
+					rewardData.awardState = (AlliWarDataClass.RewardData.AwardState)Global.INT32(result["prize"]);
+					if (result["honor2ap"] != null)
+					{
+						rewardData.totalHonor = Global.INT32(result["honor2ap"]["hp"]);
+						rewardData.convertedAP = Global.INT32(result["honor2ap"]["ap"]);
+					}
+					object keys = (result["rewards"] != null) ? (object)_Global.GetObjectKeys(result["rewards"]) : new object[0];
+					if (!(keys is Array))
+					{
+						keys = RuntimeServices.Coerce(keys, typeof(Array));
+					}
+					Array array = (Array)keys;
+					rewardData.allianceBonus = new AlliWarDataClass.ItemRewardData[array.length];
+					for (int i = 0; i < array.length; i++)
+					{
+						rewardData.allianceBonus[i] = new AlliWarDataClass.ItemRewardData();
+						// The reward hash is keyed by item id with the quantity as value, so the
+						// key becomes iconId and its value becomes num.
+						rewardData.allianceBonus[i].iconId = Global.INT32(array[i]);
+						rewardData.allianceBonus[i].num = Global.INT32(result["rewards"][(string)array[i]]);
+					}
+				}
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAllianceWarRewardData(rewardData);
+			}
+		}), (ICallable)null);
+	}
+	public virtual void ReqClaimReward()
+	{
+		string url = "allianceWarEvent.php";
+		Hash @params = new Hash();
+		((Hashtable)@params).Add((object)"type", (object)"claim");
+		((Hashtable)@params).Add((object)"eventId", (object)5);
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		{
+			if (RuntimeServices.ToBool(result["ok"].Value))
+			{
+				if (result["reward"] != null)
+				{
+					Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["reward"]);
+					for (int i = 0; i < array.length; i++)
+					{
+						object obj = array[i];
+						if (!(obj is HashObject))
+						{
+							obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+						}
+						HashObject hashObject = (HashObject)obj;
+						int itemId = Global.INT32(hashObject["itemId"]);
+						int num = Global.INT32(hashObject["quantity"]);
+						// Claimed items are added to the local inventory before the controller is
+						// told, so the inventory already holds them when it reacts.
+						MyItems.instance().AddItem(itemId, num);
+					}
+				}
+				// The bonus message shows even when no reward list came back.
+				MenuMgr.instance.PushMessage(fortress.Data.getArString("Allw.BonusPop"));
+				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqClaimReward(true);
+			}
+		}), (ICallable)null);
+	}
+}

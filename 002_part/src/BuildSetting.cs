@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// BuildSettings.
+/// </summary>
+[System.Serializable]
+public class BuildSetting : fortress.BuildSetting
+{
+}

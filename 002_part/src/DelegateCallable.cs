@@ -1,0 +1,18 @@
+using System;
+using Boo.Lang;
+
+/// <summary>
+/// Wraps a delegate as a Boo ICallable so C# callbacks can be passed where the manager expects
+/// ICallable.
+/// </summary>
+internal class DelegateCallable : ICallable {
+	private readonly Delegate target;
+
+	public DelegateCallable(Delegate target) {
+		this.target = target;
+	}
+
+	public object Call(object[] args) {
+		return target.DynamicInvoke(args);
+	}
+}

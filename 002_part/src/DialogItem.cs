@@ -1,0 +1,364 @@
+using System;
+using Boo.Lang;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class DialogItem : FullClickItem
+{
+	[Serializable]
+	public enum UpdateState
+	{
+		normal,
+		inImmediate,
+		outImmediate,
+		fadeOut,
+		fadeIn,
+		inToLeft,
+		inToRight,
+		wait
+	}
+
+	public SimpleLabel BG;
+
+	public SimpleLabel BGFrame;
+
+	public Label NameLable;
+
+	public Label LightBox;
+
+	public Label avatar;
+
+	public TypingText Conversation;
+
+	public SimpleButton nextButton;
+
+	public ICallable typeEndFunc;
+
+	protected bool noButton;
+
+	protected bool showbg;
+
+	protected bool showNextBtn;
+
+	protected float dtime;
+
+	private UpdateState curState;
+
+	private Vector2 endPos = Vector2.zero;
+
+	private Vector2 m_CurPos = Vector2.zero;
+
+	private Vector2 m_DesirePos = Vector2.zero;
+
+	public StoryNode.CharacterType characterType;
+
+	private ConversationNode m_data;
+
+	private float m_alphaPer;
+
+	private Matrix4x4 oldMatrix;
+
+	private Matrix4x4 bgMatrix;
+
+	public float rotateY;
+
+	public float rotateZ;
+
+	public Texture2D tex;
+
+	public string resName;
+
+	public override void Init(ConversationNode data)
+	{
+		rotateY = 0f;
+		rotateZ = 0f;
+		m_data = data;
+		base.Init();
+		line.mystyle.normal.background = null;
+		showbg = false;
+		showNextBtn = false;
+		btnDefault.OnClick = new Action(endTyping);
+		if (characterType == StoryNode.CharacterType.player)
+		{
+			tex = TextureMgr.instance().LoadTexture(data.AvatarImage, TexturePath.PVE);
+		}
+		else
+		{
+			ResLoadHandles resLoadHandles = new ResLoadHandles();
+			resLoadHandles.MsgType = data.AvatarImage.ToLower();
+			resLoadHandles.SetCallBackMenu("StoryMenu");
+			resName = data.AvatarImage.ToLower();
+			tex = TextureMgr.instance().LoadTextureByOTA(data.AvatarImage.ToLower(), "pve_Default", resLoadHandles);
+		}
+		tex.wrapMode = TextureWrapMode.Clamp;
+		NameLable.txt = fortress.Data.getArString(data.NPCName);
+		nextButton = new FTENPCNextButton();
+		nextButton.Sys_Constructor();
+		nextButton.clickParam = FTEConstant.Action.ShowNext;
+		setNextButton(nextButton);
+		Conversation.wholeText = fortress.Data.getArString(data.Conversation);
+		Conversation.typeEndFunc = new Action(onEndTyping);
+		Conversation.numPerSec = 90;
+		curState = UpdateState.normal;
+		m_alphaPer = 0f;
+	}
+
+	public override void loadOTACallback()
+	{
+		tex = TextureMgr.instance().LoadTextureByOTA(m_data.AvatarImage.ToLower(), "pve_Default", null);
+	}
+
+	public override void SetCharacterType(StoryNode.CharacterType type)
+	{
+		characterType = type;
+	}
+
+	public override void gotoNext()
+	{
+		showNextBtn = false;
+		btnDefault.SetVisible(false);
+		MenuMgr.instance.sendNotification("next_con", null);
+	}
+
+	public override void setUpdateState(UpdateState param)
+	{
+		curState = param;
+		if (curState == UpdateState.fadeOut)
+		{
+			m_alphaPer = 0f;
+		}
+	}
+
+	public override UpdateState getUpdateState()
+	{
+		return curState;
+	}
+
+	public override ConversationNode getData()
+	{
+		return m_data;
+	}
+
+	public override void setEndPos(Vector2 param)
+	{
+		endPos = new Vector2(param.x, param.y);
+	}
+
+	public override void initAnimPos(Vector2 cur, Vector2 disire)
+	{
+		m_CurPos = new Vector2(cur.x, cur.y);
+		m_DesirePos = new Vector2(disire.x, disire.y);
+	}
+
+	public override int Draw()
+	{
+		switch (curState)
+		{
+		case UpdateState.normal:
+			NormalDraw();
+			break;
+		case UpdateState.outImmediate:
+			rect.x = 1000f;
+			showbg = false;
+			showNextBtn = false;
+			NormalDraw();
+			break;
+		case UpdateState.inImmediate:
+			rect.x = endPos.x;
+			rect.y = endPos.y;
+			showbg = true;
+			NormalDraw();
+			curState = UpdateState.normal;
+			break;
+		case UpdateState.inToLeft:
+			m_DesirePos.x -= Time.deltaTime * Mathf.Abs(2700);
+			m_DesirePos.x = Mathf.Clamp(m_DesirePos.x, -1000f, 1000f);
+			m_CurPos.x = Mathf.Lerp(m_CurPos.x, m_DesirePos.x, Time.deltaTime * 2f);
+			rect.x = m_CurPos.x;
+			if (!(m_CurPos.x >= endPos.x))
+			{
+				rect.x = endPos.x;
+			}
+			FadeInDraw();
+			break;
+		case UpdateState.inToRight:
+			m_DesirePos.x += Time.deltaTime * Mathf.Abs(2700);
+			m_DesirePos.x = Mathf.Clamp(m_DesirePos.x, -1000f, 1000f);
+			m_CurPos.x = Mathf.Lerp(m_CurPos.x, m_DesirePos.x, Time.deltaTime * 2f);
+			rect.x = m_CurPos.x;
+			if (!(m_CurPos.x <= endPos.x))
+			{
+				rect.x = endPos.x;
+			}
+			FadeInDraw();
+			break;
+		case UpdateState.fadeOut:
+			m_alphaPer += 2.4f * Time.deltaTime;
+			float a2 = GUI.color.a;
+			float num = 1f - m_alphaPer;
+			num = Mathf.Clamp(num, 0f, 1f);
+			float num2 = num;
+			Color color3 = GUI.color;
+			color3.a = num2;
+			GUI.color = color3;
+			NormalDraw();
+			float a = a2;
+			Color color2 = GUI.color;
+			color2.a = a;
+			GUI.color = color2;
+			if (!(m_alphaPer < 1f))
+			{
+				curState = UpdateState.wait;
+				this.Invoke("changeStateToOutImm", 0.1f);
+			}
+			break;
+		}
+		return 0;
+	}
+
+	private void changeStateToOutImm()
+	{
+		curState = UpdateState.outImmediate;
+	}
+
+	private void NormalDraw()
+	{
+		if (!visible)
+		{
+			return;
+		}
+		base.Draw();
+		if (showbg)
+		{
+			BG.Draw();
+			((SimpleLabel)Conversation).Draw();
+		}
+		GUI.BeginGroup(rect);
+		avatar.DrawTex(((UIObject)avatar).rect, tex, new Rect(2f, 0f, tex.width - 2, tex.height - 2));
+		NameLable.Draw();
+		GUI.EndGroup();
+		if (showNextBtn)
+		{
+			nextButton.Draw();
+		}
+	}
+
+	private void FadeInDraw()
+	{
+		if (!visible)
+		{
+			return;
+		}
+		base.Draw();
+		float a = GUI.color.a;
+		m_alphaPer += 3.6f * Time.deltaTime;
+		Color color;
+		if (m_alphaPer > 3.6f)
+		{
+			color = GUI.color;
+			color.a = 1f;
+			GUI.color = color;
+		}
+		Color color2;
+		if (m_alphaPer > 2.6f)
+		{
+			float num = m_alphaPer - 2.6f;
+			color2 = GUI.color;
+			color2.a = num;
+			GUI.color = color2;
+		}
+		else
+		{
+			color2 = GUI.color;
+			color2.a = 0f;
+			GUI.color = color2;
+		}
+		BG.Draw();
+		float a3 = a;
+		color = GUI.color;
+		color.a = a3;
+		GUI.color = color;
+		GUI.BeginGroup(rect);
+		avatar.DrawTex(((UIObject)avatar).rect, tex, new Rect(2f, 0f, tex.width - 2, tex.height - 2));
+		NameLable.Draw();
+		GUI.EndGroup();
+		if (m_alphaPer > 3.6f && rect.x == endPos.x)
+		{
+			curState = UpdateState.normal;
+		}
+	}
+
+	public override void setNextButton(SimpleButton btn)
+	{
+		nextButton = btn;
+		nextButton.SetVisible(false);
+		btn.rect.x = ((UIObject)NameLable).rect.x + ((UIObject)NameLable).rect.width - btn.rect.width + 10f;
+		btn.rect.y = BG.rect.y + BG.rect.height - btn.rect.height - 20f;
+		if (nextButton is FTENPCNextButton)
+		{
+			(nextButton as FTENPCNextButton).setshakeTime(0.5f);
+		}
+	}
+
+	public override void Update()
+	{
+		if (nextButton != null)
+		{
+			nextButton.Update();
+		}
+		if (Conversation != null)
+		{
+			Conversation.Update();
+		}
+	}
+
+	public override void SetDisable(bool param)
+	{
+		btnDefault.SetVisible(param);
+		if (nextButton != null)
+		{
+			nextButton.SetVisible(param);
+		}
+	}
+
+	public override void Setshowbg(bool param)
+	{
+		showbg = param;
+	}
+
+	public override void SetshowNextBtn(bool param)
+	{
+		showNextBtn = param;
+	}
+
+	public override void startTyping()
+	{
+		Conversation.startTyping();
+	}
+
+	public override void endTyping()
+	{
+		if (Conversation.canEndType)
+		{
+			Conversation.endTyping();
+			btnDefault.OnClick = new Action(gotoNext);
+			SetshowNextBtn(true);
+			nextButton.rect.x = Conversation.rect.x + Conversation.rect.width - nextButton.rect.width + 60f;
+			nextButton.rect.y = BG.rect.y + BG.rect.height - nextButton.rect.height - 10f;
+		}
+	}
+
+	private void onEndTyping()
+	{
+		btnDefault.OnClick = new Action(gotoNext);
+		SetshowNextBtn(true);
+		nextButton.rect.x = Conversation.rect.x + Conversation.rect.width - nextButton.rect.width + 60f;
+		nextButton.rect.y = BG.rect.y + BG.rect.height - nextButton.rect.height - 10f;
+	}
+
+	protected override float func_linear(float fx, float tx, float percent)
+	{
+		return fx * (1f - percent) + tx * percent;
+	}
+}

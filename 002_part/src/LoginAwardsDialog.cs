@@ -1,0 +1,259 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using fortress;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
+
+/// <summary>
+/// Daily login-award dialog. One push shows one award group, and confirming re-pushes the dialog
+/// for the next group until none are left.
+/// </summary>
+[Serializable]
+public class LoginAwardsDialog : Menu
+{
+	public Label labelFrame;
+	public Label tip;
+	public Label msg;
+	public Button btnConfirm;
+	public Label titleIcon;
+	public Label topIcon;
+	public RotateUI lightBGtoRight;
+	public RotateUI lightBGtoLeft;
+	public SubItem subItem;
+	public ScrollList itemList;
+	public SimpleLabel mask;
+	private int listDataPosition;
+	private List<Array> listValue;
+	private List<string> listKey;
+	private Array linksURL;
+	private Array linksCount;
+	private int msgTextHeight;
+
+	public LoginAwardsDialog()
+	{
+	}
+
+	public override void Init()
+	{
+		this.itemList.Init(this.subItem);
+		this.btnClose.SetVisible(false);
+		this.btnConfirm.OnClick = new Action(this.onClick);
+		this.lightBGtoRight.InitSpeed(32f, 1);
+		this.lightBGtoLeft.InitSpeed(32f, -1);
+		this.setLayout();
+	}
+
+	public override void DrawMask()
+	{
+		Color color = GUI.color;
+		GUI.color = new Color(0f, 0f, 0f, 0.5f);
+		this.mask.Draw();
+		GUI.color = color;
+	}
+
+	protected override void DrawBackground()
+	{
+		this.DrawMiddleBg(570, 33);
+	}
+
+	public override void DrawItem()
+	{
+		this.btnConfirm.Draw();
+		this.labelFrame.Draw();
+		this.tip.Draw();
+		this.lightBGtoRight.Draw();
+		this.lightBGtoLeft.Draw();
+		this.topIcon.Draw();
+		this.titleIcon.Draw();
+		this.itemList.Draw();
+		this.msg.Draw();
+		this.DrawURL();
+	}
+
+	/// <summary>
+	/// Draws each link from the message as a clickable blue button, placed below the text lines
+	/// that came before it.
+	/// </summary>
+	private void DrawURL()
+	{
+		GUIStyle none = GUIStyle.none;
+		none.fontSize = 23;
+		none.normal.textColor = Color.blue;
+		for (int i = 0; i < this.linksURL.length; i++)
+		{
+			object obj = this.linksURL[i];
+			if (!(obj is string))
+			{
+				obj = RuntimeServices.Coerce(obj, typeof(string));
+			}
+			string text = (string)obj;
+			int width = this.msg.GetWidth(text);
+			float num = 0f;
+			if (i < this.linksURL.length)
+			{
+				int value = RuntimeServices.UnboxInt32(this.linksCount[i]);
+				// For example, a link after 2 text pieces with a line height of 30 sits at msg.y +
+				// 60 + 20.
+				num = this.msg.rect.y + (float)(value * this.msgTextHeight) + 20f;
+			}
+			if (GUI.Button(new Rect(this.msg.rect.x, num, (float)width, (float)this.msgTextHeight), text, none))
+			{
+				Application.OpenURL(text);
+			}
+		}
+	}
+
+	public override void Update()
+	{
+		this.lightBGtoRight.Update();
+		this.lightBGtoLeft.Update();
+		this.itemList.Update();
+	}
+
+	public override void OnPush(object param)
+	{
+		// A null parameter means the dialog was re-pushed by onClick, and the groups parsed
+		// earlier, with the current position, are reused. A first push with null would fail at
+		// listKey.
+		if (param != null)
+		{
+			this.listValue = new List<Array>();
+			this.listDataPosition = 0;
+			this.listKey = new List<string>();
+			// Each top-level key names a group, and its value maps item ids to quantities. Keys
+			// and value arrays are added in matching order, so the same index reaches both.
+			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator((param as HashObject).Table);
+			while (enumerator2.MoveNext())
+			{
+				object current = enumerator2.Current;
+				DictionaryEntry dictionaryEntry = (DictionaryEntry)current;
+				this.listKey.Add(dictionaryEntry.Key.ToString());
+				UnityRuntimeServices.Update(enumerator2, current);
+				HashObject hashObject = dictionaryEntry.Value as HashObject;
+				UnityRuntimeServices.Update(enumerator2, current);
+				Array array = new Array();
+				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(hashObject.Table);
+				while (enumerator3.MoveNext())
+				{
+					object current2 = enumerator3.Current;
+					DictionaryEntry dictionaryEntry2 = (DictionaryEntry)current2;
+					InventoryInfo inventoryInfo = new InventoryInfo();
+					inventoryInfo.id = Global.INT32(dictionaryEntry2.Key);
+					UnityRuntimeServices.Update(enumerator3, current2);
+					inventoryInfo.quant = Global.INT32(dictionaryEntry2.Value);
+					UnityRuntimeServices.Update(enumerator3, current2);
+					array.Push(inventoryInfo);
+				}
+				this.listValue.Add(array);
+			}
+		}
+		this.linksURL = new Array();
+		this.linksCount = new Array();
+		string text = fortress.Data.getArString("LogInPop.Desc" + this.listKey[this.listDataPosition]);
+		string text2 = string.Empty;
+		string[] separator = new string[]
+		{
+			"<a>",
+			"</a>"
+		};
+		// Splitting on the anchor tags leaves text and link pieces in turn. Only pieces that start
+		// with "http" become links, and every other piece is joined into the message.
+		string[] array2 = text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+		int num = 0;
+		string[] array3 = array2;
+		for (int i = 0; i < array3.Length; i++)
+		{
+			string text3 = array3[i];
+			if (text3.StartsWith("http"))
+			{
+				this.linksURL.Push(text3);
+				this.linksCount.Push(num);
+			}
+			else
+			{
+				// The line height is measured once, from the first text piece, and then used for
+				// all link positions.
+				if (this.msgTextHeight == 0)
+				{
+					this.msgTextHeight = this.msg.GetTxtHeight(text3);
+				}
+				text2 += text3;
+				num++;
+			}
+		}
+		this.msg.txt = text2;
+		this.titleIcon.txt = fortress.Data.getArString("LogInPop.Title" + this.listKey[this.listDataPosition]);
+		this.btnConfirm.txt = fortress.Data.getArString("LogInPop.Button" + this.listKey[this.listDataPosition]);
+		this.itemList.ClearData();
+		this.lightBGtoRight.Begin();
+		this.lightBGtoLeft.Begin();
+		this.lightBGtoRight.SetVisible(true);
+		this.lightBGtoLeft.SetVisible(true);
+		this.initSubItem();
+	}
+
+	public override void setLayout()
+	{
+		Texture2D texture2D = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom");
+		this.bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(texture2D, null);
+		this.bgMiddleBodyPic.rect = this.bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
+		Rect rect = this.bgMiddleBodyPic.rect;
+		rect.width = this.rect.width - 30f;
+		this.bgMiddleBodyPic.rect = rect;
+		rect = this.bgMiddleBodyPic.rect;
+		rect.height = 125f;
+		this.bgMiddleBodyPic.rect = rect;
+		this.bgMiddleBodyPic.name = "ui_paper_bottom";
+		if (this.mask.mystyle.normal.background == null)
+		{
+			this.mask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
+		}
+	}
+
+	/// <summary>
+	/// Move to the next award group. Once the position passes the last group, no dialog is pushed
+	/// again.
+	/// </summary>
+	public override void onClick()
+	{
+		this.itemList.Clear();
+		MenuMgr.getInstance().PopMenu(string.Empty);
+		this.listDataPosition++;
+		if (this.listDataPosition < this.listValue.Count)
+		{
+			MenuMgr.instance.PushMenu("LoginAwardsDialog", null, "trans_pop");
+		}
+	}
+
+	private void initSubItem()
+	{
+		Array array = this.listValue[this.listDataPosition];
+		// One item is placed relative to the confirm button. Two, three or more items all use the
+		// same centred offset.
+		if (array.Count == 1)
+		{
+			this.itemList.rect.x = this.btnConfirm.rect.x - 50f;
+		}
+		else
+		{
+			if (array.Count < 3)
+			{
+				this.itemList.rect.x = this.itemList.rect.width / 2f - this.btnConfirm.rect.x - 12f;
+			}
+			else
+			{
+				this.itemList.rect.x = this.itemList.rect.width / 2f - this.btnConfirm.rect.x - 12f;
+			}
+		}
+		this.itemList.SetData(array);
+		this.itemList.ResetPos();
+	}
+
+	public override bool OnBackButton()
+	{
+		return true;
+	}
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Holds the moon rune items keyed by event id, rebuilt from scratch on every sync.
+/// </summary>
+[Serializable]
+public class MoonDataPhase2
+{
+	private Dictionary<int, MoonRuneItem> mItemDic;
+
+	public MoonDataPhase2()
+	{
+		this.mItemDic = new Dictionary<int, MoonRuneItem>();
+	}
+
+	public virtual bool SyncData(HashObject _data)
+	{
+		// Clearing first means items absent from the new data disappear.
+		this.mItemDic.Clear();
+		UnityScript.Lang.Array array = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(_data);
+		HashObject hashObject = null;
+		int num;
+		// num is 0 on every path, so SyncData always returns false.
+		if (array.length == 0)
+		{
+			num = 0;
+		}
+		else
+		{
+			HashObject item_info_DB = Datas.instance().itemlist();
+			for (int i = 0; i < array.length; i++)
+			{
+				hashObject = (array[i] as HashObject);
+				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
+				{
+					continue;
+				}
+				int num2 = fortress.Global.INT32(hashObject["itemType"]);
+				// Item definitions are looked up under "i" plus the type; for example, itemType 5
+				// looks up "i5".
+				HashObject hashObject2 = item_info_DB[string.Concat("i", num2)];
+				// Only items whose definition has category 1 become rune items; all others are
+				// skipped.
+				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2["category"], null) && fortress.Global.INT32(hashObject2["category"]) == 1)
+				{
+					InventoryInfo inventoryInfo = new InventoryInfo();
+					inventoryInfo.id = num2;
+					inventoryInfo.category = 1;
+					// The held quantity is read from the local inventory at sync time and is not
+					// updated afterwards.
+					inventoryInfo.quant = (int)MyItems.instance().countForItem(num2);
+					MoonRuneItem moonRuneItem = new MoonRuneItem();
+					moonRuneItem.SyncBaseAttr(inventoryInfo);
+					moonRuneItem.eventId = fortress.Global.INT32(hashObject["eventId"]);
+					moonRuneItem.itemType = fortress.Global.INT32(hashObject["itemType"]);
+					moonRuneItem.staTime = fortress.Global.INT64(hashObject["staTime"]);
+					moonRuneItem.endTime = fortress.Global.INT64(hashObject["endTime"]);
+					MoonRuneItem moonRuneItem2 = moonRuneItem;
+					object value = hashObject["color"].Value;
+					if (!(value is string))
+					{
+						value = Boo.Lang.Runtime.RuntimeServices.Coerce(value, typeof(string));
+					}
+					moonRuneItem2.colorName = (string)value;
+					moonRuneItem.staDate = moonRuneItem.ParseDate(hashObject["staDate"].Value.ToString());
+					moonRuneItem.endDate = moonRuneItem.ParseDate(hashObject["endDate"].Value.ToString());
+					MoonRuneItem moonRuneItem3 = moonRuneItem;
+					object value2 = hashObject["image"].Value;
+					if (!(value2 is string))
+					{
+						value2 = Boo.Lang.Runtime.RuntimeServices.Coerce(value2, typeof(string));
+					}
+					moonRuneItem3.image = (string)value2;
+					moonRuneItem.PathString = hashObject["path"].Value.ToString();
+					// reward is normally null on a new item, so fresh lists are made here.
+					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(moonRuneItem.reward, null))
+					{
+						moonRuneItem.reward = new UnityScript.Lang.Array();
+						moonRuneItem.rewardCount = new UnityScript.Lang.Array();
+					}
+					else
+					{
+						moonRuneItem.reward.Clear();
+						moonRuneItem.rewardCount.Clear();
+					}
+					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject["reward"], null))
+					{
+						UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(hashObject["reward"]);
+						HashObject hashObject3 = null;
+						for (int j = 0; j < array2.length; j++)
+						{
+							hashObject3 = (array2[j] as HashObject);
+							if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject3, null))
+							{
+								continue;
+							}
+							string text = null;
+							string text2 = null;
+							IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(hashObject3.Table);
+							while (enumerator.MoveNext())
+							{
+								DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
+								text = dictionaryEntry.Key.ToString();
+								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
+								HashObject hashObject4 = dictionaryEntry.Value as HashObject;
+								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
+								if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject4, null))
+								{
+									text2 = hashObject4.Value.ToString();
+								}
+							}
+							long index = fortress.Global.INT64(text);
+							int value3 = fortress.Global.INT32(text2);
+							moonRuneItem.rewardCount.Add(value3);
+							moonRuneItem.reward.Add(index);
+						}
+					}
+					// A later entry with the same eventId replaces an earlier one.
+					this.mItemDic[moonRuneItem.eventId] = moonRuneItem;
+				}
+			}
+			num = 0;
+		}
+		return num != 0;
+	}
+
+	public virtual Dictionary<int, MoonRuneItem> GetDataDic()
+	{
+		// Returns the live dictionary, which the next sync clears and refills.
+		return this.mItemDic;
+	}
+
+	public virtual UnityScript.Lang.Array GetItemList()
+	{
+		// Order follows dictionary enumeration, which is not guaranteed to be sorted.
+		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.mItemDic);
+		while (enumerator.MoveNext())
+		{
+			KeyValuePair<int, MoonRuneItem> keyValuePair = (KeyValuePair<int, MoonRuneItem>)enumerator.Current;
+			array.Add(keyValuePair.Value);
+			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, keyValuePair);
+		}
+		return array;
+	}
+}

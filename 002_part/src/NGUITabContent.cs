@@ -1,0 +1,50 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using fortress;
+
+[System.Serializable]
+public class NGUITabContent : TabContentUIObject
+{
+	public NGUIContainer container;
+
+	public override void OnPop()
+	{
+		container.SetVisible(false);
+	}
+
+	public override void OnClear()
+	{
+		container.SetVisible(false);
+		// The container is hidden at once and cleared about 0.1 seconds later by a coroutine on
+		// CoHelper.
+		fortress.CoHelper.Instance.StartCo(CoClear());
+	}
+
+	public override IEnumerator CoClear()
+	{
+		yield return new WaitForSeconds(0.1f);
+		container.OnClear();
+	}
+
+	public override int Draw()
+	{
+		container.Draw();
+		return 0;
+	}
+
+	public override void OnSelect()
+	{
+		container.Init();
+		container.SetVisible(true);
+	}
+
+	/// <summary>
+	/// Hides and unloads the container; OnSelect runs Init again before showing it.
+	/// </summary>
+	public override void OnInActive()
+	{
+		container.SetVisible(false);
+		container.UnloadObject();
+	}
+}

@@ -1,0 +1,117 @@
+using fortress;
+using System;
+
+using System.Collections;
+
+
+using UnityEngine;
+
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class PositionItem : ListItem
+{
+    public Label bgLabel;
+    public Label separateLine;
+    public Label incumbent;
+    public Label flag;
+    public Label titleContent;
+    public Label descriptionContent;
+    public Label incumbentContent;
+    public Label salaryDes;
+
+    public override int Draw()
+    {
+        GUI.BeginGroup(this.rect);
+        this.bgLabel.Draw();
+        this.icon.Draw();
+        this.title.Draw();
+        this.titleContent.Draw();
+        this.description.Draw();
+        this.descriptionContent.Draw();
+        this.flag.Draw();
+        this.incumbent.Draw();
+        this.incumbentContent.Draw();
+        this.btnSelect.Draw();
+        this.salaryDes.Draw();
+        this.separateLine.Draw();
+        GUI.EndGroup();
+        return 0;
+    }
+
+    public override void SetRowData(object data)
+    {
+        int num;
+        Hashtable table = data as Hashtable;
+        this.icon.useTile = true;
+        this.icon.tile.spt = TextureMgr.instance().GeneralSpt();
+        // Post ids above 10 map to avatar and flag tiles by subtracting 10, e.g. 13 gives "li3"
+        // and "position3-2".
+        this.icon.tile.name = TextureConfig.instance().LoadTileNameFromSetting("li" + (_Global.INT32(table[(object)"positionId"]) - 10), TextureType.AVATOR);
+        this.flag.useTile = true;
+        this.flag.tile.spt = TextureMgr.instance().ElseIconSpt();
+        this.flag.tile.name = "position" + (_Global.INT32(table[(object)"positionId"]) - 10) + "-2";
+        this.title.txt = Data.getArString("Common.Position") + ":";
+        this.titleContent.txt = _Global.GetString(table[(object)"position"]);
+        this.description.txt = Data.getArString("Common.Info") + ":";
+        this.descriptionContent.txt = _Global.GetString(table[(object)"info"]);
+        this.incumbent.txt = Data.getArString("Common.Incumbent") + ":";
+        this.incumbentContent.txt = _Global.GetString(table[(object)"incumbent"]);
+        // A null or empty incumbent means the post is free, so the button offers assign; otherwise
+        // unassign.
+        this.btnSelect.txt = ((table[(object)"incumbent"] == null) || (_Global.GetString(table[(object)"incumbent"]) == string.Empty)) ? Data.getArString("Common.Assign") : Data.getArString("Common.Unassign");
+        int pkid = _Global.INT32(table[(object)"kid"]);
+        num = 0;
+        // A filled post shows that general's salary; an empty one shows the general salary rate.
+        if (pkid > 0)
+        {
+            num = fortress.General.instance().getLeadersalary(pkid);
+            this.salaryDes.txt = Data.getArString("Generals.salary") + ": " + num + " " + Data.getArString("Generals.Ghr");
+        }
+        else
+        {
+            num = fortress.General.instance().getLeaderSalaryRate();
+            this.salaryDes.txt = num + " " + Data.getArString("Generals.generalSalaryRateDes");
+        }
+        this.btnSelect.OnClick = new Action<object>(delegate(object param)
+        {
+            // The action is chosen by comparing the button text with the localized assign string,
+            // so both must come from the same key.
+            if (this.btnSelect.txt == Data.getArString("Common.Assign"))
+            {
+                Hashtable info = new Hashtable();
+                info.Add("title", table[(object)"position"]);
+                info.Add("positionId", table[(object)"positionId"]);
+                MenuMgr.instance.PushMenu("AssignGeneralMenu", info, "trans_pop");
+            }
+            else
+            {
+                fortress.General.instance().unassignKnight(RuntimeServices.UnboxInt32(table[(object)"positionId"]), pkid, new GeneralsCallable(delegate (object[] args)
+                {
+                    MenuMgr.instance.PushMessage(Data.getArString("ToastMsg.General_UNASSIGNOK"));
+                    (MenuMgr.instance.GetMenu("GeneralMenu") as GeneralMenu).positionList.SetData(fortress.General.instance().getLeaders());
+                    (MenuMgr.instance.GetMenu("GeneralMenu") as GeneralMenu).generalTab.setListData(fortress.General.instance().getGenerals());
+                    return null;
+                }));
+            }
+        });
+    }
+
+    public override void SetScrollPos(int pos, int listHeight)
+    {
+        // Unlike GeneralItem this does not call the base and skips work when icon is missing.
+        if ((icon))
+        {
+            if (((this.rect.y - pos) >= 0) && (this.rect.y + this.rect.height - pos) <= listHeight)
+            {
+                this.icon.drawTileByGraphics = true;
+                this.flag.drawTileByGraphics = true;
+            }
+            else
+            {
+                this.icon.drawTileByGraphics = false;
+                this.flag.drawTileByGraphics = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,206 @@
+using System;
+using UnityEngine;
+using fortress;
+
+[System.Serializable]
+public class SellItem : ListItem
+{
+	public Label owned;
+	public bool bNew;
+	public SimpleLabel line;
+	public InventoryInfo m_data;
+	public Label frame;
+	public Slider slider;
+	public InputText useCnt;
+	protected int maxUse;
+	private int defValue;
+	public override void Init()
+	{
+		this.icon.tile.spt = TextureMgr.instance().ItemSpt();
+		this.icon.useTile = true;
+		if (this.useCnt != null)
+		{
+			this.useCnt.type = TouchScreenKeyboardType.NumberPad;
+			this.useCnt.filterInputFunc = new InputTextFilterInputHandler(this.handlerFilterInputFunc);
+			this.useCnt.inputDoneFunc = new InputTextInputDoneHandler(this.handlerInputDoneFunc);
+			this.useCnt.Init();
+			// defValue is never assigned in this class, so the field starts at 0.
+			this.useCnt.txt = string.Empty + this.defValue;
+		}
+		this.slider.valueChangedFunc = new SliderValueChangedHandler(this.handlerSliderValueChanged);
+		this.slider.touchDownFunc = new SliderTouchDownHandler(this.handlerSliderTouchDown);
+	}
+	public override int Draw()
+	{
+		GUI.BeginGroup(this.rect);
+		this.description.Draw();
+		this.title.Draw();
+		this.icon.Draw();
+		this.owned.Draw();
+		this.line.Draw();
+		this.frame.Draw();
+		this.slider.Draw();
+		this.useCnt.Draw();
+		GUI.EndGroup();
+		return -1;
+	}
+	public override void Update()
+	{
+		// Every frame the slider value is copied into the text field and into selectSellCount.
+		this.handlerSliderValueChanged(this.slider.GetCurValue());
+	}
+	public override void UpdateData()
+	{
+	}
+	public override void SetRowData(object data)
+	{
+		SellItem sellItem = this;
+		this.m_data = (data as InventoryInfo);
+		this.SetID(this.m_data.id);
+		this.SetOwnedCnt(this.m_data.quant);
+		// maxUse has to be set before slider.Init, which reads it as the upper bound.
+		this.SetMaxUse(this.m_data.quant);
+		this.slider.Init((long)this.maxUse);
+		this.slider.SetMinValue((long)this.defValue);
+		this.slider.SetCurValue((long)this.defValue);
+		sellItem.setText(this.m_data);
+	}
+	protected override string handlerInputDoneFunc(string input)
+	{
+		// The callback fires before selectSellCount changes here.
+		this.m_data.sellItemCallback.Call(new object[0]);
+		string result;
+		// Input with no digits resets the slider, the count and the text to defValue.
+		if (Global.FilterStringToNumberStr(input) == string.Empty)
+		{
+			this.slider.SetCurValue((long)this.defValue);
+			this.m_data.selectSellCount = this.defValue;
+			this.useCnt.txt = string.Empty + this.defValue;
+			result = (string.Empty + this.defValue);
+		}
+		else
+		{
+			// No clamping happens here; the limit comes from the filter applied while typing.
+			this.m_data.selectSellCount = Global.INT64(input);
+			result = input;
+		}
+		return result;
+	}
+	protected override string handlerFilterInputFunc(string oldStr, string newStr)
+	{
+		int num = this.maxUse;
+		string text = Global.FilterStringToNumberStr(newStr);
+		int num2 = 0;
+		if (text != string.Empty)
+		{
+			num2 = Global.INT32(text);
+		}
+		// The count is clamped to 0..maxUse. With maxUse 5, "12" becomes 5 and "abc" becomes 0.
+		num2 = ((num2 <= 0) ? 0 : num2);
+		num2 = ((num2 >= num) ? num : num2);
+		this.slider.SetCurValue((long)num2);
+		this.m_data.selectSellCount = num2;
+		this.m_data.sellItemCallback.Call(new object[0]);
+		// Zero comes back as an empty string, so the field shows blank.
+		return (num2 == 0) ? string.Empty : (string.Empty + num2);
+	}
+	protected override void handlerSliderValueChanged(long val)
+	{
+		this.useCnt.txt = string.Empty + val;
+		this.m_data.selectSellCount = val;
+	}
+	protected override void handlerSliderTouchDown(bool val, Slider slider)
+	{
+		this.m_data.sellItemCallback.Call(new object[0]);
+	}
+	public override void SetOwnedCnt(int cnt)
+	{
+		this.owned.txt = Data.getArString("Common.Owned") + ":" + cnt;
+		this.SetMaxUse(cnt);
+		if (this.slider != null)
+		{
+			this.slider.Init((long)this.maxUse);
+			this.slider.SetMinValue((long)this.defValue);
+			this.slider.SetCurValue((long)this.defValue);
+		}
+	}
+	public override void SetMaxUse(int cnt)
+	{
+		this.maxUse = cnt;
+	}
+	private void setText(InventoryInfo data)
+	{
+		int itemCategory = MyItems.GetItemCategory(data.id);
+		if (this.icon != null)
+		{
+			if (itemCategory == MyItems.Category.Jewel)
+			{
+				ColorStruct jewelColor = MyItems.GetJewelColor(data.id);
+				this.icon.SetColorableLabel(jewelColor);
+			}
+			else if (itemCategory == MyItems.Category.KnowledgeCrystal)
+			{
+				this.icon.m_bLabelWithColor = false;
+				this.icon.useTile = false;
+				// Knowledge crystals always use the single i4130 texture, not a sprite tile.
+				this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/i4130");
+				this.icon.tips = Data.getArString("itemDesc." + "i" + data.id);
+			}
+			else
+			{
+				this.icon.m_bLabelWithColor = false;
+				string itemTileName = MyItems.GetItemTileName(data.id);
+				this.icon.TileName = itemTileName;
+				// Items 292 and 312 load a standalone texture named from ID. SetRowData set ID
+				// from data.id.
+				if (data.id == 292 || data.id == 312)
+				{
+					this.icon.useTile = false;
+					this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(string.Format("Textures/UI/icon/i{0}", this.ID));
+				}
+				else
+				{
+					this.icon.tile.spt = TextureMgr.instance().FetchSpriteByImageName(itemTileName);
+					this.icon.useTile = true;
+				}
+				this.icon.tips = Data.getArString("itemDesc." + "i" + data.id);
+			}
+		}
+		if (this.title != null)
+		{
+			// Mystery chest names and descriptions come from MystryChestControl, not from the
+			// string tables.
+			if (itemCategory == MyItems.Category.MystryChest)
+			{
+				this.title.txt = SELSAREN.DataTable.MystryChestControl.Instance.GetChestName(data.id);
+			}
+			else
+			{
+				this.title.txt = Data.getArString("itemName." + "i" + data.id);
+			}
+		}
+		if (this.description != null)
+		{
+			if (itemCategory == MyItems.Category.MystryChest)
+			{
+				this.description.txt = SELSAREN.DataTable.MystryChestControl.Instance.GetChestDesc(data.id);
+			}
+			else if (itemCategory == MyItems.Category.LevelChest)
+			{
+				// The level chest description is formatted with the chest's level.
+				this.description.txt = Data.getArString("Common.LevelChestDesc", new int[]
+				{
+					SELSAREN.DataTable.MystryChestControl.Instance.GetLevelOfChest(data.id)
+				});
+			}
+			else if (itemCategory == MyItems.Category.Chest)
+			{
+				this.description.txt = Data.getArString("Common.LookInside");
+			}
+			else
+			{
+				this.description.txt = Data.getArString("itemDesc." + "i" + data.id);
+			}
+		}
+	}
+}

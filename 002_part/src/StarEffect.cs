@@ -1,0 +1,66 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class StarEffect : MonoBehaviour
+{
+    public int BType;
+
+    public StarEffect()
+    {
+        BType = -1;
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    /// <summary>
+    /// Shows the marker only for building types 11, 99 and 7. Types 11 and 7 also need the skill
+    /// system open and FTE step 10 or 11 still incomplete.
+    /// </summary>
+    private void SwitchOff()
+    {
+        bool active = false;
+
+        switch (this.BType)
+        {
+            case 11:
+                // IsNotFTEComplete is only queried when SysOpen is true.
+                bool flag1 = GeneralSkillManager.SysOpen;
+                if (flag1)
+                    flag1 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(10);
+                active = flag1;
+                break;
+            case 99:
+                active = true;
+                break;
+            case 7:
+                bool flag2 = GeneralSkillManager.SysOpen;
+                if (flag2)
+                    flag2 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(11);
+                active = flag2;
+                break;
+            default:
+                active = false;
+                break;
+        }
+        this.gameObject.active = active;
+    }
+
+    public virtual void Update()
+    {
+        // Re-evaluated every frame, so the marker updates as soon as the FTE state or BType
+        // changes. Nothing runs while GameMain.instance() is null.
+        StarEffect starEffect = this;
+        if (GameMain.instance() != null)
+        {
+            starEffect.SwitchOff();
+        }
+    }
+
+    public virtual void SetBuildingType(int type)
+    {
+        BType = type;
+    }
+}
