@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using fortress;
-using toolbox;
-using RhythmMiniGame;
 using fortress.Views.Common;
 using fortress.HotFixProxy;
 

@@ -1,6 +1,5 @@
 using Boo.Lang;
 using Boo.Lang.Runtime;
-using FTE;
 using System;
 using System.IO;
 using UnityEngine;

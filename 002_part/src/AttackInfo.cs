@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using enums;
 
 [Serializable]
 public class AttackInfo : QueueItem

@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 
 using fortress;
-using Fogs;
 using UnityEngine;
 
 /// <summary>

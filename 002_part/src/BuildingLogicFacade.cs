@@ -1,6 +1,5 @@
 using System;
 using fortress;
-using fastJSON;
 using fortress.Map;
 using UnityEngine;
 

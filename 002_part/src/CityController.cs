@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using fortress;
 using Datas;
-using ArrayUtils;
 
-using unityutil;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using fortress;
 using Datas;
-using ArrayUtils;
 
 
 [Serializable]

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Bn;
 
 [System.SerializableAttribute()]
 public class ItemSupportJobKind : System.Object {

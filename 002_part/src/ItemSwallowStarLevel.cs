@@ -1,5 +1,4 @@
 using System;
-using Bn;
 
 [System.SerializableAttribute()]
 public class ItemSwallowStarLevel : System.Object {

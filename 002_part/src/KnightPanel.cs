@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Boo.Lang;
 using UnityScript.Lang;
-using Fte;
 using fortress.DataClasses.Mount;
 using fortress;
 using fortress.Controllers.Mount;

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using unityutil;
 using fortress;
 using Datas;
-using ArrayUtils;
 using OTA;
 //武遼城手動擺獵場建築類
 

@@ -1,9 +1,6 @@
 using System;
 using Boo.Lang;
-using Fortress;
-using HT;
 using UnityEngine;
-using UnityScriptCS;
 using fortress;
 
 /**

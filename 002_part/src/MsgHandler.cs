@@ -1,8 +1,5 @@
 using System;
-using egproto_msg_common;
 using quavania;
-using egproto_msg_notify;
-using egproto_msg_rcmchat;
 using ixmeto;
 using fortress.Controllers.AllianceWar;
 using fortress.Controllers.Achievement;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using Boo.Lang;
-using UI;
 using fortress;
 
 /// <summary>

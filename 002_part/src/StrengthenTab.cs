@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Holoville.HOTween;
-using KKSG;
 using fortress;
 
 using Array = UnityScript.Lang.Array;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using SimpleFramework.Manager;
 using UnityEngine;
-using KBN;
 using Gcm;
 
 [Serializable]

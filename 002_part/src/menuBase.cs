@@ -1,7 +1,6 @@
 using System;
 using Boo.Lang;
 using UnityEngine;
-using WhiteCat;
 using fortress;
 
 [Serializable]

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using gaia;
 using UnityEngine;
 namespace fortress.Map {
     /// <summary>

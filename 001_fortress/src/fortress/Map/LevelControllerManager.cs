@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using fortress.Util;
 using fortress.Events;
 using fortress.Views.Common;
-using jsgame.controller;
 using JsonFx.Json;
 
 namespace fortress.Map{

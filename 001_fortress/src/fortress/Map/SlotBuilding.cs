@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using fortress;
 using fortress.Map;
-using miniJSON;
-using kingdom.HeroTask;
 
 namespace fortress.Map
 {

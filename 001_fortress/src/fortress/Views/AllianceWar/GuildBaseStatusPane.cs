@@ -1,7 +1,6 @@
 using System;
 using fortress.Models;
 using UnityEngine;
-using Common;
 using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
 using fortress.Views.Common;

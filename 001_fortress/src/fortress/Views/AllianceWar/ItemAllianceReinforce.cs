@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Common;
 using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
 using fortress.Views.Common;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Common;
 using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
 using fortress.Views.Common;

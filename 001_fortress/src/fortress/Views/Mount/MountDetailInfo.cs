@@ -4,7 +4,6 @@ using fortress.DataProviders;
 using fortress.Views.Common;
 using fortress.Views.GameCommonWidgets;
 using fortress.Views.CommonVO;
-using KBN;
 using System.Collections;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using fortress.Controllers.Mount;
 using fortress.DataClasses.Mount;
 using fortress.Views.Common;
-using KBN;
 using System;
 using UnityEngine;
 
