@@ -39,7 +39,7 @@ namespace UnityEngine {
         static float Wrap360(float a) {
             a %= 360f;
             if (a < 0f) a += 360f;
-            return a >= 360f ? 0f : a;
+            return a >= 360f || a == 0f ? 0f : a;
         }
 
         public static Quaternion Euler(float x, float y, float z) {

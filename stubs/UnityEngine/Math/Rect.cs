@@ -32,6 +32,11 @@ namespace UnityEngine {
         public float yMin { get => m_Y; set { float old = yMax; m_Y = value; m_Height = old - m_Y; } }
         public float xMax { get => m_X + m_Width; set => m_Width = value - m_X; }
         public float yMax { get => m_Y + m_Height; set => m_Height = value - m_Y; }
+        // The older names of the edges.
+        public float left => xMin;
+        public float right => xMax;
+        public float top => yMin;
+        public float bottom => yMax;
 
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
