@@ -2,6 +2,7 @@
 using System;
 
 namespace UnityEngine {
+    // Partial: the SmoothDamp forms that take the frame time from Time belong beside Time.
     public static partial class Mathf {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
@@ -13,16 +14,9 @@ namespace UnityEngine {
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Exp(float p) => (float)Math.Exp(p);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log10(float f) => (float)Math.Log10(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
@@ -68,16 +62,10 @@ namespace UnityEngine {
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
         public static bool Approximately(float a, float b) =>
             Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        public static float MoveTowardsAngle(float current, float target, float maxDelta) {
-            float d = DeltaAngle(current, target);
-            if (-maxDelta < d && d < maxDelta) return target;
-            return MoveTowards(current, current + d, maxDelta);
-        }
         public static float SmoothStep(float from, float to, float t) {
             t = Clamp01(t);
             t = -2f * t * t * t + 3f * t * t;
@@ -91,12 +79,6 @@ namespace UnityEngine {
         public static float DeltaAngle(float current, float target) {
             float d = Repeat(target - current, 360f);
             return d > 180f ? d - 360f : d;
-        }
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-        public static int NextPowerOfTwo(int value) {
-            int p = 1;
-            while (p < value) p <<= 1;
-            return p;
         }
 
         // Critically damped spring towards target; velocity is kept by the caller between frames.

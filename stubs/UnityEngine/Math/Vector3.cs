@@ -36,8 +36,6 @@ namespace UnityEngine {
             float m = v.magnitude;
             return m > kEpsilon ? v / m : zero;
         }
-        public static float Magnitude(Vector3 v) => v.magnitude;
-        public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -54,8 +52,6 @@ namespace UnityEngine {
             if (m <= maxDistanceDelta || m == 0f) return target;
             return current + d / m * maxDistanceDelta;
         }
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength) =>
-            v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
         public static float Angle(Vector3 from, Vector3 to) {
             float den = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
             if (den < 1e-15f) return 0f;
@@ -66,8 +62,6 @@ namespace UnityEngine {
             float sq = Dot(onNormal, onNormal);
             return sq < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / sq);
         }
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-        public static Vector3 Reflect(Vector3 dir, Vector3 normal) => -2f * Dot(normal, dir) * normal + dir;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
