@@ -1,5 +1,4 @@
 using fortress.Controllers.AllianceWar;
-using SimpleJson;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using Boo.Lang.Runtime;
 using fortress;
 using Models.Payments;
-using Ninja.WebServices;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using fortress;
 using fortress.Models.Glory;
-using Ninja.WebServices;
 using System;
 using UnityEngine;
 using UnityScript.Lang;

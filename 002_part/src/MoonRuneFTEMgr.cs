@@ -2,7 +2,6 @@ using System;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
-using IxroTixLibrary;
 
 [System.Serializable]
 public class MoonRuneFTEMgr : IEventHandler {

@@ -3,7 +3,6 @@ using System.Linq;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
-using IxroTixLibrary;
 using Array = UnityScript.Lang.Array;
 using Debug = System.Diagnostics.Debug;
 

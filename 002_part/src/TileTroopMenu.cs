@@ -3,7 +3,6 @@ using System.Linq;
 using SimpleFramework.Manager;
 using UnityEngine;
 using KBN;
-using Gcm;
 
 [Serializable]
 public class TileTroopItem : ListItem

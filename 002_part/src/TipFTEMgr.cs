@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using IxroTixLibrary;
 using Array = UnityScript.Lang.Array;
 
 [System.Serializable]

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleJSON;
 using Boo.Lang;
 
 //部队编辑

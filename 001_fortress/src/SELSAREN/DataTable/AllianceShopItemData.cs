@@ -1,5 +1,4 @@
 using fortress;
-using DORSALIO;
 using SELSAREN.DataTable;
 
 namespace SELSAREN.DataTable

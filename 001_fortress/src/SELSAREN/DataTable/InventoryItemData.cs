@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using fortress;
 
-using DORSALIO;
 
 namespace SELSAREN.DataTable
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.privetor.commonUI;
 using SELSAREN.DataTable;
 using fortress.Models.OfferTool;
 using fortress.Views.Common;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using com.privetor.commonUI;
 using fortress.Models.OfferTool;
 using fortress.Views.Common;
 using fortress.Payments;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SELSAREN.DataTable;
-using com.privetor.commonUI;
 using fortress.Models.OfferTool;
 using fortress.Views.Common;
 using fortress.Payments;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.privetor.commonUI;
 using fortress.Models.OfferTool;
 using fortress.Views.Common;
 using fortress.Payments;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ClientWebLib;
 using fortress.WorldBoss.VO;
 using fortress.WorldBoss.NET;
 

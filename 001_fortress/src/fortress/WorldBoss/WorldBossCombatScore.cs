@@ -1,7 +1,5 @@
 using UnityEngine;
 using fortress.WorldBoss.VO;
-using ClientWebLib;
-using ClientWebLib.Buffer;
 using System;
 using fortress.WorldBoss.NET;
 

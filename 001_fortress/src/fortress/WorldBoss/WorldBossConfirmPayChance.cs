@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientWebLib;
 using fortress.WorldBoss.VO;
 
 namespace fortress.WorldBoss

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientWebLib;
 
 namespace fortress.WorldBoss
 {

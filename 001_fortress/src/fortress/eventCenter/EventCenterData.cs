@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using SELSAREN.DataTable;
-using DORSALIO.Vec2;
 
 namespace fortress.eventCenter
 {    

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using DORSALIO.Vec2;
 
 using SELSAREN.DataTable;
 

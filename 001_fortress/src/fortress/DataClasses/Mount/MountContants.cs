@@ -1,4 +1,3 @@
-using SimpleJson;
 using fortress.Controllers.Mount;
 using fortress;
 using UnityEngine;

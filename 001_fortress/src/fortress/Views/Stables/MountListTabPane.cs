@@ -2,7 +2,6 @@ namespace fortress.Views.Stables
 {
     using UnityEngine;
     using System.Collections.Generic;
-    using SmartLocalization;
     using fortress.Views.Mount;
     using fortress.Controllers.Mount;
 

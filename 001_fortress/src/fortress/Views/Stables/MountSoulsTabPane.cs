@@ -4,7 +4,6 @@ namespace fortress.Views.Stables
     using UnityEngine;
     using System.Collections.Generic;
     using fortress.DataClasses.Mount;
-    using SmartLocalization;
     using fortress.Controllers.Mount;
     using fortress.Views.Mount;
     using fortress.Views.Common;
