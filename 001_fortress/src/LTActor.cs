@@ -266,7 +266,7 @@ public class LTActor : MonoBehaviour
 
         // Direction (2,1) gives 26.565-26.565 = 0, which is Right. Straight up gives 63.4, Up.
         // Straight down gives -116.6, which becomes 243.4, Down.
-        var angle = Mathf.RadToDeg * Mathf.Atan2(dirVector.y, dirVector.x) - SLOPE_DEGREE;
+        var angle = Mathf.Rad2Deg * Mathf.Atan2(dirVector.y, dirVector.x) - SLOPE_DEGREE;
 
         if (angle >= 0) {
             if (angle < ANGLE_START) {

@@ -9,7 +9,6 @@ namespace UnityEngine {
         public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 360f / (PI * 2f);
-        public const float RadToDeg = Rad2Deg; // the spelling one caller uses
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) => (float)Math.Sin(f);
