@@ -3,6 +3,7 @@ using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
 using fortress.Models.AllianceWar.AlliWarDataClass;
 using System;
+using Boo.Lang;
 
 /// <summary>
 /// Client-side implementation of IAllianceWarJS: turns server siege payloads into SiegeData and

@@ -5,6 +5,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using Boo.Lang;
 
 [Serializable]
 public class CastleBriefModelGame : CastleBriefModel

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Boo.Lang;
+using Runtime = Boo.Lang.Runtime;
 
 [Serializable]
 public class ConversationNode : BaseVO

@@ -1,6 +1,7 @@
 using System;
 using Boo.Lang;
 using UnityScript.Lang;
+using Runtime = Boo.Lang.Runtime;
 
 [Serializable]
 public class EffectFactory

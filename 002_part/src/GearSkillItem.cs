@@ -4,6 +4,7 @@ using fortress;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
 using System.Collections.Generic;
+using Array = System.Array;
 
 [System.Serializable]
 public class GearSkillItem : ListItem

@@ -3,6 +3,7 @@ using UnityEngine;
 using fortress;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
+using Array = System.Array;
 
 [System.Serializable]
 public class MountPanel : UIObject

@@ -1,6 +1,7 @@
 using fortress;
 using fortress.Models.AllianceWar.Castle;
 using System;
+using Boo.Lang;
 
 [Serializable]
 public class ReinforcementDetailModelGame : ReinforcementDetailModel

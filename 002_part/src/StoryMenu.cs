@@ -3,6 +3,7 @@ using System.Collections;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
+using Runtime = Boo.Lang.Runtime;
 
 [Serializable]
 public class StoryMenu : Menu

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using fortress;
+using Boo.Lang;
 
 [Serializable]
 public class WorldBossModelJ : fortress.WorldBoss.WorldBossModel

@@ -8,20 +8,20 @@ using Boo.Lang.Runtime;
 
 namespace UnityScript.Lang {
     [Serializable]
-    public class Array : ArrayList {
+    public class Array : CollectionBase {
         public delegate int Comparison(object lhs, object rhs);
 
         public Array() { }
 
         // A list of `length` empty (null) slots.
         public Array(int length) {
-            for (int i = 0; i < length; i++) base.Add(null);
+            for (int i = 0; i < length; i++) InnerList.Add(null);
         }
 
-        public Array(params object[] items) : base(items) { }
+        public Array(params object[] items) : this((IEnumerable)items) { }
 
         public Array(IEnumerable items) {
-            foreach (object o in items) base.Add(o);
+            foreach (object o in items) InnerList.Add(o);
         }
 
         public static implicit operator Array(System.Array items) => items == null ? null : new Array((IEnumerable)items);
@@ -29,15 +29,29 @@ namespace UnityScript.Lang {
         public static Array op_Implicit(ICollection items) => items == null ? null : new Array((IEnumerable)items);
 
         // Setting past the end grows the list, as in the script language.
-        public override object this[int index] {
-            get => base[index];
+        public object this[int index] {
+            get => InnerList[index];
             set {
-                while (Count <= index) base.Add(null);
-                base[index] = value;
+                while (Count <= index) InnerList.Add(null);
+                InnerList[index] = value;
             }
         }
 
         public int length => Count;
+
+        public int Add(object value) => InnerList.Add(value);
+
+        public void Insert(int index, object value) => InnerList.Insert(index, value);
+
+        public void remove(object value) => Remove(value);
+
+        public void Remove(object value) => InnerList.Remove(value);
+
+        public bool Contains(object value) => InnerList.Contains(value);
+
+        public int IndexOf(object value) => InnerList.IndexOf(value);
+
+        public void clear() => Clear();
 
         public int push(object value) => Push(value);
 
@@ -50,7 +64,7 @@ namespace UnityScript.Lang {
 
         public object Pop() {
             if (Count == 0) return null;
-            object last = base[Count - 1];
+            object last = InnerList[Count - 1];
             RemoveAt(Count - 1);
             return last;
         }
@@ -59,7 +73,7 @@ namespace UnityScript.Lang {
 
         public object Shift() {
             if (Count == 0) return null;
-            object first = base[0];
+            object first = InnerList[0];
             RemoveAt(0);
             return first;
         }
@@ -67,8 +81,8 @@ namespace UnityScript.Lang {
         public int unshift(object value, params object[] more) => Unshift(value, more);
 
         public int Unshift(object value, params object[] more) {
-            InsertRange(0, more);
-            Insert(0, value);
+            InnerList.InsertRange(0, more);
+            InnerList.Insert(0, value);
             return Count;
         }
 
@@ -79,7 +93,7 @@ namespace UnityScript.Lang {
         public Array Concat(params object[] items) {
             Array result = new Array((IEnumerable)this);
             foreach (object o in items) {
-                if (o is IList list) result.AddRange(list);
+                if (o is IList list) result.InnerList.AddRange(list);
                 else result.Add(o);
             }
             return result;
@@ -87,7 +101,7 @@ namespace UnityScript.Lang {
 
         public string join(string separator) => Join(separator);
 
-        public string Join(string separator) => string.Join(separator, this.Cast<object>().Select(o => o == null ? string.Empty : o.ToString()));
+        public string Join(string separator) => string.Join(separator, InnerList.Cast<object>().Select(o => o == null ? string.Empty : o.ToString()));
 
         public override string ToString() => Join(",");
 
@@ -97,7 +111,7 @@ namespace UnityScript.Lang {
         public Array Slice(int start, int end = int.MaxValue) {
             start = Clamp(start);
             end = Clamp(end);
-            return end > start ? new Array((IEnumerable)GetRange(start, end - start)) : new Array();
+            return end > start ? new Array((IEnumerable)InnerList.GetRange(start, end - start)) : new Array();
         }
 
         // Removes deleteCount elements at start, puts items there, returns the removed ones.
@@ -106,28 +120,29 @@ namespace UnityScript.Lang {
         public Array Splice(int start, int deleteCount, params object[] items) {
             start = Clamp(start);
             deleteCount = Math.Max(0, Math.Min(deleteCount, Count - start));
-            Array removed = new Array((IEnumerable)GetRange(start, deleteCount));
-            RemoveRange(start, deleteCount);
-            InsertRange(start, items);
+            Array removed = new Array((IEnumerable)InnerList.GetRange(start, deleteCount));
+            InnerList.RemoveRange(start, deleteCount);
+            InnerList.InsertRange(start, items);
             return removed;
         }
 
         public void sort(Comparison comparison) => Sort(comparison);
 
-        public void sort<T>(Comparison<T> comparison) => Sort(comparison);
+        public void sort(Delegate comparison) => Sort(comparison);
 
         // Stable sort by the given comparison.
         public void Sort(Comparison comparison) {
-            object[] sorted = this.Cast<object>().OrderBy(o => o, Comparer<object>.Create((a, b) => comparison(a, b))).ToArray();
-            for (int i = 0; i < sorted.Length; i++) base[i] = sorted[i];
+            object[] sorted = InnerList.Cast<object>().OrderBy(o => o, Comparer<object>.Create((a, b) => comparison(a, b))).ToArray();
+            for (int i = 0; i < sorted.Length; i++) InnerList[i] = sorted[i];
         }
 
-        public void Sort<T>(Comparison<T> comparison) => Sort((a, b) => comparison((T)a, (T)b));
+        // A comparison function with typed parameters (a method or delegate of the script code).
+        public void Sort(Delegate comparison) => Sort((a, b) => Convert.ToInt32(comparison.DynamicInvoke(a, b)));
 
         // A typed array of the elements, each converted to elementType.
         public System.Array ToBuiltin(Type elementType) {
             System.Array result = System.Array.CreateInstance(elementType, Count);
-            for (int i = 0; i < Count; i++) result.SetValue(RuntimeServices.Coerce(base[i], elementType), i);
+            for (int i = 0; i < Count; i++) result.SetValue(RuntimeServices.Coerce(InnerList[i], elementType), i);
             return result;
         }
 
