@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Array = UnityScript.Lang.Array;
 
 #pragma warning disable 219, 168, 109, 618;
 
