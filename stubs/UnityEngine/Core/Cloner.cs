@@ -1,0 +1,111 @@
+// Stand-in for the game engine: Instantiate's copy of a GameObject tree with its components.
+// Game classes copy their public and [SerializeField] fields of serializable types, as the engine
+// serializes them; stand-in classes copy all their fields. References into the copied tree point to the copies.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine {
+    internal static class Cloner {
+        static readonly HashSet<string> standIns = new HashSet<string> { "UnityEngine", "UnityScript", "NGUI", "PlayMaker", "tk2d", "HOTween" };
+        static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        internal static Object Clone(Component c, Action<Transform> place) {
+            var map = CloneTree(c.gameObject, place);
+            return map[c];
+        }
+        internal static Object Clone(GameObject go, Action<Transform> place) => CloneTree(go, place)[go];
+
+        static Dictionary<Object, Object> CloneTree(GameObject src, Action<Transform> place) {
+            var map = new Dictionary<Object, Object>();
+            var pairs = new List<(Component, Component)>();
+            var root = Copy(src, null, map, pairs);
+            root.name = src.name + "(Clone)";
+            root.transform.localPosition = src.transform.position;
+            root.transform.localRotation = src.transform.rotation;
+            place?.Invoke(root.transform);
+            foreach (var (from, to) in pairs) CopyFields(from, to, map);
+            EngineHost.Refresh(root);
+            return map;
+        }
+
+        static GameObject Copy(GameObject src, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs) {
+            var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag };
+            map[src] = go;
+            map[src.transform] = go.transform;
+            var t = go.transform;
+            t.SetParentRaw(parent);
+            t.localPosition = src.transform.localPosition;
+            t.localRotation = src.transform.localRotation;
+            t.localScale = src.transform.localScale;
+            foreach (var c in src.components.ToArray()) {
+                if (c is Transform || c.destroyed) continue;
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour b) ((Behaviour)copy).enabledFlag = b.enabledFlag;
+                go.Attach(copy);
+                map[c] = copy;
+                pairs.Add((c, copy));
+            }
+            foreach (var child in src.transform.children.ToArray()) Copy(child.gameObject, t, map, pairs);
+            return go;
+        }
+
+        static bool IsStandIn(Type t) => standIns.Contains(t.Assembly.GetName().Name);
+        static bool IsEngineBase(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
+
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map) {
+            for (var t = from.GetType(); !IsEngineBase(t); t = t.BaseType) {
+                bool all = IsStandIn(t);
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                    if (all ? f.IsInitOnly : !Serialized(f)) continue;
+                    f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+                }
+            }
+        }
+
+        static bool Serialized(FieldInfo f) =>
+            (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsNotSerialized && Serializable(f.FieldType, 0);
+
+        static bool Serializable(Type t, int depth) {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+            if (depth > 0) return false;
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType(), 1);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], 1);
+            return GameData(t);
+        }
+        static bool GameData(Type t) {
+            if (!t.IsClass || !t.IsDefined(typeof(SerializableAttribute), false) || IsStandIn(t)) return false;
+            var asm = t.Assembly.GetName().Name;
+            return !(asm.StartsWith("System") || asm.StartsWith("Microsoft") || asm == "mscorlib" || asm == "netstandard");
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth) {
+            switch (v) {
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out var mapped) ? mapped : o;
+                case string _: return v;
+                case Array a when a.Rank == 1: {
+                    var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+                    return copy;
+                }
+            }
+            var type = v.GetType();
+            if (type.IsValueType) return v;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (var item in (IList)v) list.Add(CopyValue(item, map, depth + 1));
+                return list;
+            }
+            if (depth < 7 && GameData(type)) {
+                var copy = memberwise.Invoke(v, null);
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsInitOnly && !f.IsNotSerialized) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
+                return copy;
+            }
+            return v;
+        }
+    }
+}

@@ -1,0 +1,218 @@
+// Stand-in for the game engine: the host side of the engine, which the start program and the tests drive.
+// One Frame() call is one frame; Reset() drops everything; LevelLoader builds the objects of a level.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine {
+    public static class EngineHost {
+        // Seconds of game time per frame.
+        public static float FrameTime = 1f / 30f;
+        // Called with (level number, level name, additive) when a level load requested by Application
+        // is carried out, at the start of the next Frame(); the number is -1 (or the name "") when unknown.
+        public static Action<int, string, bool> LevelLoader;
+        // Level names by number, to answer LoadLevel by name or by number.
+        public static string[] LevelNames = new string[0];
+        public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+        public static bool IsEditor;
+        public static SystemLanguage Language = SystemLanguage.English;
+        public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // Application's persistentDataPath, temporaryCachePath and dataPath are folders below this one.
+        public static string DataRoot = Path.Combine(Path.GetTempPath(), "game-client");
+        // An exception in a game message is logged and the frame goes on, as the engine does; tests may rethrow it.
+        public static bool RethrowExceptions;
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static bool QuitRequested { get; private set; }
+
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
+        static readonly List<(int index, string name, bool additive, AsyncOperation op)> levelQueue = new List<(int, string, bool, AsyncOperation)>();
+
+        internal static void Register(GameObject go) => objects.Add(go);
+        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.asset).ToArray();
+        // The live objects of the scene (active or not), and those without a parent.
+        public static GameObject[] Objects => SceneObjects().ToArray();
+        public static GameObject[] RootObjects => SceneObjects().Where(g => g.transform.parent == null).ToArray();
+        // A prefab-like object: outside the scene (no messages, not found), to be copied by Instantiate.
+        public static GameObject CreatePrefab(string name) => new GameObject(name, true);
+
+        public static void Frame() {
+            LoadQueuedLevels();
+            Time.Advance(FrameTime);
+            foreach (var b in behaviours.ToArray())
+                if (Runs(b) && !b.started) {
+                    b.started = true;
+                    if (Messages.Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+                }
+            FixedUpdates();
+            Call("Update");
+            Scheduler.RunTimers();
+            Scheduler.Run(false);
+            Call("LateUpdate");
+            CallOnGUI();
+            Scheduler.Run(true);
+            DestroyQueued();
+        }
+
+        static bool Runs(MonoBehaviour b) => !b.destroyed && b.live;
+        // Calls a message without parameters on every started, enabled behaviour of an active object.
+        public static void Call(string message) {
+            foreach (var b in behaviours.ToArray())
+                if (Runs(b) && b.started) Messages.Call(b, message);
+        }
+        public static void CallOnGUI() => Call("OnGUI");
+
+        static void FixedUpdates() {
+            float dt = Time.deltaTime;
+            for (int n = 0; Time.fixedTime + Time.fixedDeltaTime <= Time.time; n++) {
+                if (n == 10) { Time.fixedTime = Time.time; break; }
+                Time.fixedTime += Time.fixedDeltaTime;
+                Time.deltaTime = Time.fixedDeltaTime;
+                Call("FixedUpdate");
+            }
+            Time.deltaTime = dt;
+        }
+
+        // Sends OnApplicationPause/OnApplicationFocus, as a device does when the game goes to the background.
+        public static void ApplicationPause(bool paused) => SendAll("OnApplicationPause", paused);
+        public static void ApplicationFocus(bool focused) => SendAll("OnApplicationFocus", focused);
+        public static void Quit() {
+            QuitRequested = true;
+            SendAll("OnApplicationQuit", null);
+        }
+        static void SendAll(string message, object arg) {
+            foreach (var b in behaviours.ToArray())
+                if (!b.destroyed && b.awoken && Messages.Find(b.GetType(), message, arg, arg != null) is var m && m != null)
+                    Messages.Invoke(b, m, arg, arg != null);
+        }
+
+        public static void Reset() {
+            foreach (var g in objects) {
+                g.destroyed = true;
+                foreach (var c in g.components) c.destroyed = true;
+            }
+            objects.Clear();
+            behaviours.Clear();
+            Scheduler.coroutines.Clear();
+            Scheduler.timers.Clear();
+            destroyQueue.Clear();
+            levelQueue.Clear();
+            OpenedUrls.Clear();
+            QuitRequested = false;
+            Time.Reset();
+            Application.loadedLevel = 0;
+            Application.loadedLevelName = "";
+            Application.ResetCallbacks();
+        }
+
+        internal static void Report(Exception e) {
+            Debug.LogException(e);
+            if (RethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
+        }
+
+        // Awake, OnEnable and OnDisable of the behaviours of an object and all below it, after a change
+        // of their active state; the coroutines of an object that left the scene stop.
+        internal static void Refresh(GameObject go) {
+            foreach (var g in go.Tree().ToList())
+                foreach (var c in g.components.ToArray()) RefreshOne(c);
+        }
+        internal static void RefreshOne(Component c) {
+            if (!(c is MonoBehaviour b) || b.destroyed || b.go == null) return;
+            bool inScene = b.go.InScene;
+            if (inScene && !b.awoken) {
+                b.awoken = true;
+                Messages.Call(b, "Awake");
+                if (b.destroyed) return;
+                inScene = b.go.InScene;
+            }
+            bool want = inScene && b.enabledFlag;
+            if (want != b.live) {
+                b.live = want;
+                Messages.Call(b, want ? "OnEnable" : "OnDisable");
+            }
+            if (!inScene) Scheduler.Stop(b, _ => true);
+        }
+
+        internal static IEnumerable<Object> FindObjects(Type type) {
+            var active = SceneObjects().Where(g => g.activeInHierarchy);
+            if (type.IsAssignableFrom(typeof(GameObject))) return active;
+            return active.SelectMany(g => g.components.ToArray()).Where(c => !c.destroyed && type.IsInstanceOfType(c));
+        }
+
+        internal static void QueueDestroy(Object obj, float delay) => destroyQueue.Add((obj, Time.time + delay));
+        static void DestroyQueued() {
+            var due = destroyQueue.Where(d => d.at <= Time.time).ToList();
+            destroyQueue.RemoveAll(d => d.at <= Time.time);
+            foreach (var d in due) DestroyNow(d.obj);
+            objects.RemoveAll(g => g.destroyed);
+            behaviours.RemoveAll(b => b.destroyed);
+        }
+
+        // OnDisable and OnDestroy run, then the object counts as null.
+        internal static void DestroyNow(Object obj) {
+            if (obj.destroyed) return;
+            switch (obj) {
+                case GameObject go:
+                    var tree = go.Tree().ToList();
+                    foreach (var g in tree)
+                        foreach (var c in g.components.ToArray())
+                            if (c is MonoBehaviour b && b.live && !b.destroyed) { b.live = false; Messages.Call(b, "OnDisable"); }
+                    foreach (var g in tree) {
+                        foreach (var c in g.components.ToArray()) DestroyComponent(c);
+                        g.destroyed = true;
+                    }
+                    go.transform.SetParentRaw(null);
+                    break;
+                case Transform t:
+                    Debug.LogError("Can't destroy Transform component of '" + t.name + "'. Destroy the game object instead.");
+                    break;
+                case Component c:
+                    DestroyComponent(c);
+                    c.go?.components.Remove(c);
+                    break;
+                default:
+                    obj.destroyed = true;
+                    break;
+            }
+        }
+        static void DestroyComponent(Component c) {
+            if (c.destroyed) return;
+            if (c is MonoBehaviour b) {
+                if (b.live) { b.live = false; Messages.Call(b, "OnDisable"); }
+                if (b.awoken) Messages.Call(b, "OnDestroy");
+                Scheduler.Stop(b, _ => true);
+                Scheduler.CancelTimers(b, null);
+            }
+            c.destroyed = true;
+        }
+
+        internal static AsyncOperation RequestLevel(int index, string name, bool additive) {
+            if (index < 0) index = Array.IndexOf(LevelNames, name);
+            if (name == null) name = index >= 0 && index < LevelNames.Length ? LevelNames[index] : "";
+            var op = new AsyncOperation();
+            levelQueue.Add((index, name, additive, op));
+            return op;
+        }
+        // A level that is not additive first destroys the objects not kept by DontDestroyOnLoad.
+        static void LoadQueuedLevels() {
+            while (levelQueue.Count > 0) {
+                var r = levelQueue[0];
+                levelQueue.RemoveAt(0);
+                if (!r.additive) {
+                    foreach (var g in RootObjects) if (!g.keepOnLoad) DestroyNow(g);
+                    objects.RemoveAll(g => g.destroyed);
+                    behaviours.RemoveAll(b => b.destroyed);
+                    Application.loadedLevel = r.index;
+                    Application.loadedLevelName = r.name;
+                    Time.levelLoadTime = Time.time;
+                }
+                try { LevelLoader?.Invoke(r.index, r.name, r.additive); } catch (Exception e) { Report(e); }
+                r.op.progress = 1f;
+                r.op.isDone = true;
+            }
+        }
+    }
+}
