@@ -15,13 +15,11 @@ namespace UnityEngine {
     public static class Application {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         static LogCallback logCallback;
-        public static event LogCallback logMessageReceived;
         public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
         internal static void Notify(string text, string trace, LogType type) {
             logCallback?.Invoke(text, trace, type);
-            logMessageReceived?.Invoke(text, trace, type);
         }
-        internal static void ResetCallbacks() { logCallback = null; logMessageReceived = null; }
+        internal static void ResetCallbacks() => logCallback = null;
 
         public static bool isPlaying => true;
         public static bool isEditor => EngineHost.IsEditor;
@@ -40,7 +38,6 @@ namespace UnityEngine {
         public static string persistentDataPath => Dir("persistent");
         public static string temporaryCachePath => Dir("cache");
         public static string dataPath => Dir("data");
-        public static string streamingAssetsPath => Dir(Path.Combine("data", "StreamingAssets"));
 
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; } = "";
@@ -48,8 +45,6 @@ namespace UnityEngine {
         public static void LoadLevel(string name) => EngineHost.RequestLevel(-1, name, false);
         public static void LoadLevelAdditive(int index) => EngineHost.RequestLevel(index, null, true);
         public static void LoadLevelAdditive(string name) => EngineHost.RequestLevel(-1, name, true);
-        public static AsyncOperation LoadLevelAsync(int index) => EngineHost.RequestLevel(index, null, false);
-        public static AsyncOperation LoadLevelAsync(string name) => EngineHost.RequestLevel(-1, name, false);
         public static AsyncOperation LoadLevelAdditiveAsync(int index) => EngineHost.RequestLevel(index, null, true);
         public static AsyncOperation LoadLevelAdditiveAsync(string name) => EngineHost.RequestLevel(-1, name, true);
 

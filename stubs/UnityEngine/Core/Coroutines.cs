@@ -22,7 +22,6 @@ namespace UnityEngine {
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     // A coroutine that yields one of these waits while keepWaiting is true.
     public abstract class CustomYieldInstruction : IEnumerator {

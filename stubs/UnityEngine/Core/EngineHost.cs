@@ -207,7 +207,6 @@ namespace UnityEngine {
                     behaviours.RemoveAll(b => b.destroyed);
                     Application.loadedLevel = r.index;
                     Application.loadedLevelName = r.name;
-                    Time.levelLoadTime = Time.time;
                 }
                 try { LevelLoader?.Invoke(r.index, r.name, r.additive); } catch (Exception e) { Report(e); }
                 r.op.progress = 1f;

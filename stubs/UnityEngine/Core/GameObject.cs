@@ -11,9 +11,6 @@ namespace UnityEngine {
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false) {
-            foreach (var t in components) AddComponent(t);
-        }
         // asset: a prefab-like object outside the scene (not found, not updated, copied by Instantiate).
         internal GameObject(string name, bool asset) {
             this.name = name;
@@ -27,7 +24,6 @@ namespace UnityEngine {
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
-        public bool CompareTag(string tag) => tagName == tag;
 
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -64,8 +60,7 @@ namespace UnityEngine {
             }
             if (componentType == typeof(Transform)) return transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             EngineHost.RefreshOne(c);
@@ -85,37 +80,23 @@ namespace UnityEngine {
 
         IEnumerable<Component> Below(bool includeInactive) =>
             Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.ToArray());
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => Below(includeInactive).FirstOrDefault(c => Is(c, type));
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentInChildren(typeof(T), includeInactive) is T r ? r : default;
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Below(includeInactive).Where(c => Is(c, type)).ToArray();
+        public Component GetComponentInChildren(Type type) => Below(false).FirstOrDefault(c => Is(c, type));
+        public T GetComponentInChildren<T>() => GetComponentInChildren(typeof(T)) is T r ? r : default;
+        public Component[] GetComponentsInChildren(Type type) => Below(false).Where(c => Is(c, type)).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Below(includeInactive).Where(c => Is(c, typeof(T))).Cast<T>().ToArray();
 
-        public Component GetComponentInParent(Type type) {
+        public T GetComponentInParent<T>() {
             for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(type) is Component c) return c;
-            return null;
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T c) return c;
+            return default;
         }
-        public T GetComponentInParent<T>() => GetComponentInParent(typeof(T)) is T r ? r : default;
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value, true, options);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, false, options);
         void SendMessage(string m, object v, bool hasArg, SendMessageOptions o) => Messages.Send(new[] { this }, m, v, hasArg, o);
-
-        public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => SendMessageUpwards(methodName, value, true, options);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, false, options);
-        void SendMessageUpwards(string m, object v, bool hasArg, SendMessageOptions o) {
-            var chain = new List<GameObject>();
-            for (var t = transform; t != null; t = t.parent) chain.Add(t.gameObject);
-            Messages.Send(chain, m, v, hasArg, o);
-        }
 
         public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver);
@@ -139,7 +120,6 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.tagName == tag).ToArray();

@@ -48,8 +48,8 @@ namespace UnityEngine {
         public static void Destroy(Object obj, float t) {
             if (!IsNull(obj)) EngineHost.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) {
+        public static void DestroyObject(Object obj) => Destroy(obj, 0f);
+        public static void DestroyImmediate(Object obj) {
             if (!IsNull(obj)) EngineHost.DestroyNow(obj);
         }
         public static void DontDestroyOnLoad(Object target) {
@@ -58,7 +58,6 @@ namespace UnityEngine {
         }
 
         public static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         // The array has the asked element type, so "as T[]" on the result works.
         public static Object[] FindObjectsOfType(Type type) {
             var found = EngineHost.FindObjects(type).ToList();
