@@ -14,6 +14,7 @@ namespace UnityEngine {
         internal float resumeAt;
         internal int stepFrame;
         internal bool done;
+        internal Coroutine waiter;
         internal Coroutine() { }
     }
 
@@ -72,11 +73,18 @@ namespace UnityEngine {
         static void Step(Coroutine c) {
             bool more;
             try { more = c.routine.MoveNext(); } catch (Exception e) { EngineHost.Report(e); more = false; }
-            if (!more || c.done) { c.done = true; return; }
+            if (!more || c.done) {
+                c.done = true;
+                // The coroutine that waits for this one goes on in the same frame.
+                var w = c.waiter;
+                if (w != null && w.wait == c && !w.done && CanRun(w.owner)) Step(w);
+                return;
+            }
             object y = c.routine.Current;
             c.stepFrame = Time.frameCount;
             if (y is IEnumerator inner && !(y is CustomYieldInstruction)) y = Launch(c.owner, inner, null);
-            if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
+            if (y is WaitForSeconds s) c.resumeAt = Time.time + s.seconds;
+            if (y is Coroutine co) co.waiter = c;
             c.wait = y;
         }
 
