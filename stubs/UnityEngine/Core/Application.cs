@@ -16,6 +16,7 @@ namespace UnityEngine {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         static LogCallback logCallback;
         public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
+        internal static bool HasLogCallback => logCallback != null;
         internal static void Notify(string text, string trace, LogType type) {
             logCallback?.Invoke(text, trace, type);
         }

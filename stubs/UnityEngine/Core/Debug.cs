@@ -16,10 +16,11 @@ namespace UnityEngine {
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 
         [ThreadStatic] static bool inCallback;
+        // The callback hears messages of the thread that runs the frames, as in the engine.
         static void Write(LogType type, object message) {
             string text = message is Exception e ? e.GetType().FullName + ": " + e.Message : message?.ToString() ?? "Null";
             Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            if (inCallback) return;
+            if (inCallback || !Application.HasLogCallback || !EngineHost.OnMainThread) return;
             string trace = message is Exception ex ? ex.StackTrace ?? "" : Environment.StackTrace;
             inCallback = true;
             try { Application.Notify(text, trace, type); } finally { inCallback = false; }

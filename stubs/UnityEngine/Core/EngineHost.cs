@@ -39,7 +39,11 @@ namespace UnityEngine {
         // A prefab-like object: outside the scene (no messages, not found), to be copied by Instantiate.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
 
+        static int mainThread;
+        internal static bool OnMainThread => mainThread == 0 || mainThread == Environment.CurrentManagedThreadId;
+
         public static void Frame() {
+            mainThread = Environment.CurrentManagedThreadId;
             LoadQueuedLevels();
             Time.Advance(FrameTime);
             foreach (var b in behaviours.ToArray())
@@ -102,6 +106,7 @@ namespace UnityEngine {
             levelQueue.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
+            mainThread = 0;
             Time.Reset();
             Application.loadedLevel = 0;
             Application.loadedLevelName = "";
