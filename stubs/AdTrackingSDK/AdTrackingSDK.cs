@@ -4,10 +4,10 @@ using UnityEngine;
 
 public static class AdXTracking {
     public static void reportAppOpen(string clientKey, string appId) {
-        Debug.Log("AdXTracking: app open of " + appId + " not sent: no tracking service");
+        Debug.Log("Ad tracking: app open of " + appId + " not sent: no tracking service");
     }
 
     public static void SendAdXEvent(string clientKey, string eventName, string value, string currency) {
-        Debug.Log("AdXTracking: event " + eventName + " (" + value + " " + currency + ") not sent: no tracking service");
+        Debug.Log("Ad tracking: event " + eventName + " (" + value + " " + currency + ") not sent: no tracking service");
     }
 }

@@ -30,26 +30,26 @@ namespace Kabam {
         }
 
         public void SODAInit() {
-            Debug.Log("SODA: service at " + serviceUrl + " not available for client " + clientId);
+            Debug.Log("Analytics SDK: service at " + serviceUrl + " not available for client " + clientId);
             StartCoroutine(Hidden());
         }
 
         // Without the service the player stays signed out.
         public void SODALogin(string playerId, string certificate, string optional1, string optional2) {
-            Debug.Log("SODA: sign-in of " + playerId + " not available");
+            Debug.Log("Analytics SDK: sign-in of " + playerId + " not available");
         }
 
         public void SODAStartGUI() {
-            Debug.Log("SODA: GUI not available");
+            Debug.Log("Analytics SDK: GUI not available");
             StartCoroutine(Hidden());
         }
 
         public void SODALogRevenue(KabamTransactionData data) {
-            Debug.Log("SODA: revenue of order " + data.OrderId + " (" + data.ProductId + ") not sent: service not available");
+            Debug.Log("Analytics SDK: revenue of order " + data.OrderId + " (" + data.ProductId + ") not sent: service not available");
         }
 
         public void SODAFulfillReward(string transactionId) {
-            Debug.Log("SODA: reward " + transactionId + " not fulfilled: service not available");
+            Debug.Log("Analytics SDK: reward " + transactionId + " not fulfilled: service not available");
         }
 
         IEnumerator Hidden() {

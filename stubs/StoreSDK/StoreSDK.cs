@@ -59,7 +59,7 @@ public class AmazonIAPManager : MonoBehaviour {
 
     internal static void Answer(Action raise) {
         if (instance == null) {
-            var go = new GameObject("AmazonIAPManager");
+            var go = new GameObject("Store SDK");
             DontDestroyOnLoad(go);
             instance = go.AddComponent<AmazonIAPManager>();
         }
