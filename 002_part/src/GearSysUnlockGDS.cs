@@ -56,18 +56,18 @@ public class GearSysUnlockGDS : fortress.GDS {
 		return File.Exists(filename);
 	}
 	
-	public override void LoadGearDataFromLocal()
+	public virtual void LoadGearDataFromLocal()
 	{
 		loadDataFromLocal(GetFileName());
 	}
 	
 	//从文件中加载出来的数据，保存到这类　如果是load2RAM为true的时候，还保存数据到RAM中
-	public override void SetGearData(byte[] bytes, bool load2RAM, bool bReload)
+	public virtual void SetGearData(byte[] bytes, bool load2RAM, bool bReload)
 	{
 		setData(bytes, GetFileName(), load2RAM, bReload);
 	}
 	
-	public override HashObject GetConditions(string type)
+	public virtual HashObject GetConditions(string type)
 	{
 		// Returns null when the type is absent or its value is not a HashObject.
 		return m_Data[type] as HashObject;

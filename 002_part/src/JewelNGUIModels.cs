@@ -597,25 +597,6 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
 
 }
 
-internal sealed class HashObjectCallable : ICallable
-{
-    private readonly Action<HashObject> callback;
-
-    public HashObjectCallable(Action<HashObject> callback)
-    {
-        this.callback = callback;
-    }
-
-    /// <summary>
-    /// Passes the first argument on as a HashObject, or null if it is of another type.
-    /// </summary>
-    public object Call(object[] args)
-    {
-        callback(args[0] as HashObject);
-        return null;
-    }
-}
-
 internal sealed class ErrorCallable : ICallable
 {
     private readonly Action<string, string> callback;

@@ -286,19 +286,3 @@ public class NewFte
 	private readonly string CommitStateFinish = "finish";
 	
 }
-
-internal class DelegateCallable : Boo.Lang.ICallable
-{
-	private Delegate target;
-
-	public DelegateCallable(Delegate target)
-	{
-		this.target = target;
-	}
-
-	public object Call(object[] args)
-	{
-		// Arguments go to the delegate by position and their types are checked only at run time.
-		return target.DynamicInvoke(args);
-	}
-}

@@ -548,27 +548,3 @@ public class Research : BaseQueueMgr
         }
     }
 }
-
-[Serializable]
-public class ResourceInfo{
-    public int ID;
-    public long count;
-    public long baseProduct;
-    public long upkeep;
-    public long boostTime;
-    public long cap;
-}
-
-[Serializable]
-public class CityResource{
-    public ResourceInfo[] resources;
-    public int population;
-    public int populationIdl;
-    public int populationLabor;
-    public int populationCap;
-    public string populationHappiness;
-    public string baseHappiness;
-    public string happiness1;
-    public string happiness2;
-    public float taxRate;
-}
