@@ -1,0 +1,143 @@
+// Stand-in for the game engine: the image reading and writing behind Texture2D.LoadImage/EncodeToPNG.
+// 8-bit non-interlaced PNG is decoded; of JPEG and other PNG only the size is read (grey pixels).
+using System;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine {
+    static class ImageCodec {
+        static readonly uint[] crcTable = MakeTable();
+        static uint[] MakeTable() {
+            var t = new uint[256];
+            for (uint n = 0; n < 256; n++) {
+                uint c = n;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                t[n] = c;
+            }
+            return t;
+        }
+        static uint Crc(byte[] b, int off, int len) {
+            uint c = 0xFFFFFFFFu;
+            for (int i = off; i < off + len; i++) c = crcTable[(c ^ b[i]) & 0xFF] ^ (c >> 8);
+            return c ^ 0xFFFFFFFFu;
+        }
+        static int BE(byte[] b, int i) => (b[i] << 24) | (b[i + 1] << 16) | (b[i + 2] << 8) | b[i + 3];
+
+        public static (int w, int h, Color[] pixels)? Decode(byte[] d) {
+            if (d == null || d.Length < 24) return null;
+            if (d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G') return DecodePng(d);
+            if (d[0] == 0xFF && d[1] == 0xD8) return DecodeJpegSize(d);
+            return null;
+        }
+
+        static (int, int, Color[])? Blank(int w, int h) {
+            var p = new Color[w * h];
+            for (int i = 0; i < p.Length; i++) p[i] = Color.grey;
+            return (w, h, p);
+        }
+
+        static (int, int, Color[])? DecodeJpegSize(byte[] d) {
+            for (int i = 2; i + 9 < d.Length;) {
+                if (d[i] != 0xFF) { i++; continue; }
+                int m = d[i + 1];
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                    return Blank((d[i + 7] << 8) | d[i + 8], (d[i + 5] << 8) | d[i + 6]);
+                if (m == 0xD8 || m == 0x01 || (m >= 0xD0 && m <= 0xD7)) { i += 2; continue; }
+                i += 2 + ((d[i + 2] << 8) | d[i + 3]);
+            }
+            return null;
+        }
+
+        static (int, int, Color[])? DecodePng(byte[] d) {
+            int w = 0, h = 0, depth = 0, type = 0, interlace = 0;
+            byte[] palette = null, trns = null;
+            var idat = new MemoryStream();
+            for (int i = 8; i + 8 <= d.Length;) {
+                int len = BE(d, i);
+                string kind = System.Text.Encoding.ASCII.GetString(d, i + 4, 4);
+                if (len < 0 || i + 12 + len > d.Length) break;
+                int s = i + 8;
+                if (kind == "IHDR") { w = BE(d, s); h = BE(d, s + 4); depth = d[s + 8]; type = d[s + 9]; interlace = d[s + 12]; }
+                else if (kind == "PLTE") palette = d.AsSpan(s, len).ToArray();
+                else if (kind == "tRNS") trns = d.AsSpan(s, len).ToArray();
+                else if (kind == "IDAT") idat.Write(d, s, len);
+                else if (kind == "IEND") break;
+                i += 12 + len;
+            }
+            if (w <= 0 || h <= 0) return null;
+            int channels = type switch { 0 => 1, 2 => 3, 3 => 1, 4 => 2, 6 => 4, _ => 0 };
+            if (depth != 8 || interlace != 0 || channels == 0) return Blank(w, h);
+            int stride = w * channels;
+            var raw = new byte[h * (stride + 1)];
+            try {
+                idat.Position = 0;
+                using var z = new ZLibStream(idat, CompressionMode.Decompress);
+                int got = 0, n;
+                while (got < raw.Length && (n = z.Read(raw, got, raw.Length - got)) > 0) got += n;
+            } catch (InvalidDataException) { return Blank(w, h); }
+            var cur = new byte[stride];
+            var prev = new byte[stride];
+            var px = new Color[w * h];
+            for (int y = 0; y < h; y++) {
+                int f = raw[y * (stride + 1)];
+                for (int x = 0; x < stride; x++) {
+                    int a = x >= channels ? cur[x - channels] : 0, b = prev[x], c = x >= channels ? prev[x - channels] : 0;
+                    int v = raw[y * (stride + 1) + 1 + x];
+                    int pred = f switch { 1 => a, 2 => b, 3 => (a + b) / 2, 4 => Paeth(a, b, c), _ => 0 };
+                    cur[x] = (byte)(v + pred);
+                }
+                for (int x = 0; x < w; x++) {
+                    int o = x * channels;
+                    Color32 c32 = type switch {
+                        0 => new Color32(cur[o], cur[o], cur[o], 255),
+                        2 => new Color32(cur[o], cur[o + 1], cur[o + 2], 255),
+                        3 => Pal(palette, trns, cur[o]),
+                        4 => new Color32(cur[o], cur[o], cur[o], cur[o + 1]),
+                        _ => new Color32(cur[o], cur[o + 1], cur[o + 2], cur[o + 3]),
+                    };
+                    px[(h - 1 - y) * w + x] = c32;
+                }
+                (cur, prev) = (prev, cur);
+            }
+            return (w, h, px);
+        }
+        static Color32 Pal(byte[] pal, byte[] trns, int i) {
+            if (pal == null || i * 3 + 2 >= pal.Length) return new Color32(0, 0, 0, 255);
+            return new Color32(pal[i * 3], pal[i * 3 + 1], pal[i * 3 + 2], trns != null && i < trns.Length ? trns[i] : (byte)255);
+        }
+        static int Paeth(int a, int b, int c) {
+            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+        }
+
+        public static byte[] EncodePng(int w, int h, Color[] pixels) {
+            var raw = new MemoryStream();
+            for (int y = h - 1; y >= 0; y--) {
+                raw.WriteByte(0);
+                for (int x = 0; x < w; x++) {
+                    Color32 c = pixels[y * w + x];
+                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
+                }
+            }
+            var packed = new MemoryStream();
+            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            var o = new MemoryStream();
+            o.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            var hdr = new byte[13];
+            Put(hdr, 0, w); Put(hdr, 4, h); hdr[8] = 8; hdr[9] = 6;
+            Chunk(o, "IHDR", hdr);
+            Chunk(o, "IDAT", packed.ToArray());
+            Chunk(o, "IEND", new byte[0]);
+            return o.ToArray();
+        }
+        static void Put(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
+        static void Chunk(Stream o, string kind, byte[] data) {
+            var b = new byte[12 + data.Length];
+            Put(b, 0, data.Length);
+            System.Text.Encoding.ASCII.GetBytes(kind, 0, 4, b, 4);
+            data.CopyTo(b, 8);
+            Put(b, 8 + data.Length, (int)Crc(b, 4, 4 + data.Length));
+            o.Write(b, 0, b.Length);
+        }
+    }
+}
