@@ -1,0 +1,44 @@
+// Stand-in for the game engine: device services with no device behind them. Caching (nothing is
+// cached: downloads are plain), Social (no sign-in: every report fails, no achievements), the Java
+// bridge (no Java here) and Profiler (the runtime's own memory numbers).
+using System;
+
+namespace UnityEngine {
+    public static class Caching {
+        // LoadFromCacheOrDownload keeps nothing, so the cache is always clean.
+        public static bool CleanCache() => true;
+    }
+
+    public static class Social {
+        public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(false);
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
+        public static void LoadAchievements(Action<SocialPlatforms.IAchievement[]> callback) => callback?.Invoke(new SocialPlatforms.IAchievement[0]);
+        public static void ShowLeaderboardUI() => Debug.Log("Social: no user signed in, no leaderboard shown");
+        public static void ShowAchievementsUI() => Debug.Log("Social: no user signed in, no achievements shown");
+    }
+
+    // Calls reach no Java: they do nothing; a call that answers a Java object answers an empty one.
+    public class AndroidJavaObject {
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        internal readonly string className;
+        public void Call(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) =>
+            typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(className) : default;
+    }
+    public class AndroidJavaClass : AndroidJavaObject {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public static class Profiler {
+        public static uint usedHeapSize => (uint)Math.Min(uint.MaxValue, GC.GetGCMemoryInfo().HeapSizeBytes);
+        public static uint GetMonoUsedSize() => (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false));
+    }
+}
+
+namespace UnityEngine.SocialPlatforms {
+    public interface IAchievement {
+        string id { get; set; }
+        double percentCompleted { get; set; }
+        bool completed { get; }
+    }
+}
