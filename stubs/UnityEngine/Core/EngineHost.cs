@@ -56,7 +56,7 @@ namespace UnityEngine {
             Scheduler.RunTimers();
             Scheduler.Run(false);
             Call("LateUpdate");
-            CallOnGUI();
+            GUIHost.Frame();
             Scheduler.Run(true);
             DestroyQueued();
         }
@@ -111,6 +111,7 @@ namespace UnityEngine {
             Application.loadedLevel = 0;
             Application.loadedLevelName = "";
             Application.ResetCallbacks();
+            GUIHost.Reset();
         }
 
         internal static void Report(Exception e) {

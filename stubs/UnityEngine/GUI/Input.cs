@@ -46,6 +46,8 @@ namespace UnityEngine {
             public Dictionary<int, Vector2> fingers;
             public List<KeyCode> keys = new List<KeyCode>();
             public string text = "";
+            public Vector2? wheelAt;
+            public float wheel;
         }
         internal static readonly Queue<Step> queue = new Queue<Step>();
         static InputState now = new InputState();
@@ -107,6 +109,8 @@ namespace UnityEngine {
                     s.events.Add(new Event(EventType.KeyDown, s.mouse) { keyCode = k, character = c });
                 }
                 s.text = step.text;
+                if (step.wheelAt is Vector2 at) s.events.Add(new Event(EventType.ScrollWheel, at) { delta = new Vector2(0f, step.wheel) });
+                TouchScreenKeyboard.Input(step.keys, step.text);
             }
             return s;
         }

@@ -92,6 +92,7 @@ namespace UnityEngine {
     public partial class Font : Object {
         public Font() { }
         public Font(string name) { this.name = name; }
+        public int fontSize { get; set; }
         public string[] fontNames { get; set; } = new string[0];
     }
 }
