@@ -72,7 +72,7 @@ namespace UnityEngine {
 
         // A button or toggle: true on the MouseUp inside its rect after the MouseDown landed in it.
         static bool Pressable(Rect position, GUIContent content, GUIStyle style, bool on, string kind, string value) {
-            int id = GUIUtility.GetControlID(FocusType.Passive);
+            int id = GUIHost.NextControlId();
             Tip(position, content);
             var e = Event.current;
             bool clicked = false;
@@ -94,24 +94,22 @@ namespace UnityEngine {
                         break;
                 }
             if (GUIHost.Recording)
-                GUIHost.Record(kind, position, content, style, style?.State(GUIHost.Hit(position), GUIUtility.hotControl == id, on, false), value);
+                GUIHost.Record(kind, position, content, style, style?.State(GUIHost.Hit(position), GUIUtility.hotControl == id, on), value);
             return clicked;
         }
 
         public static string TextField(Rect position, string text) => TextField(position, text, -1, skin.textField);
         public static string TextField(Rect position, string text, int maxLength) => TextField(position, text, maxLength, skin.textField);
         public static string TextField(Rect position, string text, GUIStyle style) => TextField(position, text, -1, style);
-        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) => Editable(position, text, maxLength, style, '\0', false, "TextField");
+        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) => Editable(position, text, maxLength, style, '\0', "TextField");
         public static string PasswordField(Rect position, string password, char maskChar) => PasswordField(position, password, maskChar, -1, skin.textField);
         public static string PasswordField(Rect position, string password, char maskChar, int maxLength) => PasswordField(position, password, maskChar, maxLength, skin.textField);
         public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) => PasswordField(position, password, maskChar, -1, style);
-        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) => Editable(position, password, maxLength, style, maskChar, false, "PasswordField");
-        public static string TextArea(Rect position, string text) => Editable(position, text, -1, skin.textArea, '\0', true, "TextArea");
-        public static string TextArea(Rect position, string text, GUIStyle style) => Editable(position, text, -1, style, '\0', true, "TextArea");
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) => Editable(position, password, maxLength, style, maskChar, "PasswordField");
 
         // A click gives the field keyboard focus; then typed characters are added and Backspace removes the last.
-        static string Editable(Rect position, string text, int maxLength, GUIStyle style, char mask, bool multiline, string kind) {
-            int id = GUIUtility.GetControlID(FocusType.Keyboard);
+        static string Editable(Rect position, string text, int maxLength, GUIStyle style, char mask, string kind) {
+            int id = GUIHost.NextControlId();
             text = text ?? "";
             var e = Event.current;
             if (enabled)
@@ -127,9 +125,9 @@ namespace UnityEngine {
                         break;
                     case EventType.KeyDown:
                         if (GUIUtility.keyboardControl != id) break;
-                        char c = e.character == '\r' ? '\n' : e.character;
+                        char c = e.character;
                         if (e.keyCode == KeyCode.Backspace) { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
-                        else if (c >= ' ' && c != (char)127 || c == '\n' && multiline) { if (maxLength < 0 || text.Length < maxLength) text += c; }
+                        else if (c >= ' ' && c != (char)127) { if (maxLength < 0 || text.Length < maxLength) text += c; }
                         else if (e.keyCode == KeyCode.Escape) GUIUtility.keyboardControl = 0;
                         else break;
                         changed = true;
@@ -139,7 +137,7 @@ namespace UnityEngine {
             if (GUIHost.Recording) {
                 bool focus = GUIUtility.keyboardControl == id;
                 GUIHost.Record(kind, position, C(mask != '\0' ? new string(mask, text.Length) : text), style,
-                    style?.State(GUIHost.Hit(position), GUIUtility.hotControl == id, false, focus), focus ? "focused" : null);
+                    style?.State(GUIHost.Hit(position), GUIUtility.hotControl == id, false), focus ? "focused" : null);
             }
             return text;
         }
@@ -147,20 +145,14 @@ namespace UnityEngine {
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) =>
             HorizontalSlider(position, value, leftValue, rightValue, skin.horizontalSlider, skin.horizontalSliderThumb);
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) =>
-            Slider(position, value, leftValue, rightValue, slider, thumb, true);
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) =>
-            Slider(position, value, topValue, bottomValue, skin.verticalSlider, skin.verticalSliderThumb, false);
+            Slider(position, value, leftValue, rightValue, slider, thumb);
 
         // The value follows the pointer from the MouseDown in the track until the MouseUp.
-        static float Slider(Rect position, float value, float start, float end, GUIStyle slider, GUIStyle thumb, bool horizontal) {
-            int id = GUIUtility.GetControlID(FocusType.Passive);
+        static float Slider(Rect position, float value, float start, float end, GUIStyle slider, GUIStyle thumb) {
+            int id = GUIHost.NextControlId();
             var e = Event.current;
-            float size = thumb == null ? 0f : horizontal ? (thumb.fixedWidth > 0 ? thumb.fixedWidth : thumb.padding.horizontal) : (thumb.fixedHeight > 0 ? thumb.fixedHeight : thumb.padding.vertical);
-            float At() {
-                var p = e.mousePosition;
-                float t = horizontal ? (p.x - position.x - size / 2) / Mathf.Max(1f, position.width - size) : (p.y - position.y - size / 2) / Mathf.Max(1f, position.height - size);
-                return start + Mathf.Clamp01(t) * (end - start);
-            }
+            float size = thumb == null ? 0f : thumb.fixedWidth > 0 ? thumb.fixedWidth : thumb.padding.horizontal;
+            float At() => start + Mathf.Clamp01((e.mousePosition.x - position.x - size / 2) / Mathf.Max(1f, position.width - size)) * (end - start);
             if (enabled)
                 switch (e.GetTypeForControl(id)) {
                     case EventType.MouseDown:
@@ -178,10 +170,10 @@ namespace UnityEngine {
                 }
             value = Mathf.Clamp(value, Mathf.Min(start, end), Mathf.Max(start, end));
             if (GUIHost.Recording) {
-                GUIHost.Record(horizontal ? "HorizontalSlider" : "VerticalSlider", position, GUIContent.none, slider, slider?.normal, value.ToString("0.###"));
+                GUIHost.Record("HorizontalSlider", position, GUIContent.none, slider, slider?.normal, value.ToString("0.###"));
                 float t = end == start ? 0f : (value - start) / (end - start);
-                var tr = horizontal ? new Rect(position.x + t * (position.width - size), position.y, size, position.height) : new Rect(position.x, position.y + t * (position.height - size), position.width, size);
-                GUIHost.Record("SliderThumb", tr, GUIContent.none, thumb, thumb?.State(false, GUIUtility.hotControl == id, false, false), null);
+                var tr = new Rect(position.x + t * (position.width - size), position.y, size, position.height);
+                GUIHost.Record("SliderThumb", tr, GUIContent.none, thumb, thumb?.State(false, GUIUtility.hotControl == id, false), null);
             }
             return value;
         }
@@ -197,7 +189,7 @@ namespace UnityEngine {
         // A scroll view clips to position and shows viewRect moved by the scroll position; a drag
         // that starts inside it or the scroll wheel scrolls it (the new position is returned from the next call).
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) {
-            int id = GUIUtility.GetControlID(FocusType.Passive);
+            int id = GUIHost.NextControlId();
             var state = ScrollState.Of(id);
             if (state.moved) { scrollPosition = state.position; state.moved = false; changed = true; }
             state.position = scrollPosition; state.rect = position; state.view = viewRect; state.id = id;

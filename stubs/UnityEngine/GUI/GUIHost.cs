@@ -36,6 +36,7 @@ namespace UnityEngine {
 
         internal static Vector2 GroupOffset => groups.Count > 0 ? groups[groups.Count - 1].offset : Vector2.zero;
         internal static Rect Clip => groups.Count > 0 ? groups[groups.Count - 1].clip : new Rect(0, 0, Screen.width, Screen.height);
+        // Ids count up within each OnGUI call, so the same control gets the same id in every event.
         internal static int NextControlId() => controlBase + ++controlCounter;
 
         internal static int Depth {

@@ -22,11 +22,7 @@ namespace UnityEngine {
         public GUIContent() { }
         public GUIContent(string text) : this(text, null, "") { }
         public GUIContent(Texture image) : this("", image, "") { }
-        public GUIContent(string text, Texture image) : this(text, image, "") { }
-        public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
-        public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
         public GUIContent(string text, Texture image, string tooltip) { this.text = text ?? ""; this.image = image; this.tooltip = tooltip ?? ""; }
-        public GUIContent(GUIContent src) : this(src.text, src.image, src.tooltip) { }
     }
 
     public class GUIStyleState {
@@ -40,11 +36,7 @@ namespace UnityEngine {
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
-        public GUIStyleState focused { get; set; } = new GUIStyleState();
         public GUIStyleState onNormal { get; set; } = new GUIStyleState();
-        public GUIStyleState onHover { get; set; } = new GUIStyleState();
-        public GUIStyleState onActive { get; set; } = new GUIStyleState();
-        public GUIStyleState onFocused { get; set; } = new GUIStyleState();
         public RectOffset border { get; set; } = new RectOffset();
         public RectOffset margin { get; set; } = new RectOffset();
         public RectOffset padding { get; set; } = new RectOffset();
@@ -67,8 +59,7 @@ namespace UnityEngine {
         public GUIStyle(GUIStyle other) {
             if (other == null) return;
             name = other.name;
-            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
-            onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive); onFocused = Copy(other.onFocused);
+            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); onNormal = Copy(other.onNormal);
             border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding); overflow = Copy(other.overflow);
             font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
             wordWrap = other.wordWrap; richText = other.richText; clipping = other.clipping; imagePosition = other.imagePosition;
@@ -78,10 +69,7 @@ namespace UnityEngine {
         static GUIStyleState Copy(GUIStyleState s) => new GUIStyleState { background = s.background, textColor = s.textColor };
         static RectOffset Copy(RectOffset r) => new RectOffset(r.left, r.right, r.top, r.bottom);
 
-        // A style named by a string is looked up in the current skin.
-        public static implicit operator GUIStyle(string str) => GUI.skin.GetStyle(str);
-
-        float Size => fontSize > 0 ? fontSize : font != null && font.fontSize > 0 ? font.fontSize : 14;
+        float Size => fontSize > 0 ? fontSize : 14;
         public float lineHeight => Mathf.Round(Size * 1.2f);
         float CharWidth(char c) {
             if (c >= 0x1100 && (c <= 0x115F || c >= 0x2E80 && c <= 0xA4CF || c >= 0xAC00 && c <= 0xD7A3 || c >= 0xF900 && c <= 0xFAFF || c >= 0xFF00 && c <= 0xFF60 || c >= 0xFFE0 && c <= 0xFFE6)) return Size;
@@ -155,27 +143,13 @@ namespace UnityEngine {
             }
         }
 
-        public void Draw(Rect position, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) => Draw(position, GUIContent.none, isHover, isActive, on, hasKeyboardFocus);
-        public void Draw(Rect position, string text, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) => Draw(position, new GUIContent(text), isHover, isActive, on, hasKeyboardFocus);
-        public void Draw(Rect position, Texture image, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) => Draw(position, new GUIContent(image), isHover, isActive, on, hasKeyboardFocus);
-        public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) =>
-            GUIHost.Record("Style", position, content, this, State(isHover, isActive, on, hasKeyboardFocus), null);
-        public void Draw(Rect position, GUIContent content, int controlID) => Draw(position, content, controlID, false);
-        public void Draw(Rect position, GUIContent content, int controlID, bool on) =>
-            Draw(position, content, GUIUtility.hotControl == controlID && position.Contains(Event.current.mousePosition), GUIUtility.hotControl == controlID, on, GUIUtility.keyboardControl == controlID);
-
-        internal GUIStyleState State(bool hover, bool active, bool on, bool focus) =>
-            on ? (active ? onActive : focus ? onFocused : hover ? onHover : onNormal) : (active ? this.active : focus ? focused : hover ? this.hover : normal);
+        // The state drawn; a state without a background falls back to normal (or onNormal when on).
+        internal GUIStyleState State(bool hover, bool active, bool on) {
+            var s = on ? onNormal : active ? this.active : hover ? this.hover : normal;
+            return s.background != null || on ? s : normal;
+        }
 
         public override string ToString() => "GUIStyle '" + name + "'";
-    }
-
-    public class GUISettings {
-        public Color cursorColor { get; set; } = Color.white;
-        public Color selectionColor { get; set; } = new Color(0.24f, 0.49f, 0.91f, 1f);
-        public bool doubleClickSelectsWord { get; set; } = true;
-        public bool tripleClickSelectsLine { get; set; } = true;
-        public float cursorFlashSpeed { get; set; } = -1f;
     }
 
     public class GUISkin : Object {
@@ -183,19 +157,11 @@ namespace UnityEngine {
         public GUIStyle box { get; set; } = Make("box", TextAnchor.UpperCenter, true, 4);
         public GUIStyle label { get; set; } = Make("label", TextAnchor.UpperLeft, true, 3);
         public GUIStyle textField { get; set; } = Make("textfield", TextAnchor.UpperLeft, false, 3);
-        public GUIStyle textArea { get; set; } = Make("textarea", TextAnchor.UpperLeft, true, 3);
         public GUIStyle button { get; set; } = Make("button", TextAnchor.MiddleCenter, false, 4);
         public GUIStyle toggle { get; set; } = Make("toggle", TextAnchor.UpperLeft, false, 3);
-        public GUIStyle window { get; set; } = Make("window", TextAnchor.UpperCenter, false, 8);
         public GUIStyle horizontalSlider { get; set; } = Make("horizontalslider", TextAnchor.UpperLeft, false, 0);
         public GUIStyle horizontalSliderThumb { get; set; } = Make("horizontalsliderthumb", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle verticalSlider { get; set; } = Make("verticalslider", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle verticalSliderThumb { get; set; } = Make("verticalsliderthumb", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle horizontalScrollbar { get; set; } = Make("horizontalscrollbar", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle verticalScrollbar { get; set; } = Make("verticalscrollbar", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle scrollView { get; set; } = Make("scrollview", TextAnchor.UpperLeft, false, 0);
         public GUIStyle[] customStyles { get; set; } = new GUIStyle[0];
-        public GUISettings settings { get; } = new GUISettings();
 
         static GUIStyle Make(string name, TextAnchor alignment, bool wrap, int pad) {
             var s = new GUIStyle { name = name, alignment = alignment, wordWrap = wrap, padding = new RectOffset(pad, pad, pad, pad) };
@@ -203,9 +169,8 @@ namespace UnityEngine {
             return s;
         }
         IEnumerable<GUIStyle> All() {
-            yield return box; yield return label; yield return textField; yield return textArea; yield return button; yield return toggle;
-            yield return window; yield return horizontalSlider; yield return horizontalSliderThumb; yield return verticalSlider;
-            yield return verticalSliderThumb; yield return horizontalScrollbar; yield return verticalScrollbar; yield return scrollView;
+            yield return box; yield return label; yield return textField; yield return button; yield return toggle;
+            yield return horizontalSlider; yield return horizontalSliderThumb;
             foreach (var s in customStyles ?? new GUIStyle[0]) yield return s;
         }
         public GUIStyle FindStyle(string styleName) {

@@ -2,16 +2,9 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum FocusType { Native, Keyboard, Passive }
-
     public static class GUIUtility {
         public static int hotControl { get; set; }
         public static int keyboardControl { get; set; }
-
-        // Ids count up within each OnGUI call, so the same control gets the same id in every event.
-        public static int GetControlID(FocusType focus) => GUIHost.NextControlId();
-        public static int GetControlID(int hint, FocusType focus) => GUIHost.NextControlId();
-        public static int GetControlID(int hint, FocusType focus, Rect position) => GUIHost.NextControlId();
 
         // A GUI point goes through the open groups (their offsets) and then GUI.matrix.
         public static Vector2 GUIToScreenPoint(Vector2 guiPoint) {
@@ -23,12 +16,13 @@ namespace UnityEngine {
             Vector3 g = GUI.matrix.inverse.MultiplyPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
             return new Vector2(g.x, g.y) - GUIHost.GroupOffset;
         }
+        // The pivot is moved by the groups but not by GUI.matrix, as in the engine.
         public static void RotateAroundPivot(float angle, Vector2 pivotPoint) {
-            var p = GUIToScreenPoint(pivotPoint);
+            var p = pivotPoint + GUIHost.GroupOffset;
             GUI.matrix = Matrix4x4.TRS(new Vector3(p.x, p.y, 0f), Quaternion.Euler(0f, 0f, angle), Vector3.one) * Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0f), Quaternion.identity, Vector3.one) * GUI.matrix;
         }
         public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) {
-            var p = GUIToScreenPoint(pivotPoint);
+            var p = pivotPoint + GUIHost.GroupOffset;
             GUI.matrix = Matrix4x4.TRS(new Vector3(p.x, p.y, 0f), Quaternion.identity, new Vector3(scale.x, scale.y, 1f)) * Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0f), Quaternion.identity, Vector3.one) * GUI.matrix;
         }
     }

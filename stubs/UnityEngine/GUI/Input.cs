@@ -9,10 +9,6 @@ namespace UnityEngine {
     public struct Touch {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -32,12 +28,7 @@ namespace UnityEngine {
         public static Touch[] touches => (Touch[])InputState.Now.touches.Clone();
         public static int touchCount => InputState.Now.touches.Length;
         public static Touch GetTouch(int index) => InputState.Now.touches[index];
-        public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKeyDown(KeyCode key) => InputState.Now.keys.Contains(key);
-        public static bool GetKey(KeyCode key) => InputState.Now.keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => InputState.Now.keysBefore.Contains(key);
-        public static bool anyKeyDown => InputState.Now.keys.Count > 0 || InputState.Now.mouseDown;
-        public static string inputString => InputState.Now.text;
     }
 
     // The input of one frame, taken from the host's queue the first time the frame asks.
@@ -57,8 +48,7 @@ namespace UnityEngine {
         public Vector2 mouse;                      // screen pixels, top-left origin
         public bool mouseHeld, mouseDown, mouseUp;
         public Touch[] touches = new Touch[0];
-        public HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
-        public string text = "";
+        public HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public List<Event> events = new List<Event>();
 
         internal static void Reset() {
@@ -78,7 +68,7 @@ namespace UnityEngine {
         }
 
         static InputState Next(InputState prev, Step step) {
-            var s = new InputState { mouse = prev.mouse, keysBefore = prev.keys };
+            var s = new InputState { mouse = prev.mouse };
             s.held = step?.fingers != null ? new Dictionary<int, Vector2>(step.fingers) : new Dictionary<int, Vector2>(prev.held);
             var list = new List<Touch>();
             foreach (var id in s.held.Keys.Union(prev.held.Keys).OrderBy(i => i)) {
@@ -86,8 +76,7 @@ namespace UnityEngine {
                 if (!on) to = from;
                 var phase = !was ? TouchPhase.Began : !on ? TouchPhase.Ended : to != from ? TouchPhase.Moved : TouchPhase.Stationary;
                 var pos = new Vector2(to.x, Screen.height - to.y);
-                list.Add(new Touch { fingerId = id, position = pos, rawPosition = pos, tapCount = 1, phase = phase, deltaTime = Time.deltaTime,
-                    deltaPosition = was && on ? new Vector2(to.x - from.x, from.y - to.y) : Vector2.zero });
+                list.Add(new Touch { fingerId = id, position = pos, phase = phase });
             }
             s.touches = list.ToArray();
             bool wasDown = prev.held.TryGetValue(0, out var m0);
@@ -108,7 +97,6 @@ namespace UnityEngine {
                     if (k != KeyCode.None) s.keys.Add(k);
                     s.events.Add(new Event(EventType.KeyDown, s.mouse) { keyCode = k, character = c });
                 }
-                s.text = step.text;
                 if (step.wheelAt is Vector2 at) s.events.Add(new Event(EventType.ScrollWheel, at) { delta = new Vector2(0f, step.wheel) });
                 TouchScreenKeyboard.Input(step.keys, step.text);
             }
