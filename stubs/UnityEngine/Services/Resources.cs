@@ -1,8 +1,7 @@
 // Stand-in for the game engine: Resources, AssetBundle and TextAsset. No art ships, so a load gives a
 // blank placeholder of the asked type and name (a GameObject prefab that Instantiate copies, a small
 // blank Texture2D, an empty TextAsset), never null. A real file below ServiceHost.ResourcesRoot
-// ("Data/x.txt", "Data/x.bytes", "Textures/x.png", ...) gives its bytes to a TextAsset or its image to a
-// Texture2D, so the game's data can ship later.
+// ("Data/x.txt", "Data/x.bytes", ...) gives its bytes to a TextAsset, so the game's data can ship later.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,21 +48,19 @@ namespace UnityEngine {
         internal void Clear() => loaded.Clear();
 
         static readonly string[] textFiles = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".htm", ".yaml" };
-        static readonly string[] imageFiles = { ".png", ".jpg", ".jpeg" };
-        static bool Is(string file, string[] kinds) => file != null && kinds.Contains(Path.GetExtension(file).ToLowerInvariant());
         static string FindFile(string path) {
             var root = ServiceHost.ResourcesRoot;
             var dir = root == null ? null : Path.Combine(root, Path.GetDirectoryName(path) ?? "");
             if (dir == null || !Directory.Exists(dir)) return null;
-            return Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault(f => Is(f, textFiles) || Is(f, imageFiles));
+            return Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault(f => textFiles.Contains(Path.GetExtension(f).ToLowerInvariant()));
         }
 
         // An untyped load: a data file or a path under Data/ is text, one under Textures/ (or font/) an
         // image, one under Audio/ a sound; anything else (Prefabs/, sprites, ...) a GameObject.
         internal static Type Guess(string path, string file) {
             var p = "/" + path.ToLowerInvariant();
-            if (Is(file, textFiles) || file == null && p.StartsWith("/data/")) return typeof(TextAsset);
-            if (Is(file, imageFiles) || p.Contains("/textures/") || p.StartsWith("/font/")) return typeof(Texture2D);
+            if (file != null || p.StartsWith("/data/")) return typeof(TextAsset);
+            if (p.Contains("/textures/") || p.StartsWith("/font/")) return typeof(Texture2D);
             if (p.StartsWith("/audio/") || p.Contains("/sound") || p.Contains("/music"))
                 return typeof(Object).Assembly.GetType("UnityEngine.AudioClip") ?? typeof(GameObject);
             return typeof(GameObject);
@@ -73,8 +70,8 @@ namespace UnityEngine {
             Object made;
             if (type.IsAssignableFrom(typeof(GameObject))) made = EngineHost.CreatePrefab(name);
             else if (typeof(Component).IsAssignableFrom(type)) made = EngineHost.CreatePrefab(name).AddComponent(type);
-            else if (type.IsAssignableFrom(typeof(Texture2D))) made = Image(Is(file, imageFiles) ? File.ReadAllBytes(file) : null);
-            else if (type == typeof(TextAsset)) made = new TextAsset { data = Is(file, textFiles) ? File.ReadAllBytes(file) : new byte[0] };
+            else if (type.IsAssignableFrom(typeof(Texture2D))) made = new Texture2D(8, 8);
+            else if (type == typeof(TextAsset)) made = new TextAsset { data = file != null ? File.ReadAllBytes(file) : new byte[0] };
             else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
                 made = (Object)Activator.CreateInstance(type);
             else {
@@ -83,12 +80,6 @@ namespace UnityEngine {
             }
             made.name = name;
             return made;
-        }
-        // The image of the bytes when they hold one, else a small blank texture.
-        internal static Texture2D Image(byte[] bytes) {
-            var tex = new Texture2D(8, 8);
-            if (bytes != null) tex.LoadImage(bytes);
-            return tex;
         }
     }
 
@@ -99,15 +90,13 @@ namespace UnityEngine {
         public static Object Load(string path, Type systemTypeInstance) => store.Load(path, systemTypeInstance);
         public static T Load<T>(string path) where T : Object => store.Load(path, typeof(T)) as T;
 
-        // The asset leaves memory: the next load makes a new one.
+        // The asset leaves the loaded set (the next load makes a new one); references to it stay usable.
         public static void UnloadAsset(Object assetToUnload) {
             if (assetToUnload is GameObject || assetToUnload is Component) {
                 Debug.LogError("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
                 return;
             }
-            if (ReferenceEquals(assetToUnload, null)) return;
-            store.Forget(assetToUnload);
-            Object.DestroyImmediate(assetToUnload);
+            if (!ReferenceEquals(assetToUnload, null)) store.Forget(assetToUnload);
         }
         public static AsyncOperation UnloadUnusedAssets() {
             GC.Collect();
@@ -118,24 +107,12 @@ namespace UnityEngine {
     // A downloaded bundle: its assets are placeholders named as asked.
     public class AssetBundle : Object {
         readonly AssetStore store = new AssetStore(false);
-        readonly byte[] data;
         bool unloaded;
-        Object main;
 
-        internal AssetBundle(string name, byte[] data) {
-            this.name = name;
-            this.data = data;
-        }
+        internal AssetBundle(string name) { this.name = name; }
 
-        // The bundle's main asset: a texture named after the bundle (the game's texture bundles hold one),
-        // the downloaded image if the bytes are one.
-        public Object mainAsset {
-            get {
-                if (unloaded) return null;
-                if (!main) { main = AssetStore.Image(data); main.name = name; }
-                return main;
-            }
-        }
+        // The bundle's main asset: a blank texture named after the bundle (the game's texture bundles hold one).
+        public Object mainAsset => unloaded ? null : store.Load(name, typeof(Texture2D));
         public Object Load(string name, Type type) {
             if (!unloaded) return store.Load(name, type);
             Debug.LogError("The AssetBundle '" + this.name + "' has been unloaded");
@@ -143,9 +120,8 @@ namespace UnityEngine {
         }
         // With unloadAllLoadedObjects the assets loaded from it are destroyed too.
         public void Unload(bool unloadAllLoadedObjects) {
-            if (unloadAllLoadedObjects) foreach (var o in store.All.Append(main).ToList()) if (o) Object.DestroyImmediate(o);
+            if (unloadAllLoadedObjects) foreach (var o in store.All.ToList()) Object.DestroyImmediate(o);
             store.Clear();
-            main = null;
             unloaded = true;
         }
     }

@@ -47,7 +47,7 @@ namespace UnityEngine {
         }
         public Dictionary<string, string> responseHeaders => done ? headers : new Dictionary<string, string>();
         // The downloaded bytes as a bundle of placeholder assets; null until done or after an error.
-        public AssetBundle assetBundle => !done || err != null ? null : bundle ??= new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath), data);
+        public AssetBundle assetBundle => !done || err != null ? null : bundle ??= new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath));
 
         public void Dispose() => cancel.Cancel();
 
