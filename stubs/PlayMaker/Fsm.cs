@@ -1,5 +1,5 @@
 // Stand-in for the visual state-machine plug-in: the FSM, its states, events and actions, and the component
-// that runs an FSM. No editor builds the FSMs here: code adds states (AddState), actions (AddAction),
+// that runs an FSM (PlayMakerFSM.cs). No editor builds the FSMs here: code adds states (AddState), actions (AddAction),
 // transitions (AddTransition) and variables (Variables.Add/Get) before the component's first frame.
 using System;
 using System.Collections.Generic;
@@ -135,15 +135,5 @@ namespace HutongGames.PlayMaker {
         public virtual void OnExit() { }
         // Marks the action done: no more OnUpdate; when all actions of the state are done the FSM gets FINISHED.
         public void Finish() => Finished = true;
-    }
-
-    // The component that runs one FSM: it enters the start state on Start and updates the FSM every frame.
-    public class PlayMakerFSM : MonoBehaviour {
-        Fsm fsm;
-        public Fsm Fsm => fsm ??= new Fsm(this);
-        public FsmVariables FsmVariables => Fsm.Variables;
-        public void SendEvent(string eventName) => Fsm.Event(eventName);
-        void Start() => Fsm.Start();
-        void Update() => Fsm.Update();
     }
 }

@@ -6,7 +6,6 @@ using fortress.Models.Jewel.GDS;
 using fortress.Views.Common;
 using fortress.Views.Jewel;
 using fortress.Views.Jewel.Widgets;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace fortress.Controllers.Jewel {
     /// <summary>
