@@ -40,7 +40,7 @@ public class AllianceBossRewards : PopMenu {
 
 	private void GetReward()
 	{
-		PVEManager.instance().GetAllianceReward(getRewardSuccess);
+		PVEManager.instance().GetAllianceReward(new DelegateCallable(getRewardSuccess));
 	}
 
 	private void getRewardSuccess()

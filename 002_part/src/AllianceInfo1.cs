@@ -85,8 +85,8 @@ public class AllianceInfo1 : BaseAllianceTab, IEventHandler
 		infoCon.addUIObject(info_btn_creat);
 
 		alc_as_bar.Init();
-		alc_as_bar.callback_x = this.alc_callback_x;
-		alc_as_bar.callback_search = this.alc_callback_search;
+		alc_as_bar.callback_x = new DelegateCallable(this.alc_callback_x);
+		alc_as_bar.callback_search = new DelegateCallable(this.alc_callback_search);
 		alc_l_warning.txt = Data.getArString("Alliance.NO_Alliances");
 		allianceListCon.addUIObject(alc_btn_back);
 		allianceListCon.addUIObject(alc_l_title);

@@ -30,13 +30,13 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
         info2_main.btn_leave.clickParam = "IM_LEAVE";
         info2_main.btn_message.OnClick = this.buttonHandler;
         info2_main.btn_message.clickParam = "IM_MESSAGE";
-        info2_main.sv_b_ib1.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib2.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib3.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib4.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib5.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib6.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib8.nextHandler = this.buttonHandler;
+        info2_main.sv_b_ib1.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib2.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib3.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib4.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib5.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib6.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib8.nextHandler = new DelegateCallable(this.buttonHandler);
 
         info2_main.sv_b_ib1.clickParam = "IB1";
         info2_main.sv_b_ib2.clickParam = "IB2";

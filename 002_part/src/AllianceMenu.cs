@@ -89,7 +89,7 @@ public class AllianceMenu : Menu {
 		tab_report.SetAndroidChat (androidChat);
 		androidChat.TargetMenu = this;
 		androidChat.OnInit ();
-		androidChat.CanShowBar = CanShowChatBar;
+		androidChat.CanShowBar = new DelegateCallable(CanShowChatBar);
 		tab_report.wallCon.SetAndroidChat (androidChat);
 	}
 

@@ -86,8 +86,8 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     {
         nc = new NavigatorController();
         asbar.Init();
-        asbar.callback_x = callback_x;
-        asbar.callback_search = callback_search;
+        asbar.callback_x = new DelegateCallable(callback_x);
+        asbar.callback_search = new DelegateCallable(callback_search);
         alc_sv_scroll.Init(alc_sv_sitem);
         alc_sv_scroll.itemDelegate = this;
         alc_sv_b4g.Init();

@@ -169,7 +169,7 @@ public class ArmPanel : UIObject
 		// This default covers the time before an arm sets the per-arm slot count.
 		maxSkillNumber = Constant.Gear.ArmSkillNumber;
 		
-		selectionGroup.Init(parentPage, CheckUpgrade, this);
+		selectionGroup.Init(parentPage, new DelegateCallable(CheckUpgrade), this);
 		
         InitJewel();
 	}

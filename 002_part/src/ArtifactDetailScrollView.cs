@@ -141,8 +141,8 @@ public class ArtifactDetailItem : FullClickItem
 		changeCnt.filterInputFunc = handlerFilterInputFunc;
 		changeCnt.inputDoneFunc = handlerInputDoneFunc;
 		changeCnt.Init();
-		slider.valueChangedFunc = handlerSliderValueChanged;
-		slider.touchDownFunc = handlerSliderTouchDown;
+		slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
+		slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
 		composedUiObj_slider.Init();
 		composedUiObj_info.Init();
 		lb_available.Init();
@@ -247,7 +247,7 @@ public class ArtifactDetailItem : FullClickItem
 			ArtifactPopup curArtifactOkMenu = MenuMgr.instance.GetCurMenu() as ArtifactPopup;
 			if (curArtifactOkMenu)
 			{
-				curArtifactOkMenu.artifact.claimOkDelegate = SendRefreshPiecesNotification;
+				curArtifactOkMenu.artifact.claimOkDelegate = new DelegateCallable(SendRefreshPiecesNotification);
 			}
 		}
 	}

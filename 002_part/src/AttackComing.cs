@@ -121,7 +121,7 @@ public class AttackComing : BaseQueue
         preKeys = n_preKeys;
         // Sorting happens after all items are added so the list order reflects every march in this
         // pass.
-        Sort(Compare);
+        Sort(new DelegateCallable(Compare));
 
         CityQueue.instance().NotifyAttack = bHasAttack;
 

@@ -115,7 +115,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
     void InitTip()
     {
         gearTip = new GearArmTip();
-        tip.CloseFinish = ClearSelectEquipItem;
+        tip.CloseFinish = new DelegateCallable(ClearSelectEquipItem);
         gearTip.tip = tip;
         gearTip.Init();
     }
@@ -289,7 +289,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                 Hashtable _table = null;
                 dialog.DisableLabels();
                 dialog.extraLabe.txt = Data.getArString("Gear.saleconfirm2", new int[] { num });
-                Boo.Lang.ICallable Callback = delegate (object result)
+                Action<object> Callback = delegate (object result)
                 {
                     string inputValue = dialog.inputTextLabel.txt;
                     // The input is compared with the code as a string, so leading spaces or other
@@ -549,7 +549,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         };
         // When gear is locked, the callback above fills in the prompt. The unlocked branch runs
         // only when the check returns true right away.
-        if (ServiceLocator.GetGearSysController().CheckIsGearSysUnlocked(null, checkPrisonCallback))
+        if (ServiceLocator.GetGearSysController().CheckIsGearSysUnlocked(null, new DelegateCallable(checkPrisonCallback)))
         {
             lockedPrompt.SetVisible(false);
             ShowEquipmentTab(true);

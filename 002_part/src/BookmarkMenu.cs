@@ -45,7 +45,7 @@ public class BookmarkMenu : Menu,IEventHandler
 	public override void Init ()
 	{
 		// Edit mode is static on BookmarkItem, so it is reset on game restart as well as in OnPop.
-		GameMain.instance().resgisterRestartFunc(()=>BookmarkItem.reset());
+		GameMain.instance().resgisterRestartFunc(new DelegateCallable(()=>BookmarkItem.reset()));
 		editItem = null;
         bookmarkInfo = new UnityScript.Lang.Array();
         curDataSource = new UnityScript.Lang.Array();
@@ -68,18 +68,18 @@ public class BookmarkMenu : Menu,IEventHandler
         btn_home.OnClick = new System.Action<object>((param) => {
             // Leaving the screen first sends location changes; the menu is popped on both success
             // and error so the player is never stuck.
-            Bookmark.instance().setLocationsChanged((changed) =>
+            Bookmark.instance().setLocationsChanged(new DelegateCallable((bool changed) =>
             {
                 MenuMgr.instance.PopMenu("");
                 if (changed)
                     MenuMgr.instance.PushMessage(Data.getArString("bookmark.BookmarkSaved"));
-            },
-                (errorMsg, errorCode) =>
+            }),
+                new DelegateCallable((string errorMsg, string errorCode) =>
                 {
                     var showMsg = UnityNet.localError(errorCode, errorMsg, null);
                     ErrorMgr.instance().PushError("", showMsg);
                     MenuMgr.instance.PopMenu("");
-                });
+                }));
         });
         btn_edit.OnClick = new System.Action<object>((param) =>
         {
@@ -134,13 +134,13 @@ public class BookmarkMenu : Menu,IEventHandler
                 // With nothing selected no server request is made.
                 if (delID.length > 0)
                 {
-                    Bookmark.instance().deleteBookmark(delID, () =>
+                    Bookmark.instance().deleteBookmark(delID, new DelegateCallable(() =>
                         {
                             ResetDataSource();
                             UpdateItems();
 							togbtSelectedAll.selected = false;
                         }
-                    );
+                    ));
                 }
             }
 
@@ -198,7 +198,7 @@ public class BookmarkMenu : Menu,IEventHandler
         moveToBottom = false;
         for (int i = 0; i < uiBottoms.Length; i++)
             uiBottoms[i].SetVisible(true);
-		Bookmark.instance().reqServerBookmarks(onBookMarkLoaded);
+		Bookmark.instance().reqServerBookmarks(new DelegateCallable(onBookMarkLoaded));
     }
 
 
@@ -347,17 +347,17 @@ public class BookmarkMenu : Menu,IEventHandler
 						OnItemSelected.Call(new object[] { Global.INT32(info.x), Global.INT32(info.y) });
 						OnItemSelected = null;
                     }
-                    Bookmark.instance().setLocationsChanged((changed) =>
+                    Bookmark.instance().setLocationsChanged(new DelegateCallable((bool changed) =>
                     {
                         MenuMgr.instance.PopMenu("");
                         if (changed)
                             MenuMgr.instance.PushMessage(Data.getArString("bookmark.BookmarkSaved"));
-                    },
-                    (errorMsg, errorCode) =>
+                    }),
+                    new DelegateCallable((string errorMsg, string errorCode) =>
                     {
                         ErrorMgr.instance().PushError("", UnityNet.localError(errorCode, errorMsg, null));
                         MenuMgr.instance.PopMenu("");
-                    });
+                    }));
 				break;
 
         }

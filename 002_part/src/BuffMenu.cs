@@ -97,7 +97,7 @@ public class BuffMenu : PopMenu
 
         // Registering this callback lets BuffAndAlert refresh whichever page is showing; the open
         // flags decide which one.
-        BuffAndAlert.instance().handleBuffUpdate = handleUpdateBuff;
+        BuffAndAlert.instance().handleBuffUpdate = new DelegateCallable(handleUpdateBuff);
     }
 
     void handleUpdateBuff()

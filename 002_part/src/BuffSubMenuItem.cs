@@ -59,7 +59,7 @@ public class BuffSubMenuItem : ListItem
             // Remembered because the purchase callback takes no arguments and must know which item
             // to use.
             buyItemId = _itemId;
-            Shop.instance.swiftBuy(_itemId, successBuyAndUseItem);
+            Shop.instance.swiftBuy(_itemId, new DelegateCallable(successBuyAndUseItem));
         }
     }
 

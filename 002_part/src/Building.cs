@@ -405,9 +405,9 @@ public class Building {
 			vo.currentLevel = currentLevel;
 			vo.cityPos = cityPos;
 			vo.resourceToGems = resourceToGems;
-			vo.okFunction = purchaseBuild;
+			vo.okFunction = (int t, int l, int p, int r, int g, Func<Boo.Lang.ICallable> c) => purchaseBuild(t, l, p, r, g, c());
 			vo.type = CheckboxDialogVo.INSTANT_BUILD;
-			vo.closeFunction = closeFunction;
+			vo.closeFunction = () => closeFunction;
 			MenuMgr.instance.PushMenu( "CheckboxDialog", vo, "trans_pop" );
 		}
 		else

@@ -481,14 +481,14 @@ public partial class CampaignMenu : Menu, IEventHandler
 				 MenuMgr.instance.PushMenu("AllianceBossRewards", null, "trans_pop");	
 				}
 			};
-		 PVEManager.instance().CheckAllianceReward(callback);
+		 PVEManager.instance().CheckAllianceReward(new DelegateCallable(callback));
 	}
 	
 	private void handleClick (){
 		bgStartY = 80;
 		drawFrameTile = true;
 	    framelbl.SetRectWHFromTile();
-		PVEManager.instance().RetrieveHighlightChapter(CheckIsCampaign_Elite(), (PVEChapter chapter) => pushChapterMenu(chapter));
+		PVEManager.instance().RetrieveHighlightChapter(CheckIsCampaign_Elite(), new DelegateCallable((PVEChapter chapter) => pushChapterMenu(chapter)));
 	}	
 	
 	private void pushChapterMenu(PVEChapter chapter, int mid)
@@ -509,7 +509,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		if (!_data.hasSyncHistory) {
 			// Chapter history is loaded once; openChapter runs after loading, or at once if
 			// history is already there.
-			_data.CheckPastPveData (_data.Id, GetCampaignTypeByTabIndex(), openChapter);
+			_data.CheckPastPveData (_data.Id, GetCampaignTypeByTabIndex(), new DelegateCallable(openChapter));
 		} else {
 			openChapter ();
 		}
@@ -1586,7 +1586,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 			// once data arrives.
 			if (CheckNeedSyncPveData()) {
 				PVEManager.instance().SetNeedSync(0);
-				PVEManager.instance().CheckPveData(ResetComponentByPveData);
+				PVEManager.instance().CheckPveData(new DelegateCallable(ResetComponentByPveData));
 			}
 		}
 	}
@@ -1628,7 +1628,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		{
 			if (CheckNeedSyncPveData()) {
 				PVEManager.instance().SetNeedSync(1);
-				PVEManager.instance().CheckPveData_Elite(ResetComponentByPveData);
+				PVEManager.instance().CheckPveData_Elite(new DelegateCallable(ResetComponentByPveData));
 			}
 		}
 	}
@@ -1706,7 +1706,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 					} else
 						Debug.Log ("????+++++");
 				};
-				PVEManager.instance().CheckAllianceBoss(resetscroll);
+				PVEManager.instance().CheckAllianceBoss(new DelegateCallable(resetscroll));
 			}
 		}
 	}

@@ -48,8 +48,8 @@ public class CastarShopItem : ListItem
 		buyCnt.Init();
 		buyCnt.txt = string.Empty + defValue;
 		
-		slider.valueChangedFunc = handlerSliderValueChanged;
-		slider.touchDownFunc = handlerSliderTouchDown;
+		slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
+		slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
 	}
 	
 	public override int Draw()

@@ -247,16 +247,16 @@ public class ChatMenu : Menu
 			this.moveSpeed = Global.CalculateKeyboardSpeed(this.maxStep);
 		}
 		this.androidChat = new AndroidChat();
-		this.androidChat.allianceRequestPop = new System.Action(this.allianceRequestPop);
-		this.androidChat.sendChat = new System.Action<string>(this.onSendChat);
-		this.androidChat.SetChatHistoryHeight = new System.Action<int>(this.SetChatHistoryHeight);
-		this.androidChat.IsGlobal = new System.Func<bool>(this.IsGlobal);
-		this.androidChat.IsJoinAlliance = new System.Func<bool>(this.IsJoinAlliance);
-		this.androidChat.IsPrivateDetail = new System.Func<bool>(this.IsPrivateDetail);
-		this.androidChat.GetViewY = new System.Func<int>(this.GetViewY);
-		this.androidChat.GetViewHeight = new System.Func<int>(this.GetViewHeight);
+		this.androidChat.allianceRequestPop = new DelegateCallable(new System.Action(this.allianceRequestPop));
+		this.androidChat.sendChat = new DelegateCallable(new System.Action<string>(this.onSendChat));
+		this.androidChat.SetChatHistoryHeight = new DelegateCallable(new System.Action<int>(this.SetChatHistoryHeight));
+		this.androidChat.IsGlobal = new DelegateCallable(new System.Func<bool>(this.IsGlobal));
+		this.androidChat.IsJoinAlliance = new DelegateCallable(new System.Func<bool>(this.IsJoinAlliance));
+		this.androidChat.IsPrivateDetail = new DelegateCallable(new System.Func<bool>(this.IsPrivateDetail));
+		this.androidChat.GetViewY = new DelegateCallable(new System.Func<int>(this.GetViewY));
+		this.androidChat.GetViewHeight = new DelegateCallable(new System.Func<int>(this.GetViewHeight));
 		this.androidChat.TargetMenu = this;
-		this.androidChat.CanShowBar = new System.Func<Menu, bool>(this.CanShowBar);
+		this.androidChat.CanShowBar = new DelegateCallable(new System.Func<Menu, bool>(this.CanShowBar));
 		this.androidChat.OnInit();
 		this.tbOfficer.Init();
 		this.tbOfficer.toolbarStrings = new string[]{Data.getArString("Alliance.ChatSubTabMember"), Data.getArString("Alliance.ChatSubTabOfficer")};

@@ -61,9 +61,9 @@ public class ClickGesture
 
         longPressGuesture.Init();
 
-        longPressGuesture.OnLongPress = OnPress;
+        longPressGuesture.OnLongPress = new DelegateCallable(OnPress);
 
-        longPressGuesture.OnLongPressRelease = OnRelease;
+        longPressGuesture.OnLongPressRelease = new DelegateCallable(OnRelease);
 
         longPressGuesture.timeSpan = 0.001f;
 

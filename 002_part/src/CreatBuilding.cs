@@ -230,7 +230,7 @@ public class CreatBuilding : Menu
         {
             info = bd_list[i] as Building.BuildingInfo;
             // Clicking a list row opens this menu's detail page for that building.
-            info.callBack = gotoStandardBuilding;
+            info.callBack = new DelegateCallable(gotoStandardBuilding);
             info.slotId = slotId;
         }
 
@@ -260,7 +260,7 @@ public class CreatBuilding : Menu
         for (int i = 0; i < bd_list.length; ++i)
         {
             info = bd_list[i] as Building.BuildingInfo;
-            info.callBack = gotoStandardBuilding;
+            info.callBack = new DelegateCallable(gotoStandardBuilding);
             info.slotId = this.slotId;
         }
         // 重建LIST的数据
@@ -434,12 +434,12 @@ public class CreatBuilding : Menu
             case "buildnow":
 				// This passes the discounted gem amount computed by calculateGems, so the price
 				// must have been calculated for the current selection.
-				Building.instance().instantBuild(selectBuildingInfo.typeId, selectBuildingInfo.curLevel, selectBuildingInfo.slotId, 0, sumdiscount, close);
+				Building.instance().instantBuild(selectBuildingInfo.typeId, selectBuildingInfo.curLevel, selectBuildingInfo.slotId, 0, sumdiscount, new DelegateCallable(close));
                 close();
 				break;
 			case "buybuild":
                 Debug.Log("buybuild====="+sumdiscount);
-                Building.instance().instantBuild(selectBuildingInfo.typeId, selectBuildingInfo.curLevel, selectBuildingInfo.slotId, 0, sumdiscount, close);
+                Building.instance().instantBuild(selectBuildingInfo.typeId, selectBuildingInfo.curLevel, selectBuildingInfo.slotId, 0, sumdiscount, new DelegateCallable(close));
 	            close();
 	            break;
         }

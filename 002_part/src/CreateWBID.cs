@@ -61,7 +61,7 @@ public class CreateWBID : SubMenu
 		PlayerSetting playerSetting = m_parent as PlayerSetting;
 		// The shared country picker reports back to this form, so pushing the picker from
 		// elsewhere would also land its choice here.
-		playerSetting.selectCountryMenu.callback = OnSelectCountry;
+		playerSetting.selectCountryMenu.callback = new DelegateCallable(OnSelectCountry);
 		title.txt = fortress.Data.getArString("Settings.CreatAccount_Title");
 		email.txt = fortress.Data.getArString("WbidModal.Email");
 		password.txt = fortress.Data.getArString("WbidModal.Password");

@@ -98,7 +98,7 @@ public class DialogItem : FullClickItem
 		nextButton.clickParam = FTEConstant.Action.ShowNext;
 		setNextButton(nextButton);
 		Conversation.wholeText = fortress.Data.getArString(data.Conversation);
-		Conversation.typeEndFunc = new Action(onEndTyping);
+		Conversation.typeEndFunc = new CallableAction(new Action(onEndTyping));
 		Conversation.numPerSec = 90;
 		curState = UpdateState.normal;
 		m_alphaPer = 0f;

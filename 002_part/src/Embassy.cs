@@ -29,10 +29,10 @@ public class Embassy : System.Object
 		if (RuntimeServices.EqualityOperator(singleton, null))
 		{
 			singleton = new Embassy();
-			(GameMain.instance() as GameMain).resgisterRestartFunc(delegate() 
+			(GameMain.instance() as GameMain).resgisterRestartFunc(new DelegateCallable(delegate() 
 			{
 				singleton = null;
-			});
+			}));
 		}
 		return singleton;
 	}

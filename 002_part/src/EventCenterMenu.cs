@@ -139,12 +139,12 @@ public class EventCenterMenu : Menu, IEventHandler {
 			if ( Global.INT32(data["eventType"].Value) == (int)Constant.EventCenter.EventCenterType.WORLD_KING ) {
 				int status = Global.INT32(data["status"]);
 				if ( status == 1 ) 
-					EventCenter.getInstance().reqGetWorldBossInfo(eventId, OpenWorldBossMenu, isCrossWorld);
+					EventCenter.getInstance().reqGetWorldBossInfo(eventId, new DelegateCallable(OpenWorldBossMenu), isCrossWorld);
 				else
-				    EventCenter.getInstance().reqGetEventDetailInfo(eventId.ToString() , ViewEventDetail, isCrossWorld );
+				    EventCenter.getInstance().reqGetEventDetailInfo(eventId.ToString() , new DelegateCallable(ViewEventDetail), isCrossWorld );
 			}
 			else
-				EventCenter.getInstance().reqGetEventDetailInfo(eventId.ToString() , ViewEventDetail, isCrossWorld );
+				EventCenter.getInstance().reqGetEventDetailInfo(eventId.ToString() , new DelegateCallable(ViewEventDetail), isCrossWorld );
 			break;
 		}
 	}

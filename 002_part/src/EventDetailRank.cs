@@ -172,7 +172,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 	private void ec_gotoPage(int page)
 	{
 		// The event id is sent as a string; the reply comes back through setRankList.
-		EventCenter.getInstance().reqGetPageOfRanking(page, string.Empty + eventData.eventId, setRankList);
+		EventCenter.getInstance().reqGetPageOfRanking(page, string.Empty + eventData.eventId, new DelegateCallable(setRankList));
 	}
 
 	/// <summary>

@@ -92,7 +92,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		// Checked again on click, since the stage can change after the button was shown.
 		if (EventCenterUiHelper.CanEventClaimReward(eventData))
 		{
-			EventCenter.getInstance().reqGetPrize(string.Empty + eventData.eventId, RealGetPrize);
+			EventCenter.getInstance().reqGetPrize(string.Empty + eventData.eventId, new DelegateCallable(RealGetPrize));
 		}
 	}
 

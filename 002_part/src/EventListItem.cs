@@ -77,8 +77,8 @@ public class EventListItem : ListItem, IEventHandler {
 		this.changeCnt.filterInputFunc = handlerFilterInputFunc;
 		this.changeCnt.inputDoneFunc = handlerInputDoneFunc;
 		this.changeCnt.Init();
-		this.slider.valueChangedFunc = handlerSliderValueChanged;
-		this.slider.touchDownFunc = handlerSliderTouchDown;
+		this.slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
+		this.slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
 
 		// Grouping lets each block be drawn as one unit; componentEvent is skipped when a gear
 		// panel is shown.

@@ -107,7 +107,7 @@ public class FTEStepView:UIElement
         if (npcView != null && typingText != null)
         {
             npcView.setTypingText(typingText);
-            npcView.typeEndFunc = this.typeEndFunc;
+            npcView.typeEndFunc = new DelegateCallable(this.typeEndFunc);
         }
         // Steps with typing text keep the next group hidden until typing ends, and typeEndFunc
         // shows it then.

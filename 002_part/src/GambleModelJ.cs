@@ -22,7 +22,7 @@ public class GambleModelJ : GambleModelPorxy
     public override void GetResultForSelectChest(int isAdvanced, int price)
     {
         System.Action<HashObject> theCallback = InvokeReceivedChestResult;
-        GambleController.GetResultForSelectChest(isAdvanced, price, theCallback);
+        GambleController.GetResultForSelectChest(isAdvanced, price, new DelegateCallable(theCallback));
     }
 
     public override RewardInfoData GetItemInfo(int itemId)
@@ -105,6 +105,6 @@ public class GambleModelJ : GambleModelPorxy
                 param["tokenId"] = itemId;
             }
         };
-        GambleController.GetAdvancedGambleInfo(onFinishedCall4GetAdvancedGambleInfo, null);
+        GambleController.GetAdvancedGambleInfo(new DelegateCallable(onFinishedCall4GetAdvancedGambleInfo), null);
     }
 }

@@ -284,7 +284,7 @@ public class GameCenterId : SubMenu
 						initUIViewAndTexts();
 					}
 				};
-				GameMain.instance().CheckGameCenterIdForBind(callable, auth, alias);
+				GameMain.instance().CheckGameCenterIdForBind(new DelegateCallable(callable), auth, alias);
 			}
 		}
 		else

@@ -1256,7 +1256,7 @@ public class GameMain : fortress.GameMainCS
 		MenuMgr.instance.SwitchMenu("PlayerSetting", null, "trans_pop");
 		PlayerSetting settingMenu = MenuMgr.instance.GetMenu("PlayerSetting") as PlayerSetting;
 		Action func = delegate() { GameCenterHelper.Authenticate(); };
-		settingMenu.CloseCallback = func;
+		settingMenu.CloseCallback = ToCallable(func);
 		settingMenu.SwitchToPrivetorID();
 		Datas.instance().setLastPrivetorIdTime(DateTime.Now.Ticks);
 	}
@@ -1916,7 +1916,7 @@ public class GameMain : fortress.GameMainCS
 
 	public override void signupError(string errorMsg, string errorCode)
 	{
-		MenuMgr.retryDlg(errorMsg, errorCode, delegate() { UnityNet.signup(-1, ToCallable(new Action<HashObject>(this.signupOk)), ToCallable(new Action<string, string>(this.signupError))); });
+		MenuMgr.retryDlg(errorMsg, errorCode, ToCallable(delegate() { UnityNet.signup(-1, ToCallable(new Action<HashObject>(this.signupOk)), ToCallable(new Action<string, string>(this.signupError))); }));
 	}
 
 	public override void InitUserInfo()
@@ -2054,10 +2054,10 @@ public class GameMain : fortress.GameMainCS
 	public override void getSeedError(string errorMsg, string errorCode)
 	{
 		// Retries re-request the seed for the stored user until it succeeds or the player stops.
-		MenuMgr.retryDlg(errorMsg, errorCode, delegate() {
+		MenuMgr.retryDlg(errorMsg, errorCode, ToCallable(delegate() {
 				int tvuid = Datas.instance().tvuid();
 				UnityNet.getSeed(tvuid, new Action<HashObject>(this.getSeedOk), new Action<string, string>(this.getSeedError));
-			}
+			})
 		);
 	}
 

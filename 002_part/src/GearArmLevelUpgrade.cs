@@ -64,8 +64,8 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		InitHelp();
 		cannotEquipTips.Init();
 		cannotEquipTips.setInfoContent(Data.getArString("Gear.KnightsOutside"));
-		GearNet.Instance().OnUnLockOK = OnUnLockOK;
-		GearNet.Instance().OnUnLockNotOK = OnUnLockNotOK;
+		GearNet.Instance().OnUnLockOK = new DelegateCallable(OnUnLockOK);
+		GearNet.Instance().OnUnLockNotOK = new DelegateCallable(OnUnLockNotOK);
 		SetCanEat(true);
 
 
@@ -707,7 +707,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		sortButton.OnClick = new System.Action(OnDirectSequence);
 		armSort.sequenceButton = sequenceButton;
 		armSort.sortButton = sortButton;
-		armSort.OnSortChanged = OnSortChanged;
+		armSort.OnSortChanged = new DelegateCallable(OnSortChanged);
 		arcSelectControl.CurrentItem = CurrentItem;
 		arcSelectControl.sequenceButton = sequenceButton;
 		armSort.Init();
@@ -778,7 +778,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 	void InitTip()
 	{
 		gearTip = new GearArmTip();
-		tip.CloseFinish = HideTip;
+		tip.CloseFinish = new DelegateCallable(HideTip);
 		gearTip.tip = tip;
 		
 		gearTip.Init();
@@ -910,9 +910,9 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
         resultPage.rect = new Rect(0,80f,640,800);
         resultPage.CouldClose = false;
 		resultPage.SetVisible(true);
-		BothwayExtendAnim.StartAnim(resultPage,BothwayExtendAnim.ExtendStyle.UpDown,0.8f,()=>
-			TimeStayAnimation.StartAnim(resultPage,2f,()=>
-				resultPage.CouldClose = true));
+		BothwayExtendAnim.StartAnim(resultPage,BothwayExtendAnim.ExtendStyle.UpDown,0.8f,new CallableAction(()=>
+			TimeStayAnimation.StartAnim(resultPage,2f,new CallableAction(()=>
+				resultPage.CouldClose = true))));
 	}
 	#endregion
 	
@@ -1015,7 +1015,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 	{
 		timer = new GearTimer();
 		timer.Init();
-		timer.OnTime= OnTime;
+		timer.OnTime= new DelegateCallable(OnTime);
 	}
 	/// <summary>
 	/// Any positive tick freezes list scrolling and stops the timer.

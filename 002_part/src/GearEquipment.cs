@@ -131,7 +131,7 @@ public class GearEquipment : TabContentUIObject
 	{
 		netTimer = new GearTimer();
 		netTimer.Init();
-		netTimer.OnTime = OnTime;
+		netTimer.OnTime = new CallableAction(OnTime);
 		netTimer.Begin(Constant.Gear.NetInterval, null);
 	}
 	/// <summary>
@@ -173,10 +173,10 @@ public class GearEquipment : TabContentUIObject
 	void InitTip()
 	{
 		gearTip = new GearArmTip();
-		tip.CloseFinish = HideTip;
+		tip.CloseFinish = new DelegateCallable(HideTip);
 		gearTip.tip = tip;
 		gearTip.Init();
-		tip.PutOnGear = EquipNow;
+		tip.PutOnGear = new DelegateCallable(EquipNow);
         tipItem = null;
         cannotEquipTips.Init();
         cannotEquipTips.setInfoContent(Data.getArString("Gear.KnightsOutside"));
@@ -1222,7 +1222,7 @@ public class GearEquipment : TabContentUIObject
         sortButton.OnClick = new Action(OnDirectSequence);
         armSort.sequenceButton = sequenceButton;
         armSort.sortButton = sortButton;
-        armSort.OnSortChanged = OnSortChanged;
+        armSort.OnSortChanged = new DelegateCallable(OnSortChanged);
         armSort.Init();
         rareTxt.txt = Data.getArString("Gear.Rares");
     }

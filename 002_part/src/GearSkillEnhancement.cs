@@ -91,7 +91,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		stoneSelect.arcSelectControl = arcSelectControl;
 		stoneSelect.stonesView = stonesView;
 		stoneSelect.sortFunction = stoneSort.SortFunction;
-		stoneSelect.OnSelect = OnArmSelect;
+		stoneSelect.OnSelect = new DelegateCallable(OnArmSelect);
 		stoneSelect.Init();
 		GestureManager.Instance().RegistTouchable(arcSelectControl);
 	}
@@ -164,7 +164,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	{
 		stoneSort = new StoneSort();
 		stoneSort.sequenceButton = sequenceButton;
-		stoneSort.OnSortChanged = OnSortChanged;
+		stoneSort.OnSortChanged = new DelegateCallable(OnSortChanged);
 		stoneSort.Init();
 	}
 	
@@ -1008,7 +1008,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	{
 		netTimer = new GearTimer();
 		netTimer.Init();
-		netTimer.OnTime = OnTime;
+		netTimer.OnTime = new CallableAction(OnTime);
 		netTimer.Begin(Constant.Gear.NetInterval, null);
 	}
 	
@@ -1270,7 +1270,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	{
 		timer = new GearTimer();
 		timer.Init();
-		timer.OnTime = OnTime;
+		timer.OnTime = new DelegateCallable(new Action<int, object>(OnTime));
 	}
 
 	/// <summary>

@@ -133,7 +133,7 @@ public class GodBuff : ComposedMenu
 
         // The data singleton calls back into this menu whenever new buff data arrives. OnPop
         // clears the callback so a popped menu no longer receives updates.
-        GodBuffData.getInstance().onSucceed = this.onUpdateData;
+        GodBuffData.getInstance().onSucceed = new DelegateCallable(this.onUpdateData);
 
         // The city tab is the starting content, so the description set here matches the one set
         // earlier in Init.

@@ -54,7 +54,7 @@ public class GuideDragDropped : GUIStepAction
 		dragIndicator.Data = displayData;
 		
 		// 委托拖拽开始事件
-		ServiceLocator.GetNewFteMgr().RegisterDragDropBegin(OnDragDroppedBegin);
+		ServiceLocator.GetNewFteMgr().RegisterDragDropBegin(new DelegateCallable(OnDragDroppedBegin));
 		// 委托拖拽结束事件
 		ServiceLocator.GetNewFteMgr().RegisterDragDropDone(OnDragDroppedDone);
 	}
@@ -69,7 +69,7 @@ public class GuideDragDropped : GUIStepAction
 	protected override void Done()
 	{
 		// 注销拖拽开始事件
-		ServiceLocator.GetNewFteMgr().UnregisterDragDropBegin(OnDragDroppedBegin);
+		ServiceLocator.GetNewFteMgr().UnregisterDragDropBegin(new DelegateCallable(OnDragDroppedBegin));
 		// 注销拖拽结束事件
 		ServiceLocator.GetNewFteMgr().UnregisterDragDropDone(OnDragDroppedDone);
 		

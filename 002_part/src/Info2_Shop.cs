@@ -178,10 +178,10 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 		dialog.setContentRect(70, 140, 0, 100);
 		// Confirming closes this menu and sends the notification that opens donating; the dialog
 		// cannot be dismissed by cancelling.
-		MenuMgr.getInstance().PushConfirmDialog(msg,string.Empty, delegate(){
+		MenuMgr.getInstance().PushConfirmDialog(msg,string.Empty, new CallableAction(delegate(){
 			MenuMgr.getInstance().PopMenu(string.Empty);
 			MenuMgr.getInstance().sendNotification("alliace_donate_more", null);
-		},null);
+		}),null);
 		dialog.SetCancelAble(false);
 		dialog.setButtonText (fortress.Data.getArString ("Alliance.DonateMore"), fortress.Data.getArString("Common.Cancel_Button"));
 	}

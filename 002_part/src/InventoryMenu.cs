@@ -825,7 +825,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// </summary>
 	public override void loadShopData(){
 		if( Shop.instance.updateShop){
-			Shop.instance.getShopData(GetShopList, true);
+			Shop.instance.getShopData(new DelegateCallable(GetShopList), true);
 		}else{
 			GetShopList();
 		}	

@@ -68,9 +68,9 @@ public class InventoryObj:ListItem
 		
 		buyCnt.txt = "" + defValue;
 		
-		slider.valueChangedFunc = handlerSliderValueChanged;
+		slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
 		
-		slider.touchDownFunc = handlerSliderTouchDown;
+		slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
 	}
 	public override int Draw ()
 	{

@@ -52,8 +52,8 @@ public class InventoryObj2 : ListItem
 			useCnt.txt = "" + defValue;
 		}
 		if(slider != null){
-			slider.valueChangedFunc = handlerSliderValueChanged;
-			slider.touchDownFunc = handlerSliderTouchDown;
+			slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
+			slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
 		}
 	}
 	public override int Draw ()

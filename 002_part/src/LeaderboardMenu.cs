@@ -84,14 +84,14 @@ public class LeaderboardMenu : ComposedMenu
 	public override void Init()
 	{
 		LeaderboardMenu.instance = this;
-		GameMain.instance().resgisterRestartFunc(delegate
+		GameMain.instance().resgisterRestartFunc(new GeneralsCallable(delegate
 		{
 			LeaderboardMenu result = null;
 			// On game restart the static reference is dropped so a stale menu is not reached
 			// through it.
 			LeaderboardMenu.instance = null;
 			return result;
-		});
+		}));
 		base.Init();
 		this.leaderList.rect.height = 380f;
 		this.InitToolBarString();

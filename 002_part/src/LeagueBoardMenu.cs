@@ -114,10 +114,10 @@ public class LeagueBoardMenu : ComposedMenu {
 		bMap = false;
 		instance= this;
 		// Clears the static instance on game restart, so no stale menu is reached through it.
-		GameMain.instance().resgisterRestartFunc(delegate() {
+		GameMain.instance().resgisterRestartFunc(new GeneralsCallable(delegate {
 			instance= null;
 			return null;
-		});
+		}));
 		bMaxTier = false;
 		curPlayerAID = string.Empty + Alliance.getInstance().MyAllianceId;
 		((SimpleUIObj)title).txt = Data.getArString("PVERank.Title");

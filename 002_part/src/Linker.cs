@@ -316,7 +316,7 @@ using System;
 		}
 
 		public static void OpenTimePeriod() {
-			PVEManager.instance().RetrieveTimePeriodChapter(chapter => {
+			PVEManager.instance().RetrieveTimePeriodChapter(new DelegateCallable((PVEChapter chapter) => {
 				if (chapter != null) {
 					MenuMgr.instance.PushMenu("PVEMapMenu", chapter, "trans_horiz");
 					var devInfo = ((fortress.Data)Datas.instance()).getDeviceInfo();
@@ -338,7 +338,7 @@ using System;
 						"Error.err_3506"
 					));
 				}
-			});
+			}));
 		}
 
 		public static void DefaultActionHandler(string operationType) {

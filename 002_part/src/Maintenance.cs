@@ -14,7 +14,7 @@ public class Maintenance : BaseTemplate
 
         // Empty button text with a callback; confirming restarts the game instead of returning to
         // play.
-        ErrorMgr.instance().m_errorDialog.setAction(string.Empty, callBack);
+        ErrorMgr.instance().m_errorDialog.setAction(string.Empty, new DelegateCallable(callBack));
 
         ErrorMgr.instance().m_errorDialog.lockScreen(false,0);
     }

@@ -108,7 +108,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		OnLevelLoaded(fortress.GameMainCS.WORLD_SCENCE_LEVEL);
 
         // Pending Invoke calls are dropped on restart so refreshes do not fire on a reset game.
-        GameMain.instance().resgisterRestartFunc(() => CancelInvoke());
+        GameMain.instance().resgisterRestartFunc(new DelegateCallable(() => CancelInvoke()));
 	}
 	
 	public override void init()
@@ -549,7 +549,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		{
 			reqTileFlag = REQ_TILE_AUTO;
                                       
-		    GameMain.instance().onReqWorldMap(this.reqBlockNames, reqWorldMapOk, autoReqWorldMapError);
+		    GameMain.instance().onReqWorldMap(this.reqBlockNames, new CallableAction(reqWorldMapOk), new DelegateCallable(autoReqWorldMapError));
 		}
 	}
 
@@ -573,7 +573,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		if (this.IsInvoking("autoUpdateMap"))
 			this.CancelInvoke("autoUpdateMap");
 
-        GameMain.instance().onReqWorldMap(this.reqBlockNames, reqWorldMapOk, moveReqWorldMapError);
+        GameMain.instance().onReqWorldMap(this.reqBlockNames, new CallableAction(reqWorldMapOk), new DelegateCallable(moveReqWorldMapError));
 	}
 	
 	private void computeLeftTopTile()

@@ -119,9 +119,9 @@ public class MarchResourceItem2 : ListItem
 	{
 		l_min.txt = "0";		
 		data = obj;
-		slider.valueChangedFunc = valueChangedFuncForSlider;
-		slider.touchDownFunc    = touchDownFunc;
-		slider.overLimitFunc    = overLimitFunc;
+		slider.valueChangedFunc = new DelegateCallable(valueChangedFuncForSlider);
+		slider.touchDownFunc    = new DelegateCallable(touchDownFunc);
+		slider.overLimitFunc    = new DelegateCallable(overLimitFunc);
 		formatMax = string.Empty;
 
 		// Row data is either a troop entry or a resource entry; each branch sets icon, name,

@@ -173,7 +173,7 @@ using Array = UnityScript.Lang.Array;
 	void handleClaim() {
 		// The claim only runs when there is a recommended quest.
 		if( !object.ReferenceEquals( g_displayRec, null ) ) {
-			Quests.instance().getReward( g_displayRec.questId, successClaim );
+			Quests.instance().getReward( g_displayRec.questId, new DelegateCallable(successClaim) );
 		}
 	}
 
@@ -280,7 +280,7 @@ using Array = UnityScript.Lang.Array;
 		// history-sync callback.
 		_ClickChapterId=_data.Id;
 		if(_data.hasSyncHistory == false)
-			_data.CheckPastPveData(_data.Id,0,openChapter);
+			_data.CheckPastPveData(_data.Id,0,new DelegateCallable(openChapter));
 		else
 			openChapter();
 	}
@@ -716,7 +716,7 @@ using Array = UnityScript.Lang.Array;
 					chapterTitle.SetVisible(showPVE);
 					chapterGoto.SetVisible(showPVE);
 				};
-				PVEManager.instance().CheckPveData(updateChapterView);
+				PVEManager.instance().CheckPveData(new DelegateCallable(updateChapterView));
 			} // if game server not support PVE ,showing 'coming soon'
 
 		}

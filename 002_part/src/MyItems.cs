@@ -93,7 +93,7 @@ public class MyItems
 	{
 		if (singleton == null) {
 			singleton = new MyItems();
-			GameMain.instance().resgisterRestartFunc(delegate { singleton = null; return null; });
+			GameMain.instance().resgisterRestartFunc(new GeneralsCallable(delegate { singleton = null; return null; }));
 		}
 		
 		return singleton;
@@ -1132,7 +1132,7 @@ public class MyItems
 			if(useStatus == USEPEARLFULL)
 				UseResource(id, amount, callback);
 		};
-		MenuMgr.getInstance().PushConfirmDialog (msg, string.Empty, onYesAct, null);
+		MenuMgr.getInstance().PushConfirmDialog (msg, string.Empty, new CallableAction(onYesAct), null);
 		dialog.setDefaultButtonText ();
 	}
 
@@ -1286,7 +1286,7 @@ public class MyItems
 			if(useStatus == USECASTARFULL)
 				UnityNet.UseItemAddCastar (id, callback, null);
 		};
-		MenuMgr.getInstance().PushConfirmDialog (msg, string.Empty, onYesAct, null);
+		MenuMgr.getInstance().PushConfirmDialog (msg, string.Empty, new CallableAction(onYesAct), null);
 		dialog.setDefaultButtonText ();
 	}
 				
@@ -1478,10 +1478,10 @@ public class MyItems
 					return fortress.CoHelper.Instance.StartCo(DelayShowChestDetailGearFull(itemId));
 				};
 
-				MenuMgr.getInstance().PushConfirmDialog(msg, string.Empty, yesAct, yesAct, closeAct);
+				MenuMgr.getInstance().PushConfirmDialog(msg, string.Empty, new CallableAction(yesAct), new CallableAction(yesAct), new DelegateCallable(closeAct));
 			};
 
-			if (ServiceLocator.GetGearSysController().CheckIsGearSysUnlocked(null, inLockCallback))
+			if (ServiceLocator.GetGearSysController().CheckIsGearSysUnlocked(null, new DelegateCallable(inLockCallback)))
 			{
 				if (openCnt == 1)
 				{
@@ -2056,7 +2056,7 @@ public class MyItems
 		};
 		// swiftBuy receives changeNameDo to run. This method always returns false, whether the
 		// purchase happens or not.
-		Shop.instance.swiftBuy(922, func);
+		Shop.instance.swiftBuy(922, new DelegateCallable(func));
 		
 		return false;
 	}

@@ -170,7 +170,7 @@ public class NPCView : UIElement
 		// Reads bg2.rect, so setBGRect must run first.
 		tt.rect.y=bg2.rect.y+40;
 		tt.rect.x=bg2.rect.x+bg2.rect.width-tt.rect.width-35;
-		tt.typeEndFunc=_typeEndFunc;
+		tt.typeEndFunc=new CallableAction(_typeEndFunc);
 	}
 	
 	protected virtual void _typeEndFunc(){

@@ -28,11 +28,11 @@ public class NewFteCondtFactoryMgr
             instance = new NewFteCondtFactoryMgr();
             instance.Init();
 
-            GameMain.instance().resgisterRestartFunc(delegate
+            GameMain.instance().resgisterRestartFunc(new CallableAction(delegate
             {
                 instance.Free();
                 instance = null;
-            });
+            }));
         }
 
         return instance;

@@ -68,7 +68,7 @@ public class OfferToolNetJSImpl : OfferTool.IOfferToolNet
 		{
 			// With an empty product list, the list is requested first and BuyItem runs as its
 			// callback.
-			Payment.instance().reqPaymentList(BuyItem, null, true, true);
+			Payment.instance().reqPaymentList(new CallableAction(BuyItem), null, true, true);
 		}
 		else
 		{

@@ -675,7 +675,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 	private void checkForMarch()
 	{
 		if(PVEManager.instance().CheckCaptchaTime())
-			MenuMgr.getInstance().PushConfirmCodeDialog("Captcha.PvE", ()=>{startMarch();});
+			MenuMgr.getInstance().PushConfirmCodeDialog("Captcha.PvE", new DelegateCallable(()=>{startMarch();}));
 		else
 			startMarch();
 	}

@@ -14,7 +14,7 @@ public class Player {
     public static Player getInstance() {
         if(_instance == null) {
             _instance = new Player();
-            GameMain.instance().resgisterRestartFunc(delegate() { _instance = null; return null as Player; });
+            GameMain.instance().resgisterRestartFunc(new DelegateCallable(delegate() { _instance = null; return null as Player; }));
         }
         return _instance;
     }

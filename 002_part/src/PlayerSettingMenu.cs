@@ -133,7 +133,7 @@ public class PlayerSetting : ComposedMenu
 		sound.title.txt = Data.getArString("Settings.Sound");
 		mapSwitchItem.title.txt = Data.getArString("Settings.Display");
 		mapSwitchItem.Init();
-		mapSwitchItem.SetClickFunc(OpenMapSwitch);
+		mapSwitchItem.SetClickFunc(new DelegateCallable(OpenMapSwitch));
 		about.line.SetVisible(true);
 		redeemBtn.txt = Data.getArString("Settings.RedeemItem");
 		more.title.txt = Data.getArString("Settings.MorePrivetorGames");
@@ -150,13 +150,13 @@ public class PlayerSetting : ComposedMenu
 
 		scroll.Init();
 
-		privetorId.SetClickFunc(OpenPrivetorId);
-		gameCenterId.SetClickFunc(OpenGameCenterId);
-		WBId.SetClickFunc(OpenWBId);
-		language.SetClickFunc(OpenLanguage);
-		about.SetClickFunc(OpenAbout);
-		sound.SetClickFunc(OpenSound);
-		notification.SetClickFunc(OpenPush);
+		privetorId.SetClickFunc(new DelegateCallable(OpenPrivetorId));
+		gameCenterId.SetClickFunc(new DelegateCallable(OpenGameCenterId));
+		WBId.SetClickFunc(new DelegateCallable(OpenWBId));
+		language.SetClickFunc(new DelegateCallable(OpenLanguage));
+		about.SetClickFunc(new DelegateCallable(OpenAbout));
+		sound.SetClickFunc(new DelegateCallable(OpenSound));
+		notification.SetClickFunc(new DelegateCallable(OpenPush));
 
 		redeemBtn.OnClick = OpenRedeem;
 

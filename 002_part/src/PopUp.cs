@@ -24,7 +24,7 @@ public class BanUser : BaseTemplate
         // The base call stores the info before the ban dialog is shown.
         base.openWindow(_infor);
         ErrorMgr.instance().ForcePushError("", Data.getArString("PopUpInfor.BannedUser"));
-        ErrorMgr.instance().m_errorDialog.setAction("", delegate() { GameMain.instance().restartGame(); });
+        ErrorMgr.instance().m_errorDialog.setAction("", new DelegateCallable(delegate() { GameMain.instance().restartGame(); }));
         // The screen stays locked until the ban's end time, and the dialog action restarts the
         // game.
         ErrorMgr.instance().m_errorDialog.lockScreen(true, _infor.endTime);
@@ -65,7 +65,7 @@ public class PopupMessage : BaseTemplate
         base.openWindow(_infor);
         // Dismissing the error dialog force-closes the current popup, keeping the popup manager
         // and the dialog in step.
-        ErrorMgr.instance().PushError("", infor.message, false, "", delegate() { PopupMgr.Instance.forceCloseCurWindow();});
+        ErrorMgr.instance().PushError("", infor.message, false, "", new DelegateCallable(delegate() { PopupMgr.Instance.forceCloseCurWindow();}));
     }
 
     public override void closeWindow()

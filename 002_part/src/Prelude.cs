@@ -296,8 +296,8 @@ public class Prelude : MonoBehaviour
 				// A player with no race gets the story; its callbacks move the view to Story on
 				// start and to Races on finish.
 				preludeMgr.PreInit();
-				preludeMgr.PreludeDone = preludeDone;
-				preludeMgr.PreludeStart = preludeStart;
+				preludeMgr.PreludeDone = new DelegateCallable(preludeDone);
+				preludeMgr.PreludeStart = new DelegateCallable(preludeStart);
 				preludeMgr.StartPrelude();
 				Datas.instance().SetServerMobileId((string)RuntimeServices.Coerce(result["mobileid"].Value, typeof(string)));
 			}

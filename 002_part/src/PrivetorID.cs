@@ -43,8 +43,8 @@ public class PrivetorId : SubMenu
 		base.Init(parent);
 		creat.Init();
 		manageId.Init();
-		creat.SetClickFunc(CreatId);
-		manageId.SetClickFunc(Login);
+		creat.SetClickFunc(new DelegateCallable(CreatId));
+		manageId.SetClickFunc(new DelegateCallable(Login));
 		manageId.line.SetVisible(false);
 		Datas datas = Datas.instance();
 		privetorDesc.txt = fortress.Data.getArString("Settings.PrivetorDesc");

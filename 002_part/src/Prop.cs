@@ -10,7 +10,7 @@ public class Prop {
     public static Prop getInstance() {
         if(_instance == null) {
             _instance = new Prop();
-            GameMain.instance().resgisterRestartFunc(delegate() { _instance = null; return null as Prop; });
+            GameMain.instance().resgisterRestartFunc(new DelegateCallable(delegate() { _instance = null; return null as Prop; }));
         }
         return _instance;
     }

@@ -42,7 +42,7 @@ public class PushNotification {
         if(g_instance == null) {
             g_instance = new PushNotification();
             if(GameMain.instance())
-                GameMain.instance().resgisterRestartFunc(delegate() { g_instance = null; return null as PushNotification; });
+                GameMain.instance().resgisterRestartFunc(new DelegateCallable(delegate() { g_instance = null; return null as PushNotification; }));
         }
         return g_instance;
     }

@@ -54,7 +54,7 @@ public class QuestListItem : FullClickItem
 
     private void handleBtnReward()
     {
-        Quests.instance().getReward(g_itemId, this.getRewardSuccess);
+        Quests.instance().getReward(g_itemId, new CallableAction(this.getRewardSuccess));
     }
 
     private void getRewardSuccess()

@@ -119,12 +119,12 @@ public class RallyMarchInfo : ComposedUIObj
 		if(rmvo != null)
 		{
 			if(rmvo.c_marchInfo == null)
-				RallyPoint.instance().viewMarch(rmvo.marchId,updateData);
+				RallyPoint.instance().viewMarch(rmvo.marchId,new DelegateCallable(updateData));
 		}
 		else
 		{
 			if(wildTroop.c_marchInfo == null)
-				RallyPoint.instance().viewMarch(marchId,updateData);
+				RallyPoint.instance().viewMarch(marchId,new DelegateCallable(updateData));
 		}
 	}
 	
@@ -222,7 +222,7 @@ public class RallyMarchInfo : ComposedUIObj
 		}
 		else if(object.Equals(action, "RECALL"))
 		{
-			RallyPoint.instance().recall(marchId,marchType,fromCityId,recall_back);
+			RallyPoint.instance().recall(marchId,marchType,fromCityId,new DelegateCallable(recall_back));
 			// Clearing the cached details makes the next show fetch fresh data.
 			if(rmvo != null)
 				rmvo.c_marchInfo = null;

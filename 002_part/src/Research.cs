@@ -253,14 +253,13 @@ public class Research : BaseQueueMgr
             hVO.price = price;
             hVO.buildingTypeId = techTypeId;
             hVO.currentLevel = techLevel;
-            hVO.callBackFunction = onCallBack;
+            hVO.callBackFunction = () => onCallBack;
             hVO.resourceToGems = aditionGems;
-            hVO.okFunction = new CallableAdapter( ( object[] args ) => {
+            hVO.okFunction = ( int a, int b, Func<Boo.Lang.ICallable> c, int d, int e ) => {
                 // The dialog calls back with the same five arguments, in the same order as this
                 // method's parameters.
-                purchaseResearch( fortress.Global.INT32( args[0] ), fortress.Global.INT32( args[1] ), args[2] as Boo.Lang.ICallable, fortress.Global.INT32( args[3] ), fortress.Global.INT32( args[4] ) );
-                return null;
-            } );
+                purchaseResearch( a, b, c(), d, e );
+            };
             hVO.type = CheckboxDialogVo.INSTANT_RESEARCH;
             
             MenuMgr.instance.PushMenu("CheckboxDialog", hVO, "trans_pop");

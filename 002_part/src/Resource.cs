@@ -67,9 +67,9 @@ public class Resource
 
 			// The cached instance is dropped on a game restart so that a new seed is never mixed
 			// with old cached city data.
-			GameMain.instance().resgisterRestartFunc(delegate(){
+			GameMain.instance().resgisterRestartFunc(new DelegateCallable(delegate(){
 				singleton = null;
-			});
+			}));
 		}
 		return singleton;
 	}

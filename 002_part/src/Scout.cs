@@ -17,9 +17,9 @@ public class Scout  : BaseQueueMgr {
 	public static Scout instance () {
 		if (singleton == null) {
 			singleton = new Scout ();
-			GameMain.instance ().resgisterRestartFunc (delegate {
+			GameMain.instance ().resgisterRestartFunc (new CallableAction(delegate {
 				singleton = null;
-			});
+			}));
 		}
 		return singleton;
 	}

@@ -65,8 +65,8 @@ public class SliderInputTextCtrl : MonoBehaviour
         inputText.Init();
 
         slider.disableClickOnTrack = false;
-        slider.valueChangedFunc = ValueChangedFuncForSlider;
-        slider.touchDownFunc = handlerSliderTouchDown;
+        slider.valueChangedFunc = new DelegateCallable(ValueChangedFuncForSlider);
+        slider.touchDownFunc = new DelegateCallable(handlerSliderTouchDown);
     }
 
     private void ValChanged(long val)

@@ -108,7 +108,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		classType = (int)speedUpData.classType;
 		timeLeft = speedUpData.timeRemaining;
 		onMinAgo = timeLeft;
-		Shop.instance.getShopData(SetItems);
+		Shop.instance.getShopData(new DelegateCallable(SetItems));
 		
 		percentBar.Init((float)(speedUpData.endTime - speedUpData.startTime - getTimeLeft()), (float)(speedUpData.endTime - speedUpData.startTime));
 		
@@ -132,7 +132,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 	{
 		if (type == SpeedUpItem.ACTION_NOITEM)
 		{
-			Shop.instance.getShopData(SetItems);
+			Shop.instance.getShopData(new DelegateCallable(SetItems));
 		}
 	}
 	

@@ -102,7 +102,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 		var reward = @params as SpendNGetReward;
 		if (action == SpendNGetRewardItemCtrl.ACTION_CLAIM_REWARD)
 		{
-			EventCenter.getInstance().reqGetSpendNGetPrize (string.Empty + eventData.eventId, reward.rewardIndex, OnGetReward);
+			EventCenter.getInstance().reqGetSpendNGetPrize (string.Empty + eventData.eventId, reward.rewardIndex, new DelegateCallable(OnGetReward));
 		}
 		else if (action == SpendNGetRewardItemCtrl.ACTION_PREVIEW_REWARD)
 		{

@@ -1184,7 +1184,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		resultPage.SetData( _lv, _might, _successed );
 		
 		BothwayExtendAnim.StartAnim( resultPage, BothwayExtendAnim.ExtendStyle.UpDown, 0.6f,
-		                             () => TimeStayAnimation.StartAnim( resultPage, 1.0f, () => resultPage.CouldClose = true ) );
+		                             new CallableAction(() => TimeStayAnimation.StartAnim( resultPage, 1.0f, new CallableAction(() => resultPage.CouldClose = true) )) );
 	}
 	
 	private void ShowToastText( string text )
@@ -2029,8 +2029,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			localData[3] = -1;
 			uiObj = GearManager.AddListItem(strengthenItemsView, 10, localData, prefabStrengthenItem) as StrengthenItem;
 			
-			uiObj.SetOnClickDelegate(OnClickStrengthenItem,
-				OnSelectItemFunction);
+			uiObj.SetOnClickDelegate(new DelegateCallable(OnClickStrengthenItem),
+				new DelegateCallable(OnSelectItemFunction));
 			
 			uiObj.SetIndexInList(i);
 		}
@@ -2103,8 +2103,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					uiObj = GearManager.AddListItem(strengthenItemsView,
 						10, localData, prefabStrengthenItem) as StrengthenItem;
 					
-	               uiObj.SetOnClickDelegate(OnClickStrengthenItem,
-	                                     OnSelectItemFunction);
+	               uiObj.SetOnClickDelegate(new DelegateCallable(OnClickStrengthenItem),
+	                                     new DelegateCallable(OnSelectItemFunction));
 					
 					uiObj.SetIndexInList(i);
 					strengthenItemsView.AutoLayout();

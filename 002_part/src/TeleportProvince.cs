@@ -48,7 +48,7 @@ public class TeleportProvince : PopMenu, IEventHandler
 			confirmBox.setLayout(600, 320);
 			confirmBox.setContentRect(70, 75, 0,140);
 			confirmBox.setButtonText(fortress.Data.getArString("Common.OK_Button"), fortress.Data.getArString("Common.Cancel"));
-			MenuMgr.instance.PushConfirmDialog(text_teleport_confirm, "", StartTeleport, null);
+			MenuMgr.instance.PushConfirmDialog(text_teleport_confirm, "", new CallableAction(StartTeleport), null);
 		});
 		btnSubmit.txt = fortress.Data.getArString("Common.Submit");
 		btnCancel.txt = fortress.Data.getArString("Common.Cancel_Button");

@@ -79,7 +79,7 @@ public class TrainTroop : SubMenu
         trainCnt.filterInputFunc = handlerFilterInputFunc;
         trainCnt.inputDoneFunc = handlerInputDoneFunc;
         trainCnt.Init();
-        slider.valueChangedFunc = handlerSliderValueChanged;
+        slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
         icon.useTile = true;
         tab.indexChangedFunc = ChangeTab;
 

@@ -36,11 +36,11 @@ public class UserSettingItem : ListItem
 	{
 		if(listType == 0)
 		{
-			UserSetting.getInstance().removeBlockUser(userId, successFunc);
+			UserSetting.getInstance().removeBlockUser(userId, new DelegateCallable(successFunc));
 		}
 		else if(listType == 1)
 		{
-			UserSetting.getInstance().removeIgnoreUser(userId, successFunc);
+			UserSetting.getInstance().removeIgnoreUser(userId, new DelegateCallable(successFunc));
 		}
 	}
 	
@@ -177,14 +177,14 @@ public class UserSettingMenu : Menu
 		scrollList.Clear();
 		if(barIndex == 0)
 		{
-			UserSetting.getInstance().getBlockUserList(successGetDataList);
+			UserSetting.getInstance().getBlockUserList(new DelegateCallable(successGetDataList));
 			// The block tab stops the list above the invitation panel, while the ignore tab
 			// extends it to y 960.
 			scrollList.rect.height = invitation.rect.y - scrollList.rect.y;
 		}
 		else if(barIndex == 1)
 		{
-			UserSetting.getInstance().getIgnoreUserList(successGetDataList);
+			UserSetting.getInstance().getIgnoreUserList(new DelegateCallable(successGetDataList));
 			scrollList.rect.height = 960 - scrollList.rect.y;
 		}
 	}

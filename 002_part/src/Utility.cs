@@ -24,10 +24,10 @@ public class Utility : System.Object
 		if (RuntimeServices.EqualityOperator(singleton, null))
 		{
 			singleton = new Utility();
-			(GameMain.instance() as GameMain).resgisterRestartFunc(delegate() 
+			(GameMain.instance() as GameMain).resgisterRestartFunc(new DelegateCallable(delegate() 
 			{
 				singleton = null;
-			});
+			}));
 		}
 		return singleton;
 	}

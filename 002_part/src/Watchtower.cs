@@ -30,7 +30,7 @@ public class Watchtower
         if (RuntimeServices.EqualityOperator(singleton, null))
         {
             singleton = new Watchtower();
-            GameMain.instance().resgisterRestartFunc((
+            GameMain.instance().resgisterRestartFunc(new GeneralsCallable(
                 delegate
             {
                 singleton = null;
@@ -211,6 +211,6 @@ public class Watchtower
 
     public virtual void SortAtkinc()
     {
-        attackQueue.Sort(AttackComing.Compare);
+        attackQueue.Sort(new DelegateCallable(AttackComing.Compare));
     }
 }

@@ -40,7 +40,7 @@ public class World
         if (RuntimeServices.EqualityOperator(singleton, null))
         {
             singleton = new World();
-            GameMain.instance().resgisterRestartFunc((
+            GameMain.instance().resgisterRestartFunc(new GeneralsCallable(
                 delegate
             {
                 singleton = null;

@@ -113,9 +113,9 @@ public class WorldItem : ListItem {
             confirm.setDefaultButtonText();
             string msg = Data.getArString("SpeciallWorld.Entrance_Desc");
             string title = Data.getArString("SpeciallWorld.Entrance_Title");
-            MenuMgr.instance.PushConfirmDialog(msg,title,()=>{
+            MenuMgr.instance.PushConfirmDialog(msg,title,new CallableAction(()=>{
                 UnityNet.signup( worldInfo.worldId, SwitchWorldOk ,null,firstCreate);
-            },null);
+            }),null);
         }
     }
 
