@@ -219,7 +219,7 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                 if(avo.membersCount > 1)
                 {
                     MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("AllianceInfo.ResignDescription"),
-                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_showAssign, IM_cancelLeave);
+                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_showAssign), new CallableAction(IM_cancelLeave));
                     // The button text is set after PushConfirmDialog, on the same dialog instance
                     // fetched before the layout calls.
                     confirmDialog.setButtonText(fortress.Data.getArString("AllianceInfo.Resign"), fortress.Data.getArString("Common.Cancel"));
@@ -232,10 +232,10 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                     // getjoinCoolDown.
                     if (cooldown != null)
                         MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("MessagesModal.QuitCantJoin").Replace("%1$s", cooldown),
-                                                            fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_leaveAlliance, IM_cancelLeave);
+                                                            fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_leaveAlliance), new CallableAction(IM_cancelLeave));
                     else
                         MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("AllianceInfo.YouAreOnlyPersonDescription"),
-                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_leaveAlliance, IM_cancelLeave);
+                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_leaveAlliance), new CallableAction(IM_cancelLeave));
                     confirmDialog.setButtonText(fortress.Data.getArString("Common.Leave"), fortress.Data.getArString("Common.Cancel"));
 
                 }
@@ -258,8 +258,8 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                 }
                 MenuMgr.getInstance().PushConfirmDialog(contentText,
                         fortress.Data.getArString("AllianceInfo.LeaveAlliance"),
-                        IM_leaveAlliance,
-                        IM_cancelLeave);
+                        new CallableAction(IM_leaveAlliance),
+                        new CallableAction(IM_cancelLeave));
                 confirmDialog.setButtonText(fortress.Data.getArString("Common.Leave"), fortress.Data.getArString("Common.Cancel"));
             }
             break;

@@ -157,7 +157,7 @@ public class ArmJumpPage : Menu
 			MenuMgr.getInstance().PopMenu(string.Empty);
 			MenuMgr.instance.PushMenu("ArmMenu", passData, string.Empty);
 		};
-		ServiceLocator.GetGearSysController().CheckIsSwallowUnlocked(success, FailFunc);
+		ServiceLocator.GetGearSysController().CheckIsSwallowUnlocked(success, new DelegateCallable(FailFunc));
 	}
 
 	private void GotoEnhance()
@@ -169,7 +169,7 @@ public class ArmJumpPage : Menu
 			MenuMgr.getInstance().PopMenu(string.Empty);
 			MenuMgr.instance.PushMenu("ArmMenu", passData, string.Empty);
 		};
-		ServiceLocator.GetGearSysController().CheckIsStrengthenUnlocked(success, FailFunc);
+		ServiceLocator.GetGearSysController().CheckIsStrengthenUnlocked(success, new DelegateCallable(FailFunc));
 	}
 
 	private void GotoJewelEmbed()
@@ -181,7 +181,7 @@ public class ArmJumpPage : Menu
 			MenuMgr.getInstance().PopMenu(string.Empty);
 			MenuMgr.instance.PushMenu("ArmMenu", passData, string.Empty);
 		};
-		ServiceLocator.GetGearSysController().CheckIsJewelUnlocked(success, FailFunc);
+		ServiceLocator.GetGearSysController().CheckIsJewelUnlocked(success, new DelegateCallable(FailFunc));
 	}
 
 	public override void OnPush(object _param)

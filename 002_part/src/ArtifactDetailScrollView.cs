@@ -502,7 +502,7 @@ public class ArtifactDetailItem : FullClickItem
 		else
 		{
 			data.batch = slider.GetCurValue();
-			GearExchangeMan.Instance().ClaimArtifact(data, OnClaimOK);
+			GearExchangeMan.Instance().ClaimArtifact(data, new DelegateCallable(OnClaimOK));
 		}
 	}
 }

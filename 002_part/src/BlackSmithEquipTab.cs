@@ -124,14 +124,14 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
     {
         storageCnt.OnClick = () =>
         {
-            Boo.Lang.ICallable Callback = delegate (HashObject result)
+            Boo.Lang.ICallable Callback = new DelegateCallable(delegate (HashObject result)
             {
                 if (Boo.Lang.Runtime.RuntimeServices.ToBool(result["ok"].Value))
                 {
                     HashObject datas = result["data"];
                     MenuMgr.instance.PushMenu("GearPackAddMenu", datas, "trans_pop");
                 }
-            };
+            });
             UnityNet.reqWWW("gearBox.php", new Boo.Lang.Hash { { "_ac", "info" } }, Callback, null);
         };
         // Both storage buttons ask the server for box info and open the enlarge menu only when
@@ -270,7 +270,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         ConfirmDialog confirmBox = MenuMgr.getInstance().getConfirmDialog();
         confirmBox.setLayout(600, 320);
         confirmBox.setContentRect(100, 110, 400, 100);
-        MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Gear.saleconfirm", new int[] { price }), string.Empty, delegate
+        MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Gear.saleconfirm", new int[] { price }), string.Empty, new CallableAction(delegate
         {
             var num1 = 82.8f; var num2 = 158.1f;
             // Unity's integer Random.Range excludes the upper bound, so the code is a four-digit
@@ -359,7 +359,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                 }
                 UnityNet.ReqGearSellEquipBatch(text, GameMain.instance().getCurCityId(), SellEquipmentOk, null);
             }
-        }, null);
+        }), null);
     }
 
     IEnumerator OpenInputPage(Hashtable _table)
@@ -767,18 +767,18 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         // The timer is restarted for each toast. The extend callback adds 1.2 and the stay
         // callback adds 1. The toast hides only when the total reaches 2.2.
         toastTiming = 0;
-        BothwayExtendAnim.StartAnim(toastText, BothwayExtendAnim.ExtendStyle.UpDown, 0.5f, () =>
+        BothwayExtendAnim.StartAnim(toastText, BothwayExtendAnim.ExtendStyle.UpDown, 0.5f, new CallableAction(() =>
         {
             toastTiming += 1.2f;
-            TimeStayAnimation.StartAnim(toastText, 2.2f, () =>
+            TimeStayAnimation.StartAnim(toastText, 2.2f, new CallableAction(() =>
             {
                 toastTiming += 1;
                 if (toastTiming >= 2.2f)
                 {
                     toastText.SetVisible(false);
                 }
-            });
-        });
+            }));
+        }));
     }
 
     public override UnityScript.Lang.Array GetListDataByType(int type)

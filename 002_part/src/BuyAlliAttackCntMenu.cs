@@ -48,6 +48,6 @@ public class BuyAlliAttackCntMenu : PopMenu
         confirmDialog.SetCloseAble(false);
         MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Error.err_3001"),
                                                  String.Empty,
-                                                 null, delegate () { });
+                                                 null, new CallableAction(delegate () { }));
     }
 }

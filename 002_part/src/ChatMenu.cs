@@ -925,7 +925,7 @@ public class ChatMenu : Menu
 		cfm.setLayout(600, 360);
 		cfm.setTitleY(60);
 		cfm.setContentRect(70, 140, 0, 260);
-		MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Chat.DeleteAllConversation"), string.Empty, okCB, null);
+		MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Chat.DeleteAllConversation"), string.Empty, new CallableAction(okCB), null);
 	}
 
 	private  void handleDeletePrivate()
@@ -1591,7 +1591,7 @@ public class ChatMenu : Menu
 		cfm.setLayout(600, 380);
 		cfm.setTitleY(60);
 		cfm.setContentRect(70, 140, 0, 100);
-		MenuMgr.instance.PushConfirmDialog(Data.getArString("Common.reportUserConfirm"), Data.getArString("Common.reportUserConfirmTitle"), okCB, null);
+		MenuMgr.instance.PushConfirmDialog(Data.getArString("Common.reportUserConfirm"), Data.getArString("Common.reportUserConfirmTitle"), new CallableAction(okCB), null);
 	}
 
 	/// <summary>

@@ -74,7 +74,7 @@ public class FTEStepView:UIElement
             }
             else if (element_type == (FTEConstant.ElementType.ET_TypingText) || element_type == (FTEConstant.ElementType.ET_FloatText))
             {
-                ((uiEle as TypingText)).typeEndFunc = this.typeEndFunc;
+                ((uiEle as TypingText)).typeEndFunc = new ActionCallable(o => this.typeEndFunc(o as TypingText));
                 flag = true;
                 typingText = (uiEle as TypingText);
             }

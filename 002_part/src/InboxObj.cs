@@ -282,7 +282,7 @@ public class InboxObj : UIObject
         
         // The body arrives later in resultFunc, so it is cleared above; until then the view keeps
         // this message's header with an empty body.
-        Message.getInstance().view(msgType, Global.INT32(messageObj["messageId"]), resultFunc, Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(messageObj["isSys"]));
+        Message.getInstance().view(msgType, Global.INT32(messageObj["messageId"]), new DelegateCallable(resultFunc), Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(messageObj["isSys"]));
     }
 
     void resultFunc(HashObject _data)

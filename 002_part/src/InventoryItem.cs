@@ -237,7 +237,7 @@ public class BoostItem : ListItem {
 				this.owned.txt = fortress.Data.getArString("Common.Owned")+": "+ ownedNum;
 				MyItems.instance().Use(itemId);
 			};
-			Shop.instance.swiftBuy(itemId,nextFunc);
+			Shop.instance.swiftBuy(itemId,new DelegateCallable(nextFunc));
 		};
 		this.btnSelect.OnClick = delegate(object param){
 			MyItems.instance().Use(this.itemId);

@@ -16,7 +16,7 @@ public class JewelCombineTab : NGUIContainer, IEventHandler
             {
                 // The callback receives the unmet conditions and fills the prompt; a true result
                 // means unlocked, so the prompt is hidden and content loaded instead.
-                if (ServiceLocator.GetGearSysController().CheckIsJewelUnlocked(null, (Action<ArrayList>)((resultDatas) => {
+                if (ServiceLocator.GetGearSysController().CheckIsJewelUnlocked(null, new DelegateCallable((Action<IEnumerable>)((resultDatas) => {
                     this.lockedPrompt.SetVisible(true);
 
                     if (resultDatas != null)
@@ -47,7 +47,7 @@ public class JewelCombineTab : NGUIContainer, IEventHandler
                         var desc = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), infos[0], infos[1], infos[2], infos[3]);
                         this.lockedPrompt.txt = desc;
                     }
-                })))
+                }))))
                 {
                     this.lockedPrompt.SetVisible(false);
                     Init();

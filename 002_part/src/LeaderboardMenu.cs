@@ -407,7 +407,7 @@ public class LeaderboardMenu : ComposedMenu
 
 	private void ResetDataSource(int pageIndex)
 	{
-		Leaderboard.ReqLeaderBoard(delegate(UnityScript.Lang.Array source, int total, int pagesize, int pageindex, HashObject result)
+		Leaderboard.ReqLeaderBoard(new DelegateCallable(delegate(UnityScript.Lang.Array source, int total, int pagesize, int pageindex, HashObject result)
 		{
 			if (this.CurType() == Leaderboard.Type.Glory)
 			{
@@ -454,7 +454,7 @@ public class LeaderboardMenu : ComposedMenu
 					this.lblTips2.txt = fortress.Data.getArString("Leaderboard.tipDaily");
 				}
 			}
-		}, pageIndex, this.keyword, this.CurType(), this.CurDateType());
+		}), pageIndex, this.keyword, this.CurType(), this.CurDateType());
 	}
 
 	public override void Update()

@@ -641,7 +641,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		else
 			errorInfo = UnityNet.localError(errorCode, msg, null);
         if (errorInfo != null)
-            ErrorMgr.instance().PushError("", errorInfo, true, Data.getArString("FTE.Retry"), moveReqWorldMap);
+            ErrorMgr.instance().PushError("", errorInfo, true, Data.getArString("FTE.Retry"), new DelegateCallable(moveReqWorldMap));
 	}
 	
 	public override void reqWorldMapOk()

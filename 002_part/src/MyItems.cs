@@ -1501,7 +1501,7 @@ public class MyItems
 						Building.instance().openStandardBuilding(15, position);
 					};
 
-					MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("Gear.StorageFull"), string.Empty, onOK, null);
+					MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("Gear.StorageFull"), string.Empty, new CallableAction(onOK), null);
 				}
 				else if (openCnt > 1)
 				{
@@ -1652,7 +1652,7 @@ public class MyItems
 					MenuMgr.getInstance().PopMenu(string.Empty);
 					UnityNet.UseItemChest(itemId, 1, onOK, null);
 				};
-				MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("KSkill.SkillScrollMax"), string.Empty, onYesClick, null);
+				MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("KSkill.SkillScrollMax"), string.Empty, new CallableAction(onYesClick), null);
 			}
 			else
 			{

@@ -14,7 +14,7 @@ public class NormalUpdate : BaseTemplate
         dialog.setContentRect(70, 80, 0, 140);
         dialog.setButtonText(Data.getArString("PopUpInfor.ButtonView"), Data.getArString("PopUpInfor.ButtonIgnore"));
         MenuMgr.getInstance().PushConfirmDialog(Data.getArString("PopUpInfor.NormalUpdate"),
-            string.Empty, viewHandler, laterHandler);
+            string.Empty, new CallableAction(viewHandler), new CallableAction(laterHandler));
         // Set while this dialog is up. The view handler, the later handler and closeWindow each
         // reset it to false.
         MenuMgr.getInstance().bShowUpgradeDialog = true;

@@ -701,14 +701,14 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 	void ResetPVEScore(){
 		setConfirmDialogLayout();
 		MenuMgr.getInstance().PushConfirmDialog(Data.getArString("MessagesModal.PveResetConfirm"), string.Empty,
-		                                        ()=>
+		                                        new CallableAction(()=>
 		                                        {
 			// Closes the confirm dialog before the request; the reply arrives later in resetOk.
 			MenuMgr.instance.PopMenu("");
 			if(_CurLevelItem != null){
 				UnityNet.ResetPVEScore(_CurLevelItem.Id, resetOk);
 			}
-		}, null);
+		}), null);
 	}
 
 	void resetOk(HashObject result)

@@ -166,9 +166,9 @@ public class PlayerProfile : PopMenu{
 					// Ignore goes over the chat socket only when it is enabled and initialised,
 					// and otherwise through ChatData.
 					if(fortress.Data.bChatSocket && SocketConnect.getInstance() != null && SocketConnect.getInstance().m_bInitOK == true)
-						SocketConnect.getInstance().ignoreUser((l as UserDetailInfo).userId, (l as UserDetailInfo).userName, resultFunc);
+						SocketConnect.getInstance().ignoreUser((l as UserDetailInfo).userId, (l as UserDetailInfo).userName, new DelegateCallable(resultFunc));
 					else
-						ChatData.getInstance().ignoreUser((l as UserDetailInfo).userId,(l as UserDetailInfo).userName,resultFunc);
+						ChatData.getInstance().ignoreUser((l as UserDetailInfo).userId,(l as UserDetailInfo).userName,new DelegateCallable(resultFunc));
 				}
 			};
 
@@ -245,9 +245,9 @@ public class PlayerProfile : PopMenu{
 			{
 				int iUserId = (args as UserDetailInfo).userId;
 				if(fortress.Data.bChatSocket && SocketConnect.getInstance() != null && SocketConnect.getInstance().m_bInitOK == true)
-					SocketConnect.getInstance().ignoreUser(iUserId, (args as UserDetailInfo).userName, resultFunc);
+					SocketConnect.getInstance().ignoreUser(iUserId, (args as UserDetailInfo).userName, new DelegateCallable(resultFunc));
 				else
-					ChatData.getInstance().ignoreUser(iUserId,(args as UserDetailInfo).userName,resultFunc);
+					ChatData.getInstance().ignoreUser(iUserId,(args as UserDetailInfo).userName,new DelegateCallable(resultFunc));
 				
 			};
 			this.btnReport.clickParam = param;

@@ -255,7 +255,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		dialog.setDefautLayout();
 		dialog.setContentRect(70, 140, 0, 400);
 		dialog.setButtonText(Datas.getArString("Common.post"), Datas.getArString("Common.Cancel"));
-		MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), "", requestHelp, null);
+		MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), "", new CallableAction(requestHelp), null);
 	}
 	
 	/// <summary>

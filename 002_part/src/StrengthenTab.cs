@@ -1203,8 +1203,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		toastText.SetVisible(true);
 		toastText.txt = text;
 		BothwayExtendAnim.StartAnim( toastText, BothwayExtendAnim.ExtendStyle.UpDown, 0.5f,
-		                             () => TimeStayAnimation.StartAnim( toastText, 3.0f,
-		                                                                () => toastText.SetVisible( false ) ) );
+		                             new CallableAction(() => TimeStayAnimation.StartAnim( toastText, 3.0f,
+		                                                                new CallableAction(() => toastText.SetVisible( false )) ) ));
 	}
 	
 	/////OnClick function will be stored on this file.
@@ -1604,7 +1604,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					break;
 				case DragDropEvent.Canceled:
 					StartLineAnimation(dragObj.dragedItem,
-						dragObj.dragedItem.rect, dragObj.beginRect, ()=> { UIObject.TryDestroy(dragObj.dragedItem); dragDropedHammer = null; });
+						dragObj.dragedItem.rect, dragObj.beginRect, new CallableAction(()=> { UIObject.TryDestroy(dragObj.dragedItem); dragDropedHammer = null; }));
 					break;
 				case DragDropEvent.Done:
 
@@ -1613,7 +1613,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					// only once the hammer animation finishes.
 					StartLineAnimation(dragObj.dragedItem,
 						dragObj.dragedItem.rect, dragDropedTargetAbsRect,
-						() => {
+						new CallableAction(() => {
 							ServiceLocator.GetNewFteMgr().OnTraceDragDropDone( dragObj.dragedItem, DragDropEvent.Done );
 							int hammerItemId = dragObj.dragedItem.GetHammerId();
 							if( !dragObj.dragedItem.IsCanUse() )
@@ -1649,17 +1649,17 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 							
 							UIObject.TryDestroy(dragObj.dragedItem);
 							dragDropedHammer = null;
-						});
+						}));
 					
 					// The copy starts from the material icon's screen rect, so needItemAbsRect
 					// must already have been set by DrawOthers.
 					needItemMirror = InstantiateNeedItemMirror();
 					StartLineAnimation(needItemMirror,
 						needItemMirror.rect, dragDropedTargetAbsRect,
-						() => {
+						new CallableAction(() => {
 							UIObject.TryDestroy(needItemMirror);
 							needItemMirror = null;
-						});
+						}));
 					break;
 				}
 			}
@@ -2247,8 +2247,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			// With no item selected, the bar eases back to the base rate. The completion callback
 			// sets the exact final value, so the bar ends where it should even if the last
 			// animation frame falls short.
-			AdvancedValueAnim.StartAnim( successRateBar, successRateBar.GetCurValue(), data1.bShowRate, ( float curVal ) => successRateBar.SetCurValue( curVal ) ,
-			                            () => successRateBar.SetCurValue( data1 != null ? data1.bShowRate : 0f )  );
+			AdvancedValueAnim.StartAnim( successRateBar, successRateBar.GetCurValue(), data1.bShowRate, new DelegateCallable(( float curVal ) => successRateBar.SetCurValue( curVal )) ,
+			                            new CallableAction(() => successRateBar.SetCurValue( data1 != null ? data1.bShowRate : 0f ))  );
 		}
 		else
 		{
@@ -2281,8 +2281,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					// the doors keep their current positions.
 					if( Mathf.Abs( curRate - tarRate ) < 0.001f )
 						return;
-					AdvancedValueAnim.StartAnim( successRateBar, curRate, tarRate, ( float currVal ) => successRateBar.SetCurValue( currVal ) , 
-					                            () => successRateBar.SetCurValue( tarRate ) );
+					AdvancedValueAnim.StartAnim( successRateBar, curRate, tarRate, new DelegateCallable(( float currVal ) => successRateBar.SetCurValue( currVal )) , 
+					                            new CallableAction(() => successRateBar.SetCurValue( tarRate )) );
 					
 					// The stove doors open in proportion to the rate, at up to stovePlateMoveMax
 					// (70) units per side. At a rate of 0.65 each door moves 45.5 units: the left
@@ -2290,8 +2290,8 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					// start positions.
 					float curMoveX = stovePlateMoveMax * curRate;
 					float tarMoveX = stovePlateMoveMax * tarRate;
-					AdvancedValueAnim.StartAnim( stoveLeftPlate, curMoveX, tarMoveX, ( float currMoveVal ) => { stoveLeftPlate.rect.x = stoveLeftPlateStartX - currMoveVal; stoveRightPlate.rect.x = stoveRightPlateStartX + currMoveVal; } , 
-					                            () => { stoveLeftPlate.rect.x = stoveLeftPlateStartX - tarMoveX; stoveRightPlate.rect.x = stoveRightPlateStartX + tarMoveX; } );
+					AdvancedValueAnim.StartAnim( stoveLeftPlate, curMoveX, tarMoveX, new DelegateCallable(( float currMoveVal ) => { stoveLeftPlate.rect.x = stoveLeftPlateStartX - currMoveVal; stoveRightPlate.rect.x = stoveRightPlateStartX + currMoveVal; }) , 
+					                            new CallableAction(() => { stoveLeftPlate.rect.x = stoveLeftPlateStartX - tarMoveX; stoveRightPlate.rect.x = stoveRightPlateStartX + tarMoveX; }) );
 					
 					break;
 				}

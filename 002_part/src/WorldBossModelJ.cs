@@ -24,11 +24,11 @@ public class WorldBossModelJ : fortress.WorldBoss.WorldBossModel
             InvokeEncouragePaySuccess();
             // Success is announced before the seed refresh, so listeners see the slot before
             // resources update.
-            UpdateSeed.instance().update_seed_ajax(true, delegate()
+            UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(delegate()
             {
                 InvokeUpdateSeed();
                 MenuMgr.instance.netBlock = false;
-            });
+            }));
         }, delegate(string msg, string errorCode)
         {
             InvokeEncouragePayFailed();
@@ -57,11 +57,11 @@ public class WorldBossModelJ : fortress.WorldBoss.WorldBossModel
         UnityNet.RequestWorldBossBuyChance(delegate(HashObject result)
         {
             // Success fires only after the seed refresh, so the UI sees the new attempt count.
-            UpdateSeed.instance().update_seed_ajax(true, delegate()
+            UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(delegate()
             {
                 InvokePayForChallengeSuccess();
                 MenuMgr.instance.netBlock = false;
-            });
+            }));
         }, delegate(string msg, string errorCode)
         {
             InvokePayForChallengeFailed();
