@@ -30,13 +30,13 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
         info2_main.btn_leave.clickParam = "IM_LEAVE";
         info2_main.btn_message.OnClick = this.buttonHandler;
         info2_main.btn_message.clickParam = "IM_MESSAGE";
-        info2_main.sv_b_ib1.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib2.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib3.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib4.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib5.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib6.nextHandler = this.buttonHandler;
-        info2_main.sv_b_ib8.nextHandler = this.buttonHandler;
+        info2_main.sv_b_ib1.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib2.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib3.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib4.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib5.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib6.nextHandler = new DelegateCallable(this.buttonHandler);
+        info2_main.sv_b_ib8.nextHandler = new DelegateCallable(this.buttonHandler);
 
         info2_main.sv_b_ib1.clickParam = "IB1";
         info2_main.sv_b_ib2.clickParam = "IB2";
@@ -219,7 +219,7 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                 if(avo.membersCount > 1)
                 {
                     MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("AllianceInfo.ResignDescription"),
-                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_showAssign, IM_cancelLeave);
+                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_showAssign), new CallableAction(IM_cancelLeave));
                     // The button text is set after PushConfirmDialog, on the same dialog instance
                     // fetched before the layout calls.
                     confirmDialog.setButtonText(fortress.Data.getArString("AllianceInfo.Resign"), fortress.Data.getArString("Common.Cancel"));
@@ -232,10 +232,10 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                     // getjoinCoolDown.
                     if (cooldown != null)
                         MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("MessagesModal.QuitCantJoin").Replace("%1$s", cooldown),
-                                                            fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_leaveAlliance, IM_cancelLeave);
+                                                            fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_leaveAlliance), new CallableAction(IM_cancelLeave));
                     else
                         MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("AllianceInfo.YouAreOnlyPersonDescription"),
-                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), IM_leaveAlliance, IM_cancelLeave);
+                                                        fortress.Data.getArString("AllianceInfo.LeaveAlliance"), new CallableAction(IM_leaveAlliance), new CallableAction(IM_cancelLeave));
                     confirmDialog.setButtonText(fortress.Data.getArString("Common.Leave"), fortress.Data.getArString("Common.Cancel"));
 
                 }
@@ -258,8 +258,8 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
                 }
                 MenuMgr.getInstance().PushConfirmDialog(contentText,
                         fortress.Data.getArString("AllianceInfo.LeaveAlliance"),
-                        IM_leaveAlliance,
-                        IM_cancelLeave);
+                        new CallableAction(IM_leaveAlliance),
+                        new CallableAction(IM_cancelLeave));
                 confirmDialog.setButtonText(fortress.Data.getArString("Common.Leave"), fortress.Data.getArString("Common.Cancel"));
             }
             break;

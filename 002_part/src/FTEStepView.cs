@@ -74,7 +74,7 @@ public class FTEStepView:UIElement
             }
             else if (element_type == (FTEConstant.ElementType.ET_TypingText) || element_type == (FTEConstant.ElementType.ET_FloatText))
             {
-                ((uiEle as TypingText)).typeEndFunc = this.typeEndFunc;
+                ((uiEle as TypingText)).typeEndFunc = new ActionCallable(o => this.typeEndFunc(o as TypingText));
                 flag = true;
                 typingText = (uiEle as TypingText);
             }
@@ -107,7 +107,7 @@ public class FTEStepView:UIElement
         if (npcView != null && typingText != null)
         {
             npcView.setTypingText(typingText);
-            npcView.typeEndFunc = this.typeEndFunc;
+            npcView.typeEndFunc = new DelegateCallable(this.typeEndFunc);
         }
         // Steps with typing text keep the next group hidden until typing ends, and typeEndFunc
         // shows it then.

@@ -675,7 +675,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 	private void checkForMarch()
 	{
 		if(PVEManager.instance().CheckCaptchaTime())
-			MenuMgr.getInstance().PushConfirmCodeDialog("Captcha.PvE", ()=>{startMarch();});
+			MenuMgr.getInstance().PushConfirmCodeDialog("Captcha.PvE", new DelegateCallable(()=>{startMarch();}));
 		else
 			startMarch();
 	}
@@ -701,14 +701,14 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 	void ResetPVEScore(){
 		setConfirmDialogLayout();
 		MenuMgr.getInstance().PushConfirmDialog(Data.getArString("MessagesModal.PveResetConfirm"), string.Empty,
-		                                        ()=>
+		                                        new CallableAction(()=>
 		                                        {
 			// Closes the confirm dialog before the request; the reply arrives later in resetOk.
 			MenuMgr.instance.PopMenu("");
 			if(_CurLevelItem != null){
 				UnityNet.ResetPVEScore(_CurLevelItem.Id, resetOk);
 			}
-		}, null);
+		}), null);
 	}
 
 	void resetOk(HashObject result)
