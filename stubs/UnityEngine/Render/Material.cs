@@ -4,6 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public class Material : Object {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        internal Renderer owner;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source) {
@@ -15,16 +16,37 @@ namespace UnityEngine {
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Vector2 mainTextureOffset { get => Get("_MainTex_ST_offset", Vector2.zero); set => SetTextureOffset("_MainTex", value); }
+        public Vector2 mainTextureScale { get => Get("_MainTex_ST_scale", Vector2.one); set => SetTextureScale("_MainTex", value); }
 
-        public void SetColor(string name, Color value) => props[name] = value;
-        public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
-        public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        T Get<T>(string name, T fallback) => props.TryGetValue(name, out var v) && v is T t ? t : fallback;
+        // A material knows the properties set on it or on the material it was copied from.
         public bool HasProperty(string name) => props.ContainsKey(name);
+        public void SetColor(string name, Color value) => props[name] = value;
+        public Color GetColor(string name) => Get(name, Color.white);
+        public void SetFloat(string name, float value) => props[name] = value;
+        public void SetInt(string name, int value) => props[name] = (float)value;
+        public void SetTexture(string name, Texture value) => props[name] = value;
+        public Texture GetTexture(string name) => Get<Texture>(name, null);
+        public void SetTextureOffset(string name, Vector2 value) { props[name + "_ST_offset"] = value; props.TryAdd(name, null); }
+        public void SetTextureScale(string name, Vector2 value) { props[name + "_ST_scale"] = value; props.TryAdd(name, null); }
+        // Makes this material the one the next DrawMeshNow uses; true when it has a shader to draw with.
+        public bool SetPass(int pass) {
+            Graphics.activeMaterial = this;
+            return shader != null;
+        }
     }
 
     public class Shader : Object {
-        public static Shader Find(string name) => new Shader { name = name };
+        static readonly Dictionary<string, Shader> byName = new Dictionary<string, Shader>();
+        // One Shader object per name, as the engine's shaders are assets.
+        public static Shader Find(string name) {
+            if (name == null) return null;
+            lock (byName) {
+                if (!byName.TryGetValue(name, out var s) || s == null) byName[name] = s = new Shader { name = name };
+                return s;
+            }
+        }
     }
 }

@@ -1,25 +1,40 @@
 // Stand-in for the game engine: Renderer and its kinds (no drawing: they keep their materials and state).
+using System;
+
 namespace UnityEngine {
     public class Renderer : Component {
         Material[] shared = new Material[0];
-        bool ownCopies;
 
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set => sharedMaterials = new[] { value }; }
-        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = value != null ? (Material[])value.Clone() : new Material[0]; ownCopies = false; } }
-        // The first read of material(s) gives this renderer its own copies, as the engine does.
-        public Material material { get => materials.Length > 0 ? materials[0] : null; set { shared = new[] { value }; ownCopies = true; } }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set => SetFirst(value); }
+        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set => shared = value != null ? (Material[])value.Clone() : new Material[0]; }
+        // Reading material(s) gives this renderer its own copies of the shared materials, as the engine does;
+        // a renderer without one gets a default material.
+        public Material material {
+            get {
+                if (shared.Length == 0) shared = new[] { new Material((Shader)null) { name = "Default-Material", owner = this } };
+                return materials[0];
+            }
+            set => SetFirst(value);
+        }
         public Material[] materials {
             get {
-                if (!ownCopies) {
-                    for (int i = 0; i < shared.Length; i++) if (shared[i] != null) shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)" };
-                    ownCopies = true;
-                }
+                for (int i = 0; i < shared.Length; i++)
+                    if (shared[i] != null && shared[i].owner != this) shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)", owner = this };
                 return (Material[])shared.Clone();
             }
-            set { shared = value != null ? (Material[])value.Clone() : new Material[0]; ownCopies = true; }
+            set => sharedMaterials = value;
+        }
+        void SetFirst(Material m) {
+            if (shared.Length == 0) shared = new Material[1];
+            else shared = (Material[])shared.Clone();
+            shared[0] = m;
         }
     }
 
     public class MeshRenderer : Renderer { }
+
+    public class ParticleSystemRenderer : Renderer { }
 }

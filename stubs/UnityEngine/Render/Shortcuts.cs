@@ -1,0 +1,22 @@
+// Stand-in for the game engine: the old shortcut properties to a GameObject's components.
+namespace UnityEngine {
+    public sealed partial class GameObject {
+        public Renderer renderer => GetComponent<Renderer>();
+        public Camera camera => GetComponent<Camera>();
+        public Collider collider => GetComponent<Collider>();
+        public AudioSource audio => GetComponent<AudioSource>();
+        public Animation animation => GetComponent<Animation>();
+        public Light light => GetComponent<Light>();
+        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
+    }
+
+    public partial class Component {
+        public Renderer renderer => go?.renderer;
+        public Camera camera => go?.camera;
+        public Collider collider => go?.collider;
+        public AudioSource audio => go?.audio;
+        public Animation animation => go?.animation;
+        public Light light => go?.light;
+        public ParticleSystem particleSystem => go?.particleSystem;
+    }
+}
