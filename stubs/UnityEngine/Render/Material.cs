@@ -14,6 +14,8 @@ namespace UnityEngine {
             foreach (var p in source.props) props[p.Key] = p.Value;
         }
 
+        internal override Object CloneObject(System.Action<Transform> place) => new Material(this) { name = name + "(Clone)" };
+
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }

@@ -58,6 +58,7 @@ namespace UnityEngine {
             normals = n;
         }
 
+        internal override Object CloneObject(Action<Transform> place) { var m = Copy(); m.name = name + "(Clone)"; return m; }
         internal Mesh Copy() {
             var m = new Mesh { name = name + " Instance", vertices = (Vector3[])vertices.Clone(), uv = (Vector2[])uv.Clone(),
                 colors = (Color[])colors.Clone(), normals = (Vector3[])normals.Clone(), bounds = bounds };
