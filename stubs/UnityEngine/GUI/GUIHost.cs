@@ -79,7 +79,8 @@ namespace UnityEngine {
             if (!Recording) return;
             var screen = ToScreen(guiRect);
             var clip = Clip;
-            if (screen.xMax < clip.xMin || screen.xMin > clip.xMax || screen.yMax < clip.yMin || screen.yMin > clip.yMax) return;
+            if (screen.xMax <= clip.xMin || screen.xMin >= clip.xMax || screen.yMax <= clip.yMin || screen.yMin >= clip.yMax) return;
+            screen = Intersect(screen, clip);
             building.Add(new GUIRecord {
                 Kind = kind, Rect = screen, Text = style != null ? style.Plain(content?.text) : content?.text ?? "",
                 TextureName = content?.image != null ? content.image.name : null, Background = state?.background != null ? state.background.name : null,
@@ -100,6 +101,7 @@ namespace UnityEngine {
                 foreach (var e in input.events) {
                     Dispatch(new Event(EventType.Layout, input.mouse), backFirst);
                     Dispatch(new Event(e), topFirst);
+                    if (e.rawType == EventType.MouseUp) GUIUtility.hotControl = 0;
                 }
                 Dispatch(new Event(EventType.Layout, input.mouse), backFirst);
                 Dispatch(new Event(EventType.Repaint, input.mouse), backFirst);
