@@ -7,8 +7,8 @@ namespace UnityEngine {
 
     public class Texture : Object {
         protected int w, h;
-        public int width { get => w; set => w = value; }
-        public int height { get => h; set => h = value; }
+        public int width => w;
+        public int height => h;
         public TextureWrapMode wrapMode { get; set; }
     }
 
@@ -26,13 +26,6 @@ namespace UnityEngine {
         public Color GetPixel(int x, int y) => pixels.Length == 0 ? Color.clear : pixels[Wrap(y, h, wrapMode) * w + Wrap(x, w, wrapMode)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
         public void Apply() => appliedCount++;
-        // PNG and JPEG images give their size (and PNG its pixels); other bytes leave the texture as it was.
-        public bool LoadImage(byte[] data) {
-            var img = ImageCodec.Decode(data);
-            if (img == null) return false;
-            w = img.Value.w; h = img.Value.h; pixels = img.Value.pixels;
-            return true;
-        }
         // Copies from the active render target: no renderer draws, so the area reads as the clear colour.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) {
             for (int j = 0; j < (int)source.height; j++)
