@@ -1,0 +1,104 @@
+// Stand-in for the widget UI plug-in: UIPanel (draws the widgets below it: alpha, depth, clipping),
+// UIDrawCall (its clipping kinds) and UIRoot (the top of a UI, scaled to a screen height).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIPanel : UIRect {
+    public delegate void OnClippingMoved(UIPanel panel);
+
+    float mAlpha = 1f;
+    int mDepth;
+    UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
+    Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
+    Vector2 mClipOffset = Vector2.zero;
+    Vector2 mClipSoftness = new Vector2(4f, 4f);
+
+    public OnClippingMoved onClipMove;
+    public int sortingOrder;
+
+    public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
+    public int depth { get => mDepth; set => mDepth = value; }
+    public UIDrawCall.Clipping clipping { get => mClipping; set => mClipping = value; }
+    public bool hasClipping => mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.AlphaClip;
+    public Vector4 baseClipRegion { get => mClipRange; set => mClipRange = value; }
+    public Vector2 clipSoftness { get => mClipSoftness; set => mClipSoftness = value; }
+    // Moving the clip offset moves the visible area over the content (scroll views move both the other way).
+    public Vector2 clipOffset {
+        get => mClipOffset;
+        set {
+            if (mClipOffset == value) return;
+            mClipOffset = value;
+            onClipMove?.Invoke(this);
+        }
+    }
+    // Centre x/y and size z/w of the visible area in the panel's space; without clipping, the screen in UI pixels.
+    public Vector4 finalClipRegion {
+        get {
+            if (mClipping == UIDrawCall.Clipping.None) {
+                var root = NGUITools.FindInParents<UIRoot>(gameObject);
+                float adj = root != null ? root.pixelSizeAdjustment : 1f;
+                return new Vector4(0f, 0f, Screen.width * adj, Screen.height * adj);
+            }
+            return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w);
+        }
+    }
+    public float width => finalClipRegion.z;
+    public float height => finalClipRegion.w;
+
+    // Bottom-left, top-left, top-right, bottom-right of the visible area.
+    public override Vector3[] worldCorners {
+        get {
+            var r = finalClipRegion;
+            float x0 = r.x - r.z * 0.5f, y0 = r.y - r.w * 0.5f, x1 = x0 + r.z, y1 = y0 + r.w;
+            var c = new[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
+            for (int i = 0; i < 4; i++) c[i] = transform.TransformPoint(c[i]);
+            return c;
+        }
+    }
+
+    // The widgets this panel draws: those below it with no nearer panel.
+    public List<UIWidget> widgets {
+        get {
+            var list = new List<UIWidget>();
+            foreach (var w in GetComponentsInChildren<UIWidget>(true))
+                if (NGUITools.FindInParents<UIPanel>(w.gameObject) == this) list.Add(w);
+            return list;
+        }
+    }
+
+    public override void Invalidate(bool includeChildren) {
+        foreach (var w in widgets) w.Invalidate(false);
+    }
+    public void Refresh() => Invalidate(true);
+
+    // The offset that brings the rectangle min..max (in the panel's space) inside the visible area, soft edges left out.
+    public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max) {
+        var r = finalClipRegion;
+        float sx = mClipping == UIDrawCall.Clipping.SoftClip ? mClipSoftness.x : 0f, sy = mClipping == UIDrawCall.Clipping.SoftClip ? mClipSoftness.y : 0f;
+        var minArea = new Vector2(r.x - r.z * 0.5f + sx, r.y - r.w * 0.5f + sy);
+        var maxArea = new Vector2(r.x + r.z * 0.5f - sx, r.y + r.w * 0.5f - sy);
+        return NGUIMath.ConstrainRect(min, max, minArea, maxArea);
+    }
+}
+
+public class UIDrawCall : MonoBehaviour {
+    public enum Clipping { None = 0, TextureMask = 1, AlphaClip = 2, SoftClip = 3, ConstrainButDontClip = 4 }
+}
+
+public class UIRoot : MonoBehaviour {
+    public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+
+    public Scaling scalingStyle = Scaling.PixelPerfect;
+    public int manualHeight = 720, minimumHeight = 320, maximumHeight = 1536;
+
+    // The screen height in UI pixels: the fixed height, or the screen's own kept between the limits.
+    public int activeHeight {
+        get {
+            if (scalingStyle != Scaling.PixelPerfect) return manualHeight;
+            return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight);
+        }
+    }
+    // UI pixels per screen pixel.
+    public float pixelSizeAdjustment => GetPixelSizeAdjustment(Screen.height);
+    public float GetPixelSizeAdjustment(int height) => height > 0 ? (float)activeHeight / height : 1f;
+}
