@@ -1,6 +1,6 @@
 // Stand-in for the widget UI plug-in: UITweener, the base of the tweens. Each frame (its Update) a tween moves
 // its factor from 0 to 1 over duration seconds after delay, once, looping or back and forth (its style), shapes
-// it by its method and hands it to OnUpdate; a tween played once then stops and calls its onFinished delegates.
+// it by its method and curve and hands it to OnUpdate; a tween played once then stops and calls its onFinished delegates.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +11,8 @@ public abstract class UITweener : MonoBehaviour {
     public static UITweener current;
 
     public Method method = Method.Linear;
+    // Shapes the factor after the method (a straight line from 0 to 1 unless set).
+    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
     public Style style = Style.Once;
     public bool ignoreTimeScale = true;
     public float delay;
@@ -66,7 +68,7 @@ public abstract class UITweener : MonoBehaviour {
             case Method.BounceIn: v = Bounce(v); break;
             case Method.BounceOut: v = 1f - Bounce(1f - v); break;
         }
-        OnUpdate(v, isFinished);
+        OnUpdate(animationCurve != null ? animationCurve.Evaluate(v) : v, isFinished);
     }
     static float Bounce(float v) {
         if (v < 0.363636f) return 7.5685f * v * v;

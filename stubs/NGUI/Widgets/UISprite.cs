@@ -18,6 +18,7 @@ public class UISprite : UIWidget {
     public float fillAmount { get => mFillAmount; set { float v = Mathf.Clamp01(value); if (mFillAmount != v) { mFillAmount = v; MarkAsChanged(); } } }
     public bool isValid => GetAtlasSprite() != null;
     public override Texture mainTexture { get => mAtlas != null ? mAtlas.texture : null; set { } }
+    public override Material material { get => mAtlas != null ? mAtlas.spriteMaterial : null; set { } }
 
     public UISpriteData GetAtlasSprite() => mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
 

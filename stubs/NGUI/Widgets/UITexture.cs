@@ -4,10 +4,11 @@ using UnityEngine;
 public class UITexture : UIWidget {
     Texture mTexture;
     Shader mShader;
-    public Material material;
+    Material mMaterial;
     public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 
     public override Texture mainTexture { get => mTexture; set { if (mTexture != value) { mTexture = value; MarkAsChanged(); } } }
+    public override Material material { get => mMaterial; set { mMaterial = value; MarkAsChanged(); } }
     public Shader shader { get => mShader; set { mShader = value; MarkAsChanged(); } }
 
     // Takes the texture's size in pixels (of the uvRect part).

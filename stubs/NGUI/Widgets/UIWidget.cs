@@ -21,6 +21,7 @@ public class UIWidget : UIRect {
     public virtual int height { get => mHeight; set => SetDimensions(mWidth, value); }
     public Vector2 localSize => new Vector2(mWidth, mHeight);
     public virtual Texture mainTexture { get => null; set { } }
+    public virtual Material material { get => null; set { } }
     public bool isVisible => enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f;
     public bool hasChanged => mChanged;
 
