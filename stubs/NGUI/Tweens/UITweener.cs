@@ -27,16 +27,21 @@ public abstract class UITweener : MonoBehaviour {
     public float amountPerDelta => (duration > 0f ? 1f / duration : 1000f) * mDirection;
     public float tweenFactor { get => mFactor; set => mFactor = Mathf.Clamp01(value); }
 
-    protected virtual void Start() => Update();
+    float Now => ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
+    void StartClock() {
+        mStarted = true;
+        mStartTime = Now + delay;
+    }
+    // The tween shows its start at once (without delay); its first step is in this frame's Update.
+    protected virtual void Start() {
+        if (!mStarted) StartClock();
+        if (delay <= 0f) Sample(mFactor, false);
+    }
 
     void Update() {
-        float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
         float delta = ignoreTimeScale ? EngineHost.FrameTime : Time.deltaTime;
-        if (!mStarted) {
-            mStarted = true;
-            mStartTime = time + delay;
-        }
-        if (time < mStartTime) return;
+        if (!mStarted) StartClock();
+        if (Now < mStartTime) return;
         mFactor += amountPerDelta * delta;
         if (style == Style.Loop) {
             if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
@@ -49,9 +54,9 @@ public abstract class UITweener : MonoBehaviour {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            if (current != null) return;
+            var prev = current;
             current = this;
-            try { EventDelegate.Execute(onFinished); } finally { current = null; }
+            try { EventDelegate.Execute(onFinished); } finally { current = prev; }
         } else {
             Sample(mFactor, false);
         }
