@@ -1,26 +1,11 @@
-// Stand-in for the game engine: the image reading and writing behind Texture2D.LoadImage/EncodeToPNG.
-// 8-bit non-interlaced PNG is decoded; of JPEG and other PNG only the size is read (grey pixels).
+// Stand-in for the game engine: the image reading behind Texture2D.LoadImage. 8-bit non-interlaced
+// PNG is decoded; of JPEG and other PNG only the size is read (grey pixels).
 using System;
 using System.IO;
 using System.IO.Compression;
 
 namespace UnityEngine {
     static class ImageCodec {
-        static readonly uint[] crcTable = MakeTable();
-        static uint[] MakeTable() {
-            var t = new uint[256];
-            for (uint n = 0; n < 256; n++) {
-                uint c = n;
-                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                t[n] = c;
-            }
-            return t;
-        }
-        static uint Crc(byte[] b, int off, int len) {
-            uint c = 0xFFFFFFFFu;
-            for (int i = off; i < off + len; i++) c = crcTable[(c ^ b[i]) & 0xFF] ^ (c >> 8);
-            return c ^ 0xFFFFFFFFu;
-        }
         static int BE(byte[] b, int i) => (b[i] << 24) | (b[i + 1] << 16) | (b[i + 2] << 8) | b[i + 3];
 
         public static (int w, int h, Color[] pixels)? Decode(byte[] d) {
@@ -108,36 +93,6 @@ namespace UnityEngine {
         static int Paeth(int a, int b, int c) {
             int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
             return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
-        }
-
-        public static byte[] EncodePng(int w, int h, Color[] pixels) {
-            var raw = new MemoryStream();
-            for (int y = h - 1; y >= 0; y--) {
-                raw.WriteByte(0);
-                for (int x = 0; x < w; x++) {
-                    Color32 c = pixels[y * w + x];
-                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
-                }
-            }
-            var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
-            var o = new MemoryStream();
-            o.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-            var hdr = new byte[13];
-            Put(hdr, 0, w); Put(hdr, 4, h); hdr[8] = 8; hdr[9] = 6;
-            Chunk(o, "IHDR", hdr);
-            Chunk(o, "IDAT", packed.ToArray());
-            Chunk(o, "IEND", new byte[0]);
-            return o.ToArray();
-        }
-        static void Put(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
-        static void Chunk(Stream o, string kind, byte[] data) {
-            var b = new byte[12 + data.Length];
-            Put(b, 0, data.Length);
-            System.Text.Encoding.ASCII.GetBytes(kind, 0, 4, b, 4);
-            data.CopyTo(b, 8);
-            Put(b, 8 + data.Length, (int)Crc(b, 4, 4 + data.Length));
-            o.Write(b, 0, b.Length);
         }
     }
 }
