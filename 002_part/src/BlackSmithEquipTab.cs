@@ -270,7 +270,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         ConfirmDialog confirmBox = MenuMgr.getInstance().getConfirmDialog();
         confirmBox.setLayout(600, 320);
         confirmBox.setContentRect(100, 110, 400, 100);
-        MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Gear.saleconfirm", new int[] { price }), string.Empty, new CallableAction(delegate
+        MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Gear.saleconfirm", new int[] { price }), string.Empty, new CallableAction(delegate()
         {
             var num1 = 82.8f; var num2 = 158.1f;
             // Unity's integer Random.Range excludes the upper bound, so the code is a four-digit

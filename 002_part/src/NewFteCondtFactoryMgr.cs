@@ -28,7 +28,7 @@ public class NewFteCondtFactoryMgr
             instance = new NewFteCondtFactoryMgr();
             instance.Init();
 
-            GameMain.instance().resgisterRestartFunc(new CallableAction(delegate
+            GameMain.instance().resgisterRestartFunc(new CallableAction(delegate()
             {
                 instance.Free();
                 instance = null;

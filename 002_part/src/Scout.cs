@@ -17,7 +17,7 @@ public class Scout  : BaseQueueMgr {
 	public static Scout instance () {
 		if (singleton == null) {
 			singleton = new Scout ();
-			GameMain.instance ().resgisterRestartFunc (new CallableAction(delegate {
+			GameMain.instance ().resgisterRestartFunc (new CallableAction(delegate() {
 				singleton = null;
 			}));
 		}

@@ -623,7 +623,7 @@ public class StandardBuildingContent : UIObject
 			if(buildingInfo.slotId == 0 && buildingInfo.curLevel == 4 && (fortress.Global.INT64(seed["player"]["beginnerProtectionExpireUnixTime"]) > GameMain.unixtime()))
 			{
 				setConfirmDialogLayout();
-				MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("ModalBuild.CastleUpgrade"),string.Empty,new CallableAction(delegate
+				MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("ModalBuild.CastleUpgrade"),string.Empty,new CallableAction(delegate()
 				{
 					// The menu is popped before the instant build runs, so the confirm dialog is
 					// not left on the stack.

@@ -108,8 +108,8 @@ public class StrengthenSuccFail : UIObject
 		
 		// Chained sequence: expand for 1.2s, hold for 1s, then hide. A new attempt restarts the
 		// sequence from the reset rect.
-		BothwayExtendAnim.StartAnim (this, BothwayExtendAnim.ExtendStyle.UpDown, 1.2f, new CallableAction(delegate{
-			TimeStayAnimation.StartAnim (this, 1f, new CallableAction(delegate {
+		BothwayExtendAnim.StartAnim (this, BothwayExtendAnim.ExtendStyle.UpDown, 1.2f, new CallableAction(delegate(){
+			TimeStayAnimation.StartAnim (this, 1f, new CallableAction(delegate() {
 				SetVisible (false);
 			}));
 		}));
