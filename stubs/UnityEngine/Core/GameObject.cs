@@ -11,6 +11,9 @@ namespace UnityEngine {
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, false) {
+            foreach (var type in components) AddComponent(type);
+        }
         // asset: a prefab-like object outside the scene (not found, not updated, copied by Instantiate).
         internal GameObject(string name, bool asset) {
             this.name = name;
