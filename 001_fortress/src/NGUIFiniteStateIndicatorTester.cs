@@ -1,5 +1,5 @@
 using UnityEngine;
-using fortress.FiniteState;
+using fortress.Views.Common;
 
 public class NGUIFiniteStateIndicatorTester : MonoBehaviour
 {

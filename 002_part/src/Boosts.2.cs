@@ -198,7 +198,7 @@ public class PrestigeConfirmMenu : PopMenu
 	{
 		if(m_buildingInfo != null)
 		{
-			IBuildingController creep = SingletonCS<LevelControllerManager>.Instance.currentLevelController as IBuildingController;
+			fortress.Map.IBuildingController creep = SingletonCS<LevelControllerManager>.Instance.currentLevelController as fortress.Map.IBuildingController;
 			if(creep != null && creep.buildingPrefabProvider != null)
 				buildingGo = creep.buildingPrefabProvider.LoadBuilding(m_buildingInfo.typeId,m_buildingInfo.curLevel+1);
 			if(buildingGo != null)

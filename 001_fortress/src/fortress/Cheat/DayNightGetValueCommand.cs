@@ -16,7 +16,7 @@ namespace fortress.Cheat
 		/// </summary>
 		public override string Excute (string arguments)
 		{
-			IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as IBuildingController;
+			Map.IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as Map.IBuildingController;
 			if(buildingController != null && buildingController.GetMapInstance() != null)
 			{
 				MapDayNightAlternation dayNight = buildingController.GetMapInstance().GetComponent<MapDayNightAlternation>();

@@ -21,7 +21,7 @@ namespace fortress.Cheat
 				return null;
 			}
 			
-			IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as IBuildingController;
+			Map.IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as Map.IBuildingController;
 			if(buildingController != null && buildingController.GetMapInstance() != null)
 			{
 				MapDayNightAlternation dayNight = buildingController.GetMapInstance().GetComponent<MapDayNightAlternation>();

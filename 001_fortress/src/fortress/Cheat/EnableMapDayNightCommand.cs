@@ -17,7 +17,7 @@ namespace fortress.Cheat
 		public string Excute (string arguments)
 		{
 			bool enable = Global.ToBool(arguments);
-			IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as IBuildingController;
+			Map.IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.currentLevelController as Map.IBuildingController;
 			if(buildingController != null && buildingController.GetMapInstance() != null)
 			{
 				MapDayNightAlternation dayNight = buildingController.GetMapInstance().GetComponent<MapDayNightAlternation>();

@@ -77,7 +77,7 @@ namespace fortress.Models.Jewel
 				}
 				else
 				{
-					JewelData jewelData = Controllers.Jewel.GDS.JewelGDS.Instance().GetJewelData(jewelId);
+					JewelData jewelData = GDS.JewelGDS.Instance().GetJewelData(jewelId);
 					// Unknown ids add nothing, so the lookup below throws.
 					if (jewelData != null)
 					{

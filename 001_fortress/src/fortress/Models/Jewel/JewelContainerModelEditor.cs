@@ -1,4 +1,4 @@
-using fortress.Controllers.Jewel.GDS;
+using fortress.Models.Jewel.GDS;
 
 namespace fortress.Models.Jewel
 {

@@ -1,4 +1,4 @@
-using fortress.Controllers.Jewel.GDS;
+using fortress.Models.Jewel.GDS;
 using fortress.Models.Gear;
 using fortress.Models.Resource;
 using UnityEngine;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Assets.Script.Common;
 namespace Assets.Script.fortress.Views.ChooseRace
 {
+	using Utility = Assets.Script.Common.Utility;
 	/// <summary>
 	/// Race selection screen. A PlayMaker FSM drives it through the ChooseRace actions, and the
 	/// chosen race goes out through ChooseRaceAction when confirmed.
