@@ -13,11 +13,7 @@ public static class NGUIHost {
         return cam == null || cam.takesInput;
     }
 
-    static UICamera.MouseOrTouch Touch(GameObject go) {
-        var t = UICamera.currentTouch ?? (UICamera.currentTouch = new UICamera.MouseOrTouch());
-        t.current = go;
-        return t;
-    }
+    static UICamera.MouseOrTouch Touch() => UICamera.currentTouch ?? (UICamera.currentTouch = new UICamera.MouseOrTouch());
 
     // A press and release on the object, then OnClick: UIEventListener.onClick, UIButton.onClick, UIToggle and the object's own OnClick.
     public static bool Click(GameObject go) {
@@ -25,16 +21,13 @@ public static class NGUIHost {
         UICamera.selectedObject = go;
         Press(go, false);
         if (!CanReceive(go)) return false;
-        Touch(go);
         UICamera.Notify(go, "OnClick", null);
         return true;
     }
 
     public static bool Press(GameObject go, bool pressed) {
         if (!CanReceive(go)) return false;
-        var t = Touch(go);
-        t.pressed = pressed ? go : null;
-        if (!pressed) t.dragged = null;
+        Touch().pressed = pressed ? go : null;
         UICamera.Notify(go, "OnPress", pressed);
         return true;
     }
@@ -42,13 +35,9 @@ public static class NGUIHost {
     // A drag by delta pixels on a pressed object (pressed first if it is not).
     public static bool Drag(GameObject go, Vector2 delta) {
         if (!CanReceive(go)) return false;
-        var t = Touch(go);
+        var t = Touch();
         if (t.pressed != go) Press(go, true);
-        t.dragged = go;
-        t.lastPos = t.pos;
-        t.pos += delta;
         t.delta = delta;
-        t.totalDelta += delta;
         UICamera.Notify(go, "OnDrag", delta);
         return true;
     }

@@ -13,18 +13,12 @@ public class UIButtonColor : UIWidgetContainer {
     public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     public Color disabledColor = Color.grey;
-    public float duration = 0.2f;
 
     protected Color mDefaultColor;
     protected bool mInitDone;
     protected UIWidget mWidget;
     protected State mState = State.Normal;
 
-    public State state { get => mState; set => SetState(value, false); }
-    public Color defaultColor {
-        get { if (!mInitDone) OnInit(); return mDefaultColor; }
-        set { if (!mInitDone) OnInit(); mDefaultColor = value; UpdateColor(true); }
-    }
     // Enabled while the component is, and its collider (if any) too.
     public virtual bool isEnabled {
         get {
@@ -84,7 +78,6 @@ public class UIButtonColor : UIWidgetContainer {
 
 public class UIButton : UIButtonColor {
     static UIButton current;
-    public bool dragHighlight;
     public string hoverSprite, pressedSprite, disabledSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
     UISprite mSprite;

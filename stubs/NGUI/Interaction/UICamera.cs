@@ -6,10 +6,10 @@ public class UICamera : MonoBehaviour {
     public enum ControlScheme { Mouse, Touch, Controller }
     public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
 
-    // One pointer: where it is and which objects it pressed and is over.
+    // One pointer: its last move and the object it pressed.
     public class MouseOrTouch {
-        public Vector2 pos, lastPos, delta, totalDelta;
-        public GameObject current, pressed, dragged;
+        public Vector2 delta;
+        public GameObject pressed;
     }
 
     public EventType eventType = EventType.UI_3D;
@@ -18,10 +18,8 @@ public class UICamera : MonoBehaviour {
     public static ControlScheme currentScheme = ControlScheme.Touch;
     public static MouseOrTouch currentTouch;
     public static GameObject hoveredObject;
-    public static Camera currentCamera;
     static GameObject mSelected;
 
-    public Camera cachedCamera => GetComponent<Camera>();
     // Input reaches the objects of this camera only while touch or mouse input is on.
     public bool takesInput => enabled && gameObject.activeInHierarchy && (useMouse || useTouch);
 
@@ -48,7 +46,6 @@ public class UICamera : MonoBehaviour {
         currentScheme = ControlScheme.Touch;
         currentTouch = null;
         hoveredObject = null;
-        currentCamera = null;
         mSelected = null;
     }
 }

@@ -35,10 +35,6 @@ public class UIInput : MonoBehaviour {
     }
     // Shown by the label while the value is empty.
     public string defaultText { get => mDefaultText; set { mDefaultText = value ?? ""; UpdateLabel(); } }
-    public bool isSelected {
-        get => UICamera.selectedObject == gameObject;
-        set { if (value) UICamera.selectedObject = gameObject; else if (isSelected) UICamera.selectedObject = null; }
-    }
 
     public void Submit() => Call(onSubmit);
 

@@ -15,8 +15,6 @@ public class EventDelegate {
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
-    public MonoBehaviour target => mTarget;
-    public string methodName => mMethodName;
     public bool isValid => mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName));
 
     // A call by name finds a method without parameters on the target, whatever its access.

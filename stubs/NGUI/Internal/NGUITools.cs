@@ -44,7 +44,6 @@ public static class NGUITools {
         }
         return null;
     }
-    public static T FindInParents<T>(Transform trans) where T : Component => trans != null ? FindInParents<T>(trans.gameObject) : null;
     public static GameObject GetRoot(GameObject go) => go != null ? go.transform.root.gameObject : null;
 
     // A destroyed object leaves its parent at once, so that layouts no longer count it.

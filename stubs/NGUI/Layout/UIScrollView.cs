@@ -24,7 +24,6 @@ public class UIScrollView : MonoBehaviour {
     public UIPanel panel => mPanel != null ? mPanel : (mPanel = GetComponent<UIPanel>());
     // The content's bounds in this object's space.
     public virtual Bounds bounds => NGUIMath.CalculateRelativeWidgetBounds(transform, transform);
-    public bool isDragging => mPressed && mDragStarted;
     public bool canMoveHorizontally => movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f);
     public bool canMoveVertically => movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f);
     public virtual bool shouldMoveHorizontally => bounds.size.x > ViewSize().x;
@@ -50,8 +49,6 @@ public class UIScrollView : MonoBehaviour {
         }
         UpdateScrollbars();
     }
-    public void MoveAbsolute(Vector3 absolute) =>
-        MoveRelative(transform.InverseTransformPoint(absolute) - transform.InverseTransformPoint(Vector3.zero));
 
     // Brings content that left the panel back inside it (at once, or by a spring); true when it moved.
     public bool RestrictWithinBounds(bool instant) {

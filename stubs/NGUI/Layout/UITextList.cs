@@ -7,9 +7,6 @@ public class UITextList : MonoBehaviour {
     public int paragraphHistory = 100;
     readonly List<string> mParagraphs = new List<string>();
 
-    public bool isValid => textLabel != null;
-    public int paragraphCount => mParagraphs.Count;
-
     public void Add(string text) {
         mParagraphs.Add(text ?? "");
         while (paragraphHistory > 0 && mParagraphs.Count > paragraphHistory) mParagraphs.RemoveAt(0);

@@ -25,7 +25,6 @@ public abstract class UITweener : MonoBehaviour {
 
     // Factor change per second, signed by the direction of play.
     public float amountPerDelta => (duration > 0f ? 1f / duration : 1000f) * mDirection;
-    public float tweenFactor { get => mFactor; set => mFactor = Mathf.Clamp01(value); }
 
     float Now => ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
     void StartClock() {

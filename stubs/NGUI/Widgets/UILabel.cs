@@ -3,7 +3,6 @@
 using UnityEngine;
 
 public class UILabel : UIWidget {
-    public enum Effect { None, Shadow, Outline }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
     string mText = "";
@@ -11,8 +10,6 @@ public class UILabel : UIWidget {
     FontStyle mFontStyle = FontStyle.Normal;
     Overflow mOverflow = Overflow.ShrinkContent;
 
-    public Effect effectStyle = Effect.None;
-    public Color effectColor = Color.black;
     public int maxLineCount;
     public bool supportEncoding = true;
     public Font trueTypeFont;
@@ -23,14 +20,12 @@ public class UILabel : UIWidget {
             value = value ?? "";
             if (mText == value) return;
             mText = value;
-            MarkAsChanged();
             Fit();
         }
     }
     public int fontSize { get => mFontSize; set { mFontSize = Mathf.Max(value, 0); Fit(); } }
     public FontStyle fontStyle { get => mFontStyle; set => mFontStyle = value; }
     public Overflow overflowMethod { get => mOverflow; set { mOverflow = value; Fit(); } }
-    public bool multiLine { get => maxLineCount != 1; set => maxLineCount = value ? 0 : 1; }
     // The text as printed: markup in [brackets] (colours, [b], [-]) is left out.
     public string processedText => supportEncoding ? StripSymbols(mText) : mText;
 

@@ -1,6 +1,5 @@
 // Stand-in for the widget UI plug-in: UIPanel (draws the widgets below it: alpha, depth, clipping),
 // UIDrawCall (its clipping kinds) and UIRoot (the top of a UI, scaled to a screen height).
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPanel : UIRect {
@@ -14,12 +13,10 @@ public class UIPanel : UIRect {
     Vector2 mClipSoftness = new Vector2(4f, 4f);
 
     public OnClippingMoved onClipMove;
-    public int sortingOrder;
 
     public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
     public int depth { get => mDepth; set => mDepth = value; }
     public UIDrawCall.Clipping clipping { get => mClipping; set => mClipping = value; }
-    public bool hasClipping => mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.AlphaClip;
     public Vector4 baseClipRegion { get => mClipRange; set => mClipRange = value; }
     public Vector2 clipSoftness { get => mClipSoftness; set => mClipSoftness = value; }
     // Moving the clip offset moves the visible area over the content (scroll views move both the other way).
@@ -56,21 +53,6 @@ public class UIPanel : UIRect {
         }
     }
 
-    // The widgets this panel draws: those below it with no nearer panel.
-    public List<UIWidget> widgets {
-        get {
-            var list = new List<UIWidget>();
-            foreach (var w in GetComponentsInChildren<UIWidget>(true))
-                if (NGUITools.FindInParents<UIPanel>(w.gameObject) == this) list.Add(w);
-            return list;
-        }
-    }
-
-    public override void Invalidate(bool includeChildren) {
-        foreach (var w in widgets) w.Invalidate(false);
-    }
-    public void Refresh() => Invalidate(true);
-
     // The offset that brings the rectangle min..max (in the panel's space) inside the visible area, soft edges left out.
     public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max) {
         var r = finalClipRegion;
@@ -99,6 +81,5 @@ public class UIRoot : MonoBehaviour {
         }
     }
     // UI pixels per screen pixel.
-    public float pixelSizeAdjustment => GetPixelSizeAdjustment(Screen.height);
-    public float GetPixelSizeAdjustment(int height) => height > 0 ? (float)activeHeight / height : 1f;
+    public float pixelSizeAdjustment => Screen.height > 0 ? (float)activeHeight / Screen.height : 1f;
 }

@@ -24,13 +24,11 @@ public abstract class UIRect : MonoBehaviour {
         leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
         if (t != null) ResetAndUpdateAnchors();
     }
-    public void SetAnchor(GameObject go) => SetAnchor(go != null ? go.transform : null);
 
+    // A redraw request: nothing is drawn here.
     public virtual void Invalidate(bool includeChildren) { }
-    public void ResetAndUpdateAnchors() => UpdateAnchors();
-
     // Places the anchored edges from the targets' widget bounds (in the parent's space).
-    public void UpdateAnchors() {
+    public void ResetAndUpdateAnchors() {
         if (!isAnchored || !(this is UIWidget w)) return;
         var parent = transform.parent;
         var c = w.localCorners;

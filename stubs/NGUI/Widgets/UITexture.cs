@@ -7,9 +7,9 @@ public class UITexture : UIWidget {
     Material mMaterial;
     public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 
-    public override Texture mainTexture { get => mTexture; set { if (mTexture != value) { mTexture = value; MarkAsChanged(); } } }
-    public override Material material { get => mMaterial; set { mMaterial = value; MarkAsChanged(); } }
-    public Shader shader { get => mShader; set { mShader = value; MarkAsChanged(); } }
+    public override Texture mainTexture { get => mTexture; set => mTexture = value; }
+    public override Material material { get => mMaterial; set => mMaterial = value; }
+    public Shader shader { get => mShader; set => mShader = value; }
 
     // Takes the texture's size in pixels (of the uvRect part).
     public override void MakePixelPerfect() {

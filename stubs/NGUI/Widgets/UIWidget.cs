@@ -7,28 +7,21 @@ public class UIWidget : UIRect {
     protected Color mColor = Color.white;
     protected Pivot mPivot = Pivot.Center;
     protected int mWidth = 100, mHeight = 100, mDepth;
-    protected bool mChanged = true;
     UIPanel mPanel;
 
-    public Color color { get => mColor; set { if (mColor != value) { mColor = value; mChanged = true; } } }
+    public Color color { get => mColor; set => mColor = value; }
     public override float alpha { get => mColor.a; set { var c = mColor; c.a = value; color = c; } }
-    // The alpha the widget is drawn with: its own times its panel's.
-    public float finalAlpha => panel != null ? alpha * panel.alpha : alpha;
-    public int depth { get => mDepth; set { if (mDepth != value) { mDepth = value; mChanged = true; } } }
+    public int depth { get => mDepth; set => mDepth = value; }
     public Pivot pivot { get => mPivot; set => mPivot = value; }
     public Vector2 pivotOffset => NGUIMath.GetPivotOffset(mPivot);
     public virtual int width { get => mWidth; set => SetDimensions(value, mHeight); }
     public virtual int height { get => mHeight; set => SetDimensions(mWidth, value); }
-    public Vector2 localSize => new Vector2(mWidth, mHeight);
     public virtual Texture mainTexture { get => null; set { } }
     public virtual Material material { get => null; set { } }
-    public bool isVisible => enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f;
-    public bool hasChanged => mChanged;
 
     public void SetDimensions(int w, int h) {
         w = Mathf.Max(w, 2); h = Mathf.Max(h, 2);
-        if (w == mWidth && h == mHeight) return;
-        mWidth = w; mHeight = h; mChanged = true;
+        mWidth = w; mHeight = h;
     }
     // Gives the widget the rectangle left/bottom/width/height in its parent's space, keeping its pivot.
     internal void SetRect(float x, float y, float w, float h) {
@@ -59,16 +52,11 @@ public class UIWidget : UIRect {
         set => mPanel = value;
     }
 
-    public virtual void MarkAsChanged() => mChanged = true;
-    public override void Invalidate(bool includeChildren) {
-        mChanged = true;
-        if (includeChildren) foreach (var w in GetComponentsInChildren<UIWidget>(true)) w.mChanged = true;
-    }
     // Sizes the widget to its content (a sprite's or texture's pixels); a plain widget keeps its size.
     public virtual void MakePixelPerfect() {
         var p = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), Mathf.Round(p.z));
     }
-    protected virtual void OnEnable() { mPanel = null; mChanged = true; }
+    protected virtual void OnEnable() { mPanel = null; }
     protected virtual void OnDisable() { mPanel = null; }
 }
