@@ -9,8 +9,6 @@ public class UIInput : MonoBehaviour {
     public enum Validation { None, Integer, Float, Alphanumeric, Username, Name }
     public enum InputType { Standard, AutoCorrect, Password }
 
-    public static UIInput current;
-
     public UILabel label;
     public InputType inputType = InputType.Standard;
     public KeyboardType keyboardType = KeyboardType.Default;
@@ -30,19 +28,13 @@ public class UIInput : MonoBehaviour {
             if (v == mValue) return;
             mValue = v;
             UpdateLabel();
-            Call(onChange);
+            EventDelegate.Execute(onChange);
         }
     }
     // Shown by the label while the value is empty.
     public string defaultText { get => mDefaultText; set { mDefaultText = value ?? ""; UpdateLabel(); } }
 
-    public void Submit() => Call(onSubmit);
-
-    void Call(List<EventDelegate> list) {
-        var prev = current;
-        current = this;
-        try { EventDelegate.Execute(list); } finally { current = prev; }
-    }
+    public void Submit() => EventDelegate.Execute(onSubmit);
 
     void UpdateLabel() {
         if (label == null) return;

@@ -6,7 +6,6 @@ using UnityEngine;
 public class UIProgressBar : UIWidgetContainer {
     public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 
-    public static UIProgressBar current;
     public UIWidget foregroundWidget, backgroundWidget;
     public FillDirection fillDirection = FillDirection.LeftToRight;
     public int numberOfSteps;
@@ -24,9 +23,7 @@ public class UIProgressBar : UIWidgetContainer {
             mValue = v;
             if (before == this.value) return;
             ForceUpdate();
-            var prev = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); } finally { current = prev; }
+            EventDelegate.Execute(onChange);
         }
     }
     // The alpha of the bar's widgets.

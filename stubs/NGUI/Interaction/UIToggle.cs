@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class UIToggle : UIWidgetContainer {
-    public static UIToggle current;
-
     public int group;
     public UIWidget activeSprite;
     public bool startsActive;
@@ -41,9 +39,6 @@ public class UIToggle : UIWidgetContainer {
                 if (other != this && other.group == group && other.mStarted && other.mIsActive) other.Set(false, true);
         mIsActive = state;
         if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
-        if (!notify) return;
-        var prev = current;
-        current = this;
-        try { EventDelegate.Execute(onChange); } finally { current = prev; }
+        if (notify) EventDelegate.Execute(onChange);
     }
 }

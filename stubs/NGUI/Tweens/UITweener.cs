@@ -8,8 +8,6 @@ public abstract class UITweener : MonoBehaviour {
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
     public enum Style { Once, Loop, PingPong }
 
-    public static UITweener current;
-
     public Method method = Method.Linear;
     // Shapes the factor after the method (a straight line from 0 to 1 unless set).
     public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
@@ -53,9 +51,7 @@ public abstract class UITweener : MonoBehaviour {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            var prev = current;
-            current = this;
-            try { EventDelegate.Execute(onFinished); } finally { current = prev; }
+            EventDelegate.Execute(onFinished);
         } else {
             Sample(mFactor, false);
         }
