@@ -37,11 +37,14 @@ public class UIProgressBar : UIWidgetContainer {
 
     // A filled sprite shows the value as its fill; another widget by its length against the background's.
     public virtual void ForceUpdate() {
-        if (foregroundWidget is UISprite s && s.type == UISprite.Type.Filled) { s.fillAmount = value; return; }
+        if (foregroundWidget is UISprite s && s.type == UISprite.Type.Filled) s.fillAmount = value;
+        else Stretch(value);
+    }
+    // The foreground takes part of the background's length.
+    protected void Stretch(float part) {
         if (foregroundWidget == null || backgroundWidget == null) return;
-        bool horizontal = fillDirection == FillDirection.LeftToRight || fillDirection == FillDirection.RightToLeft;
-        if (horizontal) foregroundWidget.width = Mathf.RoundToInt(backgroundWidget.width * value);
-        else foregroundWidget.height = Mathf.RoundToInt(backgroundWidget.height * value);
+        if (fillDirection == FillDirection.LeftToRight || fillDirection == FillDirection.RightToLeft) foregroundWidget.width = Mathf.RoundToInt(backgroundWidget.width * part);
+        else foregroundWidget.height = Mathf.RoundToInt(backgroundWidget.height * part);
     }
     protected virtual void Start() => ForceUpdate();
 }
@@ -54,10 +57,5 @@ public class UIScrollBar : UIProgressBar {
     float mSize = 1f;
     public float barSize { get => mSize; set { float v = Mathf.Clamp01(value); if (mSize != v) { mSize = v; ForceUpdate(); } } }
 
-    public override void ForceUpdate() {
-        if (foregroundWidget == null || backgroundWidget == null) return;
-        bool horizontal = fillDirection == FillDirection.LeftToRight || fillDirection == FillDirection.RightToLeft;
-        if (horizontal) foregroundWidget.width = Mathf.RoundToInt(backgroundWidget.width * mSize);
-        else foregroundWidget.height = Mathf.RoundToInt(backgroundWidget.height * mSize);
-    }
+    public override void ForceUpdate() => Stretch(mSize);
 }

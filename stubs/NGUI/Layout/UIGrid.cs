@@ -22,10 +22,12 @@ public class UIGrid : UIWidgetContainer {
     // Asks for a Reposition in the next Update.
     public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-    // The children that take a cell (active ones, unless hideInactive is off), in the grid's sort order.
-    public BetterList<Transform> GetChildList() {
+    public BetterList<Transform> GetChildList() => ChildList(transform, hideInactive, sorting, onCustomSort);
+
+    // The children that take a cell (active ones, unless hideInactive is off), in the sort order (UITable's too).
+    internal static BetterList<Transform> ChildList(Transform parent, bool hideInactive, Sorting sorting, Comparison<Transform> onCustomSort) {
         var list = new BetterList<Transform>();
-        foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+        foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
         switch (sorting) {
             case Sorting.Alphabetic: Sort(list, (a, b) => string.CompareOrdinal(a.name, b.name)); break;
             case Sorting.Horizontal: Sort(list, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
@@ -35,7 +37,7 @@ public class UIGrid : UIWidgetContainer {
         return list;
     }
     // A stable sort: children that compare equal keep their order.
-    internal static void Sort(List<Transform> list, Comparison<Transform> cmp) {
+    static void Sort(List<Transform> list, Comparison<Transform> cmp) {
         var order = new Dictionary<Transform, int>();
         for (int i = 0; i < list.Count; i++) order[list[i]] = i;
         list.Sort((a, b) => { int c = cmp(a, b); return c != 0 ? c : order[a].CompareTo(order[b]); });

@@ -28,12 +28,7 @@ public class UIScrollView : MonoBehaviour {
     public bool canMoveVertically => movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f);
     public virtual bool shouldMoveHorizontally => bounds.size.x > ViewSize().x;
     public virtual bool shouldMoveVertically => bounds.size.y > ViewSize().y;
-    Vector2 ViewSize() {
-        if (panel == null) return Vector2.zero;
-        var r = panel.finalClipRegion;
-        var s = panel.clipping == UIDrawCall.Clipping.SoftClip ? panel.clipSoftness : Vector2.zero;
-        return new Vector2(r.z - 2f * s.x, r.w - 2f * s.y);
-    }
+    Vector2 ViewSize() => panel != null ? panel.innerArea.size : Vector2.zero;
 
     // Bounds are measured anew at each use: nothing is cached.
     public void InvalidateBounds() { }
@@ -78,12 +73,9 @@ public class UIScrollView : MonoBehaviour {
         DisableSpring();
         var b = bounds;
         if (b.size.x == 0f && b.size.y == 0f) return;
-        var r = panel.finalClipRegion;
-        var s = panel.clipping == UIDrawCall.Clipping.SoftClip ? panel.clipSoftness : Vector2.zero;
-        float left = r.x - r.z * 0.5f + s.x, right = r.x + r.z * 0.5f - s.x;
-        float bottom = r.y - r.w * 0.5f + s.y, top = r.y + r.w * 0.5f - s.y;
-        float dx = canMoveHorizontally ? Mathf.Lerp(left - b.min.x, right - b.max.x, x) : 0f;
-        float dy = canMoveVertically ? Mathf.Lerp(top - b.max.y, bottom - b.min.y, y) : 0f;
+        var a = panel.innerArea;
+        float dx = canMoveHorizontally ? Mathf.Lerp(a.xMin - b.min.x, a.xMax - b.max.x, x) : 0f;
+        float dy = canMoveVertically ? Mathf.Lerp(a.yMax - b.max.y, a.yMin - b.min.y, y) : 0f;
         MoveRelative(new Vector3(dx, dy, 0f));
         if (updateScrollbars) UpdateScrollbars();
     }
@@ -97,10 +89,9 @@ public class UIScrollView : MonoBehaviour {
     public void UpdateScrollbars() {
         if (panel == null) return;
         var b = bounds;
-        var view = ViewSize();
-        var r = panel.finalClipRegion;
-        Bar(horizontalScrollBar, b.min.x, b.max.x, r.x - view.x * 0.5f, view.x, false);
-        Bar(verticalScrollBar, b.min.y, b.max.y, r.y - view.y * 0.5f, view.y, true);
+        var a = panel.innerArea;
+        Bar(horizontalScrollBar, b.min.x, b.max.x, a.xMin, a.width, false);
+        Bar(verticalScrollBar, b.min.y, b.max.y, a.yMin, a.height, true);
     }
     static void Bar(UIProgressBar bar, float min, float max, float viewMin, float view, bool inverted) {
         if (bar == null) return;
@@ -150,7 +141,7 @@ public class UIDragScrollView : MonoBehaviour {
         if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
     }
     void OnPress(bool pressed) {
-        if (scrollView != null && enabled && NGUITools.GetActive(gameObject)) scrollView.Press(pressed);
+        if (scrollView != null && NGUITools.GetActive(this)) scrollView.Press(pressed);
     }
     void OnDrag(Vector2 delta) {
         if (scrollView != null && NGUITools.GetActive(this)) scrollView.Drag();

@@ -1,7 +1,6 @@
 // Stand-in for the widget UI plug-in: UITable, which places its children in columns and rows sized by
 // the children's own widget bounds, with padding around each.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UITable : UIWidgetContainer {
@@ -21,17 +20,8 @@ public class UITable : UIWidgetContainer {
 
     public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-    public BetterList<Transform> GetChildList() {
-        var list = new BetterList<Transform>();
-        foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        switch (sorting) {
-            case Sorting.Alphabetic: UIGrid.Sort(list, (a, b) => string.CompareOrdinal(a.name, b.name)); break;
-            case Sorting.Horizontal: UIGrid.Sort(list, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
-            case Sorting.Vertical: UIGrid.Sort(list, (a, b) => b.localPosition.y.CompareTo(a.localPosition.y)); break;
-            case Sorting.Custom: if (onCustomSort != null) UIGrid.Sort(list, onCustomSort); break;
-        }
-        return list;
-    }
+    // The two Sorting enums name the same orders in the same places.
+    public BetterList<Transform> GetChildList() => UIGrid.ChildList(transform, hideInactive, (UIGrid.Sorting)sorting, onCustomSort);
 
     protected virtual void Start() => Reposition();
     protected virtual void Update() {

@@ -53,13 +53,19 @@ public class UIPanel : UIRect {
         }
     }
 
+    // The visible area less its soft edges, in the panel's space.
+    internal Rect innerArea {
+        get {
+            var r = finalClipRegion;
+            var s = mClipping == UIDrawCall.Clipping.SoftClip ? mClipSoftness : Vector2.zero;
+            return new Rect(r.x - r.z * 0.5f + s.x, r.y - r.w * 0.5f + s.y, r.z - 2f * s.x, r.w - 2f * s.y);
+        }
+    }
+
     // The offset that brings the rectangle min..max (in the panel's space) inside the visible area, soft edges left out.
     public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max) {
-        var r = finalClipRegion;
-        float sx = mClipping == UIDrawCall.Clipping.SoftClip ? mClipSoftness.x : 0f, sy = mClipping == UIDrawCall.Clipping.SoftClip ? mClipSoftness.y : 0f;
-        var minArea = new Vector2(r.x - r.z * 0.5f + sx, r.y - r.w * 0.5f + sy);
-        var maxArea = new Vector2(r.x + r.z * 0.5f - sx, r.y + r.w * 0.5f - sy);
-        return NGUIMath.ConstrainRect(min, max, minArea, maxArea);
+        var a = innerArea;
+        return NGUIMath.ConstrainRect(min, max, a.min, a.max);
     }
 }
 
