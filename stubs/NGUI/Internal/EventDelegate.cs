@@ -51,7 +51,10 @@ public class EventDelegate {
         return false;
     }
 
+    // A callback already in the list is not added again (a second Play of a UIPlayTween must not count a tween twice).
     internal static void Add(List<EventDelegate> list, Callback call, bool oneShot) {
-        if (list != null && call != null) list.Add(new EventDelegate(call) { oneShot = oneShot });
+        if (list == null || call == null) return;
+        foreach (var d in list) if (d != null && d.mCallback == call) return;
+        list.Add(new EventDelegate(call) { oneShot = oneShot });
     }
 }
