@@ -62,10 +62,10 @@ public class UIButtonColor : UIWidgetContainer {
         if (!mInitDone) OnInit();
         if (mState == state) return;
         mState = state;
-        UpdateColor(instant);
+        UpdateColor();
     }
     // The colour changes at once: no renderer shows a fade.
-    public void UpdateColor(bool instant) {
+    void UpdateColor() {
         if (mWidget == null) return;
         switch (mState) {
             case State.Hover: mWidget.color = hover; break;

@@ -45,10 +45,6 @@ public class UILabel : UIWidget {
         if (mOverflow == Overflow.ResizeFreely) SetDimensions(Mathf.CeilToInt(size.x), Mathf.CeilToInt(size.y));
         else if (mOverflow == Overflow.ResizeHeight) SetDimensions(mWidth, Mathf.CeilToInt(size.y));
     }
-    public override void MakePixelPerfect() {
-        base.MakePixelPerfect();
-        Fit();
-    }
 
     static string StripSymbols(string s) {
         var sb = new System.Text.StringBuilder(s.Length);
