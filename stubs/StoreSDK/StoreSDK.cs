@@ -23,16 +23,16 @@ public class AmazonReceipt {
 }
 
 public static class AmazonIAP {
-    static string paidUser;
-
     // Only a test calls this: the next purchase request is paid, by this user; later ones fail again.
-    public static void PayNextPurchaseForTest(string userId) => paidUser = userId;
+    // The pay is kept on the SDK's engine object, so EngineHost.Reset() drops one that was not used.
+    public static void PayNextPurchaseForTest(string userId) => AmazonIAPManager.Instance.paidUser = userId;
 
     public static void initiateItemDataRequest(string[] skus) => AmazonIAPManager.Answer(AmazonIAPManager.ItemDataRequestFailed);
 
     public static void initiatePurchaseRequest(string sku) {
-        string user = paidUser;
-        paidUser = null;
+        var store = AmazonIAPManager.Instance;
+        string user = store.paidUser;
+        store.paidUser = null;
         if (user == null) {
             AmazonIAPManager.Answer(() => AmazonIAPManager.PurchaseFailed("FAILED"));
             return;
@@ -56,15 +56,20 @@ public class AmazonIAPManager : MonoBehaviour {
 
     static AmazonIAPManager instance;
     readonly List<Action> answers = new List<Action>();
+    internal string paidUser;
 
-    internal static void Answer(Action raise) {
-        if (instance == null) {
-            var go = new GameObject("Store SDK");
-            DontDestroyOnLoad(go);
-            instance = go.AddComponent<AmazonIAPManager>();
+    internal static AmazonIAPManager Instance {
+        get {
+            if (instance == null) {
+                var go = new GameObject("Store SDK");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AmazonIAPManager>();
+            }
+            return instance;
         }
-        instance.answers.Add(raise);
     }
+
+    internal static void Answer(Action raise) => Instance.answers.Add(raise);
 
     void Update() {
         var due = answers.ToArray();
