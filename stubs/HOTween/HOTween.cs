@@ -88,7 +88,8 @@ namespace Holoville.HOTween {
                 double v = Convert.ToDouble(a) + (Convert.ToDouble(b) - Convert.ToDouble(a)) * k;
                 return Convert.ChangeType(type == typeof(float) || type == typeof(double) ? v : Math.Round(v), type);
             }
-            object result = a;
+            // A fresh box: setting fields on a itself would move the tween's start value.
+            object result = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(a);
             foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(float))) {
                 float x = (float)f.GetValue(a), y = (float)f.GetValue(b);
                 f.SetValue(result, x + (y - x) * k);
