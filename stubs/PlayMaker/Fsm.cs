@@ -9,14 +9,8 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker {
     public class FsmEvent {
-        static readonly Dictionary<string, FsmEvent> events = new Dictionary<string, FsmEvent>();
         public string Name { get; }
-        FsmEvent(string name) { Name = name; }
-        public static FsmEvent GetFsmEvent(string name) {
-            lock (events) return events.TryGetValue(name, out var e) ? e : events[name] = new FsmEvent(name);
-        }
-        // Sent by the FSM when every action of the active state has finished.
-        public static FsmEvent Finished => GetFsmEvent("FINISHED");
+        public FsmEvent(string name) { Name = name; }
         public override string ToString() => Name;
     }
 
@@ -41,13 +35,10 @@ namespace HutongGames.PlayMaker {
     }
 
     public class Fsm {
-        public string Name { get; set; } = "FSM";
         public PlayMakerFSM Owner { get; }
         public GameObject GameObject => Owner != null ? Owner.gameObject : null;
         public FsmVariables Variables { get; } = new FsmVariables();
         public List<FsmState> States { get; } = new List<FsmState>();
-        // The state entered on start; the first added state when unset.
-        public string StartState { get; set; }
         public FsmState ActiveState { get; private set; }
         public string ActiveStateName => ActiveState?.Name ?? "";
         public bool Started { get; private set; }
@@ -67,7 +58,7 @@ namespace HutongGames.PlayMaker {
             if (Started) return;
             Started = true;
             foreach (var a in States.SelectMany(s => s.Actions).ToArray()) a.Awake();
-            var first = GetState(StartState) ?? States.FirstOrDefault();
+            var first = States.FirstOrDefault();
             if (first != null) Enter(first);
         }
 
@@ -82,15 +73,13 @@ namespace HutongGames.PlayMaker {
             CheckFinished(state);
         }
 
-        public void Event(string eventName) {
-            if (!string.IsNullOrEmpty(eventName)) Event(FsmEvent.GetFsmEvent(eventName));
-        }
+        public void Event(FsmEvent fsmEvent) => Event(fsmEvent?.Name);
         // Moves along the active state's transition for the event, if it has one: OnExit of the old state's
         // actions, then OnEnter of the new one's.
-        public void Event(FsmEvent fsmEvent) {
-            if (fsmEvent == null || ActiveState == null || !ActiveState.Transitions.TryGetValue(fsmEvent.Name, out var to)) return;
-            var next = GetState(to) ?? throw new InvalidOperationException($"{Name}: no state '{to}' for event {fsmEvent.Name}");
-            if (depth > 1000) throw new InvalidOperationException($"{Name}: endless loop of transitions at state {to}");
+        public void Event(string eventName) {
+            if (eventName == null || ActiveState == null || !ActiveState.Transitions.TryGetValue(eventName, out var to)) return;
+            var next = GetState(to) ?? throw new InvalidOperationException($"{GameObject?.name}: no state '{to}' for event {eventName}");
+            if (depth > 1000) throw new InvalidOperationException($"{GameObject?.name}: endless loop of transitions at state {to}");
             depth++;
             try {
                 foreach (var a in ActiveState.Actions.ToArray()) a.OnExit();
@@ -110,19 +99,18 @@ namespace HutongGames.PlayMaker {
             CheckFinished(state);
         }
         void CheckFinished(FsmState state) {
-            if (ActiveState == state && state.Actions.All(a => a.Finished)) Event(FsmEvent.Finished);
+            // FINISHED is sent when every action of the active state has finished.
+            if (ActiveState == state && state.Actions.All(a => a.Finished)) Event("FINISHED");
         }
     }
 
     public abstract class FsmStateAction {
         public Fsm Fsm { get; private set; }
-        public FsmState State { get; private set; }
         public GameObject Owner => Fsm?.GameObject;
         public bool Finished { get; internal set; }
 
         // Joins the action to its state; FSM variable fields left null get a fresh variable, as the editor gives them.
         public virtual void Init(FsmState state) {
-            State = state;
             Fsm = state.Fsm;
             foreach (var f in GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
                 if (typeof(NamedVariable).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(this) == null)
