@@ -1,20 +1,13 @@
 // Stand-in for the 2D sprite plug-in: sprites, sprite animators, text meshes and the plug-in's helpers.
-// Nothing is drawn: components keep their collection, sprite, colour, scale and text.
+// Nothing is drawn: components keep their collection, sprite and text.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSprite : MonoBehaviour {
     public tk2dSpriteCollectionData Collection { get; set; }
     public int spriteId { get; set; }
-    public Color color { get; set; } = Color.white;
-    public Vector3 scale { get; set; } = Vector3.one;
 
     public void SetSprite(int newSpriteId) => spriteId = newSpriteId;
-    public void SetSprite(string spriteName) {
-        int id = Collection != null ? Collection.GetSpriteIdByName(spriteName) : -1;
-        if (id < 0) Debug.LogError($"tk2dSprite {name}: no sprite '{spriteName}' in its collection");
-        else spriteId = id;
-    }
 }
 
 // A named run of sprite ids shown at fps frames a second, once or looping.

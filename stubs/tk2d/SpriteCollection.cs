@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 public class tk2dSpriteDefinition {
-    public string name = "";
     public Vector3[] positions = new Vector3[0];
     public Vector2[] uvs = new Vector2[0];
     public int[] indices = new int[0];
@@ -38,8 +37,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour {
         foreach (var def in spriteDefinitions)
             if (def.material != null) def.materialId = Math.Max(0, Array.IndexOf(materials, def.material));
     }
-
-    public int GetSpriteIdByName(string name) => Array.FindIndex(spriteDefinitions, d => d.name == name);
 }
 
 [Flags]
