@@ -1,5 +1,5 @@
 // Stand-in for the iTween tween script: MoveTo (a component on the moved object that eases its
-// position over "time" after "delay", then sends "oncomplete" to "oncompletetarget"), Stop, Hash and
+// position over "time", then sends "oncomplete" to "oncompletetarget"), Stop, Hash and
 // PutOnPath (a point of a curve through the given points).
 using System;
 using System.Collections;
@@ -8,7 +8,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour {
     Hashtable args;
     Vector3 from, to;
-    float time, delay, elapsed;
+    float time, elapsed;
     bool local;
 
     public static Hashtable Hash(params object[] args) {
@@ -22,7 +22,6 @@ public class iTween : MonoBehaviour {
         tween.args = args;
         tween.local = args["islocal"] is bool b && b;
         tween.time = args["time"] != null ? Convert.ToSingle(args["time"]) : 1f;
-        tween.delay = args["delay"] != null ? Convert.ToSingle(args["delay"]) : 0f;
     }
 
     public static void Stop(GameObject target) {
@@ -53,23 +52,17 @@ public class iTween : MonoBehaviour {
         from = to = Position;
         if (args["position"] is Vector3 p) to = p;
         if (args["x"] != null) to.x = Convert.ToSingle(args["x"]);
-        if (args["y"] != null) to.y = Convert.ToSingle(args["y"]);
-        if (args["z"] != null) to.z = Convert.ToSingle(args["z"]);
     }
 
     void Update() {
         elapsed += Time.deltaTime;
-        if (elapsed < delay) return;
-        float t = time > 0f ? Mathf.Clamp01((elapsed - delay) / time) : 1f;
+        float t = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
         // The default ease, easeOutExpo.
         float eased = t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
         Position = Vector3.LerpUnclamped(from, to, eased);
         if (t < 1f) return;
         Destroy(this);
-        if (args["oncomplete"] is string method) {
-            var receiver = args["oncompletetarget"] as GameObject ?? gameObject;
-            if (args.ContainsKey("oncompleteparams")) receiver.SendMessage(method, args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
-            else receiver.SendMessage(method, SendMessageOptions.DontRequireReceiver);
-        }
+        if (args["oncomplete"] is string method)
+            (args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(method, SendMessageOptions.DontRequireReceiver);
     }
 }
