@@ -14,9 +14,8 @@ using Newtonsoft.Json.Serialization;
 namespace JsonFx.Json {
     [AttributeUsage(AttributeTargets.All)]
     public class JsonNameAttribute : Attribute {
-        public JsonNameAttribute() { }
         public JsonNameAttribute(string jsonName) { Name = jsonName; }
-        public string Name { get; set; }
+        public string Name { get; }
 
         // The name the member carries in JSON, or null when it has no [JsonName].
         public static string GetJsonName(MemberInfo member) {
