@@ -41,15 +41,9 @@ namespace UnityScript.Lang {
 
         public int Add(object value) => InnerList.Add(value);
 
-        public void Insert(int index, object value) => InnerList.Insert(index, value);
-
         public void remove(object value) => Remove(value);
 
         public void Remove(object value) => InnerList.Remove(value);
-
-        public bool Contains(object value) => InnerList.Contains(value);
-
-        public int IndexOf(object value) => InnerList.IndexOf(value);
 
         public void clear() => Clear();
 
