@@ -82,14 +82,7 @@ namespace Boo.Lang.Runtime {
             }
             MethodInfo m = Conversion(value.GetType(), value, toType) ?? Conversion(toType, value, toType);
             if (m != null) return m.Invoke(null, new[] { value });
-            if (plain.IsArray && value is IEnumerable items) {
-                Type element = plain.GetElementType();
-                ArrayList list = new ArrayList();
-                foreach (object o in items) list.Add(Coerce(o, element));
-                System.Array result = System.Array.CreateInstance(element, list.Count);
-                for (int i = 0; i < list.Count; i++) result.SetValue(list[i], i);
-                return result;
-            }
+            if (plain.IsArray && value is IEnumerable items) return new UnityScript.Lang.Array(items).ToBuiltin(plain.GetElementType());
             if (plain == typeof(UnityScript.Lang.Array) && value is IEnumerable e) return new UnityScript.Lang.Array(e);
             throw new InvalidCastException("Cannot convert " + TypeName(value) + " to " + toType.FullName);
         }

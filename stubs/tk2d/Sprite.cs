@@ -65,8 +65,6 @@ public static class tk2dUtil {
     public static Mesh CreateMesh() => new Mesh();
     public static GameObject CreateGameObject(string name) => new GameObject(name);
     public static T AddComponent<T>(GameObject go) where T : Component => go.AddComponent<T>();
-    public static void DestroyImmediate(Object obj) {
-        if (obj != null) Object.DestroyImmediate(obj);
-    }
+    public static void DestroyImmediate(Object obj) => Object.DestroyImmediate(obj);
     public static void SetTransformParent(Transform t, Transform parent) => t.parent = parent;
 }
