@@ -59,9 +59,9 @@ namespace UnityEngine {
             return Rect.MinMaxRect(x0, y0, Mathf.Max(x0, Mathf.Min(a.xMax, b.xMax)), Mathf.Max(y0, Mathf.Min(a.yMax, b.yMax)));
         }
 
-        internal static void PushGroup(Rect r, Vector2 contentOffset) {
+        internal static void PushGroup(Rect r) {
             var clip = Intersect(Clip, ToScreen(r));
-            groups.Add(new Group { offset = GroupOffset + r.position + contentOffset, clip = clip });
+            groups.Add(new Group { offset = GroupOffset + r.position, clip = clip });
         }
         internal static void PopGroup() {
             if (groups.Count == 0) { Debug.LogError("GUI Error: You are popping more GUIClips than you are pushing. Make sure they are balanced."); return; }
@@ -84,7 +84,7 @@ namespace UnityEngine {
             building.Add(new GUIRecord {
                 Kind = kind, Rect = screen, Text = style != null ? style.Plain(content?.text) : content?.text ?? "",
                 TextureName = content?.image != null ? content.image.name : null, Background = state?.background != null ? state.background.name : null,
-                Style = style?.name, Depth = Depth, Color = GUI.color, Enabled = GUI.enabled, Value = value,
+                Style = style?.name, Depth = Depth, Color = GUI.color, Value = value,
                 Owner = owner != null ? owner.GetType().Name : null,
             });
         }
@@ -122,8 +122,6 @@ namespace UnityEngine {
                 groups.Clear();
                 GUI.matrix = Matrix4x4.identity;
                 GUI.skin = null;
-                GUI.enabled = true;
-                GUI.changed = false;
                 if (e.rawType == EventType.Repaint) GUI.tooltip = "";
                 Messages.Call(b, "OnGUI");
                 if (groups.Count > 0) Debug.LogError("GUI Error: You are pushing more GUIClips than you are popping. Make sure they are balanced.");

@@ -15,7 +15,6 @@ namespace UnityEngine {
         public string Style;
         public int Depth;
         public Color Color;
-        public bool Enabled;
         public string Value;         // toggle on/off, slider value, "focused" text field
         public string Owner;         // the class whose OnGUI drew it
         public Vector2 Center => Rect.center;
@@ -28,7 +27,6 @@ namespace UnityEngine {
             if (TextureName != null) b.Append(" tex=").Append(TextureName);
             if (Background != null) b.Append(" bg=").Append(Background);
             if (Value != null) b.Append(" (").Append(Value).Append(')');
-            if (!Enabled) b.Append(" disabled");
             if (Depth != 0) b.Append(" depth=").Append(Depth);
             if (Owner != null) b.Append(" <").Append(Owner).Append('>');
             return b.ToString();

@@ -19,7 +19,6 @@ namespace UnityEngine {
         public Texture image { get; set; }
         public string tooltip { get; set; } = "";
 
-        public GUIContent() { }
         public GUIContent(string text) : this(text, null, "") { }
         public GUIContent(Texture image) : this("", image, "") { }
         public GUIContent(string text, Texture image, string tooltip) { this.text = text ?? ""; this.image = image; this.tooltip = tooltip ?? ""; }
@@ -38,7 +37,6 @@ namespace UnityEngine {
         public GUIStyleState active { get; set; } = new GUIStyleState();
         public GUIStyleState onNormal { get; set; } = new GUIStyleState();
         public RectOffset border { get; set; } = new RectOffset();
-        public RectOffset margin { get; set; } = new RectOffset();
         public RectOffset padding { get; set; } = new RectOffset();
         public RectOffset overflow { get; set; } = new RectOffset();
         public Font font { get; set; }
@@ -46,7 +44,6 @@ namespace UnityEngine {
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public bool wordWrap { get; set; }
-        public bool richText { get; set; } = true;
         public TextClipping clipping { get; set; }
         public ImagePosition imagePosition { get; set; }
         public Vector2 contentOffset { get; set; }
@@ -60,9 +57,9 @@ namespace UnityEngine {
             if (other == null) return;
             name = other.name;
             normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); onNormal = Copy(other.onNormal);
-            border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding); overflow = Copy(other.overflow);
+            border = Copy(other.border); padding = Copy(other.padding); overflow = Copy(other.overflow);
             font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-            wordWrap = other.wordWrap; richText = other.richText; clipping = other.clipping; imagePosition = other.imagePosition;
+            wordWrap = other.wordWrap; clipping = other.clipping; imagePosition = other.imagePosition;
             contentOffset = other.contentOffset; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
             stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight;
         }
@@ -75,7 +72,7 @@ namespace UnityEngine {
             if (c >= 0x1100 && (c <= 0x115F || c >= 0x2E80 && c <= 0xA4CF || c >= 0xAC00 && c <= 0xD7A3 || c >= 0xF900 && c <= 0xFAFF || c >= 0xFF00 && c <= 0xFF60 || c >= 0xFFE0 && c <= 0xFFE6)) return Size;
             return Size * (fontStyle == FontStyle.Bold || fontStyle == FontStyle.BoldAndItalic ? 0.6f : 0.55f);
         }
-        internal string Plain(string text) => richText && text != null && text.IndexOf('<') >= 0 ? Regex.Replace(text, "</?(b|i|size|color|material|quad)(=[^>]*)?>", "") : text ?? "";
+        internal string Plain(string text) => text != null && text.IndexOf('<') >= 0 ? Regex.Replace(text, "</?(b|i|size|color|material|quad)(=[^>]*)?>", "") : text ?? "";
         float Width(string line) { float w = 0; foreach (char c in line) w += CharWidth(c); return w; }
 
         // The lines of a text, broken at spaces (or anywhere in a word too long) to fit the width when wordWrap.
@@ -153,33 +150,13 @@ namespace UnityEngine {
     }
 
     public class GUISkin : Object {
-        public Font font { get; set; }
-        public GUIStyle box { get; set; } = Make("box", TextAnchor.UpperCenter, true, 4);
         public GUIStyle label { get; set; } = Make("label", TextAnchor.UpperLeft, true, 3);
         public GUIStyle textField { get; set; } = Make("textfield", TextAnchor.UpperLeft, false, 3);
         public GUIStyle button { get; set; } = Make("button", TextAnchor.MiddleCenter, false, 4);
-        public GUIStyle toggle { get; set; } = Make("toggle", TextAnchor.UpperLeft, false, 3);
-        public GUIStyle horizontalSlider { get; set; } = Make("horizontalslider", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle horizontalSliderThumb { get; set; } = Make("horizontalsliderthumb", TextAnchor.UpperLeft, false, 0);
-        public GUIStyle[] customStyles { get; set; } = new GUIStyle[0];
 
         static GUIStyle Make(string name, TextAnchor alignment, bool wrap, int pad) {
             var s = new GUIStyle { name = name, alignment = alignment, wordWrap = wrap, padding = new RectOffset(pad, pad, pad, pad) };
             s.normal.textColor = s.hover.textColor = s.active.textColor = s.onNormal.textColor = new Color(0.9f, 0.9f, 0.9f, 1f);
-            return s;
-        }
-        IEnumerable<GUIStyle> All() {
-            yield return box; yield return label; yield return textField; yield return button; yield return toggle;
-            yield return horizontalSlider; yield return horizontalSliderThumb;
-            foreach (var s in customStyles ?? new GUIStyle[0]) yield return s;
-        }
-        public GUIStyle FindStyle(string styleName) {
-            foreach (var s in All()) if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
-            return null;
-        }
-        public GUIStyle GetStyle(string styleName) {
-            var s = FindStyle(styleName);
-            if (s == null) { Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'"); return GUIStyle.none; }
             return s;
         }
     }

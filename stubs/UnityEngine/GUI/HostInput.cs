@@ -44,10 +44,5 @@ namespace UnityEngine {
         // One frame with the characters typed: KeyDown events for a focused text field, Input.inputString,
         // and the text of an open TouchScreenKeyboard.
         public static void Type(string text) => Add().text = text ?? "";
-        // One frame with the scroll wheel turned over a point (positive: down).
-        public static void Scroll(float x, float y, float amount) {
-            var s = Add();
-            s.wheelAt = new Vector2(x, y); s.wheel = amount;
-        }
     }
 }

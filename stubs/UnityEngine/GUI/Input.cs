@@ -7,7 +7,6 @@ namespace UnityEngine {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -37,8 +36,6 @@ namespace UnityEngine {
             public Dictionary<int, Vector2> fingers;
             public List<KeyCode> keys = new List<KeyCode>();
             public string text = "";
-            public Vector2? wheelAt;
-            public float wheel;
         }
         internal static readonly Queue<Step> queue = new Queue<Step>();
         static InputState now = new InputState();
@@ -76,7 +73,7 @@ namespace UnityEngine {
                 if (!on) to = from;
                 var phase = !was ? TouchPhase.Began : !on ? TouchPhase.Ended : to != from ? TouchPhase.Moved : TouchPhase.Stationary;
                 var pos = new Vector2(to.x, Screen.height - to.y);
-                list.Add(new Touch { fingerId = id, position = pos, phase = phase });
+                list.Add(new Touch { position = pos, phase = phase });
             }
             s.touches = list.ToArray();
             bool wasDown = prev.held.TryGetValue(0, out var m0);
@@ -85,7 +82,7 @@ namespace UnityEngine {
             s.mouseUp = wasDown && !s.mouseHeld;
             if (s.mouseHeld) s.mouse = m1; else if (wasDown) s.mouse = m0;
             if (s.mouseDown) s.events.Add(new Event(EventType.MouseDown, s.mouse));
-            else if (s.mouseHeld && m1 != m0) s.events.Add(new Event(EventType.MouseDrag, s.mouse) { delta = m1 - m0 });
+            else if (s.mouseHeld && m1 != m0) s.events.Add(new Event(EventType.MouseDrag, s.mouse));
             if (s.mouseUp) s.events.Add(new Event(EventType.MouseUp, s.mouse));
             if (step != null) {
                 foreach (var k in step.keys) {
@@ -97,7 +94,6 @@ namespace UnityEngine {
                     if (k != KeyCode.None) s.keys.Add(k);
                     s.events.Add(new Event(EventType.KeyDown, s.mouse) { keyCode = k, character = c });
                 }
-                if (step.wheelAt is Vector2 at) s.events.Add(new Event(EventType.ScrollWheel, at) { delta = new Vector2(0f, step.wheel) });
                 TouchScreenKeyboard.Input(step.keys, step.text);
             }
             return s;
