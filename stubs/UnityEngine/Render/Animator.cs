@@ -8,31 +8,21 @@ namespace UnityEngine {
 
     public struct AnimatorStateInfo {
         public int nameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
     }
 
     public class Animator : Behaviour {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         int stateHash;
-        float stateStart, stateFrom;
 
-        public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetTrigger(string name) => parameters[name] = true;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         public void Play(string stateName) => Play(StringToHash(stateName));
-        public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
-        public void Play(int stateNameHash, int layer, float normalizedTime) {
-            stateHash = stateNameHash;
-            stateFrom = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
-            stateStart = Time.time;
-        }
-        // The state last played; its clip length is unknown, so its normalized time counts seconds at the animator's speed.
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { nameHash = stateHash, normalizedTime = stateFrom + (Time.time - stateStart) * speed };
+        public void Play(int stateNameHash) => stateHash = stateNameHash;
+        public void Play(int stateNameHash, int layer, float normalizedTime) => stateHash = stateNameHash;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { nameHash = stateHash };
 
         // A stable 32-bit FNV-1a hash of the name's UTF-8 bytes.
         public static int StringToHash(string name) {

@@ -16,7 +16,6 @@ namespace UnityEngine {
 
         static float Now => Time.realtimeSinceStartup;
         float Elapsed => playing && !paused ? Now - startedAt : pos;
-        public float time { get => clip == null ? 0f : loop && clip.length > 0f ? Elapsed % clip.length : Mathf.Min(Elapsed, clip.length); }
         public bool isPlaying => playing && !paused && clip != null && (loop || Elapsed < clip.length);
 
         // Starts the clip from its beginning, or from where Pause left it.

@@ -3,24 +3,18 @@
 using System.Linq;
 
 namespace UnityEngine {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour {
         // The camera whose Render() is running, else null.
         public static Camera current { get; private set; }
-        public static Camera[] allCameras => EngineHost.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray();
-        public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera");
+        public static Camera main => EngineHost.FindObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
         float? aspectSet;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         // The normalized part of the screen (or target texture) the camera draws into.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -42,7 +36,6 @@ namespace UnityEngine {
             get => aspectSet ?? (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f);
             set => aspectSet = value;
         }
-        public void ResetAspect() => aspectSet = null;
 
         // Half the view's height and width at distance z in front of the camera.
         float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);

@@ -33,11 +33,8 @@ namespace UnityEngine {
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) { props[name + "_ST_offset"] = value; props.TryAdd(name, null); }
         public void SetTextureScale(string name, Vector2 value) { props[name + "_ST_scale"] = value; props.TryAdd(name, null); }
-        // Makes this material the one the next DrawMeshNow uses; true when it has a shader to draw with.
-        public bool SetPass(int pass) {
-            Graphics.activeMaterial = this;
-            return shader != null;
-        }
+        // Nothing is drawn: true when it has a shader to draw with.
+        public bool SetPass(int pass) => shader != null;
     }
 
     public class Shader : Object {

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: Mesh and MeshFilter (geometry kept as given; bounds and normals computed).
+// Stand-in for the game engine: Mesh and MeshFilter (geometry kept as given; bounds computed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,6 @@ namespace UnityEngine {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; }
 
         public int subMeshCount {
@@ -23,9 +22,8 @@ namespace UnityEngine {
                 while (subMeshes.Count < value) subMeshes.Add((new int[0], MeshTopology.Triangles));
             }
         }
-        // All triangle lists, one after another; setting it leaves one submesh.
+        // Setting the triangles leaves one submesh.
         public int[] triangles {
-            get => subMeshes.Where(s => s.topology == MeshTopology.Triangles).SelectMany(s => s.indices).ToArray();
             set { subMeshes = new List<(int[], MeshTopology)> { ((int[])(value ?? new int[0]).Clone(), MeshTopology.Triangles) }; }
         }
         public void SetTriangles(int[] triangles, int submesh) => SetIndices(triangles, MeshTopology.Triangles, submesh);
@@ -36,7 +34,7 @@ namespace UnityEngine {
         }
 
         public void Clear() {
-            vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; normals = new Vector3[0];
+            vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0];
             subMeshes = new List<(int[], MeshTopology)> { (new int[0], MeshTopology.Triangles) };
             bounds = default;
         }
@@ -46,22 +44,13 @@ namespace UnityEngine {
             foreach (var v in vertices) b.Encapsulate(v);
             bounds = b;
         }
-        // Each vertex gets the normalized sum of the (area-weighted) normals of its triangles.
-        public void RecalculateNormals() {
-            var n = new Vector3[vertices.Length];
-            var t = triangles;
-            for (int i = 0; i + 2 < t.Length; i += 3) {
-                var face = Vector3.Cross(vertices[t[i + 1]] - vertices[t[i]], vertices[t[i + 2]] - vertices[t[i]]);
-                n[t[i]] += face; n[t[i + 1]] += face; n[t[i + 2]] += face;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
+        // Normals only light a drawn mesh: none are kept.
+        public void RecalculateNormals() { }
 
         internal override Object CloneObject(Action<Transform> place) { var m = Copy(); m.name = name + "(Clone)"; return m; }
         internal Mesh Copy() {
             var m = new Mesh { name = name + " Instance", vertices = (Vector3[])vertices.Clone(), uv = (Vector2[])uv.Clone(),
-                colors = (Color[])colors.Clone(), normals = (Vector3[])normals.Clone(), bounds = bounds };
+                colors = (Color[])colors.Clone(), bounds = bounds };
             m.subMeshes = subMeshes.Select(s => ((int[])s.indices.Clone(), s.topology)).ToList();
             return m;
         }

@@ -4,9 +4,6 @@ namespace UnityEngine {
         public Renderer renderer => GetComponent<Renderer>();
         public Camera camera => GetComponent<Camera>();
         public Collider collider => GetComponent<Collider>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public Animation animation => GetComponent<Animation>();
-        public Light light => GetComponent<Light>();
         public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
     }
 
@@ -14,9 +11,6 @@ namespace UnityEngine {
         public Renderer renderer => go?.renderer;
         public Camera camera => go?.camera;
         public Collider collider => go?.collider;
-        public AudioSource audio => go?.audio;
-        public Animation animation => go?.animation;
-        public Light light => go?.light;
         public ParticleSystem particleSystem => go?.particleSystem;
     }
 }
