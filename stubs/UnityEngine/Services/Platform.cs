@@ -19,8 +19,8 @@ namespace UnityEngine {
 
     // Calls reach no Java: they do nothing; a call that answers a Java object answers an empty one.
     public class AndroidJavaObject {
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-        internal readonly string className;
+        internal AndroidJavaObject(string className) { this.className = className; }
+        readonly string className;
         public void Call(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) =>
             typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(className) : default;
@@ -37,8 +37,7 @@ namespace UnityEngine {
 
 namespace UnityEngine.SocialPlatforms {
     public interface IAchievement {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { get; }
         bool completed { get; }
     }
 }

@@ -18,11 +18,11 @@ namespace UnityEngine {
     public class TextAsset : Object {
         internal byte[] data = new byte[0];
         public byte[] bytes => data;
-        public string text {
-            get {
-                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(data, skip, data.Length - skip);
-            }
+        public string text => Utf8(data);
+        // UTF-8 without its byte-order mark.
+        internal static string Utf8(byte[] b) {
+            int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+            return Encoding.UTF8.GetString(b, skip, b.Length - skip);
         }
     }
 
@@ -62,7 +62,7 @@ namespace UnityEngine {
             if (file != null || p.StartsWith("/data/")) return typeof(TextAsset);
             if (p.Contains("/textures/") || p.StartsWith("/font/")) return typeof(Texture2D);
             if (p.StartsWith("/audio/") || p.Contains("/sound") || p.Contains("/music"))
-                return typeof(Object).Assembly.GetType("UnityEngine.AudioClip") ?? typeof(GameObject);
+                return typeof(AudioClip);
             return typeof(GameObject);
         }
 

@@ -17,35 +17,26 @@ namespace UnityEngine {
         byte[] data = new byte[0];
         long received, length = -1;
         string err;
-        Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly string url;
         AssetBundle bundle;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         // Post data (even empty) makes a POST, else a GET.
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
+        WWW(string url, byte[] postData, Dictionary<string, string> headers) {
             this.url = url;
             Task.Run(() => Fetch(url, postData, headers));
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
-        public string url { get; }
         public bool isDone => done;
         public override bool keepWaiting => !done;
         public float progress => done ? 1f : length > 0 ? (float)Interlocked.Read(ref received) / length : 0f;
         // null on success; the status line ("404 Not Found") on an HTTP error, else the failure's message.
         public string error => done ? err : null;
         public byte[] bytes => done ? data : new byte[0];
-        public string text {
-            get {
-                var b = bytes;
-                int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(b, skip, b.Length - skip);
-            }
-        }
-        public Dictionary<string, string> responseHeaders => done ? headers : new Dictionary<string, string>();
+        public string text => TextAsset.Utf8(bytes);
         // The downloaded bytes as a bundle of placeholder assets; null until done or after an error.
         public AssetBundle assetBundle => !done || err != null ? null : bundle ??= new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath));
 
@@ -62,12 +53,6 @@ namespace UnityEngine {
                         if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
                             req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using var resp = await client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token);
-                var got = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
-                    ["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase
-                };
-                foreach (var h in resp.Headers) got[h.Key] = string.Join(", ", h.Value);
-                foreach (var h in resp.Content.Headers) got[h.Key] = string.Join(", ", h.Value);
-                headers = got;
                 length = resp.Content.Headers.ContentLength ?? -1;
                 var buffer = new MemoryStream();
                 using (var s = await resp.Content.ReadAsStreamAsync(cancel.Token)) {
@@ -86,46 +71,18 @@ namespace UnityEngine {
             }
         }
 
-        // Form encoding: space as '+', other reserved characters as %XX.
-        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+        // Form encoding: '+' is a space, %XX a reserved character.
         public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 
-    // Fields are sent url-encoded; once binary data is added, as multipart/form-data.
+    // Fields are sent url-encoded.
     public class WWWForm {
-        readonly List<(string name, byte[] value, string file, string mime)> fields = new List<(string, byte[], string, string)>();
-        readonly string boundary = "form-" + Guid.NewGuid().ToString("N");
-        bool multipart;
+        readonly List<string> fields = new List<string>();
 
-        public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
+        public void AddField(string fieldName, string value) => fields.Add(WebUtility.UrlEncode(fieldName) + "=" + WebUtility.UrlEncode(value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) {
-            multipart = true;
-            fields.Add((fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-        }
 
-        public Dictionary<string, string> headers => new Dictionary<string, string> {
-            ["Content-Type"] = multipart ? "multipart/form-data; boundary=" + boundary : "application/x-www-form-urlencoded"
-        };
-
-        public byte[] data {
-            get {
-                var o = new MemoryStream();
-                void Put(string s) { var b = Encoding.UTF8.GetBytes(s); o.Write(b, 0, b.Length); }
-                foreach (var f in fields) {
-                    if (!multipart) {
-                        if (o.Length > 0) Put("&");
-                        Put(WebUtility.UrlEncode(f.name) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(f.value)));
-                        continue;
-                    }
-                    Put("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"");
-                    Put(f.file != null ? "; filename=\"" + f.file + "\"\r\nContent-Type: " + f.mime + "\r\n\r\n" : "\r\nContent-Type: text/plain; charset=utf-8\r\n\r\n");
-                    o.Write(f.value, 0, f.value.Length);
-                    Put("\r\n");
-                }
-                if (multipart) Put("--" + boundary + "--\r\n");
-                return o.ToArray();
-            }
-        }
+        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
+        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
     }
 }
