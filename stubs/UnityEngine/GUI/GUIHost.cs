@@ -79,7 +79,7 @@ namespace UnityEngine {
             if (!Recording) return;
             var screen = ToScreen(guiRect);
             var clip = Clip;
-            if (screen.xMax <= clip.xMin || screen.xMin >= clip.xMax || screen.yMax <= clip.yMin || screen.yMin >= clip.yMax) return;
+            if (!screen.Overlaps(clip)) return;
             screen = Intersect(screen, clip);
             building.Add(new GUIRecord {
                 Kind = kind, Rect = screen, Text = style != null ? style.Plain(content?.text) : content?.text ?? "",

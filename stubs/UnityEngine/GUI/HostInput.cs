@@ -41,8 +41,8 @@ namespace UnityEngine {
         // One frame with the key pressed (Input.GetKeyDown, a KeyDown event). Return finishes an open
         // TouchScreenKeyboard, Escape cancels it.
         public static void Key(KeyCode key) => Add().keys.Add(key);
-        // One frame with the characters typed: KeyDown events for a focused text field, Input.inputString,
-        // and the text of an open TouchScreenKeyboard.
+        // One frame with the characters typed: KeyDown events for a focused text field and the text of an
+        // open TouchScreenKeyboard.
         public static void Type(string text) => Add().text = text ?? "";
     }
 }

@@ -29,7 +29,6 @@ namespace UnityEngine {
         }
         void SetFirst(Material m) {
             if (shared.Length == 0) shared = new Material[1];
-            else shared = (Material[])shared.Clone();
             shared[0] = m;
         }
     }
