@@ -112,6 +112,7 @@ namespace UnityEngine {
             Application.loadedLevelName = "";
             Application.ResetCallbacks();
             GUIHost.Reset();
+            Resources.Reset();
         }
 
         internal static void Report(Exception e) {

@@ -85,6 +85,8 @@ namespace UnityEngine {
 
     public static class Resources {
         static readonly AssetStore store = new AssetStore(true);
+        // EngineHost.Reset() forgets the loaded assets, so a load after it reads the files again.
+        internal static void Reset() => store.Clear();
 
         public static Object Load(string path) => store.Load(path, null);
         public static Object Load(string path, Type systemTypeInstance) => store.Load(path, systemTypeInstance);
