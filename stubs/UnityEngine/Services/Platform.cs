@@ -19,14 +19,13 @@ namespace UnityEngine {
 
     // Calls reach no Java: they do nothing; a call that answers a Java object answers an empty one.
     public class AndroidJavaObject {
-        internal AndroidJavaObject(string className) { this.className = className; }
-        readonly string className;
+        internal AndroidJavaObject() { }
         public void Call(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) =>
-            typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(className) : default;
+            typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
     }
     public class AndroidJavaClass : AndroidJavaObject {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) { }
     }
 
     public static class Profiler {
