@@ -45,27 +45,22 @@ namespace UnityEngine {
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) =>
             Pressable(position, C(text), style, value, "Toggle", value ? "on" : "off") ? !value : value;
 
+        // A MouseDown in the rect makes the control hot until the MouseUp; those events and the drags
+        // between them are the control's (used): answers which one it got, else Ignore.
+        static EventType Pointer(Event e, int id, Rect position) {
+            var t = e.GetTypeForControl(id);
+            bool mine = t == EventType.MouseDown ? GUIHost.Hit(position) : (t == EventType.MouseDrag || t == EventType.MouseUp) && GUIUtility.hotControl == id;
+            if (!mine) return EventType.Ignore;
+            GUIUtility.hotControl = t == EventType.MouseUp ? 0 : id;
+            e.Use();
+            return t;
+        }
+
         // A button or toggle: true on the MouseUp inside its rect after the MouseDown landed in it.
         static bool Pressable(Rect position, GUIContent content, GUIStyle style, bool on, string kind, string value) {
             int id = GUIHost.NextControlId();
             Tip(position, content);
-            var e = Event.current;
-            bool clicked = false;
-            switch (e.GetTypeForControl(id)) {
-                case EventType.MouseDown:
-                    if (GUIHost.Hit(position)) { GUIUtility.hotControl = id; e.Use(); }
-                    break;
-                case EventType.MouseDrag:
-                    if (GUIUtility.hotControl == id) e.Use();
-                    break;
-                case EventType.MouseUp:
-                    if (GUIUtility.hotControl == id) {
-                        GUIUtility.hotControl = 0;
-                        e.Use();
-                        clicked = GUIHost.Hit(position);
-                    }
-                    break;
-            }
+            bool clicked = Pointer(Event.current, id, position) == EventType.MouseUp && GUIHost.Hit(position);
             if (GUIHost.Recording)
                 GUIHost.Record(kind, position, content, style, style?.State(GUIHost.Hit(position), GUIUtility.hotControl == id, on), value);
             return clicked;
@@ -79,25 +74,12 @@ namespace UnityEngine {
             int id = GUIHost.NextControlId();
             text = text ?? "";
             var e = Event.current;
-            switch (e.GetTypeForControl(id)) {
-                case EventType.MouseDown:
-                    if (GUIHost.Hit(position)) { GUIUtility.hotControl = GUIUtility.keyboardControl = id; e.Use(); }
-                    break;
-                case EventType.MouseDrag:
-                    if (GUIUtility.hotControl == id) e.Use();
-                    break;
-                case EventType.MouseUp:
-                    if (GUIUtility.hotControl == id) { GUIUtility.hotControl = 0; e.Use(); }
-                    break;
-                case EventType.KeyDown:
-                    if (GUIUtility.keyboardControl != id) break;
-                    char c = e.character;
-                    if (e.keyCode == KeyCode.Backspace) { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
-                    else if (c >= ' ' && c != (char)127) text += c;
-                    else if (e.keyCode == KeyCode.Escape) GUIUtility.keyboardControl = 0;
-                    else break;
-                    e.Use();
-                    break;
+            if (Pointer(e, id, position) == EventType.MouseDown) GUIUtility.keyboardControl = id;
+            else if (e.type == EventType.KeyDown && GUIUtility.keyboardControl == id) {
+                char c = e.character;
+                if (e.keyCode == KeyCode.Backspace) { if (text.Length > 0) text = text.Substring(0, text.Length - 1); e.Use(); }
+                else if (c >= ' ' && c != (char)127) { text += c; e.Use(); }
+                else if (e.keyCode == KeyCode.Escape) { GUIUtility.keyboardControl = 0; e.Use(); }
             }
             if (GUIHost.Recording) {
                 bool focus = GUIUtility.keyboardControl == id;
@@ -113,20 +95,8 @@ namespace UnityEngine {
             var e = Event.current;
             float size = thumb == null ? 0f : thumb.fixedWidth > 0 ? thumb.fixedWidth : thumb.padding.horizontal;
             float At() => start + Mathf.Clamp01((e.mousePosition.x - position.x - size / 2) / Mathf.Max(1f, position.width - size)) * (end - start);
-            switch (e.GetTypeForControl(id)) {
-                case EventType.MouseDown:
-                    if (!GUIHost.Hit(position)) break;
-                    GUIUtility.hotControl = id;
-                    value = At(); e.Use();
-                    break;
-                case EventType.MouseDrag:
-                    if (GUIUtility.hotControl != id) break;
-                    value = At(); e.Use();
-                    break;
-                case EventType.MouseUp:
-                    if (GUIUtility.hotControl == id) { GUIUtility.hotControl = 0; e.Use(); }
-                    break;
-            }
+            var got = Pointer(e, id, position);
+            if (got == EventType.MouseDown || got == EventType.MouseDrag) value = At();
             value = Mathf.Clamp(value, Mathf.Min(start, end), Mathf.Max(start, end));
             if (GUIHost.Recording) {
                 GUIHost.Record("HorizontalSlider", position, GUIContent.none, slider, slider?.normal, value.ToString("0.###"));
