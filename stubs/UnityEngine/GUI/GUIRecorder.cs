@@ -7,8 +7,8 @@ using System.Text;
 
 namespace UnityEngine {
     public sealed class GUIRecord {
-        public string Kind;          // Label, Box, Button, Toggle, TextField, PasswordField, HorizontalSlider, SliderThumb, DrawTexture, Group, GUIText
-        public Rect Rect;            // screen pixels, top-left origin (after groups, scroll views and GUI.matrix), cut to the open groups
+        public string Kind;          // Label, Button, Toggle, TextField, PasswordField, HorizontalSlider, SliderThumb, DrawTexture, GUIText
+        public Rect Rect;            // screen pixels, top-left origin (after groups and GUI.matrix), cut to the open groups
         public string Text;          // the text shown (masked for a password field)
         public string TextureName;   // the drawn texture or the content's image
         public string Background;    // the background of the style's state in use
