@@ -7,15 +7,14 @@ using System.Text;
 
 namespace UnityEngine {
     public sealed class GUIRecord {
-        public string Kind;          // Label, Box, Button, Toggle, TextField, PasswordField, HorizontalSlider, SliderThumb, DrawTexture, Group, GUIText
-        public Rect Rect;            // screen pixels, top-left origin (after groups, scroll views and GUI.matrix), cut to the open groups
+        public string Kind;          // Label, Button, Toggle, TextField, PasswordField, HorizontalSlider, SliderThumb, DrawTexture, GUIText
+        public Rect Rect;            // screen pixels, top-left origin (after groups and GUI.matrix), cut to the open groups
         public string Text;          // the text shown (masked for a password field)
         public string TextureName;   // the drawn texture or the content's image
         public string Background;    // the background of the style's state in use
         public string Style;
         public int Depth;
         public Color Color;
-        public bool Enabled;
         public string Value;         // toggle on/off, slider value, "focused" text field
         public string Owner;         // the class whose OnGUI drew it
         public Vector2 Center => Rect.center;
@@ -28,7 +27,6 @@ namespace UnityEngine {
             if (TextureName != null) b.Append(" tex=").Append(TextureName);
             if (Background != null) b.Append(" bg=").Append(Background);
             if (Value != null) b.Append(" (").Append(Value).Append(')');
-            if (!Enabled) b.Append(" disabled");
             if (Depth != 0) b.Append(" depth=").Append(Depth);
             if (Owner != null) b.Append(" <").Append(Owner).Append('>');
             return b.ToString();

@@ -19,14 +19,13 @@ namespace UnityEngine {
 
     // Calls reach no Java: they do nothing; a call that answers a Java object answers an empty one.
     public class AndroidJavaObject {
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-        internal readonly string className;
+        internal AndroidJavaObject() { }
         public void Call(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) =>
-            typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(className) : default;
+            typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
     }
     public class AndroidJavaClass : AndroidJavaObject {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) { }
     }
 
     public static class Profiler {
@@ -37,8 +36,7 @@ namespace UnityEngine {
 
 namespace UnityEngine.SocialPlatforms {
     public interface IAchievement {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { get; }
         bool completed { get; }
     }
 }
