@@ -7,12 +7,13 @@ namespace UnityEngine {
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static Color color { get; set; } = Color.white;
         public static string tooltip { get; set; } = "";
+        public static bool enabled { get; set; } = true;
         public static int depth { get => GUIHost.Depth; set => GUIHost.Depth = value; }
         public static GUISkin skin { get => skinValue ?? GUIHost.DefaultSkin; set => skinValue = value; }
 
         internal static void Reset() {
             skinValue = null; matrix = Matrix4x4.identity;
-            color = Color.white; tooltip = "";
+            color = Color.white; tooltip = ""; enabled = true;
         }
 
         static GUIContent C(string text) => new GUIContent(text);
@@ -49,6 +50,7 @@ namespace UnityEngine {
         // between them are the control's (used): answers which one it got, else Ignore.
         static EventType Pointer(Event e, int id, Rect position) {
             var t = e.GetTypeForControl(id);
+            if (!enabled) return EventType.Ignore;
             bool mine = t == EventType.MouseDown ? GUIHost.Hit(position) : (t == EventType.MouseDrag || t == EventType.MouseUp) && GUIUtility.hotControl == id;
             if (!mine) return EventType.Ignore;
             GUIUtility.hotControl = t == EventType.MouseUp ? 0 : id;
@@ -107,7 +109,13 @@ namespace UnityEngine {
             return value;
         }
 
-        public static void BeginGroup(Rect position) => GUIHost.PushGroup(position);
+        public static void BeginGroup(Rect position) => GUIHost.PushGroup(position, Vector2.zero);
         public static void EndGroup() => GUIHost.PopGroup();
+        // Clips to position and shows viewRect moved by the scroll position.
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) {
+            GUIHost.PushGroup(position, -scrollPosition - viewRect.position);
+            return scrollPosition;
+        }
+        public static void EndScrollView() => GUIHost.PopGroup();
     }
 }

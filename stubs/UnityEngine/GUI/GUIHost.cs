@@ -59,9 +59,9 @@ namespace UnityEngine {
             return Rect.MinMaxRect(x0, y0, Mathf.Max(x0, Mathf.Min(a.xMax, b.xMax)), Mathf.Max(y0, Mathf.Min(a.yMax, b.yMax)));
         }
 
-        internal static void PushGroup(Rect r) {
+        internal static void PushGroup(Rect r, Vector2 contentOffset) {
             var clip = Intersect(Clip, ToScreen(r));
-            groups.Add(new Group { offset = GroupOffset + r.position, clip = clip });
+            groups.Add(new Group { offset = GroupOffset + r.position + contentOffset, clip = clip });
         }
         internal static void PopGroup() {
             if (groups.Count == 0) { Debug.LogError("GUI Error: You are popping more GUIClips than you are pushing. Make sure they are balanced."); return; }

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: PlayerPrefs, ints and strings kept in a file below
+// Stand-in for the game engine: PlayerPrefs, ints, floats and strings kept in a file below
 // Application.persistentDataPath. Save() writes the file; a new process (or another DataRoot) reads it back.
 // EngineHost.Reset() leaves both the file and the unsaved values in memory alone, as a device's storage.
 using System;
@@ -27,7 +27,8 @@ namespace UnityEngine {
                         var p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-                        values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                        values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
+                            : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                     }
                 return values;
             }
@@ -42,9 +43,12 @@ namespace UnityEngine {
 
         public static int GetInt(string key) => Get(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
+        public static float GetFloat(string key) => Get(key, 0f);
+        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static string GetString(string key) => Get(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
         public static bool HasKey(string key) {
@@ -53,10 +57,13 @@ namespace UnityEngine {
         public static void DeleteKey(string key) {
             lock (gate) Values.Remove(key ?? "");
         }
+        public static void DeleteAll() {
+            lock (gate) Values.Clear();
+        }
 
         public static void Save() {
             lock (gate) {
-                var lines = Values.Select(kv => (kv.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(kv.Key)
+                var lines = Values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key)
                     + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
                 var tmp = FilePath + ".tmp";
                 File.WriteAllLines(tmp, lines);

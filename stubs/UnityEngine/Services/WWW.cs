@@ -19,6 +19,7 @@ namespace UnityEngine {
         string err;
         readonly string url;
         AssetBundle bundle;
+        Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -37,6 +38,7 @@ namespace UnityEngine {
         public string error => done ? err : null;
         public byte[] bytes => done ? data : new byte[0];
         public string text => TextAsset.Utf8(bytes);
+        public Dictionary<string, string> responseHeaders => done ? headers : new Dictionary<string, string>();
         // The downloaded bytes as a bundle of placeholder assets; null until done or after an error.
         public AssetBundle assetBundle => !done || err != null ? null : bundle ??= new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath));
 
@@ -53,6 +55,12 @@ namespace UnityEngine {
                         if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
                             req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using var resp = await client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token);
+                var got = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
+                    ["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase
+                };
+                foreach (var h in resp.Headers) got[h.Key] = string.Join(", ", h.Value);
+                foreach (var h in resp.Content.Headers) got[h.Key] = string.Join(", ", h.Value);
+                headers = got;
                 length = resp.Content.Headers.ContentLength ?? -1;
                 var buffer = new MemoryStream();
                 using (var s = await resp.Content.ReadAsStreamAsync(cancel.Token)) {
