@@ -35,8 +35,6 @@ namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; protected internal set; }
         public float progress { get; protected internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     internal static class Scheduler {
@@ -54,13 +52,13 @@ namespace UnityEngine {
             }
             return Launch(owner, routine, method);
         }
-        public static Coroutine Start(MonoBehaviour owner, string method, object value, bool hasArg) {
-            var m = Messages.Find(owner.GetType(), method, value, hasArg);
+        public static Coroutine Start(MonoBehaviour owner, string method) {
+            var m = Messages.Find(owner.GetType(), method, null, false);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) {
                 Debug.LogError("Coroutine '" + method + "' couldn't be started!");
                 return null;
             }
-            return Start(owner, (IEnumerator)Messages.Invoke(owner, m, value, hasArg), method);
+            return Start(owner, (IEnumerator)Messages.Invoke(owner, m, null, false), method);
         }
         // The first step runs at once, as the engine does.
         static Coroutine Launch(MonoBehaviour owner, IEnumerator routine, string method) {
@@ -122,7 +120,7 @@ namespace UnityEngine {
                 if (t.owner == (object)owner && (method == null || t.method == method)) t.cancelled = true;
         }
         public static bool HasTimer(MonoBehaviour owner, string method) =>
-            timers.Exists(t => !t.cancelled && t.owner == (object)owner && (method == null || t.method == method));
+            timers.Exists(t => !t.cancelled && t.owner == (object)owner && t.method == method);
 
         // Due timers fire once per frame; a repeating one moves on by its rate.
         internal static void RunTimers() {

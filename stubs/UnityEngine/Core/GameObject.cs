@@ -78,7 +78,6 @@ namespace UnityEngine {
         public Component GetComponent(Type type) => components.FirstOrDefault(c => Is(c, type));
         public T GetComponent<T>() => GetComponent(typeof(T)) is T r ? r : default;
         public Component GetComponent(string type) => components.FirstOrDefault(c => Named(c, type));
-        public Component[] GetComponents(Type type) => components.Where(c => Is(c, type)).ToArray();
         public T[] GetComponents<T>() => components.Where(c => Is(c, typeof(T))).Cast<T>().ToArray();
 
         IEnumerable<Component> Below(bool includeInactive) =>
@@ -100,13 +99,6 @@ namespace UnityEngine {
         public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value, true, options);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, false, options);
         void SendMessage(string m, object v, bool hasArg, SendMessageOptions o) => Messages.Send(new[] { this }, m, v, hasArg, o);
-
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => BroadcastMessage(methodName, parameter, true, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, false, options);
-        void BroadcastMessage(string m, object v, bool hasArg, SendMessageOptions o) =>
-            Messages.Send(Tree().Where(g => g == this || g.activeInHierarchy).ToList(), m, v, hasArg, o);
 
         public static GameObject Find(string name) {
             if (string.IsNullOrEmpty(name)) return null;

@@ -11,18 +11,14 @@ namespace UnityEngine {
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
         public Coroutine StartCoroutine_Auto(IEnumerator routine) => Scheduler.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => Scheduler.Start(this, methodName, null, false);
-        public Coroutine StartCoroutine(string methodName, object value) => Scheduler.Start(this, methodName, value, true);
+        public Coroutine StartCoroutine(string methodName) => Scheduler.Start(this, methodName);
         public void StopCoroutine(string methodName) => Scheduler.Stop(this, c => c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, c => c == routine);
         public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Scheduler.AddTimer(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.AddTimer(this, methodName, time, repeatRate);
         public void CancelInvoke() => Scheduler.CancelTimers(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelTimers(this, methodName);
-        public bool IsInvoking() => Scheduler.HasTimer(this, null);
         public bool IsInvoking(string methodName) => Scheduler.HasTimer(this, methodName);
     }
 }
