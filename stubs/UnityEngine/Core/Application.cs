@@ -20,16 +20,24 @@ namespace UnityEngine {
         internal static void Notify(string text, string trace, LogType type) {
             logCallback?.Invoke(text, trace, type);
         }
-        internal static void ResetCallbacks() => logCallback = null;
+        static Application() => Reset();
+        // Drops what the game set, for EngineHost.Reset.
+        internal static void Reset() {
+            logCallback = null;
+            loadedLevelName = "";
+            targetFrameRate = -1;
+            runInBackground = false;
+            backgroundLoadingPriority = ThreadPriority.BelowNormal;
+        }
 
         public static bool isPlaying => true;
         public static bool isEditor => EngineHost.IsEditor;
         public static RuntimePlatform platform => EngineHost.Platform;
         public static SystemLanguage systemLanguage => EngineHost.Language;
         public static NetworkReachability internetReachability => EngineHost.Reachability;
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+        public static ThreadPriority backgroundLoadingPriority { get; set; }
 
         static string Dir(string name) {
             var d = Path.Combine(EngineHost.DataRoot, name);
@@ -40,8 +48,7 @@ namespace UnityEngine {
         public static string temporaryCachePath => Dir("cache");
         public static string dataPath => Dir("data");
 
-        public static int loadedLevel { get; internal set; }
-        public static string loadedLevelName { get; internal set; } = "";
+        public static string loadedLevelName { get; internal set; }
         public static void LoadLevel(int index) => EngineHost.RequestLevel(index, null, false);
         public static void LoadLevel(string name) => EngineHost.RequestLevel(-1, name, false);
         public static void LoadLevelAdditive(int index) => EngineHost.RequestLevel(index, null, true);

@@ -67,7 +67,6 @@ namespace UnityEngine {
             foreach (var b in behaviours.ToArray())
                 if (Runs(b) && b.started) Messages.Call(b, message);
         }
-        public static void CallOnGUI() => Call("OnGUI");
 
         static void FixedUpdates() {
             float dt = Time.deltaTime;
@@ -106,11 +105,9 @@ namespace UnityEngine {
             levelQueue.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
-            mainThread = 0;
+            mainThread = Environment.CurrentManagedThreadId;
             Time.Reset();
-            Application.loadedLevel = 0;
-            Application.loadedLevelName = "";
-            Application.ResetCallbacks();
+            Application.Reset();
             GUIHost.Reset();
         }
 
@@ -211,7 +208,6 @@ namespace UnityEngine {
                     foreach (var g in RootObjects) if (!g.keepOnLoad) DestroyNow(g);
                     objects.RemoveAll(g => g.destroyed);
                     behaviours.RemoveAll(b => b.destroyed);
-                    Application.loadedLevel = r.index;
                     Application.loadedLevelName = r.name;
                 }
                 try { LevelLoader?.Invoke(r.index, r.name, r.additive); } catch (Exception e) { Report(e); }
