@@ -6,7 +6,6 @@ namespace UnityEngine {
     public static partial class Mathf {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 360f / (PI * 2f);
         public static readonly float Epsilon = float.Epsilon;
@@ -20,33 +19,8 @@ namespace UnityEngine {
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] values) {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-        public static int Min(params int[] values) {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] values) {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-        public static int Max(params int[] values) {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         // Round and RoundToInt round halves to even, as the engine does.
         public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
@@ -59,12 +33,6 @@ namespace UnityEngine {
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float SmoothStep(float from, float to, float t) {
             t = Clamp01(t);
             t = -2f * t * t * t + 3f * t * t;
@@ -74,10 +42,6 @@ namespace UnityEngine {
         public static float PingPong(float t, float length) {
             t = Repeat(t, length * 2f);
             return length - Abs(t - length);
-        }
-        public static float DeltaAngle(float current, float target) {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
         }
 
         // Critically damped spring towards target; velocity is kept by the caller between frames.

@@ -18,8 +18,6 @@ namespace UnityEngine {
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
@@ -27,10 +25,6 @@ namespace UnityEngine {
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => Normalize(this);
-
-        public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public void Normalize() { this = Normalize(this); }
-        public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
         public static Vector3 Normalize(Vector3 v) {
             float m = v.magnitude;
