@@ -32,9 +32,9 @@ namespace UnityEngine {
         static readonly List<(int index, string name, bool additive, AsyncOperation op)> levelQueue = new List<(int, string, bool, AsyncOperation)>();
 
         internal static void Register(GameObject go) => objects.Add(go);
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.asset).ToArray();
+        internal static GameObject[] SceneObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.asset).ToArray();
         // The live objects of the scene (active or not), and those without a parent.
-        public static GameObject[] Objects => SceneObjects().ToArray();
+        public static GameObject[] Objects => SceneObjects();
         public static GameObject[] RootObjects => SceneObjects().Where(g => g.transform.parent == null).ToArray();
         // A prefab-like object: outside the scene (no messages, not found), to be copied by Instantiate.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
@@ -131,12 +131,13 @@ namespace UnityEngine {
                 if (b.destroyed) return;
                 inScene = b.go.InScene;
             }
-            bool want = inScene && b.enabledFlag;
-            if (want != b.live) {
-                b.live = want;
-                Messages.Call(b, want ? "OnEnable" : "OnDisable");
-            }
+            SetLive(b, inScene && b.enabledFlag);
             if (!inScene) Scheduler.Stop(b, _ => true);
+        }
+        static void SetLive(MonoBehaviour b, bool live) {
+            if (b.live == live) return;
+            b.live = live;
+            Messages.Call(b, live ? "OnEnable" : "OnDisable");
         }
 
         internal static IEnumerable<Object> FindObjects(Type type) {
@@ -150,6 +151,9 @@ namespace UnityEngine {
             var due = destroyQueue.Where(d => d.at <= Time.time).ToList();
             destroyQueue.RemoveAll(d => d.at <= Time.time);
             foreach (var d in due) DestroyNow(d.obj);
+            Sweep();
+        }
+        static void Sweep() {
             objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
         }
@@ -162,7 +166,7 @@ namespace UnityEngine {
                     var tree = go.Tree().ToList();
                     foreach (var g in tree)
                         foreach (var c in g.components.ToArray())
-                            if (c is MonoBehaviour b && b.live && !b.destroyed) { b.live = false; Messages.Call(b, "OnDisable"); }
+                            if (c is MonoBehaviour b && !b.destroyed) SetLive(b, false);
                     foreach (var g in tree) {
                         foreach (var c in g.components.ToArray()) DestroyComponent(c);
                         g.destroyed = true;
@@ -184,7 +188,7 @@ namespace UnityEngine {
         static void DestroyComponent(Component c) {
             if (c.destroyed) return;
             if (c is MonoBehaviour b) {
-                if (b.live) { b.live = false; Messages.Call(b, "OnDisable"); }
+                SetLive(b, false);
                 if (b.awoken) Messages.Call(b, "OnDestroy");
                 Scheduler.Stop(b, _ => true);
                 Scheduler.CancelTimers(b, null);
@@ -206,8 +210,7 @@ namespace UnityEngine {
                 levelQueue.RemoveAt(0);
                 if (!r.additive) {
                     foreach (var g in RootObjects) if (!g.keepOnLoad) DestroyNow(g);
-                    objects.RemoveAll(g => g.destroyed);
-                    behaviours.RemoveAll(b => b.destroyed);
+                    Sweep();
                     Application.loadedLevelName = r.name;
                 }
                 try { LevelLoader?.Invoke(r.index, r.name, r.additive); } catch (Exception e) { Report(e); }
