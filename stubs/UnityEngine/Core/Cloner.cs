@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine {
     internal static class Cloner {
-        static readonly HashSet<string> standIns = new HashSet<string> { "UnityEngine", "UnityScript", "NGUI", "PlayMaker", "tk2d", "HOTween" };
+        static readonly HashSet<string> standIns = new HashSet<string> { "UnityEngine", "UnityScript", "NGUI", "PlayMaker", "tk2d", "HOTween", "iTween", "StoreSDK", "AnalyticsSDK" };
         static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         internal static Object Clone(Component c, Action<Transform> place) {
