@@ -34,13 +34,12 @@ namespace UnityEngine {
             return copy;
         }
 
-        public static Object Instantiate(Object original) {
+        public static Object Instantiate(Object original) => Copy(original, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
+            Copy(original, t => { t.position = position; t.rotation = rotation; });
+        static Object Copy(Object original, Action<Transform> place) {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            return original.CloneObject(null);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            return original.CloneObject(t => { t.position = position; t.rotation = rotation; });
+            return original.CloneObject(place);
         }
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
