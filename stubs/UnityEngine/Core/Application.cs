@@ -50,11 +50,9 @@ namespace UnityEngine {
 
         public static string loadedLevelName { get; internal set; }
         public static void LoadLevel(int index) => EngineHost.RequestLevel(index, null, false);
-        public static void LoadLevel(string name) => EngineHost.RequestLevel(-1, name, false);
         public static void LoadLevelAdditive(int index) => EngineHost.RequestLevel(index, null, true);
         public static void LoadLevelAdditive(string name) => EngineHost.RequestLevel(-1, name, true);
         public static AsyncOperation LoadLevelAdditiveAsync(int index) => EngineHost.RequestLevel(index, null, true);
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) => EngineHost.RequestLevel(-1, name, true);
 
         // No browser here: the address is written out and kept in EngineHost.OpenedUrls.
         public static void OpenURL(string url) {

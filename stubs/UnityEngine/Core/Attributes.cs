@@ -4,8 +4,8 @@ using System;
 namespace UnityEngine {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
-    public sealed class RangeAttribute : PropertyAttribute {
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute {
         public readonly float min, max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
