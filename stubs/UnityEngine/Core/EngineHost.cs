@@ -32,9 +32,9 @@ namespace UnityEngine {
         static readonly List<(int index, string name, bool additive, AsyncOperation op)> levelQueue = new List<(int, string, bool, AsyncOperation)>();
 
         internal static void Register(GameObject go) => objects.Add(go);
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.asset).ToArray();
+        internal static GameObject[] SceneObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.asset).ToArray();
         // The live objects of the scene (active or not), and those without a parent.
-        public static GameObject[] Objects => SceneObjects().ToArray();
+        public static GameObject[] Objects => SceneObjects();
         public static GameObject[] RootObjects => SceneObjects().Where(g => g.transform.parent == null).ToArray();
         // A prefab-like object: outside the scene (no messages, not found), to be copied by Instantiate.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
@@ -67,7 +67,6 @@ namespace UnityEngine {
             foreach (var b in behaviours.ToArray())
                 if (Runs(b) && b.started) Messages.Call(b, message);
         }
-        public static void CallOnGUI() => Call("OnGUI");
 
         static void FixedUpdates() {
             float dt = Time.deltaTime;
@@ -106,11 +105,9 @@ namespace UnityEngine {
             levelQueue.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
-            mainThread = 0;
+            mainThread = Environment.CurrentManagedThreadId;
             Time.Reset();
-            Application.loadedLevel = 0;
-            Application.loadedLevelName = "";
-            Application.ResetCallbacks();
+            Application.Reset();
             GUIHost.Reset();
             Resources.Reset();
         }
@@ -135,12 +132,13 @@ namespace UnityEngine {
                 if (b.destroyed) return;
                 inScene = b.go.InScene;
             }
-            bool want = inScene && b.enabledFlag;
-            if (want != b.live) {
-                b.live = want;
-                Messages.Call(b, want ? "OnEnable" : "OnDisable");
-            }
+            SetLive(b, inScene && b.enabledFlag);
             if (!inScene) Scheduler.Stop(b, _ => true);
+        }
+        static void SetLive(MonoBehaviour b, bool live) {
+            if (b.live == live) return;
+            b.live = live;
+            Messages.Call(b, live ? "OnEnable" : "OnDisable");
         }
 
         internal static IEnumerable<Object> FindObjects(Type type) {
@@ -154,6 +152,9 @@ namespace UnityEngine {
             var due = destroyQueue.Where(d => d.at <= Time.time).ToList();
             destroyQueue.RemoveAll(d => d.at <= Time.time);
             foreach (var d in due) DestroyNow(d.obj);
+            Sweep();
+        }
+        static void Sweep() {
             objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
         }
@@ -166,7 +167,7 @@ namespace UnityEngine {
                     var tree = go.Tree().ToList();
                     foreach (var g in tree)
                         foreach (var c in g.components.ToArray())
-                            if (c is MonoBehaviour b && b.live && !b.destroyed) { b.live = false; Messages.Call(b, "OnDisable"); }
+                            if (c is MonoBehaviour b && !b.destroyed) SetLive(b, false);
                     foreach (var g in tree) {
                         foreach (var c in g.components.ToArray()) DestroyComponent(c);
                         g.destroyed = true;
@@ -188,7 +189,7 @@ namespace UnityEngine {
         static void DestroyComponent(Component c) {
             if (c.destroyed) return;
             if (c is MonoBehaviour b) {
-                if (b.live) { b.live = false; Messages.Call(b, "OnDisable"); }
+                SetLive(b, false);
                 if (b.awoken) Messages.Call(b, "OnDestroy");
                 Scheduler.Stop(b, _ => true);
                 Scheduler.CancelTimers(b, null);
@@ -210,9 +211,7 @@ namespace UnityEngine {
                 levelQueue.RemoveAt(0);
                 if (!r.additive) {
                     foreach (var g in RootObjects) if (!g.keepOnLoad) DestroyNow(g);
-                    objects.RemoveAll(g => g.destroyed);
-                    behaviours.RemoveAll(b => b.destroyed);
-                    Application.loadedLevel = r.index;
+                    Sweep();
                     Application.loadedLevelName = r.name;
                 }
                 try { LevelLoader?.Invoke(r.index, r.name, r.additive); } catch (Exception e) { Report(e); }
