@@ -99,6 +99,8 @@ namespace UnityEngine {
         public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value, true, options);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, false, options);
         void SendMessage(string m, object v, bool hasArg, SendMessageOptions o) => Messages.Send(new[] { this }, m, v, hasArg, o);
+        public void BroadcastMessage(string methodName) => Messages.Send(Tree(), methodName, null, false, SendMessageOptions.RequireReceiver);
+        public void BroadcastMessage(string methodName, object value) => Messages.Send(Tree(), methodName, value, true, SendMessageOptions.RequireReceiver);
 
         public static GameObject Find(string name) {
             if (string.IsNullOrEmpty(name)) return null;

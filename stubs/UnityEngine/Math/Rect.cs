@@ -29,6 +29,10 @@ namespace UnityEngine {
         public float left => xMin;
         public float top => yMin;
 
+        public Vector2 size => new Vector2(m_Width, m_Height);
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
+        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
         // allowInverse: a rect with a negative width or height still contains the points it spans.
