@@ -105,6 +105,7 @@ namespace UnityEngine {
             levelQueue.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
+            IsEditor = false;
             mainThread = Environment.CurrentManagedThreadId;
             Time.Reset();
             Application.Reset();
