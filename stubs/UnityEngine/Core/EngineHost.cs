@@ -61,7 +61,7 @@ namespace UnityEngine {
             DestroyQueued();
         }
 
-        static bool Runs(MonoBehaviour b) => !b.destroyed && b.live;
+        internal static bool Runs(MonoBehaviour b) => !b.destroyed && b.live;
         // Calls a message without parameters on every started, enabled behaviour of an active object.
         public static void Call(string message) {
             foreach (var b in behaviours.ToArray())

@@ -92,7 +92,7 @@ namespace UnityEngine {
         // In place of the engine's one OnGUI call per frame.
         internal static void Frame() {
             var input = InputState.Now;
-            var all = EngineHost.behaviours.Where(b => !b.destroyed && b.live && b.started && Messages.Message(b.GetType(), "OnGUI") != null).ToList();
+            var all = EngineHost.behaviours.Where(b => EngineHost.Runs(b) && b.started && Messages.Message(b.GetType(), "OnGUI") != null).ToList();
             foreach (var k in depths.Keys.Where(b => b.destroyed).ToList()) depths.Remove(k);
             int DepthOf(MonoBehaviour b) => depths.TryGetValue(b, out var d) ? d : 0;
             var topFirst = all.OrderBy(DepthOf).ToList();
@@ -122,6 +122,7 @@ namespace UnityEngine {
                 groups.Clear();
                 GUI.matrix = Matrix4x4.identity;
                 GUI.skin = null;
+                GUI.enabled = true;
                 if (e.rawType == EventType.Repaint) GUI.tooltip = "";
                 Messages.Call(b, "OnGUI");
                 if (groups.Count > 0) Debug.LogError("GUI Error: You are pushing more GUIClips than you are popping. Make sure they are balanced.");
