@@ -220,14 +220,14 @@ public class CreateWBID : SubMenu
 		_ = GameMain.instance().getSeed();
 		Payment.instance().AddGems(fortress.Global.INT32(rewards["gems"]));
 		// Keys are item ids as strings and values are counts, both converted with INT32.
-		object[] keys = _Global.GetObjectKeys(rewards["items"]);
+		object[] keys = (object[])_Global.GetObjectKeys(rewards["items"]).ToBuiltin(typeof(object));
 		HashObject hashObject = rewards["items"];
 		for (int i = 0; i < keys.Length; i++)
 		{
 			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(hashObject[(string)keys[i]]));
 		}
 		HashObject hashObject2 = rewards["chests"];
-		keys = _Global.GetObjectKeys(hashObject2);
+		keys = (object[])_Global.GetObjectKeys(hashObject2).ToBuiltin(typeof(object));
 		for (int i = 0; i < keys.Length; i++)
 		{
 			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(hashObject2[(string)keys[i]]));

@@ -81,6 +81,21 @@ public class HashObject
 		return Keys;
 	}
 
+	public virtual object[] GetObjectValues()
+	{
+		return fortress.Global.GetObjectValues(this);
+	}
+
+	public virtual int INT32()
+	{
+		return fortress.Global.INT32(this);
+	}
+
+	public virtual long INT64()
+	{
+		return fortress.Global.INT64(this);
+	}
+
 	public virtual void Add(string key, HashObject child)
 	{
 		this[key] = child;

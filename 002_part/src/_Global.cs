@@ -34,36 +34,6 @@ public class _Global : fortress.Global
 		return false;
 	}
 
-	public static UnityScript.Lang.Array GetObjectKeys(object inObj)
-	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-		// Null, or anything that is not a Hashtable or HashObject, gives an empty array.
-		if (RuntimeServices.EqualityOperator(inObj, null))
-		{
-			return array;
-		}
-		Hashtable hashtable = null;
-		if (inObj is Hashtable)
-		{
-			hashtable = (inObj as Hashtable);
-		}
-		else if (inObj is HashObject)
-		{
-			hashtable = (inObj as HashObject).Table;
-		}
-		else
-		{
-			return array;
-		}
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(hashtable);
-		while (enumerator.MoveNext())
-		{
-			DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-			array.Push(dictionaryEntry.Key);
-		}
-		return array;
-	}
-
 	public static UnityScript.Lang.Array GetHashValues(Hashtable inObj)
 	{
 		UnityScript.Lang.Array array = new UnityScript.Lang.Array();

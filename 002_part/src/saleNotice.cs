@@ -1,4 +1,5 @@
 using UnityEngine;
+using fortress;
 
 [System.Serializable]
 public class saleNotice

@@ -112,7 +112,7 @@ namespace fortress.WorldBoss.VO
                     // Buff keys are expected to be "1".."N" with no gaps; a missing key makes
                     // subObj null and the next lines throw.
                     HashObject subObj = hashTableBuff[current.ToString()] as HashObject;
-                    ArrayList bufflist = Global.GetObjectValues(subObj);
+                    ArrayList bufflist = new ArrayList(Global.GetObjectValues(subObj));
                     RouletteData rouletteData = new RouletteData();
                     rouletteData.sectorIndex = current;
                     // Only the order of the values decides which is type and which is value, so
