@@ -19,6 +19,10 @@ namespace UnityEngine {
         public static bool IsEditor;
         public static SystemLanguage Language = SystemLanguage.English;
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // What SystemInfo tells of the device: its id, its system and its memory in megabytes.
+        public static string DeviceId = "host-device";
+        public static string OperatingSystem = Environment.OSVersion.ToString();
+        public static int SystemMemorySize = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         // Application's persistentDataPath, temporaryCachePath and dataPath are folders below this one.
         public static string DataRoot = Path.Combine(Path.GetTempPath(), "game-client");
         // An exception in a game message is logged and the frame goes on, as the engine does; tests may rethrow it.

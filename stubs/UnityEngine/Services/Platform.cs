@@ -1,9 +1,16 @@
-// Stand-in for the game engine: device services with no device behind them. Caching (nothing is
-// cached: downloads are plain), Social (no sign-in: every report fails, no achievements), the Java
-// bridge (no Java here) and Profiler (the runtime's own memory numbers).
+// Stand-in for the game engine: device services with no device behind them. SystemInfo (what the
+// host sets in EngineHost), Caching (nothing is cached: downloads are plain), Social (no sign-in:
+// every report fails, no achievements), the Java bridge (no Java here) and Profiler (the runtime's
+// own memory numbers).
 using System;
 
 namespace UnityEngine {
+    public static class SystemInfo {
+        public static string deviceUniqueIdentifier => EngineHost.DeviceId;
+        public static string operatingSystem => EngineHost.OperatingSystem;
+        public static int systemMemorySize => EngineHost.SystemMemorySize;
+    }
+
     public static class Caching {
         // LoadFromCacheOrDownload keeps nothing, so the cache is always clean.
         public static bool CleanCache() => true;
