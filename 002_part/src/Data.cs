@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A MonoBehaviour with no members; any behaviour comes from its base class.
+/// The game's shared data object, a MonoBehaviour with no members of its own: its behaviour comes
+/// from fortress.Data through Datas, so Datas.instance() answers it.
 /// </summary>
-public class Data : MonoBehaviour
+public class Data : Datas
 {
 }
