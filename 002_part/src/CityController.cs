@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using fortress;
-using Datas;
 
 using Holoville.HOTween;
 using Holoville.HOTween.Core;

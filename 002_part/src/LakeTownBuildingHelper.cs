@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using fortress;
-using Datas;
 using OTA;
 //武遼城手動擺獵場建築類
 
