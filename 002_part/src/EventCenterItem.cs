@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Constant;
+using static fortress.Constant;
 using fortress;
 using fortress.eventCenter;
 
@@ -129,7 +129,7 @@ public class EventCenterItem : FullClickItem {
 			timeDescription.txt = Data.getArString("EventCenter.EndsIn");
 			eventTime.txt = Global.timeFormatShortStr(m_endTime - time, true);
 			
-			if ( eventCenterData.eventType == Constant.EventCenter.EventCenterType.WORLD_KING && Global.INT32( m_data["prize"] ) == 1 )
+			if ( (Constant.EventCenter.EventCenterType)eventCenterData.eventType == Constant.EventCenter.EventCenterType.WORLD_KING && Global.INT32( m_data["prize"] ) == 1 )
 				m_hasPrize = true;
 		}
 		else if (time < m_rewardEndTime)
@@ -139,7 +139,7 @@ public class EventCenterItem : FullClickItem {
 			// countdown, 2 means already claimed.
 			if ( Global.INT32 (m_data ["prize"]) == 0) {
 				string str = string.Empty;
-				if ( eventCenterData.eventType == Constant.EventCenter.EventCenterType.WORLD_KING )
+				if ( (Constant.EventCenter.EventCenterType)eventCenterData.eventType == Constant.EventCenter.EventCenterType.WORLD_KING )
 					str = "EventCenter.NoPrize";
 				else if ( Global.GetString( m_data["status"] ) == "2" )
 					str = "EventCenter.NoPrize";

@@ -53,7 +53,7 @@ public class EventDetailEventTitle : ComposedUIObj, IEventDataUpdateDelegate {
 		if(eventData != null)
 		{
 			if( btn_goal != null )
-				btn_goal.SetVisible( eventData.rewardType == Constant.EventCenter.RewardType.Special );
+				btn_goal.SetVisible( (Constant.EventCenter.RewardType)eventData.rewardType == Constant.EventCenter.RewardType.Special );
 			
 			// Cross-world events use a wider background shifted right and 90-pixel icons; others
 			// use 80-pixel icons and a full-width bar.

@@ -50,7 +50,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		btn_Prize.visible = false;
 		description.visible = false;
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
-		Constant.EventCenter.EventRewardStage eventCenterRewardStage = EventCenterUiHelper.GetEventCenterRewardStage(eventData);
+		Constant.EventCenter.EventRewardStage eventCenterRewardStage = (Constant.EventCenter.EventRewardStage)EventCenterUiHelper.GetEventCenterRewardStage(eventData);
 		Constant.EventCenter.EventRewardStage eventRewardStage = eventCenterRewardStage;
 		if (eventRewardStage == Constant.EventCenter.EventRewardStage.Processing)
 		{
@@ -73,7 +73,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		}
 		// Treasure events never show the claim button, and while results are processing they show
 		// the no-prize text instead.
-		if (eventData.eventType == Constant.EventCenter.EventCenterType.Treasure)
+		if ((Constant.EventCenter.EventCenterType)eventData.eventType == Constant.EventCenter.EventCenterType.Treasure)
 		{
 			btn_Prize.visible = false;
 			if (eventCenterRewardStage == Constant.EventCenter.EventRewardStage.Processing)

@@ -56,7 +56,7 @@ public class EventDetailTimeBar : UIObject, IEventDataUpdateDelegate
 
 	private void OnDataUpdateTimeBar()
 	{
-		Constant.EventCenter.EventCenterStage eventCenterStage = EventCenterUiHelper.GetEventCenterStage(eventData);
+		Constant.EventCenter.EventCenterStage eventCenterStage = (Constant.EventCenter.EventCenterStage)EventCenterUiHelper.GetEventCenterStage(eventData);
 		// All three labels start hidden; Update runs the countdown only while eventTime is
 		// visible, so any other stage stops it.
 		timeDescription.visible = false;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using fortress;
-using Constant;
+using static fortress.Constant;
 using Array = UnityScript.Lang.Array;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-using Constant;
+using static fortress.Constant;
 using fortress;
 using fortress.eventCenter;
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Constant;
+using static fortress.Constant;
 using fortress;
 using fortress.eventCenter;
 using Array = UnityScript.Lang.Array;
@@ -152,7 +152,7 @@ public class EventSeriesItem : ListItem
     /// </summary>
     public override void Update()
     {
-		EventCenterStage curStage = EventCenterUiHelper.GetEventCenterStage(eventCenterData);
+		EventCenterStage curStage = (EventCenterStage)EventCenterUiHelper.GetEventCenterStage(eventCenterData);
 
 		seriesTime.visible = false;
 		seriesTimeFrame.visible = false;
@@ -176,7 +176,7 @@ public class EventSeriesItem : ListItem
 		// During the reward stage, only the unclaimed-prize state shows a countdown, to
 		// rewardEndTime, along with the prize icon.
 		case EventCenterStage.Reward:
-			EventRewardStage ers = EventCenterUiHelper.GetEventCenterRewardStage(eventCenterData);
+			EventRewardStage ers = (EventRewardStage)EventCenterUiHelper.GetEventCenterRewardStage(eventCenterData);
 			if(ers == EventRewardStage.Cal_Rank)
 			{
 				SetDescription(Data.getArString("EventCenter.ProcessingResults"));

@@ -48,7 +48,7 @@ public class EventUIObjectMgr
 		if (parent && eventCenterData != null) {
 			bool eligible = eventCenterData.eligible;
 			bool isSeries = false;
-			Constant.EventCenter.EventCenterType eventType = eventCenterData.eventType;
+			Constant.EventCenter.EventCenterType eventType = (Constant.EventCenter.EventCenterType)eventCenterData.eventType;
 			// A nonzero seriesId marks a series event. This only feeds the rank prefab name.
 			bool isSeriesEvent = eventCenterData.seriesEventData.seriesId != 0;
 			bool addEventTitle = true;

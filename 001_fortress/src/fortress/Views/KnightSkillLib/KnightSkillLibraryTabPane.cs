@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Constant;
+using static fortress.Constant;
 using fortress.Controllers.KnightSkillLib;
 using fortress.DataClasses.KnightSkillLib;
 using fortress.Views.Common;

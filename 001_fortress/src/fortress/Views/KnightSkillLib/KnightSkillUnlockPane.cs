@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Constant;
+using static fortress.Constant;
 using fortress.DataClasses.KnightSkillLib;
 using fortress.Controllers.KnightSkillLib;
 using fortress.Views.Common;

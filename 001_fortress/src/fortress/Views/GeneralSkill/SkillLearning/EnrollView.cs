@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constant;
+using static fortress.Constant;
 using fortress.Views.GeneralSkill.SkillLearning.VO;
 using fortress.Views.Common;
 
