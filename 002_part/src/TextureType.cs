@@ -1,4 +1,7 @@
+global using TextureType = fortress.TextureType;
 using System;
+
+namespace fortress;
 
 [Serializable]
 public enum TextureType : int
@@ -23,8 +26,56 @@ public enum TextureType : int
     RACE_DIFF = 17,
     ICON_UNIT_UI = 18,
     ICON_POSITION = 19,
+    AVATOR = 20,
+    BATTLE_BG = 21,
+    BUFF = 22,
+    BUTTON = 23,
+    Battle = 24,
+    CARD = 25,
+    CHEST = 26,
+    CITY_BG = 27,
+    COMMON_GRAPHICS = 28,
+    DECORATION = 29,
+    ELSEICON = 30,
+    ELSE_ICON = 31,
+    GENERAL = 32,
+    GLORY_ICONS = 33,
+    HERO_CREST = 34,
+    HERO_HEAD = 35,
+    ICON = 36,
+    ICON_ACTION = 37,
+    ICON_CHEST = 38,
+    ICON_KNIGHTSKILL = 39,
+    ICON_MOUNT = 40,
+    ITEM = 41,
+    LOCAL_RES = 42,
+    MAINUI = 43,
+    MAIN_MENU = 44,
+    MAP_SPRITE = 45,
+    MEMGAME_ICON = 46,
+    Museum = 47,
+    OFFER_BG = 48,
+    OFFER_TOOL = 49,
+    OTHERICON = 50,
+    POPMENU = 51,
+    PORTRAIT_BACKGROUND = 52,
+    RESEARCH = 53,
+    RESEARCH_UI = 54,
+    SPRITE = 55,
+    TAVERNHERO = 56,
+    TECH = 57,
+    TERRAIN = 58,
+    TEXTURE = 59,
+    TEXTURE1 = 60,
+    TEXTURE_UNIT = 61,
+    THRONEROOM_SMALLICON = 62,
+    TROOP = 63,
+    UI_ICON = 64,
+    UNIT = 65,
+    UNIT_PROPERTY = 66,
+    WAR = 67,
     /// <summary>
-    /// TYPE_CNT equals the number of entries above it (0 to 19).
+    /// TYPE_CNT equals the number of entries above it (0 to 67).
     /// </summary>
-    TYPE_CNT = 20,
+    TYPE_CNT = 68,
 }
