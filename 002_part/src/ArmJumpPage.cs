@@ -147,7 +147,7 @@ public class ArmJumpPage : Menu
 
 	private void GotoUpgrade()
 	{
-		Callback success = delegate
+		Callback success = (Callback)delegate()
 		{
 			// passData is the Hashtable received in OnPush. UIIndex picks the ArmMenu tab: 0 for
 			// upgrade, 1 for enhance, 2 for embed.
@@ -162,7 +162,7 @@ public class ArmJumpPage : Menu
 
 	private void GotoEnhance()
 	{
-		Callback success = delegate
+		Callback success = (Callback)delegate()
 		{
 			passData["UIIndex"] = 1;
 			GearData.Instance().SetGearNextMenu("ArmMenu");
@@ -174,7 +174,7 @@ public class ArmJumpPage : Menu
 
 	private void GotoJewelEmbed()
 	{
-		Callback success = delegate
+		Callback success = (Callback)delegate()
 		{
 			passData["UIIndex"] = 2;
 			GearData.Instance().SetGearNextMenu("ArmMenu");

@@ -42,7 +42,7 @@ public class CreatBuildingItem : FullClickItem
         Init();
         // The callback comes from the building data. The menu sets it to its detail-page opener.
         f_right_callBack = (object)buildingInfo.callBack as ICallable;
-        Callback clickHandler = onClick;
+        Callback clickHandler = (Callback)onClick;
         // The whole row and the right-hand button share one handler.
         btnDefault.OnClick = (ICallable)(object)clickHandler;
         btn_right.OnClick = clickHandler;

@@ -5,7 +5,7 @@ using Boo.Lang;
 /// Wraps a delegate as a Boo ICallable so C# callbacks can be passed where the manager expects
 /// ICallable.
 /// </summary>
-internal class DelegateCallable : ICallable {
+public class DelegateCallable : ICallable {
 	private readonly Delegate target;
 
 	public DelegateCallable(Delegate target) {

@@ -774,7 +774,7 @@ public class LeagueBoardMenu : ComposedMenu {
 	private void ResetDataSource(int pageIndex)
 	{
 		LeagueBoardMenu self = this;
-		Callback call = delegate(UnityScript.Lang.Array source, int total , int pagesize ,int pageindex)
+		Callback call = (Callback)delegate(UnityScript.Lang.Array source, int total , int pagesize ,int pageindex)
 		{
 			bFirstPVE = false;
 			bMaxTier = false;

@@ -1,0 +1,12 @@
+using System;
+
+namespace CompilerGenerated
+{
+	/// <summary>
+	/// (string) returning string: the text typed into an input, answered with the text it keeps.
+	/// </summary>
+	public class aey : Callable
+	{
+		public aey(Func<string, string> handler) : base(handler) {}
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace CompilerGenerated
+{
+	/// <summary>
+	/// (NavigatorController): a navigator's pushed or popped function. NavigatorController comes
+	/// with the menu classes, so the handler is taken as any delegate.
+	/// </summary>
+	public class afj : Callable
+	{
+		public afj(Delegate handler) : base(handler) {}
+	}
+}
