@@ -17,12 +17,15 @@ namespace UnityEngine {
         public static void ShowAchievementsUI() => Debug.Log("Social: no user signed in, no achievements shown");
     }
 
-    // Calls reach no Java: they do nothing; a call that answers a Java object answers an empty one.
+    // Calls reach no Java: they do nothing; a call or field that answers a Java object answers an empty one,
+    // any other answer is the type's default (null, 0, false).
     public class AndroidJavaObject {
         internal AndroidJavaObject() { }
         public void Call(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) =>
-            typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
+        public T Call<T>(string methodName, params object[] args) => Answer<T>();
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
+        public T GetStatic<T>(string fieldName) => Answer<T>();
+        static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
     }
     public class AndroidJavaClass : AndroidJavaObject {
         public AndroidJavaClass(string className) { }
