@@ -99,7 +99,7 @@ public class NGUILocalize : MonoBehaviour
     /// Looks on the component's own object first, then on its children. Returns false when no
     /// NGUILocalize is found or the component is null.
     /// </summary>
-    public static bool TrySetLocalizeParameters(Component component, string[] parameters)
+    public static bool TrySetLocalizeParameters(Component component, params string[] parameters)
     {
         if (component != null)
         {
