@@ -16,6 +16,16 @@ namespace fortress{
 		{
 			
 		}
+
+		// Takes a downloaded table to save; SaveGdsToLocal writes it to disk.
+		public virtual void SaveGds(GdsInfo gdsInfo)
+		{
+		}
+
+		// Stops the thread that a subclass runs.
+		public virtual void QuitThread()
+		{
+		}
 		
 		/// <summary>
 		/// 回调函数的参数
