@@ -1,7 +1,7 @@
 using UnityEngine;
 using fortress.Views.Common;
 using System.Collections.Generic;
-using MountGDS;
+using ItemMountGDS = fortress.MountGDS.ItemMountGDS;
 using fortress.DataClasses.Mount;
 using fortress.Controllers.Mount;
 using System;
@@ -211,7 +211,7 @@ namespace fortress.Views.Mount
                 this.MountIconCom.Init(mount.mountId, mount.level, false, false);
                 this.mountNameLvLab.text = string.Format("{0} ({1})", NGUIMediator.GetLocalizedString(string.Format("MountName.M{0}", mount.mountId)), NGUIMediator.GetLocalizedString("Common.Lv") + mount.level);
                 this.mountNameLvLab.color = MountContants.GetRareLvColor(mount.rareLv);
-                this.mGds = MountGDS.MountGDS.Instance.GetMountGDS(mount.mountId, mount.level);
+                this.mGds = MountGDS.Instance.GetMountGDS(mount.mountId, mount.level);
                 this.FullDegree = this.mMount.GetFullDegree();
             }
             else

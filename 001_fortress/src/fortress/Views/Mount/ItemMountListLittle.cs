@@ -1,6 +1,5 @@
 using UnityEngine;
 using fortress.Views.Common;
-using MountGDS;
 using fortress.DataClasses.Mount;
 using fortress.Controllers.Mount;
 using System;
