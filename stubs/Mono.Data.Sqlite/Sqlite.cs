@@ -15,8 +15,9 @@ namespace Mono.Data.Sqlite {
             try { base.Open(); } catch (Ms.SqliteException e) { throw SqliteException.From(e); }
         }
 
+        // Like the base: a new command joins the connection's open transaction (its Commit runs one).
         public override Ms.SqliteCommand CreateCommand() {
-            return new SqliteCommand { Connection = this, CommandTimeout = DefaultTimeout };
+            return new SqliteCommand { Connection = this, CommandTimeout = DefaultTimeout, Transaction = Transaction };
         }
     }
 
@@ -27,7 +28,15 @@ namespace Mono.Data.Sqlite {
 
         public override int ExecuteNonQuery() => Run(base.ExecuteNonQuery);
         public override object ExecuteScalar() => Run(base.ExecuteScalar);
-        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Run(() => base.ExecuteReader(behavior));
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => reader = Run(() => base.ExecuteReader(behavior));
+
+        // As in Mono.Data.Sqlite, disposing the command while its reader is open leaves the
+        // command to the reader: the caller goes on reading, and the statement ends with it.
+        DbDataReader reader;
+        protected override void Dispose(bool disposing) {
+            if (disposing && reader != null && !reader.IsClosed) return;
+            base.Dispose(disposing);
+        }
     }
 
     public class SqliteParameter : Ms.SqliteParameter { }
