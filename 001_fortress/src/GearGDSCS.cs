@@ -56,6 +56,14 @@ public class GearGDSCS : GDS
 		return string.Empty;
 	}
 
+	/// <summary>
+	/// Reads the table's cache file as SetGearData stored it; nothing in this client encrypts it.
+	/// </summary>
+	public string ReadFromEncryptedFile(string path)
+	{
+		return System.IO.File.ReadAllText(path);
+	}
+
 	#endregion
 
 }

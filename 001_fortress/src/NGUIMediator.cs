@@ -18,7 +18,7 @@ public static class NGUIMediator
     public static fortress.Views.Common.RenderQualityLevel GetRenderQualityLevel()
     {
         // A value of 0 means High quality; any other value means Low.
-        return fortress.Data.getISALLOW24FPS() == 0 ? fortress.Views.Common.RenderQualityLevel.High : fortress.Views.Common.RenderQualityLevel.Low;
+        return fortress.Data.getISALLOW24FPS() == 0 ? fortress.Views.Common.RenderQualityLevel.HighLevel : fortress.Views.Common.RenderQualityLevel.LowLevel;
     }
 
     public static bool IsNGUIInputEnable

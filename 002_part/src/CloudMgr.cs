@@ -56,7 +56,7 @@ public class CloudMgr{
 		cloudSpeed = new Vector2(x * Random.Range(MIN_SPEED, MAX_SPEED), y * Random.Range(MIN_SPEED, MAX_SPEED));
 		for (int i = 0; i < MAX_CLOUD_CNT; ++ i){
 			clouds[i] = Object.Instantiate(cloudPrefab) as GameObject;
-            (clouds[i] as GameObject).renderer.material.mainTexture = TextureMgr.instance().LoadTexture("Textures/UI/effect/cloud");
+            (clouds[i] as GameObject).renderer.material.mainTexture = TextureMgr.instance().LoadTexture("Textures/UI/effect/cloud") as Texture;
             resetCloud(i);
 		}
 	}

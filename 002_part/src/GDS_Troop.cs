@@ -39,14 +39,14 @@ public class GDS_Troop : fortress.GDS
         return System.IO.File.Exists(fp) ? true : false;
     }
 
-    public override void LoadTroopDataFromLocal()
+    public virtual void LoadTroopDataFromLocal()
     {
         // The local load uses only the race id, without the world id, so it names a different file
         // than GetFullFileName.
         loadDataFromLocal(string.Format("{0}_{1}", TROOP_FILE_NAME, Datas.instance().getRaceId()));
     }
 
-    public override void SetTroopData(byte[] bytes, bool load2RAM, bool bReload)
+    public virtual void SetTroopData(byte[] bytes, bool load2RAM, bool bReload)
     {
         setData(bytes, TROOP_FILE_NAME, load2RAM, bReload);
     }
@@ -55,7 +55,7 @@ public class GDS_Troop : fortress.GDS
     /// "u" selects units and "f" selects fortifications; any other type yields null, which every
     /// caller treats as "no data".
     /// </summary>
-    public override HashObject GetTroopData(string troopType)
+    public virtual HashObject GetTroopData(string troopType)
     {
         HashObject data = getData();
 
@@ -71,7 +71,7 @@ public class GDS_Troop : fortress.GDS
         return null;
     }
 
-    public override UnityScript.Lang.Array GetTroopIDs()
+    public virtual UnityScript.Lang.Array GetTroopIDs()
     {
         HashObject data = GetTroopData("u");
 
@@ -82,7 +82,7 @@ public class GDS_Troop : fortress.GDS
             return array;
     }
 
-    public override HashObject GetTrainCostData(string troopType, int troopId)
+    public virtual HashObject GetTrainCostData(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
 
@@ -97,7 +97,7 @@ public class GDS_Troop : fortress.GDS
     /// <summary>
     /// Returns 0 when the troop or its "city" field is absent, so 0 also means "no city order".
     /// </summary>
-    public override int GetTroopAppearCityOrder(string troopType, int troopId)
+    public virtual int GetTroopAppearCityOrder(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
         if (data == null || data[troopType + troopId] == null || data[troopType + troopId]["city"] == null)
@@ -108,7 +108,7 @@ public class GDS_Troop : fortress.GDS
         return Global.INT32(data[troopType + troopId]["city"]);
     }
 
-    public override bool IsTroop(string troopType, int troopId)
+    public virtual bool IsTroop(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
         if (data != null)
@@ -119,7 +119,7 @@ public class GDS_Troop : fortress.GDS
         return false;
     }
 
-    public override int GetAttributeFromAttrType(string troopType, int troopId, int attrType)
+    public virtual int GetAttributeFromAttrType(string troopType, int troopId, int attrType)
     {
         HashObject data = GetTroopData(troopType);
 
@@ -145,7 +145,7 @@ public class GDS_Troop : fortress.GDS
     private const string TROOP_DESC_PREFIX = "unitDesc.u";
     private const string TROOP_TEXTURE_PREFIX = "ui_";
 
-    public override UnityScript.Lang.Array GetUnitsList()
+    public virtual UnityScript.Lang.Array GetUnitsList()
     {
         HashObject data = getData();
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
@@ -205,7 +205,7 @@ public class GDS_Troop : fortress.GDS
         return array;
     }
 
-    public override UnityScript.Lang.Array GetFortList()
+    public virtual UnityScript.Lang.Array GetFortList()
     {
         HashObject data = getData();
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
@@ -256,7 +256,7 @@ public class GDS_Troop : fortress.GDS
         return array;
     }
 
-    public override int GetTrainCostResource(string troopType, int troopId, int resourceId)
+    public virtual int GetTrainCostResource(string troopType, int troopId, int resourceId)
     {
         HashObject data = GetTroopData(troopType);
 
@@ -272,7 +272,7 @@ public class GDS_Troop : fortress.GDS
         return itemRet;
     }
 
-    public override int GetTrainBaseTime(string troopType, int troopId)
+    public virtual int GetTrainBaseTime(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
 
@@ -291,7 +291,7 @@ public class GDS_Troop : fortress.GDS
     /// Required items are the "r" keys beginning "r8_" with the item id after the prefix, e.g.
     /// "r8_1001" gives item 1001. Unlike GetItemsReq, zero or negative counts are still returned.
     /// </summary>
-    public override UnityScript.Lang.Array GetTrainNeedItems(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetTrainNeedItems(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
@@ -328,7 +328,7 @@ public class GDS_Troop : fortress.GDS
     /// The level requirement sits under "r11"; no requirement object is returned when it is absent
     /// or not positive, so the caller must handle null.
     /// </summary>
-    public override Utility.Requirement GetPlayerLvReq(string troopType, int troopId)
+    public virtual Utility.Requirement GetPlayerLvReq(string troopType, int troopId)
     {
         // LV is also used by the building and tech checks, which do not set it themselves; they
         // rely on this having run first, as GetAllCheckReqs does.
@@ -361,7 +361,7 @@ public class GDS_Troop : fortress.GDS
         return req;
     }
 
-    public override Utility.Requirement GetPopulationReq(string troopType, int troopId)
+    public virtual Utility.Requirement GetPopulationReq(string troopType, int troopId)
     {
         Population = Data.getArString("Common.Population");
         
@@ -394,7 +394,7 @@ public class GDS_Troop : fortress.GDS
     /// Building requirements are "r1_" keys with the building type after the prefix and the needed
     /// real level as value.
     /// </summary>
-    public override UnityScript.Lang.Array GetBuildingReq(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetBuildingReq(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
@@ -446,7 +446,7 @@ public class GDS_Troop : fortress.GDS
     /// Research requirements are "r2_" keys; research levels are not tied to a city, unlike
     /// buildings.
     /// </summary>
-    public override UnityScript.Lang.Array GetTechReq(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetTechReq(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
@@ -488,7 +488,7 @@ public class GDS_Troop : fortress.GDS
         return array;
     }
 
-    public override UnityScript.Lang.Array GetCostReq(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetCostReq(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
@@ -512,7 +512,7 @@ public class GDS_Troop : fortress.GDS
 
                     if (itemNum > 0)
                     {
-                        own = Resource.instance().getCountForType(i, GameMain.instance().getCurCityId());
+                        own = (long)Resource.instance().getCountForType(i, GameMain.instance().getCurCityId());
 
                         req = new Utility.Requirement();
                         req.type = Data.getArString("ResourceName." + Global.ap + i);
@@ -531,7 +531,7 @@ public class GDS_Troop : fortress.GDS
 
                 if (itemNum > 0)
                 {
-                    own = Resource.instance().getCountForType(7, GameMain.instance().getCurCityId());
+                    own = (long)Resource.instance().getCountForType(7, GameMain.instance().getCurCityId());
 
                     req = new Utility.Requirement();
                     req.type = Data.getArString("ResourceName." + Global.ap + 7);
@@ -552,7 +552,7 @@ public class GDS_Troop : fortress.GDS
     /// Only positive item counts become requirements; the owned count is taken from the player's
     /// inventory, not from a city.
     /// </summary>
-    public override UnityScript.Lang.Array GetItemsReq(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetItemsReq(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
@@ -600,7 +600,7 @@ public class GDS_Troop : fortress.GDS
     /// from the current city's barracks; for anything else it comes from the walls, with no city
     /// given.
     /// </summary>
-    public override UnityScript.Lang.Array GetTroopsReqs(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetTroopsReqs(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
@@ -656,7 +656,7 @@ public class GDS_Troop : fortress.GDS
     /// Lists the "r20_" troop costs, including zero or negative counts, which GetTroopsReqs would
     /// leave out.
     /// </summary>
-    public override UnityScript.Lang.Array GetTrainNeedTroops(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetTrainNeedTroops(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
@@ -693,7 +693,7 @@ public class GDS_Troop : fortress.GDS
     /// Order matters for display: level, population, buildings, research, resources, items, then
     /// troops. The level check also sets LV before the building and tech checks use it.
     /// </summary>
-    public override UnityScript.Lang.Array GetAllCheckReqs(string troopType, int troopId)
+    public virtual UnityScript.Lang.Array GetAllCheckReqs(string troopType, int troopId)
     {
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
         UnityScript.Lang.Array bRequirements = null;
@@ -752,7 +752,7 @@ public class GDS_Troop : fortress.GDS
     /// <summary>
     /// Tactics units are those whose tab category equals 9.
     /// </summary>
-    public override bool IsTactics(int typeId)
+    public virtual bool IsTactics(int typeId)
     {
         try {
             // The try/catch is needed because attribute 12 skips the null checks; any lookup

@@ -57,7 +57,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// Registers this object as the GearGDSCS instance before fileType is set.
     /// </summary>
-    override public void Init(int type) {
+    virtual public void Init(int type) {
         base.Init();
         GearGDSCS.SetGDSInstance(this);
         fileType = type;
@@ -66,7 +66,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// fileType is stored first because getFullFilePath, used by both loaders, depends on it.
     /// </summary>
-    override public void LoadGearDataFromLocal(int type) {
+    virtual public void LoadGearDataFromLocal(int type) {
         fileType = type;
         if (type == Constant.GDSVersion.kFromLocal) {
             LoadGearDataFromLocal();
@@ -80,7 +80,7 @@ public class GearGDS : GearGDSCS {
     /// A downloaded CSV for the current world takes priority. Otherwise the bundled text asset is
     /// loaded into the same "gear" table.
     /// </summary>
-    override public void LoadGearDatabyCSV() {
+    virtual public void LoadGearDatabyCSV() {
         TextAsset text = null;
         string txt = null;
 
@@ -101,7 +101,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// Falls back to the bundled asset when the downloaded file can't be read or parsed.
     /// </summary>
-    override public void LoadGearDataFromLocal() {
+    virtual public void LoadGearDataFromLocal() {
         TextAsset text = null;
         string txt = null;
         bool isencrypted = false;
@@ -151,7 +151,7 @@ public class GearGDS : GearGDSCS {
         m_LastLoadVersion = m_Version = jo["ver"].Value + string.Empty;
     }
 
-    override public void SetGearData(byte[] bytes, bool load2RAM, bool bReload) {
+    virtual public void SetGearData(byte[] bytes, bool load2RAM, bool bReload) {
         if (fileType == Constant.GDSVersion.kFromLocal)
             setData(bytes, mName, load2RAM, bReload);
         else if(fileType == Constant.GDSVersion.kCSVVersion)
@@ -162,7 +162,7 @@ public class GearGDS : GearGDSCS {
     /// The table is reloaded and the flag set only when the write succeeds. A failed write leaves
     /// the data already in memory.
     /// </summary>
-    override public void setDataCSV (byte[] bytes, string fileName, bool load2RAM, bool bReload)
+    virtual public void setDataCSV (byte[] bytes, string fileName, bool load2RAM, bool bReload)
     {
         bool write2FileRes = writeToFileCSV(bytes, getFullFilePath());
 
@@ -178,7 +178,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// JSON key "rare", CSV column 1. Other CSV columns: 0 icon, 2 type, 3 req, 13 target.
     /// </summary>
-    override public int GetRare(int id) {
+    virtual public int GetRare(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt (id.ToString (), "rare");
@@ -192,7 +192,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetType(int id) {
+    virtual public int GetType(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "type");
@@ -210,7 +210,7 @@ public class GearGDS : GearGDSCS {
     /// JSON mode gives the value under the first key of "req", an empty string when "req" has no
     /// keys, or null when the item has no "req". CSV mode gives column 3.
     /// </summary>
-    override public string GetReq(int id) {
+    virtual public string GetReq(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             HashObject req = UtilityTools.Find(getData(), id.ToString(), "req");
@@ -240,11 +240,11 @@ public class GearGDS : GearGDSCS {
     /// The name comes from the localisation table for any fileType. For example, id 1205 reads
     /// "gearName.g1205".
     /// </summary>
-    override public string GetGearName(int id) {
+    virtual public string GetGearName(int id) {
         return Data.getArString("gearName.g" + id);
     }
 
-    override public string GetIcon(int id) {
+    virtual public string GetIcon(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString (id.ToString (), "icon");
@@ -258,7 +258,7 @@ public class GearGDS : GearGDSCS {
         return null;
     }
 
-    override public int GetExperence(int id, int level) {
+    virtual public int GetExperence(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "e");
@@ -275,7 +275,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetAttack(int id, int level) {
+    virtual public int GetAttack(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(),"gearConf","l" + level.ToString (),"a");
@@ -289,7 +289,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetSpeed(int id, int level) {
+    virtual public int GetSpeed(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "s");
@@ -303,7 +303,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetLoad(int id, int level) {
+    virtual public int GetLoad(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "l");
@@ -317,7 +317,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetMight(int id, int level) {
+    virtual public int GetMight(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "m");
@@ -331,7 +331,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetLife(int id, int level) {
+    virtual public int GetLife(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "h");
@@ -345,7 +345,7 @@ public class GearGDS : GearGDSCS {
         return 0;
     }
 
-    override public int GetTroop(int id, int level) {
+    virtual public int GetTroop(int id, int level) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "gearConf", "l" + level.ToString(), "t");
@@ -363,25 +363,25 @@ public class GearGDS : GearGDSCS {
     /// Reads CSV column 66 directly, with no fileType branch. Columns 64–67 hold hero info, life,
     /// attack and troop.
     /// </summary>
-    override public int GetEnhanciveAttack(int id)
+    virtual public int GetEnhanciveAttack(int id)
 	{
 		string tmp = GearGDSCS.GetItemValue(id.ToString(),66);
         return Global.INT32(tmp);
 	}
 	
-    override public int GetEnhanciveLife(int id)
+    virtual public int GetEnhanciveLife(int id)
 	{
 		string tmp = GearGDSCS.GetItemValue(id.ToString(),65);
         return Global.INT32(tmp);
 	}
 	
-   override public int GetEnhanciveTroop(int id)
+   virtual public int GetEnhanciveTroop(int id)
 	{
 		string tmp = GearGDSCS.GetItemValue(id.ToString(),67);
         return Global.INT32(tmp);
 	}
     
-    override public string GetHeroGearInfo(int id)
+    virtual public string GetHeroGearInfo(int id)
     {
         return GearGDSCS.GetItemValue(id.ToString(),64);
     }
@@ -389,7 +389,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// JSON key "baseTarget", CSV column 13.
     /// </summary>
-    override public string GetTarget(int id) {
+    virtual public string GetTarget(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "baseTarget");
@@ -405,7 +405,7 @@ public class GearGDS : GearGDSCS {
     /// <summary>
     /// Returns the item's whole entry from m_Data, keyed by the id as a string.
     /// </summary>
-    override public HashObject GetArmHashObject(int id, int level) {
+    virtual public HashObject GetArmHashObject(int id, int level) {
         HashObject ho = this.m_Data[id.ToString()];
         return ho;
     }

@@ -28,11 +28,11 @@ public class GearItemChestListGDS : GDS {
         return applicationTxtDir + "/" + mName + "_" + Datas.instance().worldid()+ FILE_SUFFIX;
     }
 
-    public override void LoadGearDataFromLocal() {
+    public virtual void LoadGearDataFromLocal() {
         loadDataFromLocal (mName);
     }
 	
-    public override void SetGearData (byte[] bytes, bool load2RAM, bool bReload)
+    public virtual void SetGearData (byte[] bytes, bool load2RAM, bool bReload)
     {
         setData (bytes, mName, load2RAM, bReload);
     }
@@ -41,7 +41,7 @@ public class GearItemChestListGDS : GDS {
     /// Expects "chestList" entries keyed "p0", "p1", … in order. A list of 3 reads p0, p1 and p2.
     /// Returns null when the item or its list is missing.
     /// </summary>
-    public override UnityScript.Lang.Array GetCanBuyItemList(int itemId)
+    public virtual UnityScript.Lang.Array GetCanBuyItemList(int itemId)
     {
         HashObject chestItem = this.m_Data[itemId.ToString()];
         if (null != chestItem && null != chestItem["chestList"])

@@ -39,7 +39,7 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// The built-in base skills load from the bundled asset on every Init, before fileType is set.
     /// </summary>
-    public override void Init(int type)
+    public virtual void Init(int type)
     {
         base.Init();
         //先加载Base战法
@@ -76,7 +76,7 @@ public class GearSkillGDS : GDS {
 		return File.Exists(path);
     }
 	
-    public override void LoadGearDataFromLocal(int type) {
+    public virtual void LoadGearDataFromLocal(int type) {
         fileType = type;
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
@@ -91,14 +91,14 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// Always loads JSON, whatever fileType is.
     /// </summary>
-    public override void LoadGearDataFromLocal()
+    public virtual void LoadGearDataFromLocal()
     {
         loadDataFromLocal(mName);
     }
     /// <summary>
     /// A downloaded CSV for the current world takes priority over the bundled asset.
     /// </summary>
-    override public void LoadGearDataFromCSV()
+    virtual public void LoadGearDataFromCSV()
     {
         TextAsset text = null;
         string txt = null;
@@ -115,7 +115,7 @@ public class GearSkillGDS : GDS {
         }
     }
 
-    override public void SetGearData(byte[] bytes, bool load2RAM, bool bReload) {
+    virtual public void SetGearData(byte[] bytes, bool load2RAM, bool bReload) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             setData(bytes,mName,load2RAM,bReload);
@@ -130,7 +130,7 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// Reloads and sets the per-world, per-race flag only when the write succeeds.
     /// </summary>
-    override public void setDataCSV (byte[] bytes, string fileName, bool load2RAM, bool bReload)
+    virtual public void setDataCSV (byte[] bytes, string fileName, bool load2RAM, bool bReload)
     {
         bool write2FileRes = writeToFileCSV(bytes, getFullFilePath());
 
@@ -144,7 +144,7 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// columnNum indexes the "gearskill" table.
     /// </summary>
-    override public string GetItemValue(string idValue, int columnNum)
+    virtual public string GetItemValue(string idValue, int columnNum)
     {
         return GearCSV.GetItemValue(idValue,columnNum,"gearskill");
     }
@@ -153,7 +153,7 @@ public class GearSkillGDS : GDS {
     /// CSV columns: 0 type, 1 subType, 2 color, 3 rare, 4–6 skill, level and target icons, 7
     /// isPercent, 8 onward the level values.
     /// </summary>
-    override public int GetType(int id) {
+    virtual public int GetType(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "type");
@@ -167,7 +167,7 @@ public class GearSkillGDS : GDS {
         return 0;
     }
 
-    override public string GetTarget(int id) {
+    virtual public string GetTarget(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "subType");
@@ -181,7 +181,7 @@ public class GearSkillGDS : GDS {
         return null;
     }
 
-    override public string GetColor(int id) {
+    virtual public string GetColor(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "color");
@@ -195,7 +195,7 @@ public class GearSkillGDS : GDS {
         return null;
     }
 
-    override public int GetRare(int id) {
+    virtual public int GetRare(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "rare");
@@ -209,7 +209,7 @@ public class GearSkillGDS : GDS {
         return 0;
     }
 
-    override public string GetIconSkill(int id) {
+    virtual public string GetIconSkill(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "iconSkill");
@@ -223,7 +223,7 @@ public class GearSkillGDS : GDS {
         return null;
     }
 
-    override public string GetIconLevel(int id) {
+    virtual public string GetIconLevel(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "iconLevel");
@@ -237,7 +237,7 @@ public class GearSkillGDS : GDS {
         return null;
     }
 
-    override public string GetIconTarget(int id) {
+    virtual public string GetIconTarget(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetString(id.ToString(), "iconTarget");
@@ -255,7 +255,7 @@ public class GearSkillGDS : GDS {
     /// Negative levels give 0. JSON reads "lv" + level. In CSV, level n is column 7 + n, so level 3
     /// reads column 10.
     /// </summary>
-    override public int GetLevelData(int id, int level) {
+    virtual public int GetLevelData(int id, int level) {
         const int NULL_Value = 0;
         if (level < 0)  return (int)NULL_Value;
         if (fileType == Constant.GDSVersion.kFromLocal) {
@@ -273,7 +273,7 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// Stone values exist only in JSON. CSV mode returns -1 and any other type returns 0.
     /// </summary>
-    override public int GetStoneData(int id, int stoneid) {
+    virtual public int GetStoneData(int id, int stoneid) {
         if (fileType == Constant.GDSVersion.kFromLocal) {
             return GetInt (id.ToString (), "stone", stoneid.ToString ());
         }
@@ -288,7 +288,7 @@ public class GearSkillGDS : GDS {
     /// <summary>
     /// Any non-zero value counts as a percentage.
     /// </summary>
-    override public bool GetIsPercent(int id) {
+    virtual public bool GetIsPercent(int id) {
         if (fileType == Constant.GDSVersion.kFromLocal)
         {
             return GetInt(id.ToString(), "isPercent") == 0 ? false : true;
@@ -302,7 +302,7 @@ public class GearSkillGDS : GDS {
         return false;
     }
 
-    public override HashObject GetSkillObject(int id, int level)
+    public virtual HashObject GetSkillObject(int id, int level)
     {
         HashObject obj = m_Data[id.ToString()];
 
@@ -313,7 +313,7 @@ public class GearSkillGDS : GDS {
     /// 获取所有内置基础战法ID
     /// </summary>
     /// <returns>The base skills.</returns>
-    public override List<int> GetBaseSkills()
+    public virtual List<int> GetBaseSkills()
     {
         // JSON mode collects the ids below Constant.Gear.NullSkillID. CSV mode asks GearCSV for
         // the base ids of the "gearskill" table.

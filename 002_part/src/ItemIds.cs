@@ -115,7 +115,7 @@ public class ItemIds
 			|| (itemId > 1000 && itemId < 1078) || (itemId >= 10000 && itemId < 20000) || (itemId > 30000 && itemId <= 30100)
 			|| itemId >= 50000)
 			return true;
-		if (MystryChestControl.Instance.IsMystryChest(itemId) || MystryChestControl.Instance.IsLevelChest(itemId))
+		if (SELSAREN.DataTable.MystryChestControl.Instance.IsMystryChest(itemId) || SELSAREN.DataTable.MystryChestControl.Instance.IsLevelChest(itemId))
 			return true;
 		int category = MyItems.GetItemCategory(itemId);
 		return category == MyItems.Category.BuildingLvlItem || category == MyItems.Category.KnowledgeCrystal;

@@ -19,4 +19,9 @@ namespace UnityEngine {
             frameCount = 0;
         }
     }
+
+    public static partial class Mathf {
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) =>
+            SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+    }
 }
