@@ -1,0 +1,107 @@
+// Stand-in for the game's server: not the real server, a small program of its own that answers the
+// client's "<name>.php" posts on 127.0.0.1. Each answer is {"ok":true,...} with the fields that
+// the client's handler of that call reads, made from the request and from the player's state,
+// which it keeps in a JSON file; a request that names something the state lacks gets
+// {"ok":false,"msg":...,"error_code":...}. Handlers are the methods marked [Php("name")] in the
+// classes of this folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer {
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public class PhpAttribute : Attribute {
+        public readonly string Name;
+        public PhpAttribute(string name) { Name = name; }
+    }
+
+    /// <summary>A post: its name, its form fields, the server's state and the player who sent it.</summary>
+    public class Request {
+        public string Name;
+        public Dictionary<string, string> Form;
+        public JsonObject State;
+        public JsonObject Player;
+
+        public string this[string field] => Form.TryGetValue(field, out string v) ? v : null;
+        public int Int(string field) => int.TryParse(this[field], out int v) ? v : 0;
+    }
+
+    /// <summary>A request that the state cannot serve: the client gets its message and code.</summary>
+    public class Refusal : Exception {
+        public readonly int Code;
+        public Refusal(int code, string message) : base(message) { Code = code; }
+    }
+
+    public class Server {
+        readonly HttpListener listener = new HttpListener();
+        readonly string stateFile;
+        readonly Dictionary<string, MethodInfo> handlers = new Dictionary<string, MethodInfo>();
+        readonly object gate = new object();
+        JsonObject state;
+
+        public readonly int Port;
+
+        public Server(int port, string stateFile) {
+            Port = port;
+            this.stateFile = stateFile;
+            foreach (MethodInfo m in typeof(Server).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+                foreach (PhpAttribute php in m.GetCustomAttributes<PhpAttribute>())
+                    handlers[php.Name] = m;
+            state = File.Exists(stateFile) ? JsonNode.Parse(File.ReadAllText(stateFile)).AsObject() : new JsonObject();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        }
+
+        public void Start() {
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public void Stop() => listener.Close();
+
+        void Serve() {
+            while (listener.IsListening) {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); } catch (Exception) { return; }
+                byte[] body = Encoding.UTF8.GetBytes(Answer(context.Request).ToJsonString());
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+        }
+
+        JsonObject Answer(HttpListenerRequest http) {
+            string name = Path.GetFileNameWithoutExtension(http.Url.AbsolutePath);
+            var form = new Dictionary<string, string>();
+            string text = new StreamReader(http.InputStream, Encoding.UTF8).ReadToEnd() + "&" + http.Url.Query.TrimStart('?');
+            foreach (string pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries)) {
+                int eq = pair.IndexOf('=');
+                string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+                form[key] = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            }
+            lock (gate) {
+                try {
+                    if (!handlers.TryGetValue(name, out MethodInfo handler))
+                        throw new Refusal(404, "unknown request " + name);
+                    var request = new Request { Name = name, Form = form, State = state, Player = Players.Find(state, form) };
+                    JsonObject answer;
+                    try {
+                        answer = (JsonObject)handler.Invoke(null, new object[] { request });
+                    } catch (TargetInvocationException e) when (e.InnerException is Refusal r) {
+                        throw r;
+                    }
+                    answer["ok"] = true;
+                    File.WriteAllText(stateFile, state.ToJsonString());
+                    return answer;
+                } catch (Refusal r) {
+                    return new JsonObject { ["ok"] = false, ["msg"] = r.Message, ["error_code"] = r.Code };
+                }
+            }
+        }
+    }
+}
