@@ -148,7 +148,7 @@ public class AllianceWarJSImpl : IAllianceWarJS
         confirmDialog.setContentRect(70, 0x74, 0, 260);
         confirmDialog.SetTxtColor(new UnityEngine.Color(0.05882353f, 0.047058824f, 0.02745098f));
         confirmDialog.SetTxtFontType(FontType.DEFAULT);
-        MenuMgr.instance.PushConfirmDialog(Data.getArString("Siege.Recall"), string.Empty, null, handler);
+        MenuMgr.instance.PushConfirmDialog(Data.getArString("Siege.Recall"), string.Empty, null, new DelegateCallable(handler));
     }
 
     public virtual void SiegeStartNotify(string siegeToCityName)

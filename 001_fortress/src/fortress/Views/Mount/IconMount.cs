@@ -2,7 +2,6 @@ namespace fortress.Views.Mount
 {
     using fortress.Models.Mount;
     using UnityEngine;
-    using SGS;
 
     public class IconMount : MonoBehaviour
     {
