@@ -220,6 +220,583 @@ public class UnityNet : SELSARENNet
 	#region city
 	// The city and its economy: buildings, research, troops, items, shop, quests, events, mini-games.
 
+	/// <summary>The form of a request whose callers pass its values in order: names[i] takes args[i].</summary>
+	private static Hash CityFields(UnityScript.Lang.Array args, params string[] names)
+	{
+		Hash form = new Hash();
+		for (int i = 0; args != null && i < names.Length && i < args.length; i++)
+		{
+			form[names[i]] = args[i];
+		}
+		return form;
+	}
+
+	/// <summary>A form of item use: the item, and the city where the caller names one.</summary>
+	private static Hash ItemForm(int itemId, int cityId)
+	{
+		Hash form = new Hash();
+		form["iid"] = itemId;
+		if (cityId >= 0)
+		{
+			form["cid"] = cityId;
+		}
+		return form;
+	}
+
+	/// <summary>Picked gear per piece: field "piece&lt;pieceId&gt;" holds the comma-joined gear ids.</summary>
+	private static Hash GearForm(string idField, int id, System.Collections.Generic.Dictionary<int, string> idStrMap)
+	{
+		Hash form = new Hash();
+		form[idField] = id;
+		foreach (System.Collections.Generic.KeyValuePair<int, string> piece in idStrMap)
+		{
+			form["piece" + piece.Key] = piece.Value;
+		}
+		return form;
+	}
+
+	// Items (MyItems): each use names the item; the server takes it from the player's items.
+
+	public static void UseGloryItem(int itemId, object okFunc)
+	{
+		Post("useGloryItem.php", ItemForm(itemId, -1), okFunc, null);
+	}
+
+	public static void AddGeneral(int itemId, int cityId, object okFunc)
+	{
+		Post("addGeneral.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void UnlockGeneral(int itemId, int cityId, object okFunc)
+	{
+		Post("unlockGeneral.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void BuildLevelUp(int itemId, int cityId, object okFunc)
+	{
+		Post("buildLevelUp.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void useKnowledgeCrystal(int itemId, int useCnt, object okFunc)
+	{
+		Hash form = ItemForm(itemId, -1);
+		form["count"] = useCnt;
+		Post("useKnowledgeCrystal.php", form, okFunc, null);
+	}
+
+	public static void BoostProduction(int itemId, int cityId, object okFunc)
+	{
+		Post("boostProduction.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void BoostCombat(int itemId, int cityId, object okFunc)
+	{
+		Post("boostCombat.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void BoostCombatDebuff(int itemId, object okFunc)
+	{
+		Post("boostCombatDebuff.php", ItemForm(itemId, -1), okFunc, null);
+	}
+
+	public static void UseRandomChest(int itemId, int cityId, object okFunc)
+	{
+		Post("useRandomChest.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void Volunteer(int itemId, int cityId, object okFunc)
+	{
+		Post("volunteer.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void UseResourceItem(int itemId, int cityId, int amount, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["count"] = amount;
+		Post("useResourceItem.php", form, okFunc, errorFunc);
+	}
+
+	public static void UseItem2AddGems(int itemId, object okFunc, object errorFunc)
+	{
+		Post("useItem2AddGems.php", ItemForm(itemId, -1), okFunc, errorFunc);
+	}
+
+	public static void UseItemAddWorldGems(int itemId, object okFunc, object errorFunc)
+	{
+		Post("useItemAddWorldGems.php", ItemForm(itemId, -1), okFunc, errorFunc);
+	}
+
+	public static void UseItemAddCastar(int itemId, object okFunc, object errorFunc)
+	{
+		Post("useItemAddCastar.php", ItemForm(itemId, -1), okFunc, errorFunc);
+	}
+
+	public static void UseTroopItem(int itemId, int cityId, int cnt, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["count"] = cnt;
+		Post("useTroopItem.php", form, okFunc, errorFunc);
+	}
+
+	/// <summary>confirm 1 resends a use that the server asked the player to confirm (error 4287).</summary>
+	public static void UseItemChest(int itemId, int confirm, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, -1);
+		form["confirm"] = confirm;
+		Post("itemChest.php", form, okFunc, errorFunc);
+	}
+
+	public static void BulkUseItemChest(int itemId, int amount, int confirm, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, -1);
+		form["count"] = amount;
+		form["confirm"] = confirm;
+		Post("bulkUseItemChest.php", form, okFunc, errorFunc);
+	}
+
+	public static void FertilizePeople(int itemId, int cityId, object okFunc)
+	{
+		Post("fertilizePeople.php", ItemForm(itemId, cityId), okFunc, null);
+	}
+
+	public static void Hypnotize(int cityId, object okFunc)
+	{
+		Hash form = new Hash();
+		form["cid"] = cityId;
+		Post("hypnotize.php", form, okFunc, null);
+	}
+
+	public static void UsePeaceDove(int itemId, object okFunc)
+	{
+		Post("usePeaceDove.php", ItemForm(itemId, -1), okFunc, null);
+	}
+
+	/// <summary>Moves the city to a free place in the province pId.</summary>
+	public static void RadomRelocate(int itemId, int cityId, int pId, object okFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["pid"] = pId;
+		Post("radomRelocate.php", form, okFunc, null);
+	}
+
+	public static void Relocate(int itemId, int cityId, int xcoord, int ycoord, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["x"] = xcoord;
+		form["y"] = ycoord;
+		Post("relocate.php", form, okFunc, errorFunc);
+	}
+
+	public static void RnameCity(int itemId, int cityId, string name, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["name"] = name;
+		Post("rnameCity.php", form, okFunc, errorFunc);
+	}
+
+	public static void ChangeName(int itemId, int cityId, string name, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, cityId);
+		form["name"] = name;
+		Post("changeName.php", form, okFunc, errorFunc);
+	}
+
+	public static void UseSRMap(int itemId, object okFunc)
+	{
+		Post("useSRMap.php", ItemForm(itemId, -1), okFunc, null);
+	}
+
+	// Shop: the shop list with the player's items, buying with gems or castar, selling.
+
+	public static void GetInventoryList(object okFunc, object errorFunc, bool forceNoConnectMenu)
+	{
+		Post("showShop.php", new Hash(), okFunc, errorFunc);
+	}
+
+	public static void BuyInventory(int itemId, int count, object okFunc)
+	{
+		BuyInventory(itemId, count, okFunc, null);
+	}
+
+	public static void BuyInventory(int itemId, int count, object okFunc, object errorFunc)
+	{
+		Hash form = ItemForm(itemId, -1);
+		form["count"] = count;
+		Post("buyInventory.php", form, okFunc, errorFunc);
+	}
+
+	public static void BuyInventory(int itemId, int count, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		BuyInventory(itemId, count, (object)okFunc, (object)errorFunc);
+	}
+
+	/// <summary>index is the entry of the castar shop list the item is bought from.</summary>
+	public static void BuyCastarInventory(int itemId, int amount, int index, object okFunc)
+	{
+		Hash form = ItemForm(itemId, -1);
+		form["count"] = amount;
+		form["index"] = index;
+		Post("buyCastarInventory.php", form, okFunc, null);
+	}
+
+	public static void RefreshCastarShopItems(object okFunc)
+	{
+		Post("refreshCastarShopItems.php", new Hash(), okFunc, null);
+	}
+
+	/// <summary>urlParams: the city and the sold items as "id,count;id,count;".</summary>
+	public static void SellItems(UnityScript.Lang.Array urlParams, object okFunc, object errorFunc)
+	{
+		Post("sellItems.php", CityFields(urlParams, "cid", "items"), okFunc, errorFunc);
+	}
+
+	// Buildings: the values come in the order Building.cs adds them.
+
+	public static void reqBuild(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("construct.php", CityFields(args, "cid", "pos", "lv", "type", "bid"), okFunc, errorFunc);
+	}
+
+	public static void reqInstantBuild(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("instantBuild.php", CityFields(args, "cid", "gems", "items", "lv", "pos", "type", "bid"), okFunc, errorFunc);
+	}
+
+	/// <summary>Takes a building down by one level; lv is the level it goes down to.</summary>
+	public static void reqDelete(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("delete.php", CityFields(args, "cid", "pos", "lv", "type", "bid"), okFunc, errorFunc);
+	}
+
+	public static void reqCancelBuild(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("cancelBuild.php", CityFields(args, "requestType", "cid", "pos", "bid"), okFunc, errorFunc);
+	}
+
+	public static void reqDestruct(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("destruct.php", CityFields(args, "requestType", "cid", "bid", "pos"), okFunc, errorFunc);
+	}
+
+	// Research.
+
+	public static void reqUpgradeResearch(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("research.php", CityFields(args, "cid", "lv", "tid"), okFunc, errorFunc);
+	}
+
+	public static void reqInstantResearch(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("instantResearch.php", CityFields(args, "cid", "lv", "tid", "gems", "items"), okFunc, errorFunc);
+	}
+
+	// Troops (Barracks) and defenses (Walls); slot is the queue slot the training goes to.
+
+	public static void reqTrainUnit(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("trainUnit.php", CityFields(args, "cid", "type", "quant", "iid", "slot"), okFunc, errorFunc);
+	}
+
+	public static void reqDismissUnits(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("dismissUnits.php", CityFields(args, "cid", "type", "quant"), okFunc, errorFunc);
+	}
+
+	public static void reqRemoveTraining(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("removeTraining.php", CityFields(args, "requestType", "cid", "type", "quant", "eta", "ticker", "needed", "slot"), okFunc, errorFunc);
+	}
+
+	public static void reqTrainDefense(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("trainDefense.php", CityFields(args, "cid", "type", "quant", "iid", "slot"), okFunc, errorFunc);
+	}
+
+	public static void reqRemoveFortifications(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("removeFortifications.php", CityFields(args, "requestType", "cid", "type", "quant", "eta", "ticker", "needed", "slot"), okFunc, errorFunc);
+	}
+
+	// Speed-ups: an hourglass item on a queue (city, item, and the target where one is named),
+	// or gems that finish it.
+
+	public static void reqConstructionApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("constructionApplySpeedUp.php", CityFields(args, "cid", "iid", "target"), okFunc, errorFunc);
+	}
+
+	public static void reqResearchApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("speedupResearch.php", CityFields(args, "cid", "iid", "target"), okFunc, errorFunc);
+	}
+
+	public static void reqTrainingApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("trainingApplySpeedUp.php", CityFields(args, "cid", "iid", "target"), okFunc, errorFunc);
+	}
+
+	public static void reqFortifyingApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("fortifyingApplySpeedUp.php", CityFields(args, "cid", "iid", "target"), okFunc, errorFunc);
+	}
+
+	public static void reqMarchApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("marchApplySpeedUp.php", CityFields(args, "cid", "iid", "target"), okFunc, errorFunc);
+	}
+
+	public static void reqScoutApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("scoutApplySpeedUp.php", CityFields(args, "cid", "iid"), okFunc, errorFunc);
+	}
+
+	public static void reqScanApplySpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("scanApplySpeedUp.php", CityFields(args, "cid", "iid"), okFunc, errorFunc);
+	}
+
+	/// <summary>type is the SpeedUp.PLAYER_ACTION_* of the queue; only marches send a target.</summary>
+	public static void reqGemsInstantSpeedUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("speedupUseGems.php", CityFields(args, "cid", "type", "gems", "items", "target"), okFunc, errorFunc);
+	}
+
+	// The castle (CityCastle).
+
+	public static void reqSanctuaryChange(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("sanctuaryChange.php", CityFields(args, "cid", "type", "gold", "kid", "mglv"), okFunc, errorFunc);
+	}
+
+	public static void reqraiseGoldModal(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("raiseGoldModal.php", CityFields(args, "cid"), okFunc, errorFunc);
+	}
+
+	public static void reqCityActionAbandon(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("cityActionAbandon.php", CityFields(args, "cid", "x", "y", "tid"), okFunc, errorFunc);
+	}
+
+	public static void reqChangeTaxModal(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("changeTaxModal.php", CityFields(args, "cid", "rate"), okFunc, errorFunc);
+	}
+
+	public static void reqIncreaseHappinessModal(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("increaseHappinessModal.php", CityFields(args, "cid", "type"), okFunc, errorFunc);
+	}
+
+	public static void reqChariotRaceModal(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("chariotRaceModal.php", CityFields(args, "cid", "type"), okFunc, errorFunc);
+	}
+
+	public static void reqCityWilds(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("cityWilds.php", CityFields(args, "cid"), okFunc, errorFunc);
+	}
+
+	// Quests, level-up rewards and new cities.
+
+	/// <summary>qcid is the city where the quest was done, cid the current one.</summary>
+	public static void reqQuestRewards(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("quest.php", CityFields(args, "qcid", "cid", "qid"), okFunc, errorFunc);
+	}
+
+	public static void reqClaimLevelUp(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("claimLevelUp.php", CityFields(args, "qcid", "cid", "qid"), okFunc, errorFunc);
+	}
+
+	/// <summary>plainId is the map tile of the new city, citySequence its order among the player's cities.</summary>
+	public static void BuildCity(int fromCityId, int plainId, string cityName, int citySequence, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		Hash form = new Hash();
+		form["cid"] = fromCityId;
+		form["tid"] = plainId;
+		form["name"] = cityName;
+		form["order"] = citySequence;
+		Post("buildCity.php", form, okFunc, errorFunc);
+	}
+
+	// The event center: "_ac" is list, detail, ranking or claim, then the language or the event.
+
+	public static void reqGetEventList(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getEventList.php", CityFields(args, "_ac", "lang"), okFunc, errorFunc);
+	}
+
+	public static void reqGetCrossWorldList(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getCrossWorldList.php", CityFields(args, "_ac", "lang"), okFunc, errorFunc);
+	}
+
+	public static void reqGetEventDetailInfo(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getEventDetailInfo.php", CityFields(args, "_ac", "lang", "eid"), okFunc, errorFunc);
+	}
+
+	public static void reqGetEventDetailInfo(UnityScript.Lang.Array args, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		reqGetEventDetailInfo(args, (object)okFunc, (object)errorFunc);
+	}
+
+	public static void reqGetCrossWorldDetailInfo(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getCrossWorldDetailInfo.php", CityFields(args, "_ac", "lang", "eid"), okFunc, errorFunc);
+	}
+
+	public static void reqGetCrossWorldDetailInfo(UnityScript.Lang.Array args, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		reqGetCrossWorldDetailInfo(args, (object)okFunc, (object)errorFunc);
+	}
+
+	public static void reqGetEventPageOfRanking(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getEventPageOfRanking.php", CityFields(args, "_ac", "eid", "page"), okFunc, errorFunc);
+	}
+
+	public static void reqGetEventPageOfRanking(UnityScript.Lang.Array args, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		reqGetEventPageOfRanking(args, (object)okFunc, (object)errorFunc);
+	}
+
+	public static void reqGetEventPrize(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getEventPrize.php", CityFields(args, "_ac", "eid"), okFunc, errorFunc);
+	}
+
+	/// <summary>idx is the reward of the spend-and-get event that is claimed.</summary>
+	public static void reqSpendNGetEventPrize(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("spendNGetEventPrize.php", CityFields(args, "_ac", "eid", "idx"), okFunc, errorFunc);
+	}
+
+	// The museum's exchanges (GearExchangeMan, MuseumImpl).
+
+	public static void reqClaimEvent(int eventId, int batch, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["eid"] = eventId;
+		form["batch"] = batch;
+		Post("claimEvent.php", form, okFunc, errorFunc);
+	}
+
+	public static void reqClaimEventWithGear(int eventId, System.Collections.Generic.Dictionary<int, string> idStrMap, object okFunc, object errorFunc)
+	{
+		Post("claimEventWithGear.php", GearForm("eid", eventId, idStrMap), okFunc, errorFunc);
+	}
+
+	public static void ClaimArtifact(int artifactId, int batch, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["aid"] = artifactId;
+		form["batch"] = batch;
+		Post("claimArtifact.php", form, okFunc, errorFunc);
+	}
+
+	public static void ClaimArtifactWithGear(int artifactId, System.Collections.Generic.Dictionary<int, string> idStrMap, object okFunc, object errorFunc)
+	{
+		Post("claimArtifactWithGear.php", GearForm("aid", artifactId, idStrMap), okFunc, errorFunc);
+	}
+
+	public static void reqEventDetail(int towerType, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["tower"] = towerType;
+		Post("eventDetail.php", form, okFunc, errorFunc);
+	}
+
+	public static void reqArtifactDetail(int towerType, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["tower"] = towerType;
+		Post("artifactDetail.php", form, okFunc, errorFunc);
+	}
+
+	// Glory badges, the god buffs, moon runes.
+
+	/// <summary>No fields reads the badges; "save" with the three chosen badges stores them.</summary>
+	public static void GetGlorySetting(UnityScript.Lang.Array fields, object okFunc, object errorFunc)
+	{
+		Post("getGlorySetting.php", CityFields(fields, "_ac", "last", "individual", "alliance"), okFunc, errorFunc);
+	}
+
+	public static void GetGlorySetting(UnityScript.Lang.Array fields, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		GetGlorySetting(fields, (object)okFunc, (object)errorFunc);
+	}
+
+	/// <summary>Raises the city's god buff of the type to the level.</summary>
+	public static void ExchangeGodBuff(int cityId, int type, int level, object okFunc, object errorFunc, bool blockUI)
+	{
+		Hash form = new Hash();
+		form["cid"] = cityId;
+		form["type"] = type;
+		form["lv"] = level;
+		Post("exchangeGodBuff.php", form, okFunc, errorFunc);
+	}
+
+	/// <summary>"timedReward" (phase 1: tier, task, point) or "itemdReward" (phase 2: event, rune item).</summary>
+	public static void ClaimMoonReward(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Hash form = "timedReward".Equals(args.length > 0 ? args[0] : null)
+			? CityFields(args, "_ac", "phase", "tier", "task", "pt")
+			: CityFields(args, "_ac", "phase", "eid", "itype");
+		Post("claimMoonReward.php", form, okFunc, errorFunc);
+	}
+
+	public static void ClaimMoonReward(UnityScript.Lang.Array args, Func<HashObject, bool> okFunc, Action<string, string> errorFunc)
+	{
+		ClaimMoonReward(args, (object)okFunc, (object)errorFunc);
+	}
+
+	// The gamble (mystery boxes) and its tokens.
+
+	public static void GetAdvancedGambleInfo(object okFunc, object errorFunc)
+	{
+		Post("getAdvancedGambleInfo.php", new Hash(), okFunc, errorFunc);
+	}
+
+	public static void reqChooseMmbCard(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("chooseMmbCard.php", CityFields(args, "advanced", "price"), okFunc, errorFunc);
+	}
+
+	public static void reqGetToken(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getToken.php", CityFields(args, "iid"), okFunc, errorFunc);
+	}
+
+	public static void reqGetTokens(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("getTokens.php", CityFields(args, "iid", "count"), okFunc, errorFunc);
+	}
+
+	// Mines and the watchtower.
+
+	public static void ReqScanTiles(int x, int y, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		Hash form = new Hash();
+		form["x"] = x;
+		form["y"] = y;
+		Post("scanTiles.php", form, okFunc, errorFunc);
+	}
+
+	/// <summary>"use" an owned energy item or "buyAndUse" it at cost gems; energy is the client's count.</summary>
+	public static void reqAddMineEnergy(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("addMineEnergy.php", CityFields(args, "_ac", "iid", "energy", "cost"), okFunc, errorFunc);
+	}
+
+	public static void reqUseHide(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("useHide.php", CityFields(args, "cid"), okFunc, errorFunc);
+	}
+
 	#endregion
 
 	#region knights
