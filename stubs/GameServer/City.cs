@@ -1,0 +1,683 @@
+// Stand-in for the game's server: the city and its economy. A player's cities live in the seed
+// the client reads at start ("buildings", "resources", "citystats", the queues...); the handlers
+// here change that seed as the client's requests mean, so that the next seed the client reads
+// shows the same city. The stand-in has none of the game's data tables: where the client takes
+// a cost or a time from its own tables, the server does not charge that cost (the client charges
+// it in its copy of the seed) and uses the plain times written below.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer {
+    public static class City {
+        // Refusals of the city's requests (the client shows "Error.err_<code>" or the message).
+        public const int NoCity = 7001, NotEnoughItems = 7002, NotEnoughGems = 7003, QueueBusy = 7004,
+            NoSuchBuilding = 7005, NothingToSpeedUp = 7006, NotEnoughUnits = 7007, NotSold = 7008,
+            BadValue = 7009, NotYet = 7010, NoSuchEvent = 7011;
+        // Codes the client itself tests: a name equal to the old one, a name not allowed, and a
+        // quest reward already claimed (LevelUp.claim treats 1701 as claimed).
+        public const int SameName = 50, NameNotAllowed = 51, AlreadyClaimed = 1701;
+
+        // SpeedUp.PLAYER_ACTION_* of the queues the client speeds up.
+        const int QConstruct = 1, QResearch = 3, QTrain = 4, QFortify = 9, QMarch = 10, QScout = 11, QScan = 12;
+        // The hourglass items and their minutes (SpeedUp.hourGlassIds / hourGlassTimes).
+        static readonly int[] HourGlassIds = { 1, 2, 3, 4, 5, 6, 7, 97, 98, 99 };
+        static readonly int[] HourGlassMinutes = { 1, 15, 60, 150, 480, 900, 1440, 4320, 10080, 144000 };
+        // Research.TECH_IDS.
+        static readonly int[] TechIds = { 1, 2, 3, 4, 5, 6, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18 };
+        // The quests of the tutorial (FTEConstant.Data), shown to a new player.
+        static readonly int[] FirstQuests = { 1111, 1051, 6010, 2011 };
+        const int TrainSlots = 6, DestroyItem = 9, TrainSpeedItem = 36;
+
+        // ---- JSON and time helpers ----
+
+        public static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        /// <summary>A number of the state, written as a number or as text.</summary>
+        public static long Num(JsonNode node) {
+            if (node == null) return 0;
+            switch (node.GetValueKind()) {
+                case JsonValueKind.Number: return (long)double.Parse(node.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+                case JsonValueKind.String: return double.TryParse(node.GetValue<string>(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? (long)d : 0;
+                case JsonValueKind.True: return 1;
+                default: return 0;
+            }
+        }
+
+        public static string Text(JsonNode node) =>
+            node == null ? "" : node.GetValueKind() == JsonValueKind.String ? node.GetValue<string>() : node.ToJsonString();
+
+        /// <summary>The object under the key, made empty where there is none.</summary>
+        public static JsonObject Obj(JsonObject parent, string key) {
+            if (parent[key] is not JsonObject o)
+                parent[key] = o = new JsonObject();
+            return o;
+        }
+
+        /// <summary>A list the way the client reads it: an object keyed "a0", "a1"...</summary>
+        public static JsonObject Arr(params JsonNode[] items) {
+            var o = new JsonObject();
+            for (int i = 0; i < items.Length; i++)
+                o["a" + i] = items[i];
+            return o;
+        }
+
+        public static JsonNode Copy(JsonNode node) => node?.DeepClone();
+
+        // ---- the player, the city, items and gems ----
+
+        public static JsonObject SeedOf(Request r) =>
+            Players.Require(r)["seed"] as JsonObject ?? throw new Refusal(NoCity, "the player has no city");
+
+        /// <summary>The request's city ("cid"), brought up to the present first.</summary>
+        public static int CityOf(Request r, JsonObject seed, string field = "cid") {
+            int cid = r.Int(field);
+            if (seed["buildings"]?["city" + cid] is not JsonObject)
+                throw new Refusal(NoCity, "no city " + cid);
+            Settle(r.Player, seed, cid);
+            return cid;
+        }
+
+        public static IEnumerable<int> CityIds(JsonObject seed) =>
+            (seed["cities"] as JsonObject ?? new JsonObject()).Select(c => (int)Num(c.Value?["a0"]));
+
+        public static JsonObject CityEntry(JsonObject seed, int cid) =>
+            (seed["cities"] as JsonObject ?? new JsonObject()).Select(c => c.Value as JsonObject).FirstOrDefault(c => c != null && Num(c["a0"]) == cid)
+            ?? throw new Refusal(NoCity, "no city " + cid);
+
+        public static long ItemCount(JsonObject seed, int itemId) => Num(seed["items"]?["i" + itemId]);
+
+        public static void AddItem(JsonObject seed, int itemId, long count) {
+            Obj(seed, "items")["i" + itemId] = ItemCount(seed, itemId) + count;
+            Obj(seed, "items_order")["i" + itemId] = Now.ToString();
+        }
+
+        /// <summary>Takes count of the item, or refuses where the player has fewer.</summary>
+        public static void TakeItem(JsonObject seed, int itemId, long count) {
+            long have = ItemCount(seed, itemId);
+            if (count <= 0 || have < count)
+                throw new Refusal(NotEnoughItems, "not enough of item " + itemId);
+            Obj(seed, "items")["i" + itemId] = have - count;
+        }
+
+        public static long Gems(JsonObject seed) => Num(seed["player"]?["gems"]) + Num(seed["player"]?["worldGems"]);
+
+        /// <summary>Spends gems as the client does (Payment.CalGems): world gems first, then gems.</summary>
+        public static void SpendGems(JsonObject seed, long cost) {
+            if (cost < 0 || Gems(seed) < cost)
+                throw new Refusal(NotEnoughGems, "not enough gems");
+            JsonObject player = Obj(seed, "player");
+            long world = Num(player["worldGems"]), gems = Num(player["gems"]);
+            if (cost > world) { gems -= cost - world; world = 0; } else world -= cost;
+            SetGems(seed, gems, world);
+        }
+
+        public static void SetGems(JsonObject seed, long gems, long world) {
+            JsonObject player = Obj(seed, "player");
+            player["gems"] = gems.ToString();
+            player["worldGems"] = world.ToString();
+            player["totalGems"] = gems + world;
+        }
+
+        /// <summary>Adds to a resource of the city the way Resource.addToSeed does: 0 is gold, 5 the population, others are kept times 3600.</summary>
+        public static void AddResource(JsonObject seed, int cid, int type, long amount) {
+            JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid);
+            if (type == 0)
+                Obj(stats, "gold")["a0"] = Num(stats["gold"]?["a0"]) + amount;
+            else if (type == 5)
+                Obj(stats, "pop")["a0"] = Num(stats["pop"]?["a0"]) + amount;
+            else {
+                JsonObject rec = Obj(Obj(Obj(seed, "resources"), "city" + cid), "rec" + type);
+                rec["a0"] = Num(rec["a0"]) + amount * 3600;
+            }
+        }
+
+        /// <summary>The city's production as the client's UpdateSeed.update_seed reads it ("updateSeed").</summary>
+        public static JsonObject UpdateSeed(JsonObject seed, int cid) {
+            JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid), pop = Obj(stats, "pop"), gold = Obj(stats, "gold");
+            var production = new JsonObject {
+                ["population"] = Num(pop["a0"]), ["populationCap"] = Num(pop["a1"]), ["laborPopulation"] = Num(pop["a3"]),
+                ["happiness"] = Text(pop["a2"]), ["extraHappiness"] = Text(pop["a4"]),
+                ["happiness_1"] = Text(pop["a5"]), ["happiness_2"] = Text(pop["a6"]),
+                ["gold"] = Num(gold["a0"]), ["taxRate"] = Num(gold["a1"]),
+            };
+            foreach (var rec in Obj(Obj(seed, "resources"), "city" + cid)) {
+                string j = rec.Key.Substring("rec".Length);
+                production["resource" + j + "x3600"] = Num(rec.Value?["a0"]);
+                production["resource" + j + "Capx3600"] = Num(rec.Value?["a1"]);
+                production["resource" + j + "Productivity"] = Num(rec.Value?["a2"]);
+                production["resource" + j + "Upkeep"] = Num(rec.Value?["a3"]);
+            }
+            return new JsonObject { ["city"] = new JsonObject { [cid.ToString()] = new JsonObject { ["production"] = production } } };
+        }
+
+        // ---- a new city ----
+
+        /// <summary>The city's parts of a new player's seed; the cities list (seed["cities"]) must be there already.</summary>
+        [SeedPart]
+        public static void CityParts(JsonObject seed, JsonObject player) {
+            foreach (int cid in CityIds(seed).ToList())
+                FillCity(seed, cid);
+            JsonObject tech = Obj(seed, "tech");
+            foreach (int t in TechIds)
+                tech["tch" + t] = 0;
+            seed["items"] = new JsonObject { ["i1"] = 5, ["i2"] = 2, ["i111"] = 1, ["i121"] = 1, ["i131"] = 1, ["i141"] = 1, ["i599"] = 1, ["i922"] = 1, ["i923"] = 1 };
+            seed["items_order"] = new JsonObject();
+            seed["quests"] = new JsonObject();
+            seed["questdisplayorder"] = Arr(FirstQuests.Select(q => (JsonNode)q).ToArray());
+            seed["questrecommendationorder"] = Arr(FirstQuests.Select(q => (JsonNode)q).ToArray());
+            var bonus = new JsonObject();
+            for (int r = 0; r <= 7; r++)
+                bonus["bC1" + r + "00"] = new JsonObject { ["bT1" + r + "01"] = 0 };
+            bonus["bC2600"] = new JsonObject { ["bT2601"] = "0" };
+            bonus["bC2700"] = new JsonObject { ["bT2701"] = "0" };
+            bonus["bC3200"] = new JsonObject { ["bT3201"] = "0", ["bT3202"] = "0" };
+            bonus["bC4000"] = new JsonObject { ["bT4001"] = "0", ["bT4002"] = "0", ["bT4003"] = "0" };
+            seed["bonus"] = bonus;
+            seed["playerEffects"] = new JsonObject();
+            seed["shop_params"] = new JsonObject {
+                ["buy_upgrade_rate_building"] = "1", ["buy_upgrade_rate_research"] = "1", ["buy_speedup_rate_march"] = "1",
+                ["buy_speedup_rate_training"] = "1", ["buy_speedup_rate_fortify"] = "1", ["buy_speedup_rate_scout"] = "1",
+            };
+            seed["popInstantPurchase"] = 0;
+            Items.SeedParts(seed, player);
+            Events.SeedParts(seed, player);
+        }
+
+        /// <summary>A fresh castle for the city: the castle and the wall at level 1, starting resources, empty queues.</summary>
+        public static void FillCity(JsonObject seed, int cid) {
+            string c = "city" + cid;
+            Obj(seed, "buildings")[c] = new JsonObject {
+                ["pos0"] = Arr("0", "1", "0", NextBuildingId(seed)),
+                ["pos1"] = Arr("19", "1", "1", NextBuildingId(seed) + 1),
+            };
+            var resources = new JsonObject();
+            for (int r = 1; r <= 7; r++)
+                resources["rec" + r] = Arr(r <= 4 ? 5000L * 3600 : 0, 100000L * 3600, r <= 4 ? 100 : 0, 0);
+            Obj(seed, "resources")[c] = resources;
+            Obj(seed, "citystats")[c] = new JsonObject {
+                ["pop"] = Arr(50, 200, "100", 0, "100", "0", "0"),
+                ["gold"] = Arr(1000, 20),
+                ["gate"] = "0",
+            };
+            Obj(seed, "queue_con")[c] = new JsonObject();
+            Obj(seed, "queue_tch")[c] = new JsonObject();
+            Obj(seed, "units")[c] = new JsonObject();
+            Obj(seed, "fortifications")[c] = new JsonObject();
+            var train = new JsonObject();
+            var fortify = new JsonObject();
+            for (int s = 1; s <= TrainSlots; s++) {
+                train["t" + s] = EmptySlot(s);
+                fortify["f" + s] = EmptySlot(s);
+            }
+            Obj(seed, "training_queue")["c" + cid] = train;
+            Obj(seed, "fortify_queue")["c" + cid] = fortify;
+            Obj(seed, "wilderness")[c] = new JsonObject();
+            Obj(seed, "antiscouting")[c] = 0;
+            Events.FillCity(seed, cid);
+        }
+
+        static JsonObject EmptySlot(int id) => new JsonObject {
+            ["id"] = id, ["type"] = 0, ["quant"] = 0, ["eta"] = 0, ["ticker"] = 0, ["needed"] = 0, ["progress"] = 0, ["status"] = 0, ["canCancel"] = 0,
+        };
+
+        static long NextBuildingId(JsonObject seed) =>
+            1 + (seed["buildings"] as JsonObject ?? new JsonObject()).SelectMany(city => (city.Value as JsonObject ?? new JsonObject()).Select(b => Num(b.Value?["a3"]))).DefaultIfEmpty(0).Max();
+
+        // ---- time passing: production and finished queues ----
+
+        /// <summary>Brings the city up to now: resources and gold grow by their hourly rates, finished builds, research and training land.</summary>
+        public static void Settle(JsonObject player, JsonObject seed, int cid) {
+            long now = Now;
+            JsonObject clocks = Obj(player, "cityClock");
+            long last = clocks[cid.ToString()] == null ? now : Num(clocks[cid.ToString()]);
+            clocks[cid.ToString()] = now;
+            long dt = Math.Max(0, now - last);
+            // Stocks are kept times 3600, so an hourly rate times the seconds is the gain.
+            foreach (var rec in Obj(Obj(seed, "resources"), "city" + cid)) {
+                if (rec.Value is not JsonObject r) continue;
+                long amount = Num(r["a0"]), cap = Num(r["a1"]), grown = amount + (Num(r["a2"]) - Num(r["a3"])) * dt;
+                r["a0"] = Math.Max(0, amount >= cap ? Math.Min(amount, grown) : Math.Min(cap, grown));
+            }
+            JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid);
+            JsonObject gold = Obj(stats, "gold");
+            // Tax is population times rate / 100 an hour; the part short of a whole gold waits for the next time.
+            long taxed = Num(clocks["g" + cid]) + Num(stats["pop"]?["a0"]) * Num(gold["a1"]) * dt;
+            gold["a0"] = Num(gold["a0"]) + taxed / 360000;
+            clocks["g" + cid] = taxed % 360000;
+
+            JsonObject buildings = Obj(Obj(seed, "buildings"), "city" + cid);
+            JsonObject cons = Obj(Obj(seed, "queue_con"), "city" + cid);
+            foreach (var q in cons.ToList()) {
+                if (q.Value is not JsonObject e || Num(e["a4"]) > now) continue;
+                string pos = "pos" + Num(e["a9"]);
+                if (Num(e["a1"]) <= 0) buildings.Remove(pos);
+                else if (buildings[pos] is JsonObject b) b["a1"] = Num(e["a1"]).ToString();
+                cons.Remove(q.Key);
+            }
+            JsonObject tch = Obj(Obj(seed, "queue_tch"), "city" + cid);
+            foreach (var q in tch.ToList()) {
+                if (q.Value is not JsonObject e || Num(e["a3"]) > now) continue;
+                Obj(seed, "tech")["tch" + Num(e["a0"])] = Num(e["a1"]).ToString();
+                tch.Remove(q.Key);
+            }
+            LandTroops(Obj(Obj(seed, "training_queue"), "c" + cid), Obj(Obj(seed, "units"), "city" + cid), "unt", now);
+            LandTroops(Obj(Obj(seed, "fortify_queue"), "c" + cid), Obj(Obj(seed, "fortifications"), "city" + cid), "fort", now);
+        }
+
+        static void LandTroops(JsonObject slots, JsonObject owned, string prefix, long now) {
+            foreach (var s in slots) {
+                if (s.Value is not JsonObject slot || Num(slot["quant"]) <= 0 || Num(slot["eta"]) > now) continue;
+                string key = prefix + Num(slot["type"]);
+                owned[key] = Num(owned[key]) + Num(slot["quant"]);
+                slot["quant"] = 0;
+            }
+        }
+
+        // Plain times of the stand-in (the game's own come from its data tables).
+        static long BuildSeconds(long level) => 30 * level * level;
+        static long ResearchSeconds(long level) => 60 * level * level;
+        static long TrainSeconds(long quant) => 5 * quant;
+
+        // ---- buildings ----
+
+        static JsonObject Buildings(JsonObject seed, int cid) => Obj(Obj(seed, "buildings"), "city" + cid);
+        static JsonObject BuildQueue(JsonObject seed, int cid) => Obj(Obj(seed, "queue_con"), "city" + cid);
+
+        static JsonObject Times(long start, long needed) => new JsonObject {
+            ["reqmicrotime"] = start, ["resmicrotime"] = start, ["timeNeeded"] = needed, ["help_cur"] = 0, ["help_max"] = 0,
+        };
+
+        /// <summary>The building at the slot, or the refusal where it is not the one the request names.</summary>
+        static JsonObject BuildingAt(JsonObject seed, int cid, int pos, long level, int type) {
+            if (Buildings(seed, cid)["pos" + pos] is not JsonObject b || Num(b["a1"]) != level || Num(b["a0"]) != type)
+                throw new Refusal(NoSuchBuilding, "no building of type " + type + " at level " + level + " in slot " + pos);
+            return b;
+        }
+
+        /// <summary>Starts a build of the slot to level lv (a new building where lv is 1).</summary>
+        [Php("construct")]
+        static JsonObject Construct(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), pos = r.Int("pos"), lv = r.Int("lv"), type = r.Int("type");
+            if (BuildQueue(seed, cid).Count > 0)
+                throw new Refusal(QueueBusy, "the city is already building");
+            long bid = NewOrExisting(seed, cid, pos, lv, type);
+            long now = Now, needed = BuildSeconds(lv);
+            BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, 0, pos, lv - 1);
+            JsonObject answer = Times(now, needed);
+            answer["buildingId"] = bid;
+            return answer;
+        }
+
+        /// <summary>The id of the building the build raises: an existing one a level below, or a new one in an empty slot.</summary>
+        static long NewOrExisting(JsonObject seed, int cid, int pos, int lv, int type) {
+            if (lv < 1) throw new Refusal(BadValue, "bad level " + lv);
+            if (lv > 1)
+                return Num(BuildingAt(seed, cid, pos, lv - 1, type)["a3"]);
+            if (Buildings(seed, cid)["pos" + pos] is JsonObject old && Num(old["a1"]) > 0)
+                throw new Refusal(NoSuchBuilding, "slot " + pos + " is taken");
+            long bid = NextBuildingId(seed);
+            Buildings(seed, cid)["pos" + pos] = Arr(type.ToString(), "0", pos.ToString(), bid);
+            return bid;
+        }
+
+        /// <summary>Builds the level at once for the gems the client priced it at.</summary>
+        [Php("instantBuild")]
+        static JsonObject InstantBuild(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), pos = r.Int("pos"), lv = r.Int("lv"), type = r.Int("type");
+            var queued = BuildQueue(seed, cid)["a0"];
+            if (queued != null && Num(queued["a9"]) == pos)
+                throw new Refusal(QueueBusy, "slot " + pos + " is being built");
+            long gems = r.Int("gems");
+            if (Gems(seed) < gems) throw new Refusal(NotEnoughGems, "not enough gems");
+            long bid = NewOrExisting(seed, cid, pos, lv, type);
+            SpendGems(seed, gems);
+            Buildings(seed, cid)["pos" + pos]["a1"] = lv.ToString();
+            return new JsonObject { ["buildingId"] = bid, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>Takes the building down to level lv (0 removes it), over half the time of the level.</summary>
+        [Php("delete")]
+        static JsonObject Delete(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), pos = r.Int("pos"), lv = r.Int("lv"), type = r.Int("type");
+            if (BuildQueue(seed, cid).Count > 0)
+                throw new Refusal(QueueBusy, "the city is already building");
+            long bid = Num(BuildingAt(seed, cid, pos, lv + 1, type)["a3"]);
+            long now = Now, needed = Math.Max(1, BuildSeconds(lv + 1) / 2);
+            BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, 0, pos, lv + 1);
+            JsonObject answer = Times(now, needed);
+            answer["buildingId"] = bid;
+            return answer;
+        }
+
+        /// <summary>Stops the build in the slot; a building that had no level yet goes away.</summary>
+        [Php("cancelBuild")]
+        static JsonObject CancelBuild(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), pos = r.Int("pos");
+            JsonObject queue = BuildQueue(seed, cid);
+            var entry = queue.FirstOrDefault(q => Num(q.Value?["a9"]) == pos);
+            if (entry.Value == null)
+                throw new Refusal(NothingToSpeedUp, "nothing is being built in slot " + pos);
+            queue.Remove(entry.Key);
+            if (Buildings(seed, cid)["pos" + pos] is JsonObject b && Num(b["a1"]) == 0)
+                Buildings(seed, cid).Remove("pos" + pos);
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>Destroys a building at once, for one of item 9 (Building.destructAction).</summary>
+        [Php("destruct")]
+        static JsonObject Destruct(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), pos = r.Int("pos");
+            if (Buildings(seed, cid)["pos" + pos] is not JsonObject b || Num(b["a3"]) != r.Int("bid"))
+                throw new Refusal(NoSuchBuilding, "no building " + r["bid"] + " in slot " + pos);
+            if (BuildQueue(seed, cid).Any(q => Num(q.Value?["a9"]) == pos))
+                throw new Refusal(QueueBusy, "slot " + pos + " is being built");
+            TakeItem(seed, DestroyItem, 1);
+            Buildings(seed, cid).Remove("pos" + pos);
+            return new JsonObject();
+        }
+
+        // ---- research ----
+
+        static long TechLevel(JsonObject seed, int tid) => Num(seed["tech"]?["tch" + tid]);
+
+        [Php("research")]
+        static JsonObject StartResearch(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), lv = r.Int("lv"), tid = r.Int("tid");
+            JsonObject queue = Obj(Obj(seed, "queue_tch"), "city" + cid);
+            if (queue.Count > 0)
+                throw new Refusal(QueueBusy, "the city is already researching");
+            if (lv < 1 || TechLevel(seed, tid) != lv - 1)
+                throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
+            long now = Now, needed = ResearchSeconds(lv);
+            queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, 0);
+            JsonObject answer = Times(now, needed);
+            answer["techId"] = tid;
+            return answer;
+        }
+
+        [Php("instantResearch")]
+        static JsonObject InstantResearch(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), lv = r.Int("lv"), tid = r.Int("tid");
+            if (lv < 1 || TechLevel(seed, tid) != lv - 1)
+                throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
+            if (Obj(Obj(seed, "queue_tch"), "city" + cid)["a0"] is JsonObject q && Num(q["a0"]) == tid)
+                throw new Refusal(QueueBusy, "technology " + tid + " is being researched");
+            SpendGems(seed, r.Int("gems"));
+            Obj(seed, "tech")["tch" + tid] = lv.ToString();
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        // ---- troops and defenses ----
+
+        static JsonObject Slots(JsonObject seed, int cid, bool walls) =>
+            Obj(Obj(seed, walls ? "fortify_queue" : "training_queue"), "c" + cid);
+
+        static JsonObject Slot(JsonObject seed, int cid, bool walls, int slot) =>
+            Slots(seed, cid, walls)[(walls ? "f" : "t") + slot] as JsonObject ?? throw new Refusal(NoSuchBuilding, "no queue slot " + slot);
+
+        /// <summary>Starts training in the slot; it begins when the slots before it end. Item 36 (Barracks.TRAIN_SPEED_ITEM) trains in 70% of the time.</summary>
+        static JsonObject Train(Request r, bool walls) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), type = r.Int("type"), quant = r.Int("quant"), iid = r.Int("iid");
+            JsonObject slot = Slot(seed, cid, walls, r.Int("slot"));
+            long now = Now;
+            if (Num(slot["eta"]) > now)
+                throw new Refusal(QueueBusy, "queue slot " + r["slot"] + " is busy");
+            if (type <= 0 || quant <= 0)
+                throw new Refusal(BadValue, "nothing to train");
+            long needed = TrainSeconds(quant);
+            if (iid == TrainSpeedItem) {
+                TakeItem(seed, iid, 1);
+                needed = needed * 7 / 10;
+            }
+            long start = Math.Max(now, Slots(seed, cid, walls).Select(s => Num(s.Value?["eta"])).DefaultIfEmpty(0).Max());
+            slot["type"] = type; slot["quant"] = quant; slot["ticker"] = start; slot["eta"] = start + needed;
+            slot["needed"] = needed; slot["progress"] = 0; slot["status"] = 1; slot["canCancel"] = 1;
+            var answer = new JsonObject {
+                ["initTS"] = start, ["timeNeeded"] = needed, ["ticksNeeded"] = needed, ["status"] = 1, ["canCancel"] = 1,
+                [walls ? "fortifyId" : "trainingId"] = Num(slot["id"]), ["might"] = Num(seed["player"]?["might"]),
+                ["updateSeed"] = UpdateSeed(seed, cid),
+            };
+            return answer;
+        }
+
+        /// <summary>Cancels the slot's training; the slots after it move earlier by the time it would still have taken.</summary>
+        static JsonObject Untrain(Request r, bool walls) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            JsonObject slot = Slot(seed, cid, walls, r.Int("slot"));
+            long now = Now, eta = Num(slot["eta"]);
+            if (eta <= now || Num(slot["quant"]) <= 0)
+                throw new Refusal(NothingToSpeedUp, "queue slot " + r["slot"] + " is not training");
+            long freed = eta - Math.Max(now, Num(slot["ticker"]));
+            foreach (var s in Slots(seed, cid, walls))
+                if (s.Value is JsonObject other && other != slot && Num(other["ticker"]) >= eta) {
+                    other["ticker"] = Num(other["ticker"]) - freed;
+                    other["eta"] = Num(other["eta"]) - freed;
+                }
+            slot["quant"] = 0; slot["eta"] = now - 10; slot["status"] = now - 10;
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid), ["might"] = Num(seed["player"]?["might"]) };
+        }
+
+        [Php("trainUnit")] static JsonObject TrainUnit(Request r) => Train(r, false);
+        [Php("trainDefense")] static JsonObject TrainDefense(Request r) => Train(r, true);
+        [Php("removeTraining")] static JsonObject RemoveTraining(Request r) => Untrain(r, false);
+        [Php("removeFortifications")] static JsonObject RemoveFortifications(Request r) => Untrain(r, true);
+
+        [Php("dismissUnits")]
+        static JsonObject DismissUnits(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), quant = r.Int("quant");
+            JsonObject units = Obj(Obj(seed, "units"), "city" + cid);
+            string key = "unt" + r.Int("type");
+            if (quant <= 0 || Num(units[key]) < quant)
+                throw new Refusal(NotEnoughUnits, "not enough units of type " + r["type"]);
+            units[key] = Num(units[key]) - quant;
+            return new JsonObject();
+        }
+
+        // ---- speed-ups ----
+
+        /// <summary>The queue's entry that ends when, or the refusal where nothing of it is running.</summary>
+        static long SpeedUpQueue(Request r, JsonObject seed, int cid, int kind, long seconds) {
+            long now = Now;
+            switch (kind) {
+                case QConstruct:
+                case QResearch: {
+                    JsonObject e = Obj(Obj(seed, kind == QConstruct ? "queue_con" : "queue_tch"), "city" + cid)["a0"] as JsonObject;
+                    string start = kind == QConstruct ? "a3" : "a2", end = kind == QConstruct ? "a4" : "a3";
+                    if (e == null || Num(e[end]) <= now) throw new Refusal(NothingToSpeedUp, "nothing to speed up");
+                    long cut = Math.Min(seconds, Num(e[end]) - now);
+                    e[start] = Num(e[start]) - cut;
+                    e[end] = Num(e[end]) - cut;
+                    long eta = Num(e[end]);
+                    Settle(r.Player, seed, cid);
+                    return eta;
+                }
+                case QTrain:
+                case QFortify: {
+                    JsonObject slots = Slots(seed, cid, kind == QFortify);
+                    var running = slots.Select(s => s.Value as JsonObject).Where(s => s != null && Num(s["eta"]) > now && Num(s["quant"]) > 0).ToList();
+                    var current = running.OrderBy(s => Num(s["eta"])).FirstOrDefault();
+                    if (r["target"] != null && r.Int("target") > 0)
+                        current = running.FirstOrDefault(s => Num(s["id"]) == r.Int("target"));
+                    if (current == null) throw new Refusal(NothingToSpeedUp, "nothing to speed up");
+                    // As Barracks.Queue.SpeedUp: every waiting slot moves earlier with it.
+                    long cut = Math.Min(seconds, Num(current["eta"]) - now);
+                    foreach (var s in running) {
+                        s["ticker"] = Num(s["ticker"]) - cut;
+                        s["eta"] = Num(s["eta"]) - cut;
+                    }
+                    long eta = Num(current["eta"]);
+                    Settle(r.Player, seed, cid);
+                    return eta;
+                }
+                case QMarch: {
+                    // The march as the march requests keep it in "outgoing_marches": it speeds the leg still under way.
+                    JsonObject m = seed["outgoing_marches"]?["c" + cid]?["m" + r.Int("target")] as JsonObject
+                        ?? throw new Refusal(NothingToSpeedUp, "no march " + r["target"]);
+                    string leg = Num(m["destinationUnixTime"]) > now ? "destinationUnixTime" : "returnUnixTime";
+                    if (Num(m[leg]) <= now) throw new Refusal(NothingToSpeedUp, "the march is back");
+                    long eta = Math.Max(now, Num(m[leg]) - seconds);
+                    long cut = Num(m[leg]) - eta;
+                    m[leg] = eta.ToString();
+                    if (leg == "destinationUnixTime") m["returnUnixTime"] = (Num(m["returnUnixTime"]) - cut).ToString();
+                    return eta;
+                }
+                default: {
+                    // A scan's cool-down (Events.ScanTiles) or the scout under way (kept by the scout request under player["scout"]).
+                    JsonObject timer = (kind == QScan ? r.Player["mineScan"] : r.Player["scout"]) as JsonObject;
+                    string end = kind == QScan ? "unfreezeTS" : "endTime";
+                    if (timer == null || Num(timer[end]) <= now) throw new Refusal(NothingToSpeedUp, "nothing to speed up");
+                    long eta = Math.Max(now, Num(timer[end]) - seconds);
+                    timer[end] = eta;
+                    return eta;
+                }
+            }
+        }
+
+        /// <summary>An hourglass on a queue: the queue ends that many minutes sooner.</summary>
+        [Php("constructionApplySpeedUp")]
+        [Php("speedupResearch")]
+        [Php("trainingApplySpeedUp")]
+        [Php("fortifyingApplySpeedUp")]
+        [Php("marchApplySpeedUp")]
+        [Php("scoutApplySpeedUp")]
+        [Php("scanApplySpeedUp")]
+        static JsonObject ApplySpeedUp(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), iid = r.Int("iid");
+            int glass = Array.IndexOf(HourGlassIds, iid);
+            if (glass < 0) throw new Refusal(NotSold, "item " + iid + " is no speed-up");
+            int kind = r.Name switch {
+                "constructionApplySpeedUp" => QConstruct, "speedupResearch" => QResearch, "trainingApplySpeedUp" => QTrain,
+                "fortifyingApplySpeedUp" => QFortify, "marchApplySpeedUp" => QMarch, "scoutApplySpeedUp" => QScout, _ => QScan,
+            };
+            if (ItemCount(seed, iid) < 1) throw new Refusal(NotEnoughItems, "no item " + iid);
+            long eta = SpeedUpQueue(r, seed, cid, kind, HourGlassMinutes[glass] * 60L);
+            TakeItem(seed, iid, 1);
+            return new JsonObject { ["neweta"] = eta, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>Gems finish the queue of the type at once; the price is the one the client computed.</summary>
+        [Php("speedupUseGems")]
+        static JsonObject SpeedUpUseGems(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            long gems = r.Int("gems");
+            if (Gems(seed) < gems) throw new Refusal(NotEnoughGems, "not enough gems");
+            long eta = SpeedUpQueue(r, seed, cid, r.Int("type"), long.MaxValue / 4);
+            SpendGems(seed, gems);
+            return new JsonObject { ["neweta"] = eta, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        // ---- the castle ----
+
+        static JsonObject Pop(JsonObject seed, int cid) => Obj(Obj(Obj(seed, "citystats"), "city" + cid), "pop");
+
+        static void AddHappiness(JsonObject seed, int cid, long points) {
+            JsonObject pop = Pop(seed, cid);
+            pop["a2"] = Math.Clamp(Num(pop["a2"]) + points, 0, 100).ToString();
+        }
+
+        /// <summary>0 makes the city secular, 1 a shrine: the city's gate.</summary>
+        [Php("sanctuaryChange")]
+        static JsonObject SanctuaryChange(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), type = r.Int("type");
+            if (type != 0 && type != 1) throw new Refusal(BadValue, "bad sanctuary type " + type);
+            Obj(Obj(seed, "citystats"), "city" + cid)["gate"] = type.ToString();
+            return new JsonObject { ["gate"] = type.ToString(), ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>A levy: one gold per citizen, for 10 points of happiness.</summary>
+        [Php("raiseGoldModal")]
+        static JsonObject RaiseGold(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            AddResource(seed, cid, 0, Num(Pop(seed, cid)["a0"]));
+            AddHappiness(seed, cid, -10);
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        [Php("changeTaxModal")]
+        static JsonObject ChangeTax(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), rate = r.Int("rate");
+            if (rate < 0 || rate > 100) throw new Refusal(BadValue, "bad tax rate " + rate);
+            Obj(Obj(Obj(seed, "citystats"), "city" + cid), "gold")["a1"] = rate;
+            return new JsonObject { ["taxRate"] = rate, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>Type 2 (a feast) raises happiness by 10, type 3 (a chariot race) by 20.</summary>
+        [Php("increaseHappinessModal")]
+        [Php("chariotRaceModal")]
+        static JsonObject RaiseHappiness(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            AddHappiness(seed, cid, r.Int("type") == 3 ? 20 : 10);
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>The wild tiles the city holds, as kept in the seed's "wilderness".</summary>
+        [Php("cityWilds")]
+        static JsonObject CityWilds(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            return new JsonObject { ["wilderness"] = Copy(Obj(Obj(seed, "wilderness"), "city" + cid)) };
+        }
+
+        [Php("cityActionAbandon")]
+        static JsonObject AbandonWild(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            JsonObject wilds = Obj(Obj(seed, "wilderness"), "city" + cid);
+            var tile = wilds.FirstOrDefault(t => Num(t.Value?["tileId"]) == r.Int("tid")
+                || (Num(t.Value?["xCoord"]) == r.Int("x") && Num(t.Value?["yCoord"]) == r.Int("y")));
+            if (tile.Value == null) throw new Refusal(NoSuchBuilding, "the city holds no tile " + r["tid"]);
+            wilds.Remove(tile.Key);
+            return new JsonObject { ["tileId"] = r.Int("tid"), ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        // ---- quests and new cities ----
+
+        /// <summary>Marks the quest's reward claimed. The rewards are in the client's quest table, which the client applies.</summary>
+        [Php("quest")]
+        [Php("claimLevelUp")]
+        static JsonObject ClaimQuest(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), qid = r.Int("qid");
+            JsonObject quests = Obj(seed, "quests");
+            if (Num(quests["q" + qid]) == 1) throw new Refusal(AlreadyClaimed, "quest " + qid + " already claimed");
+            quests["q" + qid] = "1";
+            return new JsonObject { ["questId"] = qid, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>A new city on the map tile (MapData's numbering: tile = (x-1) + 800*(y-1)).</summary>
+        [Php("buildCity")]
+        static JsonObject BuildCity(Request r) {
+            JsonObject seed = SeedOf(r);
+            CityOf(r, seed);
+            string name = (r["name"] ?? "").Trim();
+            if (name.Length == 0) throw new Refusal(NameNotAllowed, "name not allowed");
+            int order = r.Int("order");
+            JsonObject cities = Obj(seed, "cities");
+            if (cities.Any(c => Num(c.Value?["a6"]) == order)) throw new Refusal(BadValue, "the player has a city " + order);
+            int tile = r.Int("tid");
+            int cid = CityIds(seed).DefaultIfEmpty(0).Max() + 1;
+            cities["a" + cities.Count] = Arr(cid, name, tile % 800 + 1, tile / 800 + 1, 0, "", order);
+            FillCity(seed, cid);
+            return new JsonObject { ["cityId"] = cid };
+        }
+    }
+}

@@ -1,0 +1,480 @@
+// Stand-in for the game's server: events and mini-games of the city. The events of the event
+// center and the museum's exchanges are set up in the state file by whoever runs the stand-in
+// (none by default; their shape is written at each section below); the moon rune, the gamble,
+// the memory game, mines and the watchtower keep each player's part with the player.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using static GameServer.City;
+
+namespace GameServer {
+    public static class Events {
+        static readonly Random Dice = new Random();
+
+        public static void SeedParts(JsonObject seed, JsonObject player) {
+            long now = Now;
+            // Moon rune, phase 1: a timed task; its reward is ready when it ends (MoonDataPhase1).
+            seed["moon_runes"] = new JsonObject { ["m1"] = MoonTask(1, now) };
+            seed["hasFreePlay"] = "true";
+            seed["hasAdvanced"] = 2;
+            seed["mineEnergy"] = new JsonObject {
+                ["config"] = new JsonObject { ["base"] = 10, ["interval"] = 3600, ["itemId"] = MineEnergyItem, ["cost"] = Arr(10, 20, 40, 80), ["exchange"] = 1 },
+                ["data"] = new JsonObject { ["used"] = 0, ["energy"] = 10, ["nextUT"] = 0 },
+            };
+        }
+
+        /// <summary>The city's god buffs (GodBuffData), all at level 0.</summary>
+        public static void FillCity(JsonObject seed, int cid) {
+            var buffs = new JsonObject();
+            for (int t = 1; t <= 16; t++)
+                buffs[t.ToString()] = new JsonObject { ["type"] = t, ["lelvel"] = 0, ["percent"] = 0, ["levelup"] = false };
+            Obj(seed, "cityBuff")[cid.ToString()] = buffs;
+        }
+
+        // ---- the event center ----
+        // state["events"]["<eventId>"] = { eventId, eventType, isCrossWorld (0/1), name, priority, status,
+        //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } },
+        //   spendRewards: { "<idx>": { items: { "<itemId>": count }, claims: n } },
+        //   scores: { "<tvuid>": score }, prizes: { "<tvuid>": 1 } }
+
+        const int PageSize = 10;
+
+        static JsonObject AllEvents(JsonObject state) => Obj(state, "events");
+
+        static JsonObject EventOf(Request r) =>
+            AllEvents(r.State)[r["eid"] ?? ""] as JsonObject ?? throw new Refusal(NoSuchEvent, "no event " + r["eid"]);
+
+        static List<KeyValuePair<string, long>> Ranks(JsonObject e) =>
+            Obj(e, "scores").Select(s => new KeyValuePair<string, long>(s.Key, Num(s.Value))).OrderByDescending(s => s.Value).ToList();
+
+        /// <summary>The event as the player sees it: without the others' scores, with the player's rank, score and prize.</summary>
+        static JsonObject View(JsonObject e, JsonObject player) {
+            var view = (JsonObject)e.DeepClone();
+            view.Remove("scores");
+            view.Remove("prizes");
+            string me = Num(player["tvuid"]).ToString();
+            var ranks = Ranks(e);
+            int rank = ranks.FindIndex(s => s.Key == me) + 1;
+            view["rank"] = rank;
+            view["score"] = rank > 0 ? ranks[rank - 1].Value : 0;
+            view["prize"] = Num(e["prizes"]?[me]);
+            view["ineligible"] = rank > 0 ? 0 : 1;
+            return view;
+        }
+
+        [Php("getEventList")]
+        [Php("getCrossWorldList")]
+        static JsonObject EventList(Request r) {
+            JsonObject player = Players.Require(r);
+            bool cross = r.Name == "getCrossWorldList";
+            var list = AllEvents(r.State).Select(e => e.Value as JsonObject).Where(e => e != null && (Num(e["isCrossWorld"]) == 1) == cross);
+            return new JsonObject { ["events"] = Arr(list.Select(e => (JsonNode)View(e, player)).ToArray()) };
+        }
+
+        [Php("getEventDetailInfo")]
+        [Php("getCrossWorldDetailInfo")]
+        static JsonObject EventDetail(Request r) {
+            JsonObject player = Players.Require(r);
+            return new JsonObject { ["event"] = View(EventOf(r), player) };
+        }
+
+        [Php("getEventPageOfRanking")]
+        static JsonObject Ranking(Request r) {
+            Players.Require(r);
+            var ranks = Ranks(EventOf(r));
+            int pages = Math.Max(1, (ranks.Count + PageSize - 1) / PageSize), page = Math.Clamp(r.Int("page"), 1, pages);
+            JsonObject players = Players.All(r.State);
+            var rows = ranks.Skip((page - 1) * PageSize).Take(PageSize).Select((s, i) => (JsonNode)new JsonObject {
+                ["rank"] = (page - 1) * PageSize + i + 1, ["tvuid"] = s.Key, ["score"] = s.Value, ["name"] = Text(players[s.Key]?["name"]),
+            });
+            return new JsonObject { ["ranking"] = new JsonObject { ["page"] = page, ["total"] = pages, ["ranks"] = Arr(rows.ToArray()) } };
+        }
+
+        static JsonObject Grant(JsonObject seed, JsonObject items, long times) {
+            var rewards = new List<JsonNode>();
+            foreach (var i in items ?? new JsonObject()) {
+                int id = int.Parse(i.Key.TrimStart('i'));
+                AddItem(seed, id, Num(i.Value) * times);
+                rewards.Add(new JsonObject { ["itemId"] = id, ["quantity"] = Num(i.Value) * times });
+            }
+            return Arr(rewards.ToArray());
+        }
+
+        /// <summary>The reward of the player's rank, once the event is over and before its reward time ends.</summary>
+        [Php("getEventPrize")]
+        static JsonObject EventPrize(Request r) {
+            JsonObject seed = SeedOf(r), e = EventOf(r);
+            string me = Num(r.Player["tvuid"]).ToString();
+            long now = Now;
+            if (now <= Num(e["endTime"]) || now > Num(e["rewardEndTime"])) throw new Refusal(NotYet, "no prizes now");
+            if (Num(e["prizes"]?[me]) == 1) throw new Refusal(AlreadyClaimed, "prize already claimed");
+            int rank = Ranks(e).FindIndex(s => s.Key == me) + 1;
+            JsonObject items = rank > 0 ? e["rewards"]?[rank.ToString()] as JsonObject : null;
+            if (items == null) throw new Refusal(NoSuchEvent, "no prize for the player");
+            Obj(e, "prizes")[me] = 1;
+            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 1, ["reward"] = Grant(seed, items, 1) };
+        }
+
+        /// <summary>A spend-and-get reward, while its claims last.</summary>
+        [Php("spendNGetEventPrize")]
+        static JsonObject SpendNGetPrize(Request r) {
+            JsonObject seed = SeedOf(r), e = EventOf(r);
+            JsonObject reward = e["spendRewards"]?[r.Int("idx").ToString()] as JsonObject ?? throw new Refusal(NoSuchEvent, "no reward " + r["idx"]);
+            if (Num(reward["claims"]) <= 0) throw new Refusal(AlreadyClaimed, "no claims left");
+            reward["claims"] = Num(reward["claims"]) - 1;
+            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 1, ["reward"] = Grant(seed, reward["items"] as JsonObject, 1) };
+        }
+
+        // ---- the museum's exchanges ----
+        // state["museum"]["t<towerType>"] = { note, events: [exchange...], artifacts: [exchange...],
+        //   categoryOrder: { "c<category>": position }, categoryIcon: { "c<category>": icon } };
+        // an exchange = { id, category, pieces: { "<itemId>": needNum }, reward: { "<itemId>": count }, ... }.
+
+        static JsonObject Tower(Request r) => Obj(Obj(r.State, "museum"), "t" + r.Int("tower"));
+
+        [Php("eventDetail")]
+        static JsonObject MuseumEvents(Request r) {
+            Players.Require(r);
+            JsonObject tower = Tower(r);
+            return new JsonObject { ["data"] = new JsonObject { ["events"] = Copy(Obj(tower, "events")), ["note"] = Text(tower["note"]) } };
+        }
+
+        [Php("artifactDetail")]
+        static JsonObject MuseumArtifacts(Request r) {
+            Players.Require(r);
+            JsonObject tower = Tower(r);
+            var data = new JsonObject { ["events"] = Copy(Obj(tower, "artifacts")) };
+            if (tower["categoryOrder"] != null) data["categoryOrder"] = Copy(tower["categoryOrder"]);
+            if (tower["categoryIcon"] != null) data["categoryIcon"] = Copy(tower["categoryIcon"]);
+            return new JsonObject { ["data"] = data };
+        }
+
+        /// <summary>Hands in the exchange's pieces batch times for its reward; picked gear goes instead of gear pieces.</summary>
+        [Php("claimEvent")]
+        [Php("claimEventWithGear")]
+        [Php("claimArtifact")]
+        [Php("claimArtifactWithGear")]
+        static JsonObject ClaimExchange(Request r) {
+            JsonObject seed = SeedOf(r);
+            bool artifact = r.Name.StartsWith("claimArtifact");
+            string id = r[artifact ? "aid" : "eid"];
+            JsonObject exchange = Obj(r.State, "museum").Select(t => t.Value?[artifact ? "artifacts" : "events"] as JsonObject)
+                .Where(l => l != null).SelectMany(l => l.Select(e => e.Value as JsonObject))
+                .FirstOrDefault(e => e != null && Text(e["id"]) == id) ?? throw new Refusal(NoSuchEvent, "no exchange " + id);
+            bool withGear = r.Name.EndsWith("WithGear");
+            long batch = withGear ? 1 : Math.Max(1, r.Int("batch"));
+            var gear = new JsonObject();
+            foreach (var piece in Obj(exchange, "pieces")) {
+                string picked = r["piece" + piece.Key];
+                if (withGear && picked != null)
+                    gear[piece.Key] = Arr(picked.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(g => (JsonNode)g).ToArray());
+                else if (ItemCount(seed, int.Parse(piece.Key)) < Num(piece.Value) * batch)
+                    throw new Refusal(NotEnoughItems, "not enough of item " + piece.Key);
+            }
+            foreach (var piece in Obj(exchange, "pieces"))
+                if (gear[piece.Key] == null)
+                    TakeItem(seed, int.Parse(piece.Key), Num(piece.Value) * batch);
+            var reward = new JsonObject();
+            foreach (var item in Obj(exchange, "reward")) {
+                AddItem(seed, int.Parse(item.Key), Num(item.Value) * batch);
+                reward[item.Key] = Num(item.Value) * batch;
+            }
+            // The picked gear is named back so the client drops it; the gear itself is kept with the knights' part of the seed.
+            var answer = new JsonObject { ["reward"] = reward, ["batchCount"] = batch };
+            if (gear.Count > 0) answer["consumeGear"] = gear;
+            return answer;
+        }
+
+        // ---- glory badges ----
+        // player["glory"] = { last7DaysIcon, individualIcon, allianceIcon, icons: [...] }, each badge
+        // { icon, title, time, type, index, selected }, given by the glory events.
+
+        [Php("getGlorySetting")]
+        static JsonObject GlorySetting(Request r) {
+            JsonObject seed = SeedOf(r);
+            JsonObject glory = Obj(r.Player, "glory");
+            if (r["_ac"] == "save") {
+                // The three chosen badges, one of each type: the badge whose index is given is the selected one.
+                var chosen = new Dictionary<long, string> { [1] = r["last"], [2] = r["individual"], [3] = r["alliance"] };
+                foreach (var badge in glory.Where(g => g.Key != "icons").Select(g => g.Value).Concat(Obj(glory, "icons").Select(i => i.Value)).OfType<JsonObject>())
+                    badge["selected"] = chosen.TryGetValue(Num(badge["type"]), out string index) && index == Text(badge["index"]);
+                seed["gloryIcons"] = new JsonObject { ["last"] = r["last"] ?? "", ["individual"] = r["individual"] ?? "", ["alliance"] = r["alliance"] ?? "" };
+            }
+            var answer = (JsonObject)glory.DeepClone();
+            if (seed["gloryIcons"] != null) answer["gloryIcons"] = Copy(seed["gloryIcons"]);
+            return answer;
+        }
+
+        // ---- god buffs ----
+
+        /// <summary>Raises the city's buff of the type one level. Its cost in items is in the client's buff table, which the client takes.</summary>
+        [Php("exchangeGodBuff")]
+        static JsonObject ExchangeGodBuff(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed), lv = r.Int("lv");
+            JsonObject buff = seed["cityBuff"]?[cid.ToString()]?[r.Int("type").ToString()] as JsonObject
+                ?? throw new Refusal(NoSuchBuilding, "no god buff " + r["type"]);
+            if (Num(buff["lelvel"]) != lv - 1) throw new Refusal(BadValue, "the buff is not at level " + (lv - 1));
+            buff["lelvel"] = lv;
+            buff["levelup"] = false;
+            return new JsonObject { ["cityBuff"] = Copy(buff) };
+        }
+
+        // ---- moon runes ----
+
+        const int MoonTiers = 5;
+
+        /// <summary>Phase 1's task of the tier: an hour per tier, for tier speed-ups (item 1 to 5).</summary>
+        static JsonObject MoonTask(int tier, long now) {
+            long seconds = 3600L * tier;
+            return new JsonObject {
+                ["type"] = 1, ["cTier"] = tier, ["fTiers"] = MoonTiers, ["inProc"] = 1, ["tierId"] = tier, ["taskId"] = tier, ["ptId"] = tier,
+                ["timeDur_sec"] = seconds, ["bTS"] = now, ["eTS"] = now + seconds, ["cTS"] = now,
+                ["reward"] = Arr(new JsonObject { [tier.ToString()] = 1 }),
+            };
+        }
+
+        [Php("claimMoonReward")]
+        static JsonObject ClaimMoonReward(Request r) {
+            JsonObject seed = SeedOf(r);
+            JsonObject runes = Obj(seed, "moon_runes");
+            long now = Now;
+            if (r["_ac"] == "timedReward") {
+                JsonObject m1 = runes["m1"] as JsonObject ?? throw new Refusal(NoSuchEvent, "no moon rune");
+                if (Num(m1["inProc"]) == 3 || Num(m1["eTS"]) > now || Num(m1["tierId"]) != r.Int("tier"))
+                    throw new Refusal(NotYet, "the moon rune is not ready");
+                var reward = m1["reward"].DeepClone();
+                foreach (var entry in (reward as JsonObject).Select(e => e.Value).OfType<JsonObject>())
+                    foreach (var item in entry)
+                        AddItem(seed, int.Parse(item.Key), Num(item.Value));
+                int tier = (int)Num(m1["cTier"]);
+                JsonObject next = tier < MoonTiers ? MoonTask(tier + 1, now) : (JsonObject)m1.DeepClone();
+                if (tier >= MoonTiers) next["inProc"] = 3;
+                runes["m1"] = next;
+                return new JsonObject { ["reward"] = reward, ["m1"] = Copy(next) };
+            }
+            // Phase 2: a rune item of the event "m2" turns into the event's reward.
+            JsonObject m2 = runes["m2"] as JsonObject;
+            if (m2 == null || Text(m2["eventId"]) != r["eid"]) throw new Refusal(NoSuchEvent, "no moon rune event " + r["eid"]);
+            int itemType = r.Int("itype");
+            JsonObject rewardOf = m2["rewards"]?[itemType.ToString()] as JsonObject ?? throw new Refusal(NotSold, "item " + itemType + " is no moon rune");
+            TakeItem(seed, itemType, 1);
+            foreach (var item in rewardOf)
+                AddItem(seed, int.Parse(item.Key), Num(item.Value));
+            return new JsonObject { ["reward"] = Arr(rewardOf.DeepClone()), ["itemType"] = itemType };
+        }
+
+        // ---- the gamble (GambleMenu: token item 599 at 5 gems; basic rounds take 1 token, advanced ones 6 after the first) ----
+
+        const int Token = 599, TokenPrice = 5, AdvancedTokens = 6;
+        static readonly int[] Prizes = { 1, 2, 3, 5, 7, 102, 351, 901, 922, 10003, 10011 };
+
+        [Php("getAdvancedGambleInfo")]
+        static JsonObject AdvancedGambleInfo(Request r) {
+            Players.Require(r);
+            return new JsonObject { ["data"] = new JsonObject { ["prizeList"] = Arr(Prizes.Select(p => (JsonNode)p).ToArray()), ["hasEvent"] = 0 } };
+        }
+
+        [Php("chooseMmbCard")]
+        static JsonObject ChooseCard(Request r) {
+            JsonObject seed = SeedOf(r);
+            bool advanced = r.Int("advanced") == 1;
+            if (!advanced && Text(seed["hasFreePlay"]) == "true")
+                seed["hasFreePlay"] = "false";
+            else if (!advanced)
+                TakeItem(seed, Token, 1);
+            else if (Num(seed["hasAdvanced"]) == 2) {
+                TakeItem(seed, Token, 1);
+                seed["hasAdvanced"] = 1;
+            } else
+                TakeItem(seed, Token, AdvancedTokens);
+            var boxes = Prizes.OrderBy(_ => Dice.Next()).Take(3).ToArray();
+            int prize = boxes[0];
+            AddItem(seed, prize, 1);
+            return new JsonObject { ["prize"] = prize, ["boxes"] = Arr(boxes.OrderBy(_ => Dice.Next()).Select(b => (JsonNode)b).ToArray()) };
+        }
+
+        [Php("getToken")]
+        [Php("getTokens")]
+        static JsonObject BuyTokens(Request r) {
+            JsonObject seed = SeedOf(r);
+            if (r.Int("iid") != Token) throw new Refusal(NotSold, "item " + r["iid"] + " is no token");
+            int count = r.Name == "getTokens" ? r.Int("count") : 1;
+            if (count <= 0) throw new Refusal(BadValue, "bad count");
+            SpendGems(seed, (long)TokenPrice * count);
+            AddItem(seed, Token, count);
+            return new JsonObject { ["result"] = Arr(Token, ItemCount(seed, Token)) };
+        }
+
+        // ---- the memory game (the figures of CardFlipGameFakeNetRequest: 16 cards of three symbols, 3 free turns every 30 s, 5 turns for 100 gems twice) ----
+
+        static readonly int[] Symbols = { 6081, 6082, 6083 };
+        const int Cards = 16, GameId = 90, SageTower = 1, MaxFreeTurns = 3, BuyLimit = 2, TurnsPerBuy = 5, TurnPrice = 100, Hero = 2, RefillSeconds = 30;
+
+        static JsonObject Game(JsonObject player) {
+            if (player["memoryGame"] is JsonObject g) return g;
+            g = new JsonObject { ["board"] = NewBoard(), ["faceUp"] = new JsonArray(), ["free"] = MaxFreeTurns, ["pay"] = 0,
+                ["lastRefill"] = Now, ["bought"] = 0, ["inGame"] = true, ["total"] = new JsonObject(), ["lastUnmatched"] = new JsonObject() };
+            player["memoryGame"] = g;
+            return g;
+        }
+
+        static JsonArray NewBoard() => new JsonArray(Enumerable.Range(0, Cards).Select(_ => (JsonNode)Symbols[Dice.Next(Symbols.Length)]).ToArray());
+
+        /// <summary>The symbol at a board position (1 to 16), 0 elsewhere.</summary>
+        static long Sym(JsonObject g, long pos) => pos >= 1 && pos <= Cards ? Num(g["board"][(int)pos - 1]) : 0;
+
+        static List<long> FaceUp(JsonObject g) => g["faceUp"].AsArray().Select(Num).ToList();
+
+        static void Refill(JsonObject g) {
+            long now = Now;
+            if (now - Num(g["lastRefill"]) >= RefillSeconds) {
+                g["free"] = Math.Max(Num(g["free"]), MaxFreeTurns);
+                g["lastRefill"] = now;
+            }
+        }
+
+        [Php("memoryGame")]
+        static JsonObject MemoryGame(Request r) {
+            JsonObject seed = SeedOf(r), g = Game(r.Player);
+            Refill(g);
+            long resume = Num(g["lastRefill"]) + RefillSeconds;
+            var faceUp = FaceUp(g);
+            switch (r["action"]) {
+                case "getGameInfo": {
+                    var matched = new JsonObject();
+                    int pairs = faceUp.Count - faceUp.Count % 2;
+                    for (int i = 0; i < pairs; i++) matched[faceUp[i].ToString()] = Sym(g, faceUp[i]);
+                    long first = faceUp.Count % 2 == 1 ? faceUp[^1] : 0;
+                    return new JsonObject {
+                        ["leftTurnNum"] = Num(g["free"]) + Num(g["pay"]), ["leftFreeTurn"] = Num(g["free"]), ["turnResumeTime"] = resume,
+                        ["isInGame"] = g["inGame"]?.GetValue<bool>() == true, ["lastGameUnMatch"] = Copy(g["lastUnmatched"]), ["matchedSym"] = matched,
+                        ["firstFlipPos"] = first, ["firstSymbol"] = Sym(g, first), ["totalSymNum"] = Copy(g["total"]),
+                        ["gameId"] = GameId, ["sageTowerSwitch"] = SageTower, ["maxTurnRecover"] = MaxFreeTurns, ["turnRefillInterval"] = RefillSeconds,
+                        ["buyTurnNumLimit"] = BuyLimit, ["turnNumBuyOnce"] = TurnsPerBuy, ["buyTurnPrice"] = TurnPrice, ["hero"] = Hero,
+                        ["titleKey"] = "GAME_TITLE_KEY", ["descKey"] = "GAME_DESC_KEY",
+                        ["itemIdList"] = new JsonObject(Symbols.Select((s, i) => KeyValuePair.Create(i.ToString(), (JsonNode)s))),
+                        ["leftBuyTurnTime"] = BuyLimit - Num(g["bought"]),
+                    };
+                }
+                case "openCard": {
+                    if (g["inGame"]?.GetValue<bool>() != true) throw new Refusal(NotYet, "no game under way");
+                    long firstPos = r.Int("firstIndex"), second = r.Int("secondIndex");
+                    var answer = new JsonObject { ["turnResumeTime"] = resume };
+                    if (second > 0) {
+                        if (Num(g["free"]) + Num(g["pay"]) <= 0) throw new Refusal(NotYet, "no turns left");
+                        if (faceUp.Contains(second)) throw new Refusal(BadValue, "card " + second + " is face up");
+                        if (firstPos == 0 && faceUp.Count % 2 == 1) firstPos = faceUp[^1];
+                        bool matched = Sym(g, firstPos) == Sym(g, second) && firstPos != second;
+                        if (matched) {
+                            faceUp.Add(second);
+                            if (!faceUp.Contains(firstPos)) faceUp.Add(firstPos);
+                        } else if (faceUp.Count % 2 == 1 && faceUp[^1] == firstPos)
+                            faceUp.RemoveAt(faceUp.Count - 1);
+                        if (Num(g["free"]) > 0) g["free"] = Num(g["free"]) - 1; else g["pay"] = Num(g["pay"]) - 1;
+                        answer["symbol"] = Sym(g, second);
+                        answer["isMatched"] = matched;
+                        answer["firstIndex"] = firstPos;
+                        answer["firstSymbol"] = Sym(g, firstPos);
+                    } else {
+                        if (firstPos < 1 || firstPos > Cards || faceUp.Contains(firstPos)) throw new Refusal(BadValue, "no card " + firstPos);
+                        faceUp.Add(firstPos);
+                        answer["symbol"] = Sym(g, firstPos);
+                        answer["isMatched"] = false;
+                    }
+                    g["faceUp"] = new JsonArray(faceUp.Select(p => (JsonNode)p).ToArray());
+                    return answer;
+                }
+                case "buyOneGame":
+                    if (g["inGame"]?.GetValue<bool>() == true && faceUp.Count < Cards) throw new Refusal(BadValue, "a game is under way");
+                    g["board"] = NewBoard();
+                    g["faceUp"] = new JsonArray();
+                    g["inGame"] = true;
+                    return new JsonObject { ["gameId"] = GameId };
+                case "buyOneTurn":
+                    if (Num(g["bought"]) >= BuyLimit) throw new Refusal(BadValue, "no more turns to buy today");
+                    SpendGems(seed, TurnPrice);
+                    g["bought"] = Num(g["bought"]) + 1;
+                    g["pay"] = Num(g["pay"]) + TurnsPerBuy;
+                    return new JsonObject { ["curFreeTurns"] = Num(g["free"]), ["curTurns"] = Num(g["free"]) + Num(g["pay"]), ["curMithril"] = Gems(seed) };
+                case "getReward": {
+                    if (faceUp.Count % 2 == 1) faceUp.RemoveAt(faceUp.Count - 1);
+                    var won = new JsonObject();
+                    for (int i = 0; i + 1 < faceUp.Count; i += 2) {
+                        string sym = Sym(g, faceUp[i]).ToString();
+                        won[sym] = Num(won[sym]) + 1;
+                    }
+                    JsonObject total = Obj(g, "total");
+                    foreach (var w in won) {
+                        AddItem(seed, int.Parse(w.Key), Num(w.Value));
+                        total[w.Key] = Num(total[w.Key]) + Num(w.Value);
+                    }
+                    var unflipped = new JsonObject();
+                    for (int pos = 1; pos <= Cards; pos++)
+                        if (!faceUp.Contains(pos)) unflipped[pos.ToString()] = Sym(g, pos);
+                    g["lastUnmatched"] = unflipped.DeepClone();
+                    g["faceUp"] = new JsonArray(faceUp.Select(p => (JsonNode)p).ToArray());
+                    g["inGame"] = false;
+                    return new JsonObject { ["symbolNum"] = won, ["totalSymbolNum"] = Copy(total), ["unflipCards"] = unflipped };
+                }
+                default:
+                    throw new Refusal(BadValue, "unknown action " + r["action"]);
+            }
+        }
+
+        // ---- mines and the watchtower ----
+        // state["mines"] = [ { tileId, xCoord, yCoord, tileType, tileLevel, ... } ]: the mines of the world map.
+
+        const int MineEnergyItem = 3301, WatchTower = 14, HidePrice = 5;
+        static readonly string[] ScanRanges = { "5x5", "7x7", "9x9", "11x11", "13x13", "15x15", "17x17", "19x19", "21x21", "23x23" };
+
+        /// <summary>Lists the mines around (x, y) within the range of the city's watchtower; the next scan may start ten minutes later.</summary>
+        [Php("scanTiles")]
+        static JsonObject ScanTiles(Request r) {
+            JsonObject seed = SeedOf(r);
+            long now = Now;
+            JsonObject scan = Obj(r.Player, "mineScan");
+            if (Num(scan["unfreezeTS"]) > now) throw new Refusal(NotYet, "the scan is cooling down");
+            int level = (int)(seed["buildings"] as JsonObject ?? new JsonObject()).SelectMany(c => (c.Value as JsonObject ?? new JsonObject()).Select(b => b.Value))
+                .Where(b => Num(b?["a0"]) == WatchTower).Select(b => Num(b["a1"])).DefaultIfEmpty(1).Max();
+            int half = int.Parse(ScanRanges[Math.Clamp(level, 1, ScanRanges.Length) - 1].Split('x')[0]) / 2;
+            int x = r.Int("x"), y = r.Int("y");
+            var found = (r.State["mines"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(m => Math.Abs(Num(m["xCoord"]) - x) <= half && Math.Abs(Num(m["yCoord"]) - y) <= half);
+            scan["scanTS"] = now;
+            scan["unfreezeTS"] = now + 600;
+            scan["keptRsTS"] = now + 3600;
+            return new JsonObject {
+                ["data"] = Arr(found.Select(m => m.DeepClone()).ToArray()),
+                ["option"] = new JsonObject { ["scanTS"] = now, ["unfreezeTS"] = now + 600, ["keptRsTS"] = now + 3600, ["ranges"] = Arr(ScanRanges.Select(s => (JsonNode)s).ToArray()) },
+            };
+        }
+
+        /// <summary>"use" an energy item, or "buyAndUse" it for the price of the next purchase (config "cost" by the items used).</summary>
+        [Php("addMineEnergy")]
+        static JsonObject AddMineEnergy(Request r) {
+            JsonObject seed = SeedOf(r);
+            JsonObject energy = Obj(seed, "mineEnergy"), config = Obj(energy, "config"), data = Obj(energy, "data");
+            if (r.Int("iid") != Num(config["itemId"])) throw new Refusal(NotSold, "item " + r["iid"] + " gives no energy");
+            if (r["_ac"] == "buyAndUse") {
+                JsonObject cost = Obj(config, "cost");
+                SpendGems(seed, Num(cost["a" + Math.Min(Num(data["used"]), cost.Count - 1)]));
+            } else
+                TakeItem(seed, r.Int("iid"), 1);
+            data["used"] = Num(data["used"]) + 1;
+            data["energy"] = Num(data["energy"]) + Math.Max(1, Num(config["exchange"]));
+            return new JsonObject { ["data"] = Copy(data) };
+        }
+
+        /// <summary>Hides the city from scouts for a day, for 5 gems (Watchtower.useHide).</summary>
+        [Php("useHide")]
+        static JsonObject UseHide(Request r) {
+            JsonObject seed = SeedOf(r);
+            int cid = CityOf(r, seed);
+            SpendGems(seed, HidePrice);
+            Obj(seed, "antiscouting")["city" + cid] = Now + 86400;
+            return new JsonObject { ["antiscouting"] = Num(seed["antiscouting"]["city" + cid]) };
+        }
+    }
+}
