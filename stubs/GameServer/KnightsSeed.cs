@@ -107,7 +107,7 @@ namespace GameServer {
 
         /// <summary>The knight, in the named city or any city; refuses where there is none.</summary>
         public static JsonObject Knight(JsonObject seed, int cityId, int knightId) {
-            if (CityKnights(seed, cityId)["knt" + knightId] is JsonObject k)
+            if (seed["knights"]?["city" + cityId]?["knt" + knightId] is JsonObject k)
                 return k;
             foreach (var city in Obj(seed, "knights"))
                 if (city.Value is JsonObject c && c["knt" + knightId] is JsonObject other)
