@@ -230,5 +230,213 @@ public class UnityNet : SELSARENNet
 	#region alliance
 	// Alliance, mail, chat and the map.
 
+	// Upgrades ("_ac" upgrade) or activates ("_ac" enable) the alliance buff of type "t" for "uap" points at level "clevel".
+	public static void AllianceBuff(object form, object okFunc)
+	{
+		Post("allianceBuff.php", form, okFunc, null);
+	}
+
+	// One page ("page") of the alliance's points donation ranking.
+	public static void AllianceDonateRank(object form, Action<HashObject> okFunc)
+	{
+		Post("allianceDonateRank.php", form, okFunc, null);
+	}
+
+	// One page ("page") of the ranking of resources sent to alliance members.
+	public static void ResourceSendRank(object form, Action<HashObject> okFunc)
+	{
+		Post("resourceSendRank.php", form, okFunc, null);
+	}
+
+	// Asks the alliance to reinforce the city.
+	public static void AllianceReinforceRequest(int cityId, object okFunc)
+	{
+		Hash form = new Hash();
+		form["cid"] = cityId;
+		Post("allianceReinforceRequest.php", form, okFunc, null);
+	}
+
+	// Asks the alliance for resources: res holds gold in slot 0, resources 1 to 4 in slots 1 to 4 and resource 7 in slot 7.
+	public static void AllianceResourceRequest(int cityId, long[] res, object okFunc)
+	{
+		Hash form = new Hash();
+		form["cid"] = cityId;
+		form["gold"] = res[0];
+		for (int i = 1; i <= 4; i++)
+		{
+			form["resource" + i] = res[i];
+		}
+		form["resource7"] = res[7];
+		Post("allianceResourceRequest.php", form, okFunc, null);
+	}
+
+	// The alliance shop: "_ac" list, or buy with "itemId" and "cost".
+	public static void AllianceShop(object form, object okFunc)
+	{
+		Post("allianceShop.php", form, okFunc, null);
+	}
+
+	// Claims the player's unclaimed alliance points ("_ac" claimPayment).
+	public static void ClaimAlliancePoint(object form, Action<HashObject> okFunc)
+	{
+		Post("claimAlliancePoint.php", form, okFunc, null);
+	}
+
+	public static void GetAllianceInfo(int allianceId, Action<HashObject> okFunc, Action<string, string> errorFunc, bool blockUI)
+	{
+		Hash form = new Hash();
+		form["allianceId"] = allianceId;
+		Post("getAllianceInfo.php", form, okFunc, errorFunc);
+	}
+
+	// param: the searched name and the page.
+	public static void reqAllianceGlory(UnityScript.Lang.Array param, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["search"] = param[0];
+		form["page"] = param[1];
+		Post("allianceGlory.php", form, okFunc, errorFunc);
+	}
+
+	public static void reqEditAllianceName(int allianceId, string name, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["allianceId"] = allianceId;
+		form["name"] = name;
+		Post("editAllianceName.php", form, okFunc, errorFunc);
+	}
+
+	public static void UpdateAllianceDes(int allianceId, string description, object okFunc)
+	{
+		Hash form = new Hash();
+		form["allianceId"] = allianceId;
+		form["description"] = description;
+		Post("updateAllianceDes.php", form, okFunc, null);
+	}
+
+	// The level and might a player needs to join the alliance; 0 for none.
+	public static void UpdateAllianceMatch(int matchLevel, long matchMight, object okFunc)
+	{
+		Hash form = new Hash();
+		form["matchLevel"] = matchLevel;
+		form["matchMight"] = matchMight;
+		Post("updateAllianceMatch.php", form, okFunc, null);
+	}
+
+	// param: chat type, chatTypeId, then the newest chat ids the player has of channels 1, 2, 3 and 5, then the world id.
+	public static void reqGetChat(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["chatType"] = param[0];
+		form["chatTypeId"] = param[1];
+		form["c1"] = param[2];
+		form["c2"] = param[3];
+		form["c3"] = param[4];
+		form["c5"] = param[5];
+		Post("getChat.php", form, okFunc, errorFunc);
+	}
+
+	// param as chatData.getChatParams lays it out: the type, -3 for global chat (-5 for the others, which
+	// then hold the recipient before the message), the message, 1, the recipient and the world id.
+	public static void reqSendChat(UnityScript.Lang.Array param, object okFunc, object errorFunc, string addition)
+	{
+		int titleIndex = Global.INT32(param[1]) == -3 ? 0 : 1;
+		Hash form = new Hash();
+		form["chatType"] = param[0];
+		form["message"] = param[2 + titleIndex];
+		form["to"] = param[4 + titleIndex];
+		form["addition"] = addition;
+		Post("sendChat.php", form, okFunc, errorFunc);
+	}
+
+	// form: "type" detail, "userId" of the other player and "lastChatId", the newest whisper already shown.
+	public static void reqGetOne2OneChat(object form, object okFunc, object errorFunc)
+	{
+		Post("getOne2OneChat.php", form, okFunc, errorFunc);
+	}
+
+	// param: the reported user's id, the chat type and the chat id.
+	public static void reqReportUser(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["userId"] = param[0];
+		form["chatType"] = param[1];
+		form["chatId"] = param[2];
+		Post("reportUser.php", form, okFunc, errorFunc);
+	}
+
+	// param: the action, the box (inbox, sysbox or outbox), the newest id the device holds of that box, and -1.
+	public static void reqNewShowList(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["action"] = param[0];
+		form["box"] = param[1];
+		form["maxId"] = param[2];
+		form["count"] = param[3];
+		Post("newShowList.php", form, okFunc, errorFunc);
+	}
+
+	// param: the newest report id the device holds, then the group and filter type (-1 for none).
+	public static void reqNewShowMarchReportsList(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["maxId"] = param[0];
+		form["group"] = param[1];
+		form["filterType"] = param[2];
+		Post("newShowMarchReportsList.php", form, okFunc, errorFunc);
+	}
+
+	// param: the recipient's name, the subject, the message and the mail type.
+	public static void reqSend(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["to"] = param[0];
+		form["subject"] = param[1];
+		form["message"] = param[2];
+		form["type"] = param[3];
+		Post("send.php", form, okFunc, errorFunc);
+	}
+
+	// param: inviterId, cityId, type (1 building, 2 research), dataId, dataLv, dataType.
+	public static void reqGiveHelp(UnityScript.Lang.Array param, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["inviterId"] = param[0];
+		form["cityId"] = param[1];
+		form["type"] = param[2];
+		form["dataId"] = param[3];
+		form["dataLv"] = param[4];
+		form["dataType"] = param[5];
+		Post("giveHelp.php", form, okFunc, errorFunc);
+	}
+
+	// param: the action.
+	public static void reqBookmarkInfo(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["action"] = param[0];
+		Post("bookmarkInfo.php", form, okFunc, errorFunc);
+	}
+
+	// param: the action and the bookmark ids joined by commas.
+	public static void reqDelBookmark(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["action"] = param[0];
+		form["bookmarkIds"] = param[1];
+		Post("delBookmark.php", form, okFunc, errorFunc);
+	}
+
+	// param: the action, the tile ids, the names, and three flags (favorite, friendly, hostile) per tile, each joined by commas.
+	public static void reqSetBookmarkLocation(UnityScript.Lang.Array param, object okFunc, object errorFunc)
+	{
+		Hash form = new Hash();
+		form["action"] = param[0];
+		form["tileIds"] = param[1];
+		form["names"] = param[2];
+		form["types"] = param[3];
+		Post("setBookmarkLocation.php", form, okFunc, errorFunc);
+	}
+
 	#endregion
 }
