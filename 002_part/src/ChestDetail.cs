@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SELSAREN.DataTable;
 using UnityScript.Lang;
-using UnityNet = global::Net;
 
 [Serializable]
 public class ChestDetail : PopMenu
