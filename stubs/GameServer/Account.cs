@@ -245,6 +245,8 @@ namespace GameServer {
         /// </summary>
         [Php("signup")]
         static JsonObject Signup(Request r) {
+            if (r.Int("targetWorld") > 0 && Worlds(r.State)[r.Int("targetWorld").ToString()] == null)
+                throw new Refusal(NoSuchWorld, "no world " + r["targetWorld"]);
             JsonObject player = r.Player;
             string gcId = r["gcPlayerId"];
             JsonObject gcOwner = string.IsNullOrEmpty(gcId) ? null : AllPlayers(r.State).FirstOrDefault(p => Text(p["gcuid"]) == gcId);
@@ -354,11 +356,15 @@ namespace GameServer {
             ["otas"] = Copy(Settings(r)["otas"]) ?? new JsonObject(),
         };
 
+        /// <summary>The prices at which items sell (sellItemGds.php): the player's seed's, else the settings'.</summary>
         [Php("sellItemGds")]
-        static JsonObject SellItemGds(Request r) => new JsonObject {
-            ["items_gold_sell"] = Copy(Settings(r)["itemsGoldSell"]) ?? new JsonObject(),
-            ["items_castar_sell"] = Copy(Settings(r)["itemsCastarSell"]) ?? new JsonObject(),
-        };
+        static JsonObject SellItemGds(Request r) {
+            JsonObject seed = SeedOf(Players.Require(r));
+            return new JsonObject {
+                ["items_gold_sell"] = Copy(seed["items_gold_sell"] ?? Settings(r)["itemsGoldSell"]) ?? new JsonObject(),
+                ["items_castar_sell"] = Copy(seed["items_castar_sell"] ?? Settings(r)["itemsCastarSell"]) ?? new JsonObject(),
+            };
+        }
 
         // ---- accounts ----
 
