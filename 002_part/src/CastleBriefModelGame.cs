@@ -248,7 +248,7 @@ public class CastleBriefModelGame : CastleBriefModel
 	public override void RequestBuildCastle(int tileId, string name)
 	{
 		string url = "buildCastle.php";
-        ErrorHandler eh = delegate(string msg, string code) {
+        Action<string, string> eh = delegate(string msg, string code) {
 			string err = Data.getArString("Error.err_" + code);
 			// Shows a message only when a localized text exists for the code; the failure callback
 			// always runs.
@@ -275,7 +275,7 @@ public class CastleBriefModelGame : CastleBriefModel
 	public override void RequestDonateMarble()
 	{
 		string url = "allianceCastle.php";
-		ErrorHandler eh = delegate(string msg, string code) {
+		Action<string, string> eh = delegate(string msg, string code) {
 			string err = Data.getArString("Error.err_" + code);
 			if(err != null)
 				ErrorMgr.instance().PushError(string.Empty, err);

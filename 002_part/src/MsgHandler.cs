@@ -2,10 +2,7 @@ using System;
 using quavania;
 using ixmeto;
 using fortress.Controllers.AllianceWar;
-using fortress.Controllers.Achievement;
-using fortress.Models.Achievement;
 using fortress.Models.AllianceWar;
-using fortress.Managers;
 
 /// <summary>
 /// Dispatches alliance-war siege pushes by message code; other codes are ignored.

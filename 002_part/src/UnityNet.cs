@@ -97,7 +97,7 @@ public class UnityNet : SELSARENNet
 	}
 
 	/// <summary>The localized text of an error code, or the server's message where there is none.</summary>
-	public static string localError(string errorCode, string errorMsg, object feedback)
+	public static string localError(string errorCode, string errorMsg, object feedback = null)
 	{
 		string key = "Error.err_" + errorCode;
 		return Data.IsExistString(key) ? Data.getArString(key) : errorMsg;

@@ -289,12 +289,22 @@ namespace GameServer {
                 ["clientData"] = new JsonObject { ["mobileid"] = mobileId },
                 ["check_md5_gds"] = md5,
                 ["check_all_gds"] = versions,
+                // The chat socket, where this server runs one.
+                ["socket"] = Server.SocketPort > 0 ? new JsonObject { ["chat"] = new JsonObject { ["switch"] = "1", ["host"] = "127.0.0.1", ["port"] = Server.SocketPort } } : null,
             };
+        }
+
+        /// <summary>Brings the player's marches and cities up to now.</summary>
+        static void Settle(JsonObject player) {
+            Marches.Settle(player);
+            foreach (var city in SeedOf(player)["cities"] as JsonObject ?? new JsonObject())
+                City.Settle(player, SeedOf(player), (int)Num(city.Value?["a0"]));
         }
 
         /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.</summary>
         [Php("getSeed")]
         static JsonObject GetSeed(Request r) {
+            Settle(Players.Require(r));
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)
                 seed["broadcast"] = broadcasts.Max(b => KeyNum(b.Key));
@@ -308,6 +318,7 @@ namespace GameServer {
         /// </summary>
         [Php("updateSeed")]
         static JsonObject UpdateSeed(Request r) {
+            Settle(Players.Require(r));
             JsonObject seed = SeedOf(Players.Require(r));
             var cities = new JsonObject();
             foreach (var city in seed["cities"] as JsonObject ?? new JsonObject()) {

@@ -16,8 +16,10 @@ namespace GameServer {
                 }
             }
             new Server(port, stateFile).Start();
-            if (socketPort > 0)
+            if (socketPort > 0) {
                 new SocketServer(socketPort).Start();
+                Server.SocketPort = socketPort;
+            }
             Console.WriteLine("game server on 127.0.0.1:" + port + (socketPort > 0 ? ", socket on " + socketPort : ""));
             Thread.Sleep(Timeout.Infinite);
         }

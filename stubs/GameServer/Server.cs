@@ -47,6 +47,9 @@ namespace GameServer {
 
         public readonly int Port;
 
+        /// <summary>The port of the socket listener, where one runs (0: none).</summary>
+        public static int SocketPort;
+
         public Server(int port, string stateFile) {
             Port = port;
             this.stateFile = stateFile;

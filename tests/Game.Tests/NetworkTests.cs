@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// The client's requests to the game server (its stand-in here) and its chat socket.
+[Collection("Engine")]
+public class NetworkTests
+{
+    class NetHost : MonoBehaviour { }
+
+    class ChatCatcher : IPacketHandler
+    {
+        public dorbenex.chatinfo Received;
+        public int Opcode => 8005;
+        public void Handle(byte[] bytes) => Received = NetworkManager.GetPacket<dorbenex.chatinfo>(bytes);
+    }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (!done() && DateTime.Now < end)
+        {
+            EngineHost.Frame();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void AnAnswerReachesTheOkCallbackAndARefusalTheErrorCallback()
+    {
+        EngineHost.Reset();
+        string state = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N") + ".json");
+        int port = FreePort();
+        var server = new GameServer.Server(port, state);
+        server.Start();
+        try
+        {
+            PlayerPrefs.SetString(UnityNet.SERVER_URL_KEY, "http://127.0.0.1:" + port + "/");
+            UnityNet.init("test-device", new GameObject("net").AddComponent<NetHost>());
+            UnityNet.selectServer(fortress.SELSARENNet.URL_US_OFFICIAL);
+
+            HashObject time = null;
+            UnityNet.reqServerTime(new Action<HashObject>(r => time = r), null);
+            RunUntil(() => time != null);
+            Assert.True(fortress.Global.ToBool(time["ok"]));
+            Assert.True(fortress.Global.INT64(time["restime"]) > 0);
+
+            // No player has this id, so the server refuses with its code.
+            string code = null;
+            bool okCalled = false;
+            UnityNet.getSeed(999, new Action<HashObject>(r => okCalled = true), new Action<string, string>((msg, c) => code = c));
+            RunUntil(() => code != null);
+            Assert.Equal("3", code);
+            Assert.False(okCalled);
+        }
+        finally
+        {
+            server.Stop();
+            File.Delete(state);
+        }
+    }
+
+    [Fact]
+    public void AChatLineSentOnTheSocketComesBackAsAChatPush()
+    {
+        EngineHost.Reset();
+        int port = FreePort();
+        var server = new GameServer.SocketServer(port);
+        server.Start();
+        try
+        {
+            var catcher = new ChatCatcher();
+            NetworkManager.Instance.Create(8192, 8192);
+            NetworkManager.Instance.RegisterHandler(catcher);
+            NetworkManager.Instance.Connect("127.0.0.1", port);
+            // SocketConnect.Update pumps the manager each frame; here the test does.
+            RunUntil(() => { NetworkManager.Instance.Update(); return NetworkManager.Instance.Connected; });
+            NetworkManager.Instance.Send(new egs_packet.signup { playerid = 7, nick = "Arthur" }, "Signup");
+            NetworkManager.Instance.Send(new dorbenex.chatinfo { senderid = 7, sendernick = "Arthur", msg = "hello" }, "Chat");
+            RunUntil(() => { NetworkManager.Instance.Update(); return catcher.Received != null; });
+            Assert.Equal("hello", catcher.Received.msg);
+            Assert.Equal("Arthur", catcher.Received.sendernick);
+        }
+        finally
+        {
+            NetworkManager.Instance.Close();
+            server.Stop();
+        }
+    }
+}
