@@ -566,8 +566,9 @@ public class Data : MonoBehaviour {
         return elitePveData;
     }
 
+    /// <summary>The chest table is a CSV table, cached where MystryChestControl (a GDS_CSV) writes it.</summary>
     public virtual bool IsMystryChestGDSFileExist() {
-        return File.Exists(WorldRaceFilePath(MYSTRY_CHEST_FILE));
+        return File.Exists(TxtDir() + "/" + MYSTRY_CHEST_FILE + ".csv");
     }
     #endregion
 
