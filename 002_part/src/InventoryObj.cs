@@ -196,7 +196,7 @@ public class InventoryObj:ListItem
 				// width and sale price are not recomputed here.
 				bSale = false;
 				price.mystyle.normal.textColor = new Color(255/255f,255/255f,255/255f,255/255f);
-				price.font = SimpleUIObj.FontType.mid;
+				price.font = FontType.mid;
 			}
 			
 			// UpdateData sets bUpdate. The slider is rebuilt once, and only after a sale price is
@@ -391,7 +391,7 @@ public class InventoryObj:ListItem
 				{
 					bSale = true;
 					price.mystyle.normal.textColor = new Color(153/255f,138/255f,125/255f);
-					price.font = SimpleUIObj.FontType.small;
+					price.font = FontType.small;
 					deleteLine.rect.width = InventoryItemData.GetPriceDeleteLineWidth(_ItemData.Price);
 					
 					if(_ItemData.IsOnLimitedQuantitySale()) 
@@ -404,7 +404,7 @@ public class InventoryObj:ListItem
 				{
 					bSale = false;
 					price.mystyle.normal.textColor = new Color(255/255f,255/255f,255/255f,255/255f);
-					price.font = SimpleUIObj.FontType.mid;
+					price.font = FontType.mid;
 				}
 				
 				this.SetID(_ItemData.ID);

@@ -85,7 +85,7 @@ public class PasswordField : TextField
 		InputText.activeTarget = this;
 	}
 	
-	protected override void finishInput (int type)
+	public override void finishInput (int type)
 	{
 		lastVisible = false;
 		done = true;

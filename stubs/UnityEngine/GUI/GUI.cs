@@ -42,6 +42,7 @@ namespace UnityEngine {
 
         public static bool Button(Rect position, string text) => Button(position, text, skin.button);
         public static bool Button(Rect position, string text, GUIStyle style) => Pressable(position, C(text), style, false, "Button", null);
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Pressable(position, content ?? GUIContent.none, style, false, "Button", null);
 
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) =>
             Pressable(position, C(text), style, value, "Toggle", value ? "on" : "off") ? !value : value;
@@ -69,6 +70,7 @@ namespace UnityEngine {
         }
 
         public static string TextField(Rect position, string text) => Editable(position, text, skin.textField, '\0', "TextField");
+        public static string TextField(Rect position, string text, GUIStyle style) => Editable(position, text, style, '\0', "TextField");
         public static string PasswordField(Rect position, string password, char maskChar) => Editable(position, password, skin.textField, maskChar, "PasswordField");
 
         // A click gives the field keyboard focus; then typed characters are added and Backspace removes the last.
