@@ -57,7 +57,7 @@ public class AllianceBossItem : FullClickItem
 	static int STATUS_FLEE = 2;
 	static int STATUS_FIGHTING = 3;
 
-	public override int CampaignType
+	public virtual int CampaignType
 	{ get { return campaignType;} set{ campaignType = value;} }
 
 	public override void Init ()
@@ -138,7 +138,7 @@ public class AllianceBossItem : FullClickItem
 			this.attackAnim.mystyle.normal.background = swordTexs [this.curFrameIndex - 1] as Texture2D;
 	}
 
-	public override void InitAnim(){
+	public virtual void InitAnim(){
 		for (int i=1; i<=8; i++) {
 			Texture texture = Resources.Load ("Textures/UI/PVE/fight_" + i) as Texture;
 			this.swordTexs.Add (texture);
@@ -146,7 +146,7 @@ public class AllianceBossItem : FullClickItem
 	}
 
 
-	public override void OpenBoss ()
+	public virtual void OpenBoss ()
 	{
 		if (bossInfo != null) {
 			PVELevel _selectedLevel = null;
@@ -181,7 +181,7 @@ public class AllianceBossItem : FullClickItem
 		}
 	}
 
-	public override void SetBossAttack(){
+	public virtual void SetBossAttack(){
 		this.bossStatus = STATUS_FIGHTING;
 	}
 

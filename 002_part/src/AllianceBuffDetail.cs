@@ -78,7 +78,7 @@ public class AllianceBuffDetail : UIObject
 	/// Rebuilds the whole screen from the buff, and runs again after every upgrade or activation.
 	/// Later steps override earlier ones, so their order decides what shows.
 	/// </summary>
-	public override void  setData(System.Object param)
+	public virtual void  setData(System.Object param)
 	{
 		ext = AllianceExtInfo.instance();
 		allianceBuff = (param as AllianceBuffInfo);

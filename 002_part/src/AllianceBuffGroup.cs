@@ -25,7 +25,7 @@ public class AllianceBuffGroup : ComposedUIObj
 	/// Rebuilds all rows. Each row's height is the template's height, so 4 rows of 80 give a group
 	/// 320 high. An empty list gives height 0.
 	/// </summary>
-	public override void SetData(System.Collections.IEnumerable param)
+	public virtual void SetData(System.Collections.IEnumerable param)
 	{
 		clearUIObject();
 		AllianceBuffItem obj = null ;
@@ -47,7 +47,7 @@ public class AllianceBuffGroup : ComposedUIObj
 			rect.height = 0;
 	}
 	
-	public override void Sync()
+	public virtual void Sync()
 	{
 		foreach (AllianceBuffItem item in buffItems)
 			item.Sync();

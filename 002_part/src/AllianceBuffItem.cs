@@ -34,7 +34,7 @@ public class AllianceBuffItem : FullClickItem
 		}
 	}
 	
-	public override void SetData(AllianceBuffInfo param)
+	public virtual void SetData(AllianceBuffInfo param)
 	{
 		data = (AllianceBuffInfo )param;
 		ResetDisplay();
@@ -64,7 +64,7 @@ public class AllianceBuffItem : FullClickItem
 		level.txt = string.Format("{0}/{1}", data.Lvl, data.FullLvl);
 		
 		btnDefault.OnClick = 
-			new AllianceCallable((args) => { onClick(args != null && args.Length > 0 ? args[0] : null); return null; });
+			new System.Action<object>(onClick);
 		btnRight.OnClick = new System.Action<object>(onClick);
 		// The right-hand button is hidden on Android. The whole row still responds to clicks
 		// there.
@@ -77,13 +77,13 @@ public class AllianceBuffItem : FullClickItem
 			icon.Mat = null;
 	}
 	
-	protected override void onClick(object param)
+	protected virtual void onClick(object param)
 	{ 
 		if (ItemClick != null)
 			ItemClick.Call(new object[]{data});
 	}
 	
-	public override void Sync()
+	public virtual void Sync()
 	{
 		orglevel = data.Lvl;
 		enable = data.Enable;

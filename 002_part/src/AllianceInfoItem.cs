@@ -47,7 +47,7 @@ public class AllianceInfoItem : FullClickItem {
 		/// Ranking mode shifts the columns and uses a 50x50 icon, against 30x30 in the alliance
 		/// list.
 		/// </summary>
-		public override void adjustUiPosition()
+		public virtual void adjustUiPosition()
 		{
 				if (isGloryDataFlag) {
 						l_index.rect.x = 41.5f;

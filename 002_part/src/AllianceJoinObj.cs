@@ -25,7 +25,7 @@ public class AllianceJoinObj : UIObject {
 		l_bg1.rect.height = rect.height;
 	}
 	
-	public override void  initData (){
+	public virtual void  initData (){
 		var _str = fortress.Data.getArString("AllianceJoiner.TipsList");
 		
 		tipsTxt =  Util.GetStrings(_str,new string[]{"/r"});

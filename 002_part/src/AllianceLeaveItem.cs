@@ -55,7 +55,7 @@ public class AllianceLeaveItem : ListItem
         btnSelect.OnClick = onClick;
     }
 
-    protected override void onClick(object obj)
+    protected virtual void onClick(object obj)
     {
         if (handlerDelegate != null)
         {

@@ -55,7 +55,7 @@ public class AllianceRankItem : ListItem
     /// The name button opens the member's profile through the list handler, identified by user id
     /// only.
     /// </summary>
-    protected override void onClick(object clickParam)
+    protected virtual void onClick(object clickParam)
     {
     	if(handlerDelegate != null){
     		AllianceMemberVO data = new AllianceMemberVO();

@@ -29,7 +29,7 @@ public class AllianceSearchBar : UIObject {
 		return 0;
 	}
 
-	public override string getSearchText () {
+	public virtual string getSearchText () {
 		return it_search.txt;
 	}
 

@@ -86,11 +86,11 @@ public class AllianceWallItem : ListItem {
 		
 	}
 	
-	public override void setAdmin (bool value) {
+	public virtual void setAdmin (bool value) {
 		bIsAdmin = value;
 	}
 	
-	public override bool isAdmin () {
+	public virtual bool isAdmin () {
 		return bIsAdmin;
 	}
 	
@@ -221,7 +221,7 @@ public class AllianceWallItem : ListItem {
 	/// Titles 1 to 5 pick a rank icon. Any other value, including 0, falls back to the plain
 	/// alliance icon.
 	/// </summary>
-	public override void changeIconForAlliance(int title) {
+	public virtual void changeIconForAlliance(int title) {
 		Texture2D icon = null;
 		switch(title) {
 		case 1: //CHANCELLOR :
@@ -270,7 +270,7 @@ public class AllianceWallItem : ListItem {
 	/// Copies field references, so the copy shares the same label, button and style objects as this
 	/// row.
 	/// </summary>
-	public override void Clone(AllianceWallItem desObject)
+	public virtual void Clone(AllianceWallItem desObject)
 	{
 		desObject.lableLine1 = this.lableLine1;
 		desObject.lableLine2 = this.lableLine2;

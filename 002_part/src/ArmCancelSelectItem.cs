@@ -46,7 +46,7 @@ public class ArmCancelSelectItem : ListItem
 		Data = aObject;
 	}
 
-	public override object Data { 
+	public virtual object Data { 
 		set { 
 			mData = value as Arm;
 

@@ -155,7 +155,7 @@ public class ArmPanel : UIObject
 	/// The selection group gets CheckUpgrade as its callback, so its upgrade action goes through
 	/// the rare-gear confirmation.
 	/// </summary>
-	public override void Init(GearArmLevelUpgrade _parentPage)
+	public virtual void Init(GearArmLevelUpgrade _parentPage)
 	{
 		parentPage = _parentPage;
 		InitMain();
@@ -273,7 +273,7 @@ public class ArmPanel : UIObject
 		}
 	}
 	
-	public override object CanShowArm
+	public virtual object CanShowArm
 	{
 		set 
 		{
@@ -538,14 +538,14 @@ public class ArmPanel : UIObject
 	
 	// Adding countable skills
 	int activeSkillCount;
-	public override int GetCurSkillCount()
+	public virtual int GetCurSkillCount()
 	{
 		return activeSkillCount;
 	}
 	
 	int maxSkillNumber = 4;
 	
-	public override void UpdateCurrentData()
+	public virtual void UpdateCurrentData()
 	{
 		// The old arm is passed as null because OnCurrentArmChanged reads only the new one.
 		OnCurrentArmChanged(null, arm);
@@ -810,7 +810,7 @@ public class ArmPanel : UIObject
 	}
 
 	#region IArmPanel implementation
-	public override void OnExperenceChanged(int e)
+	public virtual void OnExperenceChanged(int e)
 	{
 		Experence = e;
 		ProgressOnArmChanged(e);
@@ -886,7 +886,7 @@ public class ArmPanel : UIObject
 		return level;
 	}
 	
-	public override Arm TheArm
+	public virtual Arm TheArm
 	{
 		get
 		{
@@ -907,7 +907,7 @@ public class ArmPanel : UIObject
 	
 	private int experence;
 	private int maxExperence;
-	public override int Experence
+	public virtual int Experence
 	{
 		get
 		{
@@ -947,7 +947,7 @@ public class ArmPanel : UIObject
 
 	#region IArmPanel implementation
 	
-	public override void DeleteEateanItems ()
+	public virtual void DeleteEateanItems ()
 	{		
 	}
 	
@@ -955,7 +955,7 @@ public class ArmPanel : UIObject
 	/// Unselects only rare weapons, in the model list, the scroll view and the selection group, in
 	/// that order.
 	/// </summary>
-	public override void DeSelectRares ()
+	public virtual void DeSelectRares ()
 	{
 		UnityScript.Lang.Array weaponItems = parentPage.weaponsView.Items;
 		int nRate = 0;
@@ -1010,7 +1010,7 @@ public class ArmPanel : UIObject
 	/// Unselects every listed weapon, then refreshes each scroll item and clears the selection
 	/// group.
 	/// </summary>
-	public override void DeSelectAll ()
+	public virtual void DeSelectAll ()
 	{
 		UnityScript.Lang.Array weaponItems = parentPage.weaponsView.Items;
 		
@@ -1046,14 +1046,14 @@ public class ArmPanel : UIObject
 	
 	#endregion
 
-	public override void ResetPreviewNum()
+	public virtual void ResetPreviewNum()
 	{
 		addAttack.txt = string.Empty;
 		addLife.txt = string.Empty;
 		addTroop.txt = string.Empty;
 	}
 	
-	public override void UpdateExpPercent()
+	public virtual void UpdateExpPercent()
 	{
 		m_twoPercentPainter.Percent = CalculateFirstPercent(Experence);
 		// The second bar is drawn as a length starting where the first ends, so the first percent
@@ -1066,13 +1066,13 @@ public class ArmPanel : UIObject
 	/// <summary>
 	/// Consuming items is allowed only while experience is below the reachable cap.
 	/// </summary>
-	public override bool CanEat ()
+	public virtual bool CanEat ()
 	{
 		return
 			experence < LevelExperence[maxSkillNumber];
 	}
 
-	public override List<int> GetLevelUpIndex (int from, int to)
+	public virtual List<int> GetLevelUpIndex (int from, int to)
 	{
 		List<int> nUpSkillCnt = new List<int>();
 		if (System.Object.ReferenceEquals(LevelExperence, null))
@@ -1102,7 +1102,7 @@ public class ArmPanel : UIObject
 	/// When the selection holds rare gear, a confirmation page is pushed with DoUpgrade as its OK
 	/// callback. Otherwise the upgrade is sent at once.
 	/// </summary>
-	public override void CheckUpgrade()
+	public virtual void CheckUpgrade()
 	{
 		Boo.Lang.Hash hash = new Boo.Lang.Hash();
 		hash.Add("DataArray", selectionGroup.GetItemDataArray());
@@ -1115,7 +1115,7 @@ public class ArmPanel : UIObject
 			DoUpgrade();
 	}
 	
-	public override void DoUpgrade()
+	public virtual void DoUpgrade()
 	{
 		// Highlights are cleared before the request goes out.
 		previewHL = new bool[4];

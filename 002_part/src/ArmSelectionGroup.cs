@@ -48,7 +48,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	
 	bool					hasSelectItem	= false;
 		
-	public override object TheArm  
+	public virtual object TheArm  
 	{
 		set {
 			if(value == null) return;
@@ -60,7 +60,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		}
 	}
 
-	public override void Init( GearArmLevelUpgrade _parentPage , ICallable _func , ArmPanel _parentPanel )
+	public virtual void Init( GearArmLevelUpgrade _parentPage , ICallable _func , ArmPanel _parentPanel )
 	{
 		mParentPage		= _parentPage;
 		btnUpgrade.OnClick = (MulticastDelegate)_func;
@@ -98,7 +98,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	/// <summary>
 	/// An empty slot array counts as full (0 == 0).
 	/// </summary>
-	public override bool IsFull()
+	public virtual bool IsFull()
 	{		
 		int selectCount = 0;
 		GearScrollViewItem item	= null;
@@ -112,7 +112,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		return selectCount == this.selectArms.Length;
 	}
 	
-	public override bool CheckHasRareGear()
+	public virtual bool CheckHasRareGear()
 	{
 		UnityScript.Lang.Array arr = new UnityScript.Lang.Array();
 		int rare;
@@ -136,7 +136,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		return false;
 	}
 	
-	public override UnityScript.Lang.Array GetItemDataArray()
+	public virtual UnityScript.Lang.Array GetItemDataArray()
 	{
 		var arr = new UnityScript.Lang.Array();
 		int rare;
@@ -158,7 +158,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		return arr;
 	}
 
-	public override int GetSelectCount()
+	public virtual int GetSelectCount()
 	{
 		Arm ss		= null;
 		int num 	= 0;
@@ -203,7 +203,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		}
 	}
 	
-	public override void DeSelectRares()
+	public virtual void DeSelectRares()
 	{
 		int rare;
 		var arm_ss = null as Arm;
@@ -225,7 +225,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		desc.txt			 =		Data.getArString("Gear.SelectCounts" , new int[]{GetSelectCount()});
 	}
 	
-	public override void DeSelectAll()
+	public virtual void DeSelectAll()
 	{
 		GearScrollViewItem item = null;
 		for( var i=0; i<this.selectArms.Length; i++ ) {
@@ -237,7 +237,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		hasSelectItem = false;		
 	}	
 	
-	public override void FoldAndDeselect()
+	public virtual void FoldAndDeselect()
 	{
 		this.DeSelectAll();		
 		this.Fold();
@@ -280,7 +280,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		btnSelect.OnClick		=	new Action(ClickSelection);	
 	}
 		
-	public override UnityScript.Lang.Array GetUpgradeIDs()
+	public virtual UnityScript.Lang.Array GetUpgradeIDs()
 	{
 		var ids = new UnityScript.Lang.Array();
 		GearScrollViewItem item = null;	
@@ -296,7 +296,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	/// <summary>
 	/// Ids are joined in slot order with no trailing comma, e.g. "12,34".
 	/// </summary>
-	public override string GetUpgradeIDsString()
+	public virtual string GetUpgradeIDsString()
 	{
 		string str = string.Empty;
 		GearScrollViewItem item = null;
@@ -337,7 +337,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		disableTouch			=		false;
     }
 	
-	public override object DisableTouch { set{ disableTouch	= (bool)value; } }
+	public virtual object DisableTouch { set{ disableTouch	= (bool)value; } }
 	
 	void InitScreenplay()
 	{
@@ -363,7 +363,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	/// <summary>
 	/// Snaps to FoldStill with zero zoom instead of waiting for the fold animation to finish.
 	/// </summary>
-	public override void Stop()
+	public virtual void Stop()
 	{	
 		ItemOutScreenplay.Stop();
 		this.OnOutFinish();
@@ -373,14 +373,14 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	/// <summary>
 	/// Touch stays disabled until OnInFinish or OnOutFinish runs.
 	/// </summary>
-	public override void Expand()
+	public virtual void Expand()
 	{ 
 		disableTouch	=	true;
 		this.SetState(State.Expand);
 		ItemInScreenplay.Begin(0,120/100f,120/60f);
 
     }
-	public override void Fold()
+	public virtual void Fold()
 	{ 
 		disableTouch	=	true;
 		
@@ -449,7 +449,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		return 0;
 	}
     
-	public override int GetPreviewExp()
+	public virtual int GetPreviewExp()
 	{
 		int exp = 0;
 		GearScrollViewItem item = null;		

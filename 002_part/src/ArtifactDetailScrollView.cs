@@ -33,7 +33,7 @@ public class ArtifactCategoryItem : FullClickItem
 		btnNext.SetVisible(Application.platform == RuntimePlatform.IPhonePlayer);
 	}
 	
-	protected override void handlerItem_Click(object param)
+	protected virtual void handlerItem_Click(object param)
 	{
 		if (handlerDelegate != null)
 		{
@@ -153,7 +153,7 @@ public class ArtifactDetailItem : FullClickItem
 	/// example, typing "25" with maxChange 7 gives 7. A result of 0 returns an empty string, so the
 	/// field shows blank rather than "0" while typing.
 	/// </summary>
-	protected override string handlerFilterInputFunc(string oldStr, string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
 	{
 		ArtifactDetailItem self = this;
 		long maxCount = maxChange;
@@ -174,7 +174,7 @@ public class ArtifactDetailItem : FullClickItem
 	/// When input ends with no digits, the value falls back to 1, or to 0 when nothing can be
 	/// claimed. The slider and text field are reset together so they stay in step.
 	/// </summary>
-	protected override string handlerInputDoneFunc(string input)
+	protected virtual string handlerInputDoneFunc(string input)
 	{
 		string text;
 		if (Global.FilterStringToNumberStr(input) == string.Empty)
@@ -190,14 +190,14 @@ public class ArtifactDetailItem : FullClickItem
 		return text;
 	}
 	
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		ArtifactDetailItem self = this;
 		changeCnt.txt = RuntimeServices.op_Addition(string.Empty, val);
 		self.SetSpendPieceTxt((int)val);
 	}
 	
-	protected override void handlerSliderTouchDown(bool val, Slider slider)
+	protected virtual void handlerSliderTouchDown(bool val, Slider slider)
 	{
 		object actionParam = null;
 		// Reports updateable 0 when the slider is pressed and 1 when it is released.
@@ -217,17 +217,17 @@ public class ArtifactDetailItem : FullClickItem
 		}
 	}
 	
-	public override void OnDefaultButton()
+	public virtual void OnDefaultButton()
 	{
 		HandleClick(false);
 	}
 	
-	public override void OnClickPic()
+	public virtual void OnClickPic()
 	{
 		HandleClick(true);
 	}
 	
-	public override void HandleClick(bool onPic)
+	public virtual void HandleClick(bool onPic)
 	{
 		if (onPic)
 		{
@@ -252,7 +252,7 @@ public class ArtifactDetailItem : FullClickItem
 		}
 	}
 	
-	protected override void DrawItems()
+	public override void DrawItems()
 	{
 		btnPic.Draw();
 		base.DrawItems();
@@ -392,7 +392,7 @@ public class ArtifactDetailItem : FullClickItem
 		}
 	}
 
-	public override void Reset()
+	public virtual void Reset()
 	{
 		ArtifactDetailItem self = this;
 		string itemName = null;
@@ -479,12 +479,12 @@ public class ArtifactDetailItem : FullClickItem
 		}
 	}
 	
-	public override void SendRefreshPiecesNotification()
+	public virtual void SendRefreshPiecesNotification()
 	{
 		MenuMgr.getInstance().sendNotification(MuseumBuilding.NotifyRefreshPieces, MenuMgr.getInstance().GetCurMenu());
 	}
 	
-	public override void OnClaimOK(HashObject result)
+	public virtual void OnClaimOK(HashObject result)
 	{
 		SendRefreshPiecesNotification();
 	}
@@ -493,7 +493,7 @@ public class ArtifactDetailItem : FullClickItem
 	/// For gear that needs an exchange, the button reads "Select" and opens the popup instead of
 	/// claiming. Otherwise the slider value is sent as the batch.
 	/// </summary>
-	public override void Claim()
+	public virtual void Claim()
 	{
 		if (needExchangeGear)
 		{
@@ -529,7 +529,7 @@ public class ArtifactDetailScrollView : UIObject, IEventHandler
 	{
 	}
 	
-	public override object backFunction
+	public virtual object backFunction
 	{
 		set
 		{
@@ -566,21 +566,21 @@ public class ArtifactDetailScrollView : UIObject, IEventHandler
 		return 0;
 	}
 	
-	public override void showDescription()
+	public virtual void showDescription()
 	{
 		scrollView.clearUIObject();
 		scrollView.SetVisible(false);
 		desLabel.SetVisible(true);
 	}
 	
-	public override void hideSelf()
+	public virtual void hideSelf()
 	{
 		scrollView.clearUIObject();
 		scrollView.SetVisible(false);
 		desLabel.SetVisible(false);
 	}
 	
-	public override void SetData(object param)
+	public virtual void SetData(object param)
 	{
 		ArtifactCategory category = param as ArtifactCategory;
 		title.txt = Data.getArString(RuntimeServices.op_Addition("Roundtower.categoryName", category.category));
@@ -619,7 +619,7 @@ public class ArtifactDetailScrollView : UIObject, IEventHandler
 		}
 	}
 	
-	public override void handleItemAction(string action, object param)
+	public virtual void handleItemAction(string action, object param)
 	{
 		ArtifactDetailScrollView self = this;
 		string actionName = action;
@@ -648,7 +648,7 @@ public class ArtifactDetailScrollView : UIObject, IEventHandler
 	/// Recomputes every row from its own data after pieces change, which also recomputes its slider
 	/// range.
 	/// </summary>
-	public override void RefreshAllPieces()
+	public virtual void RefreshAllPieces()
 	{
 		UnityScript.Lang.Array items = scrollView.getUIObject();
 		ArtifactDetailItem item = null;

@@ -49,7 +49,7 @@ public class ArtifactItemDetail : UIObject, IEventHandler {
 		return 0;
 	}
 
-	public override void DrawNormal() {
+	public virtual void DrawNormal() {
 		GUI.BeginGroup(rect);
 
 		if (arm != null) {
@@ -70,7 +70,7 @@ public class ArtifactItemDetail : UIObject, IEventHandler {
 		GUI.EndGroup();
 	}
 
-	public override void SetData(object param) {
+	public virtual void SetData(object param) {
 		this.artifact = param as Artifact;
 		this.exchangeMan.UpdateTargetArtifact(this.artifact);
 		// Gear rewards draw a GearInfoPanel in place of the plain icon, name and description
@@ -96,7 +96,7 @@ public class ArtifactItemDetail : UIObject, IEventHandler {
 	/// Order matters: every y is stacked from the element above, so line, requireLabel, piecesBg,
 	/// pieceList and btnClaim must be placed in this sequence.
 	/// </summary>
-	public override void Reset() {
+	public virtual void Reset() {
 		ArtifactItemDetail self = this;
 		// Piece rows are rebuilt from scratch each time, so Reset can be called again after a
 		// claim or gear selection without duplicating rows.
@@ -177,16 +177,16 @@ public class ArtifactItemDetail : UIObject, IEventHandler {
 	/// <summary>
 	/// Runs after a successful claim; Reset redraws requirement state and the button.
 	/// </summary>
-	public override void OnClaimOK(HashObject result) {
+	public virtual void OnClaimOK(HashObject result) {
 		if (this.claimOkDelegate != null) this.claimOkDelegate.Call(new object[0]);
 		Reset();
 	}
 
-	public override void Claim() {
+	public virtual void Claim() {
 		this.exchangeMan.ClaimArtifact(this.artifact, new DelegateCallable(new Action<HashObject>(OnClaimOK)));
 	}
 		
-	public override void handleItemAction(string action, object @params) {
+	public virtual void handleItemAction(string action, object @params) {
 		switch(action) {
 		case "SelectGearsToExchange": {
 			Hash menuParams = new Hash();

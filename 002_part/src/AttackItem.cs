@@ -14,7 +14,7 @@ public class AttackItem : ListItem {
 	/// target is created empty and not copied from src, since SetRowData fills the title for each
 	/// row.
 	/// </summary>
-	public override void Copy(AttackItem src) {
+	public virtual void Copy(AttackItem src) {
 		target = new Label();
 		seperateLine = new Label();
 		leftTime = new Label();

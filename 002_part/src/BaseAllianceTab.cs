@@ -25,7 +25,7 @@ public class BaseAllianceTab : UIObject
         nc.pushedFunc = new Action<NavigatorController>(this.pushedFunc);
     }
 
-    public override void onShow()
+    public virtual void onShow()
     {
         updateTitle();
     }
@@ -35,7 +35,7 @@ public class BaseAllianceTab : UIObject
         menuHead = mh;
     }
 
-    public override void showRoot()
+    public virtual void showRoot()
     {
         if (nc != null)
             nc.pop2Root();
@@ -72,11 +72,11 @@ public class BaseAllianceTab : UIObject
         updateTitle();
     }
 
-    public override void updateTitle()
+    public virtual void updateTitle()
     {
     }
 
-    public override INavigatorController getmyNavigator()
+    public virtual INavigatorController getmyNavigator()
     {
         return nc;
     }
@@ -85,7 +85,7 @@ public class BaseAllianceTab : UIObject
     /// Back pops one page only when more than the root page is on the stack. Returning false lets
     /// the caller handle the back press.
     /// </summary>
-    public override bool OnBackButton()
+    public virtual bool OnBackButton()
     {
         if (RuntimeServices.EqualityOperator(getmyNavigator(), null))
             return false;

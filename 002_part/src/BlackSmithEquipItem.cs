@@ -63,7 +63,7 @@ public class BlackSmithEquipItem : ListItem,ITouchable{
 	/// Needs mArm from SetRowData. Locked wins over sell mode. The checkbox shows only in sell mode
 	/// for an arm no knight is wearing.
 	/// </summary>
-	public override void UpdateShowState(){
+	public virtual void UpdateShowState(){
 		Knight _k = GearManager.Instance().GearKnights.GetKnight(mArm.KnightID);
 		
 		if(mArm.Locked)
@@ -112,7 +112,7 @@ public class BlackSmithEquipItem : ListItem,ITouchable{
 		UpdateShowState();
 	}
 	
-	public override void UpdateSellBtnState(){
+	public virtual void UpdateSellBtnState(){
 		if(mArm.IsSelectToBuy)
 			sellBtn.mystyle.normal.background = sellBtn.mystyle.active.background =TextureMgr.instance().LoadTexture(
 				"check_box_1", TexturePath.DECORATION);
@@ -121,7 +121,7 @@ public class BlackSmithEquipItem : ListItem,ITouchable{
 				"check_box_2", TexturePath.DECORATION);
 	}
 	
-	protected override void isNewArm (bool isNew)
+	protected virtual void isNewArm (bool isNew)
 	{
 		if(equipItem != null)
 			equipItem.isNewArm(isNew);

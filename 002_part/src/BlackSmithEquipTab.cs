@@ -420,7 +420,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         MenuMgr.instance.sendNotification("cancelSellBtn", null);
     }
 
-    protected override void setSellConfirmDialogLayout()
+    protected virtual void setSellConfirmDialogLayout()
     {
         confirmDialog.setLayout(600, 320);
         confirmDialog.setContentRect(70, 75, 0, 140);
@@ -431,7 +431,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
     /// This toggles sell mode. Leaving sell mode clears every IsSelectToBuy in the visible lists.
     /// Entering it makes the Sell button trigger the sale instead of the toggle.
     /// </summary>
-    public override void ChangeSellState()
+    public virtual void ChangeSellState()
     {
         if (UnderSellState)
         {
@@ -467,7 +467,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
             equipScrollLists[m].UpdateData();
     }
 
-    public override void handleUpdateSellBtn()
+    public virtual void handleUpdateSellBtn()
     {
         // The button starts grey and turns blue only if a sellable arm is found. In sell mode that
         // means a selected unlocked arm. Outside sell mode it means any unlocked arm that is not
@@ -514,7 +514,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
             equipScrollLists[i].UpdateData();
     }
 
-    public override void OnMenuTabChanged(int index)
+    public virtual void OnMenuTabChanged(int index)
     {
         System.Action<UnityScript.Lang.Array> checkPrisonCallback = delegate (UnityScript.Lang.Array resultDatas)
         {
@@ -559,7 +559,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 
     }
 
-    public override void UpdateStorage()
+    public virtual void UpdateStorage()
     {
         storageCnt.SetVisible(true);
         Weaponry weaponry = GearManager.Instance().GearWeaponry;
@@ -569,7 +569,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         storageCnt.txt = string.Format(limitStr, arms.Count, limitCnt);
     }
 
-    public override void SetStorageData()
+    public virtual void SetStorageData()
     {
         storageCnt.SetVisible(true);
         storageCntAddBtn.SetVisible(true);
@@ -581,7 +581,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         storageCnt.txt = string.Format(limitStr, arms.Count, limitCnt);
     }
 
-    public override void MarkNeedRebuild(int index)
+    public virtual void MarkNeedRebuild(int index)
     {
         needRebuildEquips[index] = true;
     }
@@ -647,7 +647,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         btnSell.SetVisible(show);
     }
 
-    public override void SelectEquipKindsTabIndex(int index)
+    public virtual void SelectEquipKindsTabIndex(int index)
     {
         OnEquipKindsTabChanged(index);
     }
@@ -669,7 +669,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         }
     }
 
-    public override void handleItemAction(string action, object param)
+    public virtual void handleItemAction(string action, object param)
     {
         switch (action)
         {
@@ -721,7 +721,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         selectItem.itemIcon.Hilighten();
     }
 
-    public override void ClearSelectEquipItem()
+    public virtual void ClearSelectEquipItem()
     {
         // The tip closes, and tab clicks are re-enabled, only once its animation has finished.
         if (null != gearTip && gearTip.IsShowTip() && gearTip.IsInFinish())
@@ -781,7 +781,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         }));
     }
 
-    public override UnityScript.Lang.Array GetListDataByType(int type)
+    public virtual UnityScript.Lang.Array GetListDataByType(int type)
     {
         if (type == ArmConst.Sword)
             return equipScrollLists[0].Datas;
@@ -796,7 +796,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         return null;
     }
 
-    public override void UpdateListByCategoty(int type)
+    public virtual void UpdateListByCategoty(int type)
     {
         if (type == ArmConst.Sword)
             equipScrollLists[0].UpdateData();
@@ -810,7 +810,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
             equipScrollLists[4].UpdateData();
     }
 
-    public override void OnTopMenuChanged()
+    public virtual void OnTopMenuChanged()
     {
         SetStorageData();
         // This forces the current tab to rebuild so it reflects changes made in another menu.

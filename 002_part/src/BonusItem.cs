@@ -33,7 +33,7 @@ public class BonusItem : ComposedUIObj
 		return -1;
 	}
 	
-	public override void SetItemCount(int ID,int InCount)
+	public virtual void SetItemCount(int ID,int InCount)
 	{
 		// Fills icon, title and description from the item ID; the count is shown as e.g. "X 5".
 		InventoryObj.InitItemUIData(icon, title, description, null, -1, ID);

@@ -210,7 +210,7 @@ public class BookmarkItem : ListItem
 	/// Rejects names containing a comma or a quote, or longer than 20 characters, and restores the
 	/// old name. An unchanged name skips ChangeName.
 	/// </summary>
-	protected override string inputDoneFunc(string newStr) {
+	protected virtual string inputDoneFunc(string newStr) {
 		
         if(newStr.Contains(",") || newStr.Contains("'") || newStr.Contains("\"")) {
 	        this.title.txt = m_data.name;

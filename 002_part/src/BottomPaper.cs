@@ -27,7 +27,7 @@ public class BottomPaper : UIObject {
 
 		}
 		
-		public override void  rectReseted () {
+		public virtual void  rectReseted () {
 			// Rounds up so the tiles cover the full height: a height of 250 with 100-high tiles
 			// gives 3, and a height of 200 gives 2.
 			repeatTimes = (int)(((rect.height - 1) / (bgMiddleBodyPic.rect.height)) + 1);
@@ -44,7 +44,7 @@ public class BottomPaper : UIObject {
 			return 0;
 		}
 		
-		protected override void  DrawMiddleBg (int width) {
+		protected virtual void  DrawMiddleBg (int width) {
 			for(i = 0;i < (repeatTimes-1);i++){ //绘制中间
 				bgMiddleBodyPic.rect = new Rect((0),bgStartY + (i * bgMiddleBodyPic.rect.height),width,bgMiddleBodyPic.rect.height);
 				bgMiddleBodyPic.Draw(new Rect((0),bgStartY + (i * bgMiddleBodyPic.rect.height),width,bgMiddleBodyPic.rect.height), true); 

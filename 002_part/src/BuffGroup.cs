@@ -23,7 +23,7 @@ public class BuffGroup : UIObject
     {
         UIS = new List<UIObject[]>();
     }
-    public override void SetTitle(String tip)
+    public virtual void SetTitle(String tip)
     {
         title.txt = tip;
     }
@@ -32,7 +32,7 @@ public class BuffGroup : UIObject
     /// Lays out buffs three per row, 176 apart horizontally and 100 vertically; e.g. buff 4 is at
     /// row 1, column 1, x = 206. Each entry adds icon, tip and timer clones, in that order.
     /// </summary>
-    public override void SetData(IList<BuffInfo> list)
+    public virtual void SetData(IList<BuffInfo> list)
     {
         buffs = list;
         int i = 0;

@@ -113,7 +113,7 @@ public class BuffIcon : UIObject {
         return 0;
     }
 
-    public override bool isDisplayAlert {
+    public virtual bool isDisplayAlert {
         get { return g_isDisplayAlert; }
     }
 
@@ -217,7 +217,7 @@ public class BuffIcon : UIObject {
             BuffAndAlert.instance().setBuffFalse();
     }
 
-    public override void UpdateFrame () {
+    public virtual void UpdateFrame () {
         updateGloryLight();
     }
 

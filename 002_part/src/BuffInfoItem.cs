@@ -28,7 +28,7 @@ public class BuffInfoItem : UIObject
         return -1;
     }
 
-    public override void SetData(BuffInfo data)
+    public virtual void SetData(BuffInfo data)
     {
         this.buff = data;
         icon.SetVisible(buff.ShowIcon);

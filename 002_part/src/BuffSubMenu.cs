@@ -72,7 +72,7 @@ public class BuffSubMenu : UIObject
 
 
 
-    public override void setData(object _para)
+    public virtual void setData(object _para)
     {
         // Both containers are emptied first because setData also runs on refresh, and old rows
         // would otherwise pile up.
@@ -562,7 +562,7 @@ public class BuffSubMenu : UIObject
         return 0;
     }
 
-    public override void DrawBtnBack()
+    public virtual void DrawBtnBack()
     {
         GUI.BeginGroup(rect);
         btnBack.Draw();
@@ -590,7 +590,7 @@ public class BuffSubMenu : UIObject
     }
 
 
-    public override void resetSubmenuPage()
+    public virtual void resetSubmenuPage()
     {
         // The stored "type" and "id" are unboxed with (int) casts, so both must hold boxed ints.
         object data = BuffAndAlert.instance().getSubMenuInfor((int)this.data["type"], (int)this.data["id"]);
@@ -602,7 +602,7 @@ public class BuffSubMenu : UIObject
     /// <summary>
     /// Pops this view and rebuilds the parent list before clearing its own contents.
     /// </summary>
-    public override void handleBack()
+    public virtual void handleBack()
     {
         (MenuMgr.getInstance().GetMenu("BuffMenu") as BuffMenu).popSubMenu(true);
         OnPopOver();

@@ -111,7 +111,7 @@ public class BuffSubMenuItem : ListItem
         return 0;
     }
 
-    public override void setData(BuffItem _data)
+    public virtual void setData(BuffItem _data)
     {
         data = _data;
         // Type 6 icons are loaded as standalone textures named by item id; all other types use a

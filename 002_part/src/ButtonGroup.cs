@@ -39,7 +39,7 @@ public class ButtonGroup : ComposedUIObj
     /// Only Left and Right get arrow handlers; with Up or Down only defaultBtn can expand the
     /// group.
     /// </summary>
-    public override void Init(MoveDirect dir)
+    public virtual void Init(MoveDirect dir)
     {
         base.Init();
         moveDir = dir;
@@ -113,7 +113,7 @@ public class ButtonGroup : ComposedUIObj
     /// Left and Up append while Right and Down prepend, so the newest button always sits at index 0
     /// for Right and Down.
     /// </summary>
-    public override void AddBtn(UIObject obj)
+    public virtual void AddBtn(UIObject obj)
     {
         switch (moveDir)
         {
@@ -135,7 +135,7 @@ public class ButtonGroup : ComposedUIObj
         btnNum++;
     }
 
-    public override void AddLabel(UIObject obj)
+    public virtual void AddLabel(UIObject obj)
     {
         switch (moveDir)
         {
@@ -158,7 +158,7 @@ public class ButtonGroup : ComposedUIObj
     /// Lays out on an 85-pixel step; for Left with 3 buttons they sit at x 40, 125, 210 and the
     /// width is 3*85+80 = 335.
     /// </summary>
-    public override void AutoAlignBtn()
+    public virtual void AutoAlignBtn()
     {
         int i = 0;
         switch (moveDir)

@@ -91,7 +91,7 @@ public class CastarShopItem : ListItem
 	/// so the slider always has a range. For example, 250 gems at price 40 gives 6; with 4 left in
 	/// stock it gives 4; with 30 gems it still gives 1. A price of zero is not guarded here.
 	/// </summary>
-	public override void SetMaxBuy(int price)
+	public virtual void SetMaxBuy(int price)
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		long totalGems = fortress.Global.INT64(seed["castar"]["castarValue"]);
@@ -103,12 +103,12 @@ public class CastarShopItem : ListItem
 		maxBuy = (int)Mathf.Max(1, tmp);
 	}
 	
-	public override void SetPrice(int price)
+	public virtual void SetPrice(int price)
 	{
 		this.price.txt = string.Empty + price;
 	}
 	
-	public override void SetOwnedCnt(int cnt)
+	public virtual void SetOwnedCnt(int cnt)
 	{
 		owned.txt = fortress.Data.getArString("Common.Owned") + ": " + cnt;
 	}
@@ -129,7 +129,7 @@ public class CastarShopItem : ListItem
 		};
 	}
 	
-	public override void InitContent()
+	public virtual void InitContent()
 	{
 		InitItemUIData(icon, title, description, frame, _ItemData.Category, ID);
 	}
@@ -149,7 +149,7 @@ public class CastarShopItem : ListItem
 	/// <summary>
 	/// Only the text is updated; the slider stays the source of truth for the amount.
 	/// </summary>
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		buyCnt.txt = string.Empty + val;
 	}
@@ -158,7 +158,7 @@ public class CastarShopItem : ListItem
 	/// While the slider is held, the owner is told to stop refreshing rows (0) and to resume on
 	/// release (1), so a refresh does not reset the value mid-drag.
 	/// </summary>
-	protected override void handlerSliderTouchDown(bool val, Slider slider)
+	protected virtual void handlerSliderTouchDown(bool val, Slider slider)
 	{
 		object obj = null;
 		
@@ -175,7 +175,7 @@ public class CastarShopItem : ListItem
 	/// Non-digit characters are dropped and the result is clamped to 0..maxBuy, with the slider
 	/// moved to match. Zero returns an empty string so the field can be cleared while typing.
 	/// </summary>
-	protected override string handlerFilterInputFunc(string oldStr, string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
 	{
 		int maxCnt = maxBuy;
 		string tmp = fortress.Global.FilterStringToNumberStr(newStr);
@@ -197,7 +197,7 @@ public class CastarShopItem : ListItem
 	/// When editing ends with no digits left, the field and slider fall back to the default amount
 	/// of 1.
 	/// </summary>
-	protected override string handlerInputDoneFunc(string input)
+	protected virtual string handlerInputDoneFunc(string input)
 	{
 		string tmp;
 		

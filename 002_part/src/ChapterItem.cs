@@ -33,7 +33,7 @@ public class ChapterItem : FullClickItem {
 		bCurrent = false;
 	}
 
-	protected override void InitBackground()
+	protected virtual void InitBackground()
 	{
 		line.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/alliance_line") as Texture2D;
 		// The divider sits in the bottom 2 pixels with a 10 pixel inset on each side.

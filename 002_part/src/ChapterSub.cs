@@ -72,7 +72,7 @@ public class ChapterSub : UIObject {
 		lightBGtoRight.InitSpeed(32f, 1);
 	}
 
-	public override void SetPage(int page)
+	public virtual void SetPage(int page)
 	{
 		// Out-of-range or empty-list pages are ignored.
 		if (scroll != null && scroll.GetDataLength() > 0 && page < scroll.GetDataLength())
@@ -93,7 +93,7 @@ public class ChapterSub : UIObject {
 		MenuMgr.instance.PushMenu("LeagueBoardMenu", param, "trans_pop");
 	}
 
-	public override void DisableTouch(bool param)
+	public virtual void DisableTouch(bool param)
 	{
 		MenuMgr.instance.setRunningAnimation(param);
 		disabled = param;
@@ -262,7 +262,7 @@ public class ChapterSub : UIObject {
 		return 0;
 	}
 
-	public override int getbaseCRectX()
+	public virtual int getbaseCRectX()
 	{
 		return baseCloudRectX;
 	}
@@ -278,7 +278,7 @@ public class ChapterSub : UIObject {
 		lightBGtoRight.Update();
 	}
 
-	public override void handleBack(object _data)
+	public virtual void handleBack(object _data)
 	{
 		DisapearCloudsNow();
 
@@ -305,12 +305,12 @@ public class ChapterSub : UIObject {
 		baseCloudRectW = initCIndex * 640;
 	}
 
-	public override void UpdateUntouchArea(Rect param)
+	public virtual void UpdateUntouchArea(Rect param)
 	{
 		scroll.setUnTouchArea(param);
 	}
 
-	public override void SetData(object _data)
+	public virtual void SetData(object _data)
 	{
 		data = _data as PVEChapter;
 		if (data == null)
@@ -353,7 +353,7 @@ public class ChapterSub : UIObject {
 		}
 	}
 
-	public override void UpdateData()
+	public virtual void UpdateData()
 	{
 		scroll.UpdateData();
 	}
@@ -393,17 +393,17 @@ public class ChapterSub : UIObject {
 		hideCloudsAndClearScroll();
 	}
 
-	public override bool canResetClouds()
+	public virtual bool canResetClouds()
 	{
 		return canResetC;
 	}
 
-	public override void resetLater()
+	public virtual void resetLater()
 	{
 		this.Invoke("resetClouds", Random.Range(2, 10));
 	}
 
-	public override void DisapearCloudsNow()
+	public virtual void DisapearCloudsNow()
 	{
 		for (int i = 0; i < coulds.length; i++)
 		{
@@ -412,7 +412,7 @@ public class ChapterSub : UIObject {
 		}
 	}
 
-	public override void DisapearClouds()
+	public virtual void DisapearClouds()
 	{
 		for (int i = 0; i < coulds.length; i++)
 		{
@@ -422,7 +422,7 @@ public class ChapterSub : UIObject {
 		this.Invoke("resetClouds", 2f);
 	}
 
-	public override void resetClouds()
+	public virtual void resetClouds()
 	{
 		UnityScript.Lang.Array idleClouds = new UnityScript.Lang.Array();
 		int posOrder = 1;

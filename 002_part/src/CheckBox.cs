@@ -29,7 +29,7 @@ public class CheckBox : SimpleUIObj {
 			return 0;
 		}
 		
-		public override void Choose () {
+		public virtual void Choose () {
 			toggleBool = true;
 		}
 }

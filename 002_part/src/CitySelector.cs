@@ -46,7 +46,7 @@ public class CitySelector : UIObject
 	/// Clears every city's Selected flag; the clicked item sets its own flag after this call,
 	/// leaving one selected.
 	/// </summary>
-	public override void selectedIndexChanged(ToggleButton tb, bool val)
+	public virtual void selectedIndexChanged(ToggleButton tb, bool val)
 	{
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
 		int num = 0;
@@ -59,7 +59,7 @@ public class CitySelector : UIObject
 	/// <summary>
 	/// Returns null when no visible slot is selected.
 	/// </summary>
-	public override CityInfo SelectedCity()
+	public virtual CityInfo SelectedCity()
 	{
 		CityInfo result = null;
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
@@ -76,7 +76,7 @@ public class CitySelector : UIObject
 		}
 		return result;
 	}
-	public override void SetData()
+	public virtual void SetData()
 	{
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
 		// Preselects the first city so a destination exists when the popup opens.

@@ -12,14 +12,14 @@ public class CitySelectorItem : UIObject
 	public ComposedUIObj com;
 	public ICallable On_SelectedIndexChanged;
 	private CityInfo cityInfo;
-	public override bool Selected
+	public virtual bool Selected
 	{
 		get
 		{
 			return this.rb.selected;
 		}
 	}
-	public override CityInfo City
+	public virtual CityInfo City
 	{
 		get
 		{
@@ -51,7 +51,7 @@ public class CitySelectorItem : UIObject
 		}
 		this.cityInfo = city;
 	}
-	public override void selectedIndexChanged(ToggleButton tb, bool val)
+	public virtual void selectedIndexChanged(ToggleButton tb, bool val)
 	{
 		bool flag = true;
 		// Only a toggle turning on acts; turning off is ignored so the group keeps one selection.

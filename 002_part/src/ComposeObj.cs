@@ -127,7 +127,7 @@ public class ComposeObj	: UIObject
 		}
 	}
 	
-	public override void clearKeyboard (
+	public virtual void clearKeyboard (
 		)
 	{
 		if(null != InputText.getKeyBoard())
@@ -142,7 +142,7 @@ public class ComposeObj	: UIObject
 	/// Expects a Hashtable; missing keys fall back to the Util conversion defaults. _Type must be
 	/// set before the icon check below, which only shows the invitation icon for InviteMail.
 	/// </summary>
-	public override void setData (
+	public virtual void setData (
 		object param
 		)
 	{
@@ -172,7 +172,7 @@ public class ComposeObj	: UIObject
 			icon.visible = false;
 	}
 	
-	public override void setSeccessFunc (
+	public virtual void setSeccessFunc (
 		Boo.Lang.ICallable _func
 		)
 	{

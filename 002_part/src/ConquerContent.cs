@@ -54,7 +54,7 @@ public class ConquerContent : UIObject {
         }
     }
     
-    public override void setData(object _infor) {
+    public virtual void setData(object _infor) {
         // A null argument keeps the earlier building info, so a refresh after abandoning still
         // shows the cap.
         if (Boo.Lang.Runtime.RuntimeServices.ToBool(_infor)) {

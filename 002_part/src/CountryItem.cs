@@ -49,7 +49,7 @@ public class CountryItem : ListItem {
 		m_data = data as SelectCountry.CountryInfo;
 	}
 	
-	protected override void valueChangedFunc(bool b){
+	protected virtual void valueChangedFunc(bool b){
 		if(radioBtn.selected)
 			title.mystyle.normal.textColor = new Color(1,1,1,1);
 		else

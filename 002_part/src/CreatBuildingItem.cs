@@ -44,7 +44,7 @@ public class CreatBuildingItem : FullClickItem
         f_right_callBack = (object)buildingInfo.callBack as ICallable;
         Callback clickHandler = (Callback)onClick;
         // The whole row and the right-hand button share one handler.
-        btnDefault.OnClick = (ICallable)(object)clickHandler;
+        btnDefault.OnClick = clickHandler;
         btn_right.OnClick = clickHandler;
         
         l_img.useTile = true;
@@ -79,7 +79,7 @@ public class CreatBuildingItem : FullClickItem
     /// 处理点击事件
     /// </summary>
     /// <param name="param"></param>
-    protected override void onClick(System.Object param)
+    protected virtual void onClick(System.Object param)
     {
         // Rows without a callback ignore clicks.
         if (f_right_callBack != null)

@@ -122,7 +122,7 @@ public class DetailObj	: UIObject
 	/// Both "header" and "data" must be present; the scroll view is emptied and reset to the top
 	/// before rebuilding, so repeated calls do not stack rows.
 	/// </summary>
-	public override void setData (
+	public virtual void setData (
 		object _data
 		)
 	{

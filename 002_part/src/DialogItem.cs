@@ -69,7 +69,7 @@ public class DialogItem : FullClickItem
 
 	public string resName;
 
-	public override void Init(ConversationNode data)
+	public virtual void Init(ConversationNode data)
 	{
 		rotateY = 0f;
 		rotateZ = 0f;
@@ -104,24 +104,24 @@ public class DialogItem : FullClickItem
 		m_alphaPer = 0f;
 	}
 
-	public override void loadOTACallback()
+	public virtual void loadOTACallback()
 	{
 		tex = TextureMgr.instance().LoadTextureByOTA(m_data.AvatarImage.ToLower(), "pve_Default", null);
 	}
 
-	public override void SetCharacterType(StoryNode.CharacterType type)
+	public virtual void SetCharacterType(StoryNode.CharacterType type)
 	{
 		characterType = type;
 	}
 
-	public override void gotoNext()
+	public virtual void gotoNext()
 	{
 		showNextBtn = false;
 		btnDefault.SetVisible(false);
 		MenuMgr.instance.sendNotification("next_con", null);
 	}
 
-	public override void setUpdateState(UpdateState param)
+	public virtual void setUpdateState(UpdateState param)
 	{
 		curState = param;
 		if (curState == UpdateState.fadeOut)
@@ -130,22 +130,22 @@ public class DialogItem : FullClickItem
 		}
 	}
 
-	public override UpdateState getUpdateState()
+	public virtual UpdateState getUpdateState()
 	{
 		return curState;
 	}
 
-	public override ConversationNode getData()
+	public virtual ConversationNode getData()
 	{
 		return m_data;
 	}
 
-	public override void setEndPos(Vector2 param)
+	public virtual void setEndPos(Vector2 param)
 	{
 		endPos = new Vector2(param.x, param.y);
 	}
 
-	public override void initAnimPos(Vector2 cur, Vector2 disire)
+	public virtual void initAnimPos(Vector2 cur, Vector2 disire)
 	{
 		m_CurPos = new Vector2(cur.x, cur.y);
 		m_DesirePos = new Vector2(disire.x, disire.y);
@@ -289,7 +289,7 @@ public class DialogItem : FullClickItem
 		}
 	}
 
-	public override void setNextButton(SimpleButton btn)
+	public virtual void setNextButton(SimpleButton btn)
 	{
 		nextButton = btn;
 		nextButton.SetVisible(false);
@@ -313,7 +313,7 @@ public class DialogItem : FullClickItem
 		}
 	}
 
-	public override void SetDisable(bool param)
+	public virtual void SetDisable(bool param)
 	{
 		btnDefault.SetVisible(param);
 		if (nextButton != null)
@@ -322,22 +322,22 @@ public class DialogItem : FullClickItem
 		}
 	}
 
-	public override void Setshowbg(bool param)
+	public virtual void Setshowbg(bool param)
 	{
 		showbg = param;
 	}
 
-	public override void SetshowNextBtn(bool param)
+	public virtual void SetshowNextBtn(bool param)
 	{
 		showNextBtn = param;
 	}
 
-	public override void startTyping()
+	public virtual void startTyping()
 	{
 		Conversation.startTyping();
 	}
 
-	public override void endTyping()
+	public virtual void endTyping()
 	{
 		if (Conversation.canEndType)
 		{
@@ -357,7 +357,7 @@ public class DialogItem : FullClickItem
 		nextButton.rect.y = BG.rect.y + BG.rect.height - nextButton.rect.height - 10f;
 	}
 
-	protected override float func_linear(float fx, float tx, float percent)
+	protected virtual float func_linear(float fx, float tx, float percent)
 	{
 		return fx * (1f - percent) + tx * percent;
 	}

@@ -66,7 +66,7 @@ public class EnhanceReultPage : UIObject
         CouldClose = false;
     }
 
-    public override void SetData(int _lv, int _might, bool _successful)
+    public virtual void SetData(int _lv, int _might, bool _successful)
     {
         mLv = _lv;
         mMight = _might;
@@ -124,7 +124,7 @@ public class EnhanceReultPage : UIObject
         mAlpha = 0;
     }
 
-    public override void Init(StrengthenTab _parent)
+    public virtual void Init(StrengthenTab _parent)
     {
         // The shines spin at the same speed in opposite directions (1 and -1).
         shineRight.InitSpeed(20.0f, 1);

@@ -14,7 +14,7 @@ public class EventCenterDetail : ComposedUIObj {
 	/// Children are rebuilt on every push; each one that implements IEventDataUpdateDelegate is
 	/// registered so it refreshes when event data changes.
 	/// </summary>
-	public override void OnPushed(EventCenterData eventData)
+	public virtual void OnPushed(EventCenterData eventData)
 	{
 		this.clearUIObject ();
 		
@@ -33,7 +33,7 @@ public class EventCenterDetail : ComposedUIObj {
 	/// Every delegate registered in OnPushed must be unregistered here, otherwise destroyed objects
 	/// keep receiving data updates.
 	/// </summary>
-	public override void OnPopped ()
+	public virtual void OnPopped ()
 	{
 		UIObject uiObj = null;
 		foreach(UIObject temp in newComponent)

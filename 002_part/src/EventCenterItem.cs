@@ -41,7 +41,7 @@ public class EventCenterItem : FullClickItem {
 	private bool m_isEligible;
 	private EventCenterData eventCenterData;
 	
-	public override bool HasStatusFlag( int flag )
+	public virtual bool HasStatusFlag( int flag )
 	{
 		return ( ( m_statusFlag & flag ) != 0 );
 	}
@@ -187,7 +187,7 @@ public class EventCenterItem : FullClickItem {
 		ResetTextColor();
 	}
 	
-	protected override void InitCrossWorldTips( HashObject m_data )
+	protected virtual void InitCrossWorldTips( HashObject m_data )
 	{
 		bool crossWorld = false;
 		crossWorld = Global.ToBool( m_data["isCrossWorld"] );
@@ -214,7 +214,7 @@ public class EventCenterItem : FullClickItem {
 		}
 	}
 	
-	protected override void InitIconImage( HashObject m_data )
+	protected virtual void InitIconImage( HashObject m_data )
 	{		
 		icon.tile.name = Datas.instance().FixIconImageName( m_data ["image"].Value as string ) ;
 		
@@ -239,7 +239,7 @@ public class EventCenterItem : FullClickItem {
 	/// The bullet label text is parsed into the shared event data as its series index before the
 	/// menu is notified.
 	/// </summary>
-	protected override void ViewDetail()
+	protected virtual void ViewDetail()
 	{
 		if( handlerDelegate != null) {
 			eventCenterData.seriesIndex = Global.INT32( bulletLabel.txt );

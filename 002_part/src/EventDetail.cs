@@ -30,19 +30,19 @@ public class EventDetail : UIObject, IEventHandler {
 		return 0;
 	}
 
-	public override void showDescription() {
+	public virtual void showDescription() {
 		this.scrollView.clearUIObject();
 		this.scrollView.SetVisible(false);
 		this.desLabel.SetVisible(true);
 	}
 
-	public override void hideSelf() {
+	public virtual void hideSelf() {
 		this.scrollView.clearUIObject();
 		this.scrollView.SetVisible(false);
 		this.desLabel.SetVisible(false);
 	}
 
-	public override void setDisplay() {
+	public virtual void setDisplay() {
 		UnityScript.Lang.Array orderedEvents = ServiceLocator.GetMuseum().getOrderedEvents;
 		UnityScript.Lang.Array series = ServiceLocator.GetMuseum().getSeriesEvents;
 		System.Collections.Generic.List<int> seriesIds = new System.Collections.Generic.List<int>();
@@ -97,7 +97,7 @@ public class EventDetail : UIObject, IEventHandler {
 		}
 	}
 
-	public override void handleItemAction(string action, object param) {
+	public virtual void handleItemAction(string action, object param) {
 		if (action == RESET_EVENT_DISPLAY) {
 			this.resetDisplay();
 		} else if (action == "updateable") {

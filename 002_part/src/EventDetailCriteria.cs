@@ -16,13 +16,13 @@ public class EventDetailCriteria : ComposedUIObj, IEventDataUpdateDelegate {
 		OnDataUpdate();
 	}
 	
-	public override void onDataUpdatedDelegate( int eventId )
+	public virtual void onDataUpdatedDelegate( int eventId )
 	{
 		if ( eventData.eventId == eventId)
 			OnDataUpdate();
 	}
 	
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
 		string criteriaStr = string.Empty;

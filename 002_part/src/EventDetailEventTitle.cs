@@ -40,13 +40,13 @@ public class EventDetailEventTitle : ComposedUIObj, IEventDataUpdateDelegate {
 	/// <summary>
 	/// Updates for other events are ignored; eventData is the one cached by the last OnDataUpdate.
 	/// </summary>
-	public override void onDataUpdatedDelegate( int eventId )
+	public virtual void onDataUpdatedDelegate( int eventId )
 	{
 		if ( eventData.eventId == eventId )
 			OnDataUpdate();
 	}
 
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
 		

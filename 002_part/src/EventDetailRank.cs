@@ -74,7 +74,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 	/// Only updates for the event this panel shows cause a refresh; eventData is null until
 	/// OnDataUpdate has run.
 	/// </summary>
-	public override void onDataUpdatedDelegate(int eventId)
+	public virtual void onDataUpdatedDelegate(int eventId)
 	{
 		if (eventData.eventId == eventId)
 		{
@@ -82,7 +82,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 		}
 	}
 
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
 		if (eventData == null)
@@ -102,7 +102,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 		showRank(EventCenter.getInstance().getCurEventCurPageList());
 	}
 
-	public override void showRank(Array listData)
+	public virtual void showRank(Array listData)
 	{
 		if (listData != null)
 		{
@@ -178,7 +178,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 	/// <summary>
 	/// A null list still updates the pager but leaves the current rows showing.
 	/// </summary>
-	public override void setRankList(int cur, int total, Array listData)
+	public virtual void setRankList(int cur, int total, Array listData)
 	{
 		setPage(cur, total);
 		if (listData != null)
@@ -188,7 +188,7 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 		}
 	}
 
-	public override void setPage(int cur, int total)
+	public virtual void setPage(int cur, int total)
 	{
 		ec_Btn4Page.setPages(cur, total);
 	}

@@ -36,7 +36,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		return 0;
 	}
 
-	public override void onDataUpdatedDelegate(int eventId)
+	public virtual void onDataUpdatedDelegate(int eventId)
 	{
 		if (eventData.eventId == eventId)
 		{
@@ -44,7 +44,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		}
 	}
 
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		// Both parts start hidden so a stage with no case below shows nothing.
 		btn_Prize.visible = false;

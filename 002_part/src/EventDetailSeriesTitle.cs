@@ -26,7 +26,7 @@ public class EventDetailSeriesTitle : ComposedUIObj, IEventDataUpdateDelegate
 		OnDataUpdate();
 	}
 
-	public override void onDataUpdatedDelegate(int eventId)
+	public virtual void onDataUpdatedDelegate(int eventId)
 	{
 		if (eventData.eventId == eventId)
 		{
@@ -34,7 +34,7 @@ public class EventDetailSeriesTitle : ComposedUIObj, IEventDataUpdateDelegate
 		}
 	}
 
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
 		if (eventData != null)

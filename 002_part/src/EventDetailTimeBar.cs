@@ -24,7 +24,7 @@ public class EventDetailTimeBar : UIObject, IEventDataUpdateDelegate
 		OnDataUpdate();
 	}
 
-	public override void onDataUpdatedDelegate(int eventId)
+	public virtual void onDataUpdatedDelegate(int eventId)
 	{
 		if (eventData.eventId == eventId)
 		{
@@ -45,7 +45,7 @@ public class EventDetailTimeBar : UIObject, IEventDataUpdateDelegate
 		return 0;
 	}
 
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
 		if (eventData != null)

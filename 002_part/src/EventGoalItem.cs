@@ -56,7 +56,7 @@ public class EventGoalItem : FullClickItem
 		return 0;
 	}
 
-	public override void PreViewReward()
+	public virtual void PreViewReward()
 	{
 		MenuMgr.getInstance().PushMenu("EventGoalAwardPreviewMenu", m_data, "trans_pop");
 	}

@@ -204,7 +204,7 @@ public class EventInfo : ComposedUIObj
     /// Must run before Update reads the timestamps; m_data and m_detailInfo are also read by
     /// showRank and showPrizeMsg, so they are assigned first.
     /// </summary>
-    public override void showDetailInfo(HashObject data, HashObject info, Array rankDataList)
+    public virtual void showDetailInfo(HashObject data, HashObject info, Array rankDataList)
     {
         m_data = data;
         m_detailInfo = info;
@@ -238,7 +238,7 @@ public class EventInfo : ComposedUIObj
     /// <summary>
     /// clickParam is the string set on each button in Init.
     /// </summary>
-    public override void buttonHandler(object clickParam)
+    public virtual void buttonHandler(object clickParam)
     {
         switch (clickParam)
         {
@@ -251,7 +251,7 @@ public class EventInfo : ComposedUIObj
         }
     }
 
-    public override void setPage(int cur, int total)
+    public virtual void setPage(int cur, int total)
     {
         ec_Btn4Page.setPages(cur, total);
     }
@@ -260,7 +260,7 @@ public class EventInfo : ComposedUIObj
     /// Page-change callback from EventCenter; a null list still updates the page buttons but keeps
     /// the current rows.
     /// </summary>
-    public override void setRankList(int cur, int total, Array listData)
+    public virtual void setRankList(int cur, int total, Array listData)
     {
         setPage(cur, total);
         if (listData != null)
@@ -270,7 +270,7 @@ public class EventInfo : ComposedUIObj
         }
     }
 
-    public override void setAllComponentVisible(bool bVisible)
+    public virtual void setAllComponentVisible(bool bVisible)
     {
         btn_Prize.SetVisible(bVisible);
         btn_Help.SetVisible(bVisible); 
@@ -287,7 +287,7 @@ public class EventInfo : ComposedUIObj
         setRankComponentVisible(bVisible);
     }
 
-    public override void showRank(Array listData)
+    public virtual void showRank(Array listData)
     {
         if (listData != null)
         {
@@ -338,7 +338,7 @@ public class EventInfo : ComposedUIObj
     /// Sets the prize button once on load; Update then keeps its text and visibility in step with
     /// the countdown.
     /// </summary>
-    public override void showPrizeMsg()
+    public virtual void showPrizeMsg()
     {
         if (Global.INT32(m_data["prize"].Value) == 0)
         {

@@ -88,7 +88,7 @@ public class EventListItem : ListItem, IEventHandler {
 		exchangeMan = GearExchangeMan.Instance();
 	}
 
-	public override int getId {
+	public virtual int getId {
 		get {
 			return eventId;
 		}
@@ -197,7 +197,7 @@ public class EventListItem : ListItem, IEventHandler {
 	/// Updates an existing row after a claim: piece rows are matched by id and refreshed, counters,
 	/// timer, button and slider are reset.
 	/// </summary>
-	public override void resetRowData(object param) {
+	public virtual void resetRowData(object param) {
 		data = param as EventEntity;
 		UnityScript.Lang.Array uiobjects = component.getUIObject();
 		EventPieceItem tempPiece = null;
@@ -225,13 +225,13 @@ public class EventListItem : ListItem, IEventHandler {
 		this.changeCnt.txt = (maxChange != 0 ? String.Empty + defValue : "0");
 	}
 
-	protected override void UpdateBtnClaim() {
+	protected virtual void UpdateBtnClaim() {
 		// The button is greyed once the event has ended or the manager reports the event cannot be
 		// claimed.
 		this.changeBtnSkin(isEventOver || !GearExchangeMan.Instance().CanClaimEvent(data));
 	}
 
-	protected override void handleClick(object param) {
+	protected virtual void handleClick(object param) {
 		// Ignores clicks after the end time or when the requirements are not met, even if the
 		// button looks active.
 		if (isEventOver || !data.canClaim) return;
@@ -241,7 +241,7 @@ public class EventListItem : ListItem, IEventHandler {
 		GearExchangeMan.Instance().ClaimEvent(data, new DelegateCallable(new Action(callBack)));
 	}
 
-	protected override void callBack() {
+	protected virtual void callBack() {
 		eventHandler.handleItemAction(EventDetail.RESET_EVENT_DISPLAY, null);
 	}
 
@@ -265,7 +265,7 @@ public class EventListItem : ListItem, IEventHandler {
 		}
 	}
 
-	protected override void changeBtnSkin(bool canntClick) {
+	protected virtual void changeBtnSkin(bool canntClick) {
 		if (canntClick) {
 			this.claimBtn.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal") as Texture2D;
 			this.claimBtn.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal") as Texture2D;
@@ -283,7 +283,7 @@ public class EventListItem : ListItem, IEventHandler {
 		if (this.arm != null) gearInfoPanel.OnPopOver();
 	}
 
-	protected override void UpdateStatusIcon() {
+	protected virtual void UpdateStatusIcon() {
 		Texture2D tempTex = null;
 		if (data.canClaim)
 			tempTex = this.satisfied;
@@ -295,7 +295,7 @@ public class EventListItem : ListItem, IEventHandler {
 			iconChangeState.mystyle.normal.background = tempTex;
 	}
 
-	protected override void UpdatePieceUI() {
+	protected virtual void UpdatePieceUI() {
 		EventPieceItem tempPiece = null;
 		for (int i = 0; i < data.pieces.length; i++) {
 			// Relies on the row's UI objects being in the same order and count as data.pieces, as
@@ -305,7 +305,7 @@ public class EventListItem : ListItem, IEventHandler {
 		}
 	}
 
-	protected override void UpdateTimer() {
+	protected virtual void UpdateTimer() {
 		string timeStr = Data.getArString("ModalEvent.TimeRemaining")+" ";
 		if (isEventOver)
 			timeStr += "0";
@@ -314,7 +314,7 @@ public class EventListItem : ListItem, IEventHandler {
 		this.timeTitle.txt =  timeStr;
 	}
 
-	public override void handleItemAction(string action, object @params) {
+	public virtual void handleItemAction(string action, object @params) {
 		switch(action) {
 		case "SelectGearsToExchange": {
 			// Marks this event as the exchange target before the menu opens, then asks the list to
@@ -337,7 +337,7 @@ public class EventListItem : ListItem, IEventHandler {
 	/// Keeps typed input numeric and clamps it to 0..maxChange, e.g. "250" with maxChange 100 gives
 	/// 100; 0 clears the text.
 	/// </summary>
-	protected override string handlerFilterInputFunc(string oldStr, string newStr) {
+	protected virtual string handlerFilterInputFunc(string oldStr, string newStr) {
 		long limit = maxChange;
 		string str = Global.FilterStringToNumberStr(newStr);
 		int val = 0;
@@ -353,7 +353,7 @@ public class EventListItem : ListItem, IEventHandler {
 	/// <summary>
 	/// Empty or non-numeric input reverts to defValue, or 0 when nothing can be claimed.
 	/// </summary>
-	protected override string handlerInputDoneFunc(string input) {
+	protected virtual string handlerInputDoneFunc(string input) {
 		if (Global.FilterStringToNumberStr(input) == string.Empty) {
 			this.slider.SetCurValue(maxChange != 0 ? defValue : 0);
 			this.changeCnt.txt = (maxChange != 0 ? String.Empty + defValue : "0");
@@ -362,14 +362,14 @@ public class EventListItem : ListItem, IEventHandler {
 		return input;
 	}
 	
-	protected override void handlerSliderValueChanged(long val) {
+	protected virtual void handlerSliderValueChanged(long val) {
 		this.changeCnt.txt = String.Empty + val;
 	}
 
 	/// <summary>
 	/// Holding the slider locks list scrolling; releasing unlocks it.
 	/// </summary>
-	protected override void handlerSliderTouchDown(bool val, Slider slider) {
+	protected virtual void handlerSliderTouchDown(bool val, Slider slider) {
 		object arg = null;
 		if (val) {
 			Hash lockArg = new Hash();

@@ -36,7 +36,7 @@ public class EventPieceItem : UIObject {
     public EventPieceItem () {
     }
     
-    public override int getId {
+    public virtual int getId {
         get { return this.pieceId; }
     }
     
@@ -96,7 +96,7 @@ public class EventPieceItem : UIObject {
         return 0;
     }
     
-    public override void setData (object param) {
+    public virtual void setData (object param) {
         EventEntity.EventPiece piece = param as EventEntity.EventPiece;
         
         this.piece = piece;
@@ -142,7 +142,7 @@ public class EventPieceItem : UIObject {
     /// Only the owned count is re-laid out; the x of numOwn stays where setData put it and only its
     /// width and the position of numNeed change.
     /// </summary>
-    public override void resetDisplay (object param) {
+    public virtual void resetDisplay (object param) {
         EventEntity.EventPiece piece = param as EventEntity.EventPiece;
         if (piece.ownNum != this.ownNum) {
             this.numOwn.txt = piece.ownNum + string.Empty;
@@ -153,7 +153,7 @@ public class EventPieceItem : UIObject {
         this.UpdateUI();
     }
     
-    public override void UpdateUI () {
+    public virtual void UpdateUI () {
         if (this.piece.isGear)
         {
             if (this.piece.ownNum < this.piece.needNum)

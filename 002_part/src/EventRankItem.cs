@@ -115,7 +115,7 @@ public class EventRankItem : FullClickItem
 	/// <summary>
 	/// Clicking a row previews the rewards for that row's rank.
 	/// </summary>
-	public override void PreViewReward()
+	public virtual void PreViewReward()
 	{
 		MenuMgr.getInstance().PushMenu("EventRankAwardPreviewMenu", m_data,"trans_pop");
 	}

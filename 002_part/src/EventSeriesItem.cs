@@ -61,7 +61,7 @@ public class EventSeriesItem : ListItem
 	
 	
 	
-	protected override void ViewDetail()
+	protected virtual void ViewDetail()
 	{
 		if(handlerDelegate != null)
 		handlerDelegate.handleItemAction("eventcenter_item_next",m_data);

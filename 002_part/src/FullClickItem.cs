@@ -36,7 +36,7 @@ public class FullClickItem : ListItem
 	}
 
 	// The row's contents, inside the row's group; a plain row has only its full-row button.
-	protected virtual void DrawItems()
+	public virtual void DrawItems()
 	{
 		DrawDefaultBtn();
 	}

@@ -116,7 +116,7 @@ public class GearInfoPanel : UIObject
         }
     }
 
-    public override void SetShowBg (bool show) {
+    public virtual void SetShowBg (bool show) {
         this.descBg.visible = show;
     }
 
@@ -204,14 +204,14 @@ public class GearInfoPanel : UIObject
         }   
     }
 
-    public override Arm TheArm {
+    public virtual Arm TheArm {
         get { return this.arm; }
     }
 
     /// <summary>
     /// The legendary frame may never have been made, so it is checked before release.
     /// </summary>
-    public override void DestroyResource () {
+    public virtual void DestroyResource () {
         this.star.OnPopOver();
         if (legendaryFrame)
             this.legendaryFrame.OnPopOver();
@@ -238,7 +238,7 @@ public class GearInfoPanel : UIObject
         return 0;
     }
 
-    protected override void DrawItem () {
+    protected virtual void DrawItem () {
         this.titleBg.Draw();
         this.descBg.Draw();
         this.image.Draw ();

@@ -42,7 +42,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         EquipMaxCnt = 5;
     }
 
-    public override bool CheckIsShowTip()
+    public virtual bool CheckIsShowTip()
     {
         return gearTip.IsShowTip();
     }
@@ -95,7 +95,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         prefabEquipItem4.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
     }
 
-    public override void OnSelect()
+    public virtual void OnSelect()
     {
         tip.CompareRequire = ((object)(true));
     }
@@ -117,7 +117,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         gotoExpBtn.OnClick = ((MulticastDelegate)(new CompilerGenerated.acm(OnClickGotoExpBtn)));
     }
 
-    public override void RegisterGesture()
+    public virtual void RegisterGesture()
     {
         GestureManager.Instance().RegistReceiver(((GestureReceiver)(this)));
         GestureManager.Instance().RegistTouchable(((ITouchable)(this)));
@@ -235,12 +235,12 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         Data = ((object)(knight));
     }
 
-    public override void SetUIData(object data)
+    public virtual void SetUIData(object data)
     {
         Data = ((object)(data));
     }
 
-    public override object Data {
+    public virtual object Data {
         [DuckTypedAttribute]
         get {
             return data;
@@ -474,7 +474,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         touchableActivated = activated;
     }
 
-    public override void SetReceiverActiveFunction(ICallable activated)
+    public virtual void SetReceiverActiveFunction(ICallable activated)
     {
         receiverActivated = activated;
     }
@@ -493,7 +493,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         }
     }
 
-    public override void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object t)
+    public virtual void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object t)
     {
     }
 

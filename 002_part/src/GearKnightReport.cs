@@ -93,7 +93,7 @@ public class GearKnightReport : UIObject
 		return 0;
 	}
 
-	override public void setData(object param)
+	virtual public void setData(object param)
 	{
 		Knight me = GearReport.Instance().Self;
 		Knight enemy = GearReport.Instance().Enemy;

@@ -28,14 +28,14 @@ public class KnightPhoto : UIObject
 	public Label line3;
 	public Label line4;
 	
-    public override Knight TheKnight{
+    public virtual Knight TheKnight{
 		get {return knight;}
 		set {
 			this.knight=value;
 			OnKnightChanged(knight);
 		}
 	}
-    public override object Title {set {title.txt = (string)value;}}
+    public virtual object Title {set {title.txt = (string)value;}}
 
 	/// <summary>
 	/// A null knight returns early, so the labels keep the previous knight's values.
@@ -279,7 +279,7 @@ public class KnightViewPort : UIObject{
 	public string imageName;
 	public Label backlight;
 	public string backlightName;
-	public override object TheKnight{set{panel.TheKnight = (Knight)value;}}
+	public virtual object TheKnight{set{panel.TheKnight = (Knight)value;}}
 	
 	public override void Init(){
 	    base.Init();
@@ -337,7 +337,7 @@ public class ReportBuffItem : UIObject
 	/// Any param that is not a Hashtable leaves the row unchanged. A missing key reads as null, and
 	/// a non-string value throws on the cast.
 	/// </summary>
-	public override void SetData(object param) 
+	public virtual void SetData(object param) 
 	{
 		
 		Hashtable buffInfo = param as Hashtable;
@@ -465,7 +465,7 @@ public class ReportKnightInfo : UIObject
     /// data must be a boxed int knight id that GearKnights resolves, since the result is used
     /// without a check.
     /// </summary>
-    public override void SetRowData(object data)
+    public virtual void SetRowData(object data)
     {
 		int knightID = (int)data;
 		Knight item = GearManager.Instance().GearKnights.GetKnight(knightID);
@@ -538,7 +538,7 @@ public class ReportKnightInfo : UIObject
         }
     }
 	
-	public override object Data
+	public virtual object Data
 	{
 		get {return _data;}
 		// A null value leaves the shown fields as they were. A non-null value is expected to be a
@@ -553,7 +553,7 @@ public class ReportKnightInfo : UIObject
 		}
 	}
 	
-	public override void SetUIData(object data)
+	public virtual void SetUIData(object data)
 	{
 		Data = data;
 	}
@@ -655,7 +655,7 @@ public class ReportSkillItem : ListItem
 	/// <summary>
 	/// A null entry and skillType 0 both show the empty slot.
 	/// </summary>
-	public override void SetUIData(ReportSkillInfo data)
+	public virtual void SetUIData(ReportSkillInfo data)
 	{
 		if(data == null)
 		{
@@ -707,7 +707,7 @@ public class ReportSkillItem : ListItem
 	/// Hiding the button keeps empty slots from opening the popup. itemColor, itemFrame and the
 	/// tint are left as they were.
 	/// </summary>
-	public override void SetNoSkill()
+	public virtual void SetNoSkill()
 	{
 		itemBackgroundBtn.SetVisible(false);
 		
@@ -726,5 +726,5 @@ public class ReportSkillItem : ListItem
 		itemNameBackground.alpha = 0.3f;
 	}
 	
-	public override void Main(){}
+	public virtual void Main(){}
 }

@@ -225,14 +225,14 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}
 	}
 	
-	public override bool ShowIcon
+	public virtual bool ShowIcon
 	{
 		get { return showIcon; }
 		set { showIcon = value; }
 	}
 	
 	// use to init button
-	protected override void InitButton()
+	protected virtual void InitButton()
 	{
 		GearScrollViewItem ut = this;
 		isRed = false;
@@ -265,7 +265,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 			selectCheck.SetVisible(false);
 	}
 	
-	protected override void InitPicName()
+	protected virtual void InitPicName()
 	{
 		if(btn != null)
 		{
@@ -281,7 +281,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}
 	}
 	
-	public override object GroupAlpha 
+	public virtual object GroupAlpha 
 	{
 		set 
 		{
@@ -291,17 +291,17 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}
 	}
 	
-	public override int PicWidth 
+	public virtual int PicWidth 
 	{ 
 		get { return armPicWidth; }
 	}
 	
-	public override int PicHeight 
+	public virtual int PicHeight 
 	{ 
 		get { return armPicHeight; }
 	}
 	
-	protected override void InitLabel()// init and set up 
+	protected virtual void InitLabel()// init and set up 
 	{
 		GearScrollViewItem ut = this;
 		if(lblIcon != null)
@@ -333,7 +333,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		
 	}
 	
-	public override object IsRed
+	public virtual object IsRed
 	{
 		set
 		{	
@@ -369,12 +369,12 @@ public class GearScrollViewItem : ListItem, ITouchable
 	}
 	
 	// get or set result draw area of item
-	public override System.Object TileRect
+	public virtual System.Object TileRect
 	{
 		set{ mTileRect = (Rect)value; }
 	}
 	
-	public override void WithinRect(Rect r)
+	public virtual void WithinRect(Rect r)
 	{
 		// 3 steps: 1. calc the fix ratio based on new width and height; 2. calc the new rectangle based on 1.
 		// 3. apply the new rect to internal elements
@@ -421,7 +421,7 @@ public class GearScrollViewItem : ListItem, ITouchable
             Debug.Log(" cc WithinRect ");
 	}
 	
-	public override void SetRect(Rect r)
+	public virtual void SetRect(Rect r)
 	{
 		SetRect((int)r.x, (int)r.y, (int)r.width, (int)r.height);
 	}
@@ -431,7 +431,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	/// are re-centred on the requested centre. Tiled icons keep the requested size with a 15 px
 	/// inset.
 	/// </summary>
-	public override void SetRect(int x,int y,int width,int height)
+	public virtual void SetRect(int x,int y,int width,int height)
 	{
 		Vector2 center = new Vector2(x + width / 2f, y + height / 2f);
 		if(lblIcon != null)
@@ -527,7 +527,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		return typeof(Tag);
 	}
 	
-	public override int SetZOrder()
+	public virtual int SetZOrder()
 	{
 		return mZOrder;
 	}
@@ -563,7 +563,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 			mActivated.DynamicInvoke(this);
 	}
 
-	public override void SetHoldKnightAlphaEnable(bool param)
+	public virtual void SetHoldKnightAlphaEnable(bool param)
 	{
 		holdAlaphaEnable = param;
 	}
@@ -588,7 +588,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		ut.UpdateHilight();
 	}	
 	
-	public override void UpdateHoldAlpha()
+	public virtual void UpdateHoldAlpha()
 	{
 		if ( holdAlaphaEnable == true )
 		{
@@ -780,7 +780,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		return 0;
 	}
 	
-	protected override void isNewArm(bool isNew)
+	protected virtual void isNewArm(bool isNew)
 	{
 		if(newArmGlow == null)
 			return;
@@ -807,7 +807,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 			rare = arm.Rare;
 		rareColor =	fortress.GearManagerCommon.GetRareColor(rare);
 	}
-	public override Arm TheArm
+	public virtual Arm TheArm
 	{
 		get {return mArm;}
 		set
@@ -834,7 +834,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}	
 	}
 	
-	public override void SetUIData(System.Object data)
+	public virtual void SetUIData(System.Object data)
 	{
 		TheArm = data as Arm;
 		WithinRect(rect);
@@ -869,26 +869,26 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}	
 	}
 	
-	public override void InitStar()
+	public virtual void InitStar()
 	{
 		if(star != null)
 			star.Init();
 	}
 	
-	public override void InitLegendaryFrame()
+	public virtual void InitLegendaryFrame()
 	{
 		if(legendaryFrame)
 			legendaryFrame.Init();
 	}
 	
-	public override void DrawJewel()
+	public virtual void DrawJewel()
 	{
 		lblGemBack.Draw();
 		for (int i = 0;i < MAX_JEWEL_NUM; i ++)
 			lblGem[i].Draw();
 	}
 	
-	public override void DrawStar()
+	public virtual void DrawStar()
 	{
 		if(star != null)
 			star.Draw();
@@ -919,7 +919,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		UIObject.TryDestroy(this);
 	}
 	
-	public override System.Object Num
+	public virtual System.Object Num
 	{
 		set
 		{
@@ -977,7 +977,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		hilight.Update();
 	}
 	
-	public override void Hilighten()
+	public virtual void Hilighten()
 	{
 		if(hilight == null)
 			return;
@@ -986,7 +986,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		curHState = HilightState.hilight;			
 	}
 	
-	public override void Darken()
+	public virtual void Darken()
 	{
 		if(hilight == null)
 			return;
@@ -995,12 +995,12 @@ public class GearScrollViewItem : ListItem, ITouchable
 		
 	}
 	
-	public override bool IsSelect()
+	public virtual bool IsSelect()
 	{
 		return mArm.SelectState == (int)SelectState.selected;
 	}
 	
-	public override bool EqualId(int _armId)
+	public virtual bool EqualId(int _armId)
 	{
 		bool bResult = mArm != null;
 		if (bResult)
@@ -1016,7 +1016,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		SetSelectionData(_arm, mParentPage);
 	}
 	
-	public override void DeSelect()
+	public virtual void DeSelect()
 	{
 		if (mPosType == PosType.selection)
 			SetSelectionData (null, mParentPage);
@@ -1030,7 +1030,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	}
 	
 	
-	public override int GetExp()
+	public virtual int GetExp()
 	{
 		//important for card info and card selection info
 		if (mArm == null)
@@ -1046,23 +1046,23 @@ public class GearScrollViewItem : ListItem, ITouchable
 		}
 	}
 	
-	public override int GetUniqueId()
+	public virtual int GetUniqueId()
 	{
 		return (mArm == null? 0:mArm.PlayerID);
 	}
 	
-	public override bool IsEmpty()
+	public virtual bool IsEmpty()
 	{
 		return mArm == null;
 	}
 	
 	// data is armview data type
-	public override Arm GetData()
+	public virtual Arm GetData()
 	{
 		return mArm;
 	}
 	
-	public override void SetSelectionData(System.Object _data)
+	public virtual void SetSelectionData(System.Object _data)
 	{
 		SetSelectionData(_data, mParentPage);
 	}
@@ -1071,7 +1071,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	/// mPosType is set to selection before the branch so the nested SetRowData skips touchable
 	/// registration, and set again at the end because SetRowData resets it to normal on return.
 	/// </summary>
-	public override void SetSelectionData(System.Object _data, GearArmLevelUpgrade _page)
+	public virtual void SetSelectionData(System.Object _data, GearArmLevelUpgrade _page)
 	{
 		mPosType = PosType.selection;
 		// The parent page is only taken from the argument when none is stored yet, so a page set
@@ -1100,7 +1100,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		mPosType = PosType.selection;
 	}
 
-	public override void SetParent(System.Object _page)
+	public virtual void SetParent(System.Object _page)
 	{
 		GearArmLevelUpgrade page = _page as GearArmLevelUpgrade;
 		if (page != null)
@@ -1109,7 +1109,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 			mParentPage = null;
 	}
 
-	public override void HideBtnSelect()
+	public virtual void HideBtnSelect()
 	{
 		btnSelection.SetVisible(false);
 	}
@@ -1203,7 +1203,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		isNewArm(arm.IsNew);
 	}
 	
-	public override void UpdateSelectState()
+	public virtual void UpdateSelectState()
 	{
 		if(mArm == null)
 			return;
@@ -1224,7 +1224,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	}
 	
 
-	public override void ChangeSelectState()
+	public virtual void ChangeSelectState()
 	{
 		// A normal arm cannot be selected once the parent's selection group is full, but an
 		// already selected arm can still be unselected. This check reads mArm before the null
@@ -1248,7 +1248,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	
 	//set sensing area, an area for mouse behavior, set this param to influence the touchable
 	//area in screen
-	override public System.Object SensingArea
+	virtual public System.Object SensingArea
 	{
 		set
 		{

@@ -59,7 +59,7 @@ public class GearSkillItem : ListItem
 
 	public RotateUI shineRight;
 
-	public override void BeginRotation()
+	public virtual void BeginRotation()
 	{
 		shineRight.InitSpeed(20f, 1);
 		((UIObject)shineRight).SetVisible(true);

@@ -201,7 +201,7 @@ public class GearTroopTable : UIObject
 		return r.width;
 	}
 
-	public override void DestroyResource()
+	public virtual void DestroyResource()
 	{
 		if(items != null)
 		{
@@ -216,7 +216,7 @@ public class GearTroopTable : UIObject
 		
 	}
 	
-	public override void OnPush ()
+	public virtual void OnPush ()
 	{
 		view.AutoLayout();
 	}

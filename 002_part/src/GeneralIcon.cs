@@ -78,7 +78,7 @@ public class GeneralIcon : UIObject
 	/// Here a positive degree plays the role of the legendary check: it reduces the name modulo
 	/// 1000, shows the stars, and selects the golden frame.
 	/// </summary>
-	public override void InitKnightData(string knightName, int cityOrder, int race, int degree)
+	public virtual void InitKnightData(string knightName, int cityOrder, int race, int degree)
 	{
 		if(degree > 0)
 		{
@@ -99,14 +99,14 @@ public class GeneralIcon : UIObject
 			icon.tile.name = TextureConfig.instance().InitTileName(GeneralHelper.getGeneralTextureName(knightName, cityOrder), race);
 	}
 	
-	public override void GenIconPath(string KnightName, int cityOrder)
+	public virtual void GenIconPath(string KnightName, int cityOrder)
 	{
 		string imgName = GeneralHelper.getGeneralTextureName(KnightName, cityOrder);
 		if(icon != null)
 			icon.tile.name = TextureConfig.instance().LoadTileNameFromSetting(imgName, TextureType.GENERAL);
 	}
 	
-	public override object DrawTileByGraphics
+	public virtual object DrawTileByGraphics
 	{
 		set
 		{
@@ -123,7 +123,7 @@ public class GeneralIcon : UIObject
 	/// The golden frame has a border, so the icon is inset by 5 pixels on each side, leaving it 10
 	/// smaller in each dimension. The plain frame instead lets the icon fill the whole frame rect.
 	/// </summary>
-	public override object GenFrame
+	public virtual object GenFrame
 	{
 		set
 		{

@@ -27,7 +27,7 @@ public class GeneralTabContent : UIObject
         return 0;
     }
 
-    public override void setListData(UnityScript.Lang.Array data)
+    public virtual void setListData(UnityScript.Lang.Array data)
     {
         // An empty list shows the no-general label and leaves the old list data in place.
         if (data.length > 0)

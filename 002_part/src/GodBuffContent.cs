@@ -192,10 +192,10 @@ public class GodBuffContent : ListItem
 		return 0;
 	}
 	
-	public override void DrawBackground()
+	public virtual void DrawBackground()
 	{	}
 	
-	public override void Init(GodBuffType type)
+	public virtual void Init(GodBuffType type)
 	{
 		buffType = type;
 		isPicShake = fortress.Data.GuardianItemShake() != 0 ? true : false;
@@ -450,7 +450,7 @@ public class GodBuffContent : ListItem
 
 	bool mark = false;
 
-	public override void click()
+	public virtual void click()
 	{
 		claim.changeToGrey();
 		//模擬減數字
@@ -477,7 +477,7 @@ public class GodBuffContent : ListItem
 		buildValueAniArray();
 	}
 	
-	public override void clickItem()
+	public virtual void clickItem()
 	{
 		//物品使用
 		//城內物品按鍵
@@ -493,7 +493,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void buildValueAniArray()
+	public virtual void buildValueAniArray()
 	{
 		string value = null;
 		
@@ -588,7 +588,7 @@ public class GodBuffContent : ListItem
 		
 	}
 	
-	public override void showMaxlevel()
+	public virtual void showMaxlevel()
 	{
 		claim.SetVisible(false);
 		progress_bg.SetVisible(false);
@@ -607,7 +607,7 @@ public class GodBuffContent : ListItem
 		num5.SetVisible(true);
 	}
 	
-	public override void runPicAnimation()
+	public virtual void runPicAnimation()
 	{
 		float v2 = 0.7f / ANI_PIC_DURATION;//物品廣背景閃動上限
 		
@@ -624,7 +624,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 
-	public override void runWeakAnimation()
+	public virtual void runWeakAnimation()
 	{
 		progress_weak_timer += Time.deltaTime;
 		
@@ -646,7 +646,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void runHighAnimation()
+	public virtual void runHighAnimation()
 	{
 		progress_high_timer += Time.deltaTime;
 		
@@ -678,7 +678,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void runIconAnimation()
+	public virtual void runIconAnimation()
 	{
 		icon_timer += Time.deltaTime;
 		
@@ -717,7 +717,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void runFlareAnimation()
+	public virtual void runFlareAnimation()
 	{
 		flare_timer += Time.deltaTime;
 		
@@ -743,7 +743,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void runCircleAnimation()
+	public virtual void runCircleAnimation()
 	{
 		circle_timer += Time.deltaTime;
 		
@@ -776,7 +776,7 @@ public class GodBuffContent : ListItem
 		}
 	}
 	
-	public override void runValueAnimation()
+	public virtual void runValueAnimation()
 	{
 		value_timer += Time.deltaTime;
 		

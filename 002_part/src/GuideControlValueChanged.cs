@@ -51,14 +51,14 @@ public class GuideControlValueChanged : GUIStepAction
 			throw new System.ArgumentNullException("ReplaceBtnOnClick");
 		}
 		Button oldBtn = replaceParams[0] as Button;
-		ICallable oldClickEvent = replaceParams[1] as ICallable;
+		System.MulticastDelegate oldClickEvent = replaceParams[1] as System.MulticastDelegate;
 		object oldClickParam = replaceParams[2];
 		
 		// The original handler runs first, then the button is restored, so later clicks bypass the
 		// tutorial.
 		if(null != oldClickEvent)
-			oldClickEvent.Call(new object[] { oldClickParam });
-		oldBtn.OnClick = (System.MulticastDelegate)oldClickEvent;
+			UIObject.CallHandler(oldClickEvent, oldClickParam);
+		oldBtn.OnClick = oldClickEvent;
 		oldBtn.clickParam = oldClickParam;
 		Done();
 	}

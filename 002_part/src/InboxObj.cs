@@ -222,7 +222,7 @@ public class InboxObj : UIObject
         return diplomacy;
     }
 
-    public override void setData(object _data)
+    public virtual void setData(object _data)
     {
         string msgType = null;
 
@@ -385,7 +385,7 @@ public class InboxObj : UIObject
     /// <summary>
     /// Holds the body only after the server reply; it stays empty until then.
     /// </summary>
-    public override string Content
+    public virtual string Content
     {
         get
         {

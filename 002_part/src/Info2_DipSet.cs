@@ -143,7 +143,7 @@ public class Info2_DipSet : ComposedUIObj
 		scroll_list.Update();
 	}
 
-	protected override void resultLoaded(UnityScript.Lang.Array list)
+	protected virtual void resultLoaded(UnityScript.Lang.Array list)
 	{
 		all_list = list;
 		// Always starts on page 1. The page count rounds up: 25 results give 3 pages. Zero results
@@ -152,7 +152,7 @@ public class Info2_DipSet : ComposedUIObj
 		b4g.setPages(1, (all_list.length - 1) / PAGE_NUM + 1);
 	}
 
-	protected override void pageChangedHandler(int page)
+	protected virtual void pageChangedHandler(int page)
 	{
 		// Pages start at 1. Page 3 covers items 20 to 29. The end index is exclusive and is
 		// clamped to the list length, so the last page may be short.
@@ -171,13 +171,13 @@ public class Info2_DipSet : ComposedUIObj
 		}
 	}
 
-	protected override void checkChange(bool b)
+	protected virtual void checkChange(bool b)
 	{
 		// The select-all toggle marks only the current page's rows.
 		changeListSelected(show_list, b);
 	}
 
-	protected override void changeListSelected(UnityScript.Lang.Array list, bool selected)
+	protected virtual void changeListSelected(UnityScript.Lang.Array list, bool selected)
 	{
 		if (list != null)
 		{
@@ -188,7 +188,7 @@ public class Info2_DipSet : ComposedUIObj
 		}
 	}
 
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		// -1 means no relation change. SEARCH keeps it and returns early below. Relation codes
 		// sent are friendly 1, neutral 0 and hostile 2.
@@ -235,7 +235,7 @@ public class Info2_DipSet : ComposedUIObj
 		}
 	}
 
-	public override UnityScript.Lang.Array getSelectedIDs()
+	public virtual UnityScript.Lang.Array getSelectedIDs()
 	{
 		UnityScript.Lang.Array array = new UnityScript.Lang.Array((object[])new UnityScript.Lang.Array[0]);
 		if (show_list != null)
@@ -251,7 +251,7 @@ public class Info2_DipSet : ComposedUIObj
 		return array;
 	}
 
-	protected override void dip_result()
+	protected virtual void dip_result()
 	{
 	}
 
@@ -268,7 +268,7 @@ public class Info2_DipSet : ComposedUIObj
 		}
 	}
 
-	public override void DrawMiddleBg()
+	public virtual void DrawMiddleBg()
 	{
 		// All tiles but the last are drawn flush. The last is raised 1 pixel and drawn with the
 		// other flag. With bgStartY 5, a tile of 200 and 4 repeats, the tiles sit at 5, 205 and

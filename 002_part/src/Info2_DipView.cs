@@ -71,7 +71,7 @@ public class Info2_DipView : ComposedUIObj
 		nav_head.controller = nc;
 	}
 
-	public override void showDipList()
+	public virtual void showDipList()
 	{
 		nav_head.updateBackButton();
 		all_list = Alliance.getInstance().dipAllianceList;
@@ -82,7 +82,7 @@ public class Info2_DipView : ComposedUIObj
 		filterChange(true);
 	}
 
-	protected override void pageChangedHandler(int page)
+	protected virtual void pageChangedHandler(int page)
 	{
 		int num = page * PAGE_NUM - PAGE_NUM;
 		int num2 = num + PAGE_NUM;
@@ -102,7 +102,7 @@ public class Info2_DipView : ComposedUIObj
 		scroll_list.Update();
 	}
 
-	protected override void filterChange(bool b)
+	protected virtual void filterChange(bool b)
 	{
 		bool flag = tg1.selected;
 		bool flag2 = tg2.selected;

@@ -31,7 +31,7 @@ public class Info2_Leaders : ComposedUIObj
 		base.clearUIObject();
 	}
 
-	public override void showLeaders()
+	public virtual void showLeaders()
 	{
 		list = Alliance.getInstance().allianceOfficers;
 		// Officers are ordered by ascending positionType, so the lowest value lists first.
@@ -39,7 +39,7 @@ public class Info2_Leaders : ComposedUIObj
 		scroll_list.SetData(list);
 	}
 
-	protected override int leaderSort(object a, object b)
+	protected virtual int leaderSort(object a, object b)
 	{
 		// A negative result puts a first. For example, positionType 1 against 3 gives -2.
 		return ((AllianceMemberVO)a).positionType - ((AllianceMemberVO)b).positionType;

@@ -67,7 +67,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
 		if (bottomTile.spt != null) bottomTile.Draw(true);
 	}
 
-    override protected void resetInit()
+    virtual protected void resetInit()
     {
         b4g.pageChangedHandler = pageChangedHandler;
     }
@@ -77,7 +77,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         scroll_list.Update();
     }
 
-    override public void showMemberList()
+    virtual public void showMemberList()
     {
         nav_head.titleTxt = Data.getArString("AllianceInfo.PendingRequests");
         nav_head.updateBackButton();
@@ -91,7 +91,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         pageChangedHandler(1);
     }
 
-    override protected void pageChangedHandler(int page)
+    virtual protected void pageChangedHandler(int page)
     {
         // Pages are 1-based: page 2 covers indices 10 up to 20, with end capped at the list
         // length.
@@ -107,7 +107,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         calclNums();
     }
 
-    override protected void checkChange(bool b)
+    virtual protected void checkChange(bool b)
     {
         // Check-all affects only the current page, not all_list.
         changeListSelected(show_list, b);
@@ -116,7 +116,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         calclNums();
     }
 
-    override protected void changeListSelected(Array list, bool selected)
+    virtual protected void changeListSelected(Array list, bool selected)
     {
         if (list != null)
         {
@@ -127,7 +127,7 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         }
     }
 
-    override public Array getSelectedIDs()
+    virtual public Array getSelectedIDs()
     {
         var result = new Array();
         if (show_list != null)
@@ -141,14 +141,14 @@ public class Info2_Pending : ComposedUIObj , IEventHandler
         return result;
     }
 
-    override protected void calclNums()
+    virtual protected void calclNums()
     {
         var s_ld = getSelectedIDs();
         // Shows the selected count and the page size, e.g. 3 of 10.
         bottom_l.txt = Data.getArString("AllianceInfo.NumSelected", (KArray)(System.Array)new int[] { s_ld.length , RuntimeServices.EqualityOperator(show_list, null) ? 0 : show_list.length });
     }
 
-    override public void handleItemAction(string action, object param)
+    virtual public void handleItemAction(string action, object param)
     {
         calclNums();
     }

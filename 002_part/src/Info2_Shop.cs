@@ -65,7 +65,7 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 	/// enable false shows only the coming-soon text and the point balance, with no server request;
 	/// show() always takes this path.
 	/// </summary>
-	public override void show(bool enable)
+	public virtual void show(bool enable)
 	{
 		// Cleared first so Update neither counts down nor reloads from the previous listing while
 		// the new request is pending.
@@ -137,7 +137,7 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 		}
 	}
 
-	public override void handleItemAction(string action, object param)
+	public virtual void handleItemAction(string action, object param)
 	{
 		if(action == "alliance_buy_item")
 		{//从联盟商店买东东
@@ -170,7 +170,7 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 			}
 		}
 	}
-	public override void DonateMore(){
+	public virtual void DonateMore(){
 		string msg = fortress.Data.getArString("Alliance.InsufficientAP_ToBuyAllianceShopItem");
 		ConfirmDialog dialog = MenuMgr.getInstance().getConfirmDialog();
 		dialog.setLayout (600, 380);
@@ -199,7 +199,7 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 	}
 	
 	//自动铺满背景  
-	public override void DrawMiddleBg()
+	public virtual void DrawMiddleBg()
 	{
 		for(int i = 0;i < repeatTimes-1;i ++)
 			bgMiddleBodyPic.Draw(new UnityEngine.Rect(0, bgStartY + i * bgMiddleBodyPic.rect.height, 640, bgMiddleBodyPic.rect.height),true );

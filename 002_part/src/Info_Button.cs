@@ -60,13 +60,13 @@ public class Info_Button : UIObject {
         return 0;
     }
 
-    override public void setStrings(string title, string content)
+    virtual public void setStrings(string title, string content)
     {
         l_title.txt = title;
         l_content.txt = content;
     }
 
-    override public void DisplaynewIcon(bool isnew)
+    virtual public void DisplaynewIcon(bool isnew)
     {
 		newIcon.SetVisible(isnew);
 		// Placed 40 px after the title text; it must run after the title string is set.

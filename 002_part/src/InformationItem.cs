@@ -19,7 +19,7 @@ public class InformationItem : ListItem
 
 	private List<Label> attacks;
 
-	public override ArmSkill Skill
+	public virtual ArmSkill Skill
 	{
 		get
 		{

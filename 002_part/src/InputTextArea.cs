@@ -85,7 +85,7 @@ public class InputTextArea : UIObject
 	
 	int originalHeight;
 
-	public override void SetTextContent (string content)
+	public virtual void SetTextContent (string content)
 	{
 
 		scrollSetting (content);

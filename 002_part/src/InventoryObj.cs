@@ -119,7 +119,7 @@ public class InventoryObj:ListItem
 	}
 	#endregion
 	
-	public override void SetSalePrice (int price)
+	public virtual void SetSalePrice (int price)
 	{
 		salePriceNum = price;
 		salePrice.txt = "" + price;
@@ -128,7 +128,7 @@ public class InventoryObj:ListItem
 	/// Units left in a limited-quantity sale; above zero, every purchase is capped at one.
 	/// </summary>
 	int lqsRemainingCount = 0;
-	public override void SetMaxBuy (int price)
+	public virtual void SetMaxBuy (int price)
 	{
 		// Float division floors the gem count over the unit price, e.g. 250 gems at 30 each gives
 		// 8. A price of zero gives infinity, which the cap of 100 then absorbs. Large gem totals
@@ -142,12 +142,12 @@ public class InventoryObj:ListItem
 			maxBuy = 1; // just one
 	}
 	
-	public override void SetPrice (int price)
+	public virtual void SetPrice (int price)
 	{
 		this.price.txt = "" + price;
 	}
 	
-	public override void SetTotalPrice (int buyNum)
+	public virtual void SetTotalPrice (int buyNum)
 	{
 		var curTimeStamp = GameMain.unixtime();
 		
@@ -158,7 +158,7 @@ public class InventoryObj:ListItem
 		totalPrice.txt = "" + totalGems;
 	}
 	
-	public override void SetOwnedCnt (int cnt)
+	public virtual void SetOwnedCnt (int cnt)
 	{
 		owned.txt = Data.getArString("Common.Owned") + ": " + cnt;
 	}
@@ -225,7 +225,7 @@ public class InventoryObj:ListItem
 				{"itemName",title.txt}};
 		}
 	}
-	public override void InitContent ()
+	public virtual void InitContent ()
 	{
 		InitItemUIData(this.icon,this.title,this.description,this.frame,_ItemData.Category,ID);
 		
@@ -262,12 +262,12 @@ public class InventoryObj:ListItem
 			handlerDelegate.handleItemAction("alliance_buy_item",_ItemData);
 	}
 	
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		buyCnt.txt = ""+val;
 	}
 	
-	protected override void handlerSliderTouchDown(bool val,Slider slider)
+	protected virtual void handlerSliderTouchDown(bool val,Slider slider)
 	{
 		// Tells the list handler to pause row updates while the slider is held (0) and resume on
 		// release (1).
@@ -284,7 +284,7 @@ public class InventoryObj:ListItem
 		}
 	}
 	
-	protected override string handlerFilterInputFunc(string oldStr,string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr,string newStr)
 	{
 		// Typed values are clamped to 0..maxBuy and also moved onto the slider. Zero returns an
 		// empty string so the field can be cleared while typing.
@@ -304,7 +304,7 @@ public class InventoryObj:ListItem
 	/// <summary>
 	/// Empty or non-numeric input on completion resets to the default of 1.
 	/// </summary>
-	protected override string handlerInputDoneFunc(string input)
+	protected virtual string handlerInputDoneFunc(string input)
 	{
 		string _str;
 		if(Global.FilterStringToNumberStr(input) == string.Empty)

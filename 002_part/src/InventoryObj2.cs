@@ -83,15 +83,15 @@ public class InventoryObj2 : ListItem
 		return -1;
 	}
 	#endregion
-	public override void SetSalePrice (int price)
+	public virtual void SetSalePrice (int price)
 	{
 		salePriceNum = price;
 	}
-	public override void SetPrice (int price)
+	public virtual void SetPrice (int price)
 	{
 		this.price.txt = ""+price;	
 	}
-	public override void SetOwnedCnt (int cnt)
+	public virtual void SetOwnedCnt (int cnt)
 	{
 		owned.txt = Data.getArString("Common.Owned")+":"+cnt;
 		// Every owned-count change resets the slider to 1 with the new maximum. SetMaxUse reads
@@ -105,7 +105,7 @@ public class InventoryObj2 : ListItem
 		}
 	}
 	
-	public override void SetMaxUse (int cnt)
+	public virtual void SetMaxUse (int cnt)
 	{
 		if(m_data.category == MyItems.Category.Chest ||
 			m_data.category == MyItems.Category.MystryChest)
@@ -127,7 +127,7 @@ public class InventoryObj2 : ListItem
 				{"itemName",title.txt}};
 		}
 	}
-	public override void InitContent ()
+	public virtual void InitContent ()
 	{
 		InventoryObj.InitItemUIData(this.icon,this.title,this.description,this.frame,m_data.category,ID);
 	}
@@ -145,7 +145,7 @@ public class InventoryObj2 : ListItem
 		return ID;
 	}
 	
-	public override bool IsBulkUseCategory(int category)
+	public virtual bool IsBulkUseCategory(int category)
 	{
 		return ( category == MyItems.Category.Attack ||
 				category == MyItems.Category.Product ||
@@ -153,12 +153,12 @@ public class InventoryObj2 : ListItem
 				category == MyItems.Category.MystryChest );
 	}
 	
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		useCnt.txt = ""+val;
 	}
 	
-	protected override void handlerSliderTouchDown(bool val,Slider slider)
+	protected virtual void handlerSliderTouchDown(bool val,Slider slider)
 	{
 		object itemInfo_ = null;
 		if(val)
@@ -181,7 +181,7 @@ public class InventoryObj2 : ListItem
 		handlerDelegate.handleItemAction("UseUpgrade",null);
 	}
 	
-	protected override string handlerFilterInputFunc(string oldStr,string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr,string newStr)
 	{
 		int maxVal= maxUse;
 		string outStr = Global.FilterStringToNumberStr(newStr);
@@ -196,7 +196,7 @@ public class InventoryObj2 : ListItem
 		return (inValue != 0) ? string.Format("" + inValue) : string.Empty;
 	}
 	
-	protected override string handlerInputDoneFunc(string input)
+	protected virtual string handlerInputDoneFunc(string input)
 	{
 		string _str;
 		if(Global.FilterStringToNumberStr(input) == string.Empty)
@@ -229,7 +229,7 @@ public class InventoryObj2 : ListItem
 	/// The slider resets after a bulk use. It relies on m_data.quant having been updated by the
 	/// caller.
 	/// </summary>
-	public override void AfterBuy()
+	public virtual void AfterBuy()
 	{
 		SetMaxUse(m_data.quant);
 		slider.Init((long)maxUse);

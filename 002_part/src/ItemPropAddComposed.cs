@@ -39,7 +39,7 @@ public class ItemPropAddComposed : UIObject
 		return 0;
 	}
 	
-	public override Arm Data{
+	public virtual Arm Data{
 		set{
 			data = value;
 			if( null == data)
@@ -58,7 +58,7 @@ public class ItemPropAddComposed : UIObject
 		this.visible = visible;
 	}
 	
-	public override void SetPosition(Vector2 pos)
+	public virtual void SetPosition(Vector2 pos)
 	{
 		this.rect.x = pos.x;
 		this.rect.y = pos.y;

@@ -66,12 +66,12 @@ public class ItemSkillProperty : UIObject
 		return 0;
 	}
 	
-	public override object UseNewUI {
+	public virtual object UseNewUI {
 		set{useNewUI = (bool)value;}
 	}
 	
 	
-	public override object Data
+	public virtual object Data
 	{
 		set
 		{
@@ -88,7 +88,7 @@ public class ItemSkillProperty : UIObject
 		}
 	}
 
-   	public override object ArmData {
+   	public virtual object ArmData {
 		set {
 			armData = value;
 		}
@@ -131,7 +131,7 @@ public class ItemSkillProperty : UIObject
 			this.valLabel.txt = string.Empty;
 	}
 	
-	public override void ShowValLabel(bool show)
+	public virtual void ShowValLabel(bool show)
 	{
 		this.valLabel.SetVisible(show);
 	}
@@ -140,7 +140,7 @@ public class ItemSkillProperty : UIObject
 	/// light shows the new icon with an orange value text, otherwise the old icon with a brown
 	/// value text; armSkillData must already be set via Data.
 	/// </summary>
-	public override void SetPropLabelLight(bool light, bool _showIcon)
+	public virtual void SetPropLabelLight(bool light, bool _showIcon)
 	{
 		String newIconName			= GearManager.Instance().GetSkillNewImageName(this.armSkillData, true);
 		String oldIconName			= GearManager.Instance().GetSkillNewImageName(this.armSkillData, false);

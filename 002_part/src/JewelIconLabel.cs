@@ -4,7 +4,7 @@ using fortress.Models.Jewel;
 [System.Serializable]
 public class JewelIconLabel : Label
 {
-	public override void SetJewelData(JewelData jewelData){
+	public virtual void SetJewelData(JewelData jewelData){
 		// Only the tile name changes, so the jewel's icon selects which tile image is drawn.
 		tile.name = jewelData.icon;
 	}

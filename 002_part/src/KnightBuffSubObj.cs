@@ -14,15 +14,15 @@ public class KnightBuffSubObj : UIObject
 	/// <summary>
 	/// "P2" with the invariant culture: 0.125 becomes "12.50 %" on every device locale.
 	/// </summary>
-	public override string ToPercentString(double input){
+	public virtual string ToPercentString(double input){
 		return input.ToString("P2",CultureInfo.InvariantCulture);
 	}
 
-	public override string ToPercentString(object input){
+	public virtual string ToPercentString(object input){
 		return System.Convert.ToDouble(input).ToString("P2",CultureInfo.InvariantCulture);
 	}
 
-	public override string ToPercentString(int input){
+	public virtual string ToPercentString(int input){
 		return input.ToString("P2",CultureInfo.InvariantCulture);
 	}
 
@@ -47,7 +47,7 @@ public class KnightBuffSubObj : UIObject
 	/// <summary>
 	/// Returns quietly if the param isn't a Hashtable or its "header" isn't a HashObject.
 	/// </summary>
-	public override void setData(object param){
+	public virtual void setData(object param){
 		Hashtable data_param = param as Hashtable;
 		if(data_param == null)
 			return ;

@@ -89,7 +89,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		this.guideReinforceBtn.SetVisible(Application.platform == RuntimePlatform.IPhonePlayer);
 	}
 	
-	public override void SetParent(BlackSmithEquipItem _parent)
+	public virtual void SetParent(BlackSmithEquipItem _parent)
 	{
 		parentSellEquipItem = _parent;
 	}
@@ -102,7 +102,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	{		
 	}
 	
-	public override void isNewArm(bool isNew)
+	public virtual void isNewArm(bool isNew)
 	{
 		if(itemIcon != null)
 			itemIcon.isNewArm(isNew);
@@ -133,7 +133,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		GestureManager.Instance().RemoveTouchable(this);
 	}
 	
-	public override void SetStarMode(bool param)
+	public virtual void SetStarMode(bool param)
 	{
 		itemIcon.star.SetShowNormal(param);
 	}
@@ -258,7 +258,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		if (handlerDelegate != null)
 			handlerDelegate.handleItemAction ("GearEquip_OnInit", this);
 	}
-	public override object Data
+	public virtual object Data
 	{ 
 		get
 		{
@@ -274,7 +274,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 				SetEquipItemData(this.data);
 		}
 	}
-	public override object IndexInList
+	public virtual object IndexInList
 	{ 
 		set
 		{	
@@ -287,7 +287,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	}
 	
 	//数据重载函数
-	public override void SetUIData(object data)
+	public virtual void SetUIData(object data)
 	{
 		// Anything that is not a UIData is ignored. The source is set before Data, because the
 		// Data setter branches on the current source.
@@ -299,7 +299,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	}
 	
 	
-	public override VisitSourceType VisitSource
+	public virtual VisitSourceType VisitSource
 	{
 		get
 		{
@@ -345,7 +345,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		}
 	}
 	
-	public override void SetClickItemIcon(Boo.Lang.ICallable del)
+	public virtual void SetClickItemIcon(Boo.Lang.ICallable del)
 	{
 		this.itemIcon.SetOnClickDelegate(del);
 	}
@@ -520,7 +520,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		this.lockBtn.mystyle.normal.background = TextureMgr.instance().LoadTexture(lockTexture, TexturePath.GEAR);
 	}
 	
-	protected override void setSellConfirmDialogLayout () {
+	protected virtual void setSellConfirmDialogLayout () {
 		confirmDialog.setLayout (600, 320);
 		confirmDialog.setContentRect (70, 75, 0, 140);
 		confirmDialog.setDefaultButtonText ();
@@ -663,7 +663,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		MenuMgr.instance.PushMessage (info);
 	}
 	
-	public override void OnClickLockBtn ()
+	public virtual void OnClickLockBtn ()
 	{
 		if (null != data)
 			UnityNetReqLockEquip (data.PlayerID, !data.Locked);

@@ -92,7 +92,7 @@ public class KnightInfoMountItem : UIObject {
 	/// A null report or a mountId of zero or less counts as no mount, and the empty slot is shown
 	/// instead.
 	/// </summary>
-	public override void SetUIData (MountBatReport data)
+	public virtual void SetUIData (MountBatReport data)
 	{
 		if (data == null || data.mountId <= 0) {
 			InitNullUI ();

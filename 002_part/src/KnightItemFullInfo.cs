@@ -152,7 +152,7 @@ public class KnightItemFullInfo : UIObject
 	/// <summary>
 	/// Gets or sets the data.
 	/// </summary>
-	public override object Data {
+	public virtual object Data {
 		[Boo.Lang.DuckTyped()]
 		get {
 			return data;

@@ -193,7 +193,7 @@ public class KnightPanel : UIObject
    	    } 
     }
 
-    public override object FlashShow {
+    public virtual object FlashShow {
     	set{
     		flashShow = Convert.ToBoolean(value);
     		// Resetting matAlpha to 0.1 restarts the fade-in, which grows by 1.3 per second while
@@ -319,7 +319,7 @@ public class KnightPanel : UIObject
    	    }
     }
 
-    public override object BgHilightId {
+    public virtual object BgHilightId {
    	    set{
    	    	bgHilightId = value;
    	    	// Setting the id alone turns the highlight on, so callers only need to assign
@@ -327,7 +327,7 @@ public class KnightPanel : UIObject
    	    	ShowHilightBg = true;
    	    }
     }
-    public override object ShowHilightBg {
+    public virtual object ShowHilightBg {
    	    set{	
    	    	showHilightBg = Convert.ToBoolean(value);
    	    	// The slot background and icon are shown when the highlight is off and hidden while it
@@ -404,7 +404,7 @@ public class KnightPanel : UIObject
    	    }
     }
     
-    public override Knight TheKnight {
+    public virtual Knight TheKnight {
 		get{ return knight; }
 		set{
 			// The stats are refreshed with the incoming knight before it is compared, so the
@@ -488,7 +488,7 @@ public class KnightPanel : UIObject
     }
 
     private bool canClickDetail = true;
-    public override object CanClickDetail{
+    public virtual object CanClickDetail{
     	set{ canClickDetail = Convert.ToBoolean(value); }
     }
     private void InitDetail(){   
@@ -548,7 +548,7 @@ public class KnightPanel : UIObject
     }
 
     private void InitDrawSequence() { drawSequence = new int[]{ 1, 0, 4, 2, 3 }; }
-    public override bool ShowActiveSlotIcon {
+    public virtual bool ShowActiveSlotIcon {
     	get{ return showActiveSlotIcon; }
     	set{
     		UnityEngine.Debug.Log("000000 ShowActiveSlotIcon");
@@ -584,7 +584,7 @@ public class KnightPanel : UIObject
     private void InitKnightArmDestinations() {
     }
 
-    public override Rect[] Destinations {
+    public virtual Rect[] Destinations {
 		get { return KnightArmDestinations; }
     }
     
@@ -702,14 +702,14 @@ public class KnightPanel : UIObject
     	UpdateMount();
     }    
     
-    public override void SetArrowAlpha(float left, float right) {
+    public virtual void SetArrowAlpha(float left, float right) {
     	if(leftArrow==null || rightArrow==null)
     		return;
     	leftArrow.alpha = left;
     	rightArrow.alpha = right;
     }
     
-    public override void DrawSlotIcons() {
+    public virtual void DrawSlotIcons() {
     	// The icons are drawn at 60% alpha, and the previous GUI alpha is restored afterwards so
     	// later draws are not dimmed.
     	float orialAlpha = GUI.color.a;
@@ -819,7 +819,7 @@ public class KnightPanel : UIObject
         return 0;
    }
 
-	public override void HalfAlphaKnightGearImage(GearScrollViewItem item,bool param) {
+	public virtual void HalfAlphaKnightGearImage(GearScrollViewItem item,bool param) {
 		if(item==null || item.TheArm==null)
 			return;
         for(int i=0; i<items.get_length(); ++i)
@@ -833,7 +833,7 @@ public class KnightPanel : UIObject
    	    }
     }
     
-    public override void ShowHilightSlotAnim(GearScrollViewItem item) {
+    public virtual void ShowHilightSlotAnim(GearScrollViewItem item) {
  	    BgHilightId = item.TheArm.Category;
         HalfAlphaKnightGearImage(item,true); 	    
  	    holdSlotBgDir = 1;
@@ -854,13 +854,13 @@ public class KnightPanel : UIObject
         }
     }
     
-    public override void Step2NextSlotAnim() {
+    public virtual void Step2NextSlotAnim() {
 		ShowHilightBg = false;
 		curAlpha = 1f;    
  	    step = 1;   
     }
 
-    public override void Step3NextSlotAnim(GearScrollViewItem item) {
+    public virtual void Step3NextSlotAnim(GearScrollViewItem item) {
  	    // Categories are 1-based while Destinations is 0-based, so slot rects are looked up at
  	    // Category - 1.
  	    Rect pos = Destinations[item.TheArm.Category - 1];
@@ -912,7 +912,7 @@ public class KnightPanel : UIObject
         return lineAnimation; 
     } 
     
-    public override void DisapearHoldSlotAnim() {
+    public virtual void DisapearHoldSlotAnim() {
     	ShowHilightBg = false;
     }
     
@@ -936,7 +936,7 @@ public class KnightPanel : UIObject
    	    }
     }
  	
-    public override void DrawSlotBgs() {
+    public virtual void DrawSlotBgs() {
     	// The panel variant without edge art draws only the naked knight body.
     	if( leftEdge == null ){
     		nakedKnight.Draw(); return;
@@ -955,7 +955,7 @@ public class KnightPanel : UIObject
         darkBlockBg.Draw();  
     }
 
-    public override void DrawHand() {
+    public virtual void DrawHand() {
 	   hand.Draw();
     }
 
@@ -1004,7 +1004,7 @@ public class KnightPanel : UIObject
     /// <summary>
     /// Data that is not a Knight becomes null and goes through the TheKnight setter.
     /// </summary>
-    public override void SetUIData(object data) { TheKnight = data as Knight; }
+    public virtual void SetUIData(object data) { TheKnight = data as Knight; }
     
     public override void OnPopOver() {
     	if(nakedKnight != null) nakedKnight.OnPopOver();

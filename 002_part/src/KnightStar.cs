@@ -29,19 +29,19 @@ public class KnightStar : SimpleUIObj
 	
 	int m_star, m_spot;
 	
-	public override object Star {
+	public virtual object Star {
 		set {
 			m_star = (int)value;
 		}
 	}
 	
-	public override object Spot {
+	public virtual object Spot {
 		set {
 			m_spot = (int)value;
 		}
 	}
 	
-	public override void InitData(int star, int total){
+	public virtual void InitData(int star, int total){
 		this.Star = star;
 		// Spots are the unfilled remainder: 3 of 5 draws 3 stars and 2 spots. A star count above
 		// the total gives a negative spot count, and no spots are drawn.

@@ -19,25 +19,25 @@ using fortress;
 			jewelBackName = string.Empty;
 		}
 
-		public override void SetEmpty(string name) {
+		public virtual void SetEmpty(string name) {
 			m_bEmpty = true;
 			m_bLock = false;
 			m_showRect = rect;
 			emptyTexName = name;
 		}
 
-		public override void SetLocked (string name) {
+		public virtual void SetLocked (string name) {
 			m_bLock = true;
 			m_bEmpty = false;
 			m_showRect = rect;
 			lockTexName = name;
 		}
 
-		public override void SetJewelBackName (string backName) {
+		public virtual void SetJewelBackName (string backName) {
 			jewelBackName = backName;
 		}
 		
-		public override void Init (int iType) {
+		public virtual void Init (int iType) {
 			base.Init();
 			useTile = true;
 			if (1 == iType) {
@@ -51,7 +51,7 @@ using fortress;
 			m_bLock = false;
 		}
 		
-		public override void InitColor (int category, int level) {
+		public virtual void InitColor (int category, int level) {
 			m_bEmpty = false;
 			m_bLock = false;
 			if (null != schemeList) {

@@ -34,7 +34,7 @@ public class LanguageItem : ListItem {
 		m_data = data as ChooseLanguage.Lang;	
 	}
 	
-	protected override void valueChangedFunc(bool b){
+	protected virtual void valueChangedFunc(bool b){
 		if (radioBtn.selected){
 			title.mystyle.normal.textColor = new Color(1f, 1f, 1f, 1f);
 		}else{

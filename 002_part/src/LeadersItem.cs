@@ -43,7 +43,7 @@ public class LeadersItem : ListItem {
         l_RaceIcon.mystyle.normal.background = TextureConfig.instance().LoadLocalRaceTexture("icon_Race48", amvo.race);
     }
 
-    override protected void buttonHandler(object clickParam)
+    virtual protected void buttonHandler(object clickParam)
     {
         if (handlerDelegate != null)
         {

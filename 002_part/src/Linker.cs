@@ -23,23 +23,23 @@ using System;
 			base.Init();
 		}
 		
-		public override void setUrlLinker(string _txt,string _url) {
+		public virtual void setUrlLinker(string _txt,string _url) {
 			linkerType = "url";
 			txt = _txt;
 			url = _url;
 			InnerClick = OpenURL;
 		}
 		
-		public override void autoSize() {
+		public virtual void autoSize() {
 			Vector2 size = mystyle.CalcSize (new GUIContent (this.txt));
 			this.rect = new Rect (rect.x, rect.y, size.x + 30, size.y + 50);
 		}
 		
-		public override void setInnerLinker(string _txt,string _linkerType) {
+		public virtual void setInnerLinker(string _txt,string _linkerType) {
 			setInnerLinker(_txt, _linkerType, true);
 		}
 		
-		public override void setInnerLinker(string _txt ,string _linkerType, bool auto) {
+		public virtual void setInnerLinker(string _txt ,string _linkerType, bool auto) {
 			bool auto5 = true;
 			
 			linkerType = _linkerType;
@@ -147,7 +147,7 @@ using System;
 			base.Init();
 		}
 		
-		public override void setUrlLinker(string _txt,string _url) {
+		public virtual void setUrlLinker(string _txt,string _url) {
 			linkerType = "url";
 			txt = _txt;
 			url = _url;
@@ -155,13 +155,13 @@ using System;
 			autoSize();
 		}
 
-		public override void autoSize() {
+		public virtual void autoSize() {
 			FontMgr.SetStyleFont(mystyle, font);
 			Vector2 size = mystyle.CalcSize (new GUIContent (this.txt));
 			this.rect = new Rect (rect.x, rect.y, size.x + 30, size.y + 50);
 		}
 			
-		public override void setInnerLinker(string _txt ,string _linkerType) {
+		public virtual void setInnerLinker(string _txt ,string _linkerType) {
 			linkerType = _linkerType;
 			txt = _txt;
 			switch (linkerType) {

@@ -20,6 +20,8 @@ public class ListItem : UIObject
 	// The row's id (an item id, a type id...).
 	public int ID;
 
+	// The row's place in its list.
+	protected int indexInList;
 	protected int scrollPos;
 	protected int listHeight;
 
@@ -70,6 +72,16 @@ public class ListItem : UIObject
 	public virtual int GetID()
 	{
 		return ID;
+	}
+
+	public virtual void SetIndexInList(int index)
+	{
+		indexInList = index;
+	}
+
+	public virtual int GetIndexInList()
+	{
+		return indexInList;
 	}
 
 	// Whether the list should take this row out at its next update.

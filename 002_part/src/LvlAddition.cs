@@ -34,7 +34,7 @@ public class LvlAddition : UIObject {
     /// Resets the animation clock, direction and rotation on every call so a reused marker restarts
     /// from frame 1 in the stay state.
     /// </summary>
-    public override void SetData(MarchVO mdata,PVELevel lInfo)
+    public virtual void SetData(MarchVO mdata,PVELevel lInfo)
     {
         mvo = mdata;
         

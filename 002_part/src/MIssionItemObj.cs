@@ -76,7 +76,7 @@ public class MIssionItemObj : UIObject
     }
     
     //获取奖励
-    public override void handleGetReward()
+    public virtual void handleGetReward()
     {
         Quests.instance().getReward(g_curQuestID, new CompilerGenerated.ack(getRewardSuccess));
     }
@@ -234,7 +234,7 @@ public class MIssionItemObj : UIObject
         }
     }
     
-    public override void setData(object _data)
+    public virtual void setData(object _data)
     {
         data = _data as Mission.MissionItem;
         g_curQuestID = data.id;

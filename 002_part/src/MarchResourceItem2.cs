@@ -33,7 +33,7 @@ public class MarchResourceItem2 : ListItem
     protected string tname = string.Empty;
 
 	
-	public override void UpdateTroopLimit()
+	public virtual void UpdateTroopLimit()
 	{
 		// Raises the slider limit to the current selection when the selection already exceeds the
 		// troop limit, so an existing choice is never clipped.
@@ -95,7 +95,7 @@ public class MarchResourceItem2 : ListItem
         if (redFrame != null) redFrame.SetVisible(false);
 	}
 
-	public override void ShowDonateTips(bool show, string format)
+	public virtual void ShowDonateTips(bool show, string format)
 	{
 		formatMax = format;
 		if(residueTip != null)
@@ -172,14 +172,14 @@ public class MarchResourceItem2 : ListItem
 		else slider.SetCurValue((long)(data as Barracks.TroopInfo).selectNum);
 	}
 
-    protected override void valueChangedFuncForSlider(long v)
+    protected virtual void valueChangedFuncForSlider(long v)
 	{
 		valueChangedFunc(v);
 		// Keeps the typed text in step with slider dragging.
 		input_number.setKeyboardTxt("" + v);
 	}
 
-	protected override void valueChangedFunc(long v)
+	protected virtual void valueChangedFunc(long v)
 	{
 		if(data != null)
 		{
@@ -195,19 +195,19 @@ public class MarchResourceItem2 : ListItem
 			handlerDelegate.handleItemAction(ITEM_ACTION, data);
 	}
 
-	protected override void touchDownFunc(bool down, Slider slider)
+	protected virtual void touchDownFunc(bool down, Slider slider)
 	{
 		if(handlerDelegate != null)
 			if(down) handlerDelegate.handleItemAction("TouchDownSlider", this);
 			else handlerDelegate.handleItemAction("TouchUpSlider", this);
 	}
 
-	protected override void overLimitFunc(Slider slider)
+	protected virtual void overLimitFunc(Slider slider)
 	{
         if (redFrame != null) StartCoroutine(ShowRedFrame());
 	}
 
-	protected override void updateName(long v)
+	protected virtual void updateName(long v)
 	{
 		l_name.txt = tname;
 		input_number.txt = "" + v;
@@ -224,7 +224,7 @@ public class MarchResourceItem2 : ListItem
 				l_img.drawTileByGraphics = true;
 	}
 	
-	public override string handlerFilterInputFunc(string oldStr,  string newStr)
+	public virtual string handlerFilterInputFunc(string oldStr,  string newStr)
 	{
 		long max = new long();
 		if( data is Barracks.TroopInfo )
@@ -247,7 +247,7 @@ public class MarchResourceItem2 : ListItem
         return ((int)m == 0 ? string.Empty : "" + m);
 	}
 
-    public override void handlerStartInputFunc()
+    public virtual void handlerStartInputFunc()
     {
         if (handlerDelegate != null)
         {
@@ -255,7 +255,7 @@ public class MarchResourceItem2 : ListItem
         }
     }
 
-    public override void handlerEndInputFunc()
+    public virtual void handlerEndInputFunc()
     {
         if (handlerDelegate != null)
         {
@@ -263,7 +263,7 @@ public class MarchResourceItem2 : ListItem
         }
     }
 
-	public override string handlerInputDoneFunc(string input)
+	public virtual string handlerInputDoneFunc(string input)
 	{
 		string str = Global.FilterStringToNumberStr(input);
 		string str2;
@@ -286,7 +286,7 @@ public class MarchResourceItem2 : ListItem
 		return str2;
 	}
 
-    protected override IEnumerator ShowRedFrame()
+    protected virtual IEnumerator ShowRedFrame()
     {
         // The flag stops overlapping flashes when the limit is passed repeatedly.
         if (!isShowRedFrame)

@@ -131,7 +131,7 @@ public partial class MessageItem : ListItem
     return 0;
   }
 
-  override public string type
+  virtual public string type
   {
     get
     {
@@ -139,7 +139,7 @@ public partial class MessageItem : ListItem
     }
   }
 
-  override public int uid
+  virtual public int uid
   {
     get
     {
@@ -191,7 +191,7 @@ public partial class MessageItem : ListItem
   }
 
   // 控制是否允許點擊。
-  public override void SetBeClick(bool bClick)
+  public virtual void SetBeClick(bool bClick)
   {
     g_isPrivateEdit = bClick;
   }
@@ -763,7 +763,7 @@ void JumpToMapView(int coordX, int coordY)
   ///     change
   /// </summary>
   /// <param name="title"></param>
-  public override void changeIconForAlliance(string title)
+  public virtual void changeIconForAlliance(string title)
   {
     int titlenumber = Global.INT32(title);
     changeIconForAlliance(titlenumber);
@@ -811,12 +811,12 @@ void JumpToMapView(int coordX, int coordY)
     return result;
   }
 
-  protected override void changeIconForRace(int RaceId)
+  protected virtual void changeIconForRace(int RaceId)
   {
     // Race rows get no type icon; the background is cleared rather than set.
     iconType.mystyle.normal.background = null;
   }
-  protected override void changeColorForRace(int RaceId)
+  protected virtual void changeColorForRace(int RaceId)
   {
     if (RaceId == 2)
       changeTextColor(colorRace2Name, colorRace2Message);
@@ -829,7 +829,7 @@ void JumpToMapView(int coordX, int coordY)
   /// </summary>
   /// <param name="colorName">Color name.</param>
   /// <param name="colorMessage">Color message.</param>
-  protected override void changeTextColor(Color colorName, Color colorMessage)
+  protected virtual void changeTextColor(Color colorName, Color colorMessage)
   {
     userName.mystyle.normal.textColor = colorName;
     message.mystyle.normal.textColor = colorMessage;
@@ -839,7 +839,7 @@ void JumpToMapView(int coordX, int coordY)
   ///     change
   /// </summary>
   /// <param name="title"></param>
-  public override void changeIconForAlliance(int title)
+  public virtual void changeIconForAlliance(int title)
   {
     Texture2D icon = null;
     switch (title)

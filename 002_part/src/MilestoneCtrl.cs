@@ -27,7 +27,7 @@ public class MilestoneCtrl : UIObject
 	/// progressBar must be initialised before the items, because item X positions come from its bar
 	/// rect via GetProgressX.
 	/// </summary>
-	public override void Init (SpendNGetData data)
+	public virtual void Init (SpendNGetData data)
 	{
 		this.data = data;
 		progressBar.Init(data);
@@ -39,7 +39,7 @@ public class MilestoneCtrl : UIObject
 		alreadyCompleteMsg2.txt = Data.getArString("EventCenter.CompletedTimes");
 	}
 	
-	public override void InitBackgroundRect ()
+	public virtual void InitBackgroundRect ()
 	{
 		backgroundLabel.rect = new Rect(0, 0, rect.width, rect.height);
 	}
@@ -48,7 +48,7 @@ public class MilestoneCtrl : UIObject
 	/// Places one marker per reward along the bar, switching between above and below to avoid
 	/// overlap, then sets this control's height.
 	/// </summary>
-	public override void InitMilestoneItems ()
+	public virtual void InitMilestoneItems ()
 	{
 		float itemReservedWidth = 120; //120 ほどの間隔を空けて置く
 		milestoneItems = new List<MilestoneItemCtrl>();

@@ -22,7 +22,7 @@ public class MilestoneItemCtrl : UIObject
 	/// Gem-based rewards show the gem amount with the gem icon. Others show the required percent
 	/// with no icon. Disabled rewards get the muted text colour.
 	/// </summary>
-	public override void Init (SpendNGetReward reward)
+	public virtual void Init (SpendNGetReward reward)
 	{
 		this.reward = reward;
 		label.txt = SpendNGetHelper.GetRewardTitle(reward);
@@ -65,7 +65,7 @@ public class MilestoneItemCtrl : UIObject
 	/// <summary>
 	/// MilestoneCtrl uses this to lift upper markers so their bar ends just above the progress bar.
 	/// </summary>
-	public override int GetBarHeight ()
+	public virtual int GetBarHeight ()
 	{
 		return (int)bar.rect.height;
 	}

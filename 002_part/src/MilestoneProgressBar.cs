@@ -60,7 +60,7 @@ public class MilestoneProgressBar : UIObject
 	/// Kept separate from Draw so MilestoneCtrl can paint the indicator above the milestone
 	/// markers.
 	/// </summary>
-	public override void DrawIndicator(){
+	public virtual void DrawIndicator(){
 		if(visible == false)
 			return;
 		GUI.BeginGroup(rect);
@@ -73,7 +73,7 @@ public class MilestoneProgressBar : UIObject
 	/// bar's centre line. Example: start (20,50), length 400, width 16 give a full rect of
 	/// (20,42,400,16) and an end of (420,50).
 	/// </summary>
-	public override void Init (SpendNGetData data)
+	public virtual void Init (SpendNGetData data)
 	{
 		this.data = data;
 		frontBarFullRect = new Rect(barStartPos.x, barStartPos.y - barWidth / 2, barLength, barWidth);
@@ -109,7 +109,7 @@ public class MilestoneProgressBar : UIObject
 	/// back to the bar start, it starts at the point and uses the left arrow instead. Example:
 	/// start 20, width 80, point 90 gives 10 &lt;= 20, so the left arrow is used.
 	/// </summary>
-	public override void UpdateIndicator ()
+	public virtual void UpdateIndicator ()
 	{
 		indicator.SetY(backBar.rect.y + 6);
 		bool arrowOnRightSide = true;
@@ -133,7 +133,7 @@ public class MilestoneProgressBar : UIObject
 	/// The fill fraction is clamped to 0..1, so spending past MaxGems never draws beyond the bar
 	/// end. The tip marks the fill edge and is hidden only when CurrentGems equals MaxGems exactly.
 	/// </summary>
-	public override void UpdateProgress ()
+	public virtual void UpdateProgress ()
 	{
 		float percent = Mathf.Max(Mathf.Min(1f, (1f * data.CurrentGems) / data.MaxGems), 0);
 		frontBar.rect = new Rect(frontBarFullRect.x, frontBarFullRect.y, frontBarFullRect.width * percent, frontBarFullRect.height);
@@ -157,12 +157,12 @@ public class MilestoneProgressBar : UIObject
 	/// Adds rect.x to move into the parent's coordinates. GetLocalProgressX stays inside this
 	/// control's group.
 	/// </summary>
-	public override float GetProgressX (float percent)
+	public virtual float GetProgressX (float percent)
 	{
 		return GetLocalProgressX(percent) + rect.x;
 	}
 	
-	public override float GetLocalProgressX (float percent)
+	public virtual float GetLocalProgressX (float percent)
 	{
 		return frontBarFullRect.x + frontBarFullRect.width * percent;
 	}
@@ -172,7 +172,7 @@ public class MilestoneProgressBar : UIObject
 	/// index 0 is reached it is reused for the rest. backTextures must not be empty when there are
 	/// rewards.
 	/// </summary>
-	public override void DrawBackBar ()
+	public virtual void DrawBackBar ()
 	{
 		int currentTextureIndex = backTextures.Count - 1;
 		float lastRewardEndX = frontBarFullRect.x + 1;

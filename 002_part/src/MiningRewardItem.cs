@@ -19,7 +19,7 @@ public class MiningRewardItem : ListItem
     {
     }
     
-    public override void SetRowData(DictionaryEntry _data)
+    public virtual void SetRowData(DictionaryEntry _data)
     {
         mData = _data;
         
@@ -32,7 +32,7 @@ public class MiningRewardItem : ListItem
         lItemCount.txt = "X " + Global.INT32(mData.Value);
     }
     
-    public override void UpdateBg(bool isHighLight)
+    public virtual void UpdateBg(bool isHighLight)
     {
         // The row background alternates between the two alpha values set on this object.
         lBg.alpha = isHighLight ? HighLightAlpha : DarkLightAlpha;

@@ -67,7 +67,7 @@ public class MoonPhase2UIItem:ListItem
 		 }
 	}
 
-    public override object GetData()
+    public virtual object GetData()
     {
         return this.mdata;
     }

@@ -102,7 +102,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         claimBtn.txt = Data.getArString("Common.Claim");
     }
 
-    public override void handleItemAction(string action, object _data)
+    public virtual void handleItemAction(string action, object _data)
     {
         MoonRuneItem data = (_data as MoonRuneItem);
 
@@ -113,7 +113,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override object DisableTilte
+    public virtual object DisableTilte
     {
         set
         {
@@ -123,7 +123,7 @@ public class MoonRuneTab : UIObject, IEventHandler
                 parentMenu.disableTilte = disableTilte;
         }
     }
-    public override object CurState
+    public virtual object CurState
     {
         set { curState = (ShowState)value; }
     }
@@ -143,7 +143,7 @@ public class MoonRuneTab : UIObject, IEventHandler
 
     }
 
-    public override void OnEnter()
+    public virtual void OnEnter()
     {
         DisableTilte = false;
         AutoLayout();
@@ -162,7 +162,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override void UpdateData()
+    public virtual void UpdateData()
     {
         Dictionary<int, MoonRuneItem> dataDic = MyItems.instance().moonItemData.GetDataDic();
         var phase2_group = scrollView.getUIObject();
@@ -200,7 +200,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         gestureTips.SetVisible(true);
     }
 
-    public override void OnErasePhase2()
+    public virtual void OnErasePhase2()
     {
         OnInitErase();
         claimBtn.clickParam = "2";
@@ -244,7 +244,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override void OnErasePhase1()
+    public virtual void OnErasePhase1()
     {
         OnInitErase();
         claimBtn.clickParam = "1";
@@ -367,7 +367,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         // This returns false on both paths.
         return false;
     }
-    public override void OnEraseDone()
+    public virtual void OnEraseDone()
     {
         if (GravityPagePrefab != null)
         {
@@ -423,7 +423,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override void Begin()
+    public virtual void Begin()
     {
         curState = ShowState.erasing;
         int num = MoonDataPhase1.instance().InProc;
@@ -432,7 +432,7 @@ public class MoonRuneTab : UIObject, IEventHandler
             OnErasePhase1();
     }
 
-    public override void DrawItems()
+    public virtual void DrawItems()
     {
         // While an erase is in progress, the list, background and view button are drawn only on
         // repaint events, so they take no input from the erase gesture underneath.
@@ -510,7 +510,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         gestureTips.Draw();
     }
 
-    public override void GiveUpPhase2()
+    public virtual void GiveUpPhase2()
     {
         if (GravityPagePrefab != null)
         {
@@ -544,7 +544,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override void DisableMoonCamera()
+    public virtual void DisableMoonCamera()
     {
         curState = ShowState.idle;
         // The moon camera depth is dropped to 0 before the view is destroyed.
@@ -625,7 +625,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         }
     }
 
-    public override bool UpdateState()
+    public virtual bool UpdateState()
     {
         if (!disableTilte)
             scrollView.Update();
@@ -660,7 +660,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         return true;
     }
 
-    public override void DrawMask()
+    public virtual void DrawMask()
     {
         var oldColor = GUI.color;
         // The mask is drawn at 80% black, and the caller's GUI color is restored afterward.

@@ -69,7 +69,7 @@ public class MountPanel : UIObject
 		item.Draw();
 	}
 
-	public override void SetUIData(object data)
+	public virtual void SetUIData(object data)
 	{
 		KnightInfoEquipItem.UIData uIData = data as KnightInfoEquipItem.UIData;
 		// Null data leaves both the item and the panels unchanged.
@@ -94,7 +94,7 @@ public class MountPanel : UIObject
 		UIObject.TryDestroy((UIObject)this);
 	}
 
-	public override void OnPush(object param)
+	public virtual void OnPush(object param)
 	{
 		// Refills the panels from GearData's current arm, not from the data given to SetUIData.
 		Arm currentArm = GearData.Instance().CurrentArm;

@@ -93,7 +93,7 @@ public class NewDetailObj : UIObject
     }
 
 
-    public override void setData(object _data)
+    public virtual void setData(object _data)
     {
 
         // Expects a Hashtable with "header" and "data" entries; g_marchStatus keeps its previous
@@ -442,7 +442,7 @@ public class NewDetailObj : UIObject
     /// <summary>
     /// Only the unit tables are emptied; the scroll view itself is cleared on the next setData.
     /// </summary>
-    public override void clearComponent()
+    public virtual void clearComponent()
     {
         this.componentAttacker.clearUIObject();
         this.componentDefender.clearUIObject();

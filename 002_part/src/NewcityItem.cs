@@ -172,7 +172,7 @@ public class NewcityItem : ListItem
 	}
 
 
-	public override void CreatCity(object param){
+	public virtual void CreatCity(object param){
 		// The plain is left null so the create menu asks for it; the slot's City goes along as
 		// buildCity.
 		MenuMgr.instance.PushMenu("CreatNewCity",new Boo.Lang.Hash() {{"plainId",null},{"buildCity",cityInfo}},"trans_pop");
@@ -181,12 +181,12 @@ public class NewcityItem : ListItem
 		flashIcon.SetVisible(false);
 	}
 
-	public override void EnterCity(){
+	public virtual void EnterCity(){
 		GameMain.instance().changeCity(cityInfo.cityId);
 		MenuMgr.instance.PopMenu(string.Empty,"trans_pop");
 	}
 
-	public override void ViewCityRequirement(){
+	public virtual void ViewCityRequirement(){
 		MenuMgr.instance.PushMenu( "PlayerInfo", null );
 		PlayerInfo playerInfo = MenuMgr.instance.GetMenu("PlayerInfo") as PlayerInfo;
 		// Same mapping as the tile number: the lake town opens the requirement page of slot
@@ -201,7 +201,7 @@ public class NewcityItem : ListItem
 		flashIcon.SetVisible(false);
 	}
 
-	public override void OpenTest()
+	public virtual void OpenTest()
 	{
 		MenuMgr.instance.PushMenu("BuildCityDonePopup", null);
 	}

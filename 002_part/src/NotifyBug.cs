@@ -16,13 +16,13 @@ public class NotifyBug : Label
 		return -1;
 	}
 	
-	public override void SetCnt (int cnt)
+	public virtual void SetCnt (int cnt)
 	{
 		notifyCnt = cnt;
 		txt = "" + notifyCnt;
 	}
 	
-	public override int GetCnt ()
+	public virtual int GetCnt ()
 	{
 		return notifyCnt;
 	}

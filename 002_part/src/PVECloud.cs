@@ -35,15 +35,15 @@ public class PVECloud : UIObject {
         visible = false;
         curState = cloudState.invisible;
     }
-    public override void setAlpha(float param)
+    public virtual void setAlpha(float param)
     {
         curAlpha = param;
     }
-    public override void setState(cloudState param)
+    public virtual void setState(cloudState param)
     {
         curState = param;
     }
-    public override cloudState getState()
+    public virtual cloudState getState()
     {
         return curState;
     }
@@ -103,7 +103,7 @@ public class PVECloud : UIObject {
             break;
         }
     }
-    public override void UpdateEndX()
+    public virtual void UpdateEndX()
     {
         if (parentCS != null)
             endPosX = parentCS.baseCloudRectW;
@@ -112,7 +112,7 @@ public class PVECloud : UIObject {
     /// Restores full alpha, scale, a 600×300 box and the original icon size, then re-enables
     /// clicking.
     /// </summary>
-    public override void reset(Vector2 pos, float nsp)
+    public virtual void reset(Vector2 pos, float nsp)
     {
         rect.x = pos.x;
         rect.y = pos.y;

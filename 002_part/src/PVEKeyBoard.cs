@@ -45,7 +45,7 @@ public class PVEKeyBoard : UIObject
 		State = PVEKeyBoard.ShowState.invisible;
 	}
 
-	public override void setValue(int curKeys, int maxKeys)
+	public virtual void setValue(int curKeys, int maxKeys)
 	{
 		curMaxKey = maxKeys;
 		// Hides at once. Update also keeps it hidden in the normal and disapear states while the

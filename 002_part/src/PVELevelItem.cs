@@ -158,7 +158,7 @@ public class PVELevelItem : SimpleUIObj
 		return -1;
 	}
 
-	public override void SetData(PVELevel data)
+	public virtual void SetData(PVELevel data)
 	{
 
 		showTime = false;
@@ -566,7 +566,7 @@ public class PVELevelItem : SimpleUIObj
 	/// StopAnim jumps any running animation to its end state and writes that state back to the
 	/// data.
 	/// </summary>
-	public override void StopAnim() {
+	public virtual void StopAnim() {
 		if(m_data == null)
 			return;
 		switch(curState)
@@ -649,7 +649,7 @@ public class PVELevelItem : SimpleUIObj
 		}
 	}
 
-	public override void Set2FadeInState() {
+	public virtual void Set2FadeInState() {
 		showFadeInAnim = true;
 	}
 
@@ -685,7 +685,7 @@ public class PVELevelItem : SimpleUIObj
 			ldirY *= -1;
 	}
 
-	protected override void OnOpenStory()
+	protected virtual void OnOpenStory()
 	{
 		fortress.Data.DeviceInfo deviceinfo = Datas.instance().getDeviceInfo();
 		// If there is no device info, or the device is low-end, the story is skipped and the march
@@ -720,7 +720,7 @@ public class PVELevelItem : SimpleUIObj
 		MenuMgr.instance.PushMenu("StoryMenu", hash, "trans_immediate");
 	}
 
-	protected override void OnAllianceBoss() {
+	protected virtual void OnAllianceBoss() {
 		long num;
 		// Integer division gives the campaign number, for example Id 12005 becomes 12.
 		num = m_data.Id / 1000;
@@ -731,7 +731,7 @@ public class PVELevelItem : SimpleUIObj
 				MenuMgr.instance.PushMenu ("CampaignMenu", num, "trans_immediate");
 	}
 
-	protected override void OnMarchMenu()
+	protected virtual void OnMarchMenu()
 	{
 		MenuMgr.instance.PushMenu("PVEMarchMenu", m_data, "trans_pop");
 		

@@ -115,7 +115,7 @@ public class PVEMapItem : ListItem
 
     private bool isPlayAnimation;
 
-    public override PVEMap GetMapdata()
+    public virtual PVEMap GetMapdata()
     {
         return map;
     }
@@ -282,7 +282,7 @@ public class PVEMapItem : ListItem
         UpdateLockState(PVELock.State.addKey, 0);
     }
 
-    public override int GetdropState()
+    public virtual int GetdropState()
     {
         return moveDrop;
     }
@@ -291,7 +291,7 @@ public class PVEMapItem : ListItem
     /// -1 first enlarges the drop by 10 on every side before disapearDrop shrinks it. For example,
     /// a width of 120 becomes 140.
     /// </summary>
-    public override void SetdropState(int param)
+    public virtual void SetdropState(int param)
     {
         moveDrop = param;
         float tmp = 10;
@@ -311,12 +311,12 @@ public class PVEMapItem : ListItem
         }
     }
 
-    public override void SetdropAlpha(float param)
+    public virtual void SetdropAlpha(float param)
     {
         dropAlpha = param;
     }
 
-    public override void showDrop()
+    public virtual void showDrop()
     {
         // Growth stops once the drop is as wide as baseRect. Setting moveDrop to 0 hands control
         // back to the idle pulse in UpdateDrop.
@@ -337,7 +337,7 @@ public class PVEMapItem : ListItem
         drop.rect.height += Time.deltaTime * tmp * 2;
     }
 
-    public override void disapearDrop()
+    public virtual void disapearDrop()
     {
         // Shrinking and fading continue until the alpha reaches zero. At that point moveDrop
         // returns to 0.
@@ -491,7 +491,7 @@ public class PVEMapItem : ListItem
         UpdateUI();
     }
 
-    public override void UpdateUI()
+    public virtual void UpdateUI()
     {
         if (RuntimeServices.EqualityOperator(map, null))
             return;
@@ -681,7 +681,7 @@ public class PVEMapItem : ListItem
         }
     }
 
-    public override void UpdateLockState(PVELock.State state, float time)
+    public virtual void UpdateLockState(PVELock.State state, float time)
     {
         PVEMapMenu mapmenu = MenuMgr.instance.getMenu("PVEMapMenu") as PVEMapMenu;
         if (mapmenu != null)
@@ -740,7 +740,7 @@ public class PVEMapItem : ListItem
     {
     }
 
-    public override void playAnimation(bool _start)
+    public virtual void playAnimation(bool _start)
     {
         if (_start)
         {
@@ -756,7 +756,7 @@ public class PVEMapItem : ListItem
         }
     }
 
-    public override void UpdateDrop()
+    public virtual void UpdateDrop()
     {
         if (!visible)
             return;
@@ -793,7 +793,7 @@ public class PVEMapItem : ListItem
         }
     }
 
-    public override void UnlockMap(object clickParam)
+    public virtual void UnlockMap(object clickParam)
     {
         PVEMap premap = PVEManager.instance().getPreMap(map.Id, curChapter.CampaignType);
         // Unlocking needs the previous map to have collected the required keys. Otherwise the key
@@ -818,7 +818,7 @@ public class PVEMapItem : ListItem
             MenuMgr.instance.PushMenu("PVEBuyKeyMenu", this, "trans_pop");
     }
 
-    public override void UnlockData()
+    public virtual void UnlockData()
     {
         // Touch disabled in PlayUnlockAnim is enabled again here, once the unlock has been
         // applied.
@@ -828,7 +828,7 @@ public class PVEMapItem : ListItem
             menu.chapterSub.DisableTouch(false);
     }
 
-    public override void PlayUnlockAnim(HashObject result)
+    public virtual void PlayUnlockAnim(HashObject result)
     {
         lockPage.CurState = PVEUnlock.ShowState.unlock;
         PVEMapMenu menu = MenuMgr.instance.getMenu("PVEMapMenu") as PVEMapMenu;

@@ -23,7 +23,7 @@ public class PVEPeriodReward : UIObject
 	{
 	}
 	
-	public override void SetMap(PVEMap map)
+	public virtual void SetMap(PVEMap map)
 	{
 		this.map = map;
 		PVEChapter ch = PVEManager.instance().GetPveChapter(map.curChapterId, map.CampaignType);

@@ -31,7 +31,7 @@ public class PVEPeriodStatus : UIObject
 			timeLeft.txt = PVEManager.instance().GetPeriodChapterInfo().FormatTimeLeft();
 	}
 	
-	public override void SetMap(PVEMap map)
+	public virtual void SetMap(PVEMap map)
 	{
 		this.map = map;
 		

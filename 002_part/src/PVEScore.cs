@@ -36,7 +36,7 @@ public class PVEScore : UIObject{
 	public int MAXBIT = 18;	// 数字最大位
 
 	public bool forcedCenter;	//是否强制全屏居中
-	public override void InitBigNumber(float os,float nw,float nh,Mode mode){
+	public virtual void InitBigNumber(float os,float nw,float nh,Mode mode){
 		offset = os;
 		numWidth = nw;
 		numHeight = nh;
@@ -46,7 +46,7 @@ public class PVEScore : UIObject{
 		showZero =false;
 	}
 
-public override void InitOffset(float os,float nw,Mode mode){
+public virtual void InitOffset(float os,float nw,Mode mode){
 		offset = os;
 		numWidth = nw;
 		numHeight = nw;
@@ -55,7 +55,7 @@ public override void InitOffset(float os,float nw,Mode mode){
 		this.rect.height = numWidth;
 		numMode = mode;
 	}
-	public override void SetshowZero(bool param)
+	public virtual void SetshowZero(bool param)
 	{
 		showZero = param;
 	}
@@ -68,7 +68,7 @@ public override void InitOffset(float os,float nw,Mode mode){
 		textures.Clear();
 		Numbers.Clear ();
 	}
-	public override void Init(Mode type)
+	public virtual void Init(Mode type)
 	{
 		MAXBIT = 18;
 		totalBit = 0;
@@ -141,10 +141,10 @@ public override void InitOffset(float os,float nw,Mode mode){
 	}
 	
 	//数字是否更新完毕
-	public override bool isFinished(){
+	public virtual bool isFinished(){
 		return _CurScore >= destScore ? true:false;	
 	}
-	public override void setScore (ulong score)
+	public virtual void setScore (ulong score)
     {
         // Per-frame step rounded up by one so the count always advances; e.g. 0 to 1000 over 2 s
         // at 30 fps gives 1000/2/30 = 16.67, truncated to 16, plus 1 = 17.
@@ -165,7 +165,7 @@ public override void InitOffset(float os,float nw,Mode mode){
 		if(numMode == Mode.imageNumSmall || numMode == Mode.imageNumBig)setCurImage();
 		else 	test2.txt = ""+_CurScore;
 	}
-	public override void setValue (ulong param)
+	public virtual void setValue (ulong param)
 	{
 		numPerFrame = 0;
 		_CurScore = (long)param;
@@ -180,7 +180,7 @@ public override void InitOffset(float os,float nw,Mode mode){
 		else 	test2.txt = ""+_CurScore;
 	}
 
-	public override void ResetSocre()
+	public virtual void ResetSocre()
 	{
 		_CurScore = 0;
 		for (int i = 0; i<MAXBIT; i++) {
@@ -189,7 +189,7 @@ public override void InitOffset(float os,float nw,Mode mode){
 	}
 
 
-	public override void Begin(){
+	public virtual void Begin(){
         duration = baseTime;
 		isBegin = true;
 	}

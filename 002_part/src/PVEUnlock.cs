@@ -186,7 +186,7 @@ public class PVEUnlock : UIObject
 		posKeyY = 417.3f;
 	}
 
-	public override ShowState CurState
+	public virtual ShowState CurState
 	{
 		get
 		{
@@ -198,7 +198,7 @@ public class PVEUnlock : UIObject
 		}
 	}
 
-	public override void ShowKeyRelatedComponents(bool show)
+	public virtual void ShowKeyRelatedComponents(bool show)
 	{
 		LockkeyIcon.SetVisible(show);
 		LockkeyDesc.SetVisible(show);
@@ -429,7 +429,7 @@ public class PVEUnlock : UIObject
 		}
 	}
 
-	public override void UpdateKeyCount(int cur, int max)
+	public virtual void UpdateKeyCount(int cur, int max)
 	{
 		maxKey = max;
 		curKey = cur;
@@ -597,7 +597,7 @@ public class PVEUnlock : UIObject
 		}
 	}
 
-	public override void DrawMask()
+	public virtual void DrawMask()
 	{
 		Color color = GUI.color;
 		GUI.color = new Color(0f, 0f, 0f, maskAlpha);

@@ -36,7 +36,7 @@ public class PageItem : ListItem
 	/// <summary>
 	/// Returns the first item whose bossTrueID equals bossID, or null if none does.
 	/// </summary>
-	public override AllianceBossItem GetSelectBoss(object bossID)
+	public virtual AllianceBossItem GetSelectBoss(object bossID)
 	{
 		int num = 0;
 		AllianceBossItem result;
@@ -63,7 +63,7 @@ public class PageItem : ListItem
 	/// Highlights every item with a matching ID, clears the highlight on all others, and returns
 	/// the last match or null.
 	/// </summary>
-	public override AllianceBossItem SelectBoss(int bossID)
+	public virtual AllianceBossItem SelectBoss(int bossID)
 	{
 		AllianceBossItem allianceBossItem = null;
 		for (int i = 0; i < itemList.items.length; i++)

@@ -61,7 +61,7 @@ public class PaymentNewItem : UIObject
 
     }
 
-    protected override void selectClick(System.Object clickParam)
+    protected virtual void selectClick(System.Object clickParam)
     {
 
         // Clicking a row that is already selected does nothing. Deselecting other rows is left to
@@ -72,7 +72,7 @@ public class PaymentNewItem : UIObject
         }
     }
 
-    public override void SetSelected(bool b)
+    public virtual void SetSelected(bool b)
     {
         _selected = b;
         toggle_button.selected = b;
@@ -102,7 +102,7 @@ public class PaymentNewItem : UIObject
 
     }
 
-    public override void SetRowData(Models.Payments.PaymentElement data)
+    public virtual void SetRowData(Models.Payments.PaymentElement data)
     {
         _data = data;
 
@@ -155,7 +155,7 @@ public class PaymentNewItem : UIObject
         }
     }
 
-    protected override void layoutPop()
+    protected virtual void layoutPop()
     {
         
         l_pop.SetRectWHFromTile();
@@ -163,7 +163,7 @@ public class PaymentNewItem : UIObject
         l_pop.rect.x = rect.width - l_pop.rect.width;
     }
 
-    public override Models.Payments.PaymentElement getData()
+    public virtual Models.Payments.PaymentElement getData()
     {
         return _data;
     }
@@ -190,7 +190,7 @@ public class PaymentNewItem : UIObject
     }
 
     //no Default Btn
-    public override void DrawDefaultBtn()
+    public virtual void DrawDefaultBtn()
     {
 
     }
@@ -202,7 +202,7 @@ public class PaymentNewItem : UIObject
         numCurrency.Clear();
     }
 
-    public override void SetScrollPos(int pos, int listHeight)
+    public virtual void SetScrollPos(int pos, int listHeight)
     {
         // Tile graphics are drawn only while the whole row fits in the visible list. Rows cut off
         // at either edge turn them off. For example, with rect.y 300, height 100, pos 250 and

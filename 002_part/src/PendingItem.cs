@@ -34,7 +34,7 @@ public class PendingItem : ListItem {
         checkBox.selected = amvo.selected;
     }
 
-    override protected void selectChange(bool b)
+    virtual protected void selectChange(bool b)
     {
         if (amvo != null)
             amvo.selected = b;
@@ -42,7 +42,7 @@ public class PendingItem : ListItem {
             handlerDelegate.handleItemAction("PENDING", amvo);
     }
 
-    override protected void buttonHandler(object clickParam)
+    virtual protected void buttonHandler(object clickParam)
     {
         // A tap anywhere on the row toggles the box, which sends the change through selectChange.
         checkBox.selected = !checkBox.selected;

@@ -875,12 +875,12 @@ public class SettingItem : FullClickItem
 		return 0;
 	}
 
-	public override void SetClickFunc(ICallable clickFunc)
+	public virtual void SetClickFunc(ICallable clickFunc)
 	{
 		FullClickItem item = this;
 		// Both the select button and the whole-row button run the same handler.
-		item.btnSelect.OnClick = (MulticastDelegate)clickFunc;
-		item.btnDefault.OnClick = clickFunc;
+		item.btnSelect.OnClick = new Action<object>(param => clickFunc.Call(new object[] { param }));
+		item.btnDefault.OnClick = item.btnSelect.OnClick;
 
 		// The separate select button is shown only on iOS.
 		item.btnSelect.SetVisible(Application.platform == RuntimePlatform.IPhonePlayer);
@@ -934,7 +934,7 @@ public class SoundItem : UIObject
 	public SwitchButton b_switch;
 	public SimpleLabel line;
 
-	public override void Init(bool selected)
+	public virtual void Init(bool selected)
 	{
 
 	}

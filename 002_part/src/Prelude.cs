@@ -561,7 +561,7 @@ public class AllianceDetail : ComposedUIObj
 		return 0;
 	}
 
-	public override void setRectHeight(int hgt)
+	public virtual void setRectHeight(int hgt)
 	{
 		rect.height = hgt;
 		((UIObject)l_bg2).rect.height = hgt;

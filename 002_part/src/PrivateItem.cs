@@ -32,18 +32,18 @@ public class PrivateItem : ListItem {
 	
 	private int peerRaceId = 0;
 	
-	public override void SetNew(bool bNew){
+	public virtual void SetNew(bool bNew){
 		bNewest = bNew;
 	}
 	
-	public override void SetEditMode(bool bEdit){
+	public virtual void SetEditMode(bool bEdit){
 		this.bEditMode = bEdit;
 		this.UpdateRect();
 	}
 	
 	public override void Init () {
 		this.opSelectCheckBox.SetVisible(false);
-		this.opSelectCheckBox.valueChangedFunc = SelectItem;
+		this.opSelectCheckBox.valueChangedFunc = b => SelectItem();
 		this.bEditMode = false;
 		this.bSelect = false;
 	}

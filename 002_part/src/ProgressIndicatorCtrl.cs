@@ -17,7 +17,7 @@ public class ProgressIndicatorCtrl : UIObject
 	/// Exactly one arrow shows: the right one when the box sits left of the progress point. The gem
 	/// icon appears only for gem amounts.
 	/// </summary>
-	public override void Init (string numberStr, bool showGems, bool isArrowOnRightSide)
+	public virtual void Init (string numberStr, bool showGems, bool isArrowOnRightSide)
 	{
 		label.txt = numberStr;
 		leftArrow.SetVisible(!isArrowOnRightSide);
@@ -41,7 +41,7 @@ public class ProgressIndicatorCtrl : UIObject
 	/// <summary>
 	/// The width is truncated to whole pixels.
 	/// </summary>
-	public override int GetWidth ()
+	public virtual int GetWidth ()
 	{
 		return (int)rect.width;	
 	}

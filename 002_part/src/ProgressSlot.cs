@@ -200,7 +200,7 @@ public class ProgressSlot : ListItem
 			this.btnSelect.txt = updateData.btnStr;
 		}
 	}
-	public override void changeBackground(Texture2D _background)
+	public virtual void changeBackground(Texture2D _background)
 	{
 		// A null or destroyed texture leaves the current thumb background in place.
 		if (_background)
@@ -208,7 +208,7 @@ public class ProgressSlot : ListItem
 			this.progressBar.thumb.mystyle.normal.background = _background;
 		}
 	}
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		// Clicks do nothing while the button is hidden. The "RECALL" action needs the element to
 		// be a MarchVO.

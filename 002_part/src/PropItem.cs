@@ -64,7 +64,7 @@ public class PropItem : ListItem
         GUI.EndGroup();
         return 0;
     }
-    public override void buttonHandler(string param)
+    public virtual void buttonHandler(string param)
     {
         if(param == ACTION_BUY)
         {

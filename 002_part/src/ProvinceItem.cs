@@ -38,7 +38,7 @@ public class ProvinceItem : ListItem
 		radioBtn.valueChangedFunc = this.valueChangedFunc;
 	}
 	
-	protected override void valueChangedFunc(bool b)
+	protected virtual void valueChangedFunc(bool b)
 	{
 		// Fires only when the radio becomes selected, never when it is cleared.
 		if (b && handlerDelegate != null)

@@ -33,7 +33,7 @@ public class QuestRewardItem : UIObject
     /// The reward type picks the sprite sheet and the tile name prefix. For example, unit id 3
     /// gives "ui_3".
     /// </summary>
-    public override void setData(object _data)
+    public virtual void setData(object _data)
     {
         Quests.DataReward data = _data as Quests.DataReward;
         

@@ -59,7 +59,7 @@ public class RallyMarchInfo : ComposedUIObj
 		this.nc = nc;
 	}
 	
-	public override void showMarchInfo(object param)
+	public virtual void showMarchInfo(object param)
 	{
 		// The param is either a MarchVO or a wild TileTroopInfo; the else branch below assumes the
 		// TileTroopInfo cast succeeded.
@@ -114,7 +114,7 @@ public class RallyMarchInfo : ComposedUIObj
 		btn_recall.rect.x = (rect.width - btn_recall.rect.width)/2;
 	}
 	
-	public override void didShowed()
+	public virtual void didShowed()
 	{
 		if(rmvo != null)
 		{
@@ -128,7 +128,7 @@ public class RallyMarchInfo : ComposedUIObj
 		}
 	}
 	
-	protected override void updateData(HashObject result)
+	protected virtual void updateData(HashObject result)
 	{
 		HashObject march = result["march"];
 		
@@ -205,7 +205,7 @@ public class RallyMarchInfo : ComposedUIObj
 		btn_speedup.SetVisible(status != 2 && status != 10);
 	}
 	
-	public override void buttonHandler(object clickParam)
+	public virtual void buttonHandler(object clickParam)
 	{
 		object action = clickParam;
 		if(object.Equals(action, "BACK"))
@@ -231,7 +231,7 @@ public class RallyMarchInfo : ComposedUIObj
 		}
 	}
 	
-	protected override void recall_back(object result)
+	protected virtual void recall_back(object result)
 	{
 		if(wildTroop != null)
 			wildTroop.c_willBeRemoved = true;
@@ -239,7 +239,7 @@ public class RallyMarchInfo : ComposedUIObj
 		nc.pop();
 	}
 	
-	public override Attack.TileTroopInfo getTileTroopInfo()
+	public virtual Attack.TileTroopInfo getTileTroopInfo()
 	{
 		return wildTroop;
 	}

@@ -80,7 +80,7 @@ public class RallyMoveItem : FullClickItem {
 		}
 	}
 
-	protected override void buttonHandler(object clickParam) {
+	protected virtual void buttonHandler(object clickParam) {
 		switch (clickParam as string) {
 		case "view":
 			if (handlerDelegate != null)

@@ -328,7 +328,7 @@ public class ReportObj : UIObject
     /// Starts rendering a report header. The body arrives later through viewMarchReport, and until
     /// then g_isDraw stays false and Draw shows nothing.
     /// </summary>
-    public override void setData(object param)
+    public virtual void setData(object param)
     {
         this.g_header = (param as HashObject);
         this.g_marchType = fortress.Global.INT32(this.g_header["marchtype"]);
@@ -353,7 +353,7 @@ public class ReportObj : UIObject
         Message.getInstance().viewMarchReport(rid, side, new CallableAction(args => this.successFunc(args[0] as HashObject)));
     }
 
-    public override void setObjColor(Color color)
+    public virtual void setObjColor(Color color)
     {
         this.labelTitle.mystyle.normal.textColor = color;
         this.labelDescription.mystyle.normal.textColor = color;

@@ -17,7 +17,7 @@ public class RequireContent : UIObject
     public int MAX_SHOW = 8;
     protected int sn;
 
-    public override bool CanBuy()
+    public virtual bool CanBuy()
     {
         bool flag = true;
         // With an empty list the loop never runs and this returns true.
@@ -41,7 +41,7 @@ public class RequireContent : UIObject
         return flag;
     }
 
-    public override int Cost()
+    public virtual int Cost()
     {
         return 0;
     }
@@ -65,7 +65,7 @@ public class RequireContent : UIObject
         return 0;
     }
 
-    public override void ForceUpdate(bool force)
+    public virtual void ForceUpdate(bool force)
     {
         if (force)
         {
@@ -105,12 +105,12 @@ public class RequireContent : UIObject
         sbg_1.rect.height = this.rect.height;
     }
 
-    public override void showRequire(UnityScript.Lang.Array requirements)
+    public virtual void showRequire(UnityScript.Lang.Array requirements)
     {
         this.showRequire(requirements, false);
     }
 
-    public override void showRequire(UnityScript.Lang.Array requirements, bool autoSize)
+    public virtual void showRequire(UnityScript.Lang.Array requirements, bool autoSize)
     {
         RequireContent content;
         bool flag2 = true;
@@ -144,7 +144,7 @@ public class RequireContent : UIObject
         }
     }
 
-    public override int TotalResourceNeed()
+    public virtual int TotalResourceNeed()
     {
         float num = 0f;
         Utility.Requirement item;
@@ -180,7 +180,7 @@ public class RequireContent : UIObject
         requireMentItems.clear();
     }
 
-    public override bool Ok()
+    public virtual bool Ok()
     {
         return req_ok;
     }

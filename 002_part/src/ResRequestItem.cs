@@ -25,16 +25,16 @@ public class ResRequestItem : UIObject
 		2000000,
 		3000000
 	};
-	public override long GetValue()
+	public virtual long GetValue()
 	{
 		return fortress.Global.INT64(this.txt.txt);
 	}
-	public override void SetValue()
+	public virtual void SetValue()
 	{
 		this.txt.txt = "0";
 		this.resourceBar.SetCurValue(0L);
 	}
-	public override void Init(int type)
+	public virtual void Init(int type)
 	{
 		this.Type = type;
 		this.com.rect = this.rect;
@@ -57,7 +57,7 @@ public class ResRequestItem : UIObject
 	/// <summary>
 	/// val indexes the step table, so it must be 0..4.
 	/// </summary>
-	public override void InitValue(int val)
+	public virtual void InitValue(int val)
 	{
 		resourceBar.SetCurValue((long)val);
 		this.txt.txt = RuntimeServices.op_Addition(values[val],

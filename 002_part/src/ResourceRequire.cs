@@ -9,7 +9,7 @@ public class ResourceRequire : ComposedUIObj
     /// <summary>
     /// This override accepts any parameters and does nothing.
     /// </summary>
-    public override void UpdateData(object @params)
+    public virtual void UpdateData(object @params)
     {
 
     }

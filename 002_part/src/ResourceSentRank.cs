@@ -39,7 +39,7 @@ public class ResourceSentRank : ComposedUIObj
 		curPage = 1;
 	}
 
-	public override void SetHelpUI(){//救援界面调用
+	public virtual void SetHelpUI(){//救援界面调用
 		tl_1.txt = fortress.Data.getArString ("Common.Name");
 		tl_2.txt = fortress.Data.getArString ("Common.Rank");
 		tl_3.txt = fortress.Data.getArString ("AlliancePeerResourceHelpRanking.NetSentAmount");
@@ -48,7 +48,7 @@ public class ResourceSentRank : ComposedUIObj
 		type = "help";
 	}
 
-	public override void SetDonateUI(){
+	public virtual void SetDonateUI(){
 		tl_1.txt = fortress.Data.getArString ("Common.Name");
 		tl_2.txt = fortress.Data.getArString ("Common.Rank");
 		tl_3.txt = fortress.Data.getArString ("AllianceDonateRanking.APDonatedColumn");
@@ -75,17 +75,17 @@ public class ResourceSentRank : ComposedUIObj
 	}
 	
 	//切换页码
-	public override void UpdateMemberItems() {
+	public virtual void UpdateMemberItems() {
 		pageChangedHandler(curPage);
 	}
 	//初始化数据
-	public override void showMembers() {
+	public virtual void showMembers() {
 		pageChangedHandler(curPage);
 	}
 	/// <summary>
 	/// Each page is fetched from the server; both requests answer through ok.
 	/// </summary>
-	protected override void pageChangedHandler(int page){
+	protected virtual void pageChangedHandler(int page){
 		IDictionary paramter = new Dictionary<string,string>();
 		paramter.Add("page", page.ToString());
 		if(type == "help"){
@@ -97,7 +97,7 @@ public class ResourceSentRank : ComposedUIObj
 			UnityNet.AllianceDonateRank(paramter,ok);
 		}
 	}
-	protected override void ok(HashObject result){
+	protected virtual void ok(HashObject result){
 		int cur = fortress.Global.INT32(result["page"]);
 		int total = fortress.Global.INT32(result["total"]);
 		showList = new UnityScript.Lang.Array();
@@ -109,7 +109,7 @@ public class ResourceSentRank : ComposedUIObj
 		
 		pageLoaded(cur, total, showList);
 	}		
-	protected override void pageLoaded(int cur, int total, UnityScript.Lang.Array list ) {
+	protected virtual void pageLoaded(int cur, int total, UnityScript.Lang.Array list ) {
 		// curPage and the list change only when total is positive; otherwise the old rows stay and
 		// the pager is greyed out.
 		if(total > 0){

@@ -25,7 +25,7 @@ public class RotateUI : Label {
 
 	private float orinalalpha = 1.0f;
 
-	public override void InitSpeed(float speed,int dir)
+	public virtual void InitSpeed(float speed,int dir)
 	{
 		m_speed = speed;
 		m_direction = dir;
@@ -36,7 +36,7 @@ public class RotateUI : Label {
 		alpha = 1;
 	}
 
-	public override void SetPeriod()
+	public virtual void SetPeriod()
 	{
 		periodShow = 3;
 		periodHide = 12;
@@ -44,7 +44,7 @@ public class RotateUI : Label {
 		timer = 0;
 	}
 	
-	public override void SetScale(Vector3 param)
+	public virtual void SetScale(Vector3 param)
 	{
 		scale = param;
 	}
@@ -129,22 +129,22 @@ public class RotateUI : Label {
 			targetrotation -= m_speed * Time.deltaTime;
 	}
 	
-	public override void SetStaticAngle(float param)
+	public virtual void SetStaticAngle(float param)
 	{
 		targetrotation = param;
 	}
 
-	public override void Begin()
+	public virtual void Begin()
 	{
 		isBegin = true;
 	}
 
-	public override void End()
+	public virtual void End()
 	{
 		isBegin = false;
 	}
 	
-	public override bool hasBegined()
+	public virtual bool hasBegined()
 	{
 		return isBegin;
 	}

@@ -8,7 +8,7 @@ public class SaleIconItem : FullClickItem
     /// <summary>
     /// data must be a saleNotice; anything else leaves notice null and the next line throws.
     /// </summary>
-    public override void Init(object data) {
+    public virtual void Init(object data) {
     	base.Init();
     	line.SetVisible(false);
         notice = data as saleNotice;

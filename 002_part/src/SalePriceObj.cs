@@ -28,7 +28,7 @@ public class SalePriceObj : UIObject
 	public override void Init()
 	{
 	}
-	public override void setItemId(int itemId)
+	public virtual void setItemId(int itemId)
 	{
 		HashObject hashObject = Datas.instance().itemlist()["i" + itemId];
 		int itemCategory = Global.INT32(hashObject["category"]);

@@ -128,7 +128,7 @@ public class ScanResultItem : FullClickItem {
 		GameMain.instance().gotoMap(this.mData.xCoord, this.mData.yCoord);
 	}
 	
-	protected override void DrawItems() {
+	public override void DrawItems() {
 		this.bg.Draw();
 		this.DrawDefaultBtn();
 		this.lineDiv.Draw();
@@ -144,7 +144,7 @@ public class ScanResultItem : FullClickItem {
 		this.coorY.txt=y.ToString();
 	}
 	
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
     {        
 		MenuMgr.instance.PushMenu("BookmarkMenu", null);
     }

@@ -104,7 +104,7 @@ public class ScoutReportObj : UIObject {
 		return 0;
 	}
 	
-	public override void setColor (Color _color){
+	public virtual void setColor (Color _color){
 		this.mystyle.normal.textColor = _color;
 		this.titleLable.mystyle.normal.textColor = _color;
 		this.inforLabel.mystyle.normal.textColor = _color;
@@ -113,7 +113,7 @@ public class ScoutReportObj : UIObject {
 	/// <summary>
 	/// Styles must be set up before initInfor, which measures castar text with mystyle.
 	/// </summary>
-	public override void setData (object data)
+	public virtual void setData (object data)
 	{
 		FontMgr.SetStyleFont(this.mystyle, this.font);
 		this.mystyle.wordWrap = true;
@@ -145,7 +145,7 @@ public class ScoutReportObj : UIObject {
 	/// Branches are exclusive and tried in this order; a payload with several keys shows only the
 	/// first.
 	/// </summary>
-	public override void initInfor (object data)
+	public virtual void initInfor (object data)
 	{
 		HashObject d = data as HashObject;
 		object value;

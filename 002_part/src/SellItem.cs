@@ -65,7 +65,7 @@ public class SellItem : ListItem
 		this.slider.SetCurValue((long)this.defValue);
 		sellItem.setText(this.m_data);
 	}
-	protected override string handlerInputDoneFunc(string input)
+	protected virtual string handlerInputDoneFunc(string input)
 	{
 		// The callback fires before selectSellCount changes here.
 		this.m_data.sellItemCallback.Call(new object[0]);
@@ -86,7 +86,7 @@ public class SellItem : ListItem
 		}
 		return result;
 	}
-	protected override string handlerFilterInputFunc(string oldStr, string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
 	{
 		int num = this.maxUse;
 		string text = Global.FilterStringToNumberStr(newStr);
@@ -104,16 +104,16 @@ public class SellItem : ListItem
 		// Zero comes back as an empty string, so the field shows blank.
 		return (num2 == 0) ? string.Empty : (string.Empty + num2);
 	}
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		this.useCnt.txt = string.Empty + val;
 		this.m_data.selectSellCount = val;
 	}
-	protected override void handlerSliderTouchDown(bool val, Slider slider)
+	protected virtual void handlerSliderTouchDown(bool val, Slider slider)
 	{
 		this.m_data.sellItemCallback.Call(new object[0]);
 	}
-	public override void SetOwnedCnt(int cnt)
+	public virtual void SetOwnedCnt(int cnt)
 	{
 		this.owned.txt = Data.getArString("Common.Owned") + ":" + cnt;
 		this.SetMaxUse(cnt);
@@ -124,7 +124,7 @@ public class SellItem : ListItem
 			this.slider.SetCurValue((long)this.defValue);
 		}
 	}
-	public override void SetMaxUse(int cnt)
+	public virtual void SetMaxUse(int cnt)
 	{
 		this.maxUse = cnt;
 	}

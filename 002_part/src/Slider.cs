@@ -108,7 +108,7 @@ public class Slider : UIObject, ITouchable
         return 0;
     }
 
-    public override long GetCurValue()
+    public virtual long GetCurValue()
     {
         return this.m_curValue;
     }
@@ -116,7 +116,7 @@ public class Slider : UIObject, ITouchable
     /// <summary>
     /// Init resets min to 0 and limit to max, so SetMinValue and SetLimit must be called after it.
     /// </summary>
-    public override void Init(long maxValue)
+    public virtual void Init(long maxValue)
     {
         this.m_max = maxValue;
         this.m_curValue = this.m_max;
@@ -138,7 +138,7 @@ public class Slider : UIObject, ITouchable
         this.SetCurValue(this.m_max);
     }
 
-    public override void SetMinValue(long minValue)
+    public virtual void SetMinValue(long minValue)
     {
         this.m_min = minValue;
     }
@@ -146,7 +146,7 @@ public class Slider : UIObject, ITouchable
     /// <summary>
     /// The limit is kept within [0, current max]; a negative value becomes 0.
     /// </summary>
-    public override void SetLimit(long limit)
+    public virtual void SetLimit(long limit)
     {
         if (limit < 0L)
         {
@@ -162,13 +162,13 @@ public class Slider : UIObject, ITouchable
         }
     }
 
-    public override void SetCurValue(long v)
+    public virtual void SetCurValue(long v)
     {
         this.m_curValue = v;
         this.UpdateTrackBeginRect();
     }
 
-    public override void CheckTouchUp()
+    public virtual void CheckTouchUp()
     {
         // A touch ends when the pointer leaves actRect or on MouseUp.
         if (this.isDown && (!this.actRect.Contains(Event.current.mousePosition) || (Event.current.type == EventType.MouseUp)))
@@ -183,7 +183,7 @@ public class Slider : UIObject, ITouchable
         }
     }
 
-    public override void OnTouchUp()
+    public virtual void OnTouchUp()
     {
         this.isDown = false;
         if (this.touchDownFunc != null)
@@ -195,7 +195,7 @@ public class Slider : UIObject, ITouchable
         Debug.Log("Set Draggable to false");
     }
 
-    public override void OnTouchDown()
+    public virtual void OnTouchDown()
     {
         if (this.touchDownFunc != null)
         {
@@ -203,7 +203,7 @@ public class Slider : UIObject, ITouchable
         }
     }
 
-    public override void OnValueChange(long value)
+    public virtual void OnValueChange(long value)
     {
         // The callback runs before m_curValue is updated, so GetCurValue still returns the old
         // value inside it.
@@ -214,7 +214,7 @@ public class Slider : UIObject, ITouchable
         this.m_curValue = value;
     }
 
-    public override void UpdateTrackBeginRect()
+    public virtual void UpdateTrackBeginRect()
     {
         if (this.holderSize != 0)
         {

@@ -29,7 +29,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 	/// The scroll view fills rect minus scrollViewOffset. lowerEdge is anchored at the scroll
 	/// view's bottom with a height of -18.
 	/// </summary>
-	public override void LayoutCtrls ()
+	public virtual void LayoutCtrls ()
 	{
 		scrollView.rect = new Rect(scrollViewOffset.left, scrollViewOffset.top, rect.width - scrollViewOffset.horizontal, rect.height - scrollViewOffset.vertical);
 		int shrinkSizeY = 18;
@@ -39,7 +39,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 	/// <summary>
 	/// LayoutCtrls comes first because it reads the rect that OnDataUpdate has just set.
 	/// </summary>
-	public override void InitUI(SpendNGetData data)
+	public virtual void InitUI(SpendNGetData data)
 	{
 		LayoutCtrls();
 
@@ -69,7 +69,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 		scrollView.MoveToTop();
 	}
 
-	public override void UpdateRewardList(SpendNGetData data)
+	public virtual void UpdateRewardList(SpendNGetData data)
 	{
 		rewardList.SetData(data.rewards.ToArray());
 	}
@@ -96,7 +96,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 		scrollView.Update();
 	}
 	
-	public override void handleItemAction (string action, object 
+	public virtual void handleItemAction (string action, object 
 	                                       @params)
 	{
 		var reward = @params as SpendNGetReward;
@@ -122,7 +122,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 	/// <summary>
 	/// Refreshes only the reward rows, not the milestone bar, and only for the event shown.
 	/// </summary>
-	public override void onDataUpdatedDelegate(int eventId)
+	public virtual void onDataUpdatedDelegate(int eventId)
 	{
 		if(eventData.eventId == eventId)
 			UpdateRewardList(eventData.spendNGet);
@@ -133,7 +133,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 	/// criteria give 180, so y is 441 and height is 512. A null eventData leaves the panel
 	/// unchanged and skips InitUI.
 	/// </summary>
-	protected override void OnDataUpdate()
+	protected virtual void OnDataUpdate()
 	{
 		eventData = EventCenter.getInstance ().GetCurrentEventCenterData ();
 		var heightIncrease = CalculateIneligibleHeight (eventData);

@@ -217,12 +217,12 @@ public class StandardBuildingContent : UIObject
 		l_star3.SetVisible(false);
 	}
 
-	public override void UpdateData(object param)
+	public virtual void UpdateData(object param)
 	{
 		UpdateData(param,false);
 	}
 
-	public override void UpdateData(object param, bool requireAutoSize)
+	public virtual void UpdateData(object param, bool requireAutoSize)
 	{
 		buildingInfo = param as Building.BuildingInfo;
 		// The order matters here. showRequire fills requirecon, req_ok is copied from it, and only
@@ -249,14 +249,14 @@ public class StandardBuildingContent : UIObject
 		requirecon.Update();
 	}
 
-	protected override void setConfirmDialogLayout()
+	protected virtual void setConfirmDialogLayout()
 	{
 		confirmDialog.setLayout(600,320);
 		confirmDialog.setContentRect(70,75,0,140);
 		confirmDialog.setDefaultButtonText();
 	}
 	
-	protected override void showContent()
+	protected virtual void showContent()
 	{
 		if(buildingInfo == null)
 			return;
@@ -496,12 +496,12 @@ public class StandardBuildingContent : UIObject
 		setCrossIconVisible();
 	}
 
-	protected override void showRequire()
+	protected virtual void showRequire()
 	{
 		showRequire(false);
 	}
 	
-	protected override void showRequire(bool autoSize)
+	protected virtual void showRequire(bool autoSize)
 	{
 
 		if(buildingInfo != null)
@@ -511,24 +511,24 @@ public class StandardBuildingContent : UIObject
 		}
 	}
 	
-	public override void callDestory(object param)
+	public virtual void callDestory(object param)
 	{
 		checkBuilding(1,new CallableAction(realDestory));
 	}
 	
-	protected override void realDestory()
+	protected virtual void realDestory()
 	{
 		setConfirmDialogLayout();
 		MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("ModalBuild.Confirm_Destory"),string.Empty,new CallableAction(confirm_Destory),null);
 	}
 	
-	protected override void confirm_Destory()
+	protected virtual void confirm_Destory()
 	{		
 		Building.instance().deleteAction(buildingInfo.typeId, buildingInfo.curLevel, buildingInfo.slotId);
 		toMainChrome();
 	}
 	
-	public override void callDesconstruct(object param)
+	public virtual void callDesconstruct(object param)
 	{
 		// Demolishing consumes an inventory item. With none left, the player is sent to buy one
 		// and this menu is closed.
@@ -541,19 +541,19 @@ public class StandardBuildingContent : UIObject
 			checkBuilding(2,new CallableAction(realDesconstruct));
 	}
 	
-	protected override void realDesconstruct()
+	protected virtual void realDesconstruct()
 	{
 		setConfirmDialogLayout();
 		MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("ModalBuild.Confirm_Demolish"),string.Empty,new CallableAction(confirm_Desconstruct),null);
 	}
 	
-	protected override void confirm_Desconstruct()
+	protected virtual void confirm_Desconstruct()
 	{
 		Building.instance().destructAction(buildingInfo.slotId);
 		toMainChrome();
 	}
 
-	protected override void checkBuilding(int type, ICallable callback)
+	protected virtual void checkBuilding(int type, ICallable callback)
 	{
 		bool can = true;
 
@@ -593,7 +593,7 @@ public class StandardBuildingContent : UIObject
 		}
 	}
 
-	protected override void call_getmore()
+	protected virtual void call_getmore()
 	{		
 		MenuMgr menuMgr = MenuMgr.getInstance();
 		string menuName = "InventoryMenu";
@@ -603,7 +603,7 @@ public class StandardBuildingContent : UIObject
 		menuMgr.PushMenu(menuName,menuParams);
 	}
 	
-	public override void callStausAction(System.Object param)
+	public virtual void callStausAction(System.Object param)
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		// param is copied so the confirm lambda below can pass it on after the dialog closes.
@@ -659,19 +659,19 @@ public class StandardBuildingContent : UIObject
 		}
 	}
 	
-	protected override void confirm_cancel()
+	protected virtual void confirm_cancel()
 	{
 		Building.instance().cancelAction(buildingInfo.curLevel, buildingInfo.slotId);
 		toMainChrome();
 	}
 	
-	protected override void realUpgrade()
+	protected virtual void realUpgrade()
 	{
 		Building.instance().upgradeAction(buildingInfo.typeId,buildingInfo.curLevel,buildingInfo.slotId);
 		toMainChrome();
 	}
 
-	protected override void realInstantUpgrade(object param)
+	protected virtual void realInstantUpgrade(object param)
 	{
 		// sumdiscount holds the price set by the last calculateGems call, so this panel must have
 		// been laid out with a gem price before instant build is clicked.
@@ -679,10 +679,10 @@ public class StandardBuildingContent : UIObject
 	}
 
 	
-	public override void DrawBackground()
+	public virtual void DrawBackground()
 	{
 	}
-	public override void toMainChrome()
+	public virtual void toMainChrome()
 	{
 		MenuMgr.instance.SwitchMenu("MainChrom", null);
 	}
@@ -824,7 +824,7 @@ public class StandardBuildingContent : UIObject
 		l_NextLevel.txt = level.ToString();
 	}
 	
-	public override void CheckPrestigeOnOff()
+	public virtual void CheckPrestigeOnOff()
 	{		
 		Button button1 = statuscon.getChildByID ("btn_ac1") as Button;
 		Button button2 = statuscon.getChildByID ("btn_ac2") as Button;
@@ -840,7 +840,7 @@ public class StandardBuildingContent : UIObject
 		}
 	}
 	
-	public override void CheckCitySwitch() {
+	public virtual void CheckCitySwitch() {
 		Button button1 = statuscon.getChildByID ("btn_ac1") as Button;
 		Button button2 = statuscon.getChildByID ("btn_ac2") as Button;			
 		int cityOrder = GameMain.instance().getCurCityOrder();

@@ -14,7 +14,7 @@ public class StarLevel : UIObject
     float pointWidth = 20.0f;
 
     bool showNormal = true;
-    public override void SetShowNormal(bool param)
+    public virtual void SetShowNormal(bool param)
     {
         showNormal = param;
     }
@@ -23,7 +23,7 @@ public class StarLevel : UIObject
     /// The setter stores the value before loading the point textures, so a negative level is still
     /// kept even though no textures load.
     /// </summary>
-    public override int Level
+    public virtual int Level
     {
         get
         {
@@ -36,7 +36,7 @@ public class StarLevel : UIObject
         }
     }
 
-    public override void Init(int _lv)
+    public virtual void Init(int _lv)
     {
         fullLv = _lv;
         rect.width = 120;

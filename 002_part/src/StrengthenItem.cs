@@ -39,7 +39,7 @@ public class StrengthenItem : ListItem, ITouchable
 
 	private int runePrice;
 
-	public override void SetState(ShowState param)
+	public virtual void SetState(ShowState param)
 	{
 		mShowState = param;
 	}
@@ -61,12 +61,12 @@ public class StrengthenItem : ListItem, ITouchable
 		
 	}
 
-	public override UnityScript.Lang.Array GetData()
+	public virtual UnityScript.Lang.Array GetData()
 	{
 		return dataArray;
 	}
 
-	public override void Clone(StrengthenItem _item)
+	public virtual void Clone(StrengthenItem _item)
 	{
 		Data = _item.GetData();
 	}
@@ -86,7 +86,7 @@ public class StrengthenItem : ListItem, ITouchable
 		btnBuy.txt = fortress.Data.getArString("Common.Buy");
 	}
 
-	public override void SubtractRune()
+	public virtual void SubtractRune()
 	{
 		// Removes one from inventory and then redraws with the stored need id and count. The count
 		// label is then hidden.
@@ -118,7 +118,7 @@ public class StrengthenItem : ListItem, ITouchable
     /// Subtracts the gems and adds the item on the client side, then shows a count of 1 in place of
     /// the price.
     /// </summary>
-    public override void BuySucess(HashObject result)
+    public virtual void BuySucess(HashObject result)
     {
         Payment.instance().SubtractGems(runePrice, true);
         MyItems.instance().AddItem(runeId);
@@ -199,7 +199,7 @@ public class StrengthenItem : ListItem, ITouchable
 		screenAbsoluteRect.height = rect.height;
 	}
 
-	public override void Screen2LocalPos(Vector2 screenPos)
+	public virtual void Screen2LocalPos(Vector2 screenPos)
 	{
 		GUI.BeginGroup(rect);
 		Vector2 localPos = GUIUtility.ScreenToGUIPoint(screenPos);
@@ -255,7 +255,7 @@ public class StrengthenItem : ListItem, ITouchable
 		Data = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(@object, typeof(UnityScript.Lang.Array));
 	}
 
-	public override int RuneId
+	public virtual int RuneId
 	{
 		get
 		{
@@ -267,7 +267,7 @@ public class StrengthenItem : ListItem, ITouchable
 	/// The array holds [rune id, needed item id, needed count, gem cost]. Setting it with a first
 	/// entry of -1 clears the slot.
 	/// </summary>
-	public override UnityScript.Lang.Array Data
+	public virtual UnityScript.Lang.Array Data
 	{
 		get
 		{
@@ -288,7 +288,7 @@ public class StrengthenItem : ListItem, ITouchable
 		}
 	}
 
-	public override void OnlyShowHammer()
+	public virtual void OnlyShowHammer()
 	{
 		itemIcon.SetVisible(true);
 		itemBackgroundBtn.SetVisible(false);
@@ -296,37 +296,37 @@ public class StrengthenItem : ListItem, ITouchable
 		itemGems.SetVisible(false);
 	}
 
-	public override int GetHammerId()
+	public virtual int GetHammerId()
 	{
 		return Boo.Lang.Runtime.RuntimeServices.UnboxInt32(dataArray[0]);
 	}
 
-	public override int GetNeedItemId()
+	public virtual int GetNeedItemId()
 	{
 		return Boo.Lang.Runtime.RuntimeServices.UnboxInt32(dataArray[1]);
 	}
 
-	public override int GetNeedItemCount()
+	public virtual int GetNeedItemCount()
 	{
 		return Boo.Lang.Runtime.RuntimeServices.UnboxInt32(dataArray[2]);
 	}
 
-	public override int GetCostGems()
+	public virtual int GetCostGems()
 	{
 		return Boo.Lang.Runtime.RuntimeServices.UnboxInt32(dataArray[3]);
 	}
 
-	public override bool IsCanUse()
+	public virtual bool IsCanUse()
 	{
 		return isCanUse;
 	}
 
-	public override void UpdateItemDatas()
+	public virtual void UpdateItemDatas()
 	{
 		UpdateItemDatas(needId, runeCount);
 	}
 
-	public override void UpdateItemDatas(int needItemId, int needItemCnt)
+	public virtual void UpdateItemDatas(int needItemId, int needItemCnt)
 	{
 		if (-1 != runeId)
 			UpdateItemDatas(runeId, needItemId, needItemCnt);
@@ -336,7 +336,7 @@ public class StrengthenItem : ListItem, ITouchable
 	/// Every call resets isCanUse and runePrice, so stale values from an earlier item never carry
 	/// over. Entries 1 to 3 of the data array are written back at the end.
 	/// </summary>
-	public override void UpdateItemDatas(int itemId, int needItemId, int needItemCnt)
+	public virtual void UpdateItemDatas(int itemId, int needItemId, int needItemCnt)
 	{
 		runeCount = needItemCnt;
 		needId = needItemId;
@@ -450,7 +450,7 @@ public class StrengthenItem : ListItem, ITouchable
 	/// Does nothing for empty slots, so clicks on them have no handler. Each button receives this
 	/// slot as its click parameter.
 	/// </summary>
-	public override void SetOnClickDelegate(Boo.Lang.ICallable del, Boo.Lang.ICallable selectFunc)
+	public virtual void SetOnClickDelegate(Boo.Lang.ICallable del, Boo.Lang.ICallable selectFunc)
 	{
 		if (-1 != runeId)
 		{
@@ -513,7 +513,7 @@ public class StrengthenItem : ListItem, ITouchable
 		hilight.Update();
 	}
 
-	public override void Hilighten()
+	public virtual void Hilighten()
 	{
 		if (hilight == null)
 			return;
@@ -523,11 +523,11 @@ public class StrengthenItem : ListItem, ITouchable
 		btnSelection.txt = fortress.Data.getArString("Common.Cancel");
 	}
 
-	public override void CheckState()
+	public virtual void CheckState()
 	{
 	}
 
-	public override void Darken()
+	public virtual void Darken()
 	{
 		if (hilight == null)
 			return;

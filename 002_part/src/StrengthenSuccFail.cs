@@ -68,7 +68,7 @@ public class StrengthenSuccFail : UIObject
 		return 0;
 	}
 	
-	public override void SetSuccessOrFail(bool success)
+	public virtual void SetSuccessOrFail(bool success)
 	{
 		SetVisible(true);
 		
@@ -87,7 +87,7 @@ public class StrengthenSuccFail : UIObject
 		
 	}
 	
-	public override void SetMight(int val)
+	public virtual void SetMight(int val)
 	{
 		mightText.txt = Data.getArString("Common.Might") + "+" + val;
 	}

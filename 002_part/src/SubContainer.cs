@@ -20,11 +20,11 @@ public class SubContainer : UIObject
 		}
 	} // Init()
 	
-	public override void addChild(UIObject child)
+	public virtual void addChild(UIObject child)
 	{
 		_child.push(child);
 	}
-	public override void removeChild(UIObject child)
+	public virtual void removeChild(UIObject child)
 	{
 		_child.remove(child);
 	}
@@ -44,7 +44,7 @@ public class SubContainer : UIObject
 		return 0;
 	} // Draw()
 	
-	public override int DrawItems()
+	public virtual int DrawItems()
 	{
 		return this.Draw();
 	}

@@ -27,7 +27,7 @@ public class SwitchButton : Button
     {
     }
 
-    public override void SetOn(bool b)
+    public virtual void SetOn(bool b)
     {
         this.on = b;
         if (this.on)

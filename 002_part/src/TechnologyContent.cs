@@ -124,7 +124,7 @@ public class TechnologyContent : UIObject {
 		requirecon.Update();
 	}
 	
-	public override void updateData(object param) 
+	public virtual void updateData(object param) 
 	{
 		// The back button is rebound on every refresh, so the latest f_click_callBack is used.
 		btn_back.OnClick = new Action<object>(delegate(object param_1) { 			
@@ -298,7 +298,7 @@ public class TechnologyContent : UIObject {
 	/// 1 can research, 2 researching here, 3 requirements not met or top level, 4 another research
 	/// queued here, 5 researching in another city.
 	/// </summary>
-	protected override void setStatusConData(int conIndex)
+	protected virtual void setStatusConData(int conIndex)
 	{
 		switch(conIndex)
 		{
@@ -322,7 +322,7 @@ public class TechnologyContent : UIObject {
 		}
 	}
 
-	protected override void buttonHandler(object param)
+	protected virtual void buttonHandler(object param)
 	{
 		if(object.Equals(param, TechnologyContent.ACTION_RESEARCH))
 		{

@@ -40,7 +40,7 @@ public class TechnologyItem : FullClickItem
 		};
 		btn_right.OnClick = clickHandler;
 		// The whole row and the right arrow both open the same tech.
-		btnDefault.OnClick = new CallableHandler(clickHandler);
+		btnDefault.OnClick = clickHandler;
 		l_title.txt = tvo.name + " (" +Data.getArString("Common.Lv")+ tvo.level +")";
 		l_description.txt = tvo.description;
 		
@@ -53,7 +53,7 @@ public class TechnologyItem : FullClickItem
 		btn_right.SetVisible(Application.platform == RuntimePlatform.IPhonePlayer);
 	}
 
-	protected override void onClick(object param)
+	protected virtual void onClick(object param)
 	{
 		if(handlerDelegate != null)
 			handlerDelegate.handleItemAction("open_tech_content", tvo);

@@ -39,7 +39,7 @@ public class TechnologyList : UIObject
 		scroll.Update();
 	}
 
-	public override void updateData(UnityScript.Lang.Array tchList) 
+	public virtual void updateData(UnityScript.Lang.Array tchList) 
 	{
 		scroll.SetData(tchList);		
 	}

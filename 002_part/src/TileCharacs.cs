@@ -25,7 +25,7 @@ public class TileCharacs : UIObject
 	/// Builds one sprite tile per supported character, placing each tile right after the previous
 	/// one.
 	/// </summary>
-	public override void Init(string str)
+	public virtual void Init(string str)
 	{
 		// A null or empty string leaves the previous tiles and positions unchanged.
 		if (!(str == null) && str.Length != 0)

@@ -51,7 +51,7 @@ public class TileTroopItem : ListItem
 	}
 	
 	
-	protected override void onSelected(object cp)
+	protected virtual void onSelected(object cp)
 	{
 		if(this.handlerDelegate != null)
 			this.handlerDelegate.handleItemAction(string.Empty, data);

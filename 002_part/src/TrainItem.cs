@@ -100,7 +100,7 @@ public class TrainItem : ListItem
 		return -1;
 	}
 
-    public override void CancelTrain(object param)
+    public virtual void CancelTrain(object param)
     {
         // The callback raises "cancel_trian" so the barracks menu rechecks troop locks after the
         // removal.
@@ -109,7 +109,7 @@ public class TrainItem : ListItem
             troopInfo.quant, troopInfo.endTime, troopInfo.startTime,troopInfo.needed, cb);
     }
 
-    public override void SpeedUp(object param)
+    public virtual void SpeedUp(object param)
     {
         MenuMgr.instance.PushMenu("SpeedUpMenu", troopInfo, "trans_pop");
     }

@@ -11,7 +11,7 @@ public class TroopUnitItem : UIObject
 
 	public Label troopName;
 
-	public override void SetData(int _id)
+	public virtual void SetData(int _id)
 	{
 		unitIcon.ID = (object)_id;
 		// ID 99 hides the icon and the name; the name text is still set below.

@@ -16,6 +16,8 @@ public class UIObject : MonoBehaviour, ITouchable
 	// When set, Draw tints GUI.color with alpha.
 	public bool alphaEnable;
 	public object clickParam;
+	// The name a navigator knows the object by.
+	public string uiName = string.Empty;
 
 	protected MulticastDelegate m_onClick;
 	protected Color m_color = Color.white;
@@ -161,6 +163,12 @@ public class UIObject : MonoBehaviour, ITouchable
 	public virtual bool GetDisabled()
 	{
 		return disabled;
+	}
+
+	// The colour the object draws in (menus set GUI.color to it).
+	public virtual void SetColor(Color color)
+	{
+		m_color = color;
 	}
 
 	public virtual void SetScale(float scale)

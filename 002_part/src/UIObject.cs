@@ -89,7 +89,7 @@ using fortress;
 			}
 		}
 		
-		public override void SetId (int _itemId) {	
+		public virtual void SetId (int _itemId) {	
 			itemId = _itemId;
 			if (_itemId > 0) {
 				setType();
@@ -98,7 +98,7 @@ using fortress;
 			}
 		}
 		
-		public override void SetSize (Rect _rect) {
+		public virtual void SetSize (Rect _rect) {
 			rect = _rect;
 			if (layout != null) {
 				layout.setSize(rect);	

@@ -536,7 +536,7 @@ handlerDelegate.handleItemAction("SelectGearsToExchange", data);}
     /// <param name='isPop'>
     /// Is pop.
     /// </param>
-    public override void SetStyle(bool isPop) {
+    public virtual void SetStyle(bool isPop) {
         if (isPop) {
             this.strKey = "itemDesc2";
         }
@@ -551,7 +551,7 @@ handlerDelegate.handleItemAction("SelectGearsToExchange", data);}
     /// <param name='param'>
     /// Parameter.
     /// </param>
-    public override void SetData(object param) {
+    public virtual void SetData(object param) {
         // A null or false param hides the item instead of clearing its fields.
         if (RuntimeServices.ToBool(param)) {
             this.visible = true;
@@ -596,7 +596,7 @@ handlerDelegate.handleItemAction("SelectGearsToExchange", data);}
     /// <param name='show'>
     /// If set to <c>true</c> show.
     /// </param>
-    public override void SetShowSeparator(bool show) {
+    public virtual void SetShowSeparator(bool show) {
         this.labelSeparator.visible = show;
     }
     
@@ -963,7 +963,7 @@ public class SeriesSubListItem : ListItem {
     /// <param name='param'>
     /// Parameter.
     /// </param>
-    public override void SetData(object param) {
+    public virtual void SetData(object param) {
         if (RuntimeServices.EqualityOperator(param, null)) {
             return;
         }

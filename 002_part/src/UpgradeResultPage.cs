@@ -93,7 +93,7 @@ public class UpgradeResultPage : UIObject, IEventHandler
         (this.okBtn as UIObject).OnClick = new Action(close);
     }
 
-    public override void Init(GearArmLevelUpgrade _parent)
+    public virtual void Init(GearArmLevelUpgrade _parent)
     {
         CouldClose = false;
         parentPage = _parent;

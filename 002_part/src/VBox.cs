@@ -17,12 +17,12 @@ public class VBox : ComposedUIObj
 
     protected int pH;
 
-    public override void Init(ListItem item) 
+    public virtual void Init(ListItem item) 
     {
         this.itemClass = item;
   	}
 
-    public override object dataProvider
+    public virtual object dataProvider
     {
         set
         {
@@ -41,7 +41,7 @@ public class VBox : ComposedUIObj
             reLayout();
         }
     }
-    public override void updateItemData()
+    public virtual void updateItemData()
     {
         if (dp == null) return;
         ListItem item = null;
@@ -56,7 +56,7 @@ public class VBox : ComposedUIObj
     /// Stacks component rows, then newComponent rows, from y 0. For example, two rows of height 30
     /// with vGap 5 give pH 70, including a gap after the last row.
     /// </summary>
-    public override void reLayout() {
+    public virtual void reLayout() {
         UIObject uio = null;
         pH = 0;
         

@@ -21,7 +21,7 @@ public class WallTroops : UIObject {
 	/// <summary>
 	/// Only reloads the data; the list is refreshed later through SetTroopList or checRequirement.
 	/// </summary>
-	public override void  InitAfterChangeCity() {
+	public virtual void  InitAfterChangeCity() {
 		troopData = Walls.instance().GetTroopList();
 	}
 	
@@ -42,12 +42,12 @@ public class WallTroops : UIObject {
 		return 0;
 	}
 	
-	public override void  UpdateData() {
+	public virtual void  UpdateData() {
 		troopList.UpdateData();
 		updateLimit();
 	}
 	
-	public override void checRequirement() {
+	public virtual void checRequirement() {
 		var utility = Utility.instance();
 		// A troop is locked as soon as any one of its requirements is not met; with no
 		// requirements it stays unlocked.
@@ -69,7 +69,7 @@ public class WallTroops : UIObject {
 		SetTroopList();
 	}
 	
-	public override void SetTroopList() {
+	public virtual void SetTroopList() {
 		troopList.SetData(troopData);				
 		troopList.ResetPos();
 		updateLimit();

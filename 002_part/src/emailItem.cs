@@ -43,7 +43,7 @@ public class EmailItem : ListItem
 	private Color 			g_originalColor 	= new Color (0.424f, 0.282f, 0.149f, 1);//Message的原来的颜色
 	private Color 			g_clickColor 		= new Color (1, 1, 1, 1);	//Message的点击之后的颜色
 	
-	public override bool isSelect
+	public virtual bool isSelect
 	{ 
 		get
 		{
@@ -163,7 +163,7 @@ public class EmailItem : ListItem
 	}
 	
 	//获取List item的条目索引
-	public override int itemIndex
+	public virtual int itemIndex
 	{
 		get
 		{
@@ -172,7 +172,7 @@ public class EmailItem : ListItem
 	}
 
 	//设置消息为已读
-	public override void setReaded()
+	public virtual void setReaded()
 	{
 		if (!isRead)
 		{
@@ -240,7 +240,7 @@ public class EmailItem : ListItem
 		}
 	}
 
-	public override void resetData(int _type, int _index)
+	public virtual void resetData(int _type, int _index)
 	{
 		bgUnread.useTile		= true;
 		bgUnread.tile.spt		= TextureMgr.instance().BackgroundSpt();
@@ -336,7 +336,7 @@ public class EmailItem : ListItem
 		iconGoto.SetVisible((Application.platform == RuntimePlatform.IPhonePlayer)?true:false);
 	}
 	
-	public override bool hasRead
+	public virtual bool hasRead
 	{
 		get
 		{
@@ -344,7 +344,7 @@ public class EmailItem : ListItem
 		}
 	}
 	
-	public override int id
+	public virtual int id
 	{
 		get
 		{
@@ -352,7 +352,7 @@ public class EmailItem : ListItem
 		}
 	}
 	
-	public override void setClicked (bool _click)
+	public virtual void setClicked (bool _click)
 	{
 		g_isClicked	= _click;
 		

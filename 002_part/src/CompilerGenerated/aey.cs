@@ -8,5 +8,10 @@ namespace CompilerGenerated
 	public class aey : Callable
 	{
 		public aey(Func<string, string> handler) : base(handler) {}
+
+		public static implicit operator Func<string, string>(aey callable)
+		{
+			return (Func<string, string>)callable.handler;
+		}
 	}
 }
