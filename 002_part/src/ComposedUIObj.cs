@@ -126,28 +126,6 @@ public class ComposedUIObj : UIObject
 		}
 	}
 
-	public override void Update()
-	{
-		foreach (UIObject obj in AllParts())
-		{
-			if (obj != null)
-			{
-				obj.Update();
-			}
-		}
-	}
-
-	public override void FixedUpdate()
-	{
-		foreach (UIObject obj in AllParts())
-		{
-			if (obj != null)
-			{
-				obj.FixedUpdate();
-			}
-		}
-	}
-
 	public virtual void addUIObject(UIObject obj)
 	{
 		newComponent.Add(obj);

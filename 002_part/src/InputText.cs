@@ -4,9 +4,9 @@ using Boo.Lang;
 
 /// <summary>
 /// A text field. A click opens the device keyboard (TouchScreenKeyboard) for it; while the field
-/// has the keyboard, the typed text comes in each frame through filterInput (maxChar, then
-/// filterInputFunc(old, new)), and when the keyboard is finished (done) or hidden the text goes
-/// through inputDoneFunc and endInput is told. Only one field has the keyboard (activeTarget).
+/// has the keyboard, the typed text comes in each frame through filterInput (filterInputFunc(old,
+/// new), then maxChar), and when the keyboard is finished (done) or hidden the text goes through
+/// inputDoneFunc and endInput is told. Only one field has the keyboard (activeTarget).
 /// </summary>
 [Serializable]
 public class InputText : Label
@@ -158,19 +158,19 @@ public class InputText : Label
 	}
 
 	/// <summary>
-	/// maxChar (when set) cuts the text, then filterInputFunc(old text, new text) gives the text
-	/// to keep.
+	/// filterInputFunc(old text, new text) gives the text to keep, cut to maxChar when that is
+	/// set.
 	/// </summary>
 	protected virtual string filterInput(string newStr)
 	{
 		string s = newStr ?? string.Empty;
-		if (maxChar > 0 && s.Length > maxChar)
-		{
-			s = s.Substring(0, maxChar);
-		}
 		if (filterInputFunc != null)
 		{
 			s = (UIObject.CallHandler(filterInputFunc, LastStr, s) as string) ?? string.Empty;
+		}
+		if (maxChar > 0 && s.Length > maxChar)
+		{
+			s = s.Substring(0, maxChar);
 		}
 		return s;
 	}
