@@ -273,7 +273,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		btnRefresh.txt = fortress.Data.getArString ("Allianceboss.refresh");
 		btnAttack.txt = fortress.Data.getArString ("Common.Attack");
 		btnGetReward.txt = fortress.Data.getArString ("Allianceboss.list");
-		btnRefresh.OnClick = RefreshBoss;
+		btnRefresh.OnClick = (Action)RefreshBoss;
 		btnAttack.OnClick =   AttckBoss;
 		btnGetReward.OnClick = GetRewards;
 		g_allianceBoss = new Array();

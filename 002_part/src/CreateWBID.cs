@@ -76,12 +76,12 @@ public class CreateWBID : SubMenu
 		btnPrivacy.txt = fortress.Data.getArString("WbidModal.PrivacyPolicy");
 		btnTerms.txt = fortress.Data.getArString("WbidModal.TermsOfUse");
 		lblAnd.txt = fortress.Data.getArString("WbidModal.And");
-		btnPrivacy.OnClick = delegate
+		btnPrivacy.OnClick = (Action)delegate
 		{
 			string url = GameMain.instance().getSeed()["urls"]["wb_policy"].Value as string;
 			Application.OpenURL(url);
 		};
-		btnTerms.OnClick = delegate
+		btnTerms.OnClick = (Action)delegate
 		{
 			string url = GameMain.instance().getSeed()["urls"]["wb_terms"].Value as string;
 			Application.OpenURL(url);

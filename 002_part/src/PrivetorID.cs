@@ -58,7 +58,7 @@ public class PrivetorId : SubMenu
 		lblGem.tile.spt = TextureMgr.instance().BackgroundSpt();
 		lblGem.tile.name = "ad_gems";
 		btnContinue.txt = fortress.Data.getArString("Settings.ContinueAsGuest");
-		btnContinue.OnClick = delegate
+		btnContinue.OnClick = (Action)delegate
 		{
 			MenuMgr.instance.PopMenu(string.Empty);
 			// BI action codes used here: 1 guest continue, 3 create, 4 login, 5 back.

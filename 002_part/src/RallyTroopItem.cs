@@ -15,7 +15,7 @@ public class RallyTroopItem : FullClickItem {
 		l_title.txt = troopInfo.troopName;
 
 		btnDefault.clickParam = troopInfo;
-		btnDefault.OnClick = (param) => MenuMgr.instance.PushMenu("RallyTroopPopup", troopInfo, "trans_pop");
+		btnDefault.OnClick = (object param) => MenuMgr.instance.PushMenu("RallyTroopPopup", troopInfo, "trans_pop");
 
 		unitIcon.UnitId = troopInfo.typeId;
 		unitIcon.UnitType = troopInfo.actType;
