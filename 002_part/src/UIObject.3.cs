@@ -193,8 +193,8 @@ public class UIObject : MonoBehaviour, ITouchable
 	}
 
 	/// <summary>
-	/// Calls the click handler with clickParam-like param when it takes one, without when it takes
-	/// none.
+	/// Calls the click handler: with param (the clicked object's clickParam) when it takes one,
+	/// without when it takes none.
 	/// </summary>
 	public virtual void Click(object param)
 	{
@@ -239,8 +239,8 @@ public class UIObject : MonoBehaviour, ITouchable
 	}
 
 	/// <summary>
-	/// Clears and destroys the object's game object; a null (or already destroyed) object is
-	/// skipped.
+	/// Clears and destroys the object's game object (the object alone when it was made with new);
+	/// a null (or already destroyed) object is skipped.
 	/// </summary>
 	public static void TryDestroy(UIObject obj)
 	{
@@ -249,7 +249,14 @@ public class UIObject : MonoBehaviour, ITouchable
 			return;
 		}
 		obj.OnClear();
-		UnityEngine.Object.Destroy(obj.gameObject);
+		if (obj.gameObject != null)
+		{
+			UnityEngine.Object.Destroy(obj.gameObject);
+		}
+		else
+		{
+			UnityEngine.Object.Destroy(obj);
+		}
 	}
 
 	// ITouchable
