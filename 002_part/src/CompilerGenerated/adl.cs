@@ -8,5 +8,10 @@ namespace CompilerGenerated
 	public class adl : Callable
 	{
 		public adl(Action<int> handler) : base(handler) {}
+
+		public static implicit operator Action<int>(adl callable)
+		{
+			return (Action<int>)callable.handler;
+		}
 	}
 }

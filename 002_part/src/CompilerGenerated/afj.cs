@@ -9,5 +9,10 @@ namespace CompilerGenerated
 	public class afj : Callable
 	{
 		public afj(Delegate handler) : base(handler) {}
+
+		public static implicit operator Action<NavigatorController>(afj callable)
+		{
+			return nc => callable.Call(new object[] { nc });
+		}
 	}
 }
