@@ -56,6 +56,7 @@ public class Button4Page : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		l_page.Draw();
 		btnPrev.Draw();

@@ -141,12 +141,6 @@ public class ConfirmDialog : PopMenu
 		LayoutButtons();
 	}
 
-	public virtual void setXY(float x, float y)
-	{
-		rect.x = x;
-		rect.y = y;
-	}
-
 	/// <summary>
 	/// The buttons at the bottom: side by side, or the confirm button alone in the middle; the
 	/// close button at the top right.

@@ -107,6 +107,7 @@ public class MenuHead : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		l_title.Draw();
 		l_prestige.Draw();

@@ -36,6 +36,7 @@ public class NavigatorHead : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		l_title.txt = titleTxt;
 		l_title.Draw();

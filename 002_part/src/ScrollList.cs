@@ -220,7 +220,7 @@ public class ScrollList : UIObject
 	/// <summary>
 	/// Each row asks its data again.
 	/// </summary>
-	public override void UpdateData()
+	public virtual void UpdateData()
 	{
 		for (int i = 0; i < items.length; i++)
 			(items[i] as ListItem).UpdateData();
@@ -479,6 +479,7 @@ public class ScrollList : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		if (updateable && !disabled)
 			HandleDrag();
 		if (disabled && Event.current.type != EventType.Repaint)

@@ -213,6 +213,7 @@ public class ScrollView : ComposedUIObj
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		if (scrollAble && !disabled)
 			HandleDrag();
 		GUI.BeginScrollView(rect, new Vector2(0, offset), new Rect(0, 0, rect.width, Mathf.Max(contentHeight, rect.height)));

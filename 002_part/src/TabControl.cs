@@ -128,6 +128,7 @@ public class TabControl : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		DrawToolBar();
 		DrawItems();
 		return -1;

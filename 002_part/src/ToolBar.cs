@@ -138,6 +138,7 @@ public class ToolBar : UIObject
 	{
 		if (!visible || toolbarStrings == null || toolbarStrings.Length == 0)
 			return selectedIndex;
+		prot_calcScreenRect();
 		bool oldEnabled = GUI.enabled;
 		if (disabled)
 			GUI.enabled = false;

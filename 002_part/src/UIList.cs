@@ -93,10 +93,17 @@ public class UIList : UIObject
 		return !hidden;
 	}
 
-	public override void UpdateData()
+	/// <summary>
+	/// The rows (ListItems) ask their data again.
+	/// </summary>
+	public virtual void UpdateData()
 	{
 		for (int i = 0; i < items.length; i++)
-			(items[i] as UIObject).UpdateData();
+		{
+			ListItem item = items[i] as ListItem;
+			if (item != null)
+				item.UpdateData();
+		}
 	}
 
 	public override void Update()
@@ -112,6 +119,7 @@ public class UIList : UIObject
 	{
 		if (!visible)
 			return 0;
+		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		for (int i = 0; i < items.length; i++)
 			(items[i] as UIObject).Draw();
