@@ -180,7 +180,7 @@ public class ComposedMenu : Menu
 	/// <summary>
 	/// The menu head, and under the tabs the wood background with the metal frame on top of it.
 	/// </summary>
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		if (menuHead != null)
 			menuHead.Draw();

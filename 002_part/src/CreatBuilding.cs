@@ -94,7 +94,7 @@ public class CreatBuilding : Menu
         #endregion
 
         string title = Data.getArString("ModalTitle.Create_Building");
-        nc.pushedFunc = updateTitle;
+        nc.pushedFunc = controller => updateTitle();
         nc.push(buildingList);
         st2_l_img.useTile = true;
 

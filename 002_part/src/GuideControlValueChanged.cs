@@ -69,7 +69,7 @@ public class GuideControlValueChanged : GUIStepAction
 		replaceParams.Add(toolbar.indexChangedFunc);
 		// Toolbars have no click param; null pads the list to the three entries expected.
 		replaceParams.Add(null);
-		toolbar.indexChangedFunc = new TabChangedCallable(this);
+		toolbar.indexChangedFunc = ReplaceToolbarTabChanged;
 	}
 
 	private class TabChangedCallable : ICallable
@@ -100,9 +100,9 @@ public class GuideControlValueChanged : GUIStepAction
 		}
 		ToolBar toolbar = replaceParams[0] as ToolBar;
 		
-		ICallable oldIndexChangedFunc = replaceParams[1] as ICallable;
+		Action<int> oldIndexChangedFunc = replaceParams[1] as Action<int>;
 		if(null != oldIndexChangedFunc)
-			oldIndexChangedFunc.Call(new object[] { index });
+			oldIndexChangedFunc(index);
 		
 		// Restored before Done so the next step sees the toolbar's original handler.
 		toolbar.indexChangedFunc = oldIndexChangedFunc;

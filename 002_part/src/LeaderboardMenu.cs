@@ -100,8 +100,8 @@ public class LeaderboardMenu : ComposedMenu
 			fortress.Data.getArString("Glory.SeasonTab"),
 			fortress.Data.getArString("Glory.LastSevenDays")
 		};
-		this.toolBarTypes.indexChangedFunc = this.toolBarTypes_SelectedIndex_Changed;
-		this.toolBarDates.indexChangedFunc = this.toolBarDateTypes_SelectedIndex_Changed;
+		this.toolBarTypes.indexChangedFunc = index => this.toolBarTypes_SelectedIndex_Changed();
+		this.toolBarDates.indexChangedFunc = index => this.toolBarDateTypes_SelectedIndex_Changed();
 		this.input_key.hidInput = false;
 		this.input_key.maxChar = (int)LocaleHelper.GetMaxNameLimit();
 		this.leaderList.Init(this.itemTemplate);

@@ -88,6 +88,25 @@ public class NavigatorController : INavigatorController
 	}
 
 	/// <summary>
+	/// Takes that screen off the stack, the root too (a caller swaps screens with pop(a), push(b));
+	/// it slides out when it was on top. A screen not on the stack changes nothing.
+	/// </summary>
+	public virtual void pop(UIObject ui)
+	{
+		int index = uiStack.length - 1;
+		while (index >= 0 && uiStack[index] != ui)
+			index--;
+		if (index < 0)
+			return;
+		bool wasTop = index == uiStack.length - 1;
+		uiStack.RemoveAt(index);
+		if (wasTop)
+			StartSlide(ui, topUI, -1);
+		if (popedFunc != null)
+			popedFunc(this);
+	}
+
+	/// <summary>
 	/// Back to the root in one move (one slide, one popedFunc call).
 	/// </summary>
 	public virtual void pop2Root()

@@ -81,7 +81,7 @@ public class TrainTroop : SubMenu
         trainCnt.Init();
         slider.valueChangedFunc = new DelegateCallable(handlerSliderValueChanged);
         icon.useTile = true;
-        tab.indexChangedFunc = ChangeTab;
+        tab.indexChangedFunc = index => ChangeTab();
 
         l_type.useTile = true;
         l_type.drawTileByGraphics = true;
