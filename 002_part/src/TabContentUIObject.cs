@@ -10,22 +10,22 @@ public class TabContentUIObject : UIObject
 	/// </summary>
 	public ICallable OnSetTitle;
 	
-    public override void OnPush(object param)
+    public virtual void OnPush(object param)
     {
 
     }
 
-    public override void OnPop()
+    public virtual void OnPop()
     {
 
     }
 
-    public override void OnSelect()
+    public virtual void OnSelect()
     {
 
     }
 
-    public override void OnInActive()
+    public virtual void OnInActive()
     {
 
     }
