@@ -30,7 +30,7 @@ public class RadioButton : CheckBox
 		return -1;
 	}
 	
-	public override void SetController (RadioButtonController ctrl)
+	public virtual void SetController (RadioButtonController ctrl)
 	{
 		controller = ctrl;
 	}
