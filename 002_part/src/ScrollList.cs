@@ -52,14 +52,18 @@ public class ScrollList : UIObject
 	protected bool pingpongEnable = true;
 	protected bool blankEnable = true;
 	protected Rect unTouchArea;
-	// A page to move to, -1 when none.
-	protected int targetPage = -1;
+	// Where the list is settling to after a release, -1 when it is not.
 	protected float targetOffset = -1f;
 
+	/// <summary>
+	/// Rows are copies of item; without a rowDist of its own the list spaces them by item's size.
+	/// </summary>
 	public virtual void Init(ListItem item)
 	{
 		itemTemplate = item;
 		fixedItems = null;
+		if (rowDist <= 0)
+			rowDist = (int)(horizontal ? item.rect.width : item.rect.height);
 		InitScrollList();
 	}
 
@@ -82,7 +86,6 @@ public class ScrollList : UIObject
 		velocity = 0;
 		pressed = false;
 		dragging = false;
-		targetPage = -1;
 		targetOffset = -1f;
 	}
 
@@ -254,7 +257,6 @@ public class ScrollList : UIObject
 	{
 		offset = 0;
 		velocity = 0;
-		targetPage = -1;
 		targetOffset = -1f;
 	}
 
@@ -262,7 +264,6 @@ public class ScrollList : UIObject
 	{
 		offset = MaxOffset();
 		velocity = 0;
-		targetPage = -1;
 		targetOffset = -1f;
 	}
 
@@ -307,7 +308,6 @@ public class ScrollList : UIObject
 	{
 		offset = Mathf.Clamp(page * PageLength(), 0, MaxOffset());
 		velocity = 0;
-		targetPage = -1;
 		targetOffset = -1f;
 	}
 

@@ -45,11 +45,6 @@ public class ScrollView : ComposedUIObj
 		}
 	}
 
-	public virtual UIObject getUIObject(int index)
-	{
-		return getUIObjectAt(index);
-	}
-
 	/// <summary>
 	/// Adds the part before the other added ones.
 	/// </summary>
