@@ -26,6 +26,7 @@ namespace fortress.Map
 
         public static event Func<bool> isAllowGestureInput;
         public static event Func<Vector2,bool> isInvalidGestureInput;      //return True if it is a invalid input position
+        public static event Func<bool> touchGestureCB;      //told when a touch on the map begins
 
         public virtual Rect viewRect{ get; protected set; }
 
@@ -61,6 +62,7 @@ namespace fortress.Map
         {
             isAllowGestureInput = null;
             isInvalidGestureInput = null;
+            touchGestureCB = null;
         }
 
         protected void PerformActionByGesture() {
@@ -325,6 +327,7 @@ namespace fortress.Map
                 if (curTouch.phase == TouchPhase.Began) {
                     oneTouchBegin = true;
                     beginTouchPos = curTouch.position;
+                    if (touchGestureCB != null) touchGestureCB();
                 }
                 if (gestureState == GESTURE_STATE_NONE) {
                     if (curTouch.phase == TouchPhase.Began) {
