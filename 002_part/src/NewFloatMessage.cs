@@ -111,7 +111,7 @@ public class NewFloatMessage : FloatMessage
 		}
 		if (this.OnStartShow != null)
 		{
-			this.OnStartShow.Call(new object[0]);
+			this.OnStartShow();
 		}
 	}
 }
