@@ -18,7 +18,7 @@ public class EffectTexture2D : SimpleTexture2D, EffectElement
 
 	protected float dtime;
 
-	public override void Init(ElementVO evo)
+	public virtual void Init(ElementVO evo)
 	{
 		texturePath = evo.getString("texturePath");
 		rect.x = evo.getInt("x");

@@ -679,7 +679,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		// the server reply.
 		var myValue = itemPrice * amount;
 		if (castarCoins >= myValue) {
-			Effect buySuccesfulCallback = (HashObject buyresult) => {
+			fortress.Effect buySuccesfulCallback = (HashObject buyresult) => {
 				if (fortress.Global.ToBool(buyresult["ok"])) {
 					var seed2 = GameMain.instance().getSeed();
 					if (buyresult["castar"]["castarValue"] != null) {
@@ -731,7 +731,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 			enough = Payment.instance().CheckGems(refreshCost);
 		}
 		if (enough) {
-			Effect refreshSuccesfulCallback = (HashObject result) => {
+			fortress.Effect refreshSuccesfulCallback = (HashObject result) => {
 				if (fortress.Global.ToBool(result["ok"])) {
 					if (result["castarShop"] != null) {
 						Shop.instance.InitCastarShop(result["castarShop"]);

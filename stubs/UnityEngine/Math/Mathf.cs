@@ -16,6 +16,8 @@ namespace UnityEngine {
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Abs(float f) => Math.Abs(f);
+        // 1 for zero and positive values, -1 for negative ones.
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
