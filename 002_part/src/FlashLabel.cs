@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A label that flashes: Begin plays its FlashScreenplay, whose S goes along a sine, Times times
-/// in a row, and while it plays the label's alpha is From + (To - From) * S (held within 0..1).
+/// in a row, and while it plays the label's alpha is From + (To - From) * |S| (held within 0..1),
+/// so it goes between From and To.
 /// Accelerate is the speed of the sine (radians a second). Times counts down as the flashes go
 /// (it is 1 after the last); the screenplay's OnBegin is called once at the start and its
 /// OnPlayFinish once after the last flash.
@@ -116,7 +117,7 @@ public class FlashLabel : Label
 				playing = false;
 		}
 		if (screenplay.GetState() != IScreenplay.State.None)
-			alpha = Mathf.Clamp01((float)(from + (to - from) * screenplay.data.S));
+			alpha = Mathf.Clamp01((float)(from + (to - from) * Math.Abs(screenplay.data.S)));
 	}
 
 	public override void OnPopOver()
