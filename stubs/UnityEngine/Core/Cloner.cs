@@ -1,6 +1,9 @@
 // Stand-in for the game engine: Instantiate's copy of a GameObject tree with its components.
 // Game classes copy their public and [SerializeField] fields of serializable types, as the engine
 // serializes them; stand-in classes copy all their fields. References into the copied tree point to the copies.
+// Defaults: what the engine's serializer gives a new component of a game class (AddComponent): its
+// serialized fields of [Serializable] classes, the engine's serializable classes (GUIStyle, RectOffset,
+// GUIContent, AnimationCurve), strings, arrays and lists are never null; fields of engine objects stay null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,6 +53,33 @@ namespace UnityEngine {
             }
             foreach (var child in src.transform.children.ToArray()) Copy(child.gameObject, t, map, pairs);
             return go;
+        }
+
+        internal static void Defaults(Component c) {
+            for (var t = c.GetType(); !IsEngineBase(t) && !IsStandIn(t); t = t.BaseType)
+                FillNulls(c, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), 0);
+        }
+        static readonly Dictionary<Type, Func<object>> engineData = new Dictionary<Type, Func<object>> {
+            { typeof(GUIStyle), () => new GUIStyle() }, { typeof(RectOffset), () => new RectOffset() },
+            { typeof(GUIContent), () => new GUIContent("") }, { typeof(AnimationCurve), () => new AnimationCurve() },
+        };
+        static bool Element(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || engineData.ContainsKey(t) || GameData(t);
+        static void FillNulls(object target, IEnumerable<FieldInfo> fields, int depth) {
+            foreach (var f in fields) {
+                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
+                var t = f.FieldType;
+                object v = null;
+                if (t == typeof(string)) v = "";
+                else if (t.IsArray && t.GetArrayRank() == 1 && Element(t.GetElementType())) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Element(t.GetGenericArguments()[0])) v = Activator.CreateInstance(t);
+                else if (engineData.TryGetValue(t, out var make)) v = make();
+                else if (depth < 7 && GameData(t) && !t.IsAbstract) {
+                    v = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                    FillNulls(v, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), depth + 1);
+                }
+                if (v != null) f.SetValue(target, v);
+            }
         }
 
         static bool IsStandIn(Type t) => standIns.Contains(t.Assembly.GetName().Name);

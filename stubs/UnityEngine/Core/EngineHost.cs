@@ -13,6 +13,10 @@ namespace UnityEngine {
         // Called with (level number, level name, additive) when a level load requested by Application
         // is carried out, at the start of the next Frame(); the number is -1 (or the name "") when unknown.
         public static Action<int, string, bool> LevelLoader;
+        // Called with the path of a GameObject that Resources.Load is asked for ("Prefabs/menu/LoginMenu"),
+        // before a blank placeholder is made: the host builds what the prefab holds (a prefab-like object,
+        // see CreatePrefab), or returns null for the blank one. Null: every prefab is blank.
+        public static Func<string, GameObject> PrefabBuilder;
         // Level names by number, to answer LoadLevel by name or by number.
         public static string[] LevelNames = new string[0];
         public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;

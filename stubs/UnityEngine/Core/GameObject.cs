@@ -65,6 +65,7 @@ namespace UnityEngine {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.Defaults(c);
             Attach(c);
             EngineHost.RefreshOne(c);
             return c;

@@ -1,6 +1,7 @@
 // Stand-in for the game engine: Resources, AssetBundle and TextAsset. No art ships, so a load gives a
 // blank placeholder of the asked type and name (a GameObject prefab that Instantiate copies, a small
-// blank Texture2D, an empty TextAsset), never null. A real file below ServiceHost.ResourcesRoot
+// blank Texture2D, an empty TextAsset), never null; the host may build a GameObject that a prefab holds
+// (EngineHost.PrefabBuilder). A real file below ServiceHost.ResourcesRoot
 // ("Data/x.txt", "Data/x.bytes", ...) gives its bytes to a TextAsset, so the game's data can ship later.
 using System;
 using System.Collections.Generic;
@@ -37,7 +38,8 @@ namespace UnityEngine {
             var file = files ? FindFile(path) : null;
             type ??= Guess(path, file);
             if (loaded.TryGetValue((path, type), out var had) && had) return had;
-            var made = Make(Path.GetFileName(path), type, file);
+            Object made = files && file == null && type.IsAssignableFrom(typeof(GameObject)) ? EngineHost.PrefabBuilder?.Invoke(path) : null;
+            if (ReferenceEquals(made, null)) made = Make(Path.GetFileName(path), type, file);
             if (made) loaded[(path, type)] = made;
             return made;
         }
