@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Boo.Lang;
 using fortress;
 
-using fortress.interfaces;
-using fortress.customwidgets.iphonePlugin;
 
 using Array = UnityScript.Lang.Array;
 
