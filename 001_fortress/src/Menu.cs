@@ -238,7 +238,7 @@ public class Menu:UIObject ,IMenu{
 		Active = false;		
 	}
 	
-	protected virtual void DrawBackground()
+	public virtual void DrawBackground()
 	{		
 		if(Event.current.type==EventType.Repaint)
 		{

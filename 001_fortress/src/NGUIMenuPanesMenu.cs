@@ -383,7 +383,7 @@ public sealed class NGUIMenuPanesMenu : Menu
     }
 
     #region [-]Menuroot_unnecessary_callback
-    protected override void DrawBackground()
+    public override void DrawBackground()
     {
     }
 

@@ -210,7 +210,7 @@ public class ArmMenu : Menu
 		return 0;
 	}
 	
-	override protected void DrawBackground()
+	override public void DrawBackground()
 	{
 		// 有子菜单存在时，不需要背景
 		if (!(tabControl.ToolBarNames.Length > 1))

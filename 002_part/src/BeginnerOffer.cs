@@ -256,7 +256,7 @@ public class BeginnerOffer : Menu
 		}
 	}
 	
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		// Drawn only on repaint events so the background isn't drawn again for input events.
 		if(Event.current.type != EventType.Repaint)

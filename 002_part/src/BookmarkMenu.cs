@@ -387,7 +387,7 @@ public class BookmarkMenu : Menu,IEventHandler
         scrollList.Update();
     }
 
-    protected override void DrawBackground()
+    public override void DrawBackground()
     {
         // The background is drawn only during repaint events, not on layout or input events.
         if (Event.current.type != EventType.Repaint)

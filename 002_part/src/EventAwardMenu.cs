@@ -103,7 +103,7 @@ public class EventAwardMenu : Menu
 	/// <summary>
 	/// Draws the background only on repaint events, skipping layout and input passes.
 	/// </summary>
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		if (Event.current.type != EventType.Repaint)
 		{

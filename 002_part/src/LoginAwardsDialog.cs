@@ -54,7 +54,7 @@ public class LoginAwardsDialog : Menu
 		GUI.color = color;
 	}
 
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		this.DrawMiddleBg(570, 33);
 	}

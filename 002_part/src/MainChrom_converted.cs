@@ -772,7 +772,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void CheckAllianceWar()
+    public virtual void CheckAllianceWar()
     {
 
     }
@@ -991,7 +991,7 @@ public partial class MainChrom : Menu
     /// Runs two seconds after Init through Invoke. The moon model is cloned off-screen at x=1000. A
     /// zero enableMoon setting locks the moon system.
     /// </summary>
-    public override void InitMoon()
+    public virtual void InitMoon()
     {
         MoonFbxObjColone = UnityEngine.Object.Instantiate(MoonFbxObj, new UnityEngine.Vector3(1000f, 0f, 0f), UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
         MoonMove = MoonFbxObjColone.GetComponent("MoonMovement") as MoonMovement;
@@ -1021,7 +1021,7 @@ public partial class MainChrom : Menu
         ServiceLocator.GetMoonRuneFteMgr().Init();
     }
 
-    public override void SetBtnMoneyStyle(bool isReal)
+    public virtual void SetBtnMoneyStyle(bool isReal)
     {
         if(!isReal)
         {
@@ -1072,7 +1072,7 @@ public partial class MainChrom : Menu
         MenuMgr.instance.PushMenu("PlayerSetting", null, "trans_pop");
     }
 
-    public override void OpenShare()
+    public virtual void OpenShare()
     {
         MenuMgr.instance.PushMenu("NewShareMenu", null);
     }
@@ -1112,7 +1112,7 @@ public partial class MainChrom : Menu
     }
 
     // BUTTON EVENTS
-    public override void ClickBuildQueue(object param)
+    public virtual void ClickBuildQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == Fortress.GameMainCS.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -1143,7 +1143,7 @@ public partial class MainChrom : Menu
     /// partly shown. The branch for state 2 is unreachable through this path. Empty lists are left
     /// untouched.
     /// </summary>
-    public override void ChangeQueueState()
+    public virtual void ChangeQueueState()
     {
         if (curProgressList.GetItemsCnt() == 0)
             return;
@@ -1171,7 +1171,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void CheckQueueState()
+    public virtual void CheckQueueState()
     {
         if (curProgressList && !curProgressList.IsHide())
         {
@@ -1183,7 +1183,7 @@ public partial class MainChrom : Menu
             btnShowList.mystyle.normal.background = upTexture;
     }
 
-    public override void ClickMarchQueue(object param)
+    public virtual void ClickMarchQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == Fortress.GameMainCS.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -1206,7 +1206,7 @@ public partial class MainChrom : Menu
         refreshBottomButtonPos();
     }
 
-    public override void ClickTrainQueue(object param)
+    public virtual void ClickTrainQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == Fortress.GameMainCS.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -1231,7 +1231,7 @@ public partial class MainChrom : Menu
         refreshBottomButtonPos();
     }
 
-    public override void clickShowHideChat()
+    public virtual void clickShowHideChat()
     {
         bool isShow = false;
 
@@ -1258,19 +1258,19 @@ public partial class MainChrom : Menu
         chatIcon2.SetVisible(isShow);
     }
 
-    public override void ShowChatBar()
+    public virtual void ShowChatBar()
     {
         if (btnChat.IsVisible())
             return;
         clickShowHideChat();
     }
 
-    public override void refreshBottomButtonPos()
+    public virtual void refreshBottomButtonPos()
     {
         curProgressList.rect.y = btnShowHideChat.rect.y + btnShowHideChat.rect.height - curProgressList.rect.height + 2;
     }
 
-    public override void ClickShowList(object param)
+    public virtual void ClickShowList(object param)
     {
         if (GameMain.instance().getScenceLevel() == Fortress.GameMainCS.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -1292,7 +1292,7 @@ public partial class MainChrom : Menu
         refreshBottomButtonPos();
     }
 
-    public override void HideAllList()
+    public virtual void HideAllList()
     {
         btnShowList.mystyle.normal.background = upTexture;
         buidingList.Hide();
@@ -1306,7 +1306,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// Global messages from race 1 or 2 get no icon. Unknown types get none either.
     /// </summary>
-    protected override UnityEngine.Texture2D getTextureByType(string _type, int RaceId)
+    protected virtual UnityEngine.Texture2D getTextureByType(string _type, int RaceId)
     {
         if (_type == "globle")
         {
@@ -1331,7 +1331,7 @@ public partial class MainChrom : Menu
     /// The player's own global or alliance lines use the self colour, which is checked before the
     /// race colour.
     /// </summary>
-    protected override UnityEngine.Color getTextColorByType(string _type, int RaceId, int UserId)
+    protected virtual UnityEngine.Color getTextColorByType(string _type, int RaceId, int UserId)
     {
         if (_type == "whisper")
         {
@@ -1354,7 +1354,7 @@ public partial class MainChrom : Menu
         return blackColor;
     }
 
-    protected override void setChatData(Label chatText, Label chatIcon, System.Collections.Hashtable chatData)
+    protected virtual void setChatData(Label chatText, Label chatIcon, System.Collections.Hashtable chatData)
     {
         string Message = Fortress.Global.GetString(chatData[("message")]);
         int RaceId = Util.ToInt32(chatData[("RaceId")]);
@@ -1469,6 +1469,13 @@ public partial class MainChrom : Menu
         eventAnimation.Update();
     }
 
+    // The once-a-second work: the offer timers and the chat lines.
+    private void SecondUpdate()
+    {
+        UpdateBuffer();
+        UpdateChatText();
+    }
+
     /// <summary>
     /// For the main view, this returns the main flag. Otherwise it returns the other view's flag.
     /// </summary>
@@ -1515,7 +1522,7 @@ public partial class MainChrom : Menu
     /// shared across all callers. Refreshing one view marks the other view's labels as stale
     /// through SyncChat, so both stay in step.
     /// </summary>
-    public override void UpdateChatText(Label _chatText1, Label _chatText2, Label _chatIcon1, Label _chatIcon2, bool isMainChrom, bool forceUpdate)
+    public virtual void UpdateChatText(Label _chatText1, Label _chatText2, Label _chatIcon1, Label _chatIcon2, bool isMainChrom, bool forceUpdate)
     {
         //限制刷新频率//同时显示一个就可以了。
         //同时刷新这个两个界面。
@@ -1758,7 +1765,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// The quest button pulses only when the count rises and the player is below level 5.
     /// </summary>
-    public override void setQuestTipForMainchrom(int _questNum)
+    public virtual void setQuestTipForMainchrom(int _questNum)
     {
         chromBtnQuest.SetCnt(_questNum);
         if(_questNum > this.lastFinishedQuestNum && GameMain.instance().getPlayerLevel()<LEVEL_LIMIT_QUEST_ANIMATION)
@@ -1773,17 +1780,17 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void StopQuestAnimation()
+    public virtual void StopQuestAnimation()
     {
         this.chromBtnQuest.StopNoticeAnimation();
     }
 
-    public override void OpenGamble(object clickParam)
+    public virtual void OpenGamble(object clickParam)
     {
         MenuMgr.instance.PushMenu("GambleMenu",null);
     }
 
-    public override void OpenLeaderBoard(object param)
+    public virtual void OpenLeaderBoard(object param)
     {
         MenuMgr.instance.PushMenu("LeaderboardMenu", null);
     }
@@ -1801,7 +1808,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// Opening the gear menu clears the new-gear count. Without building type 15 an error is shown.
     /// </summary>
-    public override void OpenGear()
+    public virtual void OpenGear()
     {
         if (Fortress.Data.NewGear() > 0)
         {
@@ -1823,17 +1830,17 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void OpenChat()
+    public virtual void OpenChat()
     {
         MenuMgr.instance.PushMenu("ChatMenu", null);
     }
 
-    public override void OpenMission()
+    public virtual void OpenMission()
     {
         MenuMgr.instance.PushMenu("Mission", null);
     }
 
-    public override void OpenPayment()
+    public virtual void OpenPayment()
     {
         MenuMgr.instance.PushPaymentMenu(1);
         Payment.setCurNoticeType(topOfferType);
@@ -1853,7 +1860,7 @@ public partial class MainChrom : Menu
     /// The first push uses null data. The second push carries offer1, and the notice type is set
     /// between the two pushes.
     /// </summary>
-    public override void OpenBeginnerOffer()
+    public virtual void OpenBeginnerOffer()
     {
         MenuMgr.instance.PushMenu("BeginnerOffer", null, "trans_pop");
         Payment.setCurNoticeType(curSlot1Offer);
@@ -1864,7 +1871,7 @@ public partial class MainChrom : Menu
     /// The pane that opens depends on offer2's offerType, 1 to 3. Any other value pushes nothing,
     /// but the notice type is still set to 3 first.
     /// </summary>
-    public override void OpenUniversalOffer()
+    public virtual void OpenUniversalOffer()
     {
         Payment.setCurNoticeType(3);
         int offerType = Fortress.Global.INT32(offer2["offerType"]);
@@ -1882,30 +1889,30 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void OpenPVE()
+    public virtual void OpenPVE()
     {
         MenuMgr.instance.PushMenu("CampaignMenu", null);
     }
 
-    public override void OpenSignup()
+    public virtual void OpenSignup()
     {
         MenuMgr.instance.PushMenu("SignupPop", null, "trans_pop");
     }
 
-    public override void OpenBlueLight()
+    public virtual void OpenBlueLight()
     {
         Payment.instance().blueLightData.hide_flag = true;
         Payment.instance().blueLightData.openWithMainChrome();
         MenuMgr.instance.PushMenu("BlueLight", null, "trans_pop");
     }
 
-    public override void openAlliance() { openAlliance(null); }
+    public virtual void openAlliance() { openAlliance(null); }
 
     /// <summary>
     /// Uses the first city that has at least one building of type 8. param values 100 or 101 are
     /// passed on to the alliance menu. Any other value opens it with the building count.
     /// </summary>
-    public override void openAlliance(object param)
+    public virtual void openAlliance(object param)
     {
         var buildingId = 0;
         var buildingPosition = 0;
@@ -1970,7 +1977,7 @@ public partial class MainChrom : Menu
         chromBtnsScroll.Draw();
     }
 
-    public override void DrawMainHead()
+    public virtual void DrawMainHead()
     {
         if (UnityEngine.Event.current.type == UnityEngine.EventType.Repaint)
         {
@@ -2117,7 +2124,7 @@ public partial class MainChrom : Menu
         return 0;
     }
 
-    public override void AddBuildProgress(QueueItem queueitem)
+    public virtual void AddBuildProgress(QueueItem queueitem)
     {
         int curCityID = GameMain.instance().getCurCityId();
 
@@ -2151,7 +2158,7 @@ public partial class MainChrom : Menu
         CheckQueueState();
     }
 
-    public override void addResearchProgress(QueueItem qItem)
+    public virtual void addResearchProgress(QueueItem qItem)
     {
         if (this.researchSlot == null)
             this.researchSlot = (ProgressSlot)UnityEngine.Object.Instantiate(this.progressSlot);
@@ -2183,7 +2190,7 @@ public partial class MainChrom : Menu
         EventCenter.getInstance().reqGetEventList(false);
     }
 
-    public override void AddTrainProgress()
+    public virtual void AddTrainProgress()
     {
         this.trainList.Clear();
         QueueItem queueItem = Barracks.instance().Queue.First();
@@ -2211,7 +2218,7 @@ public partial class MainChrom : Menu
         CheckQueueState();
     }
 
-    public override void updateSalesIcon()
+    public virtual void updateSalesIcon()
     {
 
         UnityScript.Lang.Array noticeList = saleNotices.instance().GetNoticesList();
@@ -2226,7 +2233,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void UpdateWorldMerge()
+    public virtual void UpdateWorldMerge()
     {
         bool visible = Fortress.WorldMerge.WorldMergeMan.GetInstance().Status != Fortress.WorldMerge.WorldMergeStatus.None;
         btnWorldMerge.SetVisible(visible);
@@ -2247,7 +2254,7 @@ public partial class MainChrom : Menu
     /// Reuses the first march slot that is either empty (created here) or marked for removal, among
     /// the first 11. When none qualify, index stays 0 and slot 0 is reinitialised.
     /// </summary>
-    public override void addMarchProgress(QueueItem qItem)
+    public virtual void addMarchProgress(QueueItem qItem)
     {
         this.marchList.UpdateData();
         int index = 0;
@@ -2318,7 +2325,7 @@ public partial class MainChrom : Menu
         showTime = 0;
     }
 
-    public override void InitProgress()
+    public virtual void InitProgress()
     {
         buidingList.Init(this);
         trainList.Init(this);
@@ -2335,7 +2342,7 @@ public partial class MainChrom : Menu
     /// After a city change, every list is cleared and refilled from that city's queues. Resource
     /// labels move for the lake town layout.
     /// </summary>
-    public override void InitAfterChangeCity()
+    public virtual void InitAfterChangeCity()
     {
         buidingList.Clear();
         trainList.Clear();
@@ -2402,7 +2409,7 @@ public partial class MainChrom : Menu
         CheckQueueState();
     }
 
-    public override void ShowProgress()
+    public virtual void ShowProgress()
     {
         if (this.curProgressList != null)
         {
@@ -2427,7 +2434,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void DrawResource()
+    public virtual void DrawResource()
     {
         btnRes.Draw();
         gold.Draw();
@@ -2442,7 +2449,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// Switches the view.
     /// </summary>
-    public override void SwitchView(object param)
+    public virtual void SwitchView(object param)
     {
         btnSwitchView.mystyle.normal.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_switchview_down");
         GameMain.instance().NextViewState();
@@ -2456,7 +2463,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// Sets the view image.
     /// </summary>
-    public override void SetView(int level)
+    public virtual void SetView(int level)
     {
         if (level == Fortress.GameMainCS.WORLD_SCENCE_LEVEL)
             btnSwitchView.mystyle.normal.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_switchview_worldmap_normal");
@@ -2479,7 +2486,7 @@ public partial class MainChrom : Menu
     /// is 960 minus the button's top, scaled by Screen.height/960. On a 1280x1920 screen, a button
     /// at y=700 gives y=(960-700)*2=520.
     /// </summary>
-    public override UnityEngine.Vector2 getProgressAreaTopLeft()
+    public virtual UnityEngine.Vector2 getProgressAreaTopLeft()
     {
 
         UnityEngine.Vector2 res = new UnityEngine.Vector2();
@@ -2501,12 +2508,12 @@ public partial class MainChrom : Menu
         return res;
     }
 
-    public override bool isClickUrgentNotice(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickUrgentNotice(UnityEngine.Vector2 mousePos)
     {
         return isClickUIObject(noticeButton, mousePos);
     }
 
-    public override bool isClickBtnSignup(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickBtnSignup(UnityEngine.Vector2 mousePos)
     {
         return isClickUIObject(btnSignup, mousePos);
     }
@@ -2516,7 +2523,7 @@ public partial class MainChrom : Menu
     /// least one button. The group rect is taken as top-left based, so the tap's y is flipped
     /// against Screen.height.
     /// </summary>
-    public override bool isClickOffer(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickOffer(UnityEngine.Vector2 mousePos)
     {
         if(btnGroup.btnNum > 0)
         {
@@ -2532,7 +2539,7 @@ public partial class MainChrom : Menu
         return false;
     }
 
-    public override bool isClickMiniGames(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickMiniGames(UnityEngine.Vector2 mousePos)
     {
         if(miniGameBtnGroup.btnNum > 0)
         {
@@ -2547,7 +2554,7 @@ public partial class MainChrom : Menu
         return false;
     }
 
-    public override bool isClickEventCenter(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickEventCenter(UnityEngine.Vector2 mousePos)
     {
         if(null != btnEventCenter)
         {
@@ -2593,7 +2600,7 @@ public partial class MainChrom : Menu
     /// Reports whether a tap lands on any object in maskOfUIObjects, which holds the world boss and
     /// moon buttons as filled in Init. Null entries are skipped.
     /// </summary>
-    public override bool CheckIsClickedUIObjects(UnityEngine.Vector2 mousePos)
+    public virtual bool CheckIsClickedUIObjects(UnityEngine.Vector2 mousePos)
     {
         for(int i = 0; i < maskOfUIObjects.length; ++i)
         {
@@ -2606,7 +2613,7 @@ public partial class MainChrom : Menu
         return false;
     }
 
-    public override bool isClickAllianceSiegeBtn(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickAllianceSiegeBtn(UnityEngine.Vector2 mousePos)
     {
         return this.isClickUIObject(btnAlliwarSiegeBtn, mousePos);
     }
@@ -2616,7 +2623,7 @@ public partial class MainChrom : Menu
     /// edge is first converted to a bottom-left origin (960 minus the top plus the heights) and
     /// then scaled. There is no right or top bound.
     /// </summary>
-    public override bool isClickBuff(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickBuff(UnityEngine.Vector2 mousePos)
     {
         float x = buffObj.simpleBtn.rect.x;
         float y = 960 - (buffObj.simpleBtn.rect.y + buffObj.rect.y + buffObj.simpleBtn.rect.height);
@@ -2636,7 +2643,7 @@ public partial class MainChrom : Menu
     /// Here the button's bottom edge is converted to a bottom-left origin before scaling, so
     /// mousePos is compared unflipped. This gives the same result as flipping the tap.
     /// </summary>
-    public override bool isClickEventBtn(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickEventBtn(UnityEngine.Vector2 mousePos)
     {
         if (btnRoundTower.isVisible())
         {
@@ -2652,7 +2659,7 @@ public partial class MainChrom : Menu
         return false;
     }
 
-    public override bool isClickWorldMerge(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickWorldMerge(UnityEngine.Vector2 mousePos)
     {
         if(btnWorldMerge.isVisible() && this.isClickUIObject(btnWorldMerge, mousePos))
         {
@@ -2661,7 +2668,7 @@ public partial class MainChrom : Menu
         return false;
     }
 
-    public override bool isClickShowHide(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickShowHide(UnityEngine.Vector2 mousePos)
     {
         if (btnShowHideChat.isVisible())
         {
@@ -2688,7 +2695,7 @@ public partial class MainChrom : Menu
     /// <summary>
     /// mousePos is screen position, origin is screen left bottom corner
     /// </summary>
-    public override bool isClickAlert(UnityEngine.Vector2 mousePos)
+    public virtual bool isClickAlert(UnityEngine.Vector2 mousePos)
     {
         int x = (int)(btnBeginner.rect.x * UnityEngine.Screen.width / 640.0f);
         int y = (int)(btnBeginner.rect.y * UnityEngine.Screen.height / 960.0f);
@@ -2775,7 +2782,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void UpdateShopIcon()
+    public virtual void UpdateShopIcon()
     {
         string imgName = !Shop.instance.HasAnyDiscountItem() ? "Textures/UI/button/button_icon_shop" : "Textures/UI/button/button_icon_shop2";
         chromBtnShop.lblIcon.mystyle.normal.background = UnityEngine.Resources.Load(imgName) as UnityEngine.Texture2D;
@@ -2785,7 +2792,7 @@ public partial class MainChrom : Menu
     /// When a new alliance boss exists, the dot is shown even if PVE is locked. That call does not
     /// check stateNew for null.
     /// </summary>
-    public override void UpdatePVEIcon()
+    public virtual void UpdatePVEIcon()
     {
         var flagDotPVE = Fortress.Data.HasNewPVEChapter();
         HashObject seed = GameMain.instance().getSeed();
@@ -2800,7 +2807,7 @@ public partial class MainChrom : Menu
             chromBtnPVE.stateNew.SetVisible(true);
     }
 
-    public override void UpdateGearIcon()
+    public virtual void UpdateGearIcon()
     {
         var flag = Fortress.Data.NewGear() > 0;
         HashObject seed = GameMain.instance().getSeed();
@@ -2813,11 +2820,11 @@ public partial class MainChrom : Menu
             chromBtnGear.stateNew.SetVisible(false);
     }
 
-    public override void UpdateQuestIcon()
+    public virtual void UpdateQuestIcon()
     {
     }
 
-    public override void opemPVEReportLater(PVELevel level)
+    public virtual void opemPVEReportLater(PVELevel level)
     {
         pvelevel = level;
         this.Invoke("openPVEReport", 0.5f);
@@ -2829,7 +2836,7 @@ public partial class MainChrom : Menu
     }
 
     /// can set container visible
-    public override void  setVisibleOfRoundTowerIcon(bool isShow)
+    public virtual void  setVisibleOfRoundTowerIcon(bool isShow)
     {
         btnRoundTower.SetVisible(isShow);
     }
@@ -2856,7 +2863,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void HideMoonModel()
+    public virtual void HideMoonModel()
     {
         if (this.MoonFbxObjColone != null)
             this.MoonFbxObjColone.SetActive(false);
@@ -2904,7 +2911,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void HitSlot(int slotId)
+    public virtual void HitSlot(int slotId)
     {
         GameMain.instance().GetBuildingController().HitSlot(slotId);
     }
@@ -2917,7 +2924,7 @@ public partial class MainChrom : Menu
         }
     }
 
-    public override void OnUpdateAlliWarDebug()
+    public virtual void OnUpdateAlliWarDebug()
     {
     }
 
@@ -2926,7 +2933,7 @@ public partial class MainChrom : Menu
     /// texture is chosen. The prize status of 1 takes priority over the running time status. Status
     /// 0 means an event that just ended, and it still shows the matching normal icon.
     /// </summary>
-    public override void OnUpdateSeed()
+    public virtual void OnUpdateSeed()
     {
         HashObject seed = GameMain.instance().getSeed();
 

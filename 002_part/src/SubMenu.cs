@@ -10,14 +10,14 @@ public class SubMenu : Menu
 	/// <summary>
 	/// Keeps the owning menu so the back button can pop this submenu off it.
 	/// </summary>
-	public override void Init(ComposedMenu parent)
+	public virtual void Init(ComposedMenu parent)
 	{
 		m_parent = parent;
 		// The back button always returns to the parent's previous submenu.
 		this.btnBack.OnClick = new Action<object>(DefaultBack);
 	}
 	
-	public override void DefaultBack(System.Object parram)
+	public virtual void DefaultBack(System.Object parram)
 	{
 		m_parent.PopSubMenu();
 	}

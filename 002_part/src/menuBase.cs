@@ -144,7 +144,7 @@ public class PopMenu : Menu
     
     public bool OutRectClose   = false;
     
-    protected override void InitCloseBtn()
+    protected virtual void InitCloseBtn()
     {
         int marginRight = 8;
         int marginTop   = 11;
@@ -192,11 +192,11 @@ public class PopMenu : Menu
         frameLabel.rect.width = rect.width + 2;
         frameLabel.rect.height = rect.height + 5;
         if(frameLabel.mystyle.normal.background == null)
-            frameLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
+            frameLabel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
         
         mask.Sys_Constructor();
         if(mask.mystyle.normal.background == null)
-            mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
+            mask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
 
         bgStartY = 0;
 
@@ -220,7 +220,7 @@ public class PopMenu : Menu
         }
     }
 
-    public override void resetLayout()
+    public virtual void resetLayout()
     {
         backRect = new Rect(15, 5, rect.width - 28,rect.height - 10);
         // The extra one rounds the tile count up so the background covers the full height; a
@@ -266,7 +266,7 @@ public class PopMenu : Menu
         return -1;
     }
 
-    public override void DrawCoverFrame()
+    public virtual void DrawCoverFrame()
     {
     }
 

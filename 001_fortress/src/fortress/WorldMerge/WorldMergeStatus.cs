@@ -6,6 +6,7 @@ namespace fortress.WorldMerge
     public enum WorldMergeStatus
     {
         Close,
+        None = Close,
         BeforeMerge,
         AfterMerge
     }
