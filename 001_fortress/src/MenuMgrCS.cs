@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System;
 using fortress;
 using fortress.Views.Common;
-using System.Collections;
-using Boo.Lang;
 
 /// <summary>
 /// 菜单控制中心
 /// 主要负责菜单栈管理以及入栈、出栈动作
 /// </summary>
-public abstract class MenuMgrCS : MonoBehaviour
+public class MenuMgrCS : MonoBehaviour
 {
 
     public const string DEFAULT_TRANSITION = "default_transition";
@@ -240,69 +238,4 @@ public abstract class MenuMgrCS : MonoBehaviour
     {
     }
 
-    // The menu stack's own work, done by MenuMgr.
-    public abstract bool IsHiding { get; set; }
-    public abstract void Awake();
-    public abstract bool netBlock { get; set; }
-    public abstract int getStackNum();
-    public abstract void setRunningAnimation(bool bRunning);
-    public abstract bool hasMenuByName(string _menuName);
-    public abstract Menu LoadSingleMenu(string menuClassName);
-    public abstract Menu getMenu(object menuClassName);
-    public abstract void InitMainMenu();
-    public abstract void InitInGameMenu();
-    public abstract void InitInGameMenuAfterChangeCity();
-    public abstract ChatMenu getChatMenu();
-    public abstract IMenu getEmailMenu();
-    public abstract IEnumerator PopMenuImmidiate(string menuName);
-    public abstract void RegisterMenuOnPushPrev(ICallable del);
-    public abstract void RegisterMenuOnPush(ICallable del);
-    public abstract void RegisterMenuOnPushOver(ICallable del);
-    public abstract void RegisterMenuOnPopPrev(ICallable del);
-    public abstract void RegisterMenuOnPop(ICallable del);
-    public abstract void RegisterMenuOnPopOver(ICallable del);
-    public abstract ConfirmDialog getConfirmDialog();
-    public abstract void PushConfirmDialog(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc);
-    public abstract void PushConfirmDialog(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose);
-    public abstract void PushConfirmDialog(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose, bool notHideMapTilePop);
-    public abstract void PushConfirmDialog(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc, ICallable closeFunc);
-    public abstract IEnumerator PushConfirmDialog(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose, bool notHideMapTilePop, ICallable closeFunc);
-    public abstract EventDoneDialog getEventDoneDialog();
-    public abstract void PushEventDoneDialog(object param);
-    public abstract IEnumerator PushUpgrade(string strContent, string titleContent, ICallable okFunc, ICallable cancelFunc);
-    public abstract Menu GetCurMenu();
-    public abstract void Update();
-    public abstract void UpdateAndroidBackKey();
-    public abstract void AndroidQuit();
-    public abstract void OnGUI();
-    public abstract void FixedUpdate();
-    public abstract bool CheckOnMainchrom();
-    public abstract void OnStartBuild(QueueItem qItem);
-    public abstract void OnStartMarch(QueueItem qItem);
-    public abstract void onResearch(QueueItem qItem);
-    public abstract void OnTrain();
-    public abstract void UpdateTrainProgress();
-    public abstract void OnDismiss();
-    public abstract int GetStackLength();
-    public abstract bool CanTouchMap();
-    public abstract void UpdateData();
-    public abstract void sendNotification(string type, string resName, Menu parentMenu);
-    public abstract void sendNotification(string type, object body, Menu parentMenu);
-    public abstract void sendNotification(string type, object body);
-    public abstract void PushPaymentOkMessage(string msg);
-    public abstract void PushMessage(string msg, Rect position);
-    public abstract void PushMessage(string msg);
-    public abstract void PushMessageNew(string msg);
-    public abstract void PushMessage(string msg, float _time);
-    public abstract void PushMessage(string msg, float showTime, bool showImage);
-    public abstract void PushMessage(string msg, Rect startPosition, Rect endPosition);
-    public abstract void PushMessage(string msg, Rect endPosition, bool drop);
-    public abstract void PushScenceMessage(string msg, Rect startPosition, Rect endPosition);
-    public abstract void InvokeFunc(int invokeTypre);
-    public abstract MENUSTATE GetTranState();
-    public abstract void OnDestroy();
-    public abstract void InitImageNumberTexs();
-    public abstract void DisplayReloadGame();
-    public abstract void DisplayStartGame();
-    public abstract void PushConfirmCodeDialog(string tipMsgKey, ICallable ok);
 }

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 
 using fortress;
-using fortress.Views.LevelUp_Part;
 /// <summary>
 /// Keeps a stack of panes. Each pane sits under its own collider wrapper whose UIPanel depth is
 /// placed above the depth recorded by the previous push.

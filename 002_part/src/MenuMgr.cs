@@ -72,7 +72,7 @@ public class MenuMgr : MenuMgrCS
 
     public Transition default_trans;
 
-    public override bool IsHiding {
+    public virtual bool IsHiding {
         get {
             return isHiding;
         }
@@ -127,7 +127,7 @@ public class MenuMgr : MenuMgrCS
 	/// Registers this object as the static instance and as MenuMgrCS.singleton. The delegate table
 	/// must exist before any OnPush or OnPop handlers are registered.
 	/// </summary>
-	public override void Awake() {
+	public virtual void Awake() {
         showDebugLogs = false;
 
         this.useGUILayout = false;
@@ -157,7 +157,7 @@ public class MenuMgr : MenuMgrCS
 
 
 
-    public override bool netBlock
+    public virtual bool netBlock
     {
         get
         {
@@ -200,11 +200,11 @@ public class MenuMgr : MenuMgrCS
     {
         instance = null;
     }
-    public override int getStackNum()
+    public virtual int getStackNum()
     {
         return menuStack.Count;
     }
-    public override void setRunningAnimation(bool bRunning)
+    public virtual void setRunningAnimation(bool bRunning)
     {
         bRunningAnimation = bRunning;
     }
@@ -213,7 +213,7 @@ public class MenuMgr : MenuMgrCS
     /// Compares references. An unknown name looks up null, and that matches only a null entry on
     /// the stack.
     /// </summary>
-    public override bool hasMenuByName(string _menuName)
+    public virtual bool hasMenuByName(string _menuName)
     {
         IMenu t = (IMenu)menuArray[_menuName];
         IMenu tmp;
@@ -246,7 +246,7 @@ public class MenuMgr : MenuMgrCS
     /// Builds a menu from the prefab path without registering it in menuArray or adding it to the
     /// stack. It reports to the server and returns null when the prefab does not load.
     /// </summary>
-    public override Menu LoadSingleMenu(string menuClassName)
+    public virtual Menu LoadSingleMenu(string menuClassName)
     {
 		GameObject go = null;
         go = TextureMgr.instance().LoadPrefab((string)prefabs[menuClassName]) as GameObject;
@@ -338,7 +338,7 @@ public class MenuMgr : MenuMgrCS
     }
 
 
-    public override Menu getMenu(object menuClassName)
+    public virtual Menu getMenu(object menuClassName)
     {
         return (Menu)menuArray[menuClassName];
     }
@@ -347,7 +347,7 @@ public class MenuMgr : MenuMgrCS
     /// Rebuilds every lookup table and finally opens the state gate to Show. Any push queued
     /// earlier starts only after this runs.
     /// </summary>
-    public override void InitMainMenu()
+    public virtual void InitMainMenu()
     {
         bNetBlock = false;
         bError = false;
@@ -549,7 +549,7 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 第一次进入游戏的时候初始化
     /// </summary>
-	public override void InitInGameMenu()
+	public virtual void InitInGameMenu()
     {
         MainChrom.Init();
         Chat.Init();
@@ -561,18 +561,18 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 第二次进入游戏(断线重练,重新进入游戏),处理特殊问题
     /// </summary>
-    public override void InitInGameMenuAfterChangeCity()
+    public virtual void InitInGameMenuAfterChangeCity()
     {
         MainChrom.InitAfterChangeCity();
         BuffAndAlert.instance().resetBuffAndAlert();
     }
 
-    public override ChatMenu getChatMenu()
+    public virtual ChatMenu getChatMenu()
     {
 		return Chat;
 	}
 
-    public override IMenu getEmailMenu()
+    public virtual IMenu getEmailMenu()
     {
         return GetMenu("EmailMenu");
     }
@@ -688,7 +688,7 @@ public class MenuMgr : MenuMgrCS
     /// Pops down to the named menu and also pops that menu, leaving the one under it on top. It
     /// stops without a transition if that would empty the stack.
     /// </summary>
-    public override IEnumerator PopMenuImmidiate(string menuName)
+    public virtual IEnumerator PopMenuImmidiate(string menuName)
     {
         if (menuStack.Count < 1)
             yield break;
@@ -789,7 +789,7 @@ public class MenuMgr : MenuMgrCS
     /// Each RegisterMenuOn method appends to the list for its action and creates the list on first
     /// use. Handlers are never removed, and registering twice calls them twice.
     /// </summary>
-    public override void RegisterMenuOnPushPrev(ICallable del)
+    public virtual void RegisterMenuOnPushPrev(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPushPrev"))
@@ -802,7 +802,7 @@ public class MenuMgr : MenuMgrCS
         tmparray.Push(del);
     }
 
-    public override void RegisterMenuOnPush(ICallable del)
+    public virtual void RegisterMenuOnPush(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPush"))
@@ -815,7 +815,7 @@ public class MenuMgr : MenuMgrCS
         tmparray.Push(del);
     }
 
-    public override void RegisterMenuOnPushOver(ICallable del)
+    public virtual void RegisterMenuOnPushOver(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPushOver"))
@@ -828,7 +828,7 @@ public class MenuMgr : MenuMgrCS
         tmparray.Push(del);
     }
     
-    public override void RegisterMenuOnPopPrev(ICallable del)
+    public virtual void RegisterMenuOnPopPrev(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPopPrev"))
@@ -841,7 +841,7 @@ public class MenuMgr : MenuMgrCS
         tmparray.Push(del);
     }
 
-    public override void RegisterMenuOnPop(ICallable del)
+    public virtual void RegisterMenuOnPop(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPop"))
@@ -854,7 +854,7 @@ public class MenuMgr : MenuMgrCS
         tmparray.Push(del);
     }
     
-    public override void RegisterMenuOnPopOver(ICallable del)
+    public virtual void RegisterMenuOnPopOver(ICallable del)
     {
         Array tmparray = null;
         if (menuActionDelegates.ContainsKey("OnPopOver"))
@@ -1124,7 +1124,7 @@ public class MenuMgr : MenuMgrCS
 	
 	
 	//确认对话框，覆盖当前界面文字提示，此界面自动屏蔽其他操作，需要确认/取消按钮操作方可继续
-    public override ConfirmDialog getConfirmDialog()
+    public virtual ConfirmDialog getConfirmDialog()
     {
         if (catch_confirmDialog == null)
             catch_confirmDialog = confirmDialog.GetNewDialog();
@@ -1133,7 +1133,7 @@ public class MenuMgr : MenuMgrCS
         return catch_confirmDialog;
     }
 
-    public override void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc)
+    public virtual void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc)
     {
         StartCoroutine_Auto(PushConfirmDialog(strContent, titleContent, okFunc, cancelFunc,false,false,null));
     }
@@ -1142,16 +1142,16 @@ public class MenuMgr : MenuMgrCS
     /// autoClose and notHideMapTilePop are not passed on. These overloads always use false for
     /// both.
     /// </summary>
-    public override void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc,bool autoClose)
+    public virtual void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc,bool autoClose)
     {
         StartCoroutine_Auto(PushConfirmDialog(strContent, titleContent, okFunc, cancelFunc, false, false,null));
     }
-    public override void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose,bool notHideMapTilePop)
+    public virtual void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose,bool notHideMapTilePop)
     {
         StartCoroutine_Auto(PushConfirmDialog(strContent, titleContent, okFunc, cancelFunc, false, false,null));
     }
 
-    public override void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, ICallable closeFunc)
+    public virtual void PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, ICallable closeFunc)
     {
         StartCoroutine_Auto(PushConfirmDialog(strContent, titleContent, okFunc, cancelFunc, false, false, closeFunc));
     }
@@ -1160,7 +1160,7 @@ public class MenuMgr : MenuMgrCS
     /// Waits for Show, then pushes the prepared dialog with the zoom-pop transition. It clears
     /// catch_confirmDialog right away, so the next getConfirmDialog builds a new dialog.
     /// </summary>
-    public override IEnumerator PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose, bool notHideMapTilePop, ICallable closeFunc)
+    public virtual IEnumerator PushConfirmDialog(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc, bool autoClose, bool notHideMapTilePop, ICallable closeFunc)
     {
 
         while (state != MENUSTATE.Show)
@@ -1197,7 +1197,7 @@ public class MenuMgr : MenuMgrCS
         curTransition.FadeinUpdate();
     }
 
-    public override EventDoneDialog getEventDoneDialog()
+    public virtual EventDoneDialog getEventDoneDialog()
     {
         EventDonePopup.Init();
         return EventDonePopup;
@@ -1207,7 +1207,7 @@ public class MenuMgr : MenuMgrCS
     /// Runs at once without waiting for Show and pushes straight onto menuStack. A second call
     /// while the popup is current does nothing. A MarchMenu underneath stays enabled.
     /// </summary>
-    public override void PushEventDoneDialog(System.Object param)
+    public virtual void PushEventDoneDialog(System.Object param)
     {
        if (curMenu == EventDonePopup)
            return;
@@ -1241,7 +1241,7 @@ public class MenuMgr : MenuMgrCS
     /// If the confirm dialog is current, it first queues a pop. The wait for Show then lets that
     /// pop start before the same shared dialog is pushed again.
     /// </summary>
-    public override IEnumerator PushUpgrade(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc)
+    public virtual IEnumerator PushUpgrade(String strContent, String titleContent, ICallable okFunc, ICallable cancelFunc)
     {
 		if (curMenu == confirmDialog)
             this.PopMenu(string.Empty);
@@ -1283,7 +1283,7 @@ public class MenuMgr : MenuMgrCS
         Payment.instance().PushPaymentMenu(biType);
     }
 
-    public override Menu GetCurMenu()
+    public virtual Menu GetCurMenu()
     {
         return curMenu;
     }
@@ -1297,7 +1297,7 @@ public class MenuMgr : MenuMgrCS
     /// connect menu. An active tutorial lock updates only MainChrom, SpeedUpMenu and the messages.
     /// An error display stops everything below. Otherwise only the top menu updates.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         if (!instance)
             return;
@@ -1384,7 +1384,7 @@ public class MenuMgr : MenuMgrCS
     /// it, and if it does not and is enabled it is popped. On the last menu it closes a world tile
     /// popup, or else asks whether to quit.
     /// </summary>
-    public override void UpdateAndroidBackKey()
+    public virtual void UpdateAndroidBackKey()
     {
         if (instance == null) return;
         if (RuntimePlatform.Android != Application.platform)
@@ -1459,13 +1459,13 @@ public class MenuMgr : MenuMgrCS
             Application.Quit();
         }
     }
-    public override void AndroidQuit()
+    public virtual void AndroidQuit()
     {
         SaveGdsToLocal.GetInstance().QuitThread();
         Application.Quit();
     }
 
-    public override void OnGUI()
+    public virtual void OnGUI()
     {
         if (isHiding) return;
 
@@ -1585,7 +1585,7 @@ public class MenuMgr : MenuMgrCS
         }
     }
 
-    public override void FixedUpdate()
+    public virtual void FixedUpdate()
     {
         if (!instance)
             return;
@@ -1655,17 +1655,17 @@ public class MenuMgr : MenuMgrCS
     /// <returns>
     /// 是否为主界面，是 true;不是 false
     /// </returns>
-    public override bool CheckOnMainchrom()
+    public virtual bool CheckOnMainchrom()
     {
         return menuStack.Count > 0 && (Top() as Menu).menuName == "MainChrom";
     }
 
-    public override void OnStartBuild(QueueItem qItem)
+    public virtual void OnStartBuild(QueueItem qItem)
     {
 		MainChrom.AddBuildProgress(qItem);
     }
 
-    public override void OnStartMarch(QueueItem qItem)
+    public virtual void OnStartMarch(QueueItem qItem)
     {
 		MainChrom.addMarchProgress(qItem);
     }
@@ -1673,12 +1673,12 @@ public class MenuMgr : MenuMgrCS
 
    
 
-    public override void onResearch(QueueItem qItem)
+    public virtual void onResearch(QueueItem qItem)
     {
 		MainChrom.addResearchProgress(qItem);
     }
 
-    public override void OnTrain()
+    public virtual void OnTrain()
     {
         if (curMenu == menuArray["BarrackMenu"])
         {
@@ -1693,12 +1693,12 @@ public class MenuMgr : MenuMgrCS
 
     }
 
-    public override void UpdateTrainProgress()
+    public virtual void UpdateTrainProgress()
     {
 		MainChrom.AddTrainProgress();
     }
 
-    public override void OnDismiss()
+    public virtual void OnDismiss()
     {
         if (curMenu == menuArray["BarrackMenu"])
         {
@@ -1706,7 +1706,7 @@ public class MenuMgr : MenuMgrCS
         }
     }
 
-    public override int GetStackLength()
+    public virtual int GetStackLength()
     {
         return menuStack.Count;
     }
@@ -1715,7 +1715,7 @@ public class MenuMgr : MenuMgrCS
     /// 判断地图能否触摸
     /// </summary>
     /// <returns>能否触摸</returns>
-    public override bool CanTouchMap()
+    public virtual bool CanTouchMap()
     {
         bool canTouch = true;
         canTouch &= this.state == MENUSTATE.Show;
@@ -1729,7 +1729,7 @@ public class MenuMgr : MenuMgrCS
     }
     
 
-    public override void UpdateData()
+    public virtual void UpdateData()
     {
         foreach (IMenu menu in menuStack)
         {
@@ -1737,7 +1737,7 @@ public class MenuMgr : MenuMgrCS
         }
     }
 
-    public override void sendNotification(string type, string resName, Menu parentMenu)
+    public virtual void sendNotification(string type, string resName, Menu parentMenu)
     {
         Hashtable note = new Hashtable();
         note["type"] = type;
@@ -1748,12 +1748,12 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// type is not used, and body must already be a note Hashtable with its own type.
     /// </summary>
-    public override void sendNotification(string type, object body, Menu parentMenu)
+    public virtual void sendNotification(string type, object body, Menu parentMenu)
     {
         parentMenu.handleNotification(body as Hashtable);
     }
 
-    public override void sendNotification(string type, object body)
+    public virtual void sendNotification(string type, object body)
     {
         Hashtable note = new Hashtable();
         note["type"] = type;
@@ -1785,7 +1785,7 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 支付成功
     /// </summary>
-    public override void PushPaymentOkMessage(string msg)
+    public virtual void PushPaymentOkMessage(string msg)
     {
         // 640 by 160 strip at y 800. This is the default spot for float messages given no
         // position.
@@ -1798,7 +1798,7 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     /// <param name="msg"> 飘文字内容 </param>
     /// <param name="position"> 座标 </param>
-    public override void PushMessage(string msg, Rect position)
+    public virtual void PushMessage(string msg, Rect position)
     {
         floatMessage.StartShow(msg, position, 2);
     }
@@ -1807,7 +1807,7 @@ public class MenuMgr : MenuMgrCS
     /// 飘提示文字
     /// </summary>
     /// <param name="msg">提示文字</param>
-    public override void PushMessage(string msg)
+    public virtual void PushMessage(string msg)
     {
         Rect startPosition = new Rect(0, 800, 640, 160);
         floatMessage.StartShow(msg, startPosition, 2);
@@ -1817,7 +1817,7 @@ public class MenuMgr : MenuMgrCS
     /// 使用新版提示飘字
     /// </summary>
     /// <param name="msg"></param>
-    public override void PushMessageNew(string msg)
+    public virtual void PushMessageNew(string msg)
     {
         Rect startPosition = new Rect(0, 800, 640, 160);
         newFloatMessage.StartShow(msg, startPosition, 5);
@@ -1828,7 +1828,7 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     /// <param name="msg"> 飘文字内容 </param>
     /// <param name="_time"> 飘时间</param>
-    public override void PushMessage(string msg, float _time)
+    public virtual void PushMessage(string msg, float _time)
     {
         Rect startPosition = new Rect(0, 800, 640, 160);
         floatMessage.StartShow(msg, startPosition, _time);
@@ -1840,7 +1840,7 @@ public class MenuMgr : MenuMgrCS
     /// <param name="msg"> 飘文字内容 </param>
     /// <param name="showTime"> 显示时间</param>
     /// <param name="showImage"> 时候显示图片</param>
-    public override void PushMessage(string msg, float showTime, bool showImage)
+    public virtual void PushMessage(string msg, float showTime, bool showImage)
     {
         Rect startPosition = new Rect(0, 800, 640, 160);
         floatMessage.StartShow(msg, startPosition, showTime, showImage);
@@ -1852,7 +1852,7 @@ public class MenuMgr : MenuMgrCS
     /// <param name="msg"> 飘文字内容 </param>
     /// <param name="startPosition"> 出发位置</param>
     /// <param name="endPosition"> 结束位置</param>
-    public override void PushMessage(string msg, Rect startPosition, Rect endPosition)
+    public virtual void PushMessage(string msg, Rect startPosition, Rect endPosition)
     {
         floatMessage.StartShow(msg, startPosition, endPosition, 2, false, true);
     }
@@ -1862,7 +1862,7 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     /// <param name="msg"> 飘文字内容 </param>
     /// <param name="endPosition"> 飘到位置</param>
-    public override void PushMessage(string msg, Rect endPosition, bool drop)
+    public virtual void PushMessage(string msg, Rect endPosition, bool drop)
     {
         floatMessage.drop = drop;
         floatMessage.StartShow(msg, endPosition, 2, false);
@@ -1874,7 +1874,7 @@ public class MenuMgr : MenuMgrCS
     /// <param name="msg"> 内容</param>
     /// <param name="startPosition"> 飘出位置</param>
     /// <param name="endPosition"> 飘入位置</param>
-    public override void PushScenceMessage(string msg, Rect startPosition, Rect endPosition)
+    public virtual void PushScenceMessage(string msg, Rect startPosition, Rect endPosition)
     {
         scenceMessage.StartShow(msg, startPosition, endPosition, 2, false, true);
     }
@@ -1889,7 +1889,7 @@ public class MenuMgr : MenuMgrCS
     /// 调用指定方法
     /// </summary>
     /// <param name="invokeTypre"> 方法种类</param>
-    public override void InvokeFunc(int invokeTypre)
+    public virtual void InvokeFunc(int invokeTypre)
     {
         // Type 1 shows the march report after 2 seconds. Other values do nothing.
         int type = invokeTypre;
@@ -1902,7 +1902,7 @@ public class MenuMgr : MenuMgrCS
     }
 	
 	//取得界面转换状态
-	public override MENUSTATE GetTranState()
+	public virtual MENUSTATE GetTranState()
 	{
 		return state;
 	}
@@ -1944,7 +1944,7 @@ public class MenuMgr : MenuMgrCS
         return menuArray[name] as IMenu;
     }
 
-    public override void OnDestroy()
+    public virtual void OnDestroy()
     {
         KChatBarMgr.closeChatBar();
     }
@@ -1953,7 +1953,7 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 初始化图片数字贴图
     /// </summary>
-    public override void InitImageNumberTexs()
+    public virtual void InitImageNumberTexs()
     {
         // Loads 26 letter textures in table order, then p0 to p9, for 36 entries. The load is
         // skipped when the array is already filled.
@@ -1977,7 +1977,7 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 重新加载游戏
     /// </summary>
-    public override void DisplayReloadGame()
+    public virtual void DisplayReloadGame()
     {
         pop2Menu("MainChrom");
 
@@ -1991,7 +1991,7 @@ public class MenuMgr : MenuMgrCS
     /// <summary>
     /// 开始游戏
     /// </summary>
-    public override void DisplayStartGame()
+    public virtual void DisplayStartGame()
     {
         NetConnectMenu menu_instance = (NetConnectMenu)GetMenu("NetConnectMenu");
         menu_instance.Reset();
@@ -2023,7 +2023,7 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     /// <param name="tipMsgKey">提示信息</param>
     /// <param name="ok">回调方法</param>
-    public override void PushConfirmCodeDialog(string tipMsgKey, ICallable ok)
+    public virtual void PushConfirmCodeDialog(string tipMsgKey, ICallable ok)
     {
         float btnYPos = 82.8f;
         float msgYPos = 158.1f;

@@ -16,7 +16,7 @@ public class TextureMgr : TextureMgrCS
     /// <summary>
     /// Once a singleton is assigned, any later instance destroys its own GameObject.
     /// </summary>
-    public override void Awake()
+    public virtual void Awake()
     {
         if (singleton)
             UnityEngine.Object.Destroy(gameObject);
