@@ -348,7 +348,7 @@ public partial class MainChrom : Menu
         isPlayQuestAnimation = false;
         lastFinishedQuestNum = 0;
 
-        chromBtnAlliance.OnClick = openAlliance;
+        chromBtnAlliance.OnClick = (Action<object>)openAlliance;
         chromBtnGamble.OnClick = OpenGamble;
         chromBtnMail.OnClick = OpenEmail;
         chromBtnQuest.OnClick = OpenMission;
