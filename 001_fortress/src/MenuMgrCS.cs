@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using fortress;
 using fortress.Views.Common;
-using fortress.HotFixProxy;
 
 /// <summary>
 /// 菜单控制中心
