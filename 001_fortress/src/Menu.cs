@@ -12,6 +12,7 @@ public class Menu:UIObject ,IMenu{
 	public Tile bgBottomBodyPic;
 	public Tile bgMiddleBodyPic;
 	public int bgStartY;
+	public Texture2D background;
 	public Button btnClose;
 	public UIObject button;
 	public Tile frameTop;
@@ -249,6 +250,13 @@ public class Menu:UIObject ,IMenu{
 	public virtual void DrawTitle()
 	{
 
+	}
+
+	// Draws the source part (pixels) of texture stretched over dest; the rotation setting holds
+	// nothing to apply.
+	public virtual void DrawTextureClipped(Texture2D texture, Rect source, Rect dest, UIRotation rotation)
+	{
+		DrawTexturePart(dest, texture, source);
 	}
 	
 	public virtual void calculateRectOfMenu()

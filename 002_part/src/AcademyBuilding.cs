@@ -140,23 +140,23 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.nc.popedFunc = new CompilerGenerated.afj(academyBuilding.popedFunc);
 	}
 
-	public override void SetOpenReserch(bool bReserch)
+	public virtual void SetOpenReserch(bool bReserch)
 	{
 		this.bOpenResearch = bReserch;
 	}
 
-	public override void SetSelectedIndex(int index)
+	public virtual void SetSelectedIndex(int index)
 	{
 		this.toolBar.selectedIndex = index;
 		this.ShouldOpenKSkillTab();
 	}
 
-	public override void InvokeBtnResearchClick()
+	public virtual void InvokeBtnResearchClick()
 	{
 		this.technologyContent.btn_research.Click();
 	}
 
-	protected override void popedFunc(NavigatorController nc)
+	protected virtual void popedFunc(NavigatorController nc)
 	{
 		this.showTechnologyList();
 	}
@@ -215,7 +215,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	public override void UpdateMoonUI()
+	public virtual void UpdateMoonUI()
 	{
 		this.moonRuneContent.UpdateData();
 	}
@@ -314,7 +314,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.UpdateData(this.buildInfo);
 	}
 
-	public override void ShowMoonReward()
+	public virtual void ShowMoonReward()
 	{
 		this.moonRuneContent.Begin();
 	}
@@ -363,7 +363,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+	protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
 	{
 		// Without building info or a queue element there is nothing to compare, so the event is
 		// ignored.
@@ -383,7 +383,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	protected override void updateTList()
+	protected virtual void updateTList()
 	{
 		// Guard against re-entry while the list is being rebuilt.
 		if (this.isUpdateTList)
@@ -411,7 +411,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.UpdateData(Building.instance().buildingInfo(this.buildInfo.slotId, this.buildInfo.typeId));
 	}
 
-	public override void UpdateData(object param)
+	public virtual void UpdateData(object param)
 	{
 		// A null or false param skips the header and content refresh but still rebuilds the
 		// technology list.
@@ -431,7 +431,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.updateTList();
 	}
 
-	public override void showTechnologyContent(int tid)
+	public virtual void showTechnologyContent(int tid)
 	{
 		// Linear search by tid; if no entry matches, nothing changes.
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.tch_list);
@@ -453,7 +453,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	public override void showTechnologyContentWithVO(TechVO vo)
+	public virtual void showTechnologyContentWithVO(TechVO vo)
 	{
 		AcademyBuilding academyBuilding = this;
 		this.t_index = 1;
@@ -461,14 +461,14 @@ public class AcademyBuilding : Menu, IEventHandler
 		academyBuilding.updateShow();
 	}
 
-	public override void showTechnologyList()
+	public virtual void showTechnologyList()
 	{
 		AcademyBuilding academyBuilding = this;
 		this.t_index = 0;
 		academyBuilding.updateShow();
 	}
 
-	protected override void buttonHandler(string clickParam)
+	protected virtual void buttonHandler(string clickParam)
 	{
 		AcademyBuilding academyBuilding = this;
 		string a = clickParam;
@@ -518,7 +518,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		MenuMgr.instance.PopMenu(this.menuName);
 	}
 
-	protected override UIObject curShowObject
+	protected virtual UIObject curShowObject
 	{
 		get
 		{
@@ -530,7 +530,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	protected override void pushedFunc(NavigatorController nc)
+	protected virtual void pushedFunc(NavigatorController nc)
 	{
 		ServiceLocator.GetFteMgr().showFTENext(FTEConstant.Step.UP_TECH_CLICK_RESEARCH);
 	}
@@ -551,7 +551,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		return this.nc;
 	}
 
-	public override bool IsMoonTabShow()
+	public virtual bool IsMoonTabShow()
 	{
 		// Shown when the system is unlocked, or while the tutorial is unfinished even if locked.
 		bool flag = !MoonDataPhase1.instance().SystemLock;
@@ -562,7 +562,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		return flag;
 	}
 
-	public override void ShouldOpenKSkillTab()
+	public virtual void ShouldOpenKSkillTab()
 	{
 		bool flag = this.IsMoonTabShow();
 		NGUITabContainer ngUITabContainer = this.knightSkillLibTab;
@@ -585,7 +585,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 	}
 
-	public override bool HaveEnterLibrary
+	public virtual bool HaveEnterLibrary
 	{
 		get
 		{

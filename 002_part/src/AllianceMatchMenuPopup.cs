@@ -56,7 +56,7 @@ public class AllianceMatchMenuPopup : PopMenu
     /// An unchecked box sends 0 for that requirement. OnPush uses the same rule when reading it
     /// back: a value of 0 or less means the box is off.
     /// </summary>
-    public override void btnDone_OnClick(object @params)
+    public virtual void btnDone_OnClick(object @params)
     {
         int inputedMatchLevel = 0;
         long inputedMatchMight = 0;
@@ -158,7 +158,7 @@ public class AllianceMatchMenuPopup : PopMenu
     /// Level filter: keeps only digits and clamps the value to 0..200. For example, "250" becomes
     /// "200", and "0" or empty input becomes empty.
     /// </summary>
-    public override string handlerFilterInputFunc(string oldStr, string newStr)
+    public virtual string handlerFilterInputFunc(string oldStr, string newStr)
     {
         string newStr2 = fortress.Global.FilterStringToNumberStr(newStr);
         int actualValue = 0;

@@ -125,7 +125,7 @@ public class AllianceMenu : Menu {
 			curUI.Draw ();
 	}
 
-	public override void SetBgDrawAble(bool b){
+	public virtual void SetBgDrawAble(bool b){
 		bgDrawable = b;
 	}
 
@@ -217,7 +217,7 @@ public class AllianceMenu : Menu {
 		}
 	}
 
-	protected override void allianceBuffInfoChanged () {
+	protected virtual void allianceBuffInfoChanged () {
 		if (avo != null) {
 			info2.SyncAllianceBuffInfo ();
 		}
@@ -227,7 +227,7 @@ public class AllianceMenu : Menu {
 	/// Fills tabUI for the current membership state. Members get five slots and a lowered
 	/// background (150). Without an alliance, only slot 0 (info1) is set and the toolbar is hidden.
 	/// </summary>
-	protected override void allianceInfoLoaded () {
+	protected virtual void allianceInfoLoaded () {
 		avo = Alliance.getInstance ().myAlliance;
 		if (avo != null) {		
 			toolBar.SetVisible (true);
@@ -270,7 +270,7 @@ public class AllianceMenu : Menu {
 			curUI.FixedUpdate ();
 	}
 
-	public override void indexChangedFunc (int index) {
+	public virtual void indexChangedFunc (int index) {
 		tabIndex = index;
 		// curUI uses the raw toolbar index. This is valid with glory off because slots 2 and 3
 		// hold the same view.
@@ -396,17 +396,17 @@ public class AllianceMenu : Menu {
 		return curUI != null ? curUI.OnBackButton() : base.OnBackButton();
 	}
 
-	public override void AllianceWallReturn(){
+	public virtual void AllianceWallReturn(){
 		var wallCon = tab_report.wallCon;
 		wallCon.Return();
 	}
 
-	public override void AllianceWallHide(){
+	public virtual void AllianceWallHide(){
 		var wallCon = tab_report.wallCon;
 		wallCon.Hide();
 	}
 	
-	public override void SetWallMoveSpeed (float fHeight) {
+	public virtual void SetWallMoveSpeed (float fHeight) {
 		tab_report.wallCon.setMoveSpeed (fHeight);
 	}
 }

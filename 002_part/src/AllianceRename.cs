@@ -32,7 +32,7 @@ public class AllianceRename : PopMenu {
 	/// Blank or whitespace-only names are ignored. The popup closes immediately without waiting for
 	/// the server reply.
 	/// </summary>
-	public override void OnClickConfirm (object param) {
+	public virtual void OnClickConfirm (object param) {
 		var cek = inputCode.txt != null ? inputCode.txt.Trim() : null; 
 		if (cek == null || cek.Length == 0) {
 			return;
@@ -53,7 +53,7 @@ public class AllianceRename : PopMenu {
 		, null);
 		MenuMgr.instance.PopMenu("AllianceRename");
 	}
-	public override void Close (object param) {
+	public virtual void Close (object param) {
 		MenuMgr.instance.PopMenu("AllianceRename");
 	}
 

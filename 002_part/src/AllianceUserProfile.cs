@@ -96,7 +96,7 @@ public class AllianceUserProfile : PopMenu {
 	/// A lower officerType is a higher rank. Promote and demote step it by one, and 6 is the
 	/// lowest.
 	/// </summary>
-	protected override void setButtonStatus(bool isself,bool canset)
+	protected virtual void setButtonStatus(bool isself,bool canset)
 	{
 		AllianceVO avo = Alliance.getInstance().myAlliance;
 		// Promote, demote and remove show only for an admin viewer looking at a lower-ranked
@@ -141,7 +141,7 @@ public class AllianceUserProfile : PopMenu {
 			}
 	}
 	
-	protected override void buttonHandler (object clickParam)
+	protected virtual void buttonHandler (object clickParam)
 	{
 		switch (clickParam) {
 		case "CLOSE":
@@ -185,7 +185,7 @@ public class AllianceUserProfile : PopMenu {
 	/// Updates local leader data to match the new rank, then refreshes the alliance menu and this
 	/// popup.
 	/// </summary>
-	protected override void mote_result1 (int newType){
+	protected virtual void mote_result1 (int newType){
 		gvo.changeOfficeType (newType);
 		AllianceVO avo =Alliance.getInstance().myAlliance;
 		switch(newType)
@@ -212,7 +212,7 @@ public class AllianceUserProfile : PopMenu {
 	/// A member leaving type 2 no longer appears among the leaders. This check must run before
 	/// changeOfficeType overwrites the old type.
 	/// </summary>
-	protected override void mote_result2 (int newType){
+	protected virtual void mote_result2 (int newType){
 		if(gvo.officerType == 2)
 			Alliance.getInstance().removeLeaderById(gvo.userId);
 
@@ -221,7 +221,7 @@ public class AllianceUserProfile : PopMenu {
 		MenuMgr.getInstance ().PushMessage (fortress.Data.getArString("ToastMsg.Alliance_DemoteSuccess"));
 	}
 	
-	protected override void removeM_result (){
+	protected virtual void removeM_result (){
 		close ();
 		string s = (fortress.Data.getArString ("ToastMsg.Alliance_Kicksuccess"));
 		// When extended alliance info is enabled, the kick toast adds a second line with the LBK

@@ -168,7 +168,7 @@ public class AllianceWinMenu: PopMenu, IEventHandler
 		ChanceReward_con.Draw();
 	}
 	
-	public override void CloseMenu (System.Object param)
+	public virtual void CloseMenu (System.Object param)
 	{
 		// Pop first so the results opened next are not hidden under this popup.
 		MenuMgr.instance.PopMenu(string.Empty);

@@ -44,13 +44,13 @@ public class ArmMenu : Menu
 		GearScrollViewItem.CurShowState = 0;
 	}
 
-	public override void SetEnableTabClick (bool _param)
+	public virtual void SetEnableTabClick (bool _param)
 	{
 		enableTabClick = _param;
 		tabControl.EnableBarClick = _param;
 	}
 	
-	public override void SetEnableScroll(bool _param)
+	public virtual void SetEnableScroll(bool _param)
 	{
 		GearArmLevelUpgrade tabItem = (tabControl.Items)[0] as GearArmLevelUpgrade;
 		tabItem.enableScrollTouch = _param;
@@ -192,7 +192,7 @@ public class ArmMenu : Menu
 		AutoLayoutByTabControl();
 	}
 	
-	public override void SetTitle (string title)
+	public virtual void SetTitle (string title)
 	{
 		mMenuHead.l_title.txt = title;
 	}
@@ -443,7 +443,7 @@ public class ArmMenu : Menu
 		return mappingIndex;
 	}
 	
-	public override string GetNameByMapppingIndex(int index)
+	public virtual string GetNameByMapppingIndex(int index)
 	{
 		string tabName = null;
 		switch (index)
@@ -461,7 +461,7 @@ public class ArmMenu : Menu
 		return tabName;
 	}
 	
-	public override bool CheckIsUnlocked(string name, ICallable yesFunc, ICallable noFunc)
+	public virtual bool CheckIsUnlocked(string name, ICallable yesFunc, ICallable noFunc)
 	{
 		if (name.Equals(fortress.Data.getArString("Common.EquipmentLvUpTab")))
 		{
@@ -556,7 +556,7 @@ public class ArmMenu : Menu
 	}
 	
 	[DuckTyped]
-	public override object GetTopUIInStack()
+	public virtual object GetTopUIInStack()
 	{
 		return tabControl.Items[tabControl.MappingIndex];
 	}
@@ -592,7 +592,7 @@ public class ArmMenu : Menu
 			return false;
 	}
 	
-	public override Arm CurrentArm()
+	public virtual Arm CurrentArm()
 	{
 		return currentArm;
 	}

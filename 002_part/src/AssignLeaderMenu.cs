@@ -59,7 +59,7 @@ public class AssignLeaderMenu : PopMenu, IEventHandler
         scroll_list.Clear();
     }
 
-    protected override void memberLoaded(Array list)
+    protected virtual void memberLoaded(Array list)
     {
         scroll_list.SetData(list);
     }

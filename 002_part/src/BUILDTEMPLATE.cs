@@ -33,7 +33,7 @@ public class BUILDTEMPLATE : Menu {
 		viewIndex = 0;
 		updateData(param);
 	}
-	protected override void updateData(object buildingInfo) {
+	protected virtual void updateData(object buildingInfo) {
 		// The parameter is expected to be a Building.BuildingInfo; the title shows the level and
 		// prestige mapped from its real level.
 		HashObject level = GDS_Building.instance().getPrestigeDataFromRealLv((buildingInfo as Building.BuildingInfo).typeId, (buildingInfo as Building.BuildingInfo).curLevel);

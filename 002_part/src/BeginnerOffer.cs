@@ -125,7 +125,7 @@ public class BeginnerOffer : Menu
 		btnChestDetail.SetVisible(chestId != 0);
 	}
 	
-	public override void OpenPayment()
+	public virtual void OpenPayment()
 	{
 		// Opened from the payment menu: popping this menu goes back to it.
 		if(MenuMgr.getInstance().hasMenuByName("PaymentMenu") == true )

@@ -71,7 +71,7 @@ public class BlueLight : PopMenu
         l_title.txt = Datas.getArString("paymentLabel.blueLight_title", new int[]{d});
     }
 
-    protected override void openPayment(object clickParam)
+    protected virtual void openPayment(object clickParam)
     {
         MenuMgr.getInstance().PopMenu("");
         MenuMgr.instance.PushPaymentMenu(4);

@@ -37,7 +37,7 @@ public class BlueLightPrize : PopMenu
         l_name.txt = Datas.getArString("itemName.i" + c);
     }
 
-    protected override void openMyItem(object clickParam)
+    protected virtual void openMyItem(object clickParam)
     {
         MenuMgr.getInstance().PopMenu("");
         

@@ -202,7 +202,7 @@ public class BookmarkMenu : Menu,IEventHandler
     }
 
 
-    protected override void onBookMarkLoaded()
+    protected virtual void onBookMarkLoaded()
     {
         // Selection flags are cleared on load so stale selections from an earlier visit are not
         // deleted.
@@ -236,7 +236,7 @@ public class BookmarkMenu : Menu,IEventHandler
     /// Shows one page: updates the pager, refills the list from the top, then reapplies edit mode
     /// to the new rows.
     /// </summary>
-    protected override void pageLoaded(int cur, int total, UnityScript.Lang.Array list)
+    protected virtual void pageLoaded(int cur, int total, UnityScript.Lang.Array list)
     {
         var items = list;
 
@@ -251,7 +251,7 @@ public class BookmarkMenu : Menu,IEventHandler
         updateItemEditMode();
     }
 
-    public override void ResetDataSource()
+    public virtual void ResetDataSource()
     {
         ResetDataSource(false);
     }
@@ -260,7 +260,7 @@ public class BookmarkMenu : Menu,IEventHandler
     /// Rebuilds the filtered list from all bookmarks for the current menuType and picks the page
     /// holding the remembered bookmark.
     /// </summary>
-    public override void ResetDataSource(bool isSorted)
+    public virtual void ResetDataSource(bool isSorted)
     {
 		
         bookmarkInfo = Bookmark.instance().getBookmarks(isSorted);
@@ -504,7 +504,7 @@ public class BookmarkMenu : Menu,IEventHandler
     }
 	
 	
-	protected override void pageChangedHandler(int page){
+	protected virtual void pageChangedHandler(int page){
         // Total pages round up: 25 entries give 3 pages, 30 give 3; an empty list still counts as
         // one page so page bounds stay valid.
         int totalPages = curDataSource.length % 10 == 0 ? (curDataSource.length / 10) : (curDataSource.length / 10 + 1);
@@ -528,18 +528,18 @@ public class BookmarkMenu : Menu,IEventHandler
         pageLoaded((int)page, (int)totalPages, showList);
     }
 
-    public override void UpdateItems()
+    public virtual void UpdateItems()
     {
         pageChangedHandler((int)(curPage));
 		
     }
 	
-	public override void SaveCurType(int index)
+	public virtual void SaveCurType(int index)
 	{
 		PlayerPrefs.SetInt("bookmark_type",index);
 	}
 	
-	public override BookMarkMenuType GetCurType(){
+	public virtual BookMarkMenuType GetCurType(){
 		// The stored value 0 and an unset key both mean All, so only non-zero values go through
 		// the switch; any other value also falls back to All.
 		if(PlayerPrefs.GetInt("bookmark_type") != 0)

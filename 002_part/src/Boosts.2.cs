@@ -232,7 +232,7 @@ public class PrestigeConfirmMenu : PopMenu
 		}
 	}
 	
-	public override void OnPrestige()
+	public virtual void OnPrestige()
 	{
 		// The upgrade uses the current level and slot; the menu is then replaced by the main
 		// screen instead of being popped.
@@ -240,7 +240,7 @@ public class PrestigeConfirmMenu : PopMenu
 		MenuMgr.instance.SwitchMenu("MainChrom",null);
 	}
 	
-	public override void OnCancel()
+	public virtual void OnCancel()
 	{
 		MenuMgr.instance.PopMenu(string.Empty);
 	}
@@ -377,19 +377,19 @@ public class PrivateChatDetail : SubMenu
 	
 	private Hashtable curPrivateChatItem;
 
-	public override bool isNeedUpdateMes
+	public virtual bool isNeedUpdateMes
 	{
 		get
 		{
 			return g_isNeedUpdateMes;
 		}
 	}
-	public override void SetNeedUpdate(bool bUpdate)
+	public virtual void SetNeedUpdate(bool bUpdate)
 	{
 		g_isNeedUpdateMes = bUpdate;
 	}
 
-	public override void Init(ChatMenu parent)
+	public virtual void Init(ChatMenu parent)
 	{
 		active = true;
 		enabled = true;
@@ -412,7 +412,7 @@ public class PrivateChatDetail : SubMenu
 	}
 	
 
-	public override void SetDetailObj(object _data)
+	public virtual void SetDetailObj(object _data)
 	{
 		// Resets the request timer for the newly opened conversation.
 		fixedReqTiming = 0;
@@ -429,7 +429,7 @@ public class PrivateChatDetail : SubMenu
 		allianceId = fortress.Global.INT32(data["allianceID"]);
 	}
 
-	public override void SetDetailList(Array detailList)
+	public virtual void SetDetailList(Array detailList)
 	{
 		// Clears the shown items before replacing the queue, so the new list is not appended to
 		// the old conversation.
@@ -439,7 +439,7 @@ public class PrivateChatDetail : SubMenu
 	}
 	
 
-	public override void UpdateRect()
+	public virtual void UpdateRect()
 	{
 		// Tab 2 with a notice showing pushes the header down to y 268 instead of 200; every other
 		// row is placed below the back button from that value.
@@ -467,7 +467,7 @@ public class PrivateChatDetail : SubMenu
 		}
 		chatView.rect.height	= CHAT_VIEW_HEIGHT;
 	}
-	public override void ClearChat()
+	public virtual void ClearChat()
 	{
 		chatView.Clear();
 	}
@@ -507,7 +507,7 @@ public class PrivateChatDetail : SubMenu
 
 	
 	//新しいメッセージを取得
-	public override void addComponentForScrollView()
+	public virtual void addComponentForScrollView()
 	{
 		object item;
 			
@@ -534,7 +534,7 @@ public class PrivateChatDetail : SubMenu
 	
 	//自分と他のプレーヤーとの個人チャットを取得。
 
-	public override void GetPrivateDetail(int userId,int lastestChatId)
+	public virtual void GetPrivateDetail(int userId,int lastestChatId)
 	{
 		Hashtable param;
 		
@@ -610,7 +610,7 @@ public class PrivateChatDetail : SubMenu
 	}
 	
 	//ローカルで仮に押させたコメントを保存する
-	public override void addDetailItem(Hashtable messageItem)
+	public virtual void addDetailItem(Hashtable messageItem)
 	{
 		this.addItem(g_detailItem,messageItem,false);
 		

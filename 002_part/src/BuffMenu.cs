@@ -118,7 +118,7 @@ public class BuffMenu : PopMenu
         }
     }
 
-    public override void resetMenuPage()
+    public virtual void resetMenuPage()
     {
         UnityScript.Lang.Array buffArray = BuffAndAlert.instance().getArrayForScrollList();
         scrollList.SetData(buffArray);
@@ -139,14 +139,14 @@ public class BuffMenu : PopMenu
 
     }
 
-    public override void pushSubMenu(object _data)
+    public virtual void pushSubMenu(object _data)
     {
         buffSubmenu.setData(_data);
         controller.push(buffSubmenu);
         isSubBuffMenuOpen = true;
     }//..push functio end
 
-    public override void popSubMenu(bool _resetPage)
+    public virtual void popSubMenu(bool _resetPage)
     {
         controller.pop();
         isSubBuffMenuOpen = false;

@@ -41,7 +41,7 @@ public class BuyAlliAttackCntMenu : PopMenu
     /// The dialog cannot be closed except through its buttons; the confirm handler is empty, so
     /// pressing Buy does nothing further here.
     /// </summary>
-    public override void OnBuyAlliAttackCnt()
+    public virtual void OnBuyAlliAttackCnt()
     {
         ConfirmDialog confirmDialog = MenuMgr.getInstance().getConfirmDialog();
         confirmDialog.setButtonText("Cancel", "Buy");

@@ -298,7 +298,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		itemDesc.SetTextColor(curColor);
 	}
 	
-	public override void RefreshCoolDown (int campaignType)
+	public virtual void RefreshCoolDown (int campaignType)
 	{
 		// Hides the cooldown widgets when no cooldown time is left for that campaign type.
 		coolTime = PVEManager.instance().GetAllianceBossCoolDownTime(campaignType);
@@ -322,7 +322,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		toolBar.selectedIndex = index;
 	}
 	
-	public override int GetSelectedIndex()
+	public virtual int GetSelectedIndex()
 	{
 		return toolBar.selectedIndex;
 	}
@@ -416,7 +416,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		RefreshBoss(false);
 	}
 	
-	public override void RefreshBoss (bool bForce)
+	public virtual void RefreshBoss (bool bForce)
 	{
 		selectMapID = - 1;
 		selectBossID = - 1;
@@ -496,7 +496,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		pushChapterMenu(chapter);
 	}
 	
-	public override void pushChapterMenu (PVEChapter _data)
+	public virtual void pushChapterMenu (PVEChapter _data)
 	{
 		if (_data == null) return;
 		if (newChapter.visible) {
@@ -621,7 +621,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		}
 	}
 	
-	public override void popSubMenu (bool isBack)
+	public virtual void popSubMenu (bool isBack)
 	{
 		InitUnlockConditionBySeed();
 		MenuMgr.instance.PopMenu ("PVEMapMenu", "trans_immediate");
@@ -643,7 +643,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		}
 	}
 	
-	public override void popAllianceMenu (long mapId,int campaignType)
+	public virtual void popAllianceMenu (long mapId,int campaignType)
 	{
 		MenuMgr.instance.PopMenu ("PVEMapMenu", "trans_immediate");
 		bgStartY = 130;
@@ -731,25 +731,25 @@ public partial class CampaignMenu : Menu, IEventHandler
 		// leading part as the hundreds texture index.
 		if (num < 10) {
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num);
 			EnergyNum2.SetVisible (false);
 			EnergyNum3.SetVisible (false);
 			EnergyNum1.rect.x = 440;
 		} else if(num < 100){
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 10);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 10);
 			EnergyNum2.SetVisible (true);
-			EnergyNum2.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 10);
+			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 10);
 			EnergyNum3.SetVisible (false);		
 			EnergyNum1.rect.x = 450;
 			EnergyNum2.rect.x = 432;
 		} else {
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 % 10);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 % 10);
 			EnergyNum2.SetVisible (true);
-			EnergyNum2.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 / 10);
+			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 / 10);
 			EnergyNum3.SetVisible (true);
-			EnergyNum3.mystyle.normal.background = TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 100);
+			EnergyNum3.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 100);
 			EnergyNum1.rect.x = 456;
 			EnergyNum2.rect.x = 438;
 			EnergyNum3.rect.x = 420;
@@ -997,14 +997,17 @@ public partial class CampaignMenu : Menu, IEventHandler
 		timeRemaining.txt = string.Empty;
 	}
 	
-	public override int GetCampaignTypeBySelectedBoss()
+	public virtual int GetCampaignTypeBySelectedBoss()
 	{
 		// A boss counts as selected only while its "selected" flag is exactly 1; otherwise -1 is
 		// returned, and callers treat any negative result as "no boss selected".
 		return (selectBoss == null || fortress.Global.INT32(selectBoss["selected"].Value) != 1) ? - 1 : fortress.Global.INT32(selectBoss["type"]);
 	}
 	
-	public override void resetCampaignUI ()
+	// The drawer of the window kind on show (campaign, elite campaign, alliance boss).
+	private IWindowerDrawer currentWindowDrawer;
+
+	public virtual void resetCampaignUI ()
 	{
 		currentWindowDrawer = new WindowDrawer_Campaign_Normal();
 		currentWindowDrawer.SetWindow(this);
@@ -1028,7 +1031,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		currentWindowDrawer.DrawComponents();
 	}
 	
-	protected override void indexChangedFunc(int index)
+	protected virtual void indexChangedFunc(int index)
 	{
 		if (index == TOOLBAR_INDEX_CAMPAIGN)
 		{
@@ -1140,7 +1143,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		SetToolbarSelectedIndex(TOOLBAR_INDEX_CAMPAIGN);
 	}
 	
-	public override void SetBossAttack (long levelID,int campaignType)
+	public virtual void SetBossAttack (long levelID,int campaignType)
 	{
 		int bossTrueID = 0;
 	    // The inverse of the id scheme used in AttckBoss: a level id of 12005001 gives map 12005,
@@ -1168,7 +1171,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		}
 	}
 	
-	public override void ClearSelect(int bossTrueID)
+	public virtual void ClearSelect(int bossTrueID)
 	{
 		if (bossTrueID == selectBossID) {
 			selectBossID = -1;
@@ -1211,7 +1214,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		}
 	}
 	
-	public override void OnpenMarchReport ()
+	public virtual void OnpenMarchReport ()
 	{
 		if (marchResult != null) {
 			Array keys = _Global.GetObjectKeys(marchResult);
@@ -1260,13 +1263,13 @@ public partial class CampaignMenu : Menu, IEventHandler
 		}
 	}
 	
-	public override void OpenResult ()
+	public virtual void OpenResult ()
 	{
 		g_openReport = true;
 		MenuMgr.getInstance ().PushMenu ("SubEmailDetail", resultData, "trans_pop");
 	}
 	
-	public override void OnAllianceBossMarch(HashObject result)
+	public virtual void OnAllianceBossMarch(HashObject result)
 	{
 		marchResult = result;
 		btnRefresh.changeToGrey();
@@ -1276,7 +1279,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		Invoke ("OnpenMarchReport", 3);
 	}
 	
-	public override void SelectBoss (int bossID,int campaignType)
+	public virtual void SelectBoss (int bossID,int campaignType)
 	{
 		int i = 0;
 		for (; i < g_allianceBoss.length; i ++) {
@@ -1329,7 +1332,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 		titleRec.SetVisible(false);
 	}
 	
-	public override void EnableScrollist (bool bEnable)
+	public virtual void EnableScrollist (bool bEnable)
 	{
 		scrollAllianceBoss.updateable = bEnable;
 	}
@@ -1437,7 +1440,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 			ts.Minutes < 1 ? ts.Seconds < 1 ? "" : ts.Seconds + "s" : ts.Minutes + "m" + ts.Seconds + "s";
 	}
 
-	public override void updateCurChapter ()
+	public virtual void updateCurChapter ()
 	{
 		if (PVEManager.instance().GetPeriodChapterInfo() != null)
 			this.itemTitle.txt = PVEManager.instance().GetPeriodChapterInfo().GetName();

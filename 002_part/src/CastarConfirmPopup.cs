@@ -59,7 +59,7 @@ public class CastarConfirmPopup : PopMenu {
 	/// <summary>
 	/// Builds the sell prompt from the castar and gold amounts, listing only those above zero.
 	/// </summary>
-	public override void SellItem()
+	public virtual void SellItem()
     {
 		var mySeed = GameMain.instance().getSeed();
 		long myCastarCap = Global.INT64(mySeed["castar"]["cap"]);	
@@ -85,7 +85,7 @@ public class CastarConfirmPopup : PopMenu {
         }
     }
 	
-	public override void ShowCastarProTime()
+	public virtual void ShowCastarProTime()
 	{
 		var timeStr = _data["timeStr"] as string;
 		showCastarProTimeCallBack = _data["callback"] as Boo.Lang.ICallable;
@@ -96,7 +96,7 @@ public class CastarConfirmPopup : PopMenu {
 		sellTip3.SetVisible(false);
 	}
 
-    public override void CloseShowCastarProTimePop()
+    public virtual void CloseShowCastarProTimePop()
     {
 		// The popup is popped before the callback so the callback runs with this popup already
 		// gone.
@@ -104,7 +104,7 @@ public class CastarConfirmPopup : PopMenu {
 		showCastarProTimeCallBack.Call(new object[0]);
     }
 	
-	public override void reqSellItem()
+	public virtual void reqSellItem()
 	{
 		System.Action<HashObject> callback = sellItemSuc;
 		UnityNet.SellItems(urlParams, callback, null);

@@ -316,27 +316,27 @@ public class ChatMenu : Menu
 		return canShow;
 	}
 
-	public override bool IsGlobal()
+	public virtual bool IsGlobal()
 	{
 		return this.g_isGlobal;
 	}
 
-	public override bool IsPrivateDetail()
+	public virtual bool IsPrivateDetail()
 	{
 		return this.g_isPrivateDetail;
 	}
 
-	public override bool IsJoinAlliance()
+	public virtual bool IsJoinAlliance()
 	{
 		return this.g_isJoinAlliance;
 	}
 
-	public override int GetViewHeight()
+	public virtual int GetViewHeight()
 	{
 		return ChatMenu.VIEW_HEIGHT;
 	}
 
-	public override int GetViewY()
+	public virtual int GetViewY()
 	{
 		if (this.g_selTab == ChatMenu.tabSelGlobal)
 		{
@@ -353,7 +353,7 @@ public class ChatMenu : Menu
 		return 0;
 	}
 
-	public override void SetChatHistoryHeight(int height)
+	public virtual void SetChatHistoryHeight(int height)
 	{
 		this.SetGlobalHeight(height);
 		this.SetAllianceHeight(height);
@@ -392,7 +392,7 @@ public class ChatMenu : Menu
 		MenuMgr.getInstance().PushMenu("UserSettingMenu", temp);
 	}
 
-	public override void allianceRequestPop()
+	public virtual void allianceRequestPop()
 	{
 		if (this.g_messageTxt != null && Application.platform == RuntimePlatform.Android)
 		{
@@ -1103,7 +1103,7 @@ public class ChatMenu : Menu
 		return this.isOfficer;
 	}
 
-	public override Array getItemData(string type)
+	public virtual Array getItemData(string type)
 	{
 		Array result = null;
 		if (this.chatinType == ChatMenu.CHATINSOCKET)
@@ -1247,7 +1247,7 @@ public class ChatMenu : Menu
 		}
 	}
 
-	public override void ChangeChatType(bool bSocket)
+	public virtual void ChangeChatType(bool bSocket)
 	{
 		if (bSocket)
 		{
@@ -1379,7 +1379,7 @@ public class ChatMenu : Menu
 	/// Called every frame. It rebuilds the whole list of the visible channel, only when that
 	/// channel has pending data. Items are recreated from the buffer each time, not appended.
 	/// </summary>
-	public override void addComponentForScrollView()
+	public virtual void addComponentForScrollView()
 	{
 		int i = 0;
 		object messageItem = null;
@@ -1551,7 +1551,7 @@ public class ChatMenu : Menu
 		}
 	}
 
-	public override void clearAllianceChat()
+	public virtual void clearAllianceChat()
 	{
 		if (this.allianceScrollView.numUIObject > 0)
 		{
@@ -1569,7 +1569,7 @@ public class ChatMenu : Menu
 	/// Sends the report only after confirmation. The ids travel as strings. The dialog closes only
 	/// when the server answers ok.
 	/// </summary>
-	public override void reportUser(object userID, object ctype, object chatID)
+	public virtual void reportUser(object userID, object ctype, object chatID)
 	{
 		System.Action okCB = delegate()
 		{
@@ -1597,7 +1597,7 @@ public class ChatMenu : Menu
 	/// <summary>
 	/// Pre-fills "/name " so the next send becomes a whisper. Empty or null names are ignored.
 	/// </summary>
-	public override void activeKeyboard(string whisperUserName)
+	public virtual void activeKeyboard(string whisperUserName)
 	{
 		if (string.Equals(whisperUserName, string.Empty) || string.Equals(whisperUserName, null))
 		{
@@ -1683,7 +1683,7 @@ public class ChatMenu : Menu
 		}
 	}
 
-	public override void giveHelpSuccess(object data)
+	public virtual void giveHelpSuccess(object data)
 	{
 		MenuMgr.getInstance().PushMessage((data as Hashtable)["inviterName"] + ": " + Data.getArString("AllianceHelp.YouHaveHelped"));
 	}
@@ -1692,7 +1692,7 @@ public class ChatMenu : Menu
 	/// Shows one toast per help request. A key containing "b_" is a building, anything else
 	/// research. Item details are read from the first helper only.
 	/// </summary>
-	public override void helpInforOfOthers(HashObject data)
+	public virtual void helpInforOfOthers(HashObject data)
 	{
 		Array inviteIds = _Global.GetObjectKeys(data);
 		HashObject inviterData = null;
@@ -2113,11 +2113,11 @@ public class ChatMenu : Menu
 		}
 	}
 
-	public override void sendChat(bool isGlobal, string message, string add)
+	public virtual void sendChat(bool isGlobal, string message, string add)
 	{
 	}
 
-	public override int getChatType()
+	public virtual int getChatType()
 	{
 		return this.g_toolBar.selectedIndex;
 	}
@@ -2473,7 +2473,7 @@ public class ChatMenu : Menu
 	/// <summary>
 	/// Same rule as the send button: nothing is sent while the bar moves.
 	/// </summary>
-	public override void Return()
+	public virtual void Return()
 	{
 		if (!this.isMoveComponent)
 		{
@@ -2486,7 +2486,7 @@ public class ChatMenu : Menu
 	/// The keyboard closed from outside, so the bar and all views snap straight back without
 	/// animating.
 	/// </summary>
-	public override void InputBoxKeyboard_OnOut()
+	public virtual void InputBoxKeyboard_OnOut()
 	{
 		this.resetBottomOriginalPos();
 		this.g_messageTxt.Done();
@@ -2495,7 +2495,7 @@ public class ChatMenu : Menu
 	/// <summary>
 	/// Starts the bar's downward animation rather than jumping to the resting position.
 	/// </summary>
-	public override void Hide()
+	public virtual void Hide()
 	{
 		this.isMoveComponent = true;
 		this.isMoveUp = false;
@@ -2511,7 +2511,7 @@ public class ChatMenu : Menu
 	/// moveSpeed is the keyboard height split across the steps. Example: a 300 px keyboard with
 	/// maxStep 5 gives 60 px per step.
 	/// </summary>
-	public override void setMoveSpeed(float keyboardHeight)
+	public virtual void setMoveSpeed(float keyboardHeight)
 	{
 		this.moveSpeed = keyboardHeight / this.maxStep;
 		if (!this.componentMoveIsTop)
@@ -2530,7 +2530,7 @@ public class ChatMenu : Menu
 	/// switch of input mode. Every view moves by the difference only. Example: going from 300 to
 	/// 340 moves the bar up 40 and shrinks each view by 40.
 	/// </summary>
-	public override void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
+	public virtual void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
 	{
 		float changedHeight = keyboardHeight - this.keyboardViewHeight;
 		// Runs only when the bar is fully up, a previous height is known, and the bar sits above
@@ -2587,7 +2587,7 @@ public class ChatMenu : Menu
 	/// Opening a conversation clears its unread flag and the newest marker on its row. The detail
 	/// view gets a slice of the message list, not the list itself.
 	/// </summary>
-	public override void OpenPrivateDetail(object _data)
+	public virtual void OpenPrivateDetail(object _data)
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
@@ -2637,7 +2637,7 @@ public class ChatMenu : Menu
 	/// Returning to the list is done with g_privateEditModel set to true. The next Edit press
 	/// therefore leaves delete mode first.
 	/// </summary>
-	public override void BackToList(int userID)
+	public virtual void BackToList(int userID)
 	{
 		this.isMoveComponent = false;
 		this.nc.pop(this.privateDetail);

@@ -57,7 +57,7 @@ public class CheckboxDialog : PopMenu {
 		NGUIMediator.EnableNGUIInput(true);
 	}
 	
-	protected override void onClick(object param){
+	protected virtual void onClick(object param){
 		// The dialog is popped before the choice is handled, so the callbacks run after it has
 		// closed.
 		MenuMgr.getInstance().PopMenu("");

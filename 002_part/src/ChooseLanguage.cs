@@ -95,7 +95,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		}
 	}
 	
-	public override void InitLangData()
+	public virtual void InitLangData()
 	{
 		UnityScript.Lang.Array langs= LocaleUtil.getInstance().getLangList();
 		SysLang lang = null;
@@ -113,7 +113,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		}
 	}
 	
-	public override Lang getLang(int type)
+	public virtual Lang getLang(int type)
 	{
 		for(IEnumerator l_iter = langData.GetEnumerator(); l_iter.MoveNext(); )
 		{
@@ -127,7 +127,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		return langData[0] as Lang;
 	}
 	
-	public override void SetLang(object param)
+	public virtual void SetLang(object param)
 	{
 		int select_lang = selectedLang.type;
 		// Picking the current language does nothing. Otherwise the menu closes before the language

@@ -103,7 +103,7 @@ public class ClaimAlliancePointPop: PopMenu {
 	
 	
 	
-	public override void AutoLayout(int start)
+	public virtual void AutoLayout(int start)
 	{
 		Label[] list= new Label[]
 		{myTip, myDes, 

@@ -149,7 +149,7 @@ public class CreatBuilding : Menu
         }
     }
 
-    protected override int viewIndex
+    protected virtual int viewIndex
     {
         get
         {
@@ -187,7 +187,7 @@ public class CreatBuilding : Menu
         }
     }
 
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
     {
         // Refresh the detail view only when a building is selected and the detail page is on top.
         // Passing null keeps the current buildingInfo.
@@ -204,7 +204,7 @@ public class CreatBuilding : Menu
     /// 建筑引导到建筑界面
     /// </summary>
     /// <param name="typeId"></param>
-    public override void gotoCreatBuilding(int typeId)
+    public virtual void gotoCreatBuilding(int typeId)
     {
         Building.BuildingInfo info = null;
         foreach (Building.BuildingInfo item in bd_list)
@@ -218,7 +218,7 @@ public class CreatBuilding : Menu
         }
     }
 
-    public override void UpdateData(object param)
+    public virtual void UpdateData(object param)
     {
 		// The push parameter is the slot id. Every list entry is tagged with it so a build targets
 		// that slot.
@@ -252,7 +252,7 @@ public class CreatBuilding : Menu
         }
     }
     
-    public override void UpdateSubContainer()
+    public virtual void UpdateSubContainer()
     {
         int cityId = GameMain.instance().getCurCityId();
         bd_list = Building.instance().getCreatBuildingList(cityId, this.slotId);
@@ -406,7 +406,7 @@ public class CreatBuilding : Menu
         #endregion
     }
 
-    protected override void gotoStandardBuilding(Building.BuildingInfo buildingInfo)
+    protected virtual void gotoStandardBuilding(Building.BuildingInfo buildingInfo)
     {
         nc.push(con2);
         menuHead.leftHandler = menuLeft;
@@ -420,7 +420,7 @@ public class CreatBuilding : Menu
         this.UpdateSubContainerView();
     }
 
-    protected override void btnHandler(System.Object param)
+    protected virtual void btnHandler(System.Object param)
     {
         switch (param)
         {
@@ -445,7 +445,7 @@ public class CreatBuilding : Menu
         }
     }
 
-    protected override void updateTilte(NavigatorController nc)
+    protected virtual void updateTilte(NavigatorController nc)
     {
         updateTitle();
     }
@@ -453,7 +453,7 @@ public class CreatBuilding : Menu
     /// <summary>
     /// 更新标题
     /// </summary>
-    protected override void updateTitle()
+    protected virtual void updateTitle()
     {
         UIObject topUI = nc.topUI;
         if(topUI == buildingList)
@@ -472,7 +472,7 @@ public class CreatBuilding : Menu
     /// <summary>
     /// 返回
     /// </summary>
-    protected override void menuLeft()
+    protected virtual void menuLeft()
     {
         menuHead.leftHandler = null;
         nc.pop(con2);

@@ -77,7 +77,7 @@ public class CreatPrivetorId : SubMenu
 		lbldisclaimer.Draw();
 	}
 	
-	public override void Register(object param)
+	public virtual void Register(object param)
 	{
 		if(CheckInput() == false)
 			return;
@@ -86,7 +86,7 @@ public class CreatPrivetorId : SubMenu
 		UnityNet.Register(emailTextField.txt,passwordTextField.txt, RegisterSuccess, null);
 	}
 	
-	public override void RegisterSuccess(HashObject result)
+	public virtual void RegisterSuccess(HashObject result)
 	{
 		// Sends event 303 on sign-up success; backing out sends 301.
 		UnityNet.SendPrivetorBI(PrivetorId.BIPosition,303);
@@ -140,7 +140,7 @@ public class CreatPrivetorId : SubMenu
 		emailTextField.txt="";
 	}
 	
-	public override void AddRewards(HashObject rewards)
+	public virtual void AddRewards(HashObject rewards)
 	{
 		Payment.instance().AddGems(fortress.Global.INT32(rewards["gems"]));
 		

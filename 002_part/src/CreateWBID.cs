@@ -159,7 +159,7 @@ public class CreateWBID : SubMenu
 		lbldisclaimer.Draw();
 	}
 
-	public override void Register(object param)
+	public virtual void Register(object param)
 	{
 		// Guards against a click while the form is incomplete, since the button is still clickable
 		// when greyed.
@@ -170,7 +170,7 @@ public class CreateWBID : SubMenu
 		}
 	}
 
-	public override void showCountryListMenu(object param)
+	public virtual void showCountryListMenu(object param)
 	{
 		PlayerSetting playerSetting = m_parent as PlayerSetting;
 		m_parent.PushSubMenu(playerSetting.selectCountryMenu, param);
@@ -180,7 +180,7 @@ public class CreateWBID : SubMenu
 	/// Stores the returned account in the seed first, so AlreadyHave and ShowWBID report true from
 	/// now on.
 	/// </summary>
-	public override void RegisterSuccess(HashObject result)
+	public virtual void RegisterSuccess(HashObject result)
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		seed["wb_account"] = result["wb_account"];
@@ -211,7 +211,7 @@ public class CreateWBID : SubMenu
 	/// A null rewards object grants nothing; otherwise gems, items and chests are all added, with
 	/// chests granted through the same AddItem call as items.
 	/// </summary>
-	public override void AddRewards(HashObject rewards)
+	public virtual void AddRewards(HashObject rewards)
 	{
 		if (rewards == null)
 		{
@@ -256,7 +256,7 @@ public class CreateWBID : SubMenu
 	/// A null country clears both the stored choice and its displayed name, which disables Create
 	/// again.
 	/// </summary>
-	public override void OnSelectCountry(SelectCountry.CountryInfo param)
+	public virtual void OnSelectCountry(SelectCountry.CountryInfo param)
 	{
 		PlayerSetting playerSetting = m_parent as PlayerSetting;
 		selectCountryInfo = param;

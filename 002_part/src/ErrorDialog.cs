@@ -88,12 +88,12 @@ public class ErrorDialog : PopMenu
 		}
 	}
 	
-	public override void SetTip(string txt)
+	public virtual void SetTip(string txt)
 	{
 		this.tip.txt = txt;
 	}
 	
-	public override void SetMsg(string txt)
+	public virtual void SetMsg(string txt)
 	{
 		this.errorMsg.txt = txt;
 	}
@@ -112,7 +112,7 @@ public class ErrorDialog : PopMenu
 	/// time is an absolute unix end time, not a duration. The buttons are hidden even when
 	/// isTimeType is false.
 	/// </summary>
-	public override void lockScreen(bool isTimeType,long time)
+	public virtual void lockScreen(bool isTimeType,long time)
 	{
 		
 		if (isTimeType)
@@ -134,7 +134,7 @@ public class ErrorDialog : PopMenu
 		this.curTime +=1;
 	}
 	
-	public override void SetDefault()
+	public virtual void SetDefault()
 	{
 		Datas datas = Datas.instance();
 		this.btnClose.SetVisible(true);
@@ -146,12 +146,12 @@ public class ErrorDialog : PopMenu
 		resetLayout();
 	}
 	
-	public override void setTitleY(int y)
+	public virtual void setTitleY(int y)
 	{
 		this.title.rect.y = y;
 	}
 		
-	public override void setContentRect( Rect contentRect )
+	public virtual void setContentRect( Rect contentRect )
 	{
 		this.errorMsg.rect.x = contentRect.x;
 		this.errorMsg.rect.y = contentRect.y;
@@ -164,7 +164,7 @@ public class ErrorDialog : PopMenu
 		resetLayout();
 	}
 
-	public override void setLayout(int wid, int hgt)
+	public virtual void setLayout(int wid, int hgt)
 	{
 		if(wid <= 0)
 			wid = (int)rect.width;
@@ -196,14 +196,14 @@ public class ErrorDialog : PopMenu
 
 	}
 
-	protected override void layout()
+	protected virtual void layout()
 	{
 		btnClose.rect.x = rect.width - btnClose.rect.width-15;
 		btnConfirm.rect.x = (rect.width - btnConfirm.rect.width)/2;
 		btnConfirm.rect.y = rect.height - btnConfirm.rect.height-30;
 	}
 
-	public override void setAction( string str, ICallable func )
+	public virtual void setAction( string str, ICallable func )
 	{
 	
 		if (!System.String.IsNullOrEmpty(str)  && str != String.Empty)		
@@ -213,11 +213,11 @@ public class ErrorDialog : PopMenu
 		this._callBack = func;
 	}
 
-	public override void setButtonName( string str )
+	public virtual void setButtonName( string str )
 	{
 		this.btnConfirm.txt = str;
 	}
-	protected override void onClick(System.Object param) 
+	protected virtual void onClick(System.Object param) 
 	{
 		// The dialog is popped before the callback runs, so a callback that pushes a new error
 		// queues behind this fade-out.

@@ -112,7 +112,7 @@ public class EventAwardMenu : Menu
 		this.DrawMiddleBg(570, 36);
 	}
 
-	public override void CloseMenu()
+	public virtual void CloseMenu()
 	{
 		MenuMgr.instance.PopMenu(string.Empty);
 	}

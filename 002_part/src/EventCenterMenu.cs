@@ -35,7 +35,7 @@ public class EventCenterMenu : Menu, IEventHandler {
 		
 		detailInfo.Init(nc);
 		
-		Texture2D bgMiddleBodyTexture = TextureMgr.instance ().LoadTexture ("ui_paper_bottom");
+		Texture2D bgMiddleBodyTexture = (Texture2D)TextureMgr.instance ().LoadTexture ("ui_paper_bottom");
 		bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite (bgMiddleBodyTexture, null);
 		bgMiddleBodyPic.name = "ui_paper_bottom";
 		bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect ("ui_paper_bottom");
@@ -153,7 +153,7 @@ public class EventCenterMenu : Menu, IEventHandler {
 	/// Undoes ViewEventDetail in the reverse order: clears the header back handler and flag, pops
 	/// the panel, then unregisters and destroys its children.
 	/// </summary>
-	protected override void menuLeft()
+	protected virtual void menuLeft()
 	{
 		g_headMenu.leftHandler = null;
 		viewDetailFlag = false;
@@ -165,7 +165,7 @@ public class EventCenterMenu : Menu, IEventHandler {
 	/// Called once the detail request completes; the flag lets OnBackButton close the detail panel
 	/// instead of the whole menu.
 	/// </summary>
-	protected override void ViewEventDetail()
+	protected virtual void ViewEventDetail()
 	{
 		viewDetailFlag = true;
 		eventCenterDetail.OnPushed( EventCenter.getInstance().GetCurrentEventCenterData() );
@@ -174,7 +174,7 @@ public class EventCenterMenu : Menu, IEventHandler {
 		g_headMenu.leftHandler = (System.Action)menuLeft;
 	}
 
-	protected override void OpenWorldBossMenu(HashObject eventData)
+	protected virtual void OpenWorldBossMenu(HashObject eventData)
 	{
 		MenuMgr.instance.PushNGUIMenuPane( NGUIMenuPaneName.WorldBossMenu, eventData);
 	}

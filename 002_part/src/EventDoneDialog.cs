@@ -40,7 +40,7 @@ public class EventDoneDialog : PopMenu
         // Places the glow to surround the icon: shifted by 30% of the width and 20% of the height,
         // and scaled to 160%. For example, a 110x110 icon gets a 176x176 glow offset by 33 and 22.
         if(lighticon.mystyle.normal.background==null)
-		lighticon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/light_box");
+		lighticon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/light_box");
 		lighticon.rect = icon.rect;
 		lighticon.rect.x = lighticon.rect.x - 0.3f*icon.rect.width;
 		lighticon.rect.y = lighticon.rect.y - 0.2f*icon.rect.height;
@@ -58,7 +58,7 @@ public class EventDoneDialog : PopMenu
 		frameLabel.rect.width = rect.width+2;
 		frameLabel.rect.height = rect.height+5;
 		if (frameLabel.mystyle.normal.background == null)
-			frameLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
+			frameLabel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
 		
 		//bodypic
 		Texture2D bottomTile = TextureMgr.instance().LoadTexture("ui_paper_bottom",TextureType.POPMENU);	
@@ -98,7 +98,7 @@ public class EventDoneDialog : PopMenu
 
 	}
 	
-	public override void DisableLabels()
+	public virtual void DisableLabels()
 	{
 		this.extraLabe2.SetVisible(false);
 		this.extraLabe3.SetVisible(false);
@@ -206,7 +206,7 @@ public class EventDoneDialog : PopMenu
 	}
 	
 	
-	public override void setLayout( int wid, int hgt )
+	public virtual void setLayout( int wid, int hgt )
 	{
 		if(wid <= 0)
 			wid = (int)rect.width;
@@ -218,7 +218,7 @@ public class EventDoneDialog : PopMenu
 		resetLayout();
 	}
 
-	protected override void layout()
+	protected virtual void layout()
 	{
 		btnConfirm.changeToBlue();
 		btnClose.rect.x = rect.width - btnClose.rect.width;
@@ -231,7 +231,7 @@ public class EventDoneDialog : PopMenu
 		frameLabel.rect.width = rect.width+2;
 		frameLabel.rect.height = rect.height+5;
 	}
-	public override void setMsgLayout( int x, int y, int w, int h )
+	public virtual void setMsgLayout( int x, int y, int w, int h )
 	{
 		MainMsg.rect.x = x;
 		this.MainMsg.rect.y = y;
@@ -241,7 +241,7 @@ public class EventDoneDialog : PopMenu
 		MainMsg.rect.height = h;
 	}
 	
-	public override void setLine1Layout( int x, int y, int w, int h )
+	public virtual void setLine1Layout( int x, int y, int w, int h )
 	{
 		line1.rect.x = x;
 		line1.rect.y = y;
@@ -251,7 +251,7 @@ public class EventDoneDialog : PopMenu
 		line1.rect.height = h;
 	}
 	
-	public override void setLine2Layout( int x, int y, int w, int h )
+	public virtual void setLine2Layout( int x, int y, int w, int h )
 	{
 		line2.rect.x = x;
 		line2.rect.y = y;
@@ -261,7 +261,7 @@ public class EventDoneDialog : PopMenu
 		line2.rect.height = h;
 	}
 	
-	public override void setextraLabeLayout( int x, int y, int w, int  h )
+	public virtual void setextraLabeLayout( int x, int y, int w, int  h )
 	{	
 		extraLabe.rect.x = x;
 		extraLabe.rect.y = y;
@@ -270,7 +270,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe.rect.width = w;
 		extraLabe.rect.height = h;		
 	}
-	public override void setextraLabe2Layout( int x, int y, int w, int  h )
+	public virtual void setextraLabe2Layout( int x, int y, int w, int  h )
 	{	
 		extraLabe2.rect.x = x;
 		extraLabe2.rect.y = y;
@@ -279,7 +279,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe2.rect.width = w;
 		extraLabe2.rect.height = h;		
 	}
-	public override void setextraLabe3Layout( int x, int y, int w, int  h )
+	public virtual void setextraLabe3Layout( int x, int y, int w, int  h )
 	{	
 		extraLabe3.rect.x = x;
 		extraLabe3.rect.y = y;
@@ -288,7 +288,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe3.rect.width = w;
 		extraLabe3.rect.height = h;		
 	}
-	public override void setextraLabe4Layout( int x, int y, int w, int  h )
+	public virtual void setextraLabe4Layout( int x, int y, int w, int  h )
 	{	
 		extraLabe4.rect.x = x;
 		extraLabe4.rect.y = y;
@@ -298,7 +298,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe4.rect.height = h;		
 	}
 	
-	public override void setextraLabe6Layout( int x, int y, int w, int  h )
+	public virtual void setextraLabe6Layout( int x, int y, int w, int  h )
 	{	
 		extraLabe6.rect.x = x;
 		extraLabe6.rect.y = y;
@@ -307,7 +307,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe6.rect.width = w;
 		extraLabe6.rect.height = h;		
 	}
-	public override void setextraLabe5Layout( int x, int y, int w, int  h )
+	public virtual void setextraLabe5Layout( int x, int y, int w, int  h )
 	{	
 		extraLabe5.rect.x = x;
 		extraLabe5.rect.y = y;
@@ -316,7 +316,7 @@ public class EventDoneDialog : PopMenu
 		extraLabe5.rect.width = w;
 		extraLabe5.rect.height = h;		
 	}
-	public override void settimeRemainingLayout( int x, int y, int w, int  h )
+	public virtual void settimeRemainingLayout( int x, int y, int w, int  h )
 	{	
 		timeRemaining.rect.x = x;
 		timeRemaining.rect.y = y;
@@ -325,7 +325,7 @@ public class EventDoneDialog : PopMenu
 		timeRemaining.rect.width = w;
 		timeRemaining.rect.height = h;		
 	}	
-	public override void setIconLayout( int x, int y, int w, int  h )
+	public virtual void setIconLayout( int x, int y, int w, int  h )
 	{	
 		icon.rect.x = x;
 		icon.rect.y = y;
@@ -335,7 +335,7 @@ public class EventDoneDialog : PopMenu
 		icon.rect.height = h;		
 	}
 
-	public override void setInputBoxLayour( int x, int y, int w, int h )
+	public virtual void setInputBoxLayour( int x, int y, int w, int h )
 	{	
 		
 		inputTextLabel.rect.x = x;

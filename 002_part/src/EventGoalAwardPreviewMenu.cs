@@ -83,7 +83,7 @@ public class EventGoalAwardPreviewMenu : PopMenu
 		prizeList.Update();
 	}
 
-	public override void CloseMenu()
+	public virtual void CloseMenu()
 	{
 		MenuMgr.instance.PopMenu(string.Empty);
 	}

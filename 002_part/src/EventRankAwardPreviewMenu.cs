@@ -99,7 +99,7 @@ public class EventRankAwardPreviewMenu : PopMenu
 		prizeList.Update();
     }
 
-    public override void CloseMenu()
+    public virtual void CloseMenu()
     {
         MenuMgr.instance.PopMenu(string.Empty);
     }

@@ -54,8 +54,8 @@ public class GameCenterId : SubMenu
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
 			btnBind.txt = fortress.Data.getArString("GameCenter.LinkGameCenterBtn");
-			btnBind.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
-			btnBind.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_down");
+			btnBind.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
+			btnBind.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_down");
 			btnBind.mystyle.border.left = 35;
 			btnBind.mystyle.border.right = 35;
 			btnBind.mystyle.border.top = 0;
@@ -74,8 +74,8 @@ public class GameCenterId : SubMenu
 		else
 		{
 			btnBind.txt = fortress.Data.getArString("GameCenter.LinkGameCenterBtn_android");
-			btnBind.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/btn_g+base");
-			btnBind.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/btn_g+press");
+			btnBind.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/btn_g+base");
+			btnBind.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/btn_g+press");
 			btnBind.mystyle.border.left = 70;
 			btnBind.mystyle.border.right = 10;
 			btnBind.mystyle.border.top = 1;
@@ -96,13 +96,13 @@ public class GameCenterId : SubMenu
 		uis = new Button[3] { btnShowLeaderboard, btnShowAchievement, btnShowChallenge };
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			lbIcon1.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/gamecenterios");
+			lbIcon1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/gamecenterios");
 		}
 		else
 		{
 			// Outside iOS the platform icon is loaded but hidden.
 			lbIcon1.SetVisible(false);
-			lbIcon1.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/GoogleGameCenterIcon");
+			lbIcon1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/GoogleGameCenterIcon");
 		}
 		if (Application.platform == RuntimePlatform.Android)
 		{
@@ -163,7 +163,7 @@ public class GameCenterId : SubMenu
 		initUIViewAndTexts();
 	}
 
-	public override void initUIViewAndTexts()
+	public virtual void initUIViewAndTexts()
 	{
 		// auth is the signed-in Game Center id and bind is the id already linked. The features
 		// open only when they match; a mismatch offers Link or Switch instead.
@@ -264,7 +264,7 @@ public class GameCenterId : SubMenu
 		btnShowChallenge.txt = fortress.Data.getArString("GameCenter.Challenges");
 	}
 
-	protected override void bindGameCenter(object clickParam)
+	protected virtual void bindGameCenter(object clickParam)
 	{
 		if (RuntimePlatform.IPhonePlayer == Application.platform)
 		{
@@ -308,7 +308,7 @@ public class GameCenterId : SubMenu
 		}
 	}
 
-	protected override void showLeaderboard(object clickParam)
+	protected virtual void showLeaderboard(object clickParam)
 	{
 		if (RuntimePlatform.Android == Application.platform)
 		{
@@ -320,7 +320,7 @@ public class GameCenterId : SubMenu
 		}
 	}
 
-	protected override void showAchievement(object clickParam)
+	protected virtual void showAchievement(object clickParam)
 	{
 		if (RuntimePlatform.Android == Application.platform)
 		{
@@ -332,7 +332,7 @@ public class GameCenterId : SubMenu
 		}
 	}
 
-	protected override void showChallenge(object clickParam)
+	protected virtual void showChallenge(object clickParam)
 	{
 		if (RuntimePlatform.Android != Application.platform && RuntimePlatform.IPhonePlayer == Application.platform)
 		{

@@ -1476,13 +1476,13 @@ public class GameMain : fortress.GameMainCS
 
 	private void allianceWallInputReturn()
 	{
-		Menu m = MenuMgr.instance.GetMenu("AllianceMenu");
+		Menu m = MenuMgr.instance.GetMenu("AllianceMenu") as Menu;
 		m.SendMenuMessage("AllianceWallReturn", null);
 	}
 
 	private void allianceWallInputHide()
 	{
-		Menu m = MenuMgr.instance.GetMenu("AllianceMenu");
+		Menu m = MenuMgr.instance.GetMenu("AllianceMenu") as Menu;
 		m.SendMenuMessage("AllianceWallHide", null);
 	}
 

@@ -61,7 +61,7 @@ public class GearMenu : Menu {
     /// Keeps the local flag and the tab bar in step. DrawItem reads the flag to skip non-repaint
     /// events while clicks are disabled.
     /// </summary>
-    public override void SetEnableTabClick(bool _param) {
+    public virtual void SetEnableTabClick(bool _param) {
         enableTabClick = _param;
         tabControl.EnableBarClick = _param;
     }
@@ -93,7 +93,7 @@ public class GearMenu : Menu {
         });
     }
 
-    public override void SetTitle(string title) {
+    public virtual void SetTitle(string title) {
         mMenuHead.l_title.txt = title;
     }
 
@@ -124,8 +124,7 @@ public class GearMenu : Menu {
     public override void OnPush(object hash) {
         base.OnPush(hash);
 
-        frameTop.rect.x = 0;
-        frameTop.rect.y = 141.5f;
+        frameTop.rect = new Rect(0, 141.5f, frameTop.rect.width, frameTop.rect.height);
 
         // Both branches rebuild the knight list and sequence. The FTE branch always selects index
         // 0 and ignores the hash. Otherwise the hash holds the knight id to select.

@@ -38,7 +38,7 @@ public class GearPackAddMenu : PopMenu {
         Texture2D texture = TextureMgr.instance().LoadTexture("ui_paper_bottom", TextureType.BACKGROUND);
         bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(texture, null);
         bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
-        bgMiddleBodyPic.rect.width = rect.width;
+        bgMiddleBodyPic.rect = new Rect(bgMiddleBodyPic.rect.x, bgMiddleBodyPic.rect.y, rect.width, bgMiddleBodyPic.rect.height);
 
         btnClose.SetVisible(true);
 
@@ -114,7 +114,7 @@ public class GearPackAddMenu : PopMenu {
         }
     }
 
-    public override void UpdateMenu() {
+    public virtual void UpdateMenu() {
         var slots = GearManager.Instance().GetStorageCount();
         // Each level bought adds 5 slots, so level 3 gives 15.
         var slotsByLevelUpForge = curLv * 5;

@@ -63,14 +63,14 @@ public class GearPreviewMenu : PopMenu, IEventHandler
         this.scrollView.MoveToTop();
     }
 
-    public override Arm TheArm {
+    public virtual Arm TheArm {
         get { return this.arm; }
     }
 
     /// <summary>
     /// The panel copy is released and destroyed here, since Init makes a new one every time.
     /// </summary>
-    public override void DestroyResource()
+    public virtual void DestroyResource()
     {
         this.scrollView.Clear();
         gearInfoPanel.OnPopOver();

@@ -57,7 +57,7 @@ public class GearReportPopMenu : Menu
 		mMenuHead.leftHandler = new Action(menuLeftHandler);
 	}
 	
-	override public void SetTitle(string title)
+	virtual public void SetTitle(string title)
 	{
 		mMenuHead.l_title.txt = title;
 	}

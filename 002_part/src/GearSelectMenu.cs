@@ -100,7 +100,7 @@ public class GearSelectMenu : PopMenu, IEventHandler
         this.scrollView.MoveToTop();
     }
 
-    public override void DestroyResource()
+    public virtual void DestroyResource()
     {
         this.scrollView.Clear();
     }

@@ -181,7 +181,7 @@ public class GenExpBoostItem : ListItem {
 				generalMenu.generalTab.setListData(General.instance().getGenerals());
 				generalMenu.generalTab.generalList.Update();
 				
-				Menu marchMenu = MenuMgr.instance.GetMenu("MarchMenu");
+				Menu marchMenu = MenuMgr.instance.GetMenu("MarchMenu") as Menu;
 				// Each call answers one use; an owned item's own use path has no CheckExp, so the
 				// overflow warning only applies to the exp-boost path.
 				marchMenu.SendMenuMessage("updateGeneralExp", null);
@@ -198,7 +198,7 @@ public class GenExpBoostItem : ListItem {
 				generalMenu.generalTab.setListData(General.instance().getGenerals());
 				generalMenu.generalTab.generalList.Update();
 				
-				Menu marchMenu = MenuMgr.instance.GetMenu("MarchMenu");
+				Menu marchMenu = MenuMgr.instance.GetMenu("MarchMenu") as Menu;
 				marchMenu.SendMenuMessage("updateGeneralExp", null);
 			}));
     }

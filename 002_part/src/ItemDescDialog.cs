@@ -5,7 +5,7 @@ using fortress;
 [System.Serializable]
 public class ItemDescDialog : PopMenu
 {
-	public override object itemIdString
+	public virtual object itemIdString
 	{
 		set
 		{

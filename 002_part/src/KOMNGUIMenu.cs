@@ -58,7 +58,7 @@ public class KOMNGUIMenu : Menu
 	{
 	}
 
-	public override void RegistHideOverEvt(System.Action onPopOver)
+	public virtual void RegistHideOverEvt(System.Action onPopOver)
 	{
 		if (this.nGUIContainer != null)
 		{

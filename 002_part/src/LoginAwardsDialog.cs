@@ -195,7 +195,7 @@ public class LoginAwardsDialog : Menu
 		this.initSubItem();
 	}
 
-	public override void setLayout()
+	public virtual void setLayout()
 	{
 		Texture2D texture2D = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom");
 		this.bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(texture2D, null);
@@ -217,7 +217,7 @@ public class LoginAwardsDialog : Menu
 	/// Move to the next award group. Once the position passes the last group, no dialog is pushed
 	/// again.
 	/// </summary>
-	public override void onClick()
+	public virtual void onClick()
 	{
 		this.itemList.Clear();
 		MenuMgr.getInstance().PopMenu(string.Empty);

@@ -50,7 +50,7 @@ public class LoginMenu : PopMenu
 	/// Nothing is sent when a field is empty. Only a success callback is passed, so failures are
 	/// not handled here.
 	/// </summary>
-	public override void Login()
+	public virtual void Login()
 	{
 		if (!this.CheckFormate())
 		{
@@ -63,7 +63,7 @@ public class LoginMenu : PopMenu
 	/// Stores the account ids, token, server and email before closing the form. Past the city-scene
 	/// level the game restarts, otherwise signup runs.
 	/// </summary>
-	public override void LoginSuccess(HashObject result)
+	public virtual void LoginSuccess(HashObject result)
 	{
 		object value = result["naid"].Value;
 		if (!(value is string))

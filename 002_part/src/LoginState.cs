@@ -44,7 +44,7 @@ public class LoginState : SubMenu{
 	/// Signs out of the native game services first, then opens the login sub-menu on top of this
 	/// one.
 	/// </summary>
-	protected override void changeAccount(){
+	protected virtual void changeAccount(){
 		NativeCaller.getInstance().LogoutGameServices();
 		PlayerSetting setting = m_parent as PlayerSetting;
 		m_parent.PushSubMenu(setting.login, null);

@@ -50,7 +50,7 @@ public class MapSwitchMenu : SubMenu
 	/// Flips the cached value, then saves 1 or 0 to match it. It also marks the setting as chosen
 	/// by the player, through SetOpenClientMapSetting(1).
 	/// </summary>
-	public override void itemMap_Click(object param)
+	public virtual void itemMap_Click(object param)
 	{
 		bool mapClientSetOnValue = true;
 		mapClientSetValue = !mapClientSetValue;
@@ -65,7 +65,7 @@ public class MapSwitchMenu : SubMenu
 		ShowNotice();
 	}
 	
-	public override void itemGfx_Click(object param)
+	public virtual void itemGfx_Click(object param)
 	{
 		// Reads the button state after the click has already toggled it.
 		bool on = itemGfx.b_switch.on;
@@ -73,7 +73,7 @@ public class MapSwitchMenu : SubMenu
 		ShowNotice();
 	}
 	
-	public override void itemDayNight_Click(object param)
+	public virtual void itemDayNight_Click(object param)
 	{
 		bool on = itemDayNight.b_switch.on;
 		Map.DayNightSwitch.SetPlayerPref(on);

@@ -27,7 +27,7 @@ public class MarchConfirmDialog : PopMenu
 	{
 	}
 	
-	public override void SetContent(string msg, Boo.Lang.ICallable okFunc)
+	public virtual void SetContent(string msg, Boo.Lang.ICallable okFunc)
 	{
 		m_msg.txt = msg;
 		func_ok = okFunc;

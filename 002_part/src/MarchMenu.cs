@@ -93,7 +93,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
 	/// When the PVE map menu exists the stack is popped back to it instead of closing only this
 	/// menu.
 	/// </summary>
-	public override void OnClose(object clickParam)
+	public virtual void OnClose(object clickParam)
 	{
 		CampaignMenu campaignMenu = MenuMgr.instance.getMenu("CampaignMenu") as CampaignMenu;
 		if (campaignMenu != null)
@@ -319,7 +319,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
         cadreCapacity = null;
 	}
 	
-	public override void setXYfromBookMark (string xStr, string yStr)
+	public virtual void setXYfromBookMark (string xStr, string yStr)
 	{
 		this.mc_type.setXY(xStr,yStr);
 	}
@@ -328,7 +328,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
 	/// Refresh first so the coordinates and selections read from the UI are current before
 	/// validation.
 	/// </summary>
-	protected override void nextHandler(object clickParam){
+	protected virtual void nextHandler(object clickParam){
 		updateStatusBar();
 		checkUI (this.nc.topUI);
 	}
@@ -336,7 +336,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
 	/// Validates the current page, then picks the next page from the march type; a null next page
 	/// means the flow is finished and the march is started.
 	/// </summary>
-	protected override void checkUI(UIObject ui){	
+	protected virtual void checkUI(UIObject ui){	
 		//get data when input coordinate 
 		var errorStr = marchMenuHelper.CalcErrorStr (ui);
 		if (errorStr != string.Empty)
@@ -547,7 +547,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
     /// Hides every optional widget, then shows only those the top page needs; also recomputes
     /// troops and resources from the current inputs.
     /// </summary>
-    protected override void updateStatusBar(){
+    protected virtual void updateStatusBar(){
 		this.resourceBack.SetVisible(false);
 		this.tp_l_resource.SetVisible(false);
 		this.tp_l_resource2.SetVisible(false);
@@ -714,7 +714,7 @@ public class  MarchMenu  : PopMenu, IEventHandler {
     /// <summary>
     /// The general list is reloaded only while its page is visible.
     /// </summary>
-    public override void updateGeneralExp()
+    public virtual void updateGeneralExp()
     {
         if (nc.topUI == con_general)
         {

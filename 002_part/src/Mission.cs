@@ -200,7 +200,7 @@ using Array = UnityScript.Lang.Array;
 		SoundMgr.instance().PlayEffect("quest_complete", false);
 	}
 
-	public override void resetDisplayInfor(int _id)
+	public virtual void resetDisplayInfor(int _id)
 	{
 		resetDataArray();
 		scrollList.SetData(g_listDataArray);
@@ -243,11 +243,11 @@ using Array = UnityScript.Lang.Array;
 		}
 	}
 
-	override protected void pushedFunc(NavigatorController nc) {
+	virtual protected void pushedFunc(NavigatorController nc) {
 		ServiceLocator.GetFteMgr().showFTENext(FTEConstant.Step.TASK_2_CLICK_REWARD);
 	}
 
-	public override void pushSubMenu(object _data) 
+	public virtual void pushSubMenu(object _data) 
 	{
 		if(newChapter.visible)newChapter.SetVisible(false);
 		if(lockPVE.visible)lockPVE.SetVisible(false);
@@ -265,7 +265,7 @@ using Array = UnityScript.Lang.Array;
 	{
 		pushChapterMenu(_data);
 	}
-	public override void pushChapterMenu(PVEChapter _data)
+	public virtual void pushChapterMenu(PVEChapter _data)
 	{
 		// Opening any chapter clears the new-chapter badge and its saved flag, and refreshes the
 		// main icon.
@@ -332,7 +332,7 @@ using Array = UnityScript.Lang.Array;
 		}
 	}
 	
-	public override void popSubMenu(bool isBack) {
+	public virtual void popSubMenu(bool isBack) {
 		controller.pop();
 
 		MenuMgr.instance.PopMenu("PVEMapMenu","trans_immediate");
@@ -637,7 +637,7 @@ using Array = UnityScript.Lang.Array;
 		}
 	}
 
-	override protected void indexChangedFunc(int index) {
+	virtual protected void indexChangedFunc(int index) {
 		if(index == 0) {
 			// The quest list is rebuilt only when it is empty, so returning to this tab keeps the
 			// existing rows.
@@ -742,7 +742,7 @@ using Array = UnityScript.Lang.Array;
 			return hr+"h"+ts.Minutes+"m";
 	}
 	
-	public override void updateCurChapter()
+	public virtual void updateCurChapter()
 	{
 		itemTitle.txt = PVEManager.instance().CurrentChapter().Name;
 		Array list = PVEManager.instance().GetChaptersArray(0);

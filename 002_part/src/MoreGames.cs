@@ -35,7 +35,7 @@ public class MoreGames :SubMenu{
 		m_parent.PopSubMenu();
 	}
 	
-	public override void ClickUrl()
+	public virtual void ClickUrl()
 	{
 		HashObject seed =GameMain.instance().getSeed();		
 		string link = seed["serverSetting"]["more_free_privetor_games"]["link"].Value as string;

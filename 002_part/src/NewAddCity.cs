@@ -114,7 +114,7 @@ public class SetCityName :SubMenu
 	}
 
 
-	public override void BuildCity(){
+	public virtual void BuildCity(){
 		string cityName = nameTextfiled.txt;
 		if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
 			// In the editor the typed name is replaced by a unique timestamp name, so building can
@@ -134,7 +134,7 @@ public class SetCityName :SubMenu
 	}
 	
 	
-	public override void BuildSuccess(HashObject result)
+	public virtual void BuildSuccess(HashObject result)
 	{
 		//restart game
 		Boo.Lang.ICallable restart = new DelegateCallable(new Action(delegate{

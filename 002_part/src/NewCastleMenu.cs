@@ -43,7 +43,7 @@ public class NewCastleMenu : Menu
     /// Tab 0 needs no refresh here since its content is updated in UpdateData; mCurrentIndex is not
     /// reset when returning to tab 0.
     /// </summary>
-    protected override void indexChangedFunc(int index)
+    protected virtual void indexChangedFunc(int index)
     {
         curUI = (UIObject)tabUI[index];
         if (index == 1)
@@ -147,7 +147,7 @@ public class NewCastleMenu : Menu
         UpdateData (Building.instance ().buildingInfo (g_buildInfor.slotId, g_buildInfor.typeId));
     }
 
-    protected override void UpdateData (object buildingInfo)
+    protected virtual void UpdateData (object buildingInfo)
     {
         g_buildInfor = buildingInfo as Building.BuildingInfo;
         HashObject dic = GDS_Building.instance().getPrestigeDataFromRealLv(g_buildInfor.typeId,g_buildInfor.curLevel);
@@ -165,7 +165,7 @@ public class NewCastleMenu : Menu
         }
     }
 
-    protected override void handleComplete (BuildingQueueMgr.QueueElement qItem)
+    protected virtual void handleComplete (BuildingQueueMgr.QueueElement qItem)
     {
         if (g_buildInfor == null || qItem == null)
             return;

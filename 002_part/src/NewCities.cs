@@ -20,7 +20,7 @@ public class NewCities : PopMenu
         btnClose.OnClick = new System.Action(() => MenuMgr.instance.PopMenu(""));
     }
 
-    public override void SetCityList(UnityScript.Lang.Array data)
+    public virtual void SetCityList(UnityScript.Lang.Array data)
     {
         cityList.SetData(data);
     }
@@ -42,7 +42,7 @@ public class NewCities : PopMenu
         cityList.Clear();
     }
 
-    public override void SetCityListData(UnityScript.Lang.Array data)
+    public virtual void SetCityListData(UnityScript.Lang.Array data)
     {
         cityList.SetData(data);
     }
@@ -70,7 +70,7 @@ public class NewCities : PopMenu
         }
     }
 
-    public override void updateTimeBase()
+    public virtual void updateTimeBase()
     {
         flashtimeBase += Time.deltaTime;
     }

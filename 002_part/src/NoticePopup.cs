@@ -36,7 +36,7 @@ public class NoticePopup : PopMenu
         SetListData();
     }
 
-    public override void SetListData()
+    public virtual void SetListData()
     {
         var lists = ChatNotices.instance().GetNoticesList();
         chatNotices.SetData(lists);

@@ -240,7 +240,7 @@ public class PVELSInfo : PopMenu
 		MenuMgr.getInstance().PushConfirmDialog(fortress.Data.getArString("ModalBuild.USureForResetPVEScore"), string.Empty, new ResetScoreCallable(this), null);
 	}
 
-	protected override void setConfirmDialogLayout()
+	protected virtual void setConfirmDialogLayout()
 	{
 		confirmDialog.setLayout(600, 320);
 		confirmDialog.setContentRect(70, 75, 0, 140);

@@ -724,14 +724,14 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 				HPBar.Init(_CurLevelItem.curBossHP, _CurLevelItem.BossHP);
 		}
 	}
-	protected override void setConfirmDialogLayout()
+	protected virtual void setConfirmDialogLayout()
 	{
 		confirmDialog.setLayout(600, 320) ;
 		confirmDialog.setContentRect(70,75,0,140);
 		confirmDialog.setDefaultButtonText();
 	}
 
-	public override void CloseMenu(object param)
+	public virtual void CloseMenu(object param)
 	{
 		MenuMgr.instance.PopMenu("");
 		CampaignMenu cmainMenu =  MenuMgr.instance.getMenu("CampaignMenu") as CampaignMenu;
@@ -772,7 +772,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 
 
 
-	public override void useSpeedUp( object param)
+	public virtual void useSpeedUp( object param)
 	{
 		CloseMenu(null);
 		MenuMgr.instance.PushMenu("SpeedUpMenu", mvo, "trans_pop");
@@ -781,7 +781,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 
 	
 
-	public override void openDialog(object param)
+	public virtual void openDialog(object param)
 	{
 		Hash data = new Hash();
 		data.Add ("narratives", _CurLevelItem.Guides) ;
@@ -801,7 +801,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 			 
 		MenuMgr.instance.PushMenu("StoryMenu", hashData, "trans_immediate") ;
 	}
-	public override void checkDetails(object param)
+	public virtual void checkDetails(object param)
 	{
 		if(!_CurLevelItem.CheckHasEnemiesDetail())
 		{

@@ -175,8 +175,8 @@ public class PVEMarchReport : PopMenu, IEventHandler {
             // - 4*21/2 = 250.
             HighScore.rect.x = 292 - _CurLevelItem.ScoreDetail.st.ToString().Length * 21 / 2.0f;
 
-            yellowBG.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/Pve_Orange");
-            flagIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/pve_victory");
+            yellowBG.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/Pve_Orange");
+            flagIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/pve_victory");
 
             // Res is read as gold, food, wood, tie, ore at indexes 0 to 4, so it must hold at
             // least five entries.
@@ -200,8 +200,8 @@ public class PVEMarchReport : PopMenu, IEventHandler {
             // can show them again if reward id index 0 is non-zero.
             CR_Icon.SetVisible(false);
 
-            yellowBG.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/Pve_Brown");
-            flagIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/pve_failure");
+            yellowBG.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/Pve_Brown");
+            flagIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/pve_failure");
 
             gold.txt = "0";
             food.txt = "0";
@@ -278,14 +278,14 @@ public class PVEMarchReport : PopMenu, IEventHandler {
         }
     }
 
-    public override void closeThis(object param) {
+    public virtual void closeThis(object param) {
         MenuMgr.instance.PopMenu(string.Empty);
     }
 
     /// <summary>
     /// Glory layout: the reward blocks move down to make room for the glory row drawn in glory_con.
     /// </summary>
-    public override void SetGloryDisplay() {
+    public virtual void SetGloryDisplay() {
         PeriodReward_con.rect.y = 213.9f; //157 + 4 + 8 + 45;
         ChanceReward_con.rect.y = 213.9f; //157 + 4 + 8 + 45;
         ResourseReward_con.rect.y = 316;
@@ -306,7 +306,7 @@ public class PVEMarchReport : PopMenu, IEventHandler {
         CR_Icon.rect.y = 201;
     }
 
-    public override void SetNonGloryDisplay() {
+    public virtual void SetNonGloryDisplay() {
         PeriodReward_con.rect.y = 102; //50 + 52;
         ChanceReward_con.rect.y = 184;//159 + 17 + 8;
         ResourseReward_con.rect.y = 200;

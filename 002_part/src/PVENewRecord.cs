@@ -40,7 +40,7 @@ public class PVENewRecord : PopMenu, IEventHandler {
     public override void Init() {
         int a = 0;
         if(mask.mystyle.normal.background == null)
-            mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
+            mask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
         shineRightAlpha = 1.0f;
         // Sets the left shine alpha to 0.
         shineLeftAlpha = a;
@@ -90,8 +90,8 @@ public class PVENewRecord : PopMenu, IEventHandler {
 
         detailList.Clear();
 
-        initScore = m_data.lMapScore;
-        newMScore = m_data.newMapScore;
+        initScore = (long)m_data.lMapScore;
+        newMScore = (long)m_data.newMapScore;
 
         // After two seconds the score animates from the old map score to the new one, and closing
         // is allowed; CancelInvoke in OnPopOver stops a pending count if the menu closes first.

@@ -47,7 +47,7 @@ public class PasswordChange : PopMenu{
 		reLog.Draw();
 	}
 	
-	public override void Login(){
+	public virtual void Login(){
 		
 		if(!CheckFormate())
 			return;
@@ -59,7 +59,7 @@ public class PasswordChange : PopMenu{
 	/// Unlike PrivetorLogin, this does not call SaveServerDataForClient or send BI. It restarts the
 	/// game directly, without a callback.
 	/// </summary>
-	public override void LoginSuccess(HashObject result){
+	public virtual void LoginSuccess(HashObject result){
 		Datas.instance().setNaid(result["naid"].Value as string);
 		Datas.instance().setPrivetorId(Global.INT64(result["privetor_id"]));
 		Datas.instance().setAccessToken(result["access_token"].Value as string);

@@ -156,12 +156,12 @@ public class PaymentMenu : PopMenu, IEventHandler
 		paymentList.MoveToTop();
 	}
 
-	protected override void updateNotice()
+	protected virtual void updateNotice()
 	{
 		resetAll(Payment.currentNoticeType);
 	}
 
-	protected override void removeNotice()
+	protected virtual void removeNotice()
 	{
 		if (cur_notice)
 			paymentList.removeUIObject(cur_notice);

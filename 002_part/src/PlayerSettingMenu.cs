@@ -602,15 +602,15 @@ public class PushSubMenu : SubMenu
 		return false;
 	}
 
-	public override void item1_Click(object param)
+	public virtual void item1_Click(object param)
 	{
 	}
 
-	public override void item2_Click(object param)
+	public virtual void item2_Click(object param)
 	{
 	}
 
-	public override void item3_Click(object param)
+	public virtual void item3_Click(object param)
 	{
 	}
 
@@ -813,7 +813,7 @@ public class SelectCountry : SubMenu, IEventHandler
 		return countryData[0] as CountryInfo;
 	}
 
-	public override void Search(object param)
+	public virtual void Search(object param)
 	{
 		string key = searchTF.txt;
 		InputText.closeActiveInput();
@@ -837,7 +837,7 @@ public class SelectCountry : SubMenu, IEventHandler
 	/// <summary>
 	/// Clears the search and shows the full list again from the top.
 	/// </summary>
-	public override void Cancel(object param)
+	public virtual void Cancel(object param)
 	{
 		searchTF.txt = string.Empty;
 		InputText.closeActiveInput();
@@ -903,7 +903,7 @@ public class ShareSubMenu : SubMenu
 
 	}
 
-	public override void shareSendOk(string str)
+	public virtual void shareSendOk(string str)
 	{
 		shareCon.shareSendOk(str);
 	}

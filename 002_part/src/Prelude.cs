@@ -683,7 +683,7 @@ public class AllianceJoinerPop : PopMenu
 		joinBtn.Draw();
 	}
 
-	public override void OnPush()
+	public virtual void OnPush()
 	{}
 
 	public override void OnPopOver()
@@ -779,7 +779,7 @@ public class AllianceMail : PopMenu
 		it_message.txt = message;
 	}
 
-	protected override void senderFunc(string toStr, string subject, string message)
+	protected virtual void senderFunc(string toStr, string subject, string message)
 	{
 		if (string.IsNullOrEmpty(subject))
 		{
@@ -794,7 +794,7 @@ public class AllianceMail : PopMenu
 		Alliance.getInstance().reqAllianceSendMessage(RuntimeServices.UnboxInt32(data["toIds"]), (string)RuntimeServices.Coerce(data["tileId"], typeof(string)), subject, message, (string)RuntimeServices.Coerce(data["type"], typeof(string)), new CompilerGenerated.VoidCallable(sendOk));
 	}
 
-	protected override void sendOk()
+	protected virtual void sendOk()
 	{
 		// The pop closes and the toast shows only after the send succeeds; on failure it stays
 		// open with the text kept.
@@ -802,7 +802,7 @@ public class AllianceMail : PopMenu
 		MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Alliance_MailSucess"));
 	}
 
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		object obj = clickParam;
 		if (RuntimeServices.EqualityOperator(obj, "SEND"))

@@ -89,14 +89,14 @@ public class PrivetorId : SubMenu
 		btnContinue.Draw();
 	}
 
-	public override void CreatId(object param)
+	public virtual void CreatId(object param)
 	{
 		PlayerSetting playerSetting = m_parent as PlayerSetting;
 		m_parent.PushSubMenu(playerSetting.creatPrivetorIdMenu, param);
 		UnityNet.SendPrivetorBI(BIPosition, 3);
 	}
 
-	public override void Login(object param)
+	public virtual void Login(object param)
 	{
 		PlayerSetting playerSetting = m_parent as PlayerSetting;
 		Datas.instance().getPrivetorId();

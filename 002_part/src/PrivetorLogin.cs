@@ -66,7 +66,7 @@ public class PrivetorLogin :SubMenu{
 		});
 	}
 	
-	public override void handleTextClicked(){
+	public virtual void handleTextClicked(){
 		
 	}
 	
@@ -92,7 +92,7 @@ public class PrivetorLogin :SubMenu{
 		lbldisclaimer.Draw();
 	}
 	
-	public override void Login(){
+	public virtual void Login(){
 		
 		if(!CheckFormate())
 			return;
@@ -105,7 +105,7 @@ public class PrivetorLogin :SubMenu{
 	/// Stores the session values before Restart runs, because restartGame depends on them being in
 	/// place.
 	/// </summary>
-	public override void LoginSuccess(HashObject result){		
+	public virtual void LoginSuccess(HashObject result){		
 		Datas.instance().setNaid(result["naid"].Value as string);
 		Datas.instance().setPrivetorId(Global.INT64(result["privetor_id"]));
 		Datas.instance().setAccessToken(result["access_token"].Value as string);

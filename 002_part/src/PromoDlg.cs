@@ -36,7 +36,7 @@ public class PromoDlg : PopMenu  {
         btnCancel.Draw();
 	}
     
-    public override void ConfirmPromoCode(object param){
+    public virtual void ConfirmPromoCode(object param){
         string code = null;
         if(inputCode.txt != null)
             code = inputCode.txt.Trim();
@@ -53,7 +53,7 @@ public class PromoDlg : PopMenu  {
     }
 	
     
-    public override void Close(object param){
+    public virtual void Close(object param){
         MenuMgr.instance.PopMenu("PromoDlg");
     }
 

@@ -50,7 +50,7 @@ public class PropUseDialog : Menu
             DrawTextureClipped(background, new Rect(0, 0, background.width, background.height), new Rect(0, 0, rect.width, rect.height), rotation);
         }
     }
-    public override void buttonClick(object clickParam)
+    public virtual void buttonClick(object clickParam)
     {
         // The click param is ignored, and the dialog is popped off the menu stack.
         MenuMgr.instance.PopMenu(string.Empty);

@@ -149,7 +149,7 @@ public class RallyPointBuilding : Menu, IEventHandler {
 		updateData(Building.instance().buildingInfo(buildInfo.slotId, buildInfo.typeId));
 	}
 
-	protected override void updateData(object buildingInfo){
+	protected virtual void updateData(object buildingInfo){
 
 		buildInfo = buildingInfo as Building.BuildingInfo;
 		HashObject hash = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId,buildInfo.curLevel);
@@ -175,7 +175,7 @@ public class RallyPointBuilding : Menu, IEventHandler {
 	}
 
 
-	protected override void handleComplete(BuildingQueueMgr.QueueElement qItem){
+	protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem){
 		if (buildInfo == null || qItem == null)	return;
 		// Level 0 on this slot means the building was removed, so the screen closes rather than
 		// showing a building that no longer exists.
@@ -189,7 +189,7 @@ public class RallyPointBuilding : Menu, IEventHandler {
 	/// <summary>
 	/// The troop list drops zero counts, so an empty list shows the no-troop tip on tab 1.
 	/// </summary>
-	public override void refreshData() {
+	public virtual void refreshData() {
 		int cityId = GameMain.instance().getCurCityId();
 		tlist = Barracks.instance().GetTroopListWithOutZero();
 		con2_troopScroll.SetData(tlist);
@@ -241,13 +241,13 @@ public class RallyPointBuilding : Menu, IEventHandler {
 			bottomTile.Draw(true);
 	}
 
-	protected override void buttonHandler(object clickParam) {
+	protected virtual void buttonHandler(object clickParam) {
 		if (clickParam as string == ACTION_2March) {
 			MenuMgr.instance.PushMenu("MarchMenu", null, "trans_pop");
 		}
 	}
 
-	protected override void changeTab(int index) {
+	protected virtual void changeTab(int index) {
 		viewIndex = index;
 		updateBlankTip ();
 	}
@@ -256,7 +256,7 @@ public class RallyPointBuilding : Menu, IEventHandler {
 	/// Every tab switch and refresh re-evaluates the tip; it stays hidden unless the active list is
 	/// null or empty.
 	/// </summary>
-	protected override void updateBlankTip(){
+	protected virtual void updateBlankTip(){
 		blankTip.SetVisible(false);
 		switch (viewIndex) {
 		case 0:

@@ -140,7 +140,7 @@ public class RallyTroopPopup : PopMenu
 		level.Draw();
 	}
 	
-	public override void DrawStats ()
+	public virtual void DrawStats ()
 	{
 		attack.Draw (); 
 		health.Draw ();

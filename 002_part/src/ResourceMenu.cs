@@ -70,7 +70,7 @@ public class ResourceMenu:Menu{
                             "#fffddeff",addhappy,")");
         taxRate.txt = fortress.Data.getArString("Common.Tax") + ": " + Resource.instance().taxRate(curCity) + "%";
     }
-    public override void GetList(){
+    public virtual void GetList(){
         UnityScript.Lang.Array list= new UnityScript.Lang.Array();
         int curCity = GameMain.instance().getCurCityId();
         // Food upkeep is fetched once and attached to every non-gold row, including the row for ID
@@ -119,7 +119,7 @@ public class ResourceMenu:Menu{
     /// Unlike GetList, these entries carry no "protection" key, and only type 0 gets the gold
     /// values.
     /// </summary>
-    public override Hashtable getData(int type){
+    public virtual Hashtable getData(int type){
         int curCity = GameMain.instance().getCurCityId();
         long foodUpkeep = Resource.instance()
                                   .GetFoodUpkeep(curCity);

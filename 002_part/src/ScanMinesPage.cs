@@ -222,12 +222,12 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		btnScan.changeToBlue();
 	}
 
-	public override void SetXY(int x,int y){
+	public virtual void SetXY(int x,int y){
 		this.p_it_x.txt = x.ToString();
 		this.p_it_y.txt = y.ToString();
 	}
 
-	protected override void inputPager_Changed(int pageIndex)
+	protected virtual void inputPager_Changed(int pageIndex)
 	{
 		if(pageIndex > 0 && pageIndex <= this.pageCount)
 		{
@@ -269,7 +269,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 	}
 	
 	
-	public override void InitScroll()
+	public virtual void InitScroll()
 	{
 		// Clears the array shared with Watchtower in place, so the stored results are emptied as
 		// well.
@@ -281,7 +281,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		MarchTimeBar.InstantFinish();
 	}
 	
-	public override void OnPush()
+	public virtual void OnPush()
 	{
 		
 		this.qualityLabel.txt = Datas.getArString("Common.Type");
@@ -356,7 +356,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		this.posCon.clearUIObject();
 	}
 	
-	protected override string filterInputFunc(string oldStr, string newStr)
+	protected virtual string filterInputFunc(string oldStr, string newStr)
 	{
 		// Values are clamped to 1..800 and zero or empty input gives an empty field, which
 		// inputDoneFunc then turns into "1".
@@ -371,7 +371,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		return(( inValue != 0)? "" + inValue : "");
 	}
 	
-	protected override string inputDoneFunc(string newStr)
+	protected virtual string inputDoneFunc(string newStr)
 	{
 		if(fortress.Global.FilterStringToNumberStr(newStr) == "")
 		{
@@ -381,7 +381,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 	}
 	
 
-	public override void ScanOk(HashObject _result){
+	public virtual void ScanOk(HashObject _result){
 		// Old results are dropped before the new ones are read, so a scan always replaces rather
 		// than appends.
 		mineArr.Clear();
@@ -491,7 +491,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		MenuMgr.instance.PushMenu("SpeedUpMenu", scanVO, "trans_pop");
 	}
 	
-	public override void clearUIObject() {
+	public virtual void clearUIObject() {
 		this.resultList.Clear();
 	}
 	

@@ -184,7 +184,7 @@ public class SellItemPopup : PopMenu , IEventHandler
 	/// <summary>
 	/// Recalculates first, so the totals sent match the current selections.
 	/// </summary>
-	public override void ClickSellBtn()
+	public virtual void ClickSellBtn()
 	{
 		calSellValue();
 		if(sellCastarValue > 0 || sellGoldValue > 0)

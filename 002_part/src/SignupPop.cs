@@ -639,7 +639,7 @@ public class SignupPop : PopMenu {
 		MenuMgr.instance.netBlock = true;
 	}
 	
-	public override void RefreshAfterDailySignup() {
+	public virtual void RefreshAfterDailySignup() {
 		AdjustTipPosition();
 		
 		InitSignupConfig();
@@ -658,7 +658,7 @@ public class SignupPop : PopMenu {
 		}
 	}
 	
-	public override void ClaimRewards(int rewards) {
+	public virtual void ClaimRewards(int rewards) {
 		foreach(SignUpChest item in chests) {
 			if(item.ChestId == rewards) {
 				item.Claimed = true;

@@ -62,7 +62,7 @@ public class SkillInformationMenu : Menu, ITouchable
         MenuMgr.instance.PopMenu(string.Empty);
     }
 
-    public override void SetTitle(string title)
+    public virtual void SetTitle(string title)
     {
         mMenuHead.l_title.txt = title;
     }
@@ -127,7 +127,7 @@ public class SkillInformationMenu : Menu, ITouchable
 
     }
 
-    public override void AutoLayout()
+    public virtual void AutoLayout()
     {
         switch (menuType)
         {

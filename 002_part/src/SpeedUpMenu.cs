@@ -184,7 +184,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		ServiceLocator.GetFteMgr().hideFTE(FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
 	}
 	
-	public override void SetListViewUpdateable(bool updateable)
+	public virtual void SetListViewUpdateable(bool updateable)
 	{
 		listView.updateable = updateable;
 	}
@@ -194,7 +194,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		return speedUpData.timeRemaining;
 	}
 	
-	public override void SetItems()
+	public virtual void SetItems()
 	{
 		UnityScript.Lang.Array items_arry = new UnityScript.Lang.Array();
 		int itemType;

@@ -40,7 +40,7 @@ public class StandardBuilding : Menu
         }
     }
 
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
     {
         if (!((null == buildInfo) || (null == qItem)))
         {
@@ -112,7 +112,7 @@ public class StandardBuilding : Menu
         UpdateData(Building.instance().buildingInfo(buildInfo.slotId, buildInfo.typeId));
     }
 
-    public override void UpdateData(object param)
+    public virtual void UpdateData(object param)
     {
         buildInfo = param as Building.BuildingInfo;
         buildingContent.UpdateData(param);

@@ -504,7 +504,7 @@ public class StoryMenu : Menu
 	{
 	}
 
-	public override void skipCurChapter()
+	public virtual void skipCurChapter()
 	{
 		if ((bool)CurDialog)
 		{

@@ -169,7 +169,7 @@ public class StrengthenMatMenu : PopMenu
 		return result;
 	}
 
-    public override void newInitComponent(bool isInit)
+    public virtual void newInitComponent(bool isInit)
     {
 		itemName.txt = fortress.Data.getArString(@"itemName.i" + reqItemId);
         GearSysHelpUtils.SetMyItemIcon(icon, reqItemId);
@@ -183,7 +183,7 @@ public class StrengthenMatMenu : PopMenu
 		buff.txt = string.Empty;
     }
 
-	public override void setAnimation()
+	public virtual void setAnimation()
 	{
 		aniOwnedLabel = label3;
 		countForOwned = 0;
@@ -194,7 +194,7 @@ public class StrengthenMatMenu : PopMenu
 	/// Toggles visibility once every 0.2 seconds across 8 steps, which gives 4 blinks. The label
 	/// then stays visible, and at step 10 it takes the formatted count and the blink ends.
 	/// </summary>
-	public override void playAnimation()
+	public virtual void playAnimation()
 	{
 		// owned
 		if (aniOwnedLabel)

@@ -104,7 +104,7 @@ public class BaseSubEmail : SubMenu
     }
     
     
-    protected override void handleReplyBtn()
+    protected virtual void handleReplyBtn()
     {
         var msgHash = new Hash();
         msgHash.Add("name", g_header["displayName"].Value);
@@ -164,7 +164,7 @@ public class BaseSubEmail : SubMenu
     /// Steps forward and wraps to the first header past the end, so with 5 headers index 4 moves to
     /// 0. The negative branch only matters if g_index started below -1.
     /// </summary>
-    protected override void  nextEmail()
+    protected virtual void  nextEmail()
     {
         g_index++;
         int allHeaderDataLength = Message.getInstance().getHeadersCount(g_type);
@@ -186,7 +186,7 @@ public class BaseSubEmail : SubMenu
     /// nextEmail, an empty list resets paging and closes the view, because there is no header left
     /// to show.
     /// </summary>
-    protected override void  preEmail()
+    protected virtual void  preEmail()
     {
         g_index--;
         int allHeaderDataLength = Message.getInstance().getHeadersCount(g_type);
@@ -300,23 +300,23 @@ public class BaseSubEmail : SubMenu
         }
     }
     
-    protected override void handleDelete()
+    protected virtual void handleDelete()
     {
     }
     
-    protected override void Forward()
+    protected virtual void Forward()
     {
     }
     
-    protected override void OnAccept()
+    protected virtual void OnAccept()
     {
     }
     
-    protected override void OnRefuse()
+    protected virtual void OnRefuse()
     {
     }
     
-    protected override void handleBlock()
+    protected virtual void handleBlock()
     {
         // Blocking is silently ignored when the other user is the local player.
         if (g_userId == ((fortress.Data)Datas.instance()).tvuid())
@@ -340,7 +340,7 @@ public class BaseSubEmail : SubMenu
     /// The sub-menu is popped, then the confirm dialog, and then both the page info and the current
     /// page are reset, because the blocked sender's mail leaves the list.
     /// </summary>
-    protected override void  successBlock(System.Object data)
+    protected virtual void  successBlock(System.Object data)
     {
         EmailMenu.getInstance().PopSubMenu();
         MenuMgr.instance.PushMessage(fortress.Data.getArString("ToastMsg.BlockSuccess"));
@@ -349,7 +349,7 @@ public class BaseSubEmail : SubMenu
         EmailMenu.getInstance().resetMessageCurPage();
     }
     
-    protected override string GetDetailContent()
+    protected virtual string GetDetailContent()
     {
         return string.Empty;
     }
@@ -358,7 +358,7 @@ public class BaseSubEmail : SubMenu
     /// The accept, refuse and invite-block buttons are enabled only for invitations viewed in the
     /// inbox. In the sent box they are still drawn but disabled.
     /// </summary>
-    protected override void UpdateButtonState()
+    protected virtual void UpdateButtonState()
     {
         if (_MessageType == 1)
         {
@@ -530,7 +530,7 @@ public class SubEmailInbox : BaseSubEmail
     /// _MessageType all come from the current header, and the buttons and handlers read those
     /// values.
     /// </summary>
-    protected override void setInboxViewData()
+    protected virtual void setInboxViewData()
     {
         g_header = Message.getInstance().getMessageHeader(g_type, g_index);
         g_messageId = g_header["messageId"].Value as string;
@@ -617,7 +617,7 @@ public class SubEmailInbox : BaseSubEmail
     /// <summary>
     /// An accepted invitation is deleted only once the server callback fires.
     /// </summary>
-    protected override void  RealAccept()
+    protected virtual void  RealAccept()
     {
         Alliance.getInstance().DoAccept(g_userId, fortress.Global.INT32(g_header["fromAllianceId"]), new CallableAction( () => {
                    handleDelete();
@@ -629,7 +629,7 @@ public class SubEmailInbox : BaseSubEmail
         MenuMgr.getInstance().PushMenu("AssignLeaderMenu", null);
     }
     
-    protected override void  ComfirmAssignLeader()
+    protected virtual void  ComfirmAssignLeader()
     {
         ConfirmDialog configData = MenuMgr.getInstance().getConfirmDialog();
         configData.setLayout(600, 540);

@@ -130,7 +130,7 @@ public class TeleportLocation : PopMenu
 		else if(cusor > 800)
 			checkField.txt = "" + 800;
 	}
-	public override void StartTeleport()
+	public virtual void StartTeleport()
 	{
 		// Reads the fields after clamping, so x and y are in 1..800.
 		int x = fortress.Global.INT32(xField.txt);

@@ -89,7 +89,7 @@ public class TeleportProvince : PopMenu, IEventHandler
 		}
 	}
 	
-	public override void InitProvinceData()
+	public virtual void InitProvinceData()
 	{
 		UnityScript.Lang.Array keyArr = _Global.GetObjectKeys(((fortress.Data)Datas.instance()).provinceNames());
 		int i;
@@ -128,7 +128,7 @@ public class TeleportProvince : PopMenu, IEventHandler
 		btnSubmit.Draw();
 		btnCancel.Draw();
 	}
-	public override void StartTeleport()
+	public virtual void StartTeleport()
 	{
 		// Uses item 911, the same id as the title and icon.
 		MyItems.instance().useTeleportProvinceDo(911, selectedProvince.id);

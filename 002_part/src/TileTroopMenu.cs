@@ -158,7 +158,7 @@ public class TileTroopMenu : PopMenu, IEventHandler
     /// Runs whenever a page is popped off nc. If the march details page flagged its troop for
     /// removal, that troop is dropped from the shared param list and the list is rebuilt.
     /// </summary>
-    protected override void popedFunc(NavigatorController nc)
+    protected virtual void popedFunc(NavigatorController nc)
     {
         Attack.TileTroopInfo t = marchInfo.getTileTroopInfo();
         if(t != null && t.c_willBeRemoved)

@@ -246,7 +246,7 @@ public class TrainTroop : SubMenu
         trainAreaBorder.Draw();
     }
 
-    public override void DrawTab()
+    public virtual void DrawTab()
     {
         selectedTab = tab.Draw();
     }
@@ -255,7 +255,7 @@ public class TrainTroop : SubMenu
     /// Train tab starts at the max count; dismiss tab ranges over owned units and starts at zero so
     /// nothing is dismissed by default.
     /// </summary>
-    public override void ChangeTab()
+    public virtual void ChangeTab()
     {
         if (tab.selectedIndex == 0)
         {
@@ -276,7 +276,7 @@ public class TrainTroop : SubMenu
             trainTime.SetVisible(false);
         }
     }
-    public override void DrawStats()
+    public virtual void DrawStats()
     {
         attack.Draw();
         health.Draw();
@@ -289,7 +289,7 @@ public class TrainTroop : SubMenu
         win.Draw();
     }
 
-    public override void DrawTrainArea()
+    public virtual void DrawTrainArea()
     {
         // Dismissing is allowed even when training is locked, so the dismiss tab always shows the
         // controls.
@@ -334,7 +334,7 @@ public class TrainTroop : SubMenu
     /// <summary>
     /// A zero or negative slider value sends no request.
     /// </summary>
-    public override void Train(System.Object param)
+    public virtual void Train(System.Object param)
     {
         if (slider.GetCurValue() <= 0)
             return;
@@ -348,7 +348,7 @@ public class TrainTroop : SubMenu
         Barracks.instance().trainUnit(troopInfo.typeId, (int)slider.GetCurValue(), 0, callBack);
     }
 
-    public override void DisMiss(System.Object param)
+    public virtual void DisMiss(System.Object param)
     {
         if (slider.GetCurValue() <= 0)
             return;
@@ -384,7 +384,7 @@ public class TrainTroop : SubMenu
         OnPush(troopInfo);
     }
 
-    protected override void handlerSliderValueChanged(long val)
+    protected virtual void handlerSliderValueChanged(long val)
     {
         trainCnt.txt = string.Empty + val;
     }
@@ -394,7 +394,7 @@ public class TrainTroop : SubMenu
     /// tab or the owned count on the dismiss tab; e.g. "12a5" with max 100 gives 100. Zero shows as
     /// an empty field.
     /// </summary>
-    protected override string handlerFilterInputFunc(string oldStr, string newStr)
+    protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
     {
         int maxTrainCnt = maxTroop;
         if (tab.selectedIndex != 0)
@@ -417,7 +417,7 @@ public class TrainTroop : SubMenu
     /// <summary>
     /// If input has no digits when editing ends, slider and field both go to 0.
     /// </summary>
-    public override string handlerInputDoneFunc(string input)
+    public virtual string handlerInputDoneFunc(string input)
     {
         string ret;
         if (fortress.Global.FilterStringToNumberStr(input) == string.Empty)

@@ -249,7 +249,7 @@ public class BoostResource : PopMenu
 	/// label2; for types 0 and 1 it is label3. setAnimation picks the same label to blink, so both
 	/// places must change together.
 	/// </summary>
-	public override void initComponent(int type, bool isInit)
+	public virtual void initComponent(int type, bool isInit)
 	{
 		string arg = RuntimeServices.op_Addition("/", fortress.Data.getArString("TimeStr.timeHr"));
 		HashObject seed = GameMain.instance().getSeed();
@@ -362,7 +362,7 @@ public class BoostResource : PopMenu
 	/// This picks the label to blink after a notification and resets its counter and timer, so
 	/// every notification restarts the blink from the beginning.
 	/// </summary>
-	public override void setAnimation(string type)
+	public virtual void setAnimation(string type)
 	{
 		if (type == "AddResource")
 		{
@@ -412,7 +412,7 @@ public class BoostResource : PopMenu
 	/// 9 change nothing. After about 1.8s the final text is written, the label is shown, and the
 	/// animation is cleared.
 	/// </summary>
-	public override void playAnimation()
+	public virtual void playAnimation()
 	{
 		if (aniOwnedLabel != null)
 		{

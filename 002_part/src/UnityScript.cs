@@ -85,7 +85,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <summary>
     /// Goes the back.
     /// </summary>
-    public override void goBack() {
+    public virtual void goBack() {
         this.controller.pop();
     }
     
@@ -221,7 +221,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <param name='_data'>
     /// _data.
     /// </param>
-    public override void pushSubMenu(object _data) {
+    public virtual void pushSubMenu(object _data) {
         this.artifactDetailScrollView.SetData(_data);
         this.controller.push(this.artifactDetailScrollView);
     }
@@ -229,7 +229,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <summary>
     /// Pops the sub menu.
     /// </summary>
-    public override void popSubMenu() {
+    public virtual void popSubMenu() {
         this.controller.pop();
     }
     
@@ -337,7 +337,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <param name='param'>
     /// Parameter.
     /// </param>
-    public override void UpdateData(object param) {
+    public virtual void UpdateData(object param) {
         this.buildInfo = ((Building.BuildingInfo)(RuntimeServices.Coerce(param, typeof(Building.BuildingInfo))));
         this.buildingContent.UpdateData(param);
         HashObject tempTbl = GDS_Building.instance().getPrestigeDataFromRealLv(this.buildInfo.typeId, this.buildInfo.curLevel);
@@ -369,7 +369,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <summary>
     /// Handles the refresh pieces.
     /// </summary>
-    public override void handleRefreshPieces() {
+    public virtual void handleRefreshPieces() {
         this.artifactDetailScrollView.RefreshAllPieces();
     }
     
@@ -411,7 +411,7 @@ public class MuseumBuilding : Menu, IEventHandler {
     /// <param name='qItem'>
     /// Q item.
     /// </param>
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem) {
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem) {
         if (RuntimeServices.EqualityOperator(null, this.buildInfo) || RuntimeServices.EqualityOperator(null, qItem)) {
             return;
         }
@@ -1139,7 +1139,7 @@ public class Cities : PopMenu {
     /// <param name='data'>
     /// Data.
     /// </param>
-    public override void SetCityList(UnityScript.Lang.Array data) {
+    public virtual void SetCityList(UnityScript.Lang.Array data) {
         this.cityList.SetData(data);
     }
     
@@ -1172,7 +1172,7 @@ public class Cities : PopMenu {
     /// <param name='data'>
     /// Data.
     /// </param>
-    public override void SetCityListData(UnityScript.Lang.Array data) {
+    public virtual void SetCityListData(UnityScript.Lang.Array data) {
         this.cityList.SetData(data);
     }
     
@@ -1211,7 +1211,7 @@ public class Cities : PopMenu {
     /// <summary>
     /// Updates the time base.
     /// </summary>
-    public override void updateTimeBase() {
+    public virtual void updateTimeBase() {
         flashtimeBase += UnityEngine.Time.deltaTime;
     }
 }

@@ -167,12 +167,12 @@ public class UserSettingMenu : Menu
 		invitationRecvEnable.b_switch.SetOn(IsAllianceAllowInvitations());
 	}
 	
-	public override int getListType()
+	public virtual int getListType()
 	{
 		return barIndex;
 	}
 	
-	public override void displayInfor()
+	public virtual void displayInfor()
 	{
 		scrollList.Clear();
 		if(barIndex == 0)
@@ -234,7 +234,7 @@ public class UserSettingMenu : Menu
 		menuHead.Draw();
 	}
 	
-	public override void RecvEnable_Click(object param)
+	public virtual void RecvEnable_Click(object param)
 	{
 	}
 	
