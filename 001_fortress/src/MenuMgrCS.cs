@@ -16,6 +16,15 @@ public class MenuMgrCS : MonoBehaviour
     public const int SCREEN_HEIGHT = 960;
 
     /// <summary>
+    /// How a building menu opens (GUICommon.ShowBuildingMenu's tab index): the sage tower opens on
+    /// its artifacts tab (details 0, artifacts 1, events 2), where the memory game's symbols go.
+    /// </summary>
+    public static class BuildingMenuOpenType
+    {
+        public const int GotoSageTower = 1;
+    }
+
+    /// <summary>
     /// Set by no code in this class, so getInstance returns null until something assigns it;
     /// NGUIMenuMgr calls it without a null check.
     /// </summary>
@@ -86,6 +95,10 @@ public class MenuMgrCS : MonoBehaviour
     }
 
     //NGUI菜单
+    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName) {
+        return PushNGUIMenuPane(paneName, null, false);
+    }
+
     public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName, object param) {
         return PushNGUIMenuPane(paneName, param, false);
     }

@@ -21,7 +21,7 @@ public class NGUITabContent : TabContentUIObject
 		fortress.CoHelper.Instance.StartCo(CoClear());
 	}
 
-	public override IEnumerator CoClear()
+	public virtual IEnumerator CoClear()
 	{
 		yield return new WaitForSeconds(0.1f);
 		container.OnClear();
