@@ -2,50 +2,55 @@ using System.Collections.Generic;
 using fortress;
 
 /// <summary>
-/// The prefab, under Prefabs/NGUI/, of each pane that NGUIMenuMgr opens by name: a pane's
-/// prefab bears its name.
+/// The prefab, under Prefabs/NGUI/, of each pane that NGUIMenuMgr opens by name. A prefab bears
+/// the name of the pane class it holds, as the item prefabs' ResPaths do (GameMain looks the shop
+/// up as "PaymentMenuCS"): the class whose component the opener takes from the pane, or whose
+/// OnInitWithData reads the opener's data (the siege: the siege screen that nothing else opens).
+/// A content pane that is no NGUIMenuPane (TutorialPane, MountDetailPopMenu,
+/// KnightSkillUnlockPane...) sits in an NGUIPopMenuPane frame in its prefab. Names with no pane
+/// class in the code keep the pane's name.
 /// </summary>
 public static class NGUIMenuPaneNameMap
 {
     public static readonly Dictionary<NGUIMenuPaneName, string> NameMenuMap = new Dictionary<NGUIMenuPaneName, string>
     {
-        { NGUIMenuPaneName.AllianceWar, "AllianceWar" },
-        { NGUIMenuPaneName.AllianceWarSiege, "AllianceWarSiege" },
-        { NGUIMenuPaneName.BFGamePane, "BFGamePane" },
+        { NGUIMenuPaneName.AllianceWar, "AllianceWarInfoPane" },
+        { NGUIMenuPaneName.AllianceWarSiege, "SelectSiegeTroopPane" },
+        { NGUIMenuPaneName.BFGamePane, "ShootGameMenuPane" },
         { NGUIMenuPaneName.BlueLightDetail, "BlueLightDetail" },
-        { NGUIMenuPaneName.BlueLightReward, "BlueLightReward" },
+        { NGUIMenuPaneName.BlueLightReward, "RewardChestInfo" },
         { NGUIMenuPaneName.BuyItemConfirm, "BuyItemConfirm" },
         { NGUIMenuPaneName.BuyItemPop, "BuyItemPop" },
         { NGUIMenuPaneName.CardGameSymbolPopPane, "CardGameSymbolPopPane" },
-        { NGUIMenuPaneName.CardGameTutorial, "CardGameTutorial" },
+        { NGUIMenuPaneName.CardGameTutorial, "TutorialPane" },
         { NGUIMenuPaneName.CommonOffer, "CommonOffer" },
         { NGUIMenuPaneName.ComposeOffer, "ComposeOffer" },
-        { NGUIMenuPaneName.ConfirmDialog, "ConfirmDialog" },
+        { NGUIMenuPaneName.ConfirmDialog, "ConfirmDialogCS" },
         { NGUIMenuPaneName.ConfirmDialogWithTex, "ConfirmDialogWithTex" },
-        { NGUIMenuPaneName.ErrorPopup, "ErrorPopup" },
+        { NGUIMenuPaneName.ErrorPopup, "ErrorPopCS" },
         { NGUIMenuPaneName.FlashSalesEntry, "FlashSalesEntry" },
         { NGUIMenuPaneName.FreebieOffer, "FreebieOffer" },
-        { NGUIMenuPaneName.GAMECENTER_LEADERBOARD_UI_MENU, "GAMECENTER_LEADERBOARD_UI_MENU" },
+        { NGUIMenuPaneName.GAMECENTER_LEADERBOARD_UI_MENU, "WorldBossMenuPane" },
         { NGUIMenuPaneName.GloryIconSettingPane, "GloryIconSettingPane" },
-        { NGUIMenuPaneName.HelpController, "HelpController" },
-        { NGUIMenuPaneName.HorseRacePopMenu, "HorseRacePopMenu" },
+        { NGUIMenuPaneName.HelpController, "GambleHelpPop" },
+        { NGUIMenuPaneName.HorseRacePopMenu, "MountEquipMenu" },
         { NGUIMenuPaneName.ItemBuyAndUseDialog, "ItemBuyAndUseDialog" },
         { NGUIMenuPaneName.KnightSkillUnlockPane, "KnightSkillUnlockPane" },
-        { NGUIMenuPaneName.MENUPANE_NAME_BAD_NET, "MENUPANE_NAME_BAD_NET" },
-        { NGUIMenuPaneName.MemGame, "MemGame" },
-        { NGUIMenuPaneName.MountDetailPop, "MountDetailPop" },
+        { NGUIMenuPaneName.MENUPANE_NAME_BAD_NET, "MaintenancePop" },
+        { NGUIMenuPaneName.MemGame, "CardFlipGameMainPane" },
+        { NGUIMenuPaneName.MountDetailPop, "MountDetailPopMenu" },
         { NGUIMenuPaneName.MountDetailPopMenu, "MountDetailPopMenu" },
         { NGUIMenuPaneName.MysteryOffer, "MysteryOffer" },
         { NGUIMenuPaneName.MysteryOfferDetail, "MysteryOfferDetail" },
-        { NGUIMenuPaneName.NGUI_MENU_GENERAL_SKILL, "NGUI_MENU_GENERAL_SKILL" },
+        { NGUIMenuPaneName.NGUI_MENU_GENERAL_SKILL, "SkillLearningMenuPane" },
         { NGUIMenuPaneName.RewardChestOffer, "RewardChestOffer" },
-        { NGUIMenuPaneName.SKILL_INFO_POP_VIEW, "SKILL_INFO_POP_VIEW" },
+        { NGUIMenuPaneName.SKILL_INFO_POP_VIEW, "SkillInfoPop" },
         { NGUIMenuPaneName.ShadowMithril, "ShadowMithril" },
-        { NGUIMenuPaneName.ShopNew, "ShopNew" },
+        { NGUIMenuPaneName.ShopNew, "PaymentMenuCS" },
         { NGUIMenuPaneName.SkillInfoPop, "SkillInfoPop" },
         { NGUIMenuPaneName.SymbolClaimRetPane, "SymbolClaimRetPane" },
-        { NGUIMenuPaneName.WorldBossMenu, "WorldBossMenu" },
-        { NGUIMenuPaneName.WorldMergeInfoMenu, "WorldMergeInfoMenu" },
-        { NGUIMenuPaneName.WorldMergeMainMenu, "WorldMergeMainMenu" },
+        { NGUIMenuPaneName.WorldBossMenu, "WorldBossMenuPane" },
+        { NGUIMenuPaneName.WorldMergeInfoMenu, "WorldMergeInfoPane" },
+        { NGUIMenuPaneName.WorldMergeMainMenu, "WorldMergeMainPane" },
     };
 }
