@@ -2,13 +2,10 @@
 using UnityEngine;
 
 public static class NGUITools {
-    // A new empty child (or a copy of prefab) placed at the parent's origin, on the parent's layer.
+    // A new empty child (or a copy of prefab, named as Instantiate names it: "<name>(Clone)", which the
+    // game's panes menu cuts off) placed at the parent's origin, on the parent's layer.
     public static GameObject AddChild(GameObject parent) => Place(new GameObject("GameObject"), parent);
-    public static GameObject AddChild(GameObject parent, GameObject prefab) {
-        var go = (GameObject)Object.Instantiate(prefab);
-        go.name = prefab.name;
-        return Place(go, parent);
-    }
+    public static GameObject AddChild(GameObject parent, GameObject prefab) => Place((GameObject)Object.Instantiate(prefab), parent);
     static GameObject Place(GameObject go, GameObject parent) {
         if (parent == null) return go;
         var t = go.transform;
