@@ -7,166 +7,166 @@ public class FTEConstant{
     public class Step
     {
         [NonSerialized]
-        public static int FTE_FIRST_STEP = 201;
+        public const int FTE_FIRST_STEP = 201;
         [NonSerialized]
-        public static int FTE_SKIPFROM_STEP = 201;
+        public const int FTE_SKIPFROM_STEP = 201;
         [NonSerialized]
-        public static int FTE_SKIP2_STEP = 9999;
+        public const int FTE_SKIP2_STEP = 9999;
 
 
         //1.Background module
         [NonSerialized]
-        public static int BACKGROUND_1 = 101;
+        public const int BACKGROUND_1 = 101;
         [NonSerialized]
-        public static int BACKGROUND_2 = 102;
+        public const int BACKGROUND_2 = 102;
         //2.Map module
         [NonSerialized]
-        public static int MAP_1 = 201;
+        public const int MAP_1 = 201;
         [NonSerialized]
-        public static int MAP_2 = 202;
+        public const int MAP_2 = 202;
         [NonSerialized]
-        public static int MAP_3 = 203;
+        public const int MAP_3 = 203;
         [NonSerialized]
-        public static int MAP_4 = 204;
+        public const int MAP_4 = 204;
         [NonSerialized]
-        public static int MAP_5 = 205;
+        public const int MAP_5 = 205;
 
         //3.build house
         [NonSerialized]
-        public static int BUILD_HOUSE_BEGIN = 301;
+        public const int BUILD_HOUSE_BEGIN = 301;
         [NonSerialized]
-        public static int BUILD_HOUSE_CLICK_SLOT = BUILD_HOUSE_BEGIN + 1;
+        public const int BUILD_HOUSE_CLICK_SLOT = BUILD_HOUSE_BEGIN + 1;
         [NonSerialized]
-        public static int BUILD_HOUSE_CLICK_NEXT = BUILD_HOUSE_BEGIN + 2;
+        public const int BUILD_HOUSE_CLICK_NEXT = BUILD_HOUSE_BEGIN + 2;
         [NonSerialized]
-        public static int BUILD_HOUSE_CLICK_BUILD = BUILD_HOUSE_BEGIN + 3;
+        public const int BUILD_HOUSE_CLICK_BUILD = BUILD_HOUSE_BEGIN + 3;
         [NonSerialized]
-        public static int BUILD_HOUSE_WAIT = BUILD_HOUSE_BEGIN + 4;
+        public const int BUILD_HOUSE_WAIT = BUILD_HOUSE_BEGIN + 4;
 
         /// <summary>
         /// Shares 401 with TASK_1_CLICK_QUESTS, so finishing the house and the first task step are
         /// one id.
         /// </summary>
         [NonSerialized]
-        public static int BUILD_HOUSE_COMPLETE = 401;
+        public const int BUILD_HOUSE_COMPLETE = 401;
 
         //4.task_1
         [NonSerialized]
-        public static int TASK_1_CLICK_QUESTS = 401;
+        public const int TASK_1_CLICK_QUESTS = 401;
         [NonSerialized]
-        public static int TASK_1_CLICK_NEXT = TASK_1_CLICK_QUESTS + 1;
+        public const int TASK_1_CLICK_NEXT = TASK_1_CLICK_QUESTS + 1;
         [NonSerialized]
-        public static int TASK_1_CLICK_REWARD = TASK_1_CLICK_QUESTS + 2;
+        public const int TASK_1_CLICK_REWARD = TASK_1_CLICK_QUESTS + 2;
         [NonSerialized]
-        public static int TASK_1_CLICK_DETAIL = TASK_1_CLICK_QUESTS + 3;
+        public const int TASK_1_CLICK_DETAIL = TASK_1_CLICK_QUESTS + 3;
         [NonSerialized]
-        public static int TASK_1_CLICK_HOME = TASK_1_CLICK_QUESTS + 4;
+        public const int TASK_1_CLICK_HOME = TASK_1_CLICK_QUESTS + 4;
 
         //5.View change
         [NonSerialized]
-        public static int VIEW_CHANGE = 501;
+        public const int VIEW_CHANGE = 501;
 
         //6.up build
         [NonSerialized]
-        public static int UP_BUILD_CLICK_FARM = 601;
+        public const int UP_BUILD_CLICK_FARM = 601;
         [NonSerialized]
-        public static int UP_BUILD_CLICK_UPGRADE = UP_BUILD_CLICK_FARM + 1;
+        public const int UP_BUILD_CLICK_UPGRADE = UP_BUILD_CLICK_FARM + 1;
         [NonSerialized]
-        public static int UP_BUILD_WAIT = UP_BUILD_CLICK_FARM + 2;
+        public const int UP_BUILD_WAIT = UP_BUILD_CLICK_FARM + 2;
         /// <summary>
         /// Shares 701 with TASK_2_CLICK_QUEST, so finishing the upgrade and the second task's first
         /// step are one id.
         /// </summary>
         [NonSerialized]
-        public static int UP_BUILD_COMPLETE = 701;
+        public const int UP_BUILD_COMPLETE = 701;
 
         //7.Task 2
         [NonSerialized]
-        public static int TASK_2_CLICK_QUEST = 701;
+        public const int TASK_2_CLICK_QUEST = 701;
         [NonSerialized]
-        public static int TASK_2_CLICK_NEXT = TASK_2_CLICK_QUEST + 1;
+        public const int TASK_2_CLICK_NEXT = TASK_2_CLICK_QUEST + 1;
         [NonSerialized]
-        public static int TASK_2_CLICK_REWARD = TASK_2_CLICK_QUEST + 2;
+        public const int TASK_2_CLICK_REWARD = TASK_2_CLICK_QUEST + 2;
         [NonSerialized]
-        public static int TASK_2_CLICK_HOME = TASK_2_CLICK_QUEST + 3;
+        public const int TASK_2_CLICK_HOME = TASK_2_CLICK_QUEST + 3;
         [NonSerialized]
-        public static int TASK_2_CLICK_SWITCH = TASK_2_CLICK_QUEST + 4;
+        public const int TASK_2_CLICK_SWITCH = TASK_2_CLICK_QUEST + 4;
 
         //8.build academy
         [NonSerialized]
-        public static int BUILD_ACADEMY_CLICK_SLOT = 801;
+        public const int BUILD_ACADEMY_CLICK_SLOT = 801;
         [NonSerialized]
-        public static int BUILD_ACADEMY_CLICK_NEXT =
+        public const int BUILD_ACADEMY_CLICK_NEXT =
             BUILD_ACADEMY_CLICK_SLOT + 1;
         [NonSerialized]
-        public static int BUILD_ACADEMY_CLICK_BUILD =
+        public const int BUILD_ACADEMY_CLICK_BUILD =
             BUILD_ACADEMY_CLICK_SLOT + 2;
         [NonSerialized]
-        public static int BUILD_ACADEMY_CLICK_WAIT =
+        public const int BUILD_ACADEMY_CLICK_WAIT =
             BUILD_ACADEMY_CLICK_SLOT + 3;
         /// <summary>
         /// Unlike the other COMPLETE ids this stays inside its own range, giving 805.
         /// </summary>
         [NonSerialized]
-        public static int BUILD_ACADEMY_COMPLETE =
+        public const int BUILD_ACADEMY_COMPLETE =
             BUILD_ACADEMY_CLICK_SLOT + 4;
 
         //9.upgrade Technologies
         [NonSerialized]
-        public static int UP_TECH_CLICK_ACADEMY = 901;
+        public const int UP_TECH_CLICK_ACADEMY = 901;
         [NonSerialized]
-        public static int UP_TECH_CLICK_TAB = UP_TECH_CLICK_ACADEMY + 1;
+        public const int UP_TECH_CLICK_TAB = UP_TECH_CLICK_ACADEMY + 1;
         [NonSerialized]
-        public static int UP_TECH_CLICK_NEXT = UP_TECH_CLICK_ACADEMY + 2;
+        public const int UP_TECH_CLICK_NEXT = UP_TECH_CLICK_ACADEMY + 2;
         [NonSerialized]
-        public static int UP_TECH_CLICK_RESEARCH =
+        public const int UP_TECH_CLICK_RESEARCH =
             UP_TECH_CLICK_ACADEMY + 3;
         [NonSerialized]
-        public static int UP_TECH_WAIT = UP_TECH_CLICK_ACADEMY + 4;
+        public const int UP_TECH_WAIT = UP_TECH_CLICK_ACADEMY + 4;
 
         //10.speed up
         [NonSerialized]
-        public static int SPEED_UP_OPEN = 1001;
+        public const int SPEED_UP_OPEN = 1001;
         [NonSerialized]
-        public static int SPEED_UP_CLICK_INSTANT = SPEED_UP_OPEN + 1;
+        public const int SPEED_UP_CLICK_INSTANT = SPEED_UP_OPEN + 1;
         [NonSerialized]
-        public static int SPEED_UP_COMPLETE = SPEED_UP_OPEN + 2;
+        public const int SPEED_UP_COMPLETE = SPEED_UP_OPEN + 2;
 
         /// <summary>
         /// 1099 sits after SPEED_UP_COMPLETE (1003) and before LEVEL_UP_CLAIM (1101).
         /// </summary>
         [NonSerialized]
-        public static int SPEED_UP_2_OPEN_LEVELUP = 1099;
+        public const int SPEED_UP_2_OPEN_LEVELUP = 1099;
 
         //11.level up
         [NonSerialized]
-        public static int LEVEL_UP_CLAIM = 1101;
+        public const int LEVEL_UP_CLAIM = 1101;
         [NonSerialized]
-        public static int LEVEL_UP_OK = 1102;
+        public const int LEVEL_UP_OK = 1102;
 
         //12.Items
         [NonSerialized]
-        public static int ITEMS_CLICK_ITEMS = 1201;
+        public const int ITEMS_CLICK_ITEMS = 1201;
         [NonSerialized]
-        public static int ITEMS_CLICK_TAB_1 = ITEMS_CLICK_ITEMS + 1;
+        public const int ITEMS_CLICK_TAB_1 = ITEMS_CLICK_ITEMS + 1;
         [NonSerialized]
-        public static int ITEMS_CLICK_TAB_2 = ITEMS_CLICK_ITEMS + 2;
+        public const int ITEMS_CLICK_TAB_2 = ITEMS_CLICK_ITEMS + 2;
         [NonSerialized]
-        public static int ITEMS_CLICK_USE = ITEMS_CLICK_ITEMS + 3;
+        public const int ITEMS_CLICK_USE = ITEMS_CLICK_ITEMS + 3;
 
         //13.end end
         [NonSerialized]
-        public static int END_NPC_1 = 1301;
+        public const int END_NPC_1 = 1301;
         [NonSerialized]
-        public static int END_NPC_2 = 1302;
+        public const int END_NPC_2 = 1302;
         [NonSerialized]
-        public static int END_NPC_3 = 1303;
+        public const int END_NPC_3 = 1303;
 
         /// <summary>
         /// 9999 is larger than every other step id defined here.
         /// </summary>
         [NonSerialized]
-        public static int COMPLETE_STEP = 9999;
+        public const int COMPLETE_STEP = 9999;
 
     }
     [Serializable]
@@ -230,31 +230,31 @@ public class FTEConstant{
         /// Module numbers 1 to 13 are the hundreds part of the matching Step ids.
         /// </summary>
         [NonSerialized]
-        public static int BACKGROUND = 1;
+        public const int BACKGROUND = 1;
         [NonSerialized]
-        public static int MAP = 2;
+        public const int MAP = 2;
         [NonSerialized]
-        public static int BUILD_HOUSE = 3;
+        public const int BUILD_HOUSE = 3;
         [NonSerialized]
-        public static int TASK_1 = 4;
+        public const int TASK_1 = 4;
         [NonSerialized]
-        public static int VIEW_CHANGE = 5;
+        public const int VIEW_CHANGE = 5;
         [NonSerialized]
-        public static int UP_BUILD = 6;
+        public const int UP_BUILD = 6;
         [NonSerialized]
-        public static int TASK_2 = 7;
+        public const int TASK_2 = 7;
         [NonSerialized]
-        public static int BUILD_ACADEMY = 8;
+        public const int BUILD_ACADEMY = 8;
         [NonSerialized]
-        public static int UP_TECH = 9;
+        public const int UP_TECH = 9;
         [NonSerialized]
-        public static int SPEED_UP = 10;
+        public const int SPEED_UP = 10;
         [NonSerialized]
-        public static int LEVEL_UP = 11;
+        public const int LEVEL_UP = 11;
         [NonSerialized]
-        public static int ITEMS = 12;
+        public const int ITEMS = 12;
         [NonSerialized]
-        public static int END = 13;
+        public const int END = 13;
     }
     [Serializable]
     public class ElementType

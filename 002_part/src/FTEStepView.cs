@@ -567,7 +567,7 @@ public class FTEStoryCardStepView : FTEStepView
         this.endAction = FTEConstant.Action.Next;
 	}
 	
-    protected override void typeEndFunc()
+    protected virtual void typeEndFunc()
 	{
 		// A null endAction means skip was pressed, and then the timer no longer starts a fade-out.
 		if(endAction != null)

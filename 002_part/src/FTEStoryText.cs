@@ -19,7 +19,7 @@ public class FTEStoryText : SimpleLabel
     {
     }
 
-    public override void  Init(ElementVO evo)
+    public virtual void  Init(ElementVO evo)
     {
         timeArr = (Int32[])evo.getValue("timeArr");
         alphaArr = (Int32[])evo.getValue("alphaArr");
