@@ -21,7 +21,7 @@ public class ActionTimeWaitNGUI : FteStepAction
 	}
 		
 	//begin countdown
-	protected override void StartWaitTimer()
+	protected virtual void StartWaitTimer()
 	{
 		fortress.Global.Log("[NewFte]:ActionTimeWait.StartWaitTimer " + displayData.waitTime);
 		
@@ -30,7 +30,7 @@ public class ActionTimeWaitNGUI : FteStepAction
 		fortress.CoHelper.Instance.StartCo(WaitCorutine());
 	}
 	
-	public override IEnumerator WaitCorutine()
+	public virtual IEnumerator WaitCorutine()
 	{
 		UnityEngine.Debug.Log("start co WaitCorutine");
 		
@@ -44,7 +44,7 @@ public class ActionTimeWaitNGUI : FteStepAction
 		SingletonMonoBehaviour<NewFteDisplayMgrNGUI>.Instance.Active(isActive);
 	}
 	
-	protected override void WaitTimerEnd()
+	protected virtual void WaitTimerEnd()
 	{
 		fortress.Global.Log("[NewFte]:ActionTimeWait.WaitTimerEnd");
 		Done();

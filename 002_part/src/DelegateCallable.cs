@@ -15,4 +15,14 @@ public class DelegateCallable : ICallable {
 	public object Call(object[] args) {
 		return target.DynamicInvoke(args);
 	}
+
+	// Two wrappers of the same handler are equal, so a listener registered with one can be removed with another.
+	public override bool Equals(object obj) {
+		DelegateCallable other = obj as DelegateCallable;
+		return other != null && Equals(target, other.target);
+	}
+
+	public override int GetHashCode() {
+		return target == null ? 0 : target.GetHashCode();
+	}
 }

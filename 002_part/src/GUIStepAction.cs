@@ -26,8 +26,8 @@ public class GUIStepAction : FteStepAction
 		hierarchyNames = new string[0];
 	}
 
-	public override UIObject TraceUIObj{ get { return traceObj; } }
-	public override UIObject ReciverObj{ get { return reciverObj; } }
+	public virtual UIObject TraceUIObj{ get { return traceObj; } }
+	public virtual UIObject ReciverObj{ get { return reciverObj; } }
 
 	public override void Begin(int fteID)
 	{
@@ -38,7 +38,7 @@ public class GUIStepAction : FteStepAction
 	/// Order matters: the dialog is shown first; arrow and highlight are built only once the traced
 	/// control exists, in WaitForMenu.
 	/// </summary>
-	public override void Begin(int fteID, NewFteStep fteStep)
+	public virtual void Begin(int fteID, NewFteStep fteStep)
 	{
 		Begin (fteID);
 		if(displayData.hasDialog)
@@ -68,7 +68,7 @@ public class GUIStepAction : FteStepAction
 
 	}
 
-	protected override void WaitForMenu()
+	protected virtual void WaitForMenu()
 	{
 		// Polls every 0.5 seconds until the root menu exists; tile popup targets skip the wait and
 		// are looked up at once.
@@ -177,12 +177,12 @@ public class GUIStepAction : FteStepAction
 	/// The 0.5 second delay lets the screen settle before subclasses hook the control in
 	/// OnBeginDone.
 	/// </summary>
-	protected override void StartSkipFrameTimer()
+	protected virtual void StartSkipFrameTimer()
 	{
 		NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(0.5f,OnTimerDone));
 	}
 
-	protected override void OnTimerDone()
+	protected virtual void OnTimerDone()
 	{
 		OnBeginDone();
 	}

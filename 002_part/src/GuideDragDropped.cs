@@ -59,7 +59,7 @@ public class GuideDragDropped : GUIStepAction
 		ServiceLocator.GetNewFteMgr().RegisterDragDropDone(OnDragDroppedDone);
 	}
 
-	public override void OnBeginDone()
+	protected override void OnBeginDone()
 	{
 		base.OnBeginDone();
 		BeginIndicatorAnim();

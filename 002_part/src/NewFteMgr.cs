@@ -76,12 +76,12 @@ public class NewFteMgr {
 
 	// register to listen the ending of drag and drop
 	public virtual void RegisterDragDropDone(
-		Func<UIObject, object, int> callbakc) {
+		Action<UIObject, string> callbakc) {
 	}
 
 	// unregister to listen the ending of drag and drop
 	public virtual void UnregisterDragDropDone(
-		Func<UIObject, object, int> callbakc) {
+		Action<UIObject, string> callbakc) {
 	}
 
 	public virtual void UnityNetReqFteStepFinish(int fteId, int stepId) {

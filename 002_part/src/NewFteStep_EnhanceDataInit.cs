@@ -13,14 +13,14 @@ public class NewFteStep_EnhanceDataInit : GUIStepAction
     private Dictionary<int , NewFteRewards.ItemData> m_gearDatasInScroll;
 
     [JasonReflection.JasonData("InList")]
-    public override NewFteRewards.GearData GearDataInList
+    public virtual NewFteRewards.GearData GearDataInList
     {
         get { return  m_gearDataInList;}
         set{ m_gearDataInList = value;}
     }
 
     [JasonReflection.JasonData("InScroll")]
-    public override Dictionary<int , NewFteRewards.ItemData> GearDataInScroll
+    public virtual Dictionary<int , NewFteRewards.ItemData> GearDataInScroll
     {
         get { return m_gearDatasInScroll; }
         set { m_gearDatasInScroll = value; }
