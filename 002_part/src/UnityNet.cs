@@ -166,20 +166,22 @@ public class UnityNet : SELSARENNet
 				wwwForm.AddField(entry.Key.ToString(), entry.Value == null ? string.Empty : Global.ToString(entry.Value));
 			}
 		}
-		monoBehaviour.StartCoroutine(Request(url, baseUrl + url, wwwForm, okFunc, errorFunc));
+		// While the new player's tutorial runs, its local server answers what it knows.
+		HashObject local = FTEMgr.isFTERuning() ? FTELocalServer.getInstance().doRequest(baseUrl + url, wwwForm) as HashObject : null;
+		monoBehaviour.StartCoroutine(Request(url, baseUrl + url, wwwForm, okFunc, errorFunc, local));
 	}
 
-	private static IEnumerator Request(string name, string url, WWWForm form, object okFunc, object errorFunc)
+	private static IEnumerator Request(string name, string url, WWWForm form, object okFunc, object errorFunc, HashObject local)
 	{
-		WWW www = new WWW(url, form);
+		WWW www = local == null ? new WWW(url, form) : null;
 		float deadline = Time.realtimeSinceStartup + TIME_OUT_DURATION;
-		while (!www.isDone && Time.realtimeSinceStartup < deadline)
+		while (www != null && !www.isDone && Time.realtimeSinceStartup < deadline)
 		{
 			yield return null;
 		}
-		HashObject result = null;
-		string error = !www.isDone ? "timeout" : www.error;
-		if (error == null)
+		HashObject result = local;
+		string error = www == null ? null : !www.isDone ? "timeout" : www.error;
+		if (error == null && result == null)
 		{
 			try
 			{
