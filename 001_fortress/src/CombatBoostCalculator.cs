@@ -1,7 +1,7 @@
 using System;
 
 // 战斗加成
-public struct CombatBoostCalculator
+public class CombatBoostCalculator
 {
 	public long Boost20;
 	public long Boost100;

@@ -1,6 +1,6 @@
 using System;
 
-public struct GloryBoostCalculator
+public class GloryBoostCalculator
 {
 	public long time_50;
 	public long time_100;

@@ -1,6 +1,6 @@
 using System;
 
-public struct TroopSizeCalculator
+public class TroopSizeCalculator
 {
 	public long time_50;
 	public long time_100;

@@ -186,16 +186,16 @@ public class GodBuff : ComposedMenu
         onUpdateData();
     }
 
-    public override void onClick()
+    public virtual void onClick()
     {
     }
 
-    public override bool isRunningAnimation()
+    public virtual bool isRunningAnimation()
     {
         return false;
     }
 
-    public override void onUpdateData()
+    public virtual void onUpdateData()
     {
         Debug.Log(string.Format("onUpdateData,toolBar.selectedIndex = " + toolBar.selectedIndex));
         int cityId = GameMain.instance().getCurCityId();
