@@ -188,7 +188,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
     /// shop and 2 my items; without it, 0 is the shop and 1 my items. Every selectedTab check in
     /// this class follows that mapping.
     /// </summary>
-    public override void SelectItemShop(int index) {
+    public virtual void SelectItemShop(int index) {
 		if (IsCastarTabShow) {
 			sellButton.SetVisible(false);
 			sellBg.SetVisible(false);
@@ -256,7 +256,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// The sell button is enabled only if the current list holds at least one item with a castar or
 	/// gold sell value. Its background is hidden on the shop tab (index 0).
 	/// </summary>
-	public override void SellButtonVisibleStatus() {
+	public virtual void SellButtonVisibleStatus() {
 
 		ChangeSellButtonImage(true);
 		sellBg.SetVisible(false);
@@ -365,7 +365,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}
 	}
 
-	public override void FormatTimeLeft() {
+	public virtual void FormatTimeLeft() {
 		var result = GameMain.instance().getSeed();
 		var protectTime = fortress.Global.INT64(result["castar"]["protectTime"]);
 		// timeLeft is seconds until protection ends. It is cast to int, so it only behaves
@@ -384,7 +384,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}
 	}
 
-	public override void FormatRefreshTimeLeft() {
+	public virtual void FormatRefreshTimeLeft() {
 		var result = GameMain.instance().getSeed();
 		var protectTime = fortress.Global.INT64(result["castar"]["refreshTime"]);
 		// Also drives the refresh button text. Once the refresh time passes, the button switches
@@ -436,13 +436,13 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}
 	}
 	
-	public override void UpdateItemList(){
+	public virtual void UpdateItemList(){
 		curList.Update();
 	}
-	public override void UpdateCastarShopList(){
+	public virtual void UpdateCastarShopList(){
 		castarList.Update();
 	}
-	public override void UpdateShopList(){
+	public virtual void UpdateShopList(){
 		if( selectedList == 0)
 			generalShopList.Update();
 		else if( selectedList == 1)
@@ -455,7 +455,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 			chestShopList.Update();
 	}
 	
-	public override void UpdateInventoryItemCount(){
+	public virtual void UpdateInventoryItemCount(){
 		generalShopList.UpdateData();
 		speedShopList.UpdateData();
 		attackShopList.UpdateData();
@@ -470,7 +470,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		castarList.UpdateData();
 	}
 	
-	public override void DrawShopList(){
+	public virtual void DrawShopList(){
 		// The discount badges are drawn before the list every time, but their visibility is set
 		// only in GetShopList.
 		l_discount1.tile.spt.edge = 0;
@@ -492,7 +492,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 			chestShopList.Draw();
 	}
 
-	public override void DrawItemList(){
+	public virtual void DrawItemList(){
 		if (curList.GetDataLength() > 0){
 			curList.Draw();
 		}else{
@@ -547,7 +547,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}
 	}
 	
-	public override void GetItemList(object result){
+	public virtual void GetItemList(object result){
 		
 		MyItems shopInventory = MyItems.instance();
 		speedList.SetData(shopInventory.GetList(MyItems.Category.Speed));
@@ -585,7 +585,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		base.OnPopOver();
 	}
 	
-	public override void GetShopList()
+	public virtual void GetShopList()
 	{
 		// Lists are filled only while the menu is active, but the shop icon in the main chrome is
 		// updated either way. The general list keeps only items flagged visible.
@@ -631,7 +631,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		MenuMgr.instance.MainChrom.UpdateShopIcon();
 	}
 	
-	public override void BuyInventory(object param){
+	public virtual void BuyInventory(object param){
 		Hashtable result = param as Hashtable;
 		var seed = GameMain.instance().getSeed();
 		
@@ -664,7 +664,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}
 	}
 	
-	public override void BuyCastarShop(object param){
+	public virtual void BuyCastarShop(object param){
 		Hashtable result = param as Hashtable;
 		
 		var itemId = Global.INT32(result["iid"]);
@@ -720,7 +720,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// Refreshing is free once refreshTime has passed. Before then it costs refreshPrice gems, and
 	/// the request is sent only if CheckGems passes.
 	/// </summary>
-	public override void RefreshCastarShop() {
+	public virtual void RefreshCastarShop() {
 		var seed = GameMain.instance().getSeed();
 		var refreshTimeLimit = fortress.Global.INT64(seed["castar"]["refreshTime"]);
 		var timeLeft = (int)(refreshTimeLimit - GameMain.unixtime());
@@ -773,7 +773,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// buyAmount field. A second purchase started before the first reply arrives overwrites both
 	/// values.
 	/// </summary>
-	public override void ConfirmBuy(int itemId, int buyAmount, fortress.Effect okFunc){
+	public virtual void ConfirmBuy(int itemId, int buyAmount, fortress.Effect okFunc){
 		UnityNet.BuyInventory(itemId, buyAmount, okFunc);
 		purchasedId = itemId;
 	}
@@ -783,7 +783,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// subtracted, and the shop data is reloaded so the lists show the updated price. A missing or
 	/// zero value keeps the price that BuyInventory recorded.
 	/// </summary>
-	public override void BuySucess(HashObject result){
+	public virtual void BuySucess(HashObject result){
 		var seed = GameMain.instance().getSeed();
 		
 		bool isWorldGem = false;
@@ -823,7 +823,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 	/// Shop data is fetched from the server only when it is marked stale. Otherwise the cached
 	/// lists are bound directly.
 	/// </summary>
-	public override void loadShopData(){
+	public virtual void loadShopData(){
 		if( Shop.instance.updateShop){
 			Shop.instance.getShopData(new DelegateCallable(GetShopList), true);
 		}else{
@@ -831,7 +831,7 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		}	
 	}
 
-    public override void ClickBtnHelp() {
+    public virtual void ClickBtnHelp() {
         InGameHelpSetting igh = new InGameHelpSetting();
         igh.type = "other";
         igh.key = "castar";

@@ -57,9 +57,9 @@ public class InventoryObj:ListItem
 		icon.tile.spt = TextureMgr.instance().ItemSpt();
 		icon.useTile = true;
 		
-		sliderFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/square_black");
+		sliderFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/square_black") as Texture2D;
 		cdFrame.Background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/square_black_ok") as Texture2D;
-		priceFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/icon/Pve_Orange");
+		priceFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/icon/Pve_Orange") as Texture2D;
 		
 		buyCnt.type = TouchScreenKeyboardType.NumberPad;
 		buyCnt.filterInputFunc = handlerFilterInputFunc;

@@ -41,7 +41,7 @@ public class InventoryObj2 : ListItem
 		icon.useTile = true;
 		
 		if(sliderFrame != null)
-			sliderFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/square_black");
+			sliderFrame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/square_black") as Texture2D;
 		
 		if(useCnt != null){
 			useCnt.type = TouchScreenKeyboardType.NumberPad;
@@ -250,7 +250,7 @@ public class InventoryObj2 : ListItem
 			ShowDialog(str);
 		}
 		else
-			MyItems.instance().UseBulk( iid,amount, new CallableAction(AfterBuy));
+			MyItems.instance().UseBulk( iid,amount, AfterBuy);
 	}
 	
 	
@@ -279,10 +279,10 @@ public class InventoryObj2 : ListItem
 		m_data = data as InventoryInfo;
 		if(m_data.mayDropGear)
 		{
-			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square_equipment");
+			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square_equipment") as Texture2D;
 		}
 		else
-			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square");
+			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square") as Texture2D;
 		
 		this.SetID(m_data.id);
 		SetOwnedCnt(m_data.quant);

@@ -143,7 +143,7 @@ public class SellItem : ListItem
 				this.icon.m_bLabelWithColor = false;
 				this.icon.useTile = false;
 				// Knowledge crystals always use the single i4130 texture, not a sprite tile.
-				this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/i4130");
+				this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/i4130") as Texture2D;
 				this.icon.tips = Data.getArString("itemDesc." + "i" + data.id);
 			}
 			else
@@ -156,7 +156,7 @@ public class SellItem : ListItem
 				if (data.id == 292 || data.id == 312)
 				{
 					this.icon.useTile = false;
-					this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(string.Format("Textures/UI/icon/i{0}", this.ID));
+					this.icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(string.Format("Textures/UI/icon/i{0}", this.ID)) as Texture2D;
 				}
 				else
 				{

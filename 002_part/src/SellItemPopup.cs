@@ -89,7 +89,7 @@ public class SellItemPopup : PopMenu , IEventHandler
 		for(int i = 0; i < sellItems.length; i ++)
 		{
 			InventoryInfo item = sellItems[i] as InventoryInfo;
-			item.sellItemCallback = calSellValue;
+			item.sellItemCallback = new DelegateCallable(new System.Action(calSellValue));
 			item.selectSellCount = 0;
 		}
 		sellList.SetData(sellItems);
