@@ -161,7 +161,7 @@ public class BuffListItem : ListItem
         if (g_type == 6)
         {
             itemIcon.useTile = false;
-            itemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture(string.Format("Textures/UI/icon/buff_{0}", g_id));
+            itemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture(string.Format("Textures/UI/icon/buff_{0}", g_id)) as Texture2D;
         }
         else
         {

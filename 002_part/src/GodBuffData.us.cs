@@ -95,7 +95,7 @@ public class GodBuffData
         // cache, never allCityBuff.
         string key = string.Empty + cuCityID;
         if (cityBufferMap.Table.Contains(key)) cityBufferMap.Remove(key);
-        cityBufferMap.Add(key, array1);
+        cityBufferMap.Table.Add(key, array1);
         // Returns a copy, so callers can change the result without touching the cache.
         return array1.slice(0);
     }
