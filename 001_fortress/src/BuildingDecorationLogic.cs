@@ -8,7 +8,12 @@ public enum BuildingDecorationType
 	Lighting,
 	Texture,
 	Universal,
-	TextureChoose
+	TextureChoose,
+	// The level shield lit in place of the decoration sprite.
+	ChangeShield,
+	// Older names of the sprite shown over a building: the level-up mark, the round tower's icon.
+	LEVELUP = Lighting,
+	ROUNDTOWER = Lighting
 };
 
 public class BuildingDecorationInfo

@@ -23,6 +23,7 @@ public class LakeTownConstant
         /// Values are explicit, so reordering members keeps each slot type's number.
         /// </summary>
         CITY                                        = 0,
+        REGULAR                                     = CITY,
 
         FIELD                                       = 1,
         WATER                                       = 2

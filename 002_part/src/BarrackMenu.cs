@@ -105,7 +105,7 @@ public class BarrackMenu:ComposedMenu
         trainEmpty.SetVisible(false);
 	}
 	
-	public override void InitAfterChangeCity()
+	public virtual void InitAfterChangeCity()
 	{
 		// The next OnPush calls SetTroopSubTab and CheckTroopReq, and both read troopData.length.
 		// troopData stays null until something assigns it again.
@@ -153,7 +153,7 @@ public class BarrackMenu:ComposedMenu
         }
 	}
 
-    public override void TroopSubTabChanged(int index)
+    public virtual void TroopSubTabChanged(int index)
     {
         switch (index)
         {
@@ -175,7 +175,7 @@ public class BarrackMenu:ComposedMenu
     /// This handler is for the two-tab layout, so index 1 maps to the tactical list, not the elite
     /// list.
     /// </summary>
-    public override void TroopSubTabLowChanged(int index)
+    public virtual void TroopSubTabLowChanged(int index)
     {
         switch (index)
         {
@@ -195,7 +195,7 @@ public class BarrackMenu:ComposedMenu
     /// elite list. Any other value shows all three tabs. Only the last branch resizes the normal
     /// list to y 230 and height 710.
     /// </summary>
-    public override void SetTroopSubTab(int tabLevel)
+    public virtual void SetTroopSubTab(int tabLevel)
     {
         if (tabLevel == 0)//不可征兵
         {
@@ -327,7 +327,7 @@ public class BarrackMenu:ComposedMenu
     /// marked CANNOT are dropped. Each category is sorted by level, then type. Troops whose
     /// category matches none of the three are ignored.
     /// </summary>
-    public override void getTrainableTrooplist()
+    public virtual void getTrainableTrooplist()
     {
         troopData.Clear();
         troopData_Prestige.Clear();
@@ -400,7 +400,7 @@ public class BarrackMenu:ComposedMenu
 		}
 	}
 	
-	public override void UpdateData (object param)
+	public virtual void UpdateData (object param)
 	{
 		buildingInfo = param as Building.BuildingInfo;
 		content.UpdateData(param);
@@ -433,7 +433,7 @@ public class BarrackMenu:ComposedMenu
     }
 	
 	///建造订单执行完后
-	protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+	protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
 	{
 		if (buildingInfo == null || qItem == null) return;
 		///兵营被拆除
@@ -449,7 +449,7 @@ public class BarrackMenu:ComposedMenu
 		}
 	}
 	
-	public override void SetTroopList()
+	public virtual void SetTroopList()
 	{
 		troopList_Normal.SetData(troopData);
 		troopList_Normal.ResetPos();
@@ -462,18 +462,18 @@ public class BarrackMenu:ComposedMenu
 	}
 
     		
-	public override void GetTrainningList()
+	public virtual void GetTrainningList()
 	{
 	
 	}
 	
-	public override void ClickTroop(object param)
+	public virtual void ClickTroop(object param)
 	{
 		PushSubMenu(menuTrainTroop, param);
 		SoundMgr.instance().PlayEffect("modal_open",false);
 	}
 	
-	public override void OnDismissOk()
+	public virtual void OnDismissOk()
 	{
 		// The training dialog is refreshed only when a sub-menu is open.
 		if(subMenuStack.length > 0){
@@ -482,7 +482,7 @@ public class BarrackMenu:ComposedMenu
 		troopList.UpdateData();
 	}
 	
-	public override void SwitchToTrainList()
+	public virtual void SwitchToTrainList()
 	{
 		titleTab.SelectTab(2);
 		trainningList.SetData(Barracks.instance().Queue.GetTraiQueue());

@@ -963,7 +963,7 @@ public class Barracks{
 				for (int i = 0; i < keys.length; ++i)
 				{
 					string key = "" + keys[i];
-					seed["training_queue"]["c" + cityID]["t" + slotId].Add(key, slotData[key]);
+					seed["training_queue"]["c" + cityID]["t" + slotId].Add(key, new HashObject(slotData[key]));
 				}
 			}
 			return seed["training_queue"]["c" + cityID]["t" + slotId];

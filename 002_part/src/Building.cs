@@ -127,7 +127,7 @@ public class Building {
 		
 		if(arr != null && arr.Length > 0){
 			foreach(object n in arr){
-				int posId  = (n as HashObject).Value.INT32();
+				int posId  = fortress.Global.INT32((n as HashObject).Value);
 				
 				if(posId == slotId){
 					bRet = true;
@@ -565,7 +565,7 @@ public class Building {
 					{fortress.Global.ap + 4,t + seconds},
 					{fortress.Global.ap + 5,seconds},
 					{fortress.Global.ap + 6,seconds},
-					{fortress.Global.ap + 9,cityPos.INT32()},
+					{fortress.Global.ap + 9,cityPos},
 					{fortress.Global.ap + 7,result["help_cur"]},
 					{fortress.Global.ap + 8,result["help_max"]}
 				}
@@ -947,7 +947,7 @@ public class Building {
 		
 		if(arr != null && arr.length > 0){
 			foreach(object n in arr){
-				int needOrder  = (n as HashObject).Value.INT32();
+				int needOrder  = fortress.Global.INT32((n as HashObject).Value);
 				
 				if(cityOrder == needOrder){
 					bRet = true;
@@ -1230,6 +1230,10 @@ public class Building {
 				{fortress.Global.ap + 3,buildingId + ""}
 			}
 		);
+	}
+	
+	public virtual HashObject getPrestigeDataFromRealLv(int buildingTypeId, int realLevel){
+		return GDS_Building.instance().getPrestigeDataFromRealLv(buildingTypeId, realLevel);
 	}
 	
 	public virtual void Main() 

@@ -109,7 +109,7 @@ public class CreatBuilding : Menu
         {
             if (buildingInfo.otherQueueStatus != null)
             {
-                int otherQueueTime = (buildingInfo.otherQueueStatus as BuildingQueueMgr.QueueElement).timeRemaining;
+                long otherQueueTime = (buildingInfo.otherQueueStatus as BuildingQueueMgr.QueueElement).timeRemaining;
                 st2_l_time.txt = Data.getArString("ModalBuild.AvailableTime") + Global.timeFormatStrPlus(otherQueueTime);
             }
         }
@@ -338,7 +338,7 @@ public class CreatBuilding : Menu
                     isStatus_time = true;
                     if (buildingInfo.otherQueueStatus != null)
                     {
-                        int otherQueueTime = (buildingInfo.otherQueueStatus as BuildingQueueMgr.QueueElement).timeRemaining;
+                        long otherQueueTime = (buildingInfo.otherQueueStatus as BuildingQueueMgr.QueueElement).timeRemaining;
                         st2_l_time.txt = Data.getArString("ModalBuild.AvaiableTime") + Global.timeFormatStrPlus(otherQueueTime);
                     }
                 }

@@ -151,7 +151,7 @@ public class ProgressSlot : ListItem
 		}
 		this.progressBar.rect.width = this.btnSelect.rect.x + 2f;
 	}
-	public override void Init(QueueItem updateData)
+	public virtual void Init(QueueItem updateData)
 	{
 		this.element = updateData;
 		this.buildingName = updateData.itemName;

@@ -56,6 +56,13 @@ public class Prop {
 
         return r;
     }
+    // The speed-up props: the hourglasses, shortest first
+    public virtual UnityScript.Lang.Array getSpeedUpPropList() {
+        UnityScript.Lang.Array list = new UnityScript.Lang.Array();
+        foreach(int pid in SpeedUp.hourGlassIds)
+            list.Push(getPropById(pid));
+        return list;
+    }
     // My props
     public virtual int getPropNum(int pid) {
         // An item absent from the player's seed counts as zero instead of failing.

@@ -61,6 +61,12 @@ public class QueueItem : BaseVO
 		get { return timeRemaining <= 0; }
 	}
 
+	//the entry's time is still running
+	public virtual bool IsActive
+	{
+		get { return endTime > GameMain.unixtime(); }
+	}
+
 	/// <summary>
 	/// Builds and researches may ask the alliance for help, once, while helps are left.
 	/// </summary>

@@ -177,8 +177,8 @@ public class StandardBuildingContent : UIObject
 	}
 	public override void Init()
 	{
-		content.show = true;
-		statuscon.show = true;		
+		content.show();
+		statuscon.show();		
 		sc_l_instanttip.mystyle.normal.textColor = fortress.Global.ARGB(255,238,202,133);
 		// The fixed positions below apply only when Adjust_Rect is set. They assume the status
 		// container starts at x 0.
@@ -286,7 +286,7 @@ public class StandardBuildingContent : UIObject
 		else
 		{
 			info.useTile = false;
-			info.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/building/"+ tilename);
+			info.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/building/"+ tilename) as Texture2D;
 		}
 			
 		Button button1;

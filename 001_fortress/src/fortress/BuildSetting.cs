@@ -7,7 +7,7 @@ namespace fortress
 	/// </summary>
 	public class BuildSetting 
 	{
-		private BuildSetting()
+		protected BuildSetting()
 		{
 			
 		}
