@@ -51,6 +51,10 @@ public class MenuMgrCS : MonoBehaviour
     /// The default transition name goes through GetTransition, which returns null here unless a
     /// subclass overrides it.
     /// </summary>
+    public virtual void PushMenu(string menuName) {
+        PushMenu(menuName, null);
+    }
+
     public virtual void PushMenu(string menuName, object param) {
         PushMenu(menuName, param, GetTransition(DEFAULT_TRANSITION));
     }
@@ -143,6 +147,10 @@ public class MenuMgrCS : MonoBehaviour
     public virtual void PopMenu(string menuName, Transition transition)
     {
 
+    }
+
+    public virtual void SwitchMenu(string menuName) {
+        SwitchMenu(menuName, null);
     }
 
     public virtual void SwitchMenu(string menuName, object param) {

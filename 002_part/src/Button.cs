@@ -11,6 +11,8 @@ public class Button : Label
 {
 	// The area that takes the press when it is set (wider than the picture); else rect.
 	public Rect TouchRect;
+	// The name of the action the button stands for; the menus clear it when they set OnClick.
+	public string action;
 
 	public static string BUTTON_BLUE_NORMAL = "button_60_blue_normal";
 	public static string BUTTON_BLUE_DOWN = "button_60_blue_down";

@@ -170,12 +170,12 @@ public class CreatNewCity : ComposedMenu
 		GUI.color = old_color;
 	}
 	
-	public override void CloseMenu (object param)
+	public virtual void CloseMenu (object param)
 	{
 		MenuMgr.instance.PopMenu ("");
 	}
 	
-	public override void SetCityName (int plainId)
+	public virtual void SetCityName (int plainId)
 	{
 		PushSubMenu (cityName, new Hash () { 
 				{"city", city}, 

@@ -329,10 +329,10 @@ public class InventoryObj:ListItem
 		
 		if(_ItemData.dropGear == 1)
 		{
-			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square_equipment");
+			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square_equipment") as Texture2D;
 		}
 		else
-			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square");
+			frame.Background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/frame_metal_square") as Texture2D;
 		
 		// A nonzero price means a shop row; zero means an owned item that can only be used.
 		if (_ItemData.Price != 0)
@@ -353,7 +353,7 @@ public class InventoryObj:ListItem
 				this.SetID(_ItemData.ID);
 				SetOwnedCnt((int)MyItems.instance().countForItem(ID));
 				
-				price.image = TextureMgr.instance().LoadTexture("Textures/UI/decoration/personal_icon");
+				price.image = TextureMgr.instance().LoadTexture("Textures/UI/decoration/personal_icon") as Texture;
 				price.rect.x = 470f;
 				price.rect.height = 46f;
 				
@@ -374,11 +374,11 @@ public class InventoryObj:ListItem
 				
 				
 				SetPrice(_ItemData.Price);
-				price.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems");
+				price.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems") as Texture;
 				price.rect.x = 480f;
 				price.rect.height = 25f;
 				
-				totalPrice.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems");
+				totalPrice.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems") as Texture;
 				totalPrice.rect.x = 480f;
 				totalPrice.rect.height = 25f;
 				
@@ -476,7 +476,7 @@ public class InventoryObj:ListItem
 			{
 				icon.m_bLabelWithColor = false;
 				icon.useTile = false;
-				icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/i4130");
+				icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/i4130") as Texture2D;
 				icon.tips = fortress.Data.getArString("itemDesc.i"+ID);
 			}
 			else
@@ -490,7 +490,7 @@ public class InventoryObj:ListItem
 				{
 					icon.useTile = false;
 					icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(
-						string.Format ("Textures/UI/icon/i{0}", ID));
+						string.Format ("Textures/UI/icon/i{0}", ID)) as Texture2D;
 				}
 				else
 				{

@@ -1753,6 +1753,11 @@ public class MenuMgr : MenuMgrCS
         parentMenu.handleNotification(body as Hashtable);
     }
 
+    public virtual void sendNotification(string type)
+    {
+        sendNotification(type, null);
+    }
+
     public virtual void sendNotification(string type, object body)
     {
         Hashtable note = new Hashtable();

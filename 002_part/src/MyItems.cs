@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using SELSAREN.DataTable;
-using SELSAREN.NetSocket;
 using Array = UnityScript.Lang.Array;
 
 [System.Serializable]

@@ -92,7 +92,7 @@ public class NewcityItem : ListItem
 		if(cities) flashTime = cities.flashtimeBase;
 		if(cityInfo.state == CityState.ALIVE){//可访问
 			if(cityInfo.cityId ==GameMain.instance().getCurCityId() ){
-				this.btnSelect.mystyle.normal.background=TextureMgr.instance().LoadTexture("Textures/UI/button/Multi_city_Switch_Down");
+				this.btnSelect.mystyle.normal.background=TextureMgr.instance().LoadTexture("Textures/UI/button/Multi_city_Switch_Down") as Texture2D;
 			}else{
 				this.btnSelect.mystyle.normal.background= null;
 			}
@@ -103,7 +103,7 @@ public class NewcityItem : ListItem
 
 			if(cityInfo.bAttacked){
 				stateIcon.TileName = "Multi_city_icon";
-				this.stateIcon2.Background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Warning");
+				this.stateIcon2.Background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Warning") as Texture2D;
 				stateIcon.SetVisible(true);
 				stateIcon2.SetVisible(true);
 				// Centres the overlay texture on the state icon; for example a 60 wide region at x
@@ -139,13 +139,13 @@ public class NewcityItem : ListItem
 			icon.TileName="Multi_city_Switch_Background";
 			if(cityInfo.bCreat){//创建
 				stateIcon.TileName = "Multi_city_icon_Green";
-				stateIcon2.Background =TextureMgr.instance().LoadTexture("Textures/UI/decoration/add");
+				stateIcon2.Background =TextureMgr.instance().LoadTexture("Textures/UI/decoration/add") as Texture2D;
 				// Only this branch passes a handler that takes a parameter, because CreatCity
 				// takes one.
 				this.btnSelect.OnClick= new Action<object>(this.CreatCity);
 			}else{
 				stateIcon.TileName = "Multi_city_icon";
-				stateIcon2.Background =TextureMgr.instance().LoadTexture("Textures/UI/decoration/not-add");
+				stateIcon2.Background =TextureMgr.instance().LoadTexture("Textures/UI/decoration/not-add") as Texture2D;
 				this.btnSelect.OnClick =new Action(this.ViewCityRequirement);
 			}
 			this.btnSelect.SetVisible(true);

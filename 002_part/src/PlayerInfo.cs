@@ -318,7 +318,7 @@ public class PlayerInfo : ComposedMenu
 		titleTab.indexChangedFunc = null;
 	}
 
-	public override void ProcessGloryBadge()
+	public virtual void ProcessGloryBadge()
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		string badgeTopOne = string.Empty;
@@ -387,7 +387,7 @@ public class PlayerInfo : ComposedMenu
 		}
 	}
 
-	public override void OpenGlorySetting()
+	public virtual void OpenGlorySetting()
 	{
 		UnityNet.GetGlorySetting(null,GetGlorySettingOk, null);
 	}
@@ -398,7 +398,7 @@ public class PlayerInfo : ComposedMenu
 	/// a selected permanent icon overrides a selected timed badge, because it is processed later
 	/// and overwrites the chosen id.
 	/// </summary>
-	public override void GetGlorySettingOk(HashObject result)
+	public virtual void GetGlorySettingOk(HashObject result)
 	{
 		GloryIconSettingList iconlist = new GloryIconSettingList();
 		int id = 0;
@@ -587,7 +587,7 @@ public class PlayerInfo : ComposedMenu
 		return gloryvo;
 	}
 	
-	public override void GetCityList()
+	public virtual void GetCityList()
 	{
 		var cityInfoArray = new Array();
 		var seed          = GameMain.instance().getSeed();
@@ -615,7 +615,7 @@ public class PlayerInfo : ComposedMenu
 		Updatecitypage(GameMain.instance().getCurCityOrder());
 	}
 	
-	public override void GetWorldList(HashObject param)
+	public virtual void GetWorldList(HashObject param)
 	{
 		if (!RuntimeServices.ToBool(param["ok"].Value))
 		{
@@ -702,7 +702,7 @@ public class PlayerInfo : ComposedMenu
 		worldList.SetData(worldData);
 	}
 	
-	public override void GetNewWorlds(HashObject param)
+	public virtual void GetNewWorlds(HashObject param)
 	{
 		if (!RuntimeServices.ToBool(param["ok"].Value))
 		{
@@ -870,7 +870,7 @@ public class PlayerInfo : ComposedMenu
 	/// A citySequence of 99 means the last city in the list. Sequences start at 1, while pages
 	/// start at 0.
 	/// </summary>
-	public override void ViewCity(int citySequence)
+	public virtual void ViewCity(int citySequence)
 	{
 		if(citySequence == 99)
 		{
@@ -881,7 +881,7 @@ public class PlayerInfo : ComposedMenu
 		cityList.SetToPage(citySequence - 1);
 	}
 	
-	public override void Updatecitypage(int citySequence)
+	public virtual void Updatecitypage(int citySequence)
 	{
 		if(citySequence == 99)
 		{
@@ -891,11 +891,11 @@ public class PlayerInfo : ComposedMenu
 		cityList.SetToPage(citySequence - 1);
 	}
 	
-	public override void NextCity()
+	public virtual void NextCity()
 	{
 	}
 	
-	public override void PrevCity()
+	public virtual void PrevCity()
 	{
 	}
 	

@@ -238,6 +238,12 @@ public class UIObject : MonoBehaviour, ITouchable
 	{
 	}
 
+	// An action that a row of one of the object's lists asks for (the rows' handlerDelegate);
+	// UIObject takes none.
+	public virtual void handleItemAction(string action, object param)
+	{
+	}
+
 	/// <summary>
 	/// Clears and destroys the object's game object (the object alone when it was made with new);
 	/// a null (or already destroyed) object is skipped.
