@@ -100,7 +100,7 @@ public class GodBuff : ComposedMenu
         menuHead.Init();
         menuHead.rect.height = 80;
         if (!background)
-            background = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_bg_wood");
+            background = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_bg_wood") as Texture2D;
 
         if (frameTop.spt == null)
         {
