@@ -30,6 +30,11 @@ namespace GameServer {
         // The quests of the tutorial (FTEConstant.Data), shown to a new player.
         static readonly int[] FirstQuests = { 1111, 1051, 6010, 2011 };
         const int TrainSlots = 6, DestroyItem = 9, TrainSpeedItem = 36;
+        // The helps of the alliance a build or a research takes (the stand-in's figure).
+        const int MaxHelps = 10;
+        // The player level each further city asks for (CityQueue reads "cityRequireLevel"; the
+        // stand-in's figures): cities 2 to 4 and the lake town (99).
+        static readonly (int order, int level)[] CityRequireLevels = { (2, 10), (3, 20), (4, 30), (99, 35) };
 
         // ---- JSON and time helpers ----
 
@@ -182,6 +187,10 @@ namespace GameServer {
                 ["buy_speedup_rate_training"] = "1", ["buy_speedup_rate_fortify"] = "1", ["buy_speedup_rate_scout"] = "1",
             };
             seed["popInstantPurchase"] = 0;
+            var requireLevels = new JsonObject();
+            foreach (var (order, level) in CityRequireLevels)
+                requireLevels["city" + order] = level;
+            seed["cityRequireLevel"] = requireLevels;
             Items.SeedParts(seed, player);
             Events.SeedParts(seed, player);
         }
@@ -286,8 +295,8 @@ namespace GameServer {
         static JsonObject Buildings(JsonObject seed, int cid) => Obj(Obj(seed, "buildings"), "city" + cid);
         static JsonObject BuildQueue(JsonObject seed, int cid) => Obj(Obj(seed, "queue_con"), "city" + cid);
 
-        static JsonObject Times(long start, long needed) => new JsonObject {
-            ["reqmicrotime"] = start, ["resmicrotime"] = start, ["timeNeeded"] = needed, ["help_cur"] = 0, ["help_max"] = 0,
+        static JsonObject Times(long start, long needed, int maxHelps = 0) => new JsonObject {
+            ["reqmicrotime"] = start, ["resmicrotime"] = start, ["timeNeeded"] = needed, ["help_cur"] = 0, ["help_max"] = maxHelps,
         };
 
         /// <summary>The building at the slot, or the refusal where it is not the one the request names.</summary>
@@ -306,8 +315,8 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "the city is already building");
             long bid = NewOrExisting(seed, cid, pos, lv, type);
             long now = Now, needed = BuildSeconds(lv);
-            BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, 0, pos, lv - 1);
-            JsonObject answer = Times(now, needed);
+            BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, MaxHelps, pos, lv - 1);
+            JsonObject answer = Times(now, needed, MaxHelps);
             answer["buildingId"] = bid;
             return answer;
         }
@@ -398,8 +407,8 @@ namespace GameServer {
             if (lv < 1 || TechLevel(seed, tid) != lv - 1)
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
             long now = Now, needed = ResearchSeconds(lv);
-            queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, 0);
-            JsonObject answer = Times(now, needed);
+            queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, MaxHelps);
+            JsonObject answer = Times(now, needed, MaxHelps);
             answer["techId"] = tid;
             return answer;
         }
@@ -673,6 +682,8 @@ namespace GameServer {
             int order = r.Int("order");
             JsonObject cities = Obj(seed, "cities");
             if (cities.Any(c => Num(c.Value?["a6"]) == order)) throw new Refusal(BadValue, "the player has a city " + order);
+            if (Num(seed["player"]?["title"]) < Num(seed["cityRequireLevel"]?["city" + order]))
+                throw new Refusal(NotYet, "city " + order + " asks for level " + Num(seed["cityRequireLevel"]?["city" + order]));
             int tile = r.Int("tid");
             int cid = CityIds(seed).DefaultIfEmpty(0).Max() + 1;
             cities["a" + cities.Count] = Arr(cid, name, tile % 800 + 1, tile / 800 + 1, 0, "", order);
