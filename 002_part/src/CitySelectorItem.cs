@@ -36,7 +36,7 @@ public class CitySelectorItem : UIObject
 		};
 		this.rb.valueChangedFunc2 = selectedIndexChanged;
 	}
-	public override void SetData(CityInfo city)
+	public virtual void SetData(CityInfo city)
 	{
 		// Order 99 gets its own localized name key; other cities show the generic name plus their
 		// order number.
