@@ -100,7 +100,7 @@ public class GodBuff : ComposedMenu
         menuHead.Init();
         menuHead.rect.height = 80;
         if (!background)
-            background = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_bg_wood");
+            background = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_bg_wood") as Texture2D;
 
         if (frameTop.spt == null)
         {
@@ -186,16 +186,16 @@ public class GodBuff : ComposedMenu
         onUpdateData();
     }
 
-    public override void onClick()
+    public virtual void onClick()
     {
     }
 
-    public override bool isRunningAnimation()
+    public virtual bool isRunningAnimation()
     {
         return false;
     }
 
-    public override void onUpdateData()
+    public virtual void onUpdateData()
     {
         Debug.Log(string.Format("onUpdateData,toolBar.selectedIndex = " + toolBar.selectedIndex));
         int cityId = GameMain.instance().getCurCityId();
