@@ -8,7 +8,9 @@ public enum BuildingDecorationType
 	Lighting,
 	Texture,
 	Universal,
-	TextureChoose
+	TextureChoose,
+	// The museum's round tower while it has exchange events (MuseumImpl).
+	ROUNDTOWER
 };
 
 public class BuildingDecorationInfo

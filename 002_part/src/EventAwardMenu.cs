@@ -34,7 +34,7 @@ public class EventAwardMenu : Menu
 		this.bgTitlePos = new Rect(80f, 130f, 480f, 85f);
 		this.repeatTimes = 6;
 		this.bgStartY = 165;
-		this.bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom"), null);
+		this.bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite((Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom"), null);
 		this.bgMiddleBodyPic.rect = this.bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
 		// The paper background is stretched to the menu width minus 30, e.g. 640 becomes 610.
 		float width = this.rect.width - 30f;

@@ -38,24 +38,24 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         return singleton;
     }
 
-    public override void Init()
+    public virtual void Init()
     {
         InitVariables();
     }
 
-    public override void OnDestory()
+    public virtual void OnDestory()
     {
         DestoryVariables();
     }
 
-    public override bool HaveEvent()
+    public virtual bool HaveEvent()
     {
         // Any non-null "geEvent" entry in the seed counts as having events; its content is not
         // inspected.
         return GameMain.instance().getSeed()["geEvent"] == null ? false : true;
     }
 
-    public override void setEventListData(HashObject data)
+    public virtual void setEventListData(HashObject data)
     {
         eventList.Clear();
         // Replaces the whole list rather than merging, so events absent from the new response
@@ -65,12 +65,12 @@ public class EventCenter : fortress.eventCenter.EventCenterController
             eventList.Push(_evs_[i] as HashObject);
     }
 
-    public override UnityScript.Lang.Array getEventListData()
+    public virtual UnityScript.Lang.Array getEventListData()
     {
         return eventList;
     }
 
-    public override void setCurEventDetailInfo(HashObject data)
+    public virtual void setCurEventDetailInfo(HashObject data)
     {
         curEventDetailInfo = data;
         // The page fields are set before the rank data, but setCurEventCurPageData also overwrites
@@ -93,7 +93,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         }
     }
 
-    public override HashObject getCurEventDetailInfo()
+    public virtual HashObject getCurEventDetailInfo()
     {
         return curEventDetailInfo;
     }
@@ -107,7 +107,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     /// Searches top-level events, then the sub-events of fold-type entries; returns null if nothing
     /// matches, including on an empty list.
     /// </summary>
-    public override HashObject getOneEventData(string Id)
+    public virtual HashObject getOneEventData(string Id)
     {
         HashObject one = null;
         for (var i = 0; i < eventList.length; i++)
@@ -131,7 +131,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         return null;
     }
 
-    public override void setCurEventCurPageData(HashObject data)
+    public virtual void setCurEventCurPageData(HashObject data)
     {
         curPageRankListData.Clear();
         UnityScript.Lang.Array _evs_ = (UnityScript.Lang.Array)(object[])Global.GetObjectValues(data["ranks"]);
@@ -141,34 +141,34 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         curPage = Global.INT32(data["page"]);
     }
 
-    public override UnityScript.Lang.Array getCurEventCurPageList()
+    public virtual UnityScript.Lang.Array getCurEventCurPageList()
     {
         // An empty page is reported as null, so callers must check for null rather than for length
         // zero.
         return curPageRankListData.length <= 0 ? null : curPageRankListData;
     }
 
-    public override void setRankCurPage(int page)
+    public virtual void setRankCurPage(int page)
     {
         curPage = page;
     }
 
-    public override int getRankCurPage()
+    public virtual int getRankCurPage()
     {
         return curPage;
     }
 
-    public override void setRankTotalPage(int page)
+    public virtual void setRankTotalPage(int page)
     {
         totalPage = page;
     }
 
-    public override int getRankTotalPage()
+    public virtual int getRankTotalPage()
     {
         return totalPage;
     }
 
-    public override void setPrizeListData(HashObject data)
+    public virtual void setPrizeListData(HashObject data)
     {
         prizeList.Clear();
         UnityScript.Lang.Array _evs_ = (UnityScript.Lang.Array)(object[])Global.GetObjectValues(data["reward"]);
@@ -198,7 +198,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
 
     }
 
-    public override void setEventItemPrizeInfo(string eventId, int prizeStatus)
+    public virtual void setEventItemPrizeInfo(string eventId, int prizeStatus)
     {
         var data = getOneEventData(eventId);
         // getOneEventData returns null for an unknown id, and this line dereferences it without a
@@ -207,12 +207,12 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         RefreshEventCenterData(data);
     }
 
-    public override UnityScript.Lang.Array getPrizeListData()
+    public virtual UnityScript.Lang.Array getPrizeListData()
     {
         return prizeList == null || prizeList.length < 1 ? null : prizeList;
     }
 
-    public override void SortRankData()
+    public virtual void SortRankData()
     {
         curPageRankListData.Sort((UnityScript.Lang.Array.Comparison)((objA, objB) => {
 				HashObject A = (objA as HashObject);
@@ -227,7 +227,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     /// Rebuilds the typed event data from eventList, so it must run after setEventListData and
     /// SortEventList to keep the same order.
     /// </summary>
-    protected override void ConvertEventCenterDataFromHashObject()
+    protected virtual void ConvertEventCenterDataFromHashObject()
     {
         ClearEventCenterData();
 
@@ -242,7 +242,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
         }
     }
 
-    public override void SortEventList()
+    public virtual void SortEventList()
     {
         // Tie-break chain: cross-world first, fold groups first, eligible before ineligible, prize
         // state 1 first, claimable now, running, not yet started, higher priority, then earlier
@@ -333,7 +333,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //获取活动列表
-    public override void reqGetEventList(bool isCrossworld)
+    public virtual void reqGetEventList(bool isCrossworld)
     {
         // Captured in a local so the callback sees the flag from the request time, even if
         // crossWorldName changes before the reply.
@@ -371,7 +371,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //获取活动详情
-    public override void reqGetEventDetailInfo(string eventId, ICallable resultFunc, bool isCrossWorld)
+    public virtual void reqGetEventDetailInfo(string eventId, ICallable resultFunc, bool isCrossWorld)
     {
         var args = new UnityScript.Lang.Array();
         args.Add("detail");
@@ -399,7 +399,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //获取界世BOSS详情
-	public override void reqGetWorldBossInfo(int eventId, bool isCrossworld)
+	public virtual void reqGetWorldBossInfo(int eventId, bool isCrossworld)
 	{
         ICallable callback = new ResultCallable(delegate(HashObject result)
                 {
@@ -410,7 +410,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //获取界世BOSS详情
-    public override void reqGetWorldBossInfo(int eventId, ICallable resultFunc, bool isCrossWorld)
+    public virtual void reqGetWorldBossInfo(int eventId, ICallable resultFunc, bool isCrossWorld)
     {
         var args = new UnityScript.Lang.Array();
         args.Add("detail");
@@ -431,7 +431,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
             UnityNet.reqGetEventDetailInfo(args, callback, null);
     }
 
-    public override void reqGetPageOfRanking(int page, string eventId, ICallable resultFunc)
+    public virtual void reqGetPageOfRanking(int page, string eventId, ICallable resultFunc)
     {
         var args = new UnityScript.Lang.Array();
         args.Add("ranking");
@@ -462,7 +462,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //领取奖励
-    public override void reqGetPrize(string eventId, ICallable resultFunc)
+    public virtual void reqGetPrize(string eventId, ICallable resultFunc)
     {
         var args = new UnityScript.Lang.Array();
         args.Add("claim");
@@ -483,7 +483,7 @@ public class EventCenter : fortress.eventCenter.EventCenterController
     }
 
     //花费领取奖励
-    public override void reqGetSpendNGetPrize(string eventId, int rewardIndex, ICallable resultFunc)
+    public virtual void reqGetSpendNGetPrize(string eventId, int rewardIndex, ICallable resultFunc)
     {
         var args = new UnityScript.Lang.Array();
         args.Add("claim");

@@ -193,8 +193,8 @@ public class EventCenterItem : FullClickItem {
 		crossWorld = Global.ToBool( m_data["isCrossWorld"] );
 		if( crossWorld )
 		{
-			btnDefault.mystyle.normal.background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/bg_event_list_crossworld" );
-			btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/bg_event_list_crossworld_down" );
+			btnDefault.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture( "Textures/UI/decoration/bg_event_list_crossworld" );
+			btnDefault.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture( "Textures/UI/decoration/bg_event_list_crossworld_down" );
 			crossTips.SetVisible(true);
 			crossTips.txt = Data.getArString("CrossWorld.event_2");
 			icon.rect.width = 90;
@@ -203,8 +203,8 @@ public class EventCenterItem : FullClickItem {
 			lockIcon.rect.width = 90;
 			lockIcon.rect.height = 90;
 		}else{
-			btnDefault.mystyle.normal.background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/event_tiao" );
-			btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture( "Textures/UI/decoration/event_tiao_down" );
+			btnDefault.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture( "Textures/UI/decoration/event_tiao" );
+			btnDefault.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture( "Textures/UI/decoration/event_tiao_down" );
 			crossTips.SetVisible(false);
 			icon.rect.width = 80;
 			icon.rect.height = 80;

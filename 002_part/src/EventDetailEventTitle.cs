@@ -58,7 +58,7 @@ public class EventDetailEventTitle : ComposedUIObj, IEventDataUpdateDelegate {
 			// Cross-world events use a wider background shifted right and 90-pixel icons; others
 			// use 80-pixel icons and a full-width bar.
 			if ( eventData.isCrossWorld ) {
-				titleBg.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/bg_event_detail_crossworld");
+				titleBg.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/bg_event_detail_crossworld");
 				titleBg.rect.x = 16.78f;
 				titleBg.rect.width = 605;
 				titleBg.rect.height = 174;
@@ -71,7 +71,7 @@ public class EventDetailEventTitle : ComposedUIObj, IEventDataUpdateDelegate {
 				lockIcon.rect.height = 90;
 				
 			} else {
-				titleBg.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Quests_tiao_horizon");
+				titleBg.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/Quests_tiao_horizon");
 				titleBg.rect.x = 0.0f;
 				titleBg.rect.width = 638;
 				titleBg.rect.height = 174;

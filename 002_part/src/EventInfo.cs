@@ -51,7 +51,7 @@ public class EventInfo : ComposedUIObj
     private long m_endTime;
     private long m_rewardEndTime;
 
-    public override void Init(NavigatorController nc)
+    public virtual void Init(NavigatorController nc)
     {
        this.nc = nc;
 
@@ -195,7 +195,7 @@ public class EventInfo : ComposedUIObj
         }
     }
 
-    public override void resetNC(NavigatorController nc)
+    public virtual void resetNC(NavigatorController nc)
     {
         this.nc = nc;
     }

@@ -318,7 +318,7 @@ public class PlayerInfo : ComposedMenu
 		titleTab.indexChangedFunc = null;
 	}
 
-	public override void ProcessGloryBadge()
+	public virtual void ProcessGloryBadge()
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		string badgeTopOne = string.Empty;
@@ -387,7 +387,7 @@ public class PlayerInfo : ComposedMenu
 		}
 	}
 
-	public override void OpenGlorySetting()
+	public virtual void OpenGlorySetting()
 	{
 		UnityNet.GetGlorySetting(null,GetGlorySettingOk, null);
 	}
@@ -398,7 +398,7 @@ public class PlayerInfo : ComposedMenu
 	/// a selected permanent icon overrides a selected timed badge, because it is processed later
 	/// and overwrites the chosen id.
 	/// </summary>
-	public override void GetGlorySettingOk(HashObject result)
+	public virtual void GetGlorySettingOk(HashObject result)
 	{
 		GloryIconSettingList iconlist = new GloryIconSettingList();
 		int id = 0;

@@ -767,7 +767,7 @@ public class SeriesEventListItem : EventListItem {
     /// <param name='param'>
     /// Parameter.
     /// </param>
-    public override void SetEvent(object param) {
+    public virtual void SetEvent(object param) {
         if (RuntimeServices.EqualityOperator(param, null)) {
             return;
         }
@@ -859,7 +859,7 @@ public class SeriesEventListItem : EventListItem {
     /// <summary>
     /// Sets the sub list item.
     /// </summary>
-    public override void SetSubListItem() {
+    public virtual void SetSubListItem() {
         this.componentSeries.clearUIObject();
         // lastUnlock starts at phase 1 and moves up by one for each phase whose unlock requirement
         // is met. The final phase never counts, so lastUnlock can reach at most eventCount.

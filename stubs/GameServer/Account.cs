@@ -306,6 +306,7 @@ namespace GameServer {
         static JsonObject GetSeed(Request r) {
             Settle(Players.Require(r));
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
+            Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)
                 seed["broadcast"] = broadcasts.Max(b => KeyNum(b.Key));
             return new JsonObject { ["restime"] = Now, ["seed"] = seed };
@@ -357,6 +358,7 @@ namespace GameServer {
             foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge" })
                 if (seed[key] != null)
                     answer[key] = Copy(seed[key]);
+            Events.SetGeEvent(r.State, Players.Require(r), answer);
             return answer;
         }
 

@@ -37,6 +37,8 @@ namespace GameServer {
         //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } },
         //   spendRewards: { "<idx>": { items: { "<itemId>": count }, claims: n } },
         //   scores: { "<tvuid>": score }, prizes: { "<tvuid>": 1 } }
+        // The player sees an event's "prize" as the client reads it: 0 none, 1 a prize to claim (the
+        // event is over, its reward time is not, and the player's rank has a reward), 2 claimed.
 
         const int PageSize = 10;
 
@@ -58,9 +60,55 @@ namespace GameServer {
             int rank = ranks.FindIndex(s => s.Key == me) + 1;
             view["rank"] = rank;
             view["score"] = rank > 0 ? ranks[rank - 1].Value : 0;
-            view["prize"] = Num(e["prizes"]?[me]);
+            view["prize"] = PrizeStatus(e, me, rank);
             view["ineligible"] = rank > 0 ? 0 : 1;
             return view;
+        }
+
+        static int PrizeStatus(JsonObject e, string me, int rank) {
+            if (Num(e["prizes"]?[me]) == 1) return 2;
+            long now = Now;
+            bool rewarding = now > Num(e["endTime"]) && now <= Num(e["rewardEndTime"]);
+            return rewarding && rank > 0 && e["rewards"]?[rank.ToString()] is JsonObject ? 1 : 0;
+        }
+
+        /// <summary>
+        /// The page of the event's ranking (rows of rank, as text, tvuid, score, name), with the
+        /// player's own row ("myScore") and when the ranking was made ("lastUpdateTime": now).
+        /// </summary>
+        static JsonObject RankingPage(JsonObject state, JsonObject e, JsonObject player, int page) {
+            var ranks = Ranks(e);
+            int pages = Math.Max(1, (ranks.Count + PageSize - 1) / PageSize);
+            page = Math.Clamp(page, 1, pages);
+            JsonObject players = Players.All(state);
+            var rows = ranks.Skip((page - 1) * PageSize).Take(PageSize).Select((sc, i) => (JsonNode)new JsonObject {
+                ["rank"] = ((page - 1) * PageSize + i + 1).ToString(), ["tvuid"] = sc.Key, ["score"] = sc.Value, ["name"] = PlayerName(players[sc.Key] as JsonObject),
+            });
+            string me = Num(player["tvuid"]).ToString();
+            int rank = ranks.FindIndex(sc => sc.Key == me) + 1;
+            return new JsonObject {
+                ["page"] = page, ["total"] = pages, ["ranks"] = Arr(rows.ToArray()), ["lastUpdateTime"] = Now,
+                ["myScore"] = new JsonObject { ["rank"] = rank.ToString(), ["name"] = PlayerName(player), ["score"] = rank > 0 ? ranks[rank - 1].Value : 0 },
+            };
+        }
+
+        static string PlayerName(JsonObject player) =>
+            player == null ? "" : Text(player["seed"]?["player"]?["name"]) is string n && n.Length > 0 ? n : Seed.DefaultName(player);
+
+        /// <summary>
+        /// The events the seed shows the event center's button by (the client's "geEvent": "events"
+        /// and "crossWorldEvents", as the player sees them); none where the state has no event.
+        /// </summary>
+        public static void SetGeEvent(JsonObject state, JsonObject player, JsonObject target) {
+            var all = AllEvents(state).Select(e => e.Value as JsonObject).Where(e => e != null).ToList();
+            if (all.Count == 0) {
+                target.Remove("geEvent");
+                return;
+            }
+            target["geEvent"] = new JsonObject {
+                ["events"] = Arr(all.Where(e => Num(e["isCrossWorld"]) != 1).Select(e => (JsonNode)View(e, player)).ToArray()),
+                ["crossWorldEvents"] = Arr(all.Where(e => Num(e["isCrossWorld"]) == 1).Select(e => (JsonNode)View(e, player)).ToArray()),
+            };
         }
 
         [Php("getEventList")]
@@ -76,19 +124,15 @@ namespace GameServer {
         [Php("getCrossWorldDetailInfo")]
         static JsonObject EventDetail(Request r) {
             JsonObject player = Players.Require(r);
-            return new JsonObject { ["event"] = View(EventOf(r), player) };
+            JsonObject e = EventOf(r), view = View(e, player);
+            view["ranking"] = RankingPage(r.State, e, player, 1);
+            return new JsonObject { ["event"] = view };
         }
 
         [Php("getEventPageOfRanking")]
         static JsonObject Ranking(Request r) {
-            Players.Require(r);
-            var ranks = Ranks(EventOf(r));
-            int pages = Math.Max(1, (ranks.Count + PageSize - 1) / PageSize), page = Math.Clamp(r.Int("page"), 1, pages);
-            JsonObject players = Players.All(r.State);
-            var rows = ranks.Skip((page - 1) * PageSize).Take(PageSize).Select((s, i) => (JsonNode)new JsonObject {
-                ["rank"] = (page - 1) * PageSize + i + 1, ["tvuid"] = s.Key, ["score"] = s.Value, ["name"] = Text(players[s.Key]?["name"]),
-            });
-            return new JsonObject { ["ranking"] = new JsonObject { ["page"] = page, ["total"] = pages, ["ranks"] = Arr(rows.ToArray()) } };
+            JsonObject player = Players.Require(r);
+            return new JsonObject { ["ranking"] = RankingPage(r.State, EventOf(r), player, r.Int("page")) };
         }
 
         static JsonObject Grant(JsonObject seed, JsonObject items, long times) {
@@ -113,7 +157,7 @@ namespace GameServer {
             JsonObject items = rank > 0 ? e["rewards"]?[rank.ToString()] as JsonObject : null;
             if (items == null) throw new Refusal(NoSuchEvent, "no prize for the player");
             Obj(e, "prizes")[me] = 1;
-            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 1, ["reward"] = Grant(seed, items, 1) };
+            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 2, ["reward"] = Grant(seed, items, 1) };
         }
 
         /// <summary>A spend-and-get reward, while its claims last.</summary>
@@ -123,22 +167,35 @@ namespace GameServer {
             JsonObject reward = e["spendRewards"]?[r.Int("idx").ToString()] as JsonObject ?? throw new Refusal(NoSuchEvent, "no reward " + r["idx"]);
             if (Num(reward["claims"]) <= 0) throw new Refusal(AlreadyClaimed, "no claims left");
             reward["claims"] = Num(reward["claims"]) - 1;
-            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 1, ["reward"] = Grant(seed, reward["items"] as JsonObject, 1) };
+            string me = Num(r.Player["tvuid"]).ToString();
+            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = PrizeStatus(e, me, Ranks(e).FindIndex(sc => sc.Key == me) + 1), ["reward"] = Grant(seed, reward["items"] as JsonObject, 1) };
         }
 
         // ---- the museum's exchanges ----
         // state["museum"]["t<towerType>"] = { note, events: [exchange...], artifacts: [exchange...],
         //   categoryOrder: { "c<category>": position }, categoryIcon: { "c<category>": icon } };
-        // an exchange = { id, category, pieces: { "<itemId>": needNum }, reward: { "<itemId>": count }, ... }.
+        // an exchange = { id, category, pieces: { "<itemId>": needNum }, reward: { "<itemId>": count }, ... };
+        // an exchange event (EventEntity) also has { name, endTime, limit, seriesId, seriesPhase,
+        // seriesUnlockReq } (a series event is one phase of the events of its seriesId), and each
+        // player sees as "changed" how many times the player has exchanged it (player["museumClaims"],
+        // by event id; an artifact's by "a" and its id).
+        // An exchange with a "limit" is made no more than that many times by a player.
 
         static JsonObject Tower(Request r) => Obj(Obj(r.State, "museum"), "t" + r.Int("tower"));
 
         [Php("eventDetail")]
         static JsonObject MuseumEvents(Request r) {
-            Players.Require(r);
+            JsonObject player = Players.Require(r);
             JsonObject tower = Tower(r);
-            return new JsonObject { ["data"] = new JsonObject { ["events"] = Copy(Obj(tower, "events")), ["note"] = Text(tower["note"]) } };
+            var events = Copy(Obj(tower, "events"));
+            foreach (JsonObject e in Entries(events))
+                e["changed"] = Num(player["museumClaims"]?[Text(e["id"])]);
+            return new JsonObject { ["data"] = new JsonObject { ["events"] = events, ["note"] = Text(tower["note"]) } };
         }
+
+        /// <summary>The exchanges of a list, kept as a JSON array or as an object keyed "a0", "a1"...</summary>
+        static IEnumerable<JsonObject> Entries(JsonNode list) =>
+            list is JsonArray a ? a.OfType<JsonObject>() : list is JsonObject o ? o.Select(e => e.Value).OfType<JsonObject>() : Enumerable.Empty<JsonObject>();
 
         [Php("artifactDetail")]
         static JsonObject MuseumArtifacts(Request r) {
@@ -159,11 +216,19 @@ namespace GameServer {
             JsonObject seed = SeedOf(r);
             bool artifact = r.Name.StartsWith("claimArtifact");
             string id = r[artifact ? "aid" : "eid"];
-            JsonObject exchange = Obj(r.State, "museum").Select(t => t.Value?[artifact ? "artifacts" : "events"] as JsonObject)
-                .Where(l => l != null).SelectMany(l => l.Select(e => e.Value as JsonObject))
-                .FirstOrDefault(e => e != null && Text(e["id"]) == id) ?? throw new Refusal(NoSuchEvent, "no exchange " + id);
+            JsonObject exchange = Obj(r.State, "museum").SelectMany(t => Entries(t.Value?[artifact ? "artifacts" : "events"]))
+                .FirstOrDefault(e => Text(e["id"]) == id) ?? throw new Refusal(NoSuchEvent, "no exchange " + id);
             bool withGear = r.Name.EndsWith("WithGear");
             long batch = withGear ? 1 : Math.Max(1, r.Int("batch"));
+            // An exchange with a limit makes no more than what is left of it: the answer's batchCount
+            // says how many were made.
+            JsonObject claims = Obj(r.Player, "museumClaims");
+            string claimKey = artifact ? "a" + id : id;
+            if (exchange["limit"] != null) {
+                long left = Num(exchange["limit"]) - Num(claims[claimKey]);
+                if (left <= 0) throw new Refusal(AlreadyClaimed, "exchange " + id + " is used up");
+                batch = Math.Min(batch, left);
+            }
             var gear = new JsonObject();
             foreach (var piece in Obj(exchange, "pieces")) {
                 string picked = r["piece" + piece.Key];
@@ -180,6 +245,7 @@ namespace GameServer {
                 AddItem(seed, int.Parse(item.Key), Num(item.Value) * batch);
                 reward[item.Key] = Num(item.Value) * batch;
             }
+            claims[claimKey] = Num(claims[claimKey]) + batch;
             // The picked gear is named back so the client drops it; the gear itself is kept with the knights' part of the seed.
             var answer = new JsonObject { ["reward"] = reward, ["batchCount"] = batch };
             if (gear.Count > 0) answer["consumeGear"] = gear;
@@ -270,17 +336,36 @@ namespace GameServer {
         const int Token = 599, TokenPrice = 5, AdvancedTokens = 6;
         static readonly int[] Prizes = { 1, 2, 3, 5, 7, 102, 351, 901, 922, 10003, 10011 };
 
+        // An event of the advanced gamble, the shooting game, is set up in state["settings"]["gambleEvent"] =
+        // { itemid, count, holidayType (the festival theme, 1 the everyday one), icon: ["<itemId>"...] }:
+        // while it is there, an advanced round takes count of the item itemid instead of tokens.
+        static JsonObject GambleEvent(Request r) => r.State["settings"]?["gambleEvent"] as JsonObject;
+
         [Php("getAdvancedGambleInfo")]
         static JsonObject AdvancedGambleInfo(Request r) {
             Players.Require(r);
-            return new JsonObject { ["data"] = new JsonObject { ["prizeList"] = Arr(Prizes.Select(p => (JsonNode)p).ToArray()), ["hasEvent"] = 0 } };
+            var data = new JsonObject { ["prizeList"] = Arr(Prizes.Select(p => (JsonNode)p).ToArray()), ["hasEvent"] = 0 };
+            if (GambleEvent(r) is JsonObject ev) {
+                data["hasEvent"] = 1;
+                data["itemid"] = Num(ev["itemid"]);
+                data["count"] = Num(ev["count"]);
+                data["token"] = Num(ev["count"]);
+                data["holidayType"] = ev["holidayType"] == null ? 1 : Num(ev["holidayType"]);
+                data["advancedStatus"] = 1;
+                // The client reads each icon as text ("101" or "i101").
+                var icons = ev["icon"] is JsonArray list ? list.ToList() : (ev["icon"] as JsonObject ?? new JsonObject()).Select(i => i.Value).ToList();
+                data["icon"] = Arr(icons.Select(i => (JsonNode)Text(i)).ToArray());
+            }
+            return new JsonObject { ["data"] = data };
         }
 
         [Php("chooseMmbCard")]
         static JsonObject ChooseCard(Request r) {
             JsonObject seed = SeedOf(r);
             bool advanced = r.Int("advanced") == 1;
-            if (!advanced && Text(seed["hasFreePlay"]) == "true")
+            if (advanced && GambleEvent(r) is JsonObject ev)
+                TakeItem(seed, (int)Num(ev["itemid"]), Math.Max(1, Num(ev["count"])));
+            else if (!advanced && Text(seed["hasFreePlay"]) == "true")
                 seed["hasFreePlay"] = "false";
             else if (!advanced)
                 TakeItem(seed, Token, 1);

@@ -75,7 +75,7 @@ namespace fortress.eventCenter
     /// Limits that a player value has to meet for an event.
     /// </summary>
     [System.Serializable]
-    public struct EventCriterionData
+    public class EventCriterionData
     {
         /// <summary>
         /// type holds a CriteriaType value as an int.
