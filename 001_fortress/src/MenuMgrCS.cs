@@ -16,6 +16,15 @@ public class MenuMgrCS : MonoBehaviour
     public const int SCREEN_HEIGHT = 960;
 
     /// <summary>
+    /// The tab a building's menu opens at (GUICommon.ShowBuildingMenu) from a quick link.
+    /// </summary>
+    public static class BuildingMenuOpenType
+    {
+        // The sage tower's exchange events tab, where the memory game's pieces are handed in.
+        public const int GotoSageTower = 2;
+    }
+
+    /// <summary>
     /// Set by no code in this class, so getInstance returns null until something assigns it;
     /// NGUIMenuMgr calls it without a null check.
     /// </summary>
@@ -86,7 +95,7 @@ public class MenuMgrCS : MonoBehaviour
     }
 
     //NGUI菜单
-    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName, object param) {
+    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName, object param = null) {
         return PushNGUIMenuPane(paneName, param, false);
     }
 

@@ -250,4 +250,12 @@ public static class Util
         }
         return s.ToString();
     }
+
+    /// <summary>
+    /// Whether the enum type has a member of the value, e.g. a theme number from the server.
+    /// </summary>
+    public static bool CheckEnumContainsValue(Type enumType, int value)
+    {
+        return Enum.IsDefined(enumType, value);
+    }
 }

@@ -280,7 +280,7 @@ using fortress;
 		}
 	}
 
-	public override void getAdvanceGambleSetting(ICallable callback, ICallable errorCallback)
+	public virtual void getAdvanceGambleSetting(ICallable callback, ICallable errorCallback)
 	{
 		// A reply without ok = true calls neither callback, so the menu stays in its current
 		// state.
@@ -1269,7 +1269,7 @@ using fortress;
 		base.OnPopOver();
 	}
 	
-	public override void chooseMmbCard(int isAdvanced)
+	public virtual void chooseMmbCard(int isAdvanced)
 	{
 		int tokenCount = GetRequiedTokens();
 		
@@ -1354,7 +1354,7 @@ using fortress;
 		this.toolBar.Update();
 	}
 
-	public override void ResetToDefault()
+	public virtual void ResetToDefault()
 	{
 		this.g_tokenCount = this.GetOwnedTokenCount();
 		// Setting the flag to 1 means the shoot-game tutorial will not be requested again after
@@ -1366,7 +1366,7 @@ using fortress;
 		this.changeState(GambleMenu.MENU_START);
 	}
 	
-	public override void gainMoreToken(int num)
+	public virtual void gainMoreToken(int num)
 	{
 		UnityScript.Lang.Array arrItem = new UnityScript.Lang.Array();
 		arrItem.Add(IID);

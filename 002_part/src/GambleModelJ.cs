@@ -88,7 +88,7 @@ public class GambleModelJ : GambleModelPorxy
 
     public override int GetTokenCount(int tokenId)
     {
-        return MyItems.instance().countForItem(tokenId);
+        return (int)MyItems.instance().countForItem(tokenId);
     }
 
     public override void UpdateAdvancedGambleInfo(Hashtable param)

@@ -161,6 +161,18 @@ public class SoundMgr : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// Plays a clip the caller holds itself (a mini-game's sound), on the effect source.
+	/// </summary>
+	public virtual void PlayEffect(AudioClip clip, bool loop)
+	{
+		if(!effectPlayer || effectPlayer.mute)
+			return ;
+		effectPlayer.clip = clip;
+		effectPlayer.loop = loop;
+		effectPlayer.Play();
+	}
+	
 	//切换到启动界面
 	public virtual void PlaySplashMusic()
 	{

@@ -40,6 +40,9 @@ namespace fortress
     {
         public static int TARGET_SCREEN_WIDTH = 640;
         public static int TARGET_SCREEN_HEIGHT = 960;
+        // The height the wheel screen is laid out for (the target's); a taller logical screen has
+        // room below it.
+        public static int LOGIC_HEIGHT { get { return TARGET_SCREEN_HEIGHT; } }
 
         public static Matrix4x4 OrthoMatrix
         {

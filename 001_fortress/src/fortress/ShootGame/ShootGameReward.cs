@@ -1,7 +1,6 @@
 using UnityEngine;
 using fortress.ShootGame.VO;
 using fortress.Views.Common;
-using fortress.Models.Item;
 using fortress.Views.Jewel.Widgets;
 
 namespace fortress.ShootGame

@@ -1,9 +1,7 @@
 using fortress.Controllers.Common;
 using fortress.DataClasses;
 using fortress.DataClasses.CardFlipGame;
-using fortress.DesignPatterns;
 using fortress.Models.CardFlipGame;
-using fortress.ModelViewPattern;
 using fortress.Views.CardFlipGame;
 using System;
 using System.Collections.Generic;

@@ -8,6 +8,7 @@ namespace fortress.ShootGame.VO
         Closed = 0,
         Actived = 1,
         Hit = 2,
-        ShowReward = 3
+        ShowReward = 3,
+        Normal = 4
     }
 }
