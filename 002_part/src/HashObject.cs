@@ -101,6 +101,15 @@ public class HashObject
 		this[key] = child;
 	}
 
+	/// <summary>
+	/// Keeps a value of the client's own (not read from the server) under the key as it is; the
+	/// table gives it back (Table[key]), the indexer does not.
+	/// </summary>
+	public virtual void Add(string key, object value)
+	{
+		table[key] = value;
+	}
+
 	public virtual void Remove(string key)
 	{
 		table.Remove(key);

@@ -3,7 +3,7 @@ using fortress;
 using Models.Payments;
 
 [System.Serializable]
-public class OfferToolNetJSImpl : OfferTool.IOfferToolNet
+public class OfferToolNetJSImpl : fortress.OfferTool.IOfferToolNet
 {
 	/// <summary>
 	/// The chest id and offer id are sent in this order as positional parameters.

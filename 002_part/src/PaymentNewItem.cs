@@ -27,7 +27,7 @@ public class PaymentNewItem : UIObject
         if (btnDefault.mystyle == null)
             btnDefault.mystyle = new GUIStyle();
 
-        btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture(
+        btnDefault.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture(
             "Textures/UI/decoration/square_black2");
 
         btnDefault.mystyle.border.left = 16;
@@ -36,7 +36,7 @@ public class PaymentNewItem : UIObject
         btnDefault.mystyle.border.bottom = 16;
 
 
-        btnDefault.mystyle.normal.background = TextureMgr.instance().LoadTexture(
+        btnDefault.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(
             "Textures/UI/decoration/square_black_4");
 
         // The click button covers the same area as the background frame.
@@ -79,7 +79,7 @@ public class PaymentNewItem : UIObject
 
         if (b)
         {
-            btnDefault.mystyle.normal.background = TextureMgr.instance().LoadTexture(
+            btnDefault.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(
                 "Textures/UI/decoration/square_black2");
 
             l_price.mystyle.normal.textColor = new Color(1, 1, 1, 1);
@@ -90,7 +90,7 @@ public class PaymentNewItem : UIObject
             l_price.mystyle.normal.textColor = new Color(232f / 255f, 204f / 255f, 163f / 255f, 1);
             l_des.mystyle.normal.textColor = new Color(235f / 255f, 97f / 255f, 0, 1);
 
-            btnDefault.mystyle.normal.background = TextureMgr.instance().LoadTexture(
+            btnDefault.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(
                 "Textures/UI/decoration/square_black_4");
         }
 
@@ -133,18 +133,18 @@ public class PaymentNewItem : UIObject
         switch (data.saleType)
         {
             case 1:
-                l_pop.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Most-Popular");
+                l_pop.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/Most-Popular");
                 l_poptxt.txt = Data.getArString("paymentLabel.Most_Popular");
                 layoutPop();
                 break;
             case 2:
-                l_pop.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Best-Value");
+                l_pop.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/Best-Value");
                 l_poptxt.txt = Data.getArString("paymentLabel.Best_Value");
                 layoutPop();
                 break;
             // Limited offer has its own text but shares the Best-Value texture.
             case 3:
-                l_pop.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/Best-Value");
+                l_pop.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/Best-Value");
                 l_poptxt.txt = Data.getArString("paymentLabel.Limited_Offer");
                 layoutPop();
                 break;

@@ -101,7 +101,7 @@ public class Shop : fortress.ShopData
 		return onSales.Concat(normalItems);
 	}
 
-	public override void getShopData(Boo.Lang.ICallable _callBackFunc, bool forceNoConnectMenu)
+	public virtual void getShopData(Boo.Lang.ICallable _callBackFunc, bool forceNoConnectMenu)
 	{
 		if (this.updateShop)
 		{
@@ -114,12 +114,12 @@ public class Shop : fortress.ShopData
 		}
 	}
 
-	public override void getShopData(Boo.Lang.ICallable _callBackFunc)
+	public virtual void getShopData(Boo.Lang.ICallable _callBackFunc)
 	{
 		this.getShopData(_callBackFunc, false);
 	}
 
-	public override bool HasDiscountItem(int type)
+	public virtual bool HasDiscountItem(int type)
 	{
 		// The type is 1-based, so valid values are 1 to 5; PIECE (8) or any other value is outside
 		// the five-slot array and throws.
@@ -129,7 +129,7 @@ public class Shop : fortress.ShopData
 	/// <summary>
 	/// Covers only categories 1 to 5 and stops at the first one with a discount.
 	/// </summary>
-	public override bool HasAnyDiscountItem()
+	public virtual bool HasAnyDiscountItem()
 	{
 		bool haveDiscount = this.HasDiscountItem(Shop.SPEEDUP);
 		if (!haveDiscount)
@@ -151,12 +151,12 @@ public class Shop : fortress.ShopData
 		return haveDiscount;
 	}
 
-	public override int getPriceOfItem(int _type, int _id, bool origin)
+	public virtual int getPriceOfItem(int _type, int _id, bool origin)
 	{
 		return this.getPriceOfItem(_id, origin);
 	}
 
-	public override int getPriceOfItem(int _type, int _id)
+	public virtual int getPriceOfItem(int _type, int _id)
 	{
 		return this.getPriceOfItem(_id, false);
 	}
@@ -384,7 +384,7 @@ public class Shop : fortress.ShopData
 		if (this.callBackFunc != null) this.callBackFunc.Call(new object[0]);
 	}
 
-	public override void InitCastarShop(HashObject castarShopData)
+	public virtual void InitCastarShop(HashObject castarShopData)
 	{
 		((System.Collections.CollectionBase) (this.castarShopList)).Clear();
 		HashObject seed = GameMain.instance().getSeed();
@@ -414,12 +414,12 @@ public class Shop : fortress.ShopData
 		}
 	}
 
-	public override void CannotGetList(object result, int errorCode)
+	public virtual void CannotGetList(object result, int errorCode)
 	{
 
 	}
 
-	public override void BuyInventory(object param)
+	public virtual void BuyInventory(object param)
 	{
 		System.Collections.Hashtable sdata = param as System.Collections.Hashtable;
 		HashObject seed = GameMain.instance().getSeed();
@@ -434,7 +434,7 @@ public class Shop : fortress.ShopData
 		}
 	}
 
-	public override void BuySucess(HashObject result)
+	public virtual void BuySucess(HashObject result)
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		MyItems.instance().AddItem(this.purchasedId);
@@ -446,19 +446,19 @@ public class Shop : fortress.ShopData
 
 	}
 
-	public override bool IsItemExistInShop(int itemId)
+	public virtual bool IsItemExistInShop(int itemId)
 	{
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(fortress.ShopData.shopItems, null)) return false;
 		return fortress.ShopData.shopItems.ContainsKey(itemId);
 	}
 
-	public override SELSAREN.DataTable.InventoryItemData getItemData(int itemId)
+	public virtual SELSAREN.DataTable.InventoryItemData getItemData(int itemId)
 	{
 		if (!this.IsItemExistInShop(itemId)) return null;
 		return fortress.ShopData.shopItems[itemId];
 	}
 
-	public override int getPriceOfItem(int itemId, bool origin)
+	public virtual int getPriceOfItem(int itemId, bool origin)
 	{
 		int price = 0;
 		if (this.IsItemExistInShop(itemId))
@@ -474,7 +474,7 @@ public class Shop : fortress.ShopData
 		return price;
 	}
 
-	public override void swiftBuy(int itemId, Boo.Lang.ICallable buyCallback)
+	public virtual void swiftBuy(int itemId, Boo.Lang.ICallable buyCallback)
 	{
 		int price = 0;
 		HashObject seed = GameMain.instance().getSeed();
@@ -497,7 +497,7 @@ public class Shop : fortress.ShopData
 		UnityNet.BuyInventory(itemId, 1, _fun, null);
 	}
 
-	public override void buyNotEnough()
+	public virtual void buyNotEnough()
 	{
 		return;
 	}

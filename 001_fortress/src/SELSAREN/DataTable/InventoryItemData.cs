@@ -50,6 +50,9 @@ namespace SELSAREN.DataTable
 
         public int castarItemIndex;
 
+        // A mystery chest's drops, from the chest table (MystryChestControl).
+        public List<ChestContentInfo> mysteryDrops = new List<ChestContentInfo>();
+
         /// <summary>
         /// 是否显示，有时因为某些因素影响不活动进度情况下不显示活动
         /// </summary>
@@ -208,6 +211,22 @@ namespace SELSAREN.DataTable
         public int GetLQSRemainingCount()
         {
             return LQSRemainingCount;
+        }
+
+        /// <summary>
+        /// The drops the chest always gives (probability 1).
+        /// </summary>
+        public List<ChestContentInfo> GetMysteryDrops_Certain()
+        {
+            return mysteryDrops.FindAll(drop => drop.probability == 1);
+        }
+
+        /// <summary>
+        /// The drops the chest may give (any other probability).
+        /// </summary>
+        public List<ChestContentInfo> GetMysteryDrops_Chance()
+        {
+            return mysteryDrops.FindAll(drop => drop.probability != 1);
         }
     }
 }

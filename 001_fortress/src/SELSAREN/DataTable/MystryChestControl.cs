@@ -10,7 +10,8 @@ namespace SELSAREN.DataTable
     /// The chest table ("mystryChest.csv"): after a header row, one chest per row, with the twelve
     /// columns that InventoryItemData.LoadFromText reads (id, '*'-separated server ids, forSale,
     /// start, end, sale start, sale end, price, sale price, icon, buy times, drop gear) and then
-    /// the chest's name, description and mystery description. Rows with ids 30001 to 30100 are
+    /// the chest's name, description and mystery description, and its drops (ChestContentInfo's
+    /// "itemId:count:probability" entries, '*'-separated). Rows with ids 30001 to 30100 are
     /// level chests, whose level is the id minus 30000; the other rows are mystery chests.
     /// </summary>
     public class MystryChestControl : GDS_CSV
@@ -21,6 +22,7 @@ namespace SELSAREN.DataTable
         private const int NAME_COLUMN = 12;
         private const int DESC_COLUMN = 13;
         private const int DESC_MYST_COLUMN = 14;
+        private const int DROPS_COLUMN = 15;
 
         protected static MystryChestControl _sInstance;
 
@@ -79,6 +81,10 @@ namespace SELSAREN.DataTable
             {
                 InventoryItemData chest = new InventoryItemData();
                 chest.LoadFromText(csvReader.Fields);
+                if (csvReader.Fields.Length > DROPS_COLUMN)
+                {
+                    chest.mysteryDrops = ChestContentInfo.ParseList(csvReader.Fields[DROPS_COLUMN]);
+                }
                 chests.Add(chest);
                 chestById[chest.ID] = chest;
                 texts[chest.ID] = csvReader.Fields;

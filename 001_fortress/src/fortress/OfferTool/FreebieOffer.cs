@@ -4,7 +4,6 @@ namespace fortress.OfferTool
 {
     using UnityEngine;
     using System;
-    using SELSAREN.Commands;
     using fortress.Views.Common;
     using fortress.Models.OfferTool;
 

@@ -2,7 +2,6 @@ using System.Collections;
 namespace fortress.OfferTool
 {
     using UnityEngine;
-    using SELSAREN.Commands;
     using fortress.Models.OfferTool;
     using fortress.Views.Common;
 

@@ -1,4 +1,3 @@
-using fortress.Screen.Views.MainScreen;
 using fortress.Views.Common;
 using UnityEngine;
 
