@@ -234,6 +234,45 @@ public class NativeCaller
 
 	#endregion
 
+	#region share
+
+	/// <summary>
+	/// Signs in to the device's share service; it answers through GameMain's shareLoginOk or
+	/// shareLoginFailed.
+	/// </summary>
+	public virtual void ShareLogin()
+	{
+		activity.Call("ShareLogin");
+	}
+
+	/// <summary>
+	/// Signs out of the share service; it answers through GameMain's shareLogoutOk.
+	/// </summary>
+	public virtual void ShareLogout()
+	{
+		activity.Call("ShareLogout");
+	}
+
+	/// <summary>
+	/// Posts the text through the share service; it answers through GameMain's shareSendOk, or
+	/// shareErrorDialog with the key of the error's text.
+	/// </summary>
+	public virtual void ShareSend(string text)
+	{
+		activity.Call("ShareSend", text);
+	}
+
+	/// <summary>
+	/// Invites the player's friends of the share service with the text; it answers through
+	/// GameMain's FBInviteSended.
+	/// </summary>
+	public virtual void ShareInvite(string text)
+	{
+		activity.Call("ShareInvite", text);
+	}
+
+	#endregion
+
 	#region device
 
 	/// <summary>
@@ -273,7 +312,7 @@ public class NativeCaller
 	/// <summary>
 	/// Opens the game's page at the store, where it is rated.
 	/// </summary>
-	public virtual void RaterItunes(string url, string action, string version)
+	public virtual void RaterItunes(string url, int action, string version)
 	{
 		Application.OpenURL(url);
 	}

@@ -88,14 +88,14 @@ public class PlayerSetting : ComposedMenu
 		frameLabel.rect.width = this.rect.width + 2;
 		frameLabel.rect.height = this.rect.height + 5;
 		if (frameLabel.mystyle.normal.background == null)
-			frameLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
+			frameLabel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
 
 		btnClose.OnClick = CloseMenu;
 
 		if (mask.mystyle.normal.background == null)
-			mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
+			mask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
 
-		Texture2D bgMidTexture = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom");
+		Texture2D bgMidTexture = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom");
 		bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(bgMidTexture, null);
 		bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
 		bgMiddleBodyPic.name = "ui_paper_bottom";
@@ -214,7 +214,7 @@ public class PlayerSetting : ComposedMenu
 		}
 	}
 
-	public override void FixWBId()
+	public virtual void FixWBId()
 	{
 		// start begins past the last index, so items before WBId keep their positions and only
 		// visible items after it are restacked.
@@ -247,7 +247,7 @@ public class PlayerSetting : ComposedMenu
 		backLabel2.rect.height = y - backLabel2.rect.y;
 	}
 
-	public override void FixMore()
+	public virtual void FixMore()
 	{
 		// Same restacking as FixWBId, with more as the removed item.
 		int start = settingContent.component.Length;
@@ -331,12 +331,12 @@ public class PlayerSetting : ComposedMenu
 		}
 	}
 
-	public override void SetCloseCallback(ICallable callback)
+	public virtual void SetCloseCallback(ICallable callback)
 	{
 		CloseCallback = callback;
 	}
 
-	public override void OpenGamebleAfterPrivetorID()
+	public virtual void OpenGamebleAfterPrivetorID()
 	{
 		HashObject seed = GameMain.instance().getSeed();
 		// Gamble opens only when hasFreePlay equals the string "true".
@@ -421,7 +421,7 @@ public class PlayerSetting : ComposedMenu
 		Data.RATER_NOW, BuildSetting.CLIENT_VERSION);
 	}
 
-	public override void OpenPrivetorId(object param)
+	public virtual void OpenPrivetorId(object param)
 	{
 		long kabamid = Datas.instance().getPrivetorId();
 		// An id of 0 means no linked account, so the creation page opens instead of the login
@@ -437,7 +437,7 @@ public class PlayerSetting : ComposedMenu
 			PushSubMenu(loginState, null);
 	}
 
-	public override void OpenGameCenterId(object param)
+	public virtual void OpenGameCenterId(object param)
 	{
 		PushSubMenu(gameCenterIdMenu, null);
 	}
@@ -482,7 +482,7 @@ public class PlayerSetting : ComposedMenu
 		MenuMgr.instance.PushMenu("PromoDlg", null, "trans_pop");
 	}
 
-	public override void SwitchToLoginState()
+	public virtual void SwitchToLoginState()
 	{
 		subMenuStack.Clear();
 		PushSubMenu(loginState, null);
@@ -491,7 +491,7 @@ public class PlayerSetting : ComposedMenu
 			UpdateTransition();
 	}
 
-	public override void SwitchToPrivetorID()
+	public virtual void SwitchToPrivetorID()
 	{
 		subMenuStack.Clear();
 		switchToPrivetorIdFlag = true;
@@ -501,7 +501,7 @@ public class PlayerSetting : ComposedMenu
 			UpdateTransition();
 	}
 
-	public override void SwitchToWBID()
+	public virtual void SwitchToWBID()
 	{
 		subMenuStack.Clear();
 		PushSubMenu(WBIDMenu, true);
@@ -509,7 +509,7 @@ public class PlayerSetting : ComposedMenu
 			UpdateTransition();
 	}
 
-	public override void SwitchToHelp()
+	public virtual void SwitchToHelp()
 	{
 		subMenuStack.Clear();
 		PushSubMenu(helpMenu, true);
@@ -523,7 +523,7 @@ public class PlayerSetting : ComposedMenu
 	/// <param name='param'>
 	/// Parameter.
 	/// </param>
-	public override void CloseMenu(object param)
+	public virtual void CloseMenu(object param)
 	{
 		if (subMenuStack.length > 0)
 		{

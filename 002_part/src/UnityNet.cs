@@ -300,6 +300,15 @@ public class UnityNet : SELSARENNet
 		Post("registerWBID.php", form, okFunc, errorFunc);
 	}
 
+	/// <summary>Signs the player in to the WB id of the e-mail (loginWBID.php).</summary>
+	public static void LoginWBID(string email, string password, Action<HashObject> okFunc, Action<string, string> errorFunc)
+	{
+		Hashtable form = new Hashtable();
+		form["email"] = email;
+		form["password"] = password;
+		Post("loginWBID.php", form, okFunc, errorFunc);
+	}
+
 	/// <summary>Reports the end of the loading (loginSuccess.php): login count, loading seconds, whether the tutorial was started, whether on wifi.</summary>
 	public static void loginSuccess(UnityScript.Lang.Array param, object okFunc, object errorFunc)
 	{
