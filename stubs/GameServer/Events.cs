@@ -187,13 +187,14 @@ namespace GameServer {
         static JsonObject MuseumEvents(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject tower = Tower(r);
-            var events = Copy(Obj(tower, "events"));
+            var events = Copy(tower["events"]) ?? new JsonObject();
             foreach (JsonObject e in Entries(events))
                 e["changed"] = Num(player["museumClaims"]?[Text(e["id"])]);
             return new JsonObject { ["data"] = new JsonObject { ["events"] = events, ["note"] = Text(tower["note"]) } };
         }
 
-        /// <summary>The exchanges of a list, kept as a JSON array or as an object keyed "a0", "a1"...</summary>
+        /// <summary>The exchanges of a list, kept as a JSON array or as an object keyed "a0", "a1"... (the
+        /// client reads either as "a0", "a1"...).</summary>
         static IEnumerable<JsonObject> Entries(JsonNode list) =>
             list is JsonArray a ? a.OfType<JsonObject>() : list is JsonObject o ? o.Select(e => e.Value).OfType<JsonObject>() : Enumerable.Empty<JsonObject>();
 
@@ -201,7 +202,7 @@ namespace GameServer {
         static JsonObject MuseumArtifacts(Request r) {
             Players.Require(r);
             JsonObject tower = Tower(r);
-            var data = new JsonObject { ["events"] = Copy(Obj(tower, "artifacts")) };
+            var data = new JsonObject { ["events"] = Copy(tower["artifacts"]) ?? new JsonObject() };
             if (tower["categoryOrder"] != null) data["categoryOrder"] = Copy(tower["categoryOrder"]);
             if (tower["categoryIcon"] != null) data["categoryIcon"] = Copy(tower["categoryIcon"]);
             return new JsonObject { ["data"] = data };
