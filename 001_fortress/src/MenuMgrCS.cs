@@ -16,12 +16,13 @@ public class MenuMgrCS : MonoBehaviour
     public const int SCREEN_HEIGHT = 960;
 
     /// <summary>
-    /// How a building menu opens (GUICommon.ShowBuildingMenu's tab index): the sage tower opens on
-    /// its artifacts tab (details 0, artifacts 1, events 2), where the memory game's symbols go.
+    /// The tab a building's menu opens at (GUICommon.ShowBuildingMenu) from a quick link.
     /// </summary>
     public static class BuildingMenuOpenType
     {
-        public const int GotoSageTower = 1;
+        // The sage tower's exchange events tab (details 0, artifacts 1, events 2), where the
+        // memory game's pieces are handed in.
+        public const int GotoSageTower = 2;
     }
 
     /// <summary>
@@ -99,11 +100,7 @@ public class MenuMgrCS : MonoBehaviour
     }
 
     //NGUI菜单
-    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName) {
-        return PushNGUIMenuPane(paneName, null, false);
-    }
-
-    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName, object param) {
+    public GameObject PushNGUIMenuPane(NGUIMenuPaneName paneName, object param = null) {
         return PushNGUIMenuPane(paneName, param, false);
     }
 
