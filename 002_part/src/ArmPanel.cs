@@ -591,7 +591,7 @@ public class ArmPanel : UIObject
             {
                 fortress.Models.Jewel.JewelData jdata = fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData((int)jewelList[i]);
                 int shapeVal = 0, colorVal = 0;
-                fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue((int)jewelList[i],ref shapeVal,ref colorVal);
+                fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue((int)jewelList[i],out shapeVal,out colorVal);
                 lblGem[i].InitColor(shapeVal, colorVal);
             }
         }
@@ -962,14 +962,14 @@ public class ArmPanel : UIObject
 		
 		// 重置兵器
 		{
-			fortress.Models.Weaponry.Arm arm = null;
-			List<fortress.Models.Weaponry.Arm> weaponList = null;
+			Arm arm = null;
+			List<Arm> weaponList = null;
 			weaponList = GearManager.Instance().GearWeaponry.GetUnlockedNotArmedNotCurrentArms((int)ArmType.Weapon,GearData.Instance().CurrentArm);
 			if (!object.ReferenceEquals(weaponList, null) && weaponList.Count > 0)
 			{
 				for (int n = 0; n < weaponList.Count; ++n) 
 				{
-					arm = weaponList[n] as fortress.Models.Weaponry.Arm;
+					arm = weaponList[n] as Arm;
 					if (object.ReferenceEquals(arm, null))
 					{
 						continue;
@@ -1016,14 +1016,14 @@ public class ArmPanel : UIObject
 		
 		// 重置兵器
 		{
-			List<fortress.Models.Weaponry.Arm> weaponList = null;
+			List<Arm> weaponList = null;
 			weaponList = GearManager.Instance().GearWeaponry.GetUnlockedNotArmedNotCurrentArms((int)ArmType.Weapon,GearData.Instance().CurrentArm);
 			if (!object.ReferenceEquals(weaponList, null) && weaponList.Count > 0)
 			{
-				fortress.Models.Weaponry.Arm arm = null;
+				Arm arm = null;
 				for (int n = 0; n < weaponList.Count; ++n) 
 				{
-					arm = weaponList[n] as fortress.Models.Weaponry.Arm;
+					arm = weaponList[n] as Arm;
 					if (!object.ReferenceEquals(arm, null))
 						arm.SelectState = (int)SelectState.S_UNSELECTED;
 				}

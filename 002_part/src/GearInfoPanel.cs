@@ -91,7 +91,7 @@ public class GearInfoPanel : UIObject
                     spriteWidth = default(int);
                     int spriteHeight;
                     spriteHeight = default(int);
-                    fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue((int)jewelList[i], ref spriteWidth, ref spriteHeight);
+                    fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue((int)jewelList[i], out spriteWidth, out spriteHeight);
                     this.lblGem[i].InitColor(spriteWidth, spriteHeight);
                 }
             }

@@ -386,7 +386,7 @@ public class GearInformationTip : TipBar, IEventHandler
 				effectColor = 0;
 				int color;
 				color = 0;
-				JewelCommonLogic.GetJewelIconValue((int)jewelList[i], ref effectColor, ref color);
+				JewelCommonLogic.GetJewelIconValue((int)jewelList[i], out effectColor, out color);
 				LabelWithColor lblJewelModel = lblJewl[i] as LabelWithColor;
 				lblJewelModel.InitColor(effectColor, color);
 				lblJewelModel.SetJewelBackName("Gem_bg");

@@ -2462,7 +2462,7 @@ public class MyItems
 		// get relative id
 		int type = 0;
 		int isCraft = 0;
-		fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue(itemId, ref type, ref isCraft);
+		fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue(itemId, out type, out isCraft);
 
 		// get scheme
 		GameObject prefab = Resources.Load("Prefabs/NGUI/Jewel/JewelIconSchemeList") as GameObject;

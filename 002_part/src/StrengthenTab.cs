@@ -353,7 +353,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 				int colorType = default( int );
 				int quality = default( int );
 
-				fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue( jewelList[i] as int? ?? default( int ), ref colorType, ref quality );
+				fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue( jewelList[i] as int? ?? default( int ), out colorType, out quality );
 				lblGem[i].InitColor(colorType, quality);
 			}
 		}

@@ -121,7 +121,7 @@ using fortress;
 				int category = 0;
 				int level = 0;
 				fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue(
-					id, ref category, ref level
+					id, out category, out level
 				);
 				lblJewel.InitColor(category, level);					
 				lblJewel.SetJewelBackName("Gem_bg");

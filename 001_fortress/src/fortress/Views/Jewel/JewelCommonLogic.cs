@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using fortress.Models.Gear.json;
 using fortress.Models.Jewel;
 using fortress.Models.Jewel.GDS;
-using fortress.Models.json;
 using fortress.Views.Gear.Views;
 using fortress.Views.Jewel.Models;
 using UnityEngine;

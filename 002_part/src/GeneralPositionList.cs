@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using fortress;
+
+public class GeneralPositionList
+{
+}
