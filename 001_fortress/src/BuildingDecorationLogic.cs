@@ -8,7 +8,8 @@ public enum BuildingDecorationType
 	Lighting,
 	Texture,
 	Universal,
-	TextureChoose
+	TextureChoose,
+	ROUNDTOWER
 };
 
 public class BuildingDecorationInfo

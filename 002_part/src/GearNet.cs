@@ -100,6 +100,19 @@ public class GearNet
 		GearReport.Instance().Init();
 	}
 
+	/// <summary>
+	/// Asks for the jewels in every arm's sockets ({"data": {"&lt;uniqId&gt;": {"slot1".."slot4"}}}).
+	/// </summary>
+	public virtual void requestJewelOnGearList()
+	{
+		UnityNet.reqWWW("gearJewel.php", new Boo.Lang.Hash { { "_ac", "list" } }, new Action<HashObject>(JewelListOK), null);
+	}
+
+	private void JewelListOK(HashObject result)
+	{
+		fortress.Models.Jewel.JewelSocketsManager.Instance().InitWithData(result);
+	}
+
 	public virtual void KnightGearSave(Knight knight)
 	{
 		UnityNet.KnightGearSave(knight, new ack(gearKnightSave), new acj(gearKnightUnSave));

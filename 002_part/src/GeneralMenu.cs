@@ -12,7 +12,7 @@ public class GeneralMenu : ComposedMenu
     public Building.BuildingInfo buildingInfo;
     public PositionItem positionItem;
     public PositionItem[] positionArray;
-    public ScrollList positionList;
+    public GeneralPositionList positionList;
     public GeneralTabContent generalTab;
     public Label newFuncIcon;     //New function icon
     private int generalHallLevel = 0;

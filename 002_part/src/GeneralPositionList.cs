@@ -1,8 +1,10 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
-using fortress;
 
-public class GeneralPositionList
+/// <summary>
+/// The list of the city's posts in the general menu (PositionItem rows, from
+/// General.getLeaders()).
+/// </summary>
+[Serializable]
+public class GeneralPositionList : ScrollList
 {
 }

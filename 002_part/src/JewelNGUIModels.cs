@@ -73,7 +73,7 @@ public class GearViewObjectModel : fortress.Models.Gear.IGearViewObjectModel
                 GearManager.Instance().GetArmAttack(arm.GDSID, arm.StarLevel).ToString());
             gearViewObject.attributes[1] = new fortress.Models.Gear.GearViewObject.GearAttribute(fortress.Models.Gear.GearViewObject.GearAttributeType.Life,
                 GearManager.Instance().GetArmLife(arm.GDSID, arm.StarLevel).ToString());
-            gearViewObject.attributes[2] = new fortress.Models.Gear.GearViewObject.GearAttribute(fortress.Models.Gear.GearViewObject.GearAttributeType.Troop,
+            gearViewObject.attributes[2] = new fortress.Models.Gear.GearViewObject.GearAttribute(fortress.Models.Gear.GearViewObject.GearAttributeType.TroopLimit,
                 GearManager.Instance().GetArmTroop(arm.GDSID, arm.StarLevel).ToString());
 
             gearViewObject.starLevel = arm.StarLevel;
@@ -216,7 +216,7 @@ public class JewelCombineModel : fortress.Models.Jewel.JewelCombineModelBase
     /// Positive changes add jewels and negative ones destroy the same amount; nothing happens
     /// without a container model.
     /// </summary>
-    public override void OnJewelCountUpdate(int jewelId, int countMod)
+    public virtual void OnJewelCountUpdate(int jewelId, int countMod)
     {
         if (containerModel != null)
             if (countMod > 0)
@@ -229,7 +229,7 @@ public class JewelCombineModel : fortress.Models.Jewel.JewelCombineModelBase
     /// The success notice is sent before the inventory is changed, so listeners see the old counts.
     /// The produced item is added and the consumed item is removed.
     /// </summary>
-    public override void OnRequestJewelOk(HashObject result)
+    public virtual void OnRequestJewelOk(HashObject result)
     {
         if (Global.ToBool(result["ok"].Value))
         {
@@ -458,7 +458,7 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
             fortress.CoHelper.Instance.StartCo(CoNotifyRemoveCanceled(socketId));
     }
 
-    public override IEnumerator CoNotifyRemoveCanceled(int socketId)
+    public virtual IEnumerator CoNotifyRemoveCanceled(int socketId)
     {
         NotifyRemoveCanceled(socketId);
         return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
@@ -510,7 +510,7 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
             fortress.CoHelper.Instance.StartCo(CoNotifyUnlockCanceled(socketId));
     }
 
-    public override IEnumerator CoNotifyUnlockCanceled(int socketId)
+    public virtual IEnumerator CoNotifyUnlockCanceled(int socketId)
     {
         NotifyUnlockCanceled(socketId);
         return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
@@ -552,17 +552,17 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
         return Payment.instance().DisplayGems;
     }
 
-    public override int GetRuneId()
+    public virtual int GetRuneId()
     {
         return (int)Constant.JewelTokenId.MERGE_DRILL_ID;
     }
 
-    public override int GetDrillId()
+    public virtual int GetDrillId()
     {
         return (int)Constant.JewelTokenId.UNMERGE_DRILL_ID;
     }
 
-    public override int ParseGDSIntValue(string key)
+    public virtual int ParseGDSIntValue(string key)
     {
         HashObject obj = GearSysUnlockGDS.instance().GetConditions(key);
         return Global.INT32(obj);
@@ -572,7 +572,7 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
     /// Expects exactly one dash-separated value per socket, such as "1-2-3" when there are three
     /// sockets; any other count returns null. Non-numeric parts throw from Convert.ToInt32.
     /// </summary>
-    public override int[] ParseGDSArrayValue(string key)
+    public virtual int[] ParseGDSArrayValue(string key)
     {
         int[] values = null;
         HashObject obj = GearSysUnlockGDS.instance().GetConditions(key);
@@ -590,7 +590,7 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
         return values;
     }
 
-    public override bool isValueSocketIndex(int index)
+    public virtual bool isValueSocketIndex(int index)
     {
         return index >= 0 && index < Constant.MAX_JEWEL_SOCKET_COUNT;
     }

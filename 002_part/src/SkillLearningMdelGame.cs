@@ -513,6 +513,50 @@ public class SkillLearningMdelGame : SkillLearningModel
 	}
 	
 	/// <summary>
+	/// Asks what forgetting a skill of this type and level gives back (answered in forgetReturnList).
+	/// </summary>
+	public override void RequestCheckForgetSkill(Constant.GeneralSkillState skillID, int skillLv)
+	{
+		Hashtable sendDic = new Hashtable();
+		sendDic.Add("_ac","checkForget");
+		sendDic.Add("skillType",(int)skillID);
+		sendDic.Add("skillLv",skillLv);
+		forgetReturnList.Clear();
+		UnityNet.reqWWW("knightSkill.php",sendDic, new HashObjectCallable(RequestCheckForgetSkillOK), null);
+	}
+
+	/// <summary>
+	/// Empties the knight's skill slot (1-based) and takes in what the server gives back.
+	/// </summary>
+	public override void RequestForgetSkill(int generalID, int slotID)
+	{
+		Hashtable sendDic = new Hashtable();
+		sendDic.Add("_ac","forgetSkill");
+		sendDic.Add("knightId",generalID);
+		sendDic.Add("slot",slotID);
+		UnityNet.reqWWW("knightSkill.php",sendDic, new HashObjectCallable(delegate(HashObject result){
+			if(Boo.Lang.Runtime.RuntimeServices.ToBool(result["ok"].Value))
+			{
+				foreach(GeneralSkillInfo gs in generalList)
+				{
+					if(gs.general.knightId == generalID)
+					{
+						gs.skillList[slotID - 1].skillID = Constant.GeneralSkillState.Empty;
+						gs.skillList[slotID - 1].skillLV = 0;
+					}
+				}
+				if(!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(result["data"],null))
+				{
+					UnityScript.Lang.Array keyArray = _Global.GetObjectKeys(result["data"]);
+					for(int i=0; i <keyArray.length ;i++ )
+						MyItems.instance().AddItem(Global.INT32(keyArray[i]), Global.INT32(result["data"][Global.GetString(keyArray[i])]));
+				}
+				OnForgetSkillOK();
+			}
+		}), null);
+	}
+
+	/// <summary>
 	/// Appends returned items without clearing, and always notifies the listener, even on failure.
 	/// </summary>
 	void RequestCheckForgetSkillOK(HashObject result)

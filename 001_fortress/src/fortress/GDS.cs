@@ -123,6 +123,15 @@ public class GDS {
         return gdsData;
     }
 
+    /// <summary>
+    /// Loads the table from the downloaded copy, else the bundled one; false when there is none.
+    /// Tables of typed rows (JewelGDS) read them their own way.
+    /// </summary>
+    public virtual bool LoadFromLocal() {
+        loadDataFromLocal(GetFileName());
+        return m_Data != null;
+    }
+
     public virtual void loadDataFromLocal(string fileName) {
         string gdsStr = null;
         string packageStr = null;

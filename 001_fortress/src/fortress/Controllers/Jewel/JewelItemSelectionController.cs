@@ -8,6 +8,7 @@ using fortress.Views.Jewel.Subviews;
 using fortress.Views.Jewel.Widgets;
 using fortress.Views.Jewel.WidgetControllers;
 using fortress.Views.Jewel.Models;
+using fortress.Views.Jewel;
 
 namespace fortress.Controllers.Jewel {
     /// <summary>

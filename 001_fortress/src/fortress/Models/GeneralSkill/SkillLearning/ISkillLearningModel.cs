@@ -1,5 +1,4 @@
 using System;
-using fortress.DataClasses.GeneralSkill;
 using System.Collections.Generic;
 
 namespace fortress.Models.GeneralSkill.SkillLearning

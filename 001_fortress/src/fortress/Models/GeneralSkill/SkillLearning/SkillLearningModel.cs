@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace fortress.Models.GeneralSkill.SkillLearning
@@ -7,7 +8,7 @@ namespace fortress.Models.GeneralSkill.SkillLearning
 	/// Skill learning, forgetting and upgrade results are reported through one multicast delegate
 	/// per outcome; subclasses raise them through the protected On* methods.
 	/// </summary>
-	public class SkillLearningModel : MonoBehaviour, ISkillLearningModel
+	public abstract class SkillLearningModel : MonoBehaviour, ISkillLearningModel
 	{
 		protected bool initialized { get; set; }
 
@@ -113,6 +114,53 @@ namespace fortress.Models.GeneralSkill.SkillLearning
 			else
 				onBuyItemOK-=act;
 		}
+
+		// The requests and the model's data: the game's model (SkillLearningMdelGame) asks the
+		// server (knightSkill.php) and keeps the answers.
+
+		public abstract void InitWithData(int curKnightID);
+
+		public abstract void RequestGeneralSkill();
+
+		public abstract void RequestCheckForgetSkill(Constant.GeneralSkillState skillID, int skillLv);
+
+		public abstract void RequestForgetSkill(int generalID, int slotID);
+
+		public abstract void RequestLearnSkill(int generalID, int slotID, Constant.GeneralSkillState skillID, int skillLV, Constant.LearnFlag type);
+
+		public abstract void RequesrConfirmEnrollSkill();
+
+		public abstract void RequesrCancelEnrollSkill();
+
+		public abstract void ReqLearnSkillByBook(int generalID, int slotID, Constant.GeneralSkillState skillID, int skillLV, int bookID);
+
+		public abstract void ReqUpgradeSkill(int generalID, int slotID, int itemID, int itemCost);
+
+		public abstract int GetCurKnightID();
+
+		public abstract IList<GeneralSkillInfo> GetGeneralList();
+
+		public abstract IList<ForgetReturnItem> GetForgetReturnList();
+
+		public abstract LearnChance GetEnrollChance();
+
+		public abstract EnrollSkill GetEnrollSkill();
+
+		public abstract HashObject BuildAcdemyInfo();
+
+		public abstract void BuyItem(int itemID, int cost, int buyNum, int viewId);
+
+		public abstract IList<ItemInfo> GetBookList();
+
+		public abstract int GetItemNum(int itemID);
+
+		public abstract IList<ItemInfo> GetUpgradeScroll();
+
+		public abstract void PushInGameHelp();
+
+		public abstract int GetSlotUnlockLv(int slotID);
+
+		public abstract int GetItemCost(int itemID);
 
 		protected void OnInitOK()
 		{
