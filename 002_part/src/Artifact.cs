@@ -6,7 +6,7 @@ using fortress;
 /// <summary>
 /// An artifact exchange of the museum, from the artifact list ("events": {"a&lt;i&gt;": {id,
 /// category (the artifact's item), pieces {"&lt;itemId&gt;": need}, reward {"&lt;itemId&gt;": count},
-/// limitQuantity, changedQuantity}}): the pieces it takes, how many the player has of each (a gear
+/// limitQuantity (none: no limit), changedQuantity}}): the pieces it takes, how many the player has of each (a gear
 /// piece counts the free arms of its kind), and how many times it can still be made.
 /// </summary>
 [Serializable]
@@ -38,7 +38,8 @@ public class Artifact : IComparable
 		num = 0;
 		if (data["reward"] != null && data["reward"][category.ToString()] != null)
 			num = Global.INT64(data["reward"][category.ToString()]);
-		available = Global.INT32(data["limitQuantity"]) - Global.INT32(data["changedQuantity"]);
+		// An exchange without a limit can be made as often as the pieces allow.
+		available = data["limitQuantity"] == null ? int.MaxValue : Global.INT32(data["limitQuantity"]) - Global.INT32(data["changedQuantity"]);
 		pieces = new UnityScript.Lang.Array();
 		if (data["pieces"] != null)
 		{

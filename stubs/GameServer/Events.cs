@@ -129,7 +129,9 @@ namespace GameServer {
         // ---- the museum's exchanges ----
         // state["museum"]["t<towerType>"] = { note, events: [exchange...], artifacts: [exchange...],
         //   categoryOrder: { "c<category>": position }, categoryIcon: { "c<category>": icon } };
-        // an exchange = { id, category, pieces: { "<itemId>": needNum }, reward: { "<itemId>": count }, ... }.
+        // an exchange = { id, category, pieces: { "<itemId>": needNum }, reward: { "<itemId>": count },
+        //   rewardGear: { "<gdsId>": count } (arms), limitQuantity (how many times it can be made; none:
+        //   no limit), changedQuantity, ... }.
 
         static JsonObject Tower(Request r) => Obj(Obj(r.State, "museum"), "t" + r.Int("tower"));
 
@@ -164,24 +166,40 @@ namespace GameServer {
                 .FirstOrDefault(e => e != null && Text(e["id"]) == id) ?? throw new Refusal(NoSuchEvent, "no exchange " + id);
             bool withGear = r.Name.EndsWith("WithGear");
             long batch = withGear ? 1 : Math.Max(1, r.Int("batch"));
+            // An exchange with a limit ("limitQuantity") counts what was made ("changedQuantity").
+            if (exchange["limitQuantity"] != null && Num(exchange["changedQuantity"]) + batch > Num(exchange["limitQuantity"]))
+                throw new Refusal(AlreadyClaimed, "the exchange's limit is reached");
             var gear = new JsonObject();
             foreach (var piece in Obj(exchange, "pieces")) {
                 string picked = r["piece" + piece.Key];
-                if (withGear && picked != null)
+                if (withGear && picked != null) {
                     gear[piece.Key] = Arr(picked.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(g => (JsonNode)g).ToArray());
+                    Gear.CheckHandIn(r.Player, int.Parse(piece.Key), KnightsSeed.IdList(picked), Num(piece.Value));
+                }
                 else if (ItemCount(seed, int.Parse(piece.Key)) < Num(piece.Value) * batch)
                     throw new Refusal(NotEnoughItems, "not enough of item " + piece.Key);
             }
             foreach (var piece in Obj(exchange, "pieces"))
                 if (gear[piece.Key] == null)
                     TakeItem(seed, int.Parse(piece.Key), Num(piece.Value) * batch);
+                else
+                    Gear.HandIn(r.Player, KnightsSeed.IdList(r["piece" + piece.Key]));
+            if (exchange["limitQuantity"] != null)
+                exchange["changedQuantity"] = Num(exchange["changedQuantity"]) + batch;
             var reward = new JsonObject();
             foreach (var item in Obj(exchange, "reward")) {
                 AddItem(seed, int.Parse(item.Key), Num(item.Value) * batch);
                 reward[item.Key] = Num(item.Value) * batch;
             }
-            // The picked gear is named back so the client drops it; the gear itself is kept with the knights' part of the seed.
+            // Gear rewards ("rewardGear": {"<gdsId>": count}) are new arms, answered whole.
+            var arms = new List<JsonNode>();
+            if (exchange["rewardGear"] is JsonObject rewardGear)
+                foreach (var item in rewardGear)
+                    for (long n = 0; n < Num(item.Value) * batch; n++)
+                        arms.Add(Gear.AddArm(r.Player, int.Parse(item.Key)).DeepClone());
+            // The picked gear is named back so the client drops it too.
             var answer = new JsonObject { ["reward"] = reward, ["batchCount"] = batch };
+            if (arms.Count > 0) answer["rewardGear"] = Arr(arms.ToArray());
             if (gear.Count > 0) answer["consumeGear"] = gear;
             return answer;
         }

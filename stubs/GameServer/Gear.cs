@@ -6,6 +6,9 @@
 //   uniqId, gdsId (its kind in the game's gear data), knightId (0: not worn), starLevel, exp, toExp
 //   (the experience of the next star), skillLevel, lock (1 locked), stones {"a<i>": stone item of
 //   skill slot i}, sockets {"slot1".."slot4": 0 locked, 20000000 open and empty, else the jewel item}.
+// The gear list also answers the client's thresholds (rareNotice, levelTip, rareTotal) and the gear
+// box ("storage": level, building (the blacksmith's slots), slots); the seed carries the box too
+// ("gearStorage").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +21,9 @@ namespace GameServer {
         // asks for a typed code, the experience of the first star, the gold of a sold arm per
         // star, the jewel sockets of an arm, the jewels one of the next level takes, the box.
         const int RareNotice = 4, StarExp = 100, SellGoldPerStar = 100, Sockets = 4, JewelsPerCombine = 3;
+        // Feeding an arm of this many stars or more, or of this total rarity (its own and its
+        // skills'), asks the player first.
+        const int LevelTip = 3, RareTotal = 12;
         const int BoxBaseSlots = 50, BoxSlotsPerLevel = 5, BoxMaxLevel = 10, BoxLevelGems = 100;
         const int SocketLocked = 0, SocketEmpty = 20000000, Rune = 4101, Drill = 4102;
 
@@ -47,6 +53,25 @@ namespace GameServer {
             return arm;
         }
 
+        /// <summary>Refuses arms handed in for an exchange's gear piece unless they are enough of the
+        /// player's own arms of the kind, neither locked nor worn.</summary>
+        public static void CheckHandIn(JsonObject player, int gdsId, IEnumerable<int> uids, long need) {
+            List<int> ids = uids.Distinct().ToList();
+            if (ids.Count < need)
+                throw new Refusal(NotEnoughItems, "not enough arms of kind " + gdsId);
+            foreach (int id in ids) {
+                JsonObject arm = Arm(player, id);
+                if (Num(arm["gdsId"]) != gdsId || Num(arm["lock"]) != 0 || Num(arm["knightId"]) != 0)
+                    throw new Refusal(NotAllowed, "arm " + id + " cannot be handed in");
+            }
+        }
+
+        /// <summary>The arms handed in leave the player.</summary>
+        public static void HandIn(JsonObject player, IEnumerable<int> uids) {
+            foreach (int id in uids)
+                Arms(player).Remove(id.ToString());
+        }
+
         [Php("knightGearList")]
         static JsonObject GearList(Request r) {
             JsonObject player = Players.Require(r);
@@ -57,8 +82,10 @@ namespace GameServer {
             return new JsonObject {
                 ["fte"] = Arms(player).Count > 0 ? 1 : 0,
                 ["rareNotice"] = RareNotice,
+                ["levelTip"] = LevelTip,
+                ["rareTotal"] = RareTotal,
                 ["arms"] = Arms(player).DeepClone(),
-                ["storage"] = new JsonObject { ["level"] = Num(gear["boxLevel"]), ["slots"] = BoxSlots(gear) },
+                ["storage"] = Storage(gear),
                 ["jewels"] = jewels,
             };
         }
@@ -170,6 +197,16 @@ namespace GameServer {
 
         static long BoxSlots(JsonObject gear) => BoxBaseSlots + BoxSlotsPerLevel * Num(gear["boxLevel"]);
 
+        /// <summary>The gear box as the client reads it: its level, the blacksmith's slots and all slots.</summary>
+        static JsonObject Storage(JsonObject gear) =>
+            new JsonObject { ["level"] = Num(gear["boxLevel"]), ["building"] = BoxBaseSlots, ["slots"] = BoxSlots(gear) };
+
+        /// <summary>A new player's gear box in the seed.</summary>
+        [SeedPart]
+        static void GearPart(JsonObject seed, JsonObject player) {
+            seed["gearStorage"] = Storage(State(player));
+        }
+
         /// <summary>The gear box: "info" its level and the shop items that buy each level, "upgrade"
         /// one more level for BoxLevelGems gems.</summary>
         [Php("gearBox")]
@@ -181,6 +218,7 @@ namespace GameServer {
                     return new JsonObject { ["data"] = new JsonObject {
                         ["level"] = Num(gear["boxLevel"]), ["maxlevel"] = BoxMaxLevel,
                         ["items"] = List(Enumerable.Range(0, BoxMaxLevel + 1).Select(i => (JsonNode)(3400 + i))),
+                        ["building"] = BoxBaseSlots,
                         ["slots"] = BoxSlots(gear),
                     } };
                 case "upgrade":
@@ -188,6 +226,7 @@ namespace GameServer {
                         throw new Refusal(NotAllowed, "the gear box is at its largest");
                     TakeGems(Seed(player), BoxLevelGems);
                     gear["boxLevel"] = Num(gear["boxLevel"]) + 1;
+                    Seed(player)["gearStorage"] = Storage(gear);
                     return new JsonObject { ["level"] = Num(gear["boxLevel"]), ["slots"] = BoxSlots(gear) };
             }
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
@@ -198,12 +237,18 @@ namespace GameServer {
 
         /// <summary>Jewels: "combine" num jewels of level lv+1 from JewelsPerCombine of level lv each,
         /// "mosaic" a jewel into an open socket, "unmosaic" it back out (for a rune, or gems), "drill"
-        /// a locked socket open (for a drill, or gems).</summary>
+        /// a locked socket open (for a drill, or gems), "list" the sockets of every arm.</summary>
         [Php("gearJewel")]
         static JsonObject Jewel(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject seed = Seed(player);
             switch (r["_ac"]) {
+                case "list": {
+                    var data = new JsonObject();
+                    foreach (var arm in Arms(player))
+                        data[arm.Key] = arm.Value["sockets"].DeepClone();
+                    return new JsonObject { ["data"] = data };
+                }
                 case "combine": {
                     int type = r.Int("typeId"), lv = r.Int("lv"), num = r.Int("num");
                     if (num <= 0)

@@ -34,6 +34,8 @@ namespace GameServer {
                 foreach (var post in Posts)
                     leaders[post.key] ??= "0";
             }
+            // The souls a troop turns into (the client shows it beside the troops it can convert).
+            seed["troopSoul"] ??= TroopSouls;
             // Skill slot i opens at knight level skillSlot["a<i>"]; "upper" caps skill items (none).
             seed["knightSkillInfo"] ??= new JsonObject {
                 ["config"] = new JsonObject {
@@ -48,7 +50,7 @@ namespace GameServer {
             int kid = NextId(player, "knight");
             var knight = new JsonObject {
                 ["knightId"] = kid, ["cityId"] = cityId, ["knightName"] = name, ["knightLevel"] = 1, ["experience"] = 0,
-                ["knightStatus"] = 1, ["knightEnergy"] = StartEnergy, ["isLock"] = 0, ["star"] = 1,
+                ["knightStatus"] = 1, ["knightEnergy"] = StartEnergy, ["isLock"] = 0, ["star"] = 0,
             };
             CityKnights(seed, cityId)["knt" + kid] = knight;
             return knight;
@@ -229,6 +231,20 @@ namespace GameServer {
                         slots["slot" + Num(learnt["slot"]) + "Level"] = 1;
                     }
                     return new JsonObject();
+                }
+                case "checkForget":
+                    // Forgetting gives nothing back (the items spent on a skill are the client's
+                    // figures): an empty list of "<itemId>": count.
+                    return new JsonObject { ["data"] = new JsonObject() };
+                case "forgetSkill": {
+                    JsonObject knight = Knight(seed, 0, r.Int("knightId"));
+                    JsonObject slots = KnightSkills(player, seed, knight);
+                    int slot = r.Int("slot");
+                    if (Num(slots["slot" + slot]) <= 0)
+                        throw new Refusal(NoSuchThing, "no skill in slot " + slot);
+                    slots["slot" + slot] = 0;
+                    slots["slot" + slot + "Level"] = 0;
+                    return new JsonObject { ["data"] = new JsonObject() };
                 }
                 case "upgradeSkill": {
                     JsonObject knight = Knight(seed, 0, r.Int("knightId"));
