@@ -180,19 +180,53 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>A hammer item on the arm's skill: up to level 3 it always takes, then half the time.</summary>
+        /// <summary>The row of the gear level-up table (gds/gearLevelUp.json, the table the client reads:
+        /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
+        /// where the server has no such table or row.</summary>
+        static JsonObject LevelUpRow(long gdsId, long level) {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "gearLevelUp.json");
+            if (!System.IO.File.Exists(file))
+                return null;
+            return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
+        }
+
+        /// <summary>Raises the arm's strengthen level from fromLv. With a row of the level-up table, the
+        /// try takes baseNum of baseItem and succeeds with the chance baseRate, plus the chosen hammer's
+        /// showRate (one hammer, itemId, taken when the player has one; all in 1/10000). Without one, the
+        /// hammer is taken and the try succeeds up to level 3, then half the time. The answer's
+        /// costItemId/costItemCnt are the base material taken (the client takes the hammer itself).</summary>
         [Php("gearStrengthen")]
         static JsonObject Strengthen(Request r) {
             JsonObject player = Players.Require(r);
+            JsonObject seed = Seed(player);
             JsonObject arm = Arm(player, r.Int("enUniqId"));
             int itemId = r.Int("itemId");
             long level = Num(arm["skillLevel"]);
             if (r["fromLv"] != null && r.Int("fromLv") != level)
                 throw new Refusal(NotAllowed, "the arm's skill is at level " + level);
-            TakeItems(Seed(player), itemId, 1);
-            if (level < 3 || Random.Shared.Next(2) == 0)
+            JsonObject row = LevelUpRow(Num(arm["gdsId"]), level);
+            bool success;
+            long baseItem = 0, baseNum = 0;
+            if (row != null) {
+                baseItem = Num(row["baseItem"]);
+                baseNum = Num(row["baseNum"]);
+                if (baseNum > 0)
+                    TakeItems(seed, (int)baseItem, baseNum);
+                long rate = Num(row["baseRate"]);
+                if (itemId > 0 && Items(seed, itemId) > 0) {
+                    TakeItems(seed, itemId, 1);
+                    for (int i = 1; i <= 5; i++)
+                        if (Num(row["item_" + i]?["id"]) == itemId)
+                            rate += Num(row["item_" + i]["showRate"]);
+                }
+                success = Random.Shared.Next(10000) < rate;
+            } else {
+                TakeItems(seed, itemId, 1);
+                success = level < 3 || Random.Shared.Next(2) == 0;
+            }
+            if (success)
                 arm["skillLevel"] = ++level;
-            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = itemId, ["costItemCnt"] = 1, ["costGems"] = 0 };
+            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = baseItem, ["costItemCnt"] = baseNum, ["costGems"] = 0 };
         }
 
         static long BoxSlots(JsonObject gear) => BoxBaseSlots + BoxSlotsPerLevel * Num(gear["boxLevel"]);
