@@ -49,7 +49,7 @@ public class Arm : IParser
 	public Arm()
 	{
 		tag = new ArmTag();
-		selectState = (int)GearScrollViewItem.SelectState.normal;
+		selectState = (int)global::SelectState.S_UNSELECTED;
 		skills = new Dictionary<int, ArmSkill>();
 		// Every skill slot holds a skill; an empty slot holds the null skill.
 		for (int i = 0; i < Constant.Gear.ArmSkillNumber; i++)
@@ -191,8 +191,8 @@ public class Arm : IParser
 	}
 
 	/// <summary>
-	/// The arm's state in a feeding selection (GearScrollViewItem.SelectState: 1 normal, 2
-	/// selected).
+	/// The arm's state in a feeding selection (global::SelectState, as GearScrollViewItem numbers
+	/// it too: 1 not selected, 2 selected).
 	/// </summary>
 	public virtual int SelectState
 	{
@@ -202,10 +202,10 @@ public class Arm : IParser
 
 	public virtual void ChangeSelectState()
 	{
-		if (selectState == (int)GearScrollViewItem.SelectState.selected)
-			selectState = (int)GearScrollViewItem.SelectState.normal;
-		else if (selectState == (int)GearScrollViewItem.SelectState.normal)
-			selectState = (int)GearScrollViewItem.SelectState.selected;
+		if (selectState == (int)global::SelectState.S_SELECTED)
+			selectState = (int)global::SelectState.S_UNSELECTED;
+		else if (selectState == (int)global::SelectState.S_UNSELECTED)
+			selectState = (int)global::SelectState.S_SELECTED;
 	}
 
 	public virtual ArmTag Tag

@@ -20,7 +20,7 @@ public class Artifact : IComparable
 	/// <summary>
 	/// How many of the item one exchange gives.
 	/// </summary>
-	public long num;
+	public int num;
 	/// <summary>
 	/// How many more times it can be made.
 	/// </summary>
@@ -37,7 +37,7 @@ public class Artifact : IComparable
 		category = Global.INT32(data["category"]);
 		num = 0;
 		if (data["reward"] != null && data["reward"][category.ToString()] != null)
-			num = Global.INT64(data["reward"][category.ToString()]);
+			num = Global.INT32(data["reward"][category.ToString()]);
 		// An exchange without a limit can be made as often as the pieces allow.
 		available = data["limitQuantity"] == null ? int.MaxValue : Global.INT32(data["limitQuantity"]) - Global.INT32(data["changedQuantity"]);
 		pieces = new UnityScript.Lang.Array();

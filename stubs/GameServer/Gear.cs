@@ -266,8 +266,28 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>A jewel's item id from its kind and level (the server's own numbering).</summary>
-        static int JewelId(int type, int level) => 4000000 + type * 100 + level;
+        /// <summary>The rows of the client's jewel table (gds/jgds.json: {"data": {"&lt;id&gt;": {itemId,
+        /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
+        static IEnumerable<JsonObject> JewelRows() {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "jgds.json");
+            if (!System.IO.File.Exists(file) || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
+                return Enumerable.Empty<JsonObject>();
+            return data.Select(p => p.Value as JsonObject).Where(j => j != null);
+        }
+
+        static JsonObject JewelRow(int type, int level) =>
+            JewelRows().FirstOrDefault(j => Num(j["typeId"]) == type && Num(j["level"]) == level);
+
+        /// <summary>A jewel's item id from its kind and level: the jewel table's, else the server's own
+        /// numbering.</summary>
+        static int JewelId(int type, int level) => JewelRow(type, level) is JsonObject row ? (int)Num(row["itemId"]) : 4000000 + type * 100 + level;
+
+        /// <summary>The jewels of a level that one of the next takes (the table's combine_cnt).</summary>
+        static long CombineCount(int type, int level) => JewelRow(type, level) is JsonObject row && Num(row["combine_cnt"]) > 0 ? Num(row["combine_cnt"]) : JewelsPerCombine;
+
+        /// <summary>The runes taking the jewel out of a socket costs (the table's rune_cnt, else one).</summary>
+        static long RemoveRunes(long jewelId) =>
+            JewelRows().FirstOrDefault(j => Num(j["itemId"]) == jewelId) is JsonObject row && Num(row["rune_cnt"]) > 0 ? Num(row["rune_cnt"]) : 1;
 
         /// <summary>Jewels: "combine" num jewels of level lv+1 from JewelsPerCombine of level lv each,
         /// "mosaic" a jewel into an open socket, "unmosaic" it back out (for a rune, or gems), "drill"
@@ -288,9 +308,10 @@ namespace GameServer {
                     if (num <= 0)
                         throw new Refusal(NoSuchThing, "nothing to combine");
                     int use = JewelId(type, lv), made = JewelId(type, lv + 1);
-                    TakeItems(seed, use, (long)num * JewelsPerCombine);
+                    long per = CombineCount(type, lv);
+                    TakeItems(seed, use, num * per);
                     AddItems(seed, made, num);
-                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * JewelsPerCombine } };
+                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * per } };
                 }
                 case "mosaic": {
                     JsonObject sockets = Arm(player, r.Int("gearId"))["sockets"].AsObject();
@@ -308,7 +329,8 @@ namespace GameServer {
                     long jewel = Num(sockets[slot]);
                     if (jewel == SocketEmpty || jewel == SocketLocked)
                         throw new Refusal(NoSuchThing, slot + " holds no jewel");
-                    int gems = r.Int("gem"), runes = gems > 0 ? 0 : 1;
+                    int gems = r.Int("gem");
+                    long runes = gems > 0 ? 0 : RemoveRunes(jewel);
                     if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Rune, runes);
                     sockets[slot] = SocketEmpty;
                     AddItems(seed, (int)jewel, 1);
