@@ -139,7 +139,7 @@ public class GearManager
 
 	/// <summary>
 	/// The knight wears the arm in the slot of its category. The change reaches the server with the
-	/// knight's next save (GearNet.KnightGearSave).
+	/// knights' next saves (GearNet.KnightGearSave).
 	/// </summary>
 	public virtual void PutArm(Arm arm, int knightId)
 	{
@@ -150,6 +150,16 @@ public class GearManager
 	{
 		if (arm == null || knight == null)
 			return;
+		// The arm leaves a knight that wore it, and the arm it replaces is worn by nobody.
+		if (arm.KnightID != 0 && arm.KnightID != knight.KnightID)
+		{
+			Knight previous = knights.GetKnight(arm.KnightID);
+			if (previous != null)
+				previous.RemoveArm(arm);
+		}
+		Arm replaced = knight.GetArm(arm.Category);
+		if (replaced != null && replaced != arm)
+			replaced.KnightID = 0;
 		knight.SetArm(arm);
 		arm.KnightID = knight.KnightID;
 	}
