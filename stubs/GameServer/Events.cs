@@ -180,6 +180,8 @@ namespace GameServer {
         // player sees as "changed" how many times the player has exchanged it (player["museumClaims"],
         // by event id; an artifact's by "a" and its id).
         // An exchange with a "limit" is made no more than that many times by a player.
+        // An artifact's limit is "limitQuantity", and it sees its count as "changedQuantity".
+        // rewardGear: { "<gdsId>": count } gives arms.
 
         static JsonObject Tower(Request r) => Obj(Obj(r.State, "museum"), "t" + r.Int("tower"));
 
@@ -200,9 +202,12 @@ namespace GameServer {
 
         [Php("artifactDetail")]
         static JsonObject MuseumArtifacts(Request r) {
-            Players.Require(r);
+            JsonObject player = Players.Require(r);
             JsonObject tower = Tower(r);
-            var data = new JsonObject { ["events"] = Copy(tower["artifacts"]) ?? new JsonObject() };
+            var artifacts = Copy(tower["artifacts"]) ?? new JsonObject();
+            foreach (JsonObject e in Entries(artifacts))
+                e["changedQuantity"] = Num(player["museumClaims"]?["a" + Text(e["id"])]);
+            var data = new JsonObject { ["events"] = artifacts };
             if (tower["categoryOrder"] != null) data["categoryOrder"] = Copy(tower["categoryOrder"]);
             if (tower["categoryIcon"] != null) data["categoryIcon"] = Copy(tower["categoryIcon"]);
             return new JsonObject { ["data"] = data };
@@ -221,34 +226,46 @@ namespace GameServer {
                 .FirstOrDefault(e => Text(e["id"]) == id) ?? throw new Refusal(NoSuchEvent, "no exchange " + id);
             bool withGear = r.Name.EndsWith("WithGear");
             long batch = withGear ? 1 : Math.Max(1, r.Int("batch"));
-            // An exchange with a limit makes no more than what is left of it: the answer's batchCount
-            // says how many were made.
+            // An exchange with a limit ("limit", or an artifact's "limitQuantity") makes no more than
+            // what is left of it: the answer's batchCount says how many were made.
             JsonObject claims = Obj(r.Player, "museumClaims");
             string claimKey = artifact ? "a" + id : id;
-            if (exchange["limit"] != null) {
-                long left = Num(exchange["limit"]) - Num(claims[claimKey]);
+            JsonNode limit = exchange["limit"] ?? exchange["limitQuantity"];
+            if (limit != null) {
+                long left = Num(limit) - Num(claims[claimKey]);
                 if (left <= 0) throw new Refusal(AlreadyClaimed, "exchange " + id + " is used up");
                 batch = Math.Min(batch, left);
             }
             var gear = new JsonObject();
             foreach (var piece in Obj(exchange, "pieces")) {
                 string picked = r["piece" + piece.Key];
-                if (withGear && picked != null)
+                if (withGear && picked != null) {
                     gear[piece.Key] = Arr(picked.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(g => (JsonNode)g).ToArray());
+                    Gear.CheckHandIn(r.Player, int.Parse(piece.Key), KnightsSeed.IdList(picked), Num(piece.Value));
+                }
                 else if (ItemCount(seed, int.Parse(piece.Key)) < Num(piece.Value) * batch)
                     throw new Refusal(NotEnoughItems, "not enough of item " + piece.Key);
             }
             foreach (var piece in Obj(exchange, "pieces"))
                 if (gear[piece.Key] == null)
                     TakeItem(seed, int.Parse(piece.Key), Num(piece.Value) * batch);
+                else
+                    Gear.HandIn(r.Player, KnightsSeed.IdList(r["piece" + piece.Key]));
             var reward = new JsonObject();
             foreach (var item in Obj(exchange, "reward")) {
                 AddItem(seed, int.Parse(item.Key), Num(item.Value) * batch);
                 reward[item.Key] = Num(item.Value) * batch;
             }
             claims[claimKey] = Num(claims[claimKey]) + batch;
-            // The picked gear is named back so the client drops it; the gear itself is kept with the knights' part of the seed.
+            // Gear rewards ("rewardGear": {"<gdsId>": count}) are new arms, answered whole.
+            var arms = new List<JsonNode>();
+            if (exchange["rewardGear"] is JsonObject rewardGear)
+                foreach (var item in rewardGear)
+                    for (long n = 0; n < Num(item.Value) * batch; n++)
+                        arms.Add(Gear.AddArm(r.Player, int.Parse(item.Key)).DeepClone());
+            // The picked gear is named back so the client drops it too.
             var answer = new JsonObject { ["reward"] = reward, ["batchCount"] = batch };
+            if (arms.Count > 0) answer["rewardGear"] = Arr(arms.ToArray());
             if (gear.Count > 0) answer["consumeGear"] = gear;
             return answer;
         }

@@ -6,6 +6,9 @@
 //   uniqId, gdsId (its kind in the game's gear data), knightId (0: not worn), starLevel, exp, toExp
 //   (the experience of the next star), skillLevel, lock (1 locked), stones {"a<i>": stone item of
 //   skill slot i}, sockets {"slot1".."slot4": 0 locked, 20000000 open and empty, else the jewel item}.
+// The gear list also answers the client's thresholds (rareNotice, levelTip, rareTotal) and the gear
+// box ("storage": level, building (the blacksmith's slots), slots); the seed carries the box too
+// ("gearStorage").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +21,9 @@ namespace GameServer {
         // asks for a typed code, the experience of the first star, the gold of a sold arm per
         // star, the jewel sockets of an arm, the jewels one of the next level takes, the box.
         const int RareNotice = 4, StarExp = 100, SellGoldPerStar = 100, Sockets = 4, JewelsPerCombine = 3;
+        // Feeding an arm of this many stars or more, or of this total rarity (its own and its
+        // skills'), asks the player first.
+        const int LevelTip = 3, RareTotal = 12;
         const int BoxBaseSlots = 50, BoxSlotsPerLevel = 5, BoxMaxLevel = 10, BoxLevelGems = 100;
         const int SocketLocked = 0, SocketEmpty = 20000000, Rune = 4101, Drill = 4102;
 
@@ -47,6 +53,25 @@ namespace GameServer {
             return arm;
         }
 
+        /// <summary>Refuses arms handed in for an exchange's gear piece unless they are enough of the
+        /// player's own arms of the kind, neither locked nor worn.</summary>
+        public static void CheckHandIn(JsonObject player, int gdsId, IEnumerable<int> uids, long need) {
+            List<int> ids = uids.Distinct().ToList();
+            if (ids.Count < need)
+                throw new Refusal(NotEnoughItems, "not enough arms of kind " + gdsId);
+            foreach (int id in ids) {
+                JsonObject arm = Arm(player, id);
+                if (Num(arm["gdsId"]) != gdsId || Num(arm["lock"]) != 0 || Num(arm["knightId"]) != 0)
+                    throw new Refusal(NotAllowed, "arm " + id + " cannot be handed in");
+            }
+        }
+
+        /// <summary>The arms handed in leave the player.</summary>
+        public static void HandIn(JsonObject player, IEnumerable<int> uids) {
+            foreach (int id in uids)
+                Arms(player).Remove(id.ToString());
+        }
+
         [Php("knightGearList")]
         static JsonObject GearList(Request r) {
             JsonObject player = Players.Require(r);
@@ -57,8 +82,10 @@ namespace GameServer {
             return new JsonObject {
                 ["fte"] = Arms(player).Count > 0 ? 1 : 0,
                 ["rareNotice"] = RareNotice,
+                ["levelTip"] = LevelTip,
+                ["rareTotal"] = RareTotal,
                 ["arms"] = Arms(player).DeepClone(),
-                ["storage"] = new JsonObject { ["level"] = Num(gear["boxLevel"]), ["slots"] = BoxSlots(gear) },
+                ["storage"] = Storage(gear),
                 ["jewels"] = jewels,
             };
         }
@@ -153,22 +180,66 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>A hammer item on the arm's skill: up to level 3 it always takes, then half the time.</summary>
+        /// <summary>The row of the gear level-up table (gds/gearLevelUp.json, the table the client reads:
+        /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
+        /// where the server has no such table or row.</summary>
+        static JsonObject LevelUpRow(long gdsId, long level) {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "gearLevelUp.json");
+            if (!System.IO.File.Exists(file))
+                return null;
+            return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
+        }
+
+        /// <summary>Raises the arm's strengthen level from fromLv. With a row of the level-up table, the
+        /// try takes baseNum of baseItem and succeeds with the chance baseRate, plus the chosen hammer's
+        /// showRate (one hammer, itemId, taken when the player has one; all in 1/10000). Without one, the
+        /// hammer is taken and the try succeeds up to level 3, then half the time. The answer's
+        /// costItemId/costItemCnt are the base material taken (the client takes the hammer itself).</summary>
         [Php("gearStrengthen")]
         static JsonObject Strengthen(Request r) {
             JsonObject player = Players.Require(r);
+            JsonObject seed = Seed(player);
             JsonObject arm = Arm(player, r.Int("enUniqId"));
             int itemId = r.Int("itemId");
             long level = Num(arm["skillLevel"]);
             if (r["fromLv"] != null && r.Int("fromLv") != level)
                 throw new Refusal(NotAllowed, "the arm's skill is at level " + level);
-            TakeItems(Seed(player), itemId, 1);
-            if (level < 3 || Random.Shared.Next(2) == 0)
+            JsonObject row = LevelUpRow(Num(arm["gdsId"]), level);
+            bool success;
+            long baseItem = 0, baseNum = 0;
+            if (row != null) {
+                baseItem = Num(row["baseItem"]);
+                baseNum = Num(row["baseNum"]);
+                if (baseNum > 0)
+                    TakeItems(seed, (int)baseItem, baseNum);
+                long rate = Num(row["baseRate"]);
+                if (itemId > 0 && Items(seed, itemId) > 0) {
+                    TakeItems(seed, itemId, 1);
+                    for (int i = 1; i <= 5; i++)
+                        if (Num(row["item_" + i]?["id"]) == itemId)
+                            rate += Num(row["item_" + i]["showRate"]);
+                }
+                success = Random.Shared.Next(10000) < rate;
+            } else {
+                TakeItems(seed, itemId, 1);
+                success = level < 3 || Random.Shared.Next(2) == 0;
+            }
+            if (success)
                 arm["skillLevel"] = ++level;
-            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = itemId, ["costItemCnt"] = 1, ["costGems"] = 0 };
+            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = baseItem, ["costItemCnt"] = baseNum, ["costGems"] = 0 };
         }
 
         static long BoxSlots(JsonObject gear) => BoxBaseSlots + BoxSlotsPerLevel * Num(gear["boxLevel"]);
+
+        /// <summary>The gear box as the client reads it: its level, the blacksmith's slots and all slots.</summary>
+        static JsonObject Storage(JsonObject gear) =>
+            new JsonObject { ["level"] = Num(gear["boxLevel"]), ["building"] = BoxBaseSlots, ["slots"] = BoxSlots(gear) };
+
+        /// <summary>A new player's gear box in the seed.</summary>
+        [SeedPart]
+        static void GearPart(JsonObject seed, JsonObject player) {
+            seed["gearStorage"] = Storage(State(player));
+        }
 
         /// <summary>The gear box: "info" its level and the shop items that buy each level, "upgrade"
         /// one more level for BoxLevelGems gems.</summary>
@@ -181,6 +252,7 @@ namespace GameServer {
                     return new JsonObject { ["data"] = new JsonObject {
                         ["level"] = Num(gear["boxLevel"]), ["maxlevel"] = BoxMaxLevel,
                         ["items"] = List(Enumerable.Range(0, BoxMaxLevel + 1).Select(i => (JsonNode)(3400 + i))),
+                        ["building"] = BoxBaseSlots,
                         ["slots"] = BoxSlots(gear),
                     } };
                 case "upgrade":
@@ -188,30 +260,58 @@ namespace GameServer {
                         throw new Refusal(NotAllowed, "the gear box is at its largest");
                     TakeGems(Seed(player), BoxLevelGems);
                     gear["boxLevel"] = Num(gear["boxLevel"]) + 1;
+                    Seed(player)["gearStorage"] = Storage(gear);
                     return new JsonObject { ["level"] = Num(gear["boxLevel"]), ["slots"] = BoxSlots(gear) };
             }
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>A jewel's item id from its kind and level (the server's own numbering).</summary>
-        static int JewelId(int type, int level) => 4000000 + type * 100 + level;
+        /// <summary>The rows of the client's jewel table (gds/jgds.json: {"data": {"&lt;id&gt;": {itemId,
+        /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
+        static IEnumerable<JsonObject> JewelRows() {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "jgds.json");
+            if (!System.IO.File.Exists(file) || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
+                return Enumerable.Empty<JsonObject>();
+            return data.Select(p => p.Value as JsonObject).Where(j => j != null);
+        }
+
+        static JsonObject JewelRow(int type, int level) =>
+            JewelRows().FirstOrDefault(j => Num(j["typeId"]) == type && Num(j["level"]) == level);
+
+        /// <summary>A jewel's item id from its kind and level: the jewel table's, else the server's own
+        /// numbering.</summary>
+        static int JewelId(int type, int level) => JewelRow(type, level) is JsonObject row ? (int)Num(row["itemId"]) : 4000000 + type * 100 + level;
+
+        /// <summary>The jewels of a level that one of the next takes (the table's combine_cnt).</summary>
+        static long CombineCount(int type, int level) => JewelRow(type, level) is JsonObject row && Num(row["combine_cnt"]) > 0 ? Num(row["combine_cnt"]) : JewelsPerCombine;
+
+        /// <summary>The runes taking the jewel out of a socket costs (the table's rune_cnt, else one).</summary>
+        static long RemoveRunes(long jewelId) =>
+            JewelRows().FirstOrDefault(j => Num(j["itemId"]) == jewelId) is JsonObject row && Num(row["rune_cnt"]) > 0 ? Num(row["rune_cnt"]) : 1;
 
         /// <summary>Jewels: "combine" num jewels of level lv+1 from JewelsPerCombine of level lv each,
         /// "mosaic" a jewel into an open socket, "unmosaic" it back out (for a rune, or gems), "drill"
-        /// a locked socket open (for a drill, or gems).</summary>
+        /// a locked socket open (for a drill, or gems), "list" the sockets of every arm.</summary>
         [Php("gearJewel")]
         static JsonObject Jewel(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject seed = Seed(player);
             switch (r["_ac"]) {
+                case "list": {
+                    var data = new JsonObject();
+                    foreach (var arm in Arms(player))
+                        data[arm.Key] = arm.Value["sockets"].DeepClone();
+                    return new JsonObject { ["data"] = data };
+                }
                 case "combine": {
                     int type = r.Int("typeId"), lv = r.Int("lv"), num = r.Int("num");
                     if (num <= 0)
                         throw new Refusal(NoSuchThing, "nothing to combine");
                     int use = JewelId(type, lv), made = JewelId(type, lv + 1);
-                    TakeItems(seed, use, (long)num * JewelsPerCombine);
+                    long per = CombineCount(type, lv);
+                    TakeItems(seed, use, num * per);
                     AddItems(seed, made, num);
-                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * JewelsPerCombine } };
+                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * per } };
                 }
                 case "mosaic": {
                     JsonObject sockets = Arm(player, r.Int("gearId"))["sockets"].AsObject();
@@ -229,7 +329,8 @@ namespace GameServer {
                     long jewel = Num(sockets[slot]);
                     if (jewel == SocketEmpty || jewel == SocketLocked)
                         throw new Refusal(NoSuchThing, slot + " holds no jewel");
-                    int gems = r.Int("gem"), runes = gems > 0 ? 0 : 1;
+                    int gems = r.Int("gem");
+                    long runes = gems > 0 ? 0 : RemoveRunes(jewel);
                     if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Rune, runes);
                     sockets[slot] = SocketEmpty;
                     AddItems(seed, (int)jewel, 1);
