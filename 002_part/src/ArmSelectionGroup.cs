@@ -63,7 +63,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	public virtual void Init( GearArmLevelUpgrade _parentPage , ICallable _func , ArmPanel _parentPanel )
 	{
 		mParentPage		= _parentPage;
-		btnUpgrade.OnClick = (MulticastDelegate)_func;
+		btnUpgrade.OnClick = (_func as DelegateCallable).Target;
 		mParentPanel 	= _parentPanel;
 		
 		InitState();

@@ -543,7 +543,7 @@ public class ArtifactDetailScrollView : UIObject, IEventHandler
 			self.backFunc = (ICallable)callback;
 			if (btnBack != null)
 			{
-				btnBack.OnClick = (MulticastDelegate)backFunc;
+				btnBack.OnClick = (backFunc as DelegateCallable)?.Target;
 			}
 		}
 	}

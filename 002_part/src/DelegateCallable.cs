@@ -15,4 +15,9 @@ public class DelegateCallable : ICallable {
 	public object Call(object[] args) {
 		return target.DynamicInvoke(args);
 	}
+
+	// The wrapped delegate, for receivers that hand the callable on as a click handler.
+	public MulticastDelegate Target {
+		get { return target as MulticastDelegate; }
+	}
 }

@@ -175,8 +175,8 @@ public class GearInformationTip : TipBar, IEventHandler
 		base.Init();
 		// -1 marks that no item is shown yet. OnArmChanged sets it to the shown item's PlayerID.
 		EquipID = -1;
-		closeBtn.OnClick = CloseFinish as MulticastDelegate;
-		btnWear.OnClick = PutOnGear as MulticastDelegate;
+		closeBtn.OnClick = (CloseFinish as DelegateCallable)?.Target;
+		btnWear.OnClick = (PutOnGear as DelegateCallable)?.Target;
 		btnUpgrade.OnClick = new Action(GotoUpgrade);
 		btnEnhance.OnClick = new Action(GotoEnhance);
 		btnEnbed.OnClick = new Action(GotoEnbed);

@@ -5,7 +5,7 @@ using UnityScript.Lang;
 using UnityEngine;
 
 [Serializable]
-public class GeneralTabContent : UIObject
+public class GeneralTabContent : UIObject, GeneralTab
 {
     public Label noGeneralLabel;
     public GeneralItem generalItem;

@@ -62,7 +62,7 @@ public class Label : SimpleUIObj
 		}
 	}
 
-	public virtual Rect Region
+	public override Rect Region
 	{
 		get
 		{

@@ -32,7 +32,7 @@ public class SimpleUIElement : UIElement
 		}
 	}
 
-	public virtual Rect Region
+	public override Rect Region
 	{
 		get
 		{

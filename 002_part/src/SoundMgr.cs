@@ -107,6 +107,17 @@ public class SoundMgr : MonoBehaviour
 		PlayMusicInner();
 	}
 	
+	// A clip given as an asset (a PlayMaker action's) plays as the track or effect of its name.
+	public virtual void PlayMusic(AudioClip clip, bool loop)
+	{
+		PlayMusic(clip.name, loop);
+	}
+	
+	public virtual void PlayEffect(AudioClip clip, bool loop)
+	{
+		PlayEffect(clip.name, loop);
+	}
+	
 	public virtual AudioClip LoadAudio(string name)
 	{
 		return Resources.Load(MUSICFOLDER + name) as AudioClip;

@@ -455,12 +455,12 @@ public class StrengthenItem : ListItem, ITouchable
 		if (-1 != runeId)
 		{
 			itemBackgroundBtn.clickParam = this;
-			itemBackgroundBtn.OnClick = (MulticastDelegate)(object)del;
+			itemBackgroundBtn.OnClick = (del as DelegateCallable)?.Target;
 
 			if (btnSelection != null)
 			{
 				btnSelection.clickParam = this;
-				btnSelection.OnClick = (MulticastDelegate)(object)selectFunc;
+				btnSelection.OnClick = (selectFunc as DelegateCallable)?.Target;
 
 			}
 		}

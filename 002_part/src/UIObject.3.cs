@@ -145,6 +145,19 @@ public class UIObject : MonoBehaviour, ITouchable
 		}
 	}
 
+	// The rect, as the script code names it on any GUI object (the labels keep it so too).
+	public virtual Rect Region
+	{
+		get
+		{
+			return rect;
+		}
+		set
+		{
+			rect = value;
+		}
+	}
+
 	public virtual void SetVisible(bool visible)
 	{
 		this.visible = visible;

@@ -1,6 +1,5 @@
 using fortress.Controllers.KnightSkillLib;
 using UnityEngine;
-using fortress.Controllers.Hero;
 using fortress;
 
 namespace fortress.DataClasses.KnightSkillLib

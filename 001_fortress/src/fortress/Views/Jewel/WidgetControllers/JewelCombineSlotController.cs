@@ -81,7 +81,7 @@ namespace fortress.Views.Jewel.WidgetControllers
         /// </summary>
         /// <param name="count"></param>
         /// <returns></returns>
-        public IEnumerable<UIWidget> GetInvisibleSlotsByCount(int count)
+        public UIWidget[] GetInvisibleSlotsByCount(int count)
         {
             foreach (var array in slotsByRequriedNumber)
             {
@@ -92,7 +92,7 @@ namespace fortress.Views.Jewel.WidgetControllers
                     {
                         tempSet.Remove(slot);
                     }
-                    return tempSet;
+                    return new List<UIWidget>(tempSet).ToArray();
                 }
             }
             return null;
@@ -125,9 +125,9 @@ namespace fortress.Views.Jewel.WidgetControllers
         /// 모든 슬롯들을 object로 반환하는 함수
         /// </summary>
         /// <returns></returns>
-        public IEnumerable<UIWidget> GetAllSlots()
+        public UIWidget[] GetAllSlots()
         {
-            return allSlotsSet;
+            return allSlotsSet == null ? null : new List<UIWidget>(allSlotsSet).ToArray();
         }
     }
 }

@@ -1,6 +1,6 @@
 using fortress.DataClasses.KnightSkillLib;
 
-namespace fortress.Views.KnightSkillLib
+namespace fortress.Views
 {
     /// <summary>
     /// Callbacks the knight skill library screen receives.
