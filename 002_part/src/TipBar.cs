@@ -74,6 +74,23 @@ public class TipBar : UIObject
 		}
 	}
 
+	protected Arm theArm;
+
+	/// <summary>
+	/// The gear the card is about.
+	/// </summary>
+	public virtual Arm TheArm
+	{
+		get
+		{
+			return theArm;
+		}
+		set
+		{
+			theArm = value;
+		}
+	}
+
 	/// <summary>
 	/// Whether the card shows what the player's current item would change.
 	/// </summary>

@@ -20,7 +20,7 @@ namespace UnityScript.Lang {
     public static class Extensions {
         public static int get_length(string text) => text.Length;
 
-        public static int get_length(System.Array array) => array.Length;
+        public static int get_length(this System.Array array) => array.Length;
     }
 
     public static class UnityRuntimeServices {
