@@ -157,6 +157,12 @@ public class UiTweenMoveRect : MonoBehaviour
                                             "oncompletetarget", gameObject));
     }
 
+    // Over the default time; an out move deactivates the rect at its end, as the Move*Out ones do.
+    public void Move(UIWidget.Pivot moveDirection, bool isOut, bool resetWhenBeginning, System.Action<UiTweenMoveRect> finishAction)
+    {
+        Move(moveDirection, isOut, resetWhenBeginning, finishAction, isOut, defaultInterval);
+    }
+
     public void MoveLeftIn(System.Action<UiTweenMoveRect> finishAction, float interval)
     {
         Move(UIWidget.Pivot.Left, false, true, finishAction, false, interval);

@@ -551,7 +551,7 @@ public class ArmPanel : UIObject
 		OnCurrentArmChanged(null, arm);
 	}
 	
-	public override void OnCurrentArmChanged(Arm o, Arm n)
+	public virtual void OnCurrentArmChanged(Arm o, Arm n)
 	{
 		// Order matters: the thresholds and skills must be filled before slot counting, and both
 		// before the progress update and experience assignment.
@@ -930,7 +930,7 @@ public class ArmPanel : UIObject
 	
 	#region IArmPanel implementation
 	
-	public override void UpdateSelectItems (Arm _item)
+	public virtual void UpdateSelectItems (Arm _item)
 	{
 		selectionGroup.UpdateSelectItems(_item);
 	}

@@ -478,7 +478,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	/// Works as a toggle. A piece already in a slot is deselected (every matching slot). Otherwise
 	/// it goes into the first empty slot, and it is ignored when no slot is free.
 	/// </summary>
-	public override void UpdateSelectItems(Arm _item)
+	public virtual void UpdateSelectItems(Arm _item)
 	{
 		var isExisted = false;
 		var emptyPos = -1;

@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A gear skill drawn as its picture with the name of the attribute it raises under it. With the
-/// new UI the picture is the skill's lit picture while the skill is active and its dim one while
-/// not; the old UI draws the skill's icon, dimmed while not active. Alpha fades the whole label.
+/// A gear skill drawn as its level picture (the new look's or the old one's) with the name of the
+/// attribute it raises under it; the picture is dimmed while the skill is not active yet. Alpha
+/// fades the whole label.
 /// </summary>
 [Serializable]
 public class ArmSkillLabel : UIObject
@@ -74,13 +74,13 @@ public class ArmSkillLabel : UIObject
 	}
 
 	/// <summary>
-	/// The picture of the skill when lit (the one a highlight flashes over it).
+	/// The skill's picture as drawn when active (the one a highlight flashes over it).
 	/// </summary>
 	public virtual string GetActiveTexName()
 	{
 		if (!HasSkill())
 			return string.Empty;
-		return useNewUI ? GearManager.Instance().GetSkillNewImageName(skill, true) : GearManager.Instance().GetIconSkill(skill);
+		return GearManager.Instance().GetSkillNewImageName(skill, useNewUI);
 	}
 
 	private void Refresh()
@@ -94,10 +94,9 @@ public class ArmSkillLabel : UIObject
 			attrName.txt = string.Empty;
 			return;
 		}
-		string picture = useNewUI ? GearManager.Instance().GetSkillNewImageName(skill, active) : GearManager.Instance().GetIconSkill(skill);
 		icon.useTile = false;
-		icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(picture, TexturePath.GEAR);
-		icon.alphaEnable = !useNewUI && !active;
+		icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(GetActiveTexName(), TexturePath.GEAR);
+		icon.alphaEnable = !active;
 		icon.alpha = 0.5f;
 		attrName.txt = fortress.Data.getArString("Gear.EquipmentAttribute" + GearManager.Instance().GetIconSkill(skill));
 	}

@@ -57,7 +57,7 @@ public class BlackSmithMenu : ComposedMenu
         buildingTab.Init();
     }
 
-    public override void SetEnableTabClick(bool _param)
+    public virtual void SetEnableTabClick(bool _param)
     {
         enableTabClick = _param;
         // The toolbar gets the same flag as enableTabClick, unchanged.
@@ -186,7 +186,7 @@ public class BlackSmithMenu : ComposedMenu
         jewelTab.OnClear();
     }
 
-    public override void SetTablIndex(int index)
+    public virtual void SetTablIndex(int index)
     {
         // The index argument is ignored; this always selects the equipment tab (1) and runs the
         // change handler by hand, since setting selectedIndex alone does not raise it.
@@ -252,12 +252,12 @@ public class BlackSmithMenu : ComposedMenu
         }
     }
 
-    protected override void handleUpdateSellBtn()
+    protected virtual void handleUpdateSellBtn()
     {
         equipTab.handleUpdateSellBtn();
     }
 
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
     {
         if (buildInfo == null || qItem == null)
             return;

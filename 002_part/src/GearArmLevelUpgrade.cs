@@ -79,7 +79,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		enableScrollTouch = true;
 	}
 
-	public override float CurrentOffset ()
+	public virtual float CurrentOffset ()
 	{
 		return weaponsView.rect.y - scrollBasePos.y;
 	}
@@ -110,20 +110,20 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 	/// <summary>
 	/// Snaps straight to folded without playing the fold animation.
 	/// </summary>
-	public override void Stop()
+	public virtual void Stop()
 	{
 		ItemOutScreenplay.Stop();
 		OnOutFinish();
 		ZoomMyself(0);
 	}
-	public override void Expand()
+	public virtual void Expand()
 	{
 		SetShowState(ShowState.Expand);
 		GearScrollViewItem.CurShowState = 1;
 		ItemInScreenplay.Begin(0,1.2f,2.0f);
 	}
 
-	public override void Fold()
+	public virtual void Fold()
 	{
 		SetShowState(ShowState.Fold);
 		ItemOutScreenplay.Begin(0,1.5f,2.0f);
@@ -390,7 +390,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 	/// Only handles gestures while ArmMenu is on top and no highlight frame is flashing. The first
 	/// touchable that matches a named control consumes the whole gesture.
 	/// </summary>
-	public override void OnGesture (GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
+	public virtual void OnGesture (GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
 	{
 		if(MenuMgr.instance.Top() == null) return ;
 		if(MenuMgr.instance.Top().GetMenuName()!="ArmMenu") return ;
@@ -449,7 +449,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 				
 		OnAction (type, time);
 	}
-	public override void OnAction (GestureManager.GestureEventType type, object time)
+	public virtual void OnAction (GestureManager.GestureEventType type, object time)
 	{
 	}	
 
@@ -567,12 +567,12 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		}
 	}	
 	#region GearArmAction
-	public override void OnButtonMove(ArmSkillButton button)
+	public virtual void OnButtonMove(ArmSkillButton button)
 	{
 
 	}
 	
-	public override void OnButtonRelease(ArmSkillButton button)
+	public virtual void OnButtonRelease(ArmSkillButton button)
 	{
 		if(mDragedItem!=null)
 		{
@@ -581,7 +581,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		}
 	}
 	
-	public override void OnButtonClicked(ArmSkillButton button)
+	public virtual void OnButtonClicked(ArmSkillButton button)
 	{
 		if (button == null)
 			return ;
@@ -596,7 +596,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 	}
 
 	#endregion
-	public override void SetReceiverActiveFunction (Boo.Lang.ICallable Activated)
+	public virtual void SetReceiverActiveFunction (Boo.Lang.ICallable Activated)
 	{
 		receiverActivated = Activated;
 	}
@@ -685,7 +685,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		armSelect.Draw();
 	}
 
-	public override GearArmSelect ArmSelect {
+	public virtual GearArmSelect ArmSelect {
 		get {
 			return armSelect;
 		}
@@ -807,12 +807,12 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		return false;
 	}
 
-	public override bool IsShowTip ()
+	public virtual bool IsShowTip ()
 	{
 		return gearTip.IsShowTip();
 	}
 
-	public override void CheckShowTip (GearScrollViewItem _item )
+	public virtual void CheckShowTip (GearScrollViewItem _item )
 	{
 
 		if (_item == null)
@@ -1085,7 +1085,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		DestroyDragedItem();
 	}
 	#endregion
-	public override void OnDoubleClick(GearScrollViewItem item)
+	public virtual void OnDoubleClick(GearScrollViewItem item)
 	{
 	    if (!IsCanOpItemByFte(item))
 	    {
@@ -1210,18 +1210,18 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 #endregion
 
 	
-	public override void OnCurrentArmChanged (Arm o, Arm n)
+	public virtual void OnCurrentArmChanged (Arm o, Arm n)
 	{
 
 	}
 	
-	public override void OnExperenceChanged (int o, int n)
+	public virtual void OnExperenceChanged (int o, int n)
 	{
 
 	}
 	
 
-	public override void OnSelect(Arm arm)
+	public virtual void OnSelect(Arm arm)
 	{
 		tipHelp.Begin();
 		tipHelp2.Begin();
@@ -1704,14 +1704,14 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		flashhilight.mystyle.border.bottom = 8;
 		Darken();
 	}
-	public override void Hilighten()
+	public virtual void Hilighten()
 	{
 		if(flashhilight == null) return;
 		flashhilight.SetVisible(true);
 		flashhilight.Begin();
 		
 	}
-	public override void Darken()
+	public virtual void Darken()
 	{
 		if(flashhilight == null) return;
 		flashhilight.SetVisible(false);
@@ -1894,7 +1894,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
 		eventTime +=Time.deltaTime;
 	}
 
-	public override void UpdateSelectItems(Arm _item)
+	public virtual void UpdateSelectItems(Arm _item)
 	{
 		armPanel.UpdateSelectItems(_item);
 	}

@@ -333,7 +333,7 @@ public class GearEquipment : TabContentUIObject
     /// Saves the commander being left before the panel switches, so edits made before a swipe are
     /// queued even between timer ticks.
     /// </summary>
-    public override void OnCurrentKnightChanged(Knight o, Knight n)
+    public virtual void OnCurrentKnightChanged(Knight o, Knight n)
     {
         if (o != null && o != n)
             Save(o);
@@ -588,7 +588,7 @@ public class GearEquipment : TabContentUIObject
     /// the sort button ("seq") or the arc control takes the whole gesture; otherwise only the first
     /// touchable is treated as an item, while the window, scroll and ocupied handlers see each one.
     /// </summary>
-    public override void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, 
+    public virtual void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, 
         System.Object time)
 	{
         if(MenuMgr.instance.Top()==null)
@@ -644,7 +644,7 @@ public class GearEquipment : TabContentUIObject
 		}
         OnAction(type, time);
     }
-    public override void OnAction(GestureManager.GestureEventType type, System.Object time)
+    public virtual void OnAction(GestureManager.GestureEventType type, System.Object time)
     {
         if (GestureManager.GestureEventType.SlideOver == type)
         {
@@ -656,7 +656,7 @@ public class GearEquipment : TabContentUIObject
             InputCurrent();
     }
     MulticastDelegate receiverActivated;
-    public override void SetReceiverActiveFunction(ICallable Activated)
+    public virtual void SetReceiverActiveFunction(ICallable Activated)
     {
         receiverActivated = (MulticastDelegate)Activated;
     }
@@ -803,7 +803,7 @@ public class GearEquipment : TabContentUIObject
 	/// Equip from the tip. If the slot already holds an arm with the same PlayerID, that arm is
 	/// only removed, so equipping the worn arm again takes it off.
 	/// </summary>
-	public override void EquipNow(System.Object param)
+	public virtual void EquipNow(System.Object param)
 	{
 		Arm theArm = param as Arm;
 		Arm arm0 = CurrentKnight.GetArm(theArm.Category);
@@ -1185,7 +1185,7 @@ public class GearEquipment : TabContentUIObject
 	/// Double click runs a full drag and drop at once: lift, move to the pointer, release as over
 	/// bare window.
 	/// </summary>
-	public override void OnDoubleClick(GearScrollViewItem item)
+	public virtual void OnDoubleClick(GearScrollViewItem item)
 	{
 		if (gearTip.IsShowTip() || cannotEquipTips.IsShow())
 			return;
@@ -1461,14 +1461,14 @@ public class GearEquipment : TabContentUIObject
             , TexturePath.GEAR);
 		Darken();
 	}
-	public override void Hilighten()
+	public virtual void Hilighten()
 	{
 		if (flash == null)
 			return;
 		flash.SetVisible(true);
 		flash.Begin();
 	}
-	public override void Darken()
+	public virtual void Darken()
 	{
 		if (flash == null)
 			return;

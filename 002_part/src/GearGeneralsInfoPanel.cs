@@ -117,12 +117,12 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 		prefabKnightInfo.OnPopOver();
 	}
 	
-	public override void UpdateKnightInfo()
+	public virtual void UpdateKnightInfo()
 	{
 		prefabKnightInfo.Data = GearData.Instance().CurrentKnight;
 	}
 	
-	public override void UpdateKnightBaseInfo()
+	public virtual void UpdateKnightBaseInfo()
 	{
 		if (GearData.Instance().CurrentKnight == null)
 			return;
@@ -137,14 +137,14 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 		prefabKnightInfo.SetKnightInfo(GearData.Instance().CurrentKnight);
 	}
 	
-	public override void SetReceiverActiveFunction( ICallable activated) { receiverActivated = (MulticastDelegate)activated; }
+	public virtual void SetReceiverActiveFunction( ICallable activated) { receiverActivated = (MulticastDelegate)activated; }
 	private void UpdateGestures()
 	{
 		if (receiverActivated != null)
 			receiverActivated.DynamicInvoke(this);
 	}
 	
-	public override void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, System.Object time)
+	public virtual void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, System.Object time)
 	{
 		if (touchables == null)
 			return;
@@ -383,7 +383,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 			mActivated.Call(new object[] { this });
 	}
 
-	public override void OnCurrentKnightChanged(Knight o, Knight n)
+	public virtual void OnCurrentKnightChanged(Knight o, Knight n)
 	{
 		if (n != null)
 			prefabKnightInfo.Data = n;

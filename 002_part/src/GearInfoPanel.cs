@@ -98,7 +98,7 @@ public class GearInfoPanel : UIObject
         }
     }
 
-    public override void SetArm (Arm arm, int count) {
+    public virtual void SetArm (Arm arm, int count) {
         this.arm = arm;
         this.count = count;
         this.SetText(arm);

@@ -264,7 +264,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     {
     }
 
-    public override void SetKnightInfo(Knight info)
+    public virtual void SetKnightInfo(Knight info)
     {
         GearKnightInfoMenu self = this;
         knightAvatar.InitKnightData(info);

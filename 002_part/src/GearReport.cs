@@ -500,7 +500,7 @@ public class ReportKnightInfo : UIObject
     /// Level is always shown. The attack, life, troop and tactical rows are hidden when their value
     /// is zero or less.
     /// </summary>
-    public override void SetKnightInfo(Knight info)
+    public virtual void SetKnightInfo(Knight info)
     {
         int cityId = info.CityID;
         knightAvatar.InitKnightData(info.Name, info.CityID, info.Race,info.Degree);

@@ -1011,7 +1011,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		
 	}
 	
-	public override void BecomeSelect(Arm _arm)
+	public virtual void BecomeSelect(Arm _arm)
 	{
 		SetSelectionData(_arm, mParentPage);
 	}

@@ -32,7 +32,7 @@ public class GearSelectUIItem : GearInfoPanel
         };
     }
 
-    public override void SetArm(Arm arm)
+    public virtual void SetArm(Arm arm)
     {
         base.SetArm(arm, 1);
         // The starting toggle state comes from GearExchangeMan, not from the menu's selectedGears
@@ -84,7 +84,7 @@ public class GearSelectUIItem : GearInfoPanel
         this.labelFooter.Draw();
     }
 
-    public override bool IsSelected
+    public virtual bool IsSelected
     {
 	    get { return this.toggleSelect.selected; }
     }

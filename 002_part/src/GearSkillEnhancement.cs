@@ -116,7 +116,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		stoneSelect.Draw();
 	}
 	
-	public override GearStoneSelect StoneSelect
+	public virtual GearStoneSelect StoneSelect
 	{
 		get {
 			return stoneSelect;
@@ -413,7 +413,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	/// and ends the whole dispatch, skipping OnAction. An ArcSelectControl hit breaks the loop, so
 	/// touchables listed after it get nothing.
 	/// </summary>
-	public override void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
+	public virtual void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
 	{
 		GearSkillEnhancement self_ = this;
 		if (RuntimeServices.EqualityOperator(MenuMgr.instance.Top(), null)) {
@@ -466,7 +466,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		self_.OnAction(type, time);
 	}
 	
-	public override void SetReceiverActiveFunction(Boo.Lang.ICallable Activated)
+	public virtual void SetReceiverActiveFunction(Boo.Lang.ICallable Activated)
 	{
 		receiverActivated = Activated;
 	}
@@ -1034,7 +1034,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	/// <summary>
 	/// The title key is built from the new arm's GDSID, so n must not be null here.
 	/// </summary>
-	public override void OnCurrentArmChanged(Arm o, Arm n)
+	public virtual void OnCurrentArmChanged(Arm o, Arm n)
 	{
 		GearSkillEnhancement self_ = this;
 		mount.SetPanels(n);
@@ -1046,7 +1046,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		OnSetTitle.Call(new object[]{ fortress.Data.getArString("gearName.g" + n.GDSID) });
 	}
 	
-	public override void OnExperenceChanged(int o, int n)
+	public virtual void OnExperenceChanged(int o, int n)
 	{
 		
 	}
@@ -1098,7 +1098,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		}
 	}
 	
-	public override void InitMount()
+	public virtual void InitMount()
 	{
 		mount.item = armInformationItem;
 		mount.panels = panels;
@@ -1107,12 +1107,12 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	
 	public MountPanel mount;
 	
-	public override void UpdateMount()
+	public virtual void UpdateMount()
 	{
 		mount.Update();
 	}
 	
-	public override void DrawMount()
+	public virtual void DrawMount()
 	{
 		if (canShowPanel) {
 			mount.Draw();
@@ -1158,7 +1158,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		Darken();
 	}
 	
-	public override void Hilighten()
+	public virtual void Hilighten()
 	{
 		if (null == flash) {
 			return;
@@ -1167,7 +1167,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		flash.Begin();
 	}
 	
-	public override void Darken()
+	public virtual void Darken()
 	{
 		if (null == flash) {
 			return;

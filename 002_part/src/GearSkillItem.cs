@@ -86,7 +86,7 @@ public class GearSkillItem : ListItem
 		}
 	}
 
-	public override void SetData(bool _active, int _order, ArmSkill _skill, Arm _arm)
+	public virtual void SetData(bool _active, int _order, ArmSkill _skill, Arm _arm)
 	{
 		GearSkillItem gearSkillItem = this;
 		skillInfo.Init();

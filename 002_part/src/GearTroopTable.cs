@@ -31,7 +31,7 @@ public class GearTroopTable : UIObject
 	/// <summary>
 	/// A null dictionary makes Refresh do nothing, so the old rows stay.
 	/// </summary>
-	public override void SetDatas( Dictionary<int,GearTroopItemData> value ,bool _isBuff )
+	public virtual void SetDatas( Dictionary<int,GearTroopItemData> value ,bool _isBuff )
 	{
 		datas = value;
 		isBuff = _isBuff;

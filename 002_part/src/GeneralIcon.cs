@@ -43,7 +43,7 @@ public class GeneralIcon : UIObject
 		return 0;
 	}
 	
-	public override void InitKnightData(Knight knight)
+	public virtual void InitKnightData(Knight knight)
 	{
 		if(knight != null)
 		{

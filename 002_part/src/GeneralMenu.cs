@@ -100,7 +100,7 @@ public class GeneralMenu : ComposedMenu
         }
     }
 
-    public override int GetHallLevel()
+    public virtual int GetHallLevel()
     {
         return generalHallLevel;
     }
@@ -154,7 +154,7 @@ public class GeneralMenu : ComposedMenu
         this.UpdateData(Building.instance().buildingInfo(this.buildingInfo.slotId, this.buildingInfo.typeId));
     }
 
-    public override void UpdateData(object param)
+    public virtual void UpdateData(object param)
     {
         this.buildingInfo = param as Building.BuildingInfo;
         this.content.UpdateData(param);
@@ -177,7 +177,7 @@ public class GeneralMenu : ComposedMenu
         }
     }
 
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
     {
         if ((this.buildingInfo == null) || (qItem == null))
         {
@@ -206,7 +206,7 @@ public class GeneralMenu : ComposedMenu
     }
 
     #region FTE function
-    public override void UnityNetReqFteFinish()
+    public virtual void UnityNetReqFteFinish()
     {
 
         // Pops the confirm dialog before the request is sent.

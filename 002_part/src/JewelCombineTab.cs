@@ -8,7 +8,7 @@ public class JewelCombineTab : NGUIContainer, IEventHandler
     [SerializeField]
     Label lockedPrompt = null;
 
-    public override void OnMenuTabChanged(int index)
+    public virtual void OnMenuTabChanged(int index)
     {
         switch (index)
         {

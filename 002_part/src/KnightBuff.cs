@@ -15,18 +15,18 @@ public class KnightBuff : TabContentUIObject
 	/// "P2" multiplies by 100 and keeps two decimals, so a stored 0.125 shows as "12.50 %"; the
 	/// invariant culture keeps the dot separator whatever the device locale.
 	/// </summary>
-	public override string ToPercentString(double input){
+	public virtual string ToPercentString(double input){
 		return input.ToString("P2",CultureInfo.InvariantCulture);
 	}
 
-	public override string ToPercentString(object input){
+	public virtual string ToPercentString(object input){
 		return System.Convert.ToDouble(input).ToString("P2",CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
 	/// An int is treated as a fraction too, so 1 shows as "100.00 %".
 	/// </summary>
-	public override string ToPercentString(int input){
+	public virtual string ToPercentString(int input){
 		return input.ToString("P2",CultureInfo.InvariantCulture);
 	}
 

@@ -101,7 +101,7 @@ public class MountPanel : UIObject
 		SetPanels(currentArm);
 	}
 
-	public override void SetPanels(Arm arm)
+	public virtual void SetPanels(Arm arm)
 	{
 		if (!RuntimeServices.EqualityOperator((object)arm, (object)null))
 		{

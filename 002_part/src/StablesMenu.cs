@@ -76,7 +76,7 @@ public class StablesMenu : ComposedMenu {
 		UpdateData(Building.instance().buildingInfo(buildingInfo.slotId, buildingInfo.typeId));
 	}
 	
-	public override void UpdateData(System.Object param){
+	public virtual void UpdateData(System.Object param){
         buildingInfo = param as Building.BuildingInfo;
         content.UpdateData(param);
         HashObject prestigeInfo = GDS_Building.instance().getPrestigeDataFromRealLv(
@@ -86,7 +86,7 @@ public class StablesMenu : ComposedMenu {
             Convert.ToInt32(prestigeInfo["prestige"].Value));
     }
 
-    protected override void handleComplete(BuildingQueueMgr.QueueElement qItem){
+    protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem){
         if(buildingInfo == null || qItem == null) return;
         // A completed queue item at level 0 on this slot means the building is gone, so the menu
         // closes; any other completion refreshes the title and content.

@@ -688,7 +688,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	}
 	
 	// Draw the effect of running hammer throw to the strengthen item.
-    public override void ShowRuneSelectEffect(int _index)
+    public virtual void ShowRuneSelectEffect(int _index)
    {
 		if (hammerParticle != null )
 		{
@@ -699,13 +699,13 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			hammerParticle = ParticleMgr.GetInstance().CreateParticle("hanmerHilight", hammerParticlePos[_index]);
    }
 	
-    public override void HideRuneEffect()
+    public virtual void HideRuneEffect()
     {
 		if( hammerParticle != null )
 			hammerParticle.SetActiveRecursively( false );
    }
     
-    public override void ShowRingParticle()
+    public virtual void ShowRingParticle()
     {
 		if( ringParticleIns != null)
 			Destroy(ringParticleIns);
@@ -723,7 +723,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			curMenu.SetEnableTabClick(false);
     }
     
-    public override void HideRingParticle()
+    public virtual void HideRingParticle()
     {
         Invoke("HideFunc", 1.0f);
     }
@@ -736,7 +736,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			curMenu.SetEnableTabClick(true);
     }
     
-    public override void PlayLVTopAnim()
+    public virtual void PlayLVTopAnim()
     {
 		levelFlashTop.SetVisible(true);
 		levelFlashTop.alpha = 0.2f;
@@ -747,7 +747,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		}), 0.32f, 1.5f);
     }
     
-    public override void PlayLVMidAnim()
+    public virtual void PlayLVMidAnim()
     {
 		levelFlashMiddle.SetVisible(true);
 		levelFlashMiddle.alpha = 0.2f;
@@ -758,7 +758,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		}), 0.32f, 1.5f);
     }
     
-    public override void ShowNumAnim()
+    public virtual void ShowNumAnim()
     {
 		AnimParam.labelAlpha1 = 0.2f;
 		AnimParam.vectorY = 186.7f;
@@ -780,7 +780,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	
     }
     
-    public override void PlayPostEffects()
+    public virtual void PlayPostEffects()
     {
 		Arm _data = data;
 		if (_data == null)		return;
@@ -961,7 +961,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		return 0;
 	}
 
-	public override void DrawOthers()
+	public virtual void DrawOthers()
 	{
 		CalcCanDropedAbsRect();
 		CalcDragDropedTargetAbsRect();
@@ -1071,7 +1071,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
             legendaryFrame.OnPopOver();
 	}
 	
-	public override void UpdateData()
+	public virtual void UpdateData()
 	{
 		CalculateLevelExperence(data);
 		
@@ -1084,7 +1084,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	
 	/////////////////////////////interface GestureReceiver
 	
-	public override void SetReceiverActiveFunction(ICallable activated)
+	public virtual void SetReceiverActiveFunction(ICallable activated)
 	{
 		receiverActivated = activated;
 	}
@@ -1097,7 +1097,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	
 	//////////////////////////////////
 	
-	public override void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
+	public virtual void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
 	{
 		//禁止后台触发手势
 		if( MenuMgr.instance.Top() == null )			return;
@@ -1253,18 +1253,18 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			mActivated.DynamicInvoke(this);
 	}
 	
-	public override void UpdateUI(Arm _data)
+	public virtual void UpdateUI(Arm _data)
 	{
 		if (_data == null)		return;
 		this.Data = _data;
 		OnCurrentArmChanged( null, _data );
 	}
 
-	public override void UpdateUI()
+	public virtual void UpdateUI()
 	{
 	}
 
-	public override void OnCurrentArmChanged(Arm o, Arm n)
+	public virtual void OnCurrentArmChanged(Arm o, Arm n)
 	{
 		if (n == null)			return;
 		// Each step has its own try block, so a failure in one still lets the later steps run.
@@ -1356,7 +1356,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			
 		}
 		
-		public override void OnStrengthenItemGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, object time )
+		public virtual void OnStrengthenItemGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, object time )
 		{
 			StrengthenItem touchableUIObj = null;
 			// Get the first item is strengthenitem.
@@ -1384,7 +1384,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			case GestureManager.GestureEventType.DoubleClicked:
 				OnDoubleClicked( touchableUIObj );
 				break;
-			case GestureManager.GestureEventType.OneClicked:
+			case GestureManager.GestureEventType.Clicked:
 				//do nothing
 				break;
 			}
@@ -1702,12 +1702,12 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		
     #endregion
     
-	public override void SetRowData(object data)
+	public virtual void SetRowData(object data)
 	{
 		Data = data;
 	}
 
-	public override object Data
+	public virtual object Data
 	{
 		set
 		{
@@ -1749,12 +1749,12 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		}
 	}
 
-	public override void UpdateItemNeedOnly()
+	public virtual void UpdateItemNeedOnly()
 	{
 		SetNeedItemData(data);
 	}
 
-	public override void UpdateItemData()
+	public virtual void UpdateItemData()
 	{
 		SetNeedItemData(data);
 		UpdateMyStrengthenItems( GetNeedItemId(data), GetNeedItemCount(data) );

@@ -14,6 +14,12 @@ public class SystemCfgCondition
 
     public string val;
 
+    // The condition types as the unlock prompts read them: 1 is a building (key) and its level (val).
+    public enum ConditionDataType
+    {
+        Building = 1,
+    }
+
     /// <summary>
     /// Maps JSON "type", "reqTarget" and "value" to type, key and val. All three stay strings and
     /// are parsed to ints when used.

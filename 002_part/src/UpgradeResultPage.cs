@@ -50,7 +50,7 @@ public class UpgradeResultPage : UIObject, IEventHandler
         SetVisible(false);
     }
 
-    public override void SetData(Arm _arm, int _beginIndex, int _endIndex, int _might)
+    public virtual void SetData(Arm _arm, int _beginIndex, int _endIndex, int _might)
     {
         ArmMenu Arm_menu = MenuMgr.getInstance().GetCurMenu() as ArmMenu;
         if (Arm_menu != null)

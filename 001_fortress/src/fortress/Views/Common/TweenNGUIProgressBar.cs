@@ -86,7 +86,7 @@ namespace fortress.Views.Common
 			}
 		}
 
-		public void Begin(float from, float to, bool useMinToMaxDuration, float duration, System.Action<float> onValueChange, System.Action onFinish)
+		public void Begin(float from, float to, bool useMinToMaxDuration, float duration, System.Action<float> onValueChange = null, System.Action onFinish = null)
 		{
 			mOnValueChange = onValueChange;
 			mOnFinish = onFinish;
