@@ -460,17 +460,17 @@ public class ArtifactDetailItem : FullClickItem
 		// button is just disabled.
 		if (data != null && data.CanClaim())
 		{
-			lbl_x.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/icon_satisfactory");
-			btnClaim.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_normal");
-			btnClaim.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_down");
+			lbl_x.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/icon_satisfactory");
+			btnClaim.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_normal");
+			btnClaim.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_down");
 			btnClaim.OnClick = Claim;
 			btnClaim.SetDisabled(false);
 		}
 		else
 		{
 			lbl_x.mystyle.normal.background = null;
-			btnClaim.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
-			btnClaim.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
+			btnClaim.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
+			btnClaim.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_grey_normal");
 			btnClaim.SetDisabled(true);
 		}
 		if (arm != null)

@@ -106,8 +106,8 @@ public class GenExpBoostItem : ListItem {
 			}
 
             btnSelect.txt = Data.getArString("Common.BuyAndUse_button");
-			btnSelect.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_green_normal");
-			btnSelect.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_green_down");
+			btnSelect.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_green_normal");
+			btnSelect.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_green_down");
 			btnSelect.OnClick = new Action<object>(param =>
 			{ 
 				if(CheckExp(Global.INT32(m_data["itemId"]), Global.INT32(m_data["kid"])) == true)
@@ -132,8 +132,8 @@ public class GenExpBoostItem : ListItem {
 			cntLabel.image = null;
 			cntLabel.txt = Data.getArString("Common.Own")+":"+itemCount;
 			btnSelect.txt = Data.getArString("Common.Use_button");
-			btnSelect.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_normal");
-			btnSelect.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_down");	
+			btnSelect.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_normal");
+			btnSelect.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_60_blue_down");	
 			cntLabel.SetVisible(true);
 			// An owned row never shows sale labels or the price, whatever an earlier buy state
 			// set.

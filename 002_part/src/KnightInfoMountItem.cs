@@ -1,10 +1,6 @@
 using fortress;
 using fortress.DataClasses;
 using fortress.DataClasses.Mount;
-using fortress.Interface;
-using fortress.service.scene;
-using fortress.service.ui.uiobject;
-using fortress.service.ui.uiobject.ext;
 using System;
 using UnityEngine;
 

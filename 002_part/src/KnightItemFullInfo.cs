@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using fortress;
-using fortress.Interface;
 
 /// <summary>
 /// My item full info.

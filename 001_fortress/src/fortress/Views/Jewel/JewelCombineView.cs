@@ -5,7 +5,6 @@ using fortress.Views.Common;
 using fortress.Views.Jewel.Models;
 using fortress.Views.Jewel.Widgets;
 using fortress.Views.Jewel.WidgetControllers;
-using fortress.Views.ListView;
 using UnityEngine;
 
 namespace fortress.Views.Jewel

@@ -1,6 +1,5 @@
 using fortress.Controllers.Mount;
 using fortress.DataClasses.Mount;
-using fortress.DataProviders;
 using fortress.Views.Common;
 using fortress.Views.GameCommonWidgets;
 using fortress.Views.CommonVO;

@@ -1,8 +1,5 @@
-using PaintCharacterConst = fortress.Views.CharacterManager.CharacterModel.PaintCharacterConst;
 using fortress.Views.Common;
 using fortress.Views.GameCommonWidgets;
-using fortress.Views.GlobalAudio;
-using fortress.Views.GlobalGuide;
 
 namespace fortress.Views.GeneralSkill.SkillLearning
 {
