@@ -24,4 +24,9 @@ public class ColorStruct
     public SELSARENSprite spt;
 
     public float texScale;
+
+    // A rune drawn over the jewel (LabelWithColor), the sprite named runeName.
+    public bool hasRune;
+
+    public string runeName;
 }

@@ -15,10 +15,12 @@ namespace fortress.Views.Jewel
         private static readonly string ICON_FRONT_SUFFIX = "Front";
         private static readonly string ICON_MIDDLE_SUFFIX = "Middle";
         private static readonly string ICON_BACK_SUFFIX  = "Back";
+        private static readonly string ICON_RUNE_SUFFIX  = "Rune";
 
         public string iconNameFront  { get { return shape.ToString() + ICON_FRONT_SUFFIX;  } }
         public string iconNameMiddle { get { return shape.ToString() + ICON_MIDDLE_SUFFIX; } }
         public string iconNameBack   { get { return shape.ToString() + ICON_BACK_SUFFIX;   } }
+        public string iconNameRune   { get { return shape.ToString() + ICON_RUNE_SUFFIX;   } }
 
         [SerializeField]
         protected JewelIconShape shape;
@@ -28,6 +30,8 @@ namespace fortress.Views.Jewel
         public Color middleColor = Color.white;
         public Color backColor = Color.white;
         public float scale = 1;
+        // Whether the jewel at this level carries a rune over its layers (iconNameRune).
+        public bool hasRune;
     }
 
     public class JewelIconSchemeList : MonoBehaviour
