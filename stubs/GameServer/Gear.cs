@@ -180,19 +180,53 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>A hammer item on the arm's skill: up to level 3 it always takes, then half the time.</summary>
+        /// <summary>The row of the gear level-up table (gds/gearLevelUp.json, the table the client reads:
+        /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
+        /// where the server has no such table or row.</summary>
+        static JsonObject LevelUpRow(long gdsId, long level) {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "gearLevelUp.json");
+            if (!System.IO.File.Exists(file))
+                return null;
+            return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
+        }
+
+        /// <summary>Raises the arm's strengthen level from fromLv. With a row of the level-up table, the
+        /// try takes baseNum of baseItem and succeeds with the chance baseRate, plus the chosen hammer's
+        /// showRate (one hammer, itemId, taken when the player has one; all in 1/10000). Without one, the
+        /// hammer is taken and the try succeeds up to level 3, then half the time. The answer's
+        /// costItemId/costItemCnt are the base material taken (the client takes the hammer itself).</summary>
         [Php("gearStrengthen")]
         static JsonObject Strengthen(Request r) {
             JsonObject player = Players.Require(r);
+            JsonObject seed = Seed(player);
             JsonObject arm = Arm(player, r.Int("enUniqId"));
             int itemId = r.Int("itemId");
             long level = Num(arm["skillLevel"]);
             if (r["fromLv"] != null && r.Int("fromLv") != level)
                 throw new Refusal(NotAllowed, "the arm's skill is at level " + level);
-            TakeItems(Seed(player), itemId, 1);
-            if (level < 3 || Random.Shared.Next(2) == 0)
+            JsonObject row = LevelUpRow(Num(arm["gdsId"]), level);
+            bool success;
+            long baseItem = 0, baseNum = 0;
+            if (row != null) {
+                baseItem = Num(row["baseItem"]);
+                baseNum = Num(row["baseNum"]);
+                if (baseNum > 0)
+                    TakeItems(seed, (int)baseItem, baseNum);
+                long rate = Num(row["baseRate"]);
+                if (itemId > 0 && Items(seed, itemId) > 0) {
+                    TakeItems(seed, itemId, 1);
+                    for (int i = 1; i <= 5; i++)
+                        if (Num(row["item_" + i]?["id"]) == itemId)
+                            rate += Num(row["item_" + i]["showRate"]);
+                }
+                success = Random.Shared.Next(10000) < rate;
+            } else {
+                TakeItems(seed, itemId, 1);
+                success = level < 3 || Random.Shared.Next(2) == 0;
+            }
+            if (success)
                 arm["skillLevel"] = ++level;
-            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = itemId, ["costItemCnt"] = 1, ["costGems"] = 0 };
+            return new JsonObject { ["currentLevel"] = level, ["costItemId"] = baseItem, ["costItemCnt"] = baseNum, ["costGems"] = 0 };
         }
 
         static long BoxSlots(JsonObject gear) => BoxBaseSlots + BoxSlotsPerLevel * Num(gear["boxLevel"]);
@@ -232,8 +266,28 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>A jewel's item id from its kind and level (the server's own numbering).</summary>
-        static int JewelId(int type, int level) => 4000000 + type * 100 + level;
+        /// <summary>The rows of the client's jewel table (gds/jgds.json: {"data": {"&lt;id&gt;": {itemId,
+        /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
+        static IEnumerable<JsonObject> JewelRows() {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "jgds.json");
+            if (!System.IO.File.Exists(file) || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
+                return Enumerable.Empty<JsonObject>();
+            return data.Select(p => p.Value as JsonObject).Where(j => j != null);
+        }
+
+        static JsonObject JewelRow(int type, int level) =>
+            JewelRows().FirstOrDefault(j => Num(j["typeId"]) == type && Num(j["level"]) == level);
+
+        /// <summary>A jewel's item id from its kind and level: the jewel table's, else the server's own
+        /// numbering.</summary>
+        static int JewelId(int type, int level) => JewelRow(type, level) is JsonObject row ? (int)Num(row["itemId"]) : 4000000 + type * 100 + level;
+
+        /// <summary>The jewels of a level that one of the next takes (the table's combine_cnt).</summary>
+        static long CombineCount(int type, int level) => JewelRow(type, level) is JsonObject row && Num(row["combine_cnt"]) > 0 ? Num(row["combine_cnt"]) : JewelsPerCombine;
+
+        /// <summary>The runes taking the jewel out of a socket costs (the table's rune_cnt, else one).</summary>
+        static long RemoveRunes(long jewelId) =>
+            JewelRows().FirstOrDefault(j => Num(j["itemId"]) == jewelId) is JsonObject row && Num(row["rune_cnt"]) > 0 ? Num(row["rune_cnt"]) : 1;
 
         /// <summary>Jewels: "combine" num jewels of level lv+1 from JewelsPerCombine of level lv each,
         /// "mosaic" a jewel into an open socket, "unmosaic" it back out (for a rune, or gems), "drill"
@@ -254,9 +308,10 @@ namespace GameServer {
                     if (num <= 0)
                         throw new Refusal(NoSuchThing, "nothing to combine");
                     int use = JewelId(type, lv), made = JewelId(type, lv + 1);
-                    TakeItems(seed, use, (long)num * JewelsPerCombine);
+                    long per = CombineCount(type, lv);
+                    TakeItems(seed, use, num * per);
                     AddItems(seed, made, num);
-                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * JewelsPerCombine } };
+                    return new JsonObject { ["data"] = new JsonObject { ["itemId"] = made, ["num"] = num, ["useItem"] = use, ["useNum"] = num * per } };
                 }
                 case "mosaic": {
                     JsonObject sockets = Arm(player, r.Int("gearId"))["sockets"].AsObject();
@@ -274,7 +329,8 @@ namespace GameServer {
                     long jewel = Num(sockets[slot]);
                     if (jewel == SocketEmpty || jewel == SocketLocked)
                         throw new Refusal(NoSuchThing, slot + " holds no jewel");
-                    int gems = r.Int("gem"), runes = gems > 0 ? 0 : 1;
+                    int gems = r.Int("gem");
+                    long runes = gems > 0 ? 0 : RemoveRunes(jewel);
                     if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Rune, runes);
                     sockets[slot] = SocketEmpty;
                     AddItems(seed, (int)jewel, 1);
