@@ -658,7 +658,7 @@ public class GearEquipment : TabContentUIObject
     MulticastDelegate receiverActivated;
     public virtual void SetReceiverActiveFunction(ICallable Activated)
     {
-        receiverActivated = (MulticastDelegate)Activated;
+        receiverActivated = (Activated as DelegateCallable)?.Target;
     }
     /// <summary>
     /// A dragged item left idle for a second or more while no flight animation runs is discarded
@@ -1264,7 +1264,7 @@ public class GearEquipment : TabContentUIObject
 	ICallable mActivated = null;
 	public override void SetTouchableActiveFunction(MulticastDelegate Activated)
 	{
-		mActivated = (ICallable)(object)Activated;
+		mActivated = Activated == null ? null : new DelegateCallable(Activated);
 	}
 	/// <summary>
 	/// Re-signals the gesture manager every frame that this touchable and receiver are active.

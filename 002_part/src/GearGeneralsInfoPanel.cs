@@ -137,7 +137,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 		prefabKnightInfo.SetKnightInfo(GearData.Instance().CurrentKnight);
 	}
 	
-	public virtual void SetReceiverActiveFunction( ICallable activated) { receiverActivated = (MulticastDelegate)activated; }
+	public virtual void SetReceiverActiveFunction( ICallable activated) { receiverActivated = (activated as DelegateCallable)?.Target; }
 	private void UpdateGestures()
 	{
 		if (receiverActivated != null)
@@ -374,7 +374,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 		return 0;
 	}
 	
-	public override void SetTouchableActiveFunction( MulticastDelegate Activated ) { mActivated = (ICallable)Activated; }
+	public override void SetTouchableActiveFunction( MulticastDelegate Activated ) { mActivated = Activated == null ? null : new DelegateCallable(Activated); }
 	
 	
 	private void DrawInterface()
