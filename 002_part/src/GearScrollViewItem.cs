@@ -421,7 +421,7 @@ public class GearScrollViewItem : ListItem, ITouchable
             Debug.Log(" cc WithinRect ");
 	}
 	
-	public virtual void SetRect(Rect r)
+	public override void SetRect(Rect r)
 	{
 		SetRect((int)r.x, (int)r.y, (int)r.width, (int)r.height);
 	}

@@ -49,7 +49,7 @@ public class LegendaryLevel : UIObject
 		return legendaryLevel;
 	}
 
-	public virtual void SetRect(Rect imageRect)
+	public override void SetRect(Rect imageRect)
 	{
 		// Everything scales with the image width: a border of a thirtieth of it, stars a quarter
 		// of it, spaced a seventh apart. Example: width 120 gives border 4, stars 30, spacing

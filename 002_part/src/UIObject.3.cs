@@ -158,6 +158,12 @@ public class UIObject : MonoBehaviour, ITouchable
 		}
 	}
 
+	// Places the object at r (the line animations move objects through it).
+	public virtual void SetRect(Rect r)
+	{
+		rect = r;
+	}
+
 	public virtual void SetVisible(bool visible)
 	{
 		this.visible = visible;
