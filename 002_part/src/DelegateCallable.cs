@@ -25,4 +25,9 @@ public class DelegateCallable : ICallable {
 	public override int GetHashCode() {
 		return target == null ? 0 : target.GetHashCode();
 	}
+
+	// The wrapped delegate, for receivers that hand the callable on as a click handler.
+	public MulticastDelegate Target {
+		get { return target as MulticastDelegate; }
+	}
 }

@@ -421,7 +421,7 @@ public class GearScrollViewItem : ListItem, ITouchable
             Debug.Log(" cc WithinRect ");
 	}
 	
-	public virtual void SetRect(Rect r)
+	public override void SetRect(Rect r)
 	{
 		SetRect((int)r.x, (int)r.y, (int)r.width, (int)r.height);
 	}
@@ -1011,7 +1011,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 		
 	}
 	
-	public override void BecomeSelect(Arm _arm)
+	public virtual void BecomeSelect(Arm _arm)
 	{
 		SetSelectionData(_arm, mParentPage);
 	}

@@ -145,6 +145,25 @@ public class UIObject : MonoBehaviour, ITouchable
 		}
 	}
 
+	// The rect, as the script code names it on any GUI object (the labels keep it so too).
+	public virtual Rect Region
+	{
+		get
+		{
+			return rect;
+		}
+		set
+		{
+			rect = value;
+		}
+	}
+
+	// Places the object at r (the line animations move objects through it).
+	public virtual void SetRect(Rect r)
+	{
+		rect = r;
+	}
+
 	public virtual void SetVisible(bool visible)
 	{
 		this.visible = visible;
@@ -230,6 +249,12 @@ public class UIObject : MonoBehaviour, ITouchable
 
 	// Called before the object is destroyed (TryDestroy) so it can let go of what it registered.
 	public virtual void OnClear()
+	{
+	}
+
+	// An action that a row of one of the object's lists asks for (the rows' handlerDelegate);
+	// UIObject takes none.
+	public virtual void handleItemAction(string action, object param)
 	{
 	}
 
