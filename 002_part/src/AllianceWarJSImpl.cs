@@ -1,7 +1,7 @@
 using fortress;
 using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
-using fortress.Models.AllianceWar.AlliWarDataClass;
+using static fortress.Models.AllianceWar.AlliWarDataClass;
 using System;
 using Boo.Lang;
 

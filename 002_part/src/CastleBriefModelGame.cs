@@ -35,7 +35,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		});
 	}
 
-	public override void Reset()
+	public virtual void Reset()
 	{
 		mapTileData = null;
 		requirementList = null;
@@ -53,7 +53,7 @@ public class CastleBriefModelGame : CastleBriefModel
 	/// Reset runs only after a successful response that carries data, so a failed request keeps the
 	/// previous state.
 	/// </summary>
-	public override void RequestInitOK(HashObject result)
+	public virtual void RequestInitOK(HashObject result)
 	{
 		if((bool)result["ok"].Value)
 		{
@@ -100,12 +100,12 @@ public class CastleBriefModelGame : CastleBriefModel
 		}
 	}
 
-	public override bool CheckQualified()
+	public virtual bool CheckQualified()
 	{
         return Alliance.getInstance().myAlliance.isChairman();
 	}
 
-	public override bool CheckBuildAllowed()
+	public virtual bool CheckBuildAllowed()
 	{
 		var allowed = !(SingletonMonoBehaviour<fortress.Controllers.AllianceWar.AllianceWarController>.Instance.IsAllianceWarOpen);
 		if(allowed)
@@ -115,7 +115,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		return allowed;
 	}
 
-	public override void ParseMapTile()
+	public virtual void ParseMapTile()
 	{
 		// Collects wilderness tiles with tileType 10 to 40 inclusive from every city in the seed
 		// as build candidates. Cities are looked up by string index "0", "1" and so on.
@@ -156,7 +156,7 @@ public class CastleBriefModelGame : CastleBriefModel
 
 	}
 
-	public override void ParseUpgradeRequirement(HashObject data)
+	public virtual void ParseUpgradeRequirement(HashObject data)
 	{
 		if(data != null)
 		{
@@ -203,7 +203,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		) : null;
 	}
 
-	public override CastleLevelInfo ParseLevelInfo(HashObject data)
+	public virtual CastleLevelInfo ParseLevelInfo(HashObject data)
 	{
 		CastleLevelInfo levelInfo = new CastleLevelInfo();
 		levelInfo.level = (int)Global.INT32(data["level"]);
@@ -213,7 +213,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		return levelInfo;
 	}
 
-	public override void ParseCastleInfoData(HashObject inData)
+	public virtual void ParseCastleInfoData(HashObject inData)
 	{
 
 		if(castleInfoData == null)
@@ -264,7 +264,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		UnityNet.reqWWW(url, param, (result) => {OnBuildReqOK(result);}, eh);
 	}
 
-	public override void OnBuildReqOK(HashObject result)
+	public virtual void OnBuildReqOK(HashObject result)
 	{
 		MapTileData mapTile = new MapTileData();
 		mapTile.coordX = (int)Global.INT32(result["xCoord"]);
@@ -287,7 +287,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		UnityNet.reqWWW(url, param, (result) => {OnDonateReqOK(result);}, eh);
 	}
 
-	public override void OnDonateReqOK(HashObject result)
+	public virtual void OnDonateReqOK(HashObject result)
 	{
 		HashObject data = result["data"];
 		if(data != null)
@@ -321,7 +321,7 @@ public class CastleBriefModelGame : CastleBriefModel
 		CoHelper.Instance.StartCo(CoJumpToMapView(coordX, coordY));
 	}
 	
-	public override IEnumerator CoJumpToMapView(int coordX, int coordY)
+	public virtual IEnumerator CoJumpToMapView(int coordX, int coordY)
 	{
 		// The short delay lets the current menu finish before popping to the main chrome and
 		// moving the map.

@@ -1,4 +1,4 @@
-using fortress.Models.AllianceWar.AlliWarDataClass;
+using static fortress.Models.AllianceWar.AlliWarDataClass;
 
 namespace fortress.Controllers.AllianceWar
 {

@@ -1,5 +1,5 @@
 using System;
-using fortress.Models.AllianceWar.AlliWarDataClass;
+using static fortress.Models.AllianceWar.AlliWarDataClass;
 using System.Collections.Generic;
 
 namespace fortress.Controllers.AllianceWar

@@ -191,7 +191,8 @@ namespace fortress.Models.AllianceWar
                 noAward = 0,    // 未达到领取条件
                 notClaimed = 1,     // 未领取
                 haveClaimed = 2,    // 已领取
-                calculating = 3     // 正在结算
+                calculating = 3,     // 正在结算
+                Dealt = calculating  // the war's rewards are still being dealt out (the server's status below 2)
             }
 
             public AwardState awardState;

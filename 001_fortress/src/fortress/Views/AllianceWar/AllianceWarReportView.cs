@@ -1,7 +1,5 @@
 using UnityEngine;
-using fortress.Misc;
 using fortress.Views.Common;
-using fortress.Utility;
 using JsonFx.Json;
 using fortress.Models.AllianceWar;
 

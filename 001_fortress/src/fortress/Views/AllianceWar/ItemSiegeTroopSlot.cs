@@ -1,7 +1,7 @@
 using System;
 using fortress.Controllers.AllianceWar;
 using fortress.Models.AllianceWar;
-using fortress.Models.AllianceWar.AlliWarDataClass;
+using static fortress.Models.AllianceWar.AlliWarDataClass;
 using fortress.Views.Common;
 using fortress.Views.CommonVO;
 using fortress.Views.GameCommonWidgets;

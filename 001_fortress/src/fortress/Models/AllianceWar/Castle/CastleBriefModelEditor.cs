@@ -1,8 +1,5 @@
 using System;
 using fortress.Models.CommonData;
-using fortress.Misc;
-using fortress.Utility;
-using fortress.Network;
 using System.Collections.Generic;
 using UnityEngine;
 namespace fortress.Models.AllianceWar.Castle

@@ -1,8 +1,5 @@
 using fortress.Models.CommonData;
 using fortress.Models.AllianceWar;
-using fortress.Misc;
-using fortress.Utility;
-using fortress.Network;
 
 namespace fortress.Models.AllianceWar.Castle
 {

@@ -1,8 +1,5 @@
 using System;
 using fortress.Models.CommonData;
-using fortress.Misc;
-using fortress.Network;
-using fortress.Utility;
 
 namespace fortress.Models.AllianceWar.Castle
 {
