@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnitySNS;
 using SELSAREN;
-using SELSAREN.Locale;
 using SELSAREN.DataTable;
 
 

@@ -153,7 +153,7 @@ public class AllianceInfo1 : BaseAllianceTab, IEventHandler
 		initData();
 	}
 
-	public override void initData()
+	public virtual void initData()
 	{
 		string freeTeleportStr = string.Format(Data.getArString("Alliance.FreeTeleportDesc"), Data.FreeTeleportLimitLv);
 		// The free-teleport text is cleared when the tips are off, but it is never assigned to a
@@ -210,7 +210,7 @@ public class AllianceInfo1 : BaseAllianceTab, IEventHandler
 	/// An embassy level below 1 hides every create control and shows the embassy-required tip
 	/// instead; the create row always sits LINE_V (95 by default) pixels below the join row.
 	/// </summary>
-	public override void setEmbassLevel(int lv)
+	public virtual void setEmbassLevel(int lv)
 	{
 		bool isErroringLevel = lv < 1;
 		info_l_creatContent.rect.y = info_l_joinContent.rect.y+LINE_V;
@@ -285,7 +285,7 @@ public class AllianceInfo1 : BaseAllianceTab, IEventHandler
 		}
 	}
 
-	public override void PopBtnHandler(int param)
+	public virtual void PopBtnHandler(int param)
 	{
 		var self = this;
 		if (param == 100)
@@ -399,12 +399,12 @@ public class AllianceInfo1 : BaseAllianceTab, IEventHandler
 		}
 	}
 
-	protected override void onRequestJoin()
+	protected virtual void onRequestJoin()
 	{
    		MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Alliance_RequestJoin"));
 	}
 
-	protected override void onCreateSucess()
+	protected virtual void onCreateSucess()
 	{
         MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Alliance_CreateSucess"));
 		// Both fields are cleared only after a successful create, so a failed request keeps what

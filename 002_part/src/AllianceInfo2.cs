@@ -80,14 +80,14 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
         info2_shop.clearUIObject();
     }
 
-    override public void showAllianceInfo(AllianceVO avo) {
+    virtual public void showAllianceInfo(AllianceVO avo) {
         this.avo = avo;
 
         info2_pend.nav_head.controller = nc;
         info2_main.showAllianceInfo(avo);
     }
 
-    override public void SyncAllianceBuffInfo() {
+    virtual public void SyncAllianceBuffInfo() {
         info2_buffs.Sync();
     }
 
@@ -129,7 +129,7 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
         }
     }
 
-    override public void LeftHandler() {
+    virtual public void LeftHandler() {
         menuLeftHandler();
     }
 
@@ -138,7 +138,7 @@ public class AllianceInfo2 : BaseAllianceTab, IEventHandler {
     /// left button when they appear in updateTitle. This handler undoes all three, so the toolbar
     /// and background come back whichever panel was on top.
     /// </summary>
-    protected override void menuLeftHandler() {
+    protected virtual void menuLeftHandler() {
          // The left handler is cleared first so the header's back button stops calling this method
          // once the sub-panel is gone.
          menuHead.leftHandler = null;

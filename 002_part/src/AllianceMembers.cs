@@ -119,12 +119,12 @@ public class AllianceMembers : BaseAllianceTab, IEventHandler
         }
     }
 
-    public override void UpdateMemberItems()
+    public virtual void UpdateMemberItems()
     {
         pageChangedHandler(curPage);
     }
 
-    public override void showMembers()
+    public virtual void showMembers()
     {
         // The donation-ranking tab exists only when RankEnable is set. Index 3, the help ranking,
         // is handled but no toolbar entry here produces it.
@@ -154,7 +154,7 @@ public class AllianceMembers : BaseAllianceTab, IEventHandler
         leadCon.showLeaders();
     }
 
-    protected override void indexChangedFunc(int idx)
+    protected virtual void indexChangedFunc(int idx)
     {
         viewIndex = idx;
         switch (idx)
@@ -206,7 +206,7 @@ public class AllianceMembers : BaseAllianceTab, IEventHandler
         }
     }
 
-    protected override void pageChangedHandler(int page)
+    protected virtual void pageChangedHandler(int page)
     {
         // The member list is always reloaded, even on a ranking view, because it keeps curPage and
         // the pager in step. A ranking view is then refreshed too.
@@ -218,7 +218,7 @@ public class AllianceMembers : BaseAllianceTab, IEventHandler
         }
     }
 
-    protected override void pageLoaded(int cur, int total, Array list)
+    protected virtual void pageLoaded(int cur, int total, Array list)
     {
         b4g.setPages(cur, total);
         // curPage is taken from the server reply, not from the request, so it reflects the page

@@ -232,7 +232,7 @@ public class AllianceUserProfile : PopMenu {
 		MenuMgr.getInstance ().PushMessage (s);
 	}
 
-	protected override void info_loaded (GeneralUserInfoVO gvo) {
+	protected virtual void info_loaded (GeneralUserInfoVO gvo) {
 		this.gvo = gvo;
 		title.txt = gvo.name;
 		l_name.txt = fortress.Data.getArString ("Common.Name") + ": " + gvo.name;

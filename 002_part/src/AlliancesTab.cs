@@ -129,7 +129,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         }
     }
 
-    public override void ClearForDetail()
+    public virtual void ClearForDetail()
     {
         if (nc.topUI == allianceDetailCon)
         {
@@ -159,7 +159,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         return 0;
     }
 
-    public override void showGloryList()
+    public virtual void showGloryList()
     {
         gloryDisplayFlag = true;
         // The search text is reset before the first glory request because requestAlliancesGlory
@@ -173,7 +173,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         requestAlliancesGlory(1);
     }
 
-    public override void showAllianceList()
+    public virtual void showAllianceList()
     {
         gloryDisplayFlag = false;
         ChangePageUI();
@@ -300,7 +300,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         alc_listload(result, array2);
     }
 
-    protected override int rankSortFunc(object a, object b)
+    protected virtual int rankSortFunc(object a, object b)
     {
         // Reduced to -1, 0 or 1, so the sign is all that matters. The subtraction assumes rankings
         // are small enough not to overflow.
@@ -375,7 +375,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     /// Runs every frame in glory mode. Under one day left the countdown is red, otherwise green.
     /// Once the time has passed it shows a red 0 until endTime itself is cleared.
     /// </summary>
-    public override void FormatTimeLeft()
+    public virtual void FormatTimeLeft()
     {
         if (endTime > 0)
         {
@@ -494,7 +494,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     /// Writes to the leader of the alliance last opened in detail, so it relies on
     /// gotoAllianceDetail having set detailAlliance.
     /// </summary>
-    protected override void send_message(object clickParam)
+    protected virtual void send_message(object clickParam)
     {
         Hashtable hashtable = new Hash();
         hashtable["title"] = Data.getArString("Alliance.MessageLeader");

@@ -30,7 +30,7 @@ public class BaseAllianceTab : UIObject
         updateTitle();
     }
 
-    public override void setMenuHead(MenuHead mh)
+    public virtual void setMenuHead(MenuHead mh)
     {
         menuHead = mh;
     }
@@ -62,12 +62,12 @@ public class BaseAllianceTab : UIObject
             nc.u_Update();
     }
 
-    protected override void popedFunc(NavigatorController nc)
+    protected virtual void popedFunc(NavigatorController nc)
     {
         updateTitle();
     }
 
-    protected override void pushedFunc(NavigatorController nc)
+    protected virtual void pushedFunc(NavigatorController nc)
     {
         updateTitle();
     }

@@ -102,7 +102,7 @@ public class EmbassyMenu : ComposedMenu
 	/// Accepts any value that can be coerced to BuildingInfo, since the base class passes the
 	/// parameter untyped.
 	/// </summary>
-	public override void UpdateData(object param)
+	public virtual void UpdateData(object param)
 	{
 		object obj = param;
 		if (!(obj is Building.BuildingInfo))
@@ -124,7 +124,7 @@ public class EmbassyMenu : ComposedMenu
 		}
 	}
 
-	protected override void handleComplete(BuildingQueueMgr.QueueElement qItem)
+	protected virtual void handleComplete(BuildingQueueMgr.QueueElement qItem)
 	{
 		if (this.buildingInfo == null)
 		{

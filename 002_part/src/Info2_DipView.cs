@@ -66,7 +66,7 @@ public class Info2_DipView : ComposedUIObj
 		base.clearUIObject();
 	}
 
-	public override void setNController(NavigatorController nc)
+	public virtual void setNController(NavigatorController nc)
 	{
 		nav_head.controller = nc;
 	}

@@ -170,7 +170,7 @@ public class Info2_Main : ComposedUIObj {
 		}
     }
 
-    override public void showAllianceInfo(AllianceVO avo)
+    virtual public void showAllianceInfo(AllianceVO avo)
     {
         sv_l_name.txt = string.Empty;
         ld_name.txt = avo.name;

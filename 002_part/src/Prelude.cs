@@ -571,7 +571,7 @@ public class AllianceDetail : ComposedUIObj
 		((UIObject)ld_desc).rect.height = hgt - ((UIObject)ld_desc).rect.y - 60;
 	}
 
-	public override void setAllianceInfo(AllianceVO avo)
+	public virtual void setAllianceInfo(AllianceVO avo)
 	{
 		ald_l_name.txt = RuntimeServices.op_Addition(Data.getArString("Common.Name"), ":");
 		ld_name.txt = avo.name;

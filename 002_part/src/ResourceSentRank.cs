@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnitySNS;
-using SELSAREN.Locale;
 
 [Serializable]
 public class ResourceSentRank : ComposedUIObj 

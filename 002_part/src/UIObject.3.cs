@@ -233,6 +233,11 @@ public class UIObject : MonoBehaviour, ITouchable
 	{
 	}
 
+	// An action of one of the object's rows (IEventHandler); the lists' owners override it.
+	public virtual void handleItemAction(string action, object param)
+	{
+	}
+
 	// Called when the menu showing this object has finished its pop transition.
 	public virtual void OnPopOver()
 	{
