@@ -27,6 +27,11 @@ public class Message
 		return g_instance;
 	}
 	
+	public static Message instance
+	{
+		get { return getInstance(); }
+	}
+	
 	public Message ()
 	{
 		g_inboxHeaders = new UnityScript.Lang.Array();

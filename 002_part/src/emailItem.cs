@@ -256,7 +256,7 @@ public class EmailItem : ListItem
 		// The flag starts in sync with the menu, so a freshly bound row does not copy the
 		// select-all state over its checkbox.
 		g_isAllSelect				= EmailMenu.getInstance().isListItemSelectAll();
-		Hashtable headger			= Message.instance.getMessageHeader(messageType, index);
+		Hashtable headger			= Message.instance.getMessageHeader(messageType, index).Table;
 		int _messageType			= Hashtable2.Instance().INT32(headger["messageType"]);
 		
 		
