@@ -253,6 +253,15 @@ public class AndroidChat
 
 	}
 	
+	/// <summary>
+	/// The alliance's help requests changed (GameMain.allianceHelpData): the bar is shown anew for
+	/// the menu on top, where it may be shown.
+	/// </summary>
+	public virtual void UpdateForAllianceHelpMessage()
+	{
+		ShowChatBar( MenuMgr.instance.Top() as Menu );
+	}
+	
 	public virtual void OnIndexChanged( bool isGlobal, bool isJoinAlliance )
 	{
 		if( RuntimePlatform.Android != Application.platform )

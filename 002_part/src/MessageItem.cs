@@ -750,6 +750,21 @@ public partial class MessageItem : ListItem
     }
   }
 
+  // Stands each coordinate of the text ("x,y", with an ASCII or a full-width comma) apart from the
+  // text it touches with a space, so that HandleCoorInMsg finds it as a word of its own: "at(12,34)"
+  // becomes "at( 12,34 )".
+  string SplitCoorInMsg(string messageTxt)
+  {
+    if (string.IsNullOrEmpty(messageTxt))
+      return messageTxt;
+    return System.Text.RegularExpressions.Regex.Replace(messageTxt, @"\d+(,|，)\d+", delegate(System.Text.RegularExpressions.Match m)
+    {
+      int end = m.Index + m.Length;
+      return (m.Index > 0 && messageTxt[m.Index - 1] != ' ' ? " " : string.Empty) + m.Value
+        + (end < messageTxt.Length && messageTxt[end] != ' ' ? " " : string.Empty);
+    });
+  }
+
 void JumpToMapView(int coordX, int coordY)
 { 
   GameMain.instance().gotoMap(coordX, coordY);
