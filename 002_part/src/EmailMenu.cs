@@ -95,6 +95,8 @@ public class EmailMenu : ComposedMenu
 	public override void OnPush(object param)
 	{
 		base.OnPush(param);
+		if (menuHead != null)
+			menuHead.setTitle(Data.getArString("ModalTitle.Messages"));
 		selectedTab = lastTab = INBOX_TYPE;
 		titleTab.selectedIndex = INBOX_TYPE;
 		curType = INBOX_TYPE;

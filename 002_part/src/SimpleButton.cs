@@ -44,6 +44,13 @@ public class SimpleButton : SimpleUIElement
 		rect.width = width;
 	}
 
+	// At (x, y) with the given width, shown or not.
+	public virtual void SetVisibleXYWidth(float x, float y, float width, bool show)
+	{
+		SetVisibleXYWidth(x, y, width);
+		visible = show;
+	}
+
 	// Blue and pressable, or grey and disabled.
 	public virtual void EnableBlueButton(bool enable)
 	{
