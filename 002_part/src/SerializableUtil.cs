@@ -1,13 +1,11 @@
-using System;
-
 /// <summary>
-/// The text a serializable object of the game gives of itself, as the chat shows it (an alliance
-/// help request: its city and what it asks for).
+/// Turns a serializable message object (an AllianceRequest) into the text a chat line carries: the
+/// object's own text form, the same line the chat shows for such a request from the server.
 /// </summary>
 public static class SerializableUtil
 {
-	public static string ToString(object value)
+	public static string ToString(object obj)
 	{
-		return value == null ? string.Empty : value.ToString();
+		return obj == null ? string.Empty : obj.ToString();
 	}
 }

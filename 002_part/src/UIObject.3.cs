@@ -233,13 +233,14 @@ public class UIObject : MonoBehaviour, ITouchable
 	{
 	}
 
-	// An action of one of the object's rows (IEventHandler); the lists' owners override it.
-	public virtual void handleItemAction(string action, object param)
+	// Called when the menu showing this object has finished its pop transition.
+	public virtual void OnPopOver()
 	{
 	}
 
-	// Called when the menu showing this object has finished its pop transition.
-	public virtual void OnPopOver()
+	// An action that a row of one of the object's lists asks for (the rows' handlerDelegate);
+	// UIObject takes none.
+	public virtual void handleItemAction(string action, object param)
 	{
 	}
 
