@@ -173,7 +173,7 @@ public class MapMoveLineCurve : MonoBehaviour
                 string path = "line_return";
 			    // The texture is written to the shared return material itself, so every line using
 			    // that material shows it.
-			    m_lineMat.mainTexture = TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
+			    m_lineMat.mainTexture = (Texture)TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
                 m_marchLine.renderer.material = m_lineMat;
 
                 if (m_marchLine)
@@ -377,7 +377,7 @@ public class MapMoveLineCurve : MonoBehaviour
                 break;
         }
 
-		m_lineMat.mainTexture = TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
+		m_lineMat.mainTexture = (Texture)TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
 
         m_marchLine.renderer.material = m_lineMat;
 
@@ -413,7 +413,7 @@ public class MapMoveLineCurve : MonoBehaviour
         m_marchLineShadow.renderer.material = m_shadowMat;
 
         path = "line_shandow";
-        m_shadowMat.mainTexture = TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
+        m_shadowMat.mainTexture = (Texture)TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
         
         mesh2.Clear();
         mesh2.vertices = m_shadowVert;

@@ -62,12 +62,12 @@ public class AllianceBossGDS : fortress.GDS
 		return File.Exists(fullFilePath);
 	}
 
-	public override void LoadAllianceBossDataFromLocal()
+	public virtual void LoadAllianceBossDataFromLocal()
 	{
 		LoadAllianceBossDatabyCSV();
 	}
 
-	public override void LoadAllianceBossDatabyCSV()
+	public virtual void LoadAllianceBossDatabyCSV()
 	{
 		TextAsset textAsset = null;
 		string csvText = null;
@@ -88,12 +88,12 @@ public class AllianceBossGDS : fortress.GDS
 		}
 	}
 
-	public override void SetAllianceBossData(byte[] bytes, bool load2RAM, bool bReload)
+	public virtual void SetAllianceBossData(byte[] bytes, bool load2RAM, bool bReload)
 	{
 		setDataCSV(bytes, mName, load2RAM, bReload);
 	}
 
-	public override void setDataCSV(byte[] bytes, string fileName, bool load2RAM, bool bReload)
+	public virtual void setDataCSV(byte[] bytes, string fileName, bool load2RAM, bool bReload)
 	{
 		// The file is reloaded and flagged only when the write succeeds, so a failed write leaves
 		// the flag untouched.
@@ -106,7 +106,7 @@ public class AllianceBossGDS : fortress.GDS
 		}
 	}
 
-	public override BossInfo getBossByID(int id)
+	public virtual BossInfo getBossByID(int id)
 	{
 		BossInfo result = null;
 		result = AllianceBossCSV.GetBossByID(id);

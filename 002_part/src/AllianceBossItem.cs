@@ -65,10 +65,10 @@ public class AllianceBossItem : FullClickItem
 		base.Init ();
 		this.itemMask.Init ();
 		this.btnDefault.rect = new Rect (0, 0, rect.width, rect.height - 2);
-		this.btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black2");
-		this.line.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/alliance_line");
+		this.btnDefault.mystyle.active.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black2");
+		this.line.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/alliance_line");
 		this.line.rect = new Rect (10, rect.height - 2, rect.width - 20, 2);
-		this.itemMask.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/PVE/alliancebossMask");
+		this.itemMask.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/PVE/alliancebossMask");
 		this.itemMask.rect = new Rect (0, 0, rect.width, rect.height);
 
 		this.btnBoss.OnClick = (System.Action)OpenBoss;
@@ -237,13 +237,13 @@ public class AllianceBossItem : FullClickItem
 			bossStatus = STATUS_ALIVE;
 		}else if(bossStatus == STATUS_DEAD){
 			this.lblTime.txt = Data.getArString("Allianceboss.defeat");
-			this.lblTimeTitle.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/died");
-			this.lblStatusMask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/died_mask");
+			this.lblTimeTitle.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/died");
+			this.lblStatusMask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/died_mask");
 		}else if(bossStatus == STATUS_FLEE || aliveTime <= 0){
 			this.lblTime.txt = Data.getArString("Allianceboss.escape");
 			bossStatus = STATUS_FLEE;
-			this.lblTimeTitle.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/flee");
-			this.lblStatusMask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/flee_mask");
+			this.lblTimeTitle.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/flee");
+			this.lblStatusMask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/flee_mask");
 		}
 		// Beaten or fled bosses cannot be selected or attacked, and the layout shifts left because
 		// the selection toggle is hidden.
@@ -261,10 +261,10 @@ public class AllianceBossItem : FullClickItem
 
 		// bossInfo comes from the static table by boss_type; an unknown boss_type leaves it null
 		// and these lookups fail.
-		colorItemImage = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
-		this.lblBoss.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
-		this.attackBossMask.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
-		this.attackBack.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/attackback_" + Datas.instance ().getRaceId());
+		colorItemImage = (Texture)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
+		this.lblBoss.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
+		this.attackBossMask.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/" + bossInfo.headIcon);
+		this.attackBack.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/attackback_" + Datas.instance ().getRaceId());
 		// bossTime stamps when aliveTime was read, so Update can subtract only the seconds that
 		// passed since then.
 		this.bossTime = GameMain.unixtime ();
@@ -334,8 +334,8 @@ public class AllianceBossItem : FullClickItem
 			if (aliveTime <= 0) { //逃跑
 				this.bossStatus = STATUS_FLEE;
 				this.lblTime.txt = Data.getArString ("Allianceboss.escape");	
-				this.lblTimeTitle.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/flee");
-				this.lblStatusMask.mystyle.normal.background = TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/flee_mask");
+				this.lblTimeTitle.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/flee");
+				this.lblStatusMask.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/decoration/flee_mask");
 				// A boss that flees while selected is deselected so the menu does not keep a
 				// target that can no longer be attacked.
 				if (bShowMsk == true) {

@@ -19,6 +19,7 @@ public class AttackInfo : QueueItem
 	public int race;
 	
 	public int x, y; // Attacking location
+	public int cityId; // The city attacked
 	public int type;
 	
 	public AttackInfo() : base()

@@ -255,14 +255,14 @@ public class BookmarkItem : ListItem
     
 	private void setButtonsOfTagDisplaySetting()
    	{
-		btnFavorite.mystyle.normal.background = isFavorite ? TextureMgr.instance().LoadTexture("Textures/UI/icon/icon_quest_recommend") :
-			TextureMgr.instance().LoadTexture("Textures/UI/button/Type_xingdi");
+		btnFavorite.mystyle.normal.background = isFavorite ? (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/icon_quest_recommend") :
+			(Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/Type_xingdi");
 		
-		btnFriendly.mystyle.normal.background = isFriendly ? TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Peace2") :
-			TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Peace");
+		btnFriendly.mystyle.normal.background = isFriendly ? (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Peace2") :
+			(Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Peace");
 		
-		btnHostile.mystyle.normal.background = isHostile ? TextureMgr.instance().LoadTexture("Textures/UI/button/swords") :
-			TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Hostility");
+		btnHostile.mystyle.normal.background = isHostile ? (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/swords") :
+			(Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/Type_Hostility");
     }
     
     private void setColor()

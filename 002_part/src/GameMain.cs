@@ -153,6 +153,14 @@ public class GameMain : fortress.GameMainCS
 		GameMainCS.gameTime = t;
 	}
 
+	/// <summary>
+	/// The time now, in step with the server's clock (unixtime).
+	/// </summary>
+	public virtual long getSyncTime()
+	{
+		return unixtime();
+	}
+
 	public override void InitForEditor()
 	{
 	}

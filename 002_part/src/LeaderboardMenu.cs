@@ -137,7 +137,7 @@ public class LeaderboardMenu : ComposedMenu
 		});
 	}
 
-	public override void InitToolBarString()
+	public virtual void InitToolBarString()
 	{
 		bool flag = true;
 		bool flag2 = true;
@@ -229,7 +229,7 @@ public class LeaderboardMenu : ComposedMenu
 		}
 	}
 
-	public override void Search()
+	public virtual void Search()
 	{
 		if (this.input_key.txt == null || this.input_key.txt.Length < (int)LocaleHelper.GetMinNameLimit())
 		{
@@ -288,7 +288,7 @@ public class LeaderboardMenu : ComposedMenu
 		return (num != 0) ? ((num != 1) ? ((num != 2) ? Leaderboard.DateType.All : Leaderboard.DateType.LastWeek) : Leaderboard.DateType.ThisWeek) : Leaderboard.DateType.All;
 	}
 
-	public override void ClearKeyword()
+	public virtual void ClearKeyword()
 	{
 		// Clearing only the box when no search is active avoids a needless reload; a reload
 		// happens only when a keyword was in effect.
@@ -306,7 +306,7 @@ public class LeaderboardMenu : ComposedMenu
 		}
 	}
 
-	protected override void inputPager_Changed(int pageIndex)
+	protected virtual void inputPager_Changed(int pageIndex)
 	{
 		this.ResetDataSource(pageIndex);
 	}
@@ -364,7 +364,7 @@ public class LeaderboardMenu : ComposedMenu
 		}
 	}
 
-	public override void FormatTimeLeft()
+	public virtual void FormatTimeLeft()
 	{
 		// Seconds left, truncated to int. A timeSpan of one day or more shows green, anything less
 		// red; for example 90000 seconds left is green, 3600 red.
@@ -658,7 +658,7 @@ public class LeaderboardMenu : ComposedMenu
 		this.toolBarDates.rect.x = 23f;
 	}
 
-	public override void toolBarTypes_SelectedIndex_Changed()
+	public virtual void toolBarTypes_SelectedIndex_Changed()
 	{
 		this.displaySetting();
 		this.changeToolBarDataString();
@@ -673,7 +673,7 @@ public class LeaderboardMenu : ComposedMenu
 		this.ResetDataSource(1);
 	}
 
-	public override void toolBarDateTypes_SelectedIndex_Changed()
+	public virtual void toolBarDateTypes_SelectedIndex_Changed()
 	{
 		this.changeToolBarDataString();
 		this.input_key.setDone();

@@ -77,7 +77,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	private MineData _tmpMineData;
 	private bool m_needUpdate;
 
-	public override object currentPostArray
+	public virtual object currentPostArray
 	{
 		get { return CurPostArray; }
 		set { this.CurPostArray = value as UnityScript.Lang.Array; }
@@ -111,7 +111,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
         GameMain.instance().resgisterRestartFunc(new DelegateCallable(() => CancelInvoke()));
 	}
 	
-	public override void init()
+	public virtual void init()
 	{
 		seed = GameMain.instance().getSeed();
 		
@@ -241,7 +241,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	/// </summary>
 	/// <param name="cx">中心的x坐标</param>
 	/// <param name="cy">中心的y坐标</param>
-	public override void MoveCityTo (int cx, int cy)
+	public virtual void MoveCityTo (int cx, int cy)
 	{
 		this.recenterMapWithCoor(cx, cy);
 		Repaint(true);
@@ -253,7 +253,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	/// <summary>
 	/// 找坐标
 	/// </summary>
-	public override void Search(int cx, int cy)
+	public virtual void Search(int cx, int cy)
 	{
 		this.recenterMapWithCoor(cx, cy);
 		Repaint(false);
@@ -302,7 +302,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		selectedTile.renderer.enabled = true;
 	}
 	
-	public override void Repaint (bool forceRefresh)
+	public virtual void Repaint (bool forceRefresh)
 	{
 		if (forceRefresh)
 			MapMemCache.instance().clear();
@@ -524,14 +524,27 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		MenuMgr.instance.scenceMessage.forceFinish();
 	}
 
-	public override bool isAutoupdate()
+	public virtual bool isAutoupdate()
 	{
 		return (reqTileFlag == REQ_TILE_AUTO);
 	}
 	
-	public override bool isFetchingTile()
+	public virtual bool isFetchingTile()
 	{
 		return (reqTileFlag == REQ_TILE_MOVE);
+	}
+
+	public virtual bool IsAutoUpdate()
+	{
+		return isAutoupdate();
+	}
+
+	/// <summary>
+	/// Lays the shown tiles out again on the next update (their textures were reloaded).
+	/// </summary>
+	public virtual void RefreshMap()
+	{
+		this.m_needUpdate = true;
 	}
 	
 	/// <summary>
@@ -553,7 +566,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		}
 	}
 
-	public override void UpdateMines()
+	public virtual void UpdateMines()
 	{
 		int lRandom = Random.Range(1, 5);
 		this.CurPostArray = this.reqBlockNames;
@@ -644,7 +657,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
             ErrorMgr.instance().PushError("", errorInfo, true, Data.getArString("FTE.Retry"), new DelegateCallable(moveReqWorldMap));
 	}
 	
-	public override void reqWorldMapOk()
+	public virtual void reqWorldMapOk()
 	{
 		MenuMgr.instance.MainChrom.waitingLabel.SetVisible(false);
 		this.m_needUpdate = true;
@@ -652,7 +665,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		reqTileFlag = REQ_TILE_NONE;
 	}
 	
-	public override void UpdateTileCallback(HashObject _datas)
+	public virtual void UpdateTileCallback(HashObject _datas)
 	{
         MineMgr.Instance().UpdateDatas(_datas);
 		this.m_needUpdate = true;
@@ -696,12 +709,12 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		this.selectedTile.renderer.enabled = true;
 	}
 	
-	public override void onTileInfoPopUpDismiss()
+	public virtual void onTileInfoPopUpDismiss()
 	{
 		lastHitName = null;
 	}
 	
-	public override void onTouchBegin(Vector2 touchPos)
+	public virtual void onTouchBegin(Vector2 touchPos)
 	{
 		if (ServiceLocator.GetNewFteMgr().IsDoingFte)
 			return;
@@ -1171,7 +1184,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		this.CancelInvoke("autoUpdateMap");
 	}
 	
-	public override void setBirdToChildTransform(GameObject obj)
+	public virtual void setBirdToChildTransform(GameObject obj)
 	{
 		// 设置玩家主城飞行位置
 		Vector3 oldPs = obj.transform.localPosition;
@@ -1181,7 +1194,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		obj.transform.localPosition = oldPs;
 	}
 	
-	protected override void showLevelObj(GameObject levelObj, int level, int prestige)
+	protected virtual void showLevelObj(GameObject levelObj, int level, int prestige)
 	{
 		GameObject star = levelObj.transform.Find ("prestigeLv").gameObject;
 		GameObject level_l = levelObj.transform.Find ("level_l").gameObject;
@@ -1250,7 +1263,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 			return false;
 	}
 	
-	public override GameObject GetTilePopupManagerGameobject()
+	public virtual GameObject GetTilePopupManagerGameobject()
 	{
 		return tilePopUpManagerGo;
 	}

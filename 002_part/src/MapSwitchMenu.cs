@@ -2,6 +2,7 @@ using System;
 
 using UnityEngine;
 using fortress;
+using Map = fortress.Map;
 
 [System.Serializable]
 public class MapSwitchMenu : SubMenu

@@ -1007,6 +1007,29 @@ public class March:BaseQueueMgr
 	
 	
 
+	/// <summary>
+	/// The kinds of march by their server type (MarchVO's titles): 15 is the alliance war's
+	/// reinforcement, 10 and 17 the campaign's marches.
+	/// </summary>
+	public enum MarchType
+	{
+		Transport = 1,
+		Reinforce = 2,
+		Attack = 4,
+		Reassign = 5,
+		PVECampaign = 10,
+		bigReinforce = 15,
+		NewPVECampaign = 17
+	}
+
+	/// <summary>
+	/// The kind of a march type given as text ("4" is Attack); a type with no kind matches none.
+	/// </summary>
+	public virtual MarchType ConverToMarchType(string type)
+	{
+		return (MarchType)Global.INT32(type);
+	}
+
 	public static string getMarchStatusString(int status)
 	{
 		Datas d=Datas.instance();

@@ -16,6 +16,8 @@ public class MarchVO:QueueItem
 	public long returnUnixTime;
 	
 	public int marchId;
+	// The city the march left from, as the march manager keeps it.
+	public int cityId;
 	
 	public int fromPlayerId;
 	public int fromCityId;

@@ -187,7 +187,7 @@ public class PVELevelItem : SimpleUIObj
 		}
 		else{
 			headInMap.SetVisible(true);
-			headInMap.mystyle.normal.background = TextureMgr.instance().LoadTexture(iconPath+m_data.headInMap);
+			headInMap.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(iconPath+m_data.headInMap);
 		}
 		pos = PVEManager.instance ().GetLevelPos (m_data);
 		curState = m_data.showState;
@@ -200,11 +200,11 @@ public class PVELevelItem : SimpleUIObj
 		lockAlpha = 1.0f;
 		showBossAvatar = false;
 		if (m_data.type == "allianceboss") {
-						btn.mystyle.normal.background = TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon);
-						btn.mystyle.active.background = TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon + brilliant);
+						btn.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon);
+						btn.mystyle.active.background = (Texture2D)TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon + brilliant);
 				} else {
-						btn.mystyle.normal.background = TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon);
-						btn.mystyle.active.background = TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon + brilliant);
+						btn.mystyle.normal.background = (Texture2D)TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon);
+						btn.mystyle.active.background = (Texture2D)TextureMgr.instance ().LoadTexture (iconPath + m_data.Icon + brilliant);
 				}
 
 		if (m_data.type == "boss") {
@@ -385,9 +385,9 @@ public class PVELevelItem : SimpleUIObj
 					showFlag();
 					if(flagHoldTime < -0.8f)
 					{
-						btn.mystyle.normal.background = TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
+						btn.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
 						if(m_data.type == "boss")
-							btn.mystyle.normal.background = TextureMgr.instance().LoadTexture(iconPath+m_data.Icon+brilliant);
+							btn.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(iconPath+m_data.Icon+brilliant);
 						curState = PVELevel.renderState.normal;
 					}
 				}
@@ -588,9 +588,9 @@ public class PVELevelItem : SimpleUIObj
 		case PVELevel.renderState.h2normal:
 		{
 				parentMap.SetdropState(0);
-				btn.mystyle.normal.background = TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
+				btn.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
 				if(m_data.type == "boss")
-						btn.mystyle.normal.background = TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
+						btn.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(iconPath+m_data.Icon);
 				if(m_data.type == "boss")
 				{
 					victFlag.rect.x = btn.rect.x + btn.rect.width-10;

@@ -7,7 +7,9 @@ using UnityScript.Lang;
 [Serializable]
 public class PVEManager : fortress.pve.PVEManager
 {
-    public enum lItemPos { start, normal, lastSecond, end, Barrier, notfund,allianceboss };
+    public enum lItemPos { start, normal, lastSecond, end, Barrier, notfund,allianceboss, none, pre, last, first, preLvlLocked };
+    public enum PVECampaignType { Campaign_Chapter = 0, Campaign_Chapter_Elite = 1, Campaign_Chapter_Period = 2 };
+    public static class PVEType { public const int Normal = 0; public const int Elite = 1; }
     public int MINIMAL_TIME_PERIOD_PVE_CHAPTER_ID = 1001;
     public PVEEnergy energy_normal;
     public PVEEnergy_Elite energy_elite;
@@ -135,12 +137,12 @@ public class PVEManager : fortress.pve.PVEManager
         return  fortress.pve.PVEManager.Instance() as PVEManager;
 
     }
-    public override void SetCaptchaTime(long val)
+    public virtual void SetCaptchaTime(long val)
     {
         captchaTime = val;
         captchaDuration = 0;
     }
-    public override bool CheckCaptchaTime()
+    public virtual bool CheckCaptchaTime()
     {
         // captchaDuration counts Update calls since SetCaptchaTime, not seconds. Once the count
         // reaches captchaTime, both values reset and the check reports false from then on.
@@ -155,7 +157,7 @@ public class PVEManager : fortress.pve.PVEManager
             return true;
         }
     }
-    public override void Update()
+    public virtual void Update()
     {
         // This tick only runs while a captcha window is set. CheckCaptchaTime compares against
         // this counter.
@@ -248,7 +250,7 @@ public class PVEManager : fortress.pve.PVEManager
     }
 
 
-    public override void syncEnergySeed()
+    public virtual void syncEnergySeed()
     {
         seed = GameMain.instance().getSeed();
         energy_normal.SetDataBySeed(seed);
@@ -270,7 +272,7 @@ public class PVEManager : fortress.pve.PVEManager
 
         g_initOK = true;
     }
-    public override void InitByCampaignType(int campaignType)
+    public virtual void InitByCampaignType(int campaignType)
     {
         Action initNormalPve = delegate()
         {
@@ -372,15 +374,15 @@ public class PVEManager : fortress.pve.PVEManager
         return null;
 
     }
-    public override void updateChromeState()
+    public virtual void updateChromeState()
     {
     }
 
-    public override void SetCampaignType(int campaignType)
+    public virtual void SetCampaignType(int campaignType)
     {
         currentCampaignType = campaignType;
     }
-    public override Texture2D GetBackgroundTexture(int campaignType)
+    public virtual Texture2D GetBackgroundTexture(int campaignType)
     {
         Texture2D bkg = null;
         if (campaignType == (int)fortress._CampaignType.ELITE)
@@ -406,24 +408,24 @@ public class PVEManager : fortress.pve.PVEManager
         }
         return pveChapters;
     }
-    public override PVEChapter CurrentChapter()
+    public virtual PVEChapter CurrentChapter()
     {
         return CurChapter;
     }
 
-    public override PeriodChapterInfo GetPeriodChapterInfo()
+    public virtual PeriodChapterInfo GetPeriodChapterInfo()
     {
         return periodChapterInfo;
     }
 
-    public override PeriodChapterInfo ClearPeriodChapterInfo()
+    public virtual PeriodChapterInfo ClearPeriodChapterInfo()
     {
         periodChapterInfo = null;
 
         return null;
     }
 
-    public override void RetrieveHighlightChapter(bool isEliteCampaign, Boo.Lang.ICallable callback)
+    public virtual void RetrieveHighlightChapter(bool isEliteCampaign, Boo.Lang.ICallable callback)
     {
         // The event chapter is fetched fresh from the server. Otherwise the cached current chapter
         // is returned without a network call.
@@ -437,7 +439,7 @@ public class PVEManager : fortress.pve.PVEManager
             callback.Call(new object[] { CurChapter });
     }
 
-    public override void RetrieveTimePeriodChapter(Boo.Lang.ICallable callback)
+    public virtual void RetrieveTimePeriodChapter(Boo.Lang.ICallable callback)
     {
         if (!CheckPeriodPVEEnable())
         {
@@ -488,17 +490,17 @@ public class PVEManager : fortress.pve.PVEManager
         return ret;
     }
 
-    public override PVEChapter PeriodChapter()
+    public virtual PVEChapter PeriodChapter()
     {
         return periodChapter;
     }
-    public override lItemPos GetLevelPos(PVELevel level)
+    public virtual lItemPos GetLevelPos(PVELevel level)
     {
         PVEMap map = GetMapByID(level.curMapID, level.CampaignType);
         return map.getItemPos(level.Id);
     }
 
-    public override string GetLevelName(long levelId, int campaignType)
+    public virtual string GetLevelName(long levelId, int campaignType)
     {
         // Ids nest by factors of 1000: level = map * 1000 + n, and map = chapter * 1000 + m.
         // Dividing twice gives the chapter. For example, level 12003005 gives 12003005 / 1000 /
@@ -520,7 +522,7 @@ public class PVEManager : fortress.pve.PVEManager
         return ret;
     }
 
-    public override void UpdateCurMapKey(int keyNum, int mapID)
+    public virtual void UpdateCurMapKey(int keyNum, int mapID)
     {
         PVEChapter chapter = GetPveChapter(curChapterId, currentCampaignType);
         if (chapter != null)
@@ -549,7 +551,7 @@ public class PVEManager : fortress.pve.PVEManager
     /// 除了当前打开的
     /// </summary>
     /// <returns></returns>
-    public override UnityScript.Lang.Array ChapatersExceptCurrent(int campaignType)
+    public virtual UnityScript.Lang.Array ChapatersExceptCurrent(int campaignType)
     {
         UnityScript.Lang.Array ret = new UnityScript.Lang.Array();
         int[] chapterIds = GetChapterIDsByCampaignType(campaignType);
@@ -565,7 +567,7 @@ public class PVEManager : fortress.pve.PVEManager
         return ret;
     }
     //获取章节数组
-    public override UnityScript.Lang.Array GetChaptersArray(int campaignType)
+    public virtual UnityScript.Lang.Array GetChaptersArray(int campaignType)
     {
         UnityScript.Lang.Array ret = new UnityScript.Lang.Array();
         Hashtable pveChapters = GetPveChaptersByType(campaignType);
@@ -673,11 +675,11 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override UnityScript.Lang.Array getAllainceRewards()
+    public virtual UnityScript.Lang.Array getAllainceRewards()
     {
         return g_allianceRewards.slice(0);
     }
-    public override void UpdateAllianceBoss(HashObject @object, int campaignType)
+    public virtual void UpdateAllianceBoss(HashObject @object, int campaignType)
     {
         UnityScript.Lang.Array _mapIds = _Global.GetObjectKeys(@object);
         UnityScript.Lang.Array bossList = GetAllianceBossMapListByCampaignType(campaignType);
@@ -734,7 +736,7 @@ public class PVEManager : fortress.pve.PVEManager
             bossList.push(levelID);
         }
 	}
-    public override void ActiveAllianceBoss(long mapID, long bossID, int bossTrueId, long lastTime, int campaignType)
+    public virtual void ActiveAllianceBoss(long mapID, long bossID, int bossTrueId, long lastTime, int campaignType)
     {
         // A map id carries its chapter in the digits above the last three. For example, map 12003
         // belongs to chapter 12.
@@ -752,7 +754,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override void SetCurChapter(int levelID, int campaignType)
+    public virtual void SetCurChapter(int levelID, int campaignType)
     {
         marchLevel = curLevelId = levelID;
         curMapId = curLevelId / 1000;
@@ -760,7 +762,7 @@ public class PVEManager : fortress.pve.PVEManager
         currentCampaignType = campaignType;
         CurChapter = GetPveChapter(curChapterId, campaignType);
     }
-    public override void SysData(HashObject data, int campaignType)
+    public virtual void SysData(HashObject data, int campaignType)
     {
         CurChapter = null;
         periodChapterInfo = null;
@@ -816,7 +818,7 @@ public class PVEManager : fortress.pve.PVEManager
         // SetNeedSync is what turns this flag back on.
         needSyncData = false;
     }
-    public override HashObject CreateAllianceBossDataForPVELevel(long id, int mapID, int boss_type, int level, long alive_time, long hp, int x, int y, int round, int campaignType, BossInfo bossInfo)
+    public virtual HashObject CreateAllianceBossDataForPVELevel(long id, int mapID, int boss_type, int level, long alive_time, long hp, int x, int y, int round, int campaignType, BossInfo bossInfo)
     {
 
         Hashtable obj = new Hashtable();
@@ -844,7 +846,7 @@ public class PVEManager : fortress.pve.PVEManager
         return new HashObject(obj);
     }
 
-    public override long GetAllianceBossCoolDownTime(int campaignType)
+    public virtual long GetAllianceBossCoolDownTime(int campaignType)
     {
         // Both getters return -1 for types that have no alliance boss. The matching setters ignore
         // those types.
@@ -859,7 +861,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
         return res;
     }
-    public override void SetAllianceBossCoolDownTime(int campaignType, long time)
+    public virtual void SetAllianceBossCoolDownTime(int campaignType, long time)
     {
         if (campaignType == (int)fortress._CampaignType.NORMAL)
         {
@@ -870,7 +872,7 @@ public class PVEManager : fortress.pve.PVEManager
             g_coolTime_elite = time;
         }
     }
-    public override int GetAllianceBossCoolDownPrice(int campaignType)
+    public virtual int GetAllianceBossCoolDownPrice(int campaignType)
     {
         int res = -1;
         if (campaignType == (int)fortress._CampaignType.NORMAL)
@@ -883,7 +885,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
         return res;
     }
-    public override void SetAllianceBossCoolDownPrice(int campaignType, int price)
+    public virtual void SetAllianceBossCoolDownPrice(int campaignType, int price)
     {
         if (campaignType == (int)fortress._CampaignType.NORMAL)
         {
@@ -913,7 +915,7 @@ public class PVEManager : fortress.pve.PVEManager
             }
         }
 	}
-    public override UnityScript.Lang.Array getAllianceBoss()
+    public virtual UnityScript.Lang.Array getAllianceBoss()
     {
         // The died and fled lists are appended to the stored list. The caller receives a copy of
         // it.
@@ -921,7 +923,7 @@ public class PVEManager : fortress.pve.PVEManager
         g_AllianceBossList = g_AllianceBossList.concat(g_FleeBoss);
         return g_AllianceBossList.slice(0);
     }
-    public override HashObject getCurAllianceBoss(long mapID)
+    public virtual HashObject getCurAllianceBoss(long mapID)
     {
         int i = 0;
         HashObject o = new HashObject();
@@ -936,7 +938,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
         return o;
     }
-    public override UnityScript.Lang.Array getActiveAllianceBoss(long mapID, int campaignType)
+    public virtual UnityScript.Lang.Array getActiveAllianceBoss(long mapID, int campaignType)
     {
         int i = 0;
         HashObject curBoss = null;
@@ -959,7 +961,7 @@ public class PVEManager : fortress.pve.PVEManager
 
         return g_AllianceBossList.slice(0);
     }
-    public override void RefreshAllianceBoss(HashObject data)
+    public virtual void RefreshAllianceBoss(HashObject data)
     {
         // All three lists are rebuilt from this reply, so repeated refreshes do not duplicate
         // entries.
@@ -1005,7 +1007,7 @@ public class PVEManager : fortress.pve.PVEManager
 
         if (data["activeAtkEliteTime"] != null) g_coolTime_elite = fortress.Global.INT64(data["activeAtkEliteTime"]);   
     }
-    public override void CheckAllianceReward(Boo.Lang.ICallable callbak)
+    public virtual void CheckAllianceReward(Boo.Lang.ICallable callbak)
     {
         Debug.Log("..+CheckAllianceReward " + bRewards);
         Boo.Lang.ICallable func = CallbackAdapter.FromAction<object>(delegate(object result)
@@ -1037,7 +1039,7 @@ public class PVEManager : fortress.pve.PVEManager
         });
         UnityNet.GetAllianceBoss(func, "rewardList");
 	}
-    public override void GetAllianceReward(Boo.Lang.ICallable callback)
+    public virtual void GetAllianceReward(Boo.Lang.ICallable callback)
     {
         Boo.Lang.ICallable func = CallbackAdapter.FromAction<object>(delegate(object result)
         {
@@ -1075,7 +1077,7 @@ public class PVEManager : fortress.pve.PVEManager
         UnityNet.GetAllianceBoss(func, "claimReward");
     }
 
-    public override void CheckAllianceBoss(Boo.Lang.ICallable callbak)
+    public virtual void CheckAllianceBoss(Boo.Lang.ICallable callbak)
     {
         Boo.Lang.ICallable func = CallbackAdapter.FromAction<object>(delegate(object result)
         {
@@ -1084,7 +1086,7 @@ public class PVEManager : fortress.pve.PVEManager
         });
         UnityNet.GetAllianceBoss(func, "bossList");
     }
-    public override void SetNeedSync(int campaignType)
+    public virtual void SetNeedSync(int campaignType)
     {
         needSyncData = true;
         int[] ids = GetChapterIDsByCampaignType(campaignType);
@@ -1103,7 +1105,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override void CheckPveData(Boo.Lang.ICallable callback)
+    public virtual void CheckPveData(Boo.Lang.ICallable callback)
     {
         HashObject pveData = Datas.instance().GamePveData();
         InitByData((int)fortress._CampaignType.NORMAL, pveData);
@@ -1125,7 +1127,7 @@ public class PVEManager : fortress.pve.PVEManager
             callback.Call(new object[0]);
         }
     }
-    public override void CheckPveData_Elite(Boo.Lang.ICallable callback)
+    public virtual void CheckPveData_Elite(Boo.Lang.ICallable callback)
     {
         HashObject pveData = Datas.instance().GetElitePveData();
         InitByData((int)fortress._CampaignType.ELITE, pveData);
@@ -1145,7 +1147,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override PVEChapter getPreChapter(int cid, int campaignType)
+    public virtual PVEChapter getPreChapter(int cid, int campaignType)
     {
         var ch = GetPveChapter(cid, campaignType);
         var cp = ch.prevChapterID;
@@ -1157,14 +1159,14 @@ public class PVEManager : fortress.pve.PVEManager
 
         return GetPveChapter(cp, campaignType);
     }
-    public override PVEMap GetMapByID(long mapID, int campaignType)
+    public virtual PVEMap GetMapByID(long mapID, int campaignType)
     {
         int chapterId = (int)(mapID / 1000);
         PVEChapter chapter = GetPveChapter(chapterId, campaignType);
 
         return chapter.getMapbyId((int)mapID);
     }
-    public override PVEChapter GetPveChapter(int chapterId, int campaignType)
+    public virtual PVEChapter GetPveChapter(int chapterId, int campaignType)
     {
         PVEChapter ch;
         // The time-limited chapter is never taken from the cached tables. Any TIMEPERIOD request,
@@ -1197,7 +1199,7 @@ public class PVEManager : fortress.pve.PVEManager
         return ch;
     }
 
-    public override int GetCampaignTypeByMarch(int martchType)
+    public virtual int GetCampaignTypeByMarch(int martchType)
     {
         int campaignType = -1;
         if (martchType == (int)fortress._MarchType.PVE_NORMAL)
@@ -1212,7 +1214,7 @@ public class PVEManager : fortress.pve.PVEManager
         return campaignType;
     }
 
-    public override PVEChapter getChapterByLevelId(int levelId, int campaignType)
+    public virtual PVEChapter getChapterByLevelId(int levelId, int campaignType)
     {
         // Level 12003005 gives map 12003, which gives chapter 12. Integer division drops the
         // position digits at each step.
@@ -1220,14 +1222,14 @@ public class PVEManager : fortress.pve.PVEManager
         int cId = mapId / 1000;
         return GetPveChapter(cId, campaignType);
     }
-    public override PVEChapter getChapterByMapId(int mapId, int campaignType)
+    public virtual PVEChapter getChapterByMapId(int mapId, int campaignType)
     {
         int cId = mapId / 1000;
         return GetPveChapter(cId, campaignType);
     }
 
 
-    public override bool isTimePeriodLevel(long levelId)
+    public virtual bool isTimePeriodLevel(long levelId)
     {
         // The level is split into map and then chapter. Only chapters numbered at or above
         // MINIMAL_TIME_PERIOD_PVE_CHAPTER_ID (1001 by default) count as time-limited. For example,
@@ -1237,7 +1239,7 @@ public class PVEManager : fortress.pve.PVEManager
         return cId >= MINIMAL_TIME_PERIOD_PVE_CHAPTER_ID;
 	}
 
-    public override PVELevel getLevelbyId(long levelId, int campaignType)
+    public virtual PVELevel getLevelbyId(long levelId, int campaignType)
     {
         int mapId = (int)(levelId / 1000);
         int cId = mapId / 1000;
@@ -1251,7 +1253,7 @@ public class PVEManager : fortress.pve.PVEManager
     }
 
 
-    public override void Unlock(HashObject result, PVEMap curMap)
+    public virtual void Unlock(HashObject result, PVEMap curMap)
     {
         curMap.set2FirstShow();
         PVEChapter chapter = GetPveChapter(curMap.curChapterId, curMap.CampaignType);
@@ -1264,7 +1266,7 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override int GetMapOrder(PVEMap curMap)
+    public virtual int GetMapOrder(PVEMap curMap)
     {
         PVEChapter chapter = GetPveChapter(curMap.curChapterId, curMap.CampaignType);
         return (chapter == null || chapter.getMapbyId(curMap.Id) == null) ?
@@ -1276,7 +1278,7 @@ public class PVEManager : fortress.pve.PVEManager
     /// </summary>
     /// <param name="curMap"></param>
     /// <returns></returns>
-    public override bool NeedShowRewardPage(PVEMap curMap)
+    public virtual bool NeedShowRewardPage(PVEMap curMap)
     {
         PVEChapter chapter = GetPveChapter(curMap.curChapterId, curMap.CampaignType);
         PVEMap prevMap = chapter.getPreMapbyId(curMap.Id);
@@ -1285,7 +1287,7 @@ public class PVEManager : fortress.pve.PVEManager
         return (prevMap != null && prevMap.periodRewardItemId > 0 && curMap.Locked);
     }
 
-    public override int getOrderById(int cid, int campaignType)
+    public virtual int getOrderById(int cid, int campaignType)
     {
         Hashtable pveChapters = GetPveChaptersByType(campaignType);
 
@@ -1293,7 +1295,7 @@ public class PVEManager : fortress.pve.PVEManager
         return (!pveChapters.Contains(cid)) ? 0 :
             System.Array.IndexOf(GetChapterIDsByCampaignType(campaignType), cid) + 1;
     }
-    public override PVEChapter getNextChapter(int cid, int campaignType)
+    public virtual PVEChapter getNextChapter(int cid, int campaignType)
     {
         PVEChapter chapter = GetPveChapter(cid, campaignType);
         int nextCid = (chapter == null) ? 0 : chapter.nextChapterID;
@@ -1301,12 +1303,12 @@ public class PVEManager : fortress.pve.PVEManager
              GetPveChapter(nextCid, campaignType);
     }
 
-    public override bool IsFinalMap(int chapterId, int mapID, int campaignType)
+    public virtual bool IsFinalMap(int chapterId, int mapID, int campaignType)
     {
         PVEChapter chapter = GetPveChapter(chapterId, campaignType);
         return chapter.isFinalMap(mapID);
     }
-    public override void activeNextChapter(int chapterID, int campaignType)
+    public virtual void activeNextChapter(int chapterID, int campaignType)
     {
         var fm = instance().GetPveChapter(chapterID, campaignType);
         if (fm == null) return;
@@ -1329,14 +1331,14 @@ public class PVEManager : fortress.pve.PVEManager
         }
     }
 
-    public override void addMarchIdforLevel(long levelId, int marchId)
+    public virtual void addMarchIdforLevel(long levelId, int marchId)
     {
         // The first registration of a march wins. Adding the same march again does not overwrite
         // its level.
         if (!marchIds.Contains(marchId))
             marchIds.Add(marchId, levelId);
     }
-    public override void delMarchIdforLevel(long levelId)
+    public virtual void delMarchIdforLevel(long levelId)
     {
         int realMarchId = default(int);
         //可能匹配多个march， 要注意处理方式 
@@ -1353,14 +1355,14 @@ public class PVEManager : fortress.pve.PVEManager
             marchIds.Remove(realMarchId);
     }
 
-    public override long getLevelIdByMarchid(int marchId)
+    public virtual long getLevelIdByMarchid(int marchId)
     {
         // A march that is not registered returns level 0.
         return (!marchIds.Contains(marchId)) ? 0 : Convert.ToInt64(marchIds[marchId]);
     }
 
 
-    public override PVEMap getPreMap(int mid, int campaignType)
+    public virtual PVEMap getPreMap(int mid, int campaignType)
     {
         int chapterId = mid / 1000;
 
@@ -1384,27 +1386,27 @@ public class PVEManager : fortress.pve.PVEManager
     }
 
     //energy begin
-    public override void addEnergy(PVEEnergy energy)
+    public virtual void addEnergy(PVEEnergy energy)
     {
         energy.addEnergy();
     }
 
-    public override void minusEnergy(PVEEnergy energy)
+    public virtual void minusEnergy(PVEEnergy energy)
     {
         energy.minusEnergy();
     }
 
-    public override bool isEnergyLimited(PVEEnergy energy)
+    public virtual bool isEnergyLimited(PVEEnergy energy)
     {
         return energy.isEnergyLimited();
     }
 
-    public override long getEnergyTimeRemaining(PVEEnergy energy)
+    public virtual long getEnergyTimeRemaining(PVEEnergy energy)
     {
         return energy.getEnergyTimeRemaining();
     }
 
-    public override PVEEnergy GetCurEnergy(int campaignType)
+    public virtual PVEEnergy GetCurEnergy(int campaignType)
     {
         PVEEnergy energy = null;
         if (campaignType == (int)fortress._CampaignType.ELITE)
@@ -1419,7 +1421,7 @@ public class PVEManager : fortress.pve.PVEManager
     }
 
     //普通 精英
-    public override void useEnergyitem(int campaignType, int iid, Boo.Lang.ICallable okCallback)
+    public virtual void useEnergyitem(int campaignType, int iid, Boo.Lang.ICallable okCallback)
     {
         PVEEnergy energy = GetCurEnergy(campaignType);
         //检查以后，确实购买
@@ -1486,7 +1488,7 @@ public class PVEManager : fortress.pve.PVEManager
            }));
     }
 
-    public override System.Object openBuyCoolDown(int campaignType)
+    public virtual System.Object openBuyCoolDown(int campaignType)
     {
         float originTopPos = 82.8f;
         float middleMsgTopPos = 90;
@@ -1554,7 +1556,7 @@ public class PVEManager : fortress.pve.PVEManager
     /// </summary>
     /// <param name="campaignType"></param>
     /// <returns>The buy energy.</returns>
-    public override Hashtable openBuyEnergy(int campaignType)
+    public virtual Hashtable openBuyEnergy(int campaignType)
     {
         float originTopPos = 82.8f;
         float middleMsgTopPos = 90;
@@ -1742,7 +1744,7 @@ public class PVEManager : fortress.pve.PVEManager
     }
     //energy end
 
-    public override void CheckPVEEnable()
+    public virtual void CheckPVEEnable()
     {
         seed = GameMain.instance().getSeed();
         if (seed["campaign_config"] != null && seed["campaign_config"]["pve_enable"] != null)
@@ -1754,7 +1756,7 @@ public class PVEManager : fortress.pve.PVEManager
 
     }
 
-    public override bool CheckPeriodPVEEnable()
+    public virtual bool CheckPeriodPVEEnable()
     {
         HashObject configSeed = GameMain.instance().getSeed();
 

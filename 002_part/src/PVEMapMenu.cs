@@ -43,7 +43,7 @@ public class PVEMapMenu : ComposedMenu
 
         menuHead.btn_back.OnClick = handleBack;
         Texture2D middle = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom");
-        bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(middle);
+        bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(middle, null);
         bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
 		bgMiddleBodyPic.name = "ui_paper_bottom";
    		
@@ -97,17 +97,17 @@ public class PVEMapMenu : ComposedMenu
     }
 	
 	//基本功能
-	public override int GetCurChapterId() {
+	public virtual int GetCurChapterId() {
 		return this.curChapterID;
 	}
 	
-	public override void LockMenu()
+	public virtual void LockMenu()
 	{
 		this.chapterSub.btnBack.SetDisabled(true);
 		this.menuHead.btn_back.SetDisabled(true);
 	}
 	
-	public override void UnLockMenu()
+	public virtual void UnLockMenu()
 	{
 		this.chapterSub.btnBack.SetDisabled(false);
 		this.menuHead.btn_back.SetDisabled(false);
@@ -158,12 +158,12 @@ public class PVEMapMenu : ComposedMenu
 		btnShowHideChat.Draw();
 	}
 	
-	public override void refreshPVEMapViewLater() {
+	public virtual void refreshPVEMapViewLater() {
 		// Delayed by half a second through MonoBehaviour.Invoke, which finds the method by name,
 		// so renaming refreshPVEMapView breaks this call silently.
 		this.Invoke("refreshPVEMapView",0.5f);
 	}
-    public override void refreshPVEMapView()
+    public virtual void refreshPVEMapView()
     {
 		chapterSub.UpdateData();
     }
@@ -178,7 +178,7 @@ public class PVEMapMenu : ComposedMenu
 		}
 	}	
 	//event call back
-	public override void handleBack()
+	public virtual void handleBack()
     {
 		CampaignMenu menu = MenuMgr.instance.getMenu("CampaignMenu") as CampaignMenu;
 		// Inside the campaign menu, close just the sub menu; otherwise replace this menu with the

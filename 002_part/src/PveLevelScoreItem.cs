@@ -34,8 +34,8 @@ public class PVELevelScoreItem : ListItem
 	public override void  SetRowData(System.Object _data)
 	{
 		data = _data as levelScore;
-		initScore = data.lScore;
-		newScore = data.newScore;
+		initScore = (long)data.lScore;
+		newScore = (long)data.newScore;
 		Hilight = data.highlight;
 		showLine = data.showLine;
 		

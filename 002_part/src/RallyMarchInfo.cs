@@ -36,7 +36,7 @@ public class RallyMarchInfo : ComposedUIObj
 	protected int marchType;
 	protected int fromCityId;
 	
-	public override void Init(NavigatorController nc)
+	public virtual void Init(NavigatorController nc)
 	{
 		this.nc = nc;
 		btn_back.OnClick = buttonHandler;
@@ -54,7 +54,7 @@ public class RallyMarchInfo : ComposedUIObj
 		btn_speedup.txt = Data.getArString("Common.Speedup");
 	}
 	
-	public override void resetNC(NavigatorController nc)
+	public virtual void resetNC(NavigatorController nc)
 	{
 		this.nc = nc;
 	}

@@ -78,9 +78,9 @@ public class ScanResultItem : FullClickItem {
 			// Any owner starts with the neutral icon; friend and hostile checks run in order, so
 			// an alliance listed in both ends with the enemy icon, and the player's own alliance
 			// is always shown as friendly.
-			this.lblState.mystyle.normal.background= TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_none");
+			this.lblState.mystyle.normal.background= (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_none");
 			if(uid == Datas.instance().tvuid()){
-				this.lblState.mystyle.normal.background= TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_myself");
+				this.lblState.mystyle.normal.background= (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_myself");
 			}
 			else{
 				int aid = fortress.Global.INT32(slotInfo.allianceId);
@@ -93,7 +93,7 @@ public class ScanResultItem : FullClickItem {
 						 values=fortress.Global.GetObjectValues(cityFriendlyList);
 					     foreach(var friendRelationship in values){
 					     	if(aid == fortress.Global.INT32((friendRelationship as HashObject)["allianceId"])){
-								this.lblState.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_friend");
+								this.lblState.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_friend");
 								break;
 							}
 					     }
@@ -103,14 +103,14 @@ public class ScanResultItem : FullClickItem {
 						values=fortress.Global.GetObjectValues(cityHostileList);
 					     foreach(var hostileRelationship in values){
 					     	if(aid == fortress.Global.INT32((hostileRelationship as HashObject)["allianceId"])){
-								this.lblState.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_enemy");
+								this.lblState.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_enemy");
 								break;
 							}
 					     }
 					 }
 					
 					if(allianceDiplomacies["allianceId"] != null && aid == fortress.Global.INT32(allianceDiplomacies["allianceId"])){
-						this.lblState.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_friend");
+						this.lblState.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/mine_pick_friend");
 					}
 				}
 				

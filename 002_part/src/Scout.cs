@@ -73,7 +73,7 @@ public class Scout  : BaseQueueMgr {
 			return;
 		}
 		// Gems are subtracted only once the server confirms the scout.
-		Function _okCallback = (Function)delegate (HashObject result) {
+		Function _okCallback = (Function)(System.Action<HashObject>)delegate (HashObject result) {
 			if (instant) {
 				bool isWorldGem = result ["isWorldGem"] == null || object.Equals (result ["isWorldGem"].Value, false);
 				Payment.instance ().SubtractGems (discGems, isWorldGem);

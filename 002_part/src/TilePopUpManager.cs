@@ -28,7 +28,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
     /// Falls back to the child TileInfoPopUp when nothing has been shown yet. Returns null only if
     /// no such child exists.
     /// </summary>
-    public override ITileInfoPopUp GetCurShowPopUp()
+    public virtual ITileInfoPopUp GetCurShowPopUp()
     {
 		if(mCurShowPopup == null)
 		{
@@ -38,7 +38,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
 		return mCurShowPopup;
     }
 
-	public override TileInfoPopUp GetOldTilePopUpCom()
+	public virtual TileInfoPopUp GetOldTilePopUpCom()
 	{
 		if(oldTilePopUp == null)
 		{
@@ -51,7 +51,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
     /// <summary>
     /// Returns a 1x1 rect at the origin when no popup is current.
     /// </summary>
-    public override Rect GetPopUpRect()
+    public virtual Rect GetPopUpRect()
     {
 		if(mCurShowPopup != null)
         {
@@ -60,7 +60,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
         return new Rect(0, 0, 1, 1);
     }
 
-    public override Rect GetPopUpDrawRect()
+    public virtual Rect GetPopUpDrawRect()
     {
 		if(mCurShowPopup != null)
         {
@@ -70,7 +70,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
         return new Rect(0, 0, 1, 1);
     }
 
-    public override void SetPopUpDrawPosition(float x, float y)
+    public virtual void SetPopUpDrawPosition(float x, float y)
     {
         drawPosX = x;
         drawPosY = y;
@@ -95,7 +95,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
 		allianceCityPopUp.listener = this;
 	}
 
-    public override void Display(HashObject slotInfo)
+    public virtual void Display(HashObject slotInfo)
     {
         int tileID = Global.INT32(slotInfo["tileId"]);
 
@@ -105,19 +105,19 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
 		oldTilePopUp.listener = this;
     }
 
-    public override bool IsPopUpVisiable()
+    public virtual bool IsPopUpVisiable()
     {
         return mCurShowPopup != null ? mCurShowPopup.isVisible() : false;
     }
 
-    public override void SetPopUpVisiable(bool isVisiable)
+    public virtual void SetPopUpVisiable(bool isVisiable)
     {
 		if(mCurShowPopup == null)
 			return ;
         mCurShowPopup.SetVisible(isVisiable);
     }
 
-    public override void DismissPopUp()
+    public virtual void DismissPopUp()
     {
         if(mCurShowPopup != null)
             mCurShowPopup.Dismiss();
@@ -127,7 +127,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
     /// The popup's own back handler goes first. Otherwise the popup is dismissed, except while
     /// IsDoingFte is set; then false lets the caller handle the button.
     /// </summary>
-    public override bool OnBackBtn()
+    public virtual bool OnBackBtn()
     {
         if(IsPopUpVisiable())
         {
@@ -152,12 +152,12 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
     /// <summary>
     /// Toggling enabled decides whether Unity runs this component's update and GUI callbacks.
     /// </summary>
-    public override void SetIsDrawPopup(bool isDrawPopUp)
+    public virtual void SetIsDrawPopup(bool isDrawPopUp)
     {
         enabled = isDrawPopUp;
     }
 
-    public override void Draw()
+    public virtual void Draw()
     {
         if(mCurShowPopup == null)
             return;
@@ -168,7 +168,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
     /// <summary>
     /// Expects listener to be set before any popup is dismissed.
     /// </summary>
-    public override void onTileInfoPopUpDismiss()
+    public virtual void onTileInfoPopUpDismiss()
     {
 		listener.onTileInfoPopUpDismiss();
     }

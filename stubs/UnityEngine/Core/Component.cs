@@ -6,6 +6,8 @@ namespace UnityEngine {
         internal GameObject go;
 
         public GameObject gameObject => go;
+        // Whether the object is active (the older name of gameObject.active).
+        public bool active { get => go.active; set => go.active = value; }
         public Transform transform => go?.transform;
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }

@@ -18,7 +18,6 @@ namespace UnityEngine {
         public RenderTexture targetTexture { get; set; }
         // The normalized part of the screen (or target texture) the camera draws into.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool active { get => gameObject.active; set => gameObject.active = value; }
 
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;

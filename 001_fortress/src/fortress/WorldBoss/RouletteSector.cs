@@ -1,5 +1,6 @@
 using UnityEngine;
 using fortress.WorldBoss.VO;
+using fortress.WorldBoss.NET;
 
 namespace fortress.WorldBoss
 {
