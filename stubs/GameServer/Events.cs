@@ -76,12 +76,15 @@ namespace GameServer {
         [Php("getCrossWorldDetailInfo")]
         static JsonObject EventDetail(Request r) {
             JsonObject player = Players.Require(r);
-            return new JsonObject { ["event"] = View(EventOf(r), player) };
+            JsonObject e = EventOf(r), view = View(e, player);
+            if (WorldBossEvents.Is(e)) WorldBossEvents.Detail(view, e, player, r.State);
+            return new JsonObject { ["event"] = view };
         }
 
         [Php("getEventPageOfRanking")]
         static JsonObject Ranking(Request r) {
             Players.Require(r);
+            if (WorldBossEvents.Is(EventOf(r))) return new JsonObject { ["ranking"] = WorldBossEvents.Ranking(r.State, EventOf(r), r.Int("page")) };
             var ranks = Ranks(EventOf(r));
             int pages = Math.Max(1, (ranks.Count + PageSize - 1) / PageSize), page = Math.Clamp(r.Int("page"), 1, pages);
             JsonObject players = Players.All(r.State);

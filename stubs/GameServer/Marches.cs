@@ -21,7 +21,8 @@ namespace GameServer {
         // of a campaign march, reinforcements an ally takes, an alliance boss attack's cooldown, the
         // world boss's free attacks a day, the gems of a cheer and of an extra attack, the wheel's slots.
         const int SecondsPerTile = 10, MinMarch = 30, ScoutSecondsPerTile = 3, MinScout = 30, CampaignMarch = 30;
-        const int ReinforceLimit = 5, BossCooldown = 3600, WorldBossFreeAttacks = 3, CheerGems = 20, ChanceGems = 50, WheelSlots = 8;
+        const int ReinforceLimit = 5, BossCooldown = 3600;
+        internal const int WorldBossFreeAttacks = 3, CheerGems = 20, ChanceGems = 50, WheelSlots = 8;
 
         /// <summary>An empty march list and no scouting in each city of a new player.</summary>
         [SeedPart]
@@ -282,7 +283,7 @@ namespace GameServer {
         // ---- world boss ----
 
         /// <summary>The player's part in a world boss event: attacks used today, bought, cheers.</summary>
-        static JsonObject WorldBoss(JsonObject player, int eventId) {
+        internal static JsonObject WorldBoss(JsonObject player, int eventId) {
             JsonObject wb = Obj(Obj(player, "worldBoss"), eventId.ToString());
             long day = Now() / 86400;
             if (Num(wb["day"]) != day) {
@@ -311,17 +312,24 @@ namespace GameServer {
             JsonObject damage = Obj(Obj(Obj(r.State, "worldBossEvents"), eventId.ToString()), "damage");
             string uid = Num(player["tvuid"]).ToString();
             damage[uid] = Num(damage[uid]) + Troops(march);
+            // The event center ranks the event by the same damage.
+            if (r.State["events"]?[eventId.ToString()] is JsonObject ev)
+                Obj(ev, "scores")[uid] = Num(damage[uid]);
             return Answer(march);
         }
 
-        /// <summary>A cheer for the event: paid (gems) or the free one of the day; the wheel stops on a
-        /// slot, whose boost the player keeps.</summary>
+        /// <summary>A cheer for the event: paid (gems), or with the event's cheer items (its config's
+        /// "itemidcount"), or, for an event without one, the free one of the day; the wheel stops on
+        /// a slot, whose boost the player keeps.</summary>
         [Php("worldBossEncourage")]
         static JsonObject Encourage(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject wb = WorldBoss(player, r.Int("eventId"));
+            var (itemId, itemCount) = WorldBossEvents.CheerItem(r.State, r.Int("eventId"));
             if (r.Int("paid") == 1)
                 TakeGems(Seed(player), CheerGems);
+            else if (itemCount > 0)
+                TakeItems(Seed(player), itemId, itemCount);
             else if (Num(wb["freeCheers"]) >= 1)
                 throw new Refusal(NotAllowed, "the free cheer of the day is used");
             else
@@ -329,6 +337,8 @@ namespace GameServer {
             int slot = Random.Shared.Next(1, WheelSlots + 1);
             JsonObject cheers = Obj(wb, "cheers");
             cheers["slot" + slot] = Num(cheers["slot" + slot]) + 1;
+            // The wheel's bonus in force is the last cheer's.
+            wb["activatedbuff"] = slot;
             return new JsonObject { ["slot"] = slot };
         }
 
