@@ -55,12 +55,12 @@ public class LeagueBoardDetail : ComposedMenu
 		pveTierList.Init(detailItem);
 	}
 
-	public override void CloseMenu()
+	public virtual void CloseMenu()
 	{
 		MenuMgr.instance.PopMenu("");
 	}
 
-	public override void HandleClick()
+	public virtual void HandleClick()
 	{
 		CloseMenu();
 	}

@@ -132,10 +132,10 @@ public class LeagueBoardMenu : ComposedMenu {
 		frameLabel.rect.width = rect.width + 2;
 		frameLabel.rect.height = rect.height + 5;
 		if(frameLabel.mystyle.normal.background == null)
-			frameLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
+			frameLabel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/decoration/popup1_transparent");
 		if(mask.mystyle.normal.background == null)
-			mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");	
-		Texture2D middleTexture = TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom") ;
+			mask.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");	
+		Texture2D middleTexture = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/background/ui_paper_bottom") ;
 		bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite(middleTexture, null);
 		bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect("ui_paper_bottom");
 		bgMiddleBodyPic.name = "ui_paper_bottom";		
@@ -216,7 +216,7 @@ public class LeagueBoardMenu : ComposedMenu {
 		btn_groupMap.setSelectedButton(btnAllianceMap, false);
 	}
 	
-	public override void CloseMenu ()
+	public virtual void CloseMenu ()
 	{
 		MenuMgr.instance.PopMenu(string.Empty);
 	}
@@ -236,7 +236,7 @@ public class LeagueBoardMenu : ComposedMenu {
 	/// Tab 1 is This Map and tab 0 is Overall. Each tab swaps which radio group is live, and
 	/// selecting its default button triggers a fetch through the group callback.
 	/// </summary>
-	public override void IndexChanged (int index)
+	public virtual void IndexChanged (int index)
 	{
 		if(waitResponse)
 			return;
@@ -276,7 +276,7 @@ public class LeagueBoardMenu : ComposedMenu {
 		}
 	}
 
-	public override void buttonMapChangedFunc (ToggleButton tb)
+	public virtual void buttonMapChangedFunc (ToggleButton tb)
 	{
 		if(btnTopMap.selected == true || btnAllianceMap.selected == true)
 			this.ResetDataSource(1);
@@ -286,7 +286,7 @@ public class LeagueBoardMenu : ComposedMenu {
 	/// League requests page 0 and Top or Alliance request page 1. The map group always requests
 	/// page 1.
 	/// </summary>
-	public override void buttonChangedFunc (ToggleButton tb)
+	public virtual void buttonChangedFunc (ToggleButton tb)
 	{
 		if(btnTop.selected == true || btnAlliance.selected == true)
 			this.ResetDataSource(1);
@@ -459,7 +459,7 @@ public class LeagueBoardMenu : ComposedMenu {
 			curItemTitle.txt = Data.getArString("PVERank.InHighest");
 			curItemDesc.txt = Data.getArString(curItem.name);
 			item = PVELeaderBoard.GetRankIconName( curItem.name);
-			curItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
+			curItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
 			ResetListPos(Type.Higher);
 		}
 		else
@@ -478,16 +478,16 @@ public class LeagueBoardMenu : ComposedMenu {
 				nextItemDesc_1.rect = new Rect(0,30,80,40);
 				nextItemLevel_1.rect = new Rect(90,30,30,40);
 				item = PVELeaderBoard.GetRankIconName( oldItem.name);
-				curItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
+				curItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
 				curItemDesc.txt = Data.getArString(oldItem.name);
 				grade = "Textures/UI/Characters/" + "p" + oldItem.grade;
-				curItemLevel.mystyle.normal.background = TextureMgr.instance().LoadTexture(grade);
+				curItemLevel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(grade);
 				grade = "Textures/UI/Characters/" + "p" + curItem.grade;
-				nextItemLevel.mystyle.normal.background = TextureMgr.instance().LoadTexture(grade);
+				nextItemLevel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(grade);
 				item = PVELeaderBoard.GetRankIconName(curItem.name);
-				nextItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
+				nextItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
 				nextItemDesc.txt = Data.getArString(curItem.name);
-				animLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
+				animLabel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
 				animLabel.rect = nextItemIcon.rect ;
 				curItemDesc.rect = new Rect(0,0,80,40);
 				curItemLevel.rect = new Rect(110,0,40,40);
@@ -498,15 +498,15 @@ public class LeagueBoardMenu : ComposedMenu {
 			else
 			{
 				item = PVELeaderBoard.GetRankIconName(curItem.name);
-				curItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
+				curItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
 				curItemDesc.txt = Data.getArString(curItem.name);
 				grade = "Textures/UI/Characters/" + "p" + curItem.grade;
-				curItemLevel.mystyle.normal.background = TextureMgr.instance().LoadTexture(grade);
+				curItemLevel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(grade);
 				item = PVELeaderBoard.GetRankIconName( nextItem.name);
-				nextItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
+				nextItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item);
 				nextItemDesc.txt = Data.getArString(nextItem.name);
 				grade = "Textures/UI/Characters/" + "p" + nextItem.grade;
-				nextItemLevel.mystyle.normal.background = TextureMgr.instance().LoadTexture(grade);
+				nextItemLevel.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture(grade);
 				// The level glyph is placed right after the measured tier name, with 5 px of
 				// padding.
 				float len = curItemDesc.mystyle.CalcSize(new GUIContent(curItemDesc.txt)).x;
@@ -531,7 +531,7 @@ public class LeagueBoardMenu : ComposedMenu {
 		this.AnimUpdate();	
 	}
 	
-	public override void AnimUpdate()
+	public virtual void AnimUpdate()
 	{
 		if(bUpdateAnim)
 		{
@@ -565,7 +565,7 @@ public class LeagueBoardMenu : ComposedMenu {
 				{
 					bMoveEnd = true;
 					string item = PVELeaderBoard.GetRankIconName(nextItem.name);
-					nextItemIcon.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
+					nextItemIcon.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/PVE/" + item) ;
 					nextItemIcon.SetVisible(true);
 					bShineAnim = true;
 					lableShine1.SetVisible(true);
@@ -605,7 +605,7 @@ public class LeagueBoardMenu : ComposedMenu {
 				nextItemDesc_1.txt = Data.getArString(nextItem.name);
 				// The second row's grade icon is loaded from the icon folder, not from the
 				// Characters "p" textures used elsewhere.
-				nextItemLevel_1.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/icon/" + string.Empty + nextItem.grade);
+				nextItemLevel_1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/" + string.Empty + nextItem.grade);
 				// Each step moves the rows up by one tenth of their height, 4 px for 40 px rows.
 				// They stop after about 10 steps at -40, when the second row sits where the first
 				// was.
@@ -732,7 +732,7 @@ public class LeagueBoardMenu : ComposedMenu {
 		GUI.EndGroup();
 	}
 	
-	public override void handleClickGoto()
+	public virtual void handleClickGoto()
 	{
 		MenuMgr.instance.PushMenu("LeagueBoardDetail" , curScore , "trans_horiz");
 	}
@@ -741,7 +741,7 @@ public class LeagueBoardMenu : ComposedMenu {
 	/// Requests only when pages exist and the page really changed, which avoids refetching the
 	/// shown page.
 	/// </summary>
-	protected override void inputPager_Changed (int pageIndex)
+	protected virtual void inputPager_Changed (int pageIndex)
 	{
 		if(inputPager.getTotalPage() > 0 && curPage != pageIndex)
 		{
