@@ -125,13 +125,15 @@ namespace GameServer {
         static JsonObject EventDetail(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject e = EventOf(r), view = View(e, player);
-            view["ranking"] = RankingPage(r.State, e, player, 1);
+            if (WorldBossEvents.Is(e)) WorldBossEvents.Detail(view, e, player, r.State);
+            else view["ranking"] = RankingPage(r.State, e, player, 1);
             return new JsonObject { ["event"] = view };
         }
 
         [Php("getEventPageOfRanking")]
         static JsonObject Ranking(Request r) {
             JsonObject player = Players.Require(r);
+            if (WorldBossEvents.Is(EventOf(r))) return new JsonObject { ["ranking"] = WorldBossEvents.Ranking(r.State, EventOf(r), r.Int("page")) };
             return new JsonObject { ["ranking"] = RankingPage(r.State, EventOf(r), player, r.Int("page")) };
         }
 
