@@ -54,7 +54,7 @@ public class BuffGroup : UIObject
             if (!string.IsNullOrEmpty(buffs[p].TexturePath))
             {
                 I.useTile = false;
-                I.mystyle.normal.background = TextureMgr.instance().LoadTexture(buffs[p].TexturePath);
+                I.mystyle.normal.background = TextureMgr.instance().LoadTexture(buffs[p].TexturePath) as Texture2D;
             }
             else if (string.IsNullOrEmpty(buffs[p].IconImage))
                 I.tile.name = MyItems.GetItemTileName(buffs[p].IconId);

@@ -18,7 +18,7 @@ public class FloatText : TypingText
     {
     }
 
-    public override void  Init(ElementVO evo)
+    public virtual void  Init(ElementVO evo)
     {
         base.Init();
         fy = evo.getFloat("fy");

@@ -133,12 +133,20 @@ public class GameMain : fortress.GameMainCS
 
 	#region constructor
 
-	public override int curSceneLev()
+	public virtual int curSceneLev()
 	{
 		return this.curSceneLevel;
 	}
 
-	public override HashObject getSeed()
+	// The march panel that shows the alliance's auto-assist march ("onAutoAssistProgress").
+	public RallyMarchInfo marchGuildPanel;
+
+	public virtual RallyMarchInfo getMarchGuildPanel()
+	{
+		return marchGuildPanel;
+	}
+
+	public virtual HashObject getSeed()
 	{
 		return this.seed;
 	}
@@ -161,7 +169,7 @@ public class GameMain : fortress.GameMainCS
 		return unixtime();
 	}
 
-	public override void InitForEditor()
+	public virtual void InitForEditor()
 	{
 	}
 
@@ -172,12 +180,12 @@ public class GameMain : fortress.GameMainCS
 	#endregion Constructor
 
 	#region  get methods
-	public override int getCurCityId()
+	public virtual int getCurCityId()
 	{
 		return this.curCityId;
 	}
 
-	public override int getCurCityOrder()
+	public virtual int getCurCityOrder()
 	{
 		return this.curCityOrder;
 	}
@@ -187,7 +195,7 @@ public class GameMain : fortress.GameMainCS
 	/// Schedules a single map slot refresh 30 seconds later, only while the scene level is 5. In
 	/// any other scene it only cancels a pending refresh.
 	/// </summary>
-	public override void SetGetMoreSlotParams (UnityScript.Lang.Array blockNames, ICallable okCallback, ICallable errorCallback, bool isTest, int order, bool forceConnectMenu)
+	public virtual void SetGetMoreSlotParams (UnityScript.Lang.Array blockNames, ICallable okCallback, ICallable errorCallback, bool isTest, int order, bool forceConnectMenu)
 	{
 		if (curSceneLev() == 5) {
 			if (IsInvoking ("RepeatGetMoreSlot"))
@@ -220,7 +228,7 @@ public class GameMain : fortress.GameMainCS
 	/// Refreshes immediately with the last stored parameters and schedules one more refresh 30
 	/// seconds later. With no stored block names it only cancels.
 	/// </summary>
-	public override void MapAttackRefresh ()
+	public virtual void MapAttackRefresh ()
 	{
 		if (IsInvoking ("RepeatGetMoreSlot")) {
 			CancelInvoke ("RepeatGetMoreSlot");	
@@ -235,7 +243,7 @@ public class GameMain : fortress.GameMainCS
 	}
 	
 	
-	public override void CancelRepeatGetMoreSlot ()
+	public virtual void CancelRepeatGetMoreSlot ()
 	{
 		if (IsInvoking ("RepeatGetMoreSlot")) {
 			CancelInvoke ("RepeatGetMoreSlot");	
@@ -246,7 +254,7 @@ public class GameMain : fortress.GameMainCS
 	/// City records are keyed by position, with field 0 the id and field 6 the city order. When the
 	/// id is not found, the current city order is returned.
 	/// </summary>
-	public override int getCityOrderWithCityId(int cid)
+	public virtual int getCityOrderWithCityId(int cid)
 	{
 		Hashtable cityHash = seed["cities"].Table;
 		int index;
@@ -266,7 +274,7 @@ public class GameMain : fortress.GameMainCS
 		return curCityOrder;
 	}
 
-	public override Vector2 getCurCityCoor(int cityId)
+	public virtual Vector2 getCurCityCoor(int cityId)
 	{
 		int cityOrder = getCityOrderWithCityId(cityId);
 		Hashtable cityHash = seed["cities"].Table;
@@ -289,7 +297,7 @@ public class GameMain : fortress.GameMainCS
 		return Vector2.zero;
 	}
 
-	public override int getCitiesNumber()
+	public virtual int getCitiesNumber()
 	{
 		Hashtable cities = seed["cities"].Table;
 		return ((!RuntimeServices.EqualityOperator(cities, null)) ? cities.Count : 0);
@@ -298,7 +306,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Compares fields 2 and 3 of every city against the given tile; true only on an exact match.
 	/// </summary>
-	public override bool IsMyCity(int cx, int cy)
+	public virtual bool IsMyCity(int cx, int cy)
 	{
 		Hashtable cities = seed["cities"].Table;
 		HashObject info = null;
@@ -319,7 +327,7 @@ public class GameMain : fortress.GameMainCS
 		return false;
 	}
 	
-	public override string getCityNameByXY(int cx, int cy)
+	public virtual string getCityNameByXY(int cx, int cy)
 	{
 		string cityName = Data.getArString("ModalMessagesViewReports.NoCityName");
 		Hashtable cities = seed["cities"].Table;
@@ -345,7 +353,7 @@ public class GameMain : fortress.GameMainCS
 		return cityName;
 	}
 
-	public override string getCityNameById(int id)
+	public virtual string getCityNameById(int id)
 	{
 		string cityName = Data.getArString("ModalMessagesViewReports.NoCityName");
 		Hashtable cities = seed["cities"].Table;
@@ -371,7 +379,7 @@ public class GameMain : fortress.GameMainCS
 		return cityName;
 	}
 
-	public override string getRaterUrl()
+	public virtual string getRaterUrl()
 	{
 		return raterUrl;
 	}
@@ -384,7 +392,7 @@ public class GameMain : fortress.GameMainCS
 	/// The restart callbacks registered here are the first in the list, so restartGame calls them
 	/// last.
 	/// </summary>
-	public override void Awake()
+	public virtual void Awake()
 	{
 		singleton = this;
 		hasPaymentQueue = false;
@@ -401,7 +409,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void Start()
+	public virtual void Start()
 	{
 		Global.Log("GameMain start");
 		_PrefStatus = new UnityScript.Lang.Array();
@@ -433,7 +441,7 @@ public class GameMain : fortress.GameMainCS
 	/// as an assert. Known EGL and stale-touch messages are still sent, but flagged as not to be
 	/// tracked.
 	/// </summary>
-	public override void HandleLog(string logString, string stackTrace, LogType type)
+	public virtual void HandleLog(string logString, string stackTrace, LogType type)
 	{
 		bool needTracking = true;
 		if (logString == "eglMakeCurrent(s_EGLDisplay, EGL_NO_SURFACE, EGL_NO_SURFACE, EGL_NO_CONTEXT): EGL_BAD_DISPLAY: An EGLDisplay argument does not name a valid EGL display connection.") {
@@ -481,7 +489,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void firstRequire()
+	public virtual void firstRequire()
 	{
 		// Frame rate is capped at 20 while loading. No other frame rate is set here.
 		Application.targetFrameRate = 20;
@@ -528,14 +536,14 @@ public class GameMain : fortress.GameMainCS
 		Signup();
 	}
 	
-	public override void Signup()
+	public virtual void Signup()
 	{
 		// Sign-in retries go through signupError's retry dialog, which repeats this same request.
 		UnityNet.signup(-1, ToCallable(new Action<HashObject>(this.signupOk)), ToCallable(new Action<string, string>(this.signupError)));
 	}
 
 
-	public override void setRainEffect(bool _enable)
+	public virtual void setRainEffect(bool _enable)
 	{
 		rainMgr.SetDisable(!_enable);
 	}
@@ -556,12 +564,12 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// main logic for level control
 	/// </summary>
-	protected override void OnLevelLoaded(int level, fortress.Map.ILevelController controller)
+	protected virtual void OnLevelLoaded(int level, fortress.Map.ILevelController controller)
 	{
 		StartCoroutine(onLevelLoaded(level, controller));
 	}
 	
-	public override System.Collections.IEnumerator onLevelLoaded(int level, fortress.Map.ILevelController levelController)
+	public virtual System.Collections.IEnumerator onLevelLoaded(int level, fortress.Map.ILevelController levelController)
 	{
 		var controller = levelController.GetGameObject().GetComponent<fortress.Map.GestureController>();
 		var savedLevel = Datas.instance().scencelevel();
@@ -667,7 +675,7 @@ public class GameMain : fortress.GameMainCS
 		Invoke("ReportPrefStatus",30);
 	}
 	
-	public override void logoutGameServices(string message)
+	public virtual void logoutGameServices(string message)
 	{
 		PlayerSetting setting = MenuMgr.getInstance().GetMenu("PlayerSetting") as PlayerSetting;
 		if(setting)
@@ -766,7 +774,7 @@ public class GameMain : fortress.GameMainCS
 		UnityNet.reportErrorToServer("CLIENT_SAVED_ERROR_LOG", null,null, errorMessage, false);	
 	}
 	
-	public override string GetTips()
+	public virtual string GetTips()
 	{
 		return this.gametip;
 	}
@@ -775,7 +783,7 @@ public class GameMain : fortress.GameMainCS
 	/// Applies the sign-in reply: stores identity and world, socket endpoints and map mode, then
 	/// requests the seed.
 	/// </summary>
-	public override void signupOk(HashObject result)
+	public virtual void signupOk(HashObject result)
 	{
 		string platformString = string.Empty;
 		if(Application.platform == RuntimePlatform.Android)
@@ -916,17 +924,17 @@ public class GameMain : fortress.GameMainCS
 		SignUpCalendar.Init(null);
 	}
 
-	public override bool checkWorldMap()
+	public virtual bool checkWorldMap()
 	{
 		return MapData.getInstance().m_Loaded;
 	}
 	
-	public override void fte_checkDataStatus()
+	public virtual void fte_checkDataStatus()
 	{
 
 	}
 
-	public override void OnFTEInited()
+	public virtual void OnFTEInited()
 	{
 		StartCoroutine(init());
 	}
@@ -935,7 +943,7 @@ public class GameMain : fortress.GameMainCS
 	/// Runs after the tutorial. Players who did the tutorial and have no Privetor id get the player
 	/// settings screen; everyone else gets the gamble, offer and sign-in prompts.
 	/// </summary>
-	public override void OnFTEComplete(bool didFTE)
+	public virtual void OnFTEComplete(bool didFTE)
 	{
 		ServiceLocator.GetTipFteMgr().Init();
 		if (!Datas.instance().IsStrGDSFileExist())
@@ -1132,7 +1140,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Join time is truncated to int; 0 when the seed lacks it.
 	/// </summary>
-	public override int getJoinTime()
+	public virtual int getJoinTime()
 	{
 		if (this.seed != null && this.seed["player"] != null && this.seed["player"]["datejoinUnixTime"] != null)
 			return (int)Global.INT64(this.seed["player"]["datejoinUnixTime"]);
@@ -1230,12 +1238,12 @@ public class GameMain : fortress.GameMainCS
 		MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.FreebieOffer, offer2);
 	}
 	
-	public override void FreeRAM()
+	public virtual void FreeRAM()
 	{
 		Resources.UnloadUnusedAssets();
 	}
 	
-	public override void OpenGamble()
+	public virtual void OpenGamble()
 	{
 		// The free gamble opens only when the seed says "true" and neither tutorial manager blocks
 		// menus.
@@ -1249,17 +1257,17 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void openLoginAwards()
+	public virtual void openLoginAwards()
 	{
 		MenuMgr.instance.PushMenu("LoginAwardsDialog", loginAwards, "trans_pop");
 	}
 
-	public override void OpenBeginnerOffer()
+	public virtual void OpenBeginnerOffer()
 	{
 		if (!hasPaymentQueue) MenuMgr.instance.PushMenu("BeginnerOffer", null, "trans_pop");
 	}
 	
-	public override void OpenPlayerSetting()
+	public virtual void OpenPlayerSetting()
 	{
 		MenuMgr.instance.SwitchMenu("PlayerSetting", null, "trans_pop");
 		PlayerSetting settingMenu = MenuMgr.instance.GetMenu("PlayerSetting") as PlayerSetting;
@@ -1269,24 +1277,24 @@ public class GameMain : fortress.GameMainCS
 		Datas.instance().setLastPrivetorIdTime(DateTime.Now.Ticks);
 	}
 
-	public override void fte_checkFTE()
+	public virtual void fte_checkFTE()
 	{
 		fteMgr.Init();
 	}
 	
-	public override void fte_startFTE()
+	public virtual void fte_startFTE()
 	{
 		fteMgr.startFTE();
 	}
 	
-	public override void fte_preInitSeed()
+	public virtual void fte_preInitSeed()
 	{
 	}
 
 	/// <summary>
 	/// Guid 1 is chat and guid 2 the alliance wall; other values are ignored.
 	/// </summary>
-	public override void InputBoxReturn(string guid)
+	public virtual void InputBoxReturn(string guid)
 	{
 		int index = Global.INT32(guid);
 		int num = index;
@@ -1304,7 +1312,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void GameCenter_AuthERROR(string error)
+	public virtual void GameCenter_AuthERROR(string error)
 	{
 		GameCenterHelper.SetEnable(false);
 		Datas.instance().SetGameCenterPlayerId ("");
@@ -1315,7 +1323,7 @@ public class GameMain : fortress.GameMainCS
 	/// Ignored during the tutorial or while loading. A matching bound id only refreshes the cache.
 	/// Any other id shows the bind prompt at most once per local date and at most 3 times in total.
 	/// </summary>
-	public override void GameCenter_AuthSuccess(string success)
+	public virtual void GameCenter_AuthSuccess(string success)
 	{
 		if (ServiceLocator.GetNewFteMgr().IsForbidMenuEvent)
 			return;
@@ -1372,7 +1380,7 @@ public class GameMain : fortress.GameMainCS
 	/// stored silently. Otherwise a confirm dialog offers to bind, switch to the guest account, or
 	/// switch to the linked account.
 	/// </summary>
-	public override void CheckGameCenterIdForBind(ICallable callback,string playerIdAuth,string aliasAuth)
+	public virtual void CheckGameCenterIdForBind(ICallable callback,string playerIdAuth,string aliasAuth)
 	{
 		ICallable cb = ToCallable(delegate (HashObject result) {
 			
@@ -1442,7 +1450,7 @@ public class GameMain : fortress.GameMainCS
 	    UnityNet.CheckGameCenerIdStatus(playerIdAuth, cb);
 	}
 	
-	public override void InputBoxHidden(string guid)
+	public virtual void InputBoxHidden(string guid)
 	{
 		int num = Global.INT32(guid);
 		int index = num;
@@ -1497,7 +1505,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// The input arrives as "height,guid". Guid 1 targets chat and guid 2 the alliance wall.
 	/// </summary>
-	public override void SetKeyboardHeight(string heightAndGuid)
+	public virtual void SetKeyboardHeight(string heightAndGuid)
 	{
 		UnityScript.Lang.Array sArr = (UnityScript.Lang.Array)heightAndGuid.Split(new char[1] { ',' });
 		float height = Global.FLOAT(sArr[0]);
@@ -1514,7 +1522,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void buyAppProduct(String productId)
+	public virtual void buyAppProduct(String productId)
 	{
         if (Data.GetPlatform() == Data.AppStore.Amazon)
 		{
@@ -1535,7 +1543,7 @@ public class GameMain : fortress.GameMainCS
 		isBuyAppProduct = true;
 	}
 
-	public override void paymentOk(String msg)
+	public virtual void paymentOk(String msg)
 	{
         if (isBuyAppProduct) {
             MenuMgr.instance.netBlock = false;
@@ -1546,7 +1554,7 @@ public class GameMain : fortress.GameMainCS
 		Payment.instance().responseToObjectC(msg);
 	}
 	
-	public override void paymentOkForGATA(String msg)
+	public virtual void paymentOkForGATA(String msg)
 	{
 		if(string.IsNullOrEmpty(msg)) return;
 		HashObject result = new JSONParse().Parse(msg);
@@ -1554,7 +1562,7 @@ public class GameMain : fortress.GameMainCS
 		
 	}
 
-	public override void paymentOkForGATAHash(HashObject @params)
+	public virtual void paymentOkForGATAHash(HashObject @params)
 	{
 		string transactionId = (string)@params["transactionId"].Value;	
 		int currencyAmount = Global.INT32(@params["currencyAmount"]);
@@ -1565,7 +1573,7 @@ public class GameMain : fortress.GameMainCS
 		NativeCaller.getInstance().RechangeFinished(transactionId, currencyAmount, currencyType,  payChannel, goodId, status);
 	}
 
-	public override void CheckAndOpenRaterAlert(HashObject @params)
+	public virtual void CheckAndOpenRaterAlert(HashObject @params)
 	{
 		if (Application.platform == RuntimePlatform.Android && BuildSetting.ANDROID_PUBLISH_VERSION == "Amazon")
 		{
@@ -1583,7 +1591,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void NotifyLocalizationDownFail()
+	public virtual void NotifyLocalizationDownFail()
 	{
 		downLoadStrFail = true;
 	}
@@ -1612,12 +1620,12 @@ public class GameMain : fortress.GameMainCS
 	}
 	
 	
-	public override void paymentStatusByVerify( String msg)
+	public virtual void paymentStatusByVerify( String msg)
 	{
 		hasPaymentQueue = true;
 	}
 	
-	public override void paymentRewardByVerify(String result)
+	public virtual void paymentRewardByVerify(String result)
 	{
 		HashObject @params = new JSONParse().Parse(result);
 		paymentRewardByVerify(@params);
@@ -1659,7 +1667,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void paymentRewardByVerify(HashObject result)
+	public virtual void paymentRewardByVerify(HashObject result)
 	{
 		CheckAndUpdateGems(result);
 		PaymentSuccessCallBack(result);
@@ -1715,12 +1723,12 @@ public class GameMain : fortress.GameMainCS
 			MenuMgr.instance.PushPaymentOkMessage(Data.getArString("ToastMsg.Payment_OK") + strExt);
 	}
 	
-	public override void raterDialogReturn(string action)
+	public virtual void raterDialogReturn(string action)
 	{
 		UnityNet.SendRaterBI(action);
 	}
 	
-	public override void paymentCancel()
+	public virtual void paymentCancel()
 	{
 		Global.Log("paymentCancel isBuyAppProduct=" + isBuyAppProduct);
         if (isBuyAppProduct) {
@@ -1729,7 +1737,7 @@ public class GameMain : fortress.GameMainCS
         }
 	}
 
-	public override void paymentError(string errorInfo)
+	public virtual void paymentError(string errorInfo)
 	{
         if (isBuyAppProduct) {
             MenuMgr.instance.netBlock = false;
@@ -1737,7 +1745,7 @@ public class GameMain : fortress.GameMainCS
         }
 	}
 	
-	public override void paymentErrorWithDlg(string result)
+	public virtual void paymentErrorWithDlg(string result)
 	{
 		Global.Log(result + "-------------------------------------------------------payment");
 		if (isBuyAppProduct) {
@@ -1792,7 +1800,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// The value "v2" clears the product list instead of parsing it.
 	/// </summary>
-	public override void valideProducts(String msg)
+	public virtual void valideProducts(String msg)
 	{	
 		if (msg == "v2")
 			Payment.instance().setValideProducts(null);
@@ -1804,7 +1812,7 @@ public class GameMain : fortress.GameMainCS
 	/// The payment list is requested only when none is loaded. Its callback then restores pending
 	/// purchases for the store in use.
 	/// </summary>
-	public override void recoverBuyObserver()
+	public virtual void recoverBuyObserver()
 	{
 		List<Models.Payments.PaymentElement> items = Payment.instance().getPaymentItems();
 		if (items.Count <= 0)
@@ -1815,32 +1823,32 @@ public class GameMain : fortress.GameMainCS
 		}	
 	}
 	
-	public override void CancelUpdateSeed()
+	public virtual void CancelUpdateSeed()
 	{
 		if (IsInvoking ("seedUpdate"))
 			CancelInvoke ("seedUpdate");
 	}
 
-	public override void cancelrecoverBuyObserver()
+	public virtual void cancelrecoverBuyObserver()
 	{
 		if (IsInvoking ("recoverBuyObserver"))
 			CancelInvoke ("recoverBuyObserver");
 	}
 
 	//share Function Call Back
-	public override void shareErrorDialog(string strKey)
+	public virtual void shareErrorDialog(string strKey)
 	{
 		if (ErrorMgr.instance() != null)
 			ErrorMgr.instance().PushError("", Data.getArString(strKey), true, Data.getArString("Common.OK"), null);
 	}
 
-	public override void shareLogoutOk(string str)
+	public virtual void shareLogoutOk(string str)
 	{
 		NewShareMenu newShareMenu = (NewShareMenu)MenuMgr.getInstance().GetMenu("NewShareMenu");
 		newShareMenu.shareLogoutOk(str);
 	}
 	
-	public override void shareLoginOk(string str)
+	public virtual void shareLoginOk(string str)
 	{
 		if (this.seed != null)
 		{
@@ -1849,26 +1857,26 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void shareLoginFailed(string str)
+	public virtual void shareLoginFailed(string str)
 	{
 		NewShareMenu newShareMenu = (NewShareMenu)MenuMgr.getInstance().GetMenu("NewShareMenu");
 		newShareMenu.shareLoginFailed(str);
 	}
 	
-	public override void shareSendOk(string str)
+	public virtual void shareSendOk(string str)
 	{
 		NewShareMenu newShareMenu = (NewShareMenu)MenuMgr.getInstance().GetMenu("NewShareMenu");
 		newShareMenu.shareSendOk(str);
 	}
 	
 	//special function for Facebook Invite friend.
-	public override void FBInviteSended(string str)
+	public virtual void FBInviteSended(string str)
 	{
 		NewShareMenu newShareMenu = (NewShareMenu)MenuMgr.getInstance().GetMenu("NewShareMenu");
 		newShareMenu.shareSendInvite(str);
 	}
 	
-	public override void ShowMessage(string flag)
+	public virtual void ShowMessage(string flag)
 	{
 		Global.Log("show message begin. flag = " + flag);
 		if (Application.platform != RuntimePlatform.Android)
@@ -1889,18 +1897,18 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void VerifyPayment(string information)
+	public virtual void VerifyPayment(string information)
 	{
 		GooglePlayPayment.VerifyPayment(information);		
 	}
 
-	public override void AmazonVerifyPayment(string userId, AmazonReceipt receipt)
+	public virtual void AmazonVerifyPayment(string userId, AmazonReceipt receipt)
 	{
 		if (Data.GetPlatform() == Data.AppStore.Amazon || BuildSetting.ANDROID_PUBLISH_VERSION == "Amazon")
 			AmazonPayment.getInstance().VerifyPayment(userId, receipt);
 	}
 
-	public override void LockScreen(string isLock)
+	public virtual void LockScreen(string isLock)
 	{
 		if (isLock.Trim().ToLower() == "true")
 			MenuMgr.instance.netBlock = true;
@@ -1908,7 +1916,7 @@ public class GameMain : fortress.GameMainCS
 			MenuMgr.instance.netBlock = false;
 	}
 
-	public override void ControlMusic(string isPause)
+	public virtual void ControlMusic(string isPause)
 	{
 		if (isPause.Trim().ToLower() == "pause")
 			SoundMgr.instance().pause();
@@ -1916,18 +1924,18 @@ public class GameMain : fortress.GameMainCS
 			SoundMgr.instance().resume();
 	}
 	
-	public override void OnBackButtonClicked(String message)
+	public virtual void OnBackButtonClicked(String message)
 	{
 		Global.Log("menu OnBackButtonClicked.");
 		MenuMgr.instance.UpdateAndroidBackKey();
 	}
 
-	public override void signupError(string errorMsg, string errorCode)
+	public virtual void signupError(string errorMsg, string errorCode)
 	{
 		MenuMgr.retryDlg(errorMsg, errorCode, ToCallable(delegate() { UnityNet.signup(-1, ToCallable(new Action<HashObject>(this.signupOk)), ToCallable(new Action<string, string>(this.signupError))); }));
 	}
 
-	public override void InitUserInfo()
+	public virtual void InitUserInfo()
 	{
 		userInfo = new SignInfo();
 		int worldID = Datas.instance().worldid();
@@ -1945,7 +1953,7 @@ public class GameMain : fortress.GameMainCS
 	/// Handles the seed reply: resyncs the clock, selects the current city and pushes the seed into
 	/// every subsystem that reads it at login.
 	/// </summary>
-	public override void getSeedOk(HashObject result)
+	public virtual void getSeedOk(HashObject result)
 	{
 		Datas datas = Datas.instance();
 		
@@ -2053,13 +2061,13 @@ public class GameMain : fortress.GameMainCS
 		MyItems.instance().UpdateItemCastarValue();
 	}
 	
-	public override void InitHttpChat()
+	public virtual void InitHttpChat()
 	{
 		ChatData.getInstance().Init();
 		chatInitOK = true;
 	}
 	
-	public override void getSeedError(string errorMsg, string errorCode)
+	public virtual void getSeedError(string errorMsg, string errorCode)
 	{
 		// Retries re-request the seed for the stored user until it succeeds or the player stops.
 		MenuMgr.retryDlg(errorMsg, errorCode, ToCallable(delegate() {
@@ -2073,14 +2081,14 @@ public class GameMain : fortress.GameMainCS
 	/// The string file only has to be loaded once the tutorial is finished or no tutorial manager
 	/// exists.
 	/// </summary>
-	public override bool IsStringFileIsReady()
+	public virtual bool IsStringFileIsReady()
 	{
 		if (ReferenceEquals(ServiceLocator.GetFteMgr(), null) || ServiceLocator.GetFteMgr().isFinished)
 			return SaveGdsToLocal.loadCompleteStr;
 		return true;
 	}
 
-	public override bool configFilesReady()
+	public virtual bool configFilesReady()
 	{
 		bool readyForInit = false;
 		SaveGdsToLocal gdsInfoFetcher = SaveGdsToLocal.GetInstance();
@@ -2156,7 +2164,7 @@ public class GameMain : fortress.GameMainCS
 	/// Runs after the tutorial manager is initialised. It waits for all config files and the seed,
 	/// then initialises subsystems over several frames before loading the saved scene.
 	/// </summary>
-	public override System.Collections.IEnumerator init()
+	public virtual System.Collections.IEnumerator init()
 	{
 		var flags = Flags.instance();
 		while(!configFilesReady())
@@ -2261,13 +2269,13 @@ public class GameMain : fortress.GameMainCS
 		fortress.Map.GestureController.isInvalidGestureInput -= IsInvalidGestureInput;
 		fortress.Map.GestureController.touchGestureCB -= TouchGestureCB;
 	}
-	public override UnityScript.Lang.Array GetPostCoors()
+	public virtual UnityScript.Lang.Array GetPostCoors()
 	{
 		var worldC = SingletonCS<fortress.Map.LevelControllerManager>.Instance.GetLevelController(WORLD_SCENCE_LEVEL) as fortress.Map.IWorldController;
 		return ReferenceEquals(worldC, null) ? null : worldC.currentPostArray as UnityScript.Lang.Array;
 	}
 	
-	public override void SetPostCoors(UnityScript.Lang.Array param)
+	public virtual void SetPostCoors(UnityScript.Lang.Array param)
 	{
 		var worldC = SingletonCS<fortress.Map.LevelControllerManager>.Instance.GetLevelController(WORLD_SCENCE_LEVEL) as fortress.Map.IWorldController;
 		if (!ReferenceEquals(worldC, null))
@@ -2312,7 +2320,7 @@ public class GameMain : fortress.GameMainCS
 	/// Returns false when the id is already current or not in the seed. In that case nothing is
 	/// saved or reloaded.
 	/// </summary>
-	public override bool changeCity(int cityId)
+	public virtual bool changeCity(int cityId)
 	{
 		GameMain self_ = this;
 		ServiceLocator.GetTipFteMgr().SetStep(0);
@@ -2383,21 +2391,21 @@ public class GameMain : fortress.GameMainCS
 	/// Restarting the timer means repeated calls keep pushing the update back rather than stacking
 	/// them.
 	/// </summary>
-	public override void invokeUpdateSeedInTime(int seconds)
+	public virtual void invokeUpdateSeedInTime(int seconds)
 	{
 		if (IsInvoking("seedUpdate"))
 			CancelInvoke("seedUpdate");
 		Invoke("seedUpdate", seconds);
 	}
 	
-	public override void invokeMarchForceUpdateSeedInTime(int seconds)
+	public virtual void invokeMarchForceUpdateSeedInTime(int seconds)
 	{
 		if (IsInvoking("marchForceSeedUpdate"))
 			CancelInvoke("marchForceSeedUpdate");
 		Invoke("marchForceSeedUpdate", seconds);
 	}
 
-	public override void ProcessAfterCommitFTE ()
+	public virtual void ProcessAfterCommitFTE ()
 	{
 		recoverBuyObserver();
 		seedUpdate(true);
@@ -2417,7 +2425,7 @@ public class GameMain : fortress.GameMainCS
 	/// After the seed update, the star effect on slot 99 of the city view is turned on if any god
 	/// buff on the current city is active. It is skipped when no city controller exists.
 	/// </summary>
-	public override void seedUpdate(bool marchForceUpdateFlag)
+	public virtual void seedUpdate(bool marchForceUpdateFlag)
 	{
 		ICallable callback = ToCallable(delegate() {
 			bool isBuffer = false;
@@ -2444,7 +2452,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// A local seed update runs only when the socket adapter is not ready.
 	/// </summary>
-	public override void seedUpdateAfterQueue(bool marchForceUpdateFlag)
+	public virtual void seedUpdateAfterQueue(bool marchForceUpdateFlag)
 	{
 		if (!SocketAdapter.Ready())
 		{
@@ -2458,7 +2466,7 @@ public class GameMain : fortress.GameMainCS
 	/// callUSeedDelaySeconds. Nothing is scheduled while the socket adapter is ready, since the
 	/// socket drives updates.
 	/// </summary>
-	public override void seedUpdateAfterQueueInTime(bool marchForceUpdateFlag, int seconds)
+	public virtual void seedUpdateAfterQueueInTime(bool marchForceUpdateFlag, int seconds)
 	{
 		seconds = 3;
 		if (seed["callUSeedDelaySeconds"] != null)
@@ -2473,7 +2481,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void seedUpdateSocket(bool marchForceUpdateFlag)
+	public virtual void seedUpdateSocket(bool marchForceUpdateFlag)
 	{
 		Global.Log("Update start by Socket server");
 		seedUpdate(marchForceUpdateFlag);
@@ -2491,18 +2499,18 @@ public class GameMain : fortress.GameMainCS
 		CancelInvoke("seedUpdate");
 	}
 
-	public override bool IsLogin()
+	public virtual bool IsLogin()
 	{
 		return bLogin;
 	}
 
-	public override void LoginSucess()
+	public virtual void LoginSucess()
 	{
 		bLogin = true;
 		invokeUpdateSeedInTime(30);
 	}
 
-	public override void update_queue()
+	public virtual void update_queue()
 	{
 		BuildingQueueMgr.instance().update();
 		Research.instance().updateQueue();
@@ -2516,7 +2524,7 @@ public class GameMain : fortress.GameMainCS
 	/// On pause, the current time is stored in deltaTime. On resume, the elapsed background time is
 	/// added to gameTime so the local clock does not fall behind while the app is suspended.
 	/// </summary>
-	public override void OnApplicationPause(bool pause)
+	public virtual void OnApplicationPause(bool pause)
 	{
 		GameMain self_ = this;
 		
@@ -2685,7 +2693,7 @@ public class GameMain : fortress.GameMainCS
 		return num != 0;
 	}
 
-	public override void OnApplicationQuit()
+	public virtual void OnApplicationQuit()
 	{
 		GameMain self_ = this;
 		CloseSocket();
@@ -2712,7 +2720,7 @@ public class GameMain : fortress.GameMainCS
 			self_.SetScaleFactor(CITY_SCENCE_LEVEL, controller.getCurScaleFactor());
 	}
 
-	public override void RefreshMap()
+	public virtual void RefreshMap()
 	{
 		if (Data.b3D)
 		{
@@ -2726,7 +2734,7 @@ public class GameMain : fortress.GameMainCS
 	/// Mine tile refresh repeats every 30 seconds after any scene change once the player did not
 	/// come from the tutorial. Cloud effects are disabled on the world view.
 	/// </summary>
-	public override void setScenceLevel(int lv)
+	public virtual void setScenceLevel(int lv)
 	{
 		GameMain self_ = this;
 		cloudMgr.setEnable(!IsWorldLevel(lv));
@@ -2772,13 +2780,13 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-    public override int getScenceLevel()
+    public virtual int getScenceLevel()
     {
         return curSceneLevel;
     }
 	
 
-	public override float getCityScaleFactor()
+	public virtual float getCityScaleFactor()
 	{
 		return cityScaleFactor;
 	}
@@ -2786,7 +2794,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Sets the view state, should ONLY use in fte and debug mode
 	/// </summary>
-	public override void SetViewState(ViewState viewState)
+	public virtual void SetViewState(ViewState viewState)
 	{
 		if (this.viewState != viewState)
 		{
@@ -2799,7 +2807,7 @@ public class GameMain : fortress.GameMainCS
 	/// for now only can use for in 3D mode:   
 	/// can chose local city -> field -> world
 	/// </summary>
-	public override void NextViewState()
+	public virtual void NextViewState()
 	{
 		// In the city the view moves to the field without loading a scene. From the field it goes
 		// to the world, and from the world back to the city.
@@ -2844,7 +2852,7 @@ public class GameMain : fortress.GameMainCS
 			CancelInvoke ("UpdateMineTiles");
 	}
 
-	public override void loadLevel(int level)
+	public virtual void loadLevel(int level)
 	{
 		loadLevel(level, curCityOrder);
 	}
@@ -2864,7 +2872,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// The cityId parameter is not used for loading; the current city order is passed instead.
 	/// </summary>
-	public override void loadLevel(int level, int cityId)
+	public virtual void loadLevel(int level, int cityId)
 	{
 		GameMain self_ = this;
 		self_.PreCheckLevel(level);
@@ -2910,7 +2918,7 @@ public class GameMain : fortress.GameMainCS
 	/// Slots 99 and 98 are special map objects, not building positions. Any other slot with no
 	/// building opens the build menu.
 	/// </summary>
-	public override void onHitSlot(int slotId)
+	public virtual void onHitSlot(int slotId)
 	{
 		GameMain self_ = this;
 		if (slotId == 99) {
@@ -2934,7 +2942,7 @@ public class GameMain : fortress.GameMainCS
 		PlayerPrefs.SetInt("ShowGrardianStatueTip", 1);
 	}
 
-	public override void reqBuffFinished()
+	public virtual void reqBuffFinished()
 	{
 		MenuMgr.instance.PushMenu("GodBuff", null);
 	}
@@ -2944,12 +2952,12 @@ public class GameMain : fortress.GameMainCS
 		SingletonMonoBehaviour<fortress.Map.KingdomGateLogic>.Instance.OpenKingdomGateMenu();
 	}
 
-	public override void onBuildingStart(int slotId, int buildingTypeId, int newLevel)
+	public virtual void onBuildingStart(int slotId, int buildingTypeId, int newLevel)
 	{
 		onBuildingStart(slotId, buildingTypeId, newLevel, null);
 	}
 
-	public override void onBuildingStart(int slotId, int buildingTypeId, int newLevel, QueueItem qItem)
+	public virtual void onBuildingStart(int slotId, int buildingTypeId, int newLevel, QueueItem qItem)
 	{
 		if (!initOver)
 			return;
@@ -2963,7 +2971,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Slot ids below 100 are in the city and the rest in the field.
 	/// </summary>
-	public override int CheckSenceLevel(int slotId)
+	public virtual int CheckSenceLevel(int slotId)
 	{
 		if (slotId < 100)
 		{
@@ -2975,7 +2983,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void onBuildingFinish(int slotId, int buildingTypeId, int newLevel, int lastLevel)
+	public virtual void onBuildingFinish(int slotId, int buildingTypeId, int newLevel, int lastLevel)
 	{
 		seedUpdateAfterQueue(true);
 		UpdateSeed.instance().followCheckQuestForBuiding(2);//2:building id
@@ -3004,42 +3012,42 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 
-	public override void onReqWorldMap(UnityScript.Lang.Array blockNames, ICallable okFunc, ICallable errorFunc)
+	public virtual void onReqWorldMap(UnityScript.Lang.Array blockNames, ICallable okFunc, ICallable errorFunc)
 	{
 		MapView.instance().getMoreSlots(blockNames, okFunc, errorFunc);
 	}
 	
-	public override void searchWorldMap(int x, int y)
+	public virtual void searchWorldMap(int x, int y)
 	{
 		var controller = SingletonCS<fortress.Map.LevelControllerManager>.Instance.GetLevelController(WORLD_SCENCE_LEVEL) as fortress.Map.IWorldController;
 		if (!ReferenceEquals(controller, null))
 			controller.Search(x, y);
 	}
 
-	public override TilePopUpManager GetTilePopupManager()
+	public virtual TilePopUpManager GetTilePopupManager()
 	{
 		var worldController = SingletonCS<fortress.Map.LevelControllerManager>.Instance.GetLevelController(WORLD_SCENCE_LEVEL) as fortress.Map.IWorldController;
 		return ReferenceEquals(worldController, null) ? null : worldController.GetTilePopupManagerGameobject().GetComponent<TilePopUpManager>();
 	}
 	
-	public override void hideTileInfoPopup()
+	public virtual void hideTileInfoPopup()
 	{
 		var worldController = SingletonCS<fortress.Map.LevelControllerManager>.Instance.GetLevelController(WORLD_SCENCE_LEVEL) as fortress.Map.IWorldController;
 		if (!ReferenceEquals(worldController, null))
 			worldController.GetTilePopupManagerGameobject().GetComponent<TilePopUpManager>().DismissPopUp();
 	}
 	
-	public override int getPlayerLevel()
+	public virtual int getPlayerLevel()
 	{
 		return Global.INT32(seed["player"]["title"]);
 	}
 
-	public override int GetFirstCityId()
+	public virtual int GetFirstCityId()
 	{
 		return GetCityIdByOrder(1);
 	}
 	
-	public override int GetLaketownCityId()
+	public virtual int GetLaketownCityId()
 	{
 		return GetCityIdByOrder(99);
 	}
@@ -3048,7 +3056,7 @@ public class GameMain : fortress.GameMainCS
 	/// Returns -1 when no city has the given order. Callers use order 1 for the first city and 99
 	/// for laketown.
 	/// </summary>
-	public override int GetCityIdByOrder(int cityOrder)
+	public virtual int GetCityIdByOrder(int cityOrder)
 	{
 		Hashtable cities = seed["cities"].Table;
 		HashObject city = null;
@@ -3072,7 +3080,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Falls back to the first city (index 0) when no city has the id.
 	/// </summary>
-	public override HashObject GetCityInfo(int cityId)
+	public virtual HashObject GetCityInfo(int cityId)
 	{
 		HashObject r = seed["cities"][Global._c0 + 0];
 		Hashtable cities = seed["cities"].Table;
@@ -3097,7 +3105,7 @@ public class GameMain : fortress.GameMainCS
 	/// Reconnects chat and system sockets using userInfo. The system socket path assumes
 	/// InitUserInfo has already run.
 	/// </summary>
-	public override void ReSign()
+	public virtual void ReSign()
 	{
 		bool berror = true;
 		CloseSocket();
@@ -3127,7 +3135,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// The chat socket is closed only if it finished initialising; socketInitOK follows that.
 	/// </summary>
-	public override void CloseSocket()
+	public virtual void CloseSocket()
 	{
 		bool useSocket = true;
 		if (!ReferenceEquals(Datas.instance(), null)
@@ -3167,7 +3175,7 @@ public class GameMain : fortress.GameMainCS
 	/// Sockets, chat, deep links and queued callbacks are serviced every frame on all platforms.
 	/// The mouse handling below only runs off iOS and Android.
 	/// </summary>
-	public override void Update()
+	public virtual void Update()
 	{
 		bool useSocket = true;
 		GameMain self_ = this;
@@ -3335,7 +3343,7 @@ public class GameMain : fortress.GameMainCS
 	/// The world controller is moved before loadLevel so the world view opens centred on the new
 	/// position.
 	/// </summary>
-	public override void moveCityTo(int x, int y)
+	public virtual void moveCityTo(int x, int y)
 	{
 		Bookmark.instance().moveCityTo(x, y);
 		mapInitCenterX = x;
@@ -3355,7 +3363,7 @@ public class GameMain : fortress.GameMainCS
 	/// Without a world controller yet, the target is stored so the world view can search it once it
 	/// loads.
 	/// </summary>
-	public override void gotoMap(int x, int y)
+	public virtual void gotoMap(int x, int y)
 	{
 		hideTileInfoPopup();
 		// worldView search action
@@ -3370,7 +3378,7 @@ public class GameMain : fortress.GameMainCS
 		loadLevel(WORLD_SCENCE_LEVEL);
 	}
 
-	public override void resgisterRestartFunc(ICallable f)
+	public virtual void resgisterRestartFunc(ICallable f)
 	{
 		restartFuncs.Add(f);
 	}
@@ -3385,7 +3393,7 @@ public class GameMain : fortress.GameMainCS
 	/// and data are freed, and sockets are closed before Data.free clears the socket flags they
 	/// read.
 	/// </summary>
-	public override void restartGame()
+	public virtual void restartGame()
 	{
 		GameMain self_ = this;
 		PopupMgr.Instance.SetCanPopWindow(false);
@@ -3439,7 +3447,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Creates an empty push section so later push settings have a place to be stored.
 	/// </summary>
-	public override void sendRemotePushToken()
+	public virtual void sendRemotePushToken()
 	{
 		if (!ReferenceEquals(seed, null) && ReferenceEquals(seed["push"], null))
 			seed["push"] = new HashObject();
@@ -3447,7 +3455,7 @@ public class GameMain : fortress.GameMainCS
 		UnityNet.SendPushToKen(null, null);
 	}
 
-	public override void sendPushSettings()
+	public virtual void sendPushSettings()
 	{
 		if (seed != null && seed["push"] != null)
 			UnityNet.UpdateContentPushSetting((int)Global.INT32(seed["push"]["city_set"]), (int)Global.INT32(seed["push"]["march_set"]),
@@ -3457,7 +3465,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// With no message, a BI payload saved in prefs is sent once and then deleted.
 	/// </summary>
-	public override void sendPushBI(string msg)
+	public virtual void sendPushBI(string msg)
 	{
 		if (msg == null && PlayerPrefs.HasKey("presendBI"))
 		{
@@ -3479,7 +3487,7 @@ public class GameMain : fortress.GameMainCS
 	/// A prize of 1 on any event wins immediately. Otherwise the last event's prize is returned,
 	/// and -1 when there are no events.
 	/// </summary>
-	public override int GetEventCenterPrizeStatus()
+	public virtual int GetEventCenterPrizeStatus()
 	{
 		var prize = -1;
 		if (seed["geEvent"] != null && seed["geEvent"]["events"] != null) {
@@ -3507,7 +3515,7 @@ public class GameMain : fortress.GameMainCS
 	/// 1 if any event is running now, which wins. Otherwise 2 if any starts later, else 0. The
 	/// start and end instants themselves count as neither.
 	/// </summary>
-	public override int GetEventCenterTimeStatus()
+	public virtual int GetEventCenterTimeStatus()
 	{
 		var time = 0; //0 no event, 1 running, 2 soon
 		if (seed["geEvent"] != null && seed["geEvent"]["events"] != null) {
@@ -3531,7 +3539,7 @@ public class GameMain : fortress.GameMainCS
 		return time;
 	}
 	
-	public override bool CheckIsCrossWorldEvent(int eventId)
+	public virtual bool CheckIsCrossWorldEvent(int eventId)
 	{
 		bool	r = false;
 		if (seed["geEvent"] != null && seed["geEvent"]["crossWorldEvents"] != null) {
@@ -3550,7 +3558,7 @@ public class GameMain : fortress.GameMainCS
 		return r;
 	}
 	
-	public override int GetCrossWorldTimeStatus()
+	public virtual int GetCrossWorldTimeStatus()
 	{
 		var time = 0; //0 no event, 1 running, 2 soon
 		if (seed["geEvent"] != null && seed["geEvent"]["crossWorldEvents"] != null) {
@@ -3578,7 +3586,7 @@ public class GameMain : fortress.GameMainCS
 	/// A prize of 1 wins immediately and 2 is kept over other values. With no cross-world data the
 	/// result is -1, but with an empty list it is 0.
 	/// </summary>
-	public override int GetCrossWorldPrizeStatus()
+	public virtual int GetCrossWorldPrizeStatus()
 	{
 		var prize = 0; //0 no reward 1 quest  2 ce prize
 		if (seed["geEvent"] != null && seed["geEvent"]["crossWorldEvents"] != null) {
@@ -3615,7 +3623,7 @@ public class GameMain : fortress.GameMainCS
 		Payment.instance().blueLightData.init(seed as HashObject);
 	}
 	
-    public override void SyncPlayerData()
+    public virtual void SyncPlayerData()
     {
         SELSARENPlayer m_player = SELSARENPlayer.CurrentPlayer;
         m_player.Name = (string)seed["players"]["u" + Datas.instance().tvuid()]["n"].Value;
@@ -3634,7 +3642,7 @@ public class GameMain : fortress.GameMainCS
     /// <summary>
     /// Uses the first tile of the matching event's boss; returns (0,0) when nothing matches.
     /// </summary>
-    public override Vector2 getBossCoord(string eventId)
+    public virtual Vector2 getBossCoord(string eventId)
     {
         Vector2 retCoord;
         retCoord = default(Vector2);
@@ -3681,7 +3689,7 @@ public class GameMain : fortress.GameMainCS
 	/// Hand-builds a JSON array from the profiling entries. Each entry has exactly 3 keys, so a
 	/// comma follows the first two pairs only.
 	/// </summary>
-	public override void ReportPrefStatus()
+	public virtual void ReportPrefStatus()
 	{
 		GameMain self_ = this;
 		UnityScript.Lang.Array paramArr = new UnityScript.Lang.Array();
@@ -3721,7 +3729,7 @@ public class GameMain : fortress.GameMainCS
 	}		
 	
 	// profile the launching time of game
-	public override void getPrefStatus(string callFunc)
+	public virtual void getPrefStatus(string callFunc)
 	{
 		long now_startTime = (long)(new System.TimeSpan(System.DateTime.Now.Ticks)).TotalSeconds;
 		loadingTime = now_startTime - startTime;
@@ -3737,7 +3745,7 @@ public class GameMain : fortress.GameMainCS
 		_PrefStatus.push(obj);
 	}
 	
-	public override void CloseExtraCamera()
+	public virtual void CloseExtraCamera()
 	{
 		GameObject tempMoonObject = MenuMgr.getInstance().MainChrom.MoonFbxObjColone;
 		if (tempMoonObject != null) {
@@ -3746,7 +3754,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override void OpenExtraCamera()
+	public virtual void OpenExtraCamera()
 	{
 		GameObject tempMoonObject = MenuMgr.getInstance().MainChrom.MoonFbxObjColone;
 		if (tempMoonObject != null) {
@@ -3755,7 +3763,7 @@ public class GameMain : fortress.GameMainCS
 		}
 	}
 	
-	public override int getPrestigeOnOff()
+	public virtual int getPrestigeOnOff()
 	{
 		int prestigeSwitch = 0;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(seed["serverSetting"]["prestige_enable"], null)) {
@@ -3768,7 +3776,7 @@ public class GameMain : fortress.GameMainCS
 	/// The rate is "numerator:denominator"; the default is 1:2. Text without ':' or with more than
 	/// one ':' keeps the default.
 	/// </summary>
-	public override int getTrainRefundTroopRate_Numerator()
+	public virtual int getTrainRefundTroopRate_Numerator()
 	{
 		int trainRefundTroopRateNum = 1;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(seed["trianRefundTroopRate"], null)) {
@@ -3787,7 +3795,7 @@ public class GameMain : fortress.GameMainCS
 	/// Troop type "u" reads from unit and "f" from fort. The result is null when any level of the
 	/// path is missing.
 	/// </summary>
-	public override HashObject getTroopSaleDataFromSeed(string troopType, int troopId)
+	public virtual HashObject getTroopSaleDataFromSeed(string troopType, int troopId)
 	{
 		string id2 = null;
 		if ("u" == troopType) {
@@ -3806,7 +3814,7 @@ public class GameMain : fortress.GameMainCS
 	/// Returns the resource discount as a fraction over 100. For example, a stored 20 becomes
 	/// 20/100. Returns null when the troop has no entry for the resource.
 	/// </summary>
-	public override HashObject getResSaleForTrainTroop(string troopType, int troopId, int resourceId)
+	public virtual HashObject getResSaleForTrainTroop(string troopType, int troopId, int resourceId)
 	{
 		HashObject troopSale = getTroopSaleDataFromSeed(troopType, troopId);
 		return (!RuntimeServices.EqualityOperator(troopSale, null) && 
@@ -3819,7 +3827,7 @@ public class GameMain : fortress.GameMainCS
 			: null;
 	}
 	
-	public override HashObject getTroopSaleForTrainTroop(string troopType, int troopId)
+	public virtual HashObject getTroopSaleForTrainTroop(string troopType, int troopId)
 	{
 		HashObject troopSale = getTroopSaleDataFromSeed(troopType, troopId);
 		return (!RuntimeServices.EqualityOperator(troopSale, null) && 
@@ -3834,7 +3842,7 @@ public class GameMain : fortress.GameMainCS
 	/// <summary>
 	/// Second half of "numerator:denominator", defaulting to 2.
 	/// </summary>
-	public override int getTrainRefundTroopRate_Denominator()
+	public virtual int getTrainRefundTroopRate_Denominator()
 	{
 		int trainRefundTroopRateDen = 2;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(seed["trianRefundTroopRate"], null)) {

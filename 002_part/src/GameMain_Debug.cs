@@ -73,7 +73,7 @@ public class GameMain_Debug : GameMain
 		}
 	}
 
-	public override  void  InitServiceLocator()
+	public virtual  void  InitServiceLocator()
 	{
 		ServiceLocator.RegisterFteMgr(new FTEMgrImpl());
 		ServiceLocator.EnableFteMgr(true);
@@ -103,7 +103,7 @@ public class GameMain_Debug : GameMain
 	}
 	
 	
-	protected override void  Init()
+	protected virtual void  Init()
 	{
 		// Net setup must run before the service locator and data init, since Signup below depends
 		// on it.
@@ -121,7 +121,7 @@ public class GameMain_Debug : GameMain
 		// Game time starts from the system clock; UpdateSecond then advances the copy in
 		// GameMainCS by one each second.
 		Data.GameTime = fortress.GameMainCS.unixTimeFromSystem();
-        GameMainCS.gameTime = Data.GameTime;
+        GameMainCS.gameTime = (long)Data.GameTime;
 
 		if(needConnectServ)
 			Signup();
@@ -158,7 +158,7 @@ public class GameMain_Debug : GameMain
 		StartShowPane();
 	}
 	
-	public override void  reqSeed(HashObject result)
+	public virtual void  reqSeed(HashObject result)
 	{
 		UnityNet.getSeed(fortress.Global.INT32(result["tvuid"]), new CompilerGenerated.ack(this.getSeedOk), null);
 	}
@@ -171,7 +171,7 @@ public class GameMain_Debug : GameMain
 		seed["CardFlipGameEndTime"] = new HashObject(fortress.GameMainCS.gameTime + 300);
 	}
 
-	public override void  InitLocalUtil()
+	public virtual void  InitLocalUtil()
 	{
 		Type t = fortress.Global.GetType("Assembly-UnityScript.LocaleUtil");
 		MethodInfo methodInfo = t.GetMethod("getInstance", BindingFlags.Static | BindingFlags.Public);
@@ -216,13 +216,13 @@ public class GameMain_Debug : GameMain
 		if(nGUIPaneBase != null)  nGUIPaneBase.Show();
 	}
 	
-	public override void  UpdateSecond()
+	public virtual void  UpdateSecond()
 	{
 		GameMainCS.gameTime ++;
 		GameTimeUpdateController.Instance.OnUpdateGameTime(GameMainCS.gameTime);
 	}
 	
-	public override void  OnGUI()
+	public virtual void  OnGUI()
 	{
 		if(drawCamera != null)  drawCamera.Render() ;
 	}

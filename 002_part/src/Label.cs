@@ -247,6 +247,13 @@ public class Label : SimpleUIObj
 		return (int)mystyle.CalcSize(new GUIContent(txt, image, tips)).x;
 	}
 
+	// The width of other text in the label's style.
+	public virtual int GetWidth(string text)
+	{
+		FontMgr.SetStyleFont(mystyle, font);
+		return (int)mystyle.CalcSize(new GUIContent(text)).x;
+	}
+
 	/// <summary>
 	/// Takes the look and place of src: rect, style, font, text, picture and tile.
 	/// </summary>

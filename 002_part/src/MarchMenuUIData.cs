@@ -115,7 +115,7 @@ public class MarchMenuUIData
 
 	private int KnightId()
 	{
-		return GeneralData == null ? 0 : GeneralData.getInt("knightId");
+		return GeneralData == null ? 0 : GeneralData.knightId;
 	}
 
 	/// <summary>
@@ -238,7 +238,7 @@ public class MarchMenuUIData
 		GeneralData = null;
 		foreach (GeneralInfoVO general in generalList)
 		{
-			if (knightId > 0 && general.getInt("knightId") == knightId)
+			if (knightId > 0 && general.knightId == knightId)
 			{
 				general.selected = true;
 				GeneralData = general;

@@ -29,7 +29,7 @@ public class MilestoneItemCtrl : UIObject
 		if (reward.showGems) 
 		{
 			targetValue.txt = Global.NumSimlify((long)reward.requireGems);
-			targetValue.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems");
+			targetValue.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems") as Texture;
 		}
 		else
 		{

@@ -88,7 +88,7 @@ public class MilestoneProgressBar : UIObject
 		if (data.IsIndividual)
 		{
 			maxMark.txt = Global.NumSimlify((long)this.data.MaxGems);
-			maxMark.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems");
+			maxMark.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems") as Texture;
 		}
 		else
 		{

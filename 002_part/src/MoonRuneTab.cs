@@ -76,7 +76,7 @@ public class MoonRuneTab : UIObject, IEventHandler
     {
         mask.Sys_Constructor();
         if(mask.mystyle.normal.background == null) 
-            mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black");
+            mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("Textures/UI/background/square_black") as Texture2D;
 
         curState = ShowState.idle;
         View1Btn.OnClick = new Action(OnErasePhase1);
@@ -173,7 +173,7 @@ public class MoonRuneTab : UIObject, IEventHandler
         for (int i = 0; i < phase2_group.length; i++)
         {
             phase2 = phase2_group[i] as MoonPhase2UIItem;
-            MoonRuneItem data = phase2.GetData();
+            MoonRuneItem data = phase2.GetData() as MoonRuneItem;
             phase2_key2_idx[data.eventId] = i;
 
             if (!dataDic.ContainsKey(data.eventId))

@@ -87,17 +87,17 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
         windowHash.Add(MESSAGE, new PopupMessage());
     }
 
-    public override bool isLockScreen
+    public virtual bool isLockScreen
     {
         get { return _isLockScreen; }
     }
 
-    public override void SetisLockScreen(bool flag)
+    public virtual void SetisLockScreen(bool flag)
     {
         _isLockScreen = flag;
     }
 
-    public override void SetCanPopWindow(bool val)
+    public virtual void SetCanPopWindow(bool val)
     {
         canPopWindow = val;
     }
@@ -124,7 +124,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
 
     }
 
-    public override void forceCloseCurWindow()
+    public virtual void forceCloseCurWindow()
     {
         if (curWindowInfor == null)
         {
@@ -188,7 +188,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
         return t_infor;
     }
 
-    public override void update()
+    public virtual void update()
     {
         // Only opens a popup when none is showing, so at most one is open at a time.
         if (popupStack.length > 0 && curWindowInfor == null)
@@ -227,7 +227,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
     }
 
     //在走流程之前，设置单例中的此数据为null，走完设置为最高优先级的那个窗口数据，这样可以避免出现错误时，被一些未关闭的窗口覆盖，如banuser窗口
-    public override void clearCurPopInfor()
+    public virtual void clearCurPopInfor()
     {
         curWindowInfor = null;
     }
@@ -235,7 +235,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
     /// <summary>
     /// Returns true only when ban, maintenance or a forced update takes over the screen.
     /// </summary>
-    public override bool checkPointOfSeed(string url, HashObject seed)
+    public virtual bool checkPointOfSeed(string url, HashObject seed)
     {
         // While a priority-1 popup is up, every seed is ignored, so nothing can replace it.
         if (curWindowInfor != null && curWindowInfor.priority == PopupMgr.PRIORITY_1)

@@ -429,11 +429,11 @@ public class Prelude : MonoBehaviour
 			ChooseRace.ChooseRaceBehaviour.ChooseRaceAction = delegate(ChooseRace.ChooseRaceBehaviour.RaceType raceType)
 			{
 				ChooseRace.ChooseRaceBehaviour.RaceType raceType2 = raceType;
-				if (raceType2 == ChooseRace.ChooseRaceBehaviour.RaceType.RACE_TYPE_HUMAN)
+				if (raceType2 == ChooseRace.ChooseRaceBehaviour.RaceType.Dwarf)
 				{
 					handleRaceClick(1);
 				}
-				else if (raceType2 == ChooseRace.ChooseRaceBehaviour.RaceType.RACE_TYPE_ELF)
+				else if (raceType2 == ChooseRace.ChooseRaceBehaviour.RaceType.Wizard)
 				{
 					handleRaceClick(2);
 				}

@@ -23,7 +23,7 @@ public class ProgressIndicatorCtrl : UIObject
 		leftArrow.SetVisible(!isArrowOnRightSide);
 		rightArrow.SetVisible(isArrowOnRightSide);
 		if (showGems)
-			label.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems");
+			label.image = TextureMgr.instance().LoadTexture("Textures/UI/icon/resource_icon_gems") as Texture;
 		else
 			label.image = null;
 	}

@@ -59,6 +59,11 @@ public class RallyMarchInfo : ComposedUIObj
 		this.nc = nc;
 	}
 	
+	public virtual void SetData(MarchVO march)
+	{
+		showMarchInfo(march);
+	}
+
 	public virtual void showMarchInfo(object param)
 	{
 		// The param is either a MarchVO or a wild TileTroopInfo; the else branch below assumes the

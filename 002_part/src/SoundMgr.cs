@@ -113,11 +113,19 @@ public class SoundMgr : MonoBehaviour
 		PlayMusic(clip.name, loop);
 	}
 	
-	public virtual void PlayEffect(AudioClip clip, bool loop)
+	// A level's track kept in a downloaded (OTA) bundle: played from the bundle once it is loaded;
+	// until then its download is started and the track waits.
+	public virtual void PlayOTAMusic(string bundleName, string fileName, bool loop)
 	{
-		PlayEffect(clip.name, loop);
+		AssetBundle bundle = OTA.OTAManager.Instance().GetAssetBundle(bundleName, true);
+		if (bundle == null)
+			return;
+		_MusicPath = fileName;
+		musicPlayer.loop = loop;
+		musicPlayer.clip = bundle.Load(fileName, typeof(AudioClip)) as AudioClip;
+		musicPlayer.Play();
 	}
-	
+
 	public virtual AudioClip LoadAudio(string name)
 	{
 		return Resources.Load(MUSICFOLDER + name) as AudioClip;

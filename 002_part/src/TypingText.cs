@@ -34,7 +34,7 @@ public class TypingText : SimpleLabel
         numPerSec = 20;
     }
 
-    public override void  Init(System.Object data)
+    public virtual void  Init(System.Object data)
     {
         base.Init();
     }

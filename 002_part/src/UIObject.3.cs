@@ -190,6 +190,11 @@ public class UIObject : MonoBehaviour, ITouchable
 		m_color = color;
 	}
 
+	public virtual Color GetColor()
+	{
+		return m_color;
+	}
+
 	public virtual void SetScale(float scale)
 	{
 		m_scale = scale;
@@ -260,12 +265,6 @@ public class UIObject : MonoBehaviour, ITouchable
 
 	// Called when the menu showing this object has finished its pop transition.
 	public virtual void OnPopOver()
-	{
-	}
-
-	// An action that a row of one of the object's lists asks for (the rows' handlerDelegate);
-	// UIObject takes none.
-	public virtual void handleItemAction(string action, object param)
 	{
 	}
 

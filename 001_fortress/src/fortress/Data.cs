@@ -61,7 +61,7 @@ public class Data : MonoBehaviour {
     public static int RATER_NOW = 1;
 
     // Session settings handed out by the server; free clears the socket ones before a restart.
-    public static long GameTime;
+    public static double GameTime;
     public static string RaterUrl;
     public static int enablezip;
     public static bool b3D;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Holoville.HOTween;
 using fortress;
-using GameMain.Common;
 
 namespace fortress.Map
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using fortress.Views.Map;
 
 namespace fortress.Map{
     /// <summary>

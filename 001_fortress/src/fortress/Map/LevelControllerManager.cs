@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using fortress.Util;
-using fortress.Events;
 using fortress.Views.Common;
 using JsonFx.Json;
 

@@ -1,5 +1,4 @@
 using fortress.Models.Jewel;
-using fortress.Models.Resource;
 
 namespace fortress.Models.Gear
 {

@@ -1,6 +1,5 @@
 using fortress.Models.Jewel.GDS;
 using fortress.Models.Gear;
-using fortress.Models.Resource;
 using UnityEngine;
 
 namespace fortress.Models.Jewel

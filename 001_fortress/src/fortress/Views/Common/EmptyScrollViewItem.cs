@@ -1,5 +1,4 @@
 using UnityEngine;
-using fortress.Views.HomeMenuNS;
 
 namespace fortress.Views.Common
 {
