@@ -8,6 +8,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using fortress.Views.Common;
+using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
 namespace GameHost {
@@ -75,6 +76,24 @@ namespace GameHost {
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
 
+        // The race choice of the prelude (Prelude.chooseRacePrefab): the screen's class with its widget
+        // parts, a camera, and the state machine that its actions drive (RaceChoiceFsm).
+        public static GameObject ChooseRace() {
+            GameObject go = EngineHost.CreatePrefab("ChooseRace");
+            var b = go.AddComponent<ChooseRaceBehaviour>();
+            typeof(ChooseRaceBehaviour).GetField("Camera", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(b, Child(go, "Camera").AddComponent<Camera>());
+            foreach (string role in new[] { "DwarfParts", "WizardParts" })
+                typeof(ChooseRaceBehaviour).GetField(role, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(b, new RoleActiveRelatedParts {
+                    RoleAnimation = Child(go, role + "Animation").AddComponent<Animation>(), ParticleGameObject = Child(go, role + "Particle"),
+                    FrameGameObject = Child(go, role + "Frame"), ArrowHighlightGameObject = Child(go, role + "Arrow"), PaperEdges = new UISprite[0],
+                });
+            Parts(go, b);
+            go.AddComponent<PlayMakerFSM>();
+            go.AddComponent<RaceChoiceFsm>();
+            return go;
+        }
+
         static GameObject Child(GameObject parent, string name) {
             GameObject child = EngineHost.CreatePrefab(name);
             child.transform.parent = parent.transform;
@@ -101,12 +120,12 @@ namespace GameHost {
         }
 
         static Type ComponentType(string name) {
-            Type t = name == null ? null : game.GetType(name);
+            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name);
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
-        static void Wire(GameObject go, Component c, int depth) {
+        internal static void Wire(GameObject go, Component c, int depth) {
             if (depth > 3) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {

@@ -72,9 +72,12 @@ namespace GameServer {
                 HttpListenerContext context;
                 try { context = listener.GetContext(); } catch (Exception) { return; }
                 byte[] body = Encoding.UTF8.GetBytes(Answer(context.Request).ToJsonString());
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                // A server stopped while it answers (Stop) drops the answer.
+                try {
+                    context.Response.ContentType = "application/json";
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                } catch (ObjectDisposedException) { return; } catch (HttpListenerException) { return; }
             }
         }
 

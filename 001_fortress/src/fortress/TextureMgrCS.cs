@@ -432,9 +432,9 @@ namespace fortress
         }
         public virtual UnityEngine.Object LoadLocalTexture(string name, TextureType type)
         {
-            // The enum value indexes LocalPath, so TextureType order must match the array. A value
-            // past its end throws IndexOutOfRangeException.
-            return Resources.Load(LocalPath[(int)type] + name);
+            // The enum value indexes LocalPath, so TextureType order must match the array. A newer
+            // kind past its end has no folder of its own: the texture is loaded from Textures/.
+            return Resources.Load(((int)type < LocalPath.Length ? LocalPath[(int)type] : "Textures/") + name);
         }
         public virtual object LoadPrefab(string name)
         {

@@ -106,7 +106,8 @@ namespace UnityEngine {
             return GameData(t);
         }
         static bool GameData(Type t) {
-            if (!t.IsClass || !t.IsDefined(typeof(SerializableAttribute), false) || IsStandIn(t)) return false;
+            // An engine object (a component marked [Serializable]) is a reference, never made by the serializer.
+            if (!t.IsClass || !t.IsDefined(typeof(SerializableAttribute), false) || IsStandIn(t) || typeof(Object).IsAssignableFrom(t)) return false;
             var asm = t.Assembly.GetName().Name;
             return !(asm.StartsWith("System") || asm.StartsWith("Microsoft") || asm == "mscorlib" || asm == "netstandard");
         }

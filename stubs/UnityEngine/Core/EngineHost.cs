@@ -33,6 +33,9 @@ namespace UnityEngine {
         public static bool RethrowExceptions;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested { get; private set; }
+        // The WWW requests still running: the host may wait for them before the next frame, since game
+        // time (and so a request's time-out) follows the frames, not the clock.
+        public static int PendingDownloads => WWW.pending;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

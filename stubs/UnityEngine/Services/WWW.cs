@@ -26,8 +26,12 @@ namespace UnityEngine {
         // Post data (even empty) makes a POST, else a GET.
         WWW(string url, byte[] postData, Dictionary<string, string> headers) {
             this.url = url;
+            Interlocked.Increment(ref pending);
             Task.Run(() => Fetch(url, postData, headers));
         }
+
+        // Requests still running (EngineHost.PendingDownloads).
+        internal static int pending;
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
@@ -76,6 +80,7 @@ namespace UnityEngine {
                 err = e is OperationCanceledException ? "aborted" : e.InnerException?.Message ?? e.Message;
             } finally {
                 done = true;
+                Interlocked.Decrement(ref pending);
             }
         }
 

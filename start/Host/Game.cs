@@ -1,0 +1,153 @@
+// The engine's part of a running game, shared by the start program and the tests: a data folder of its
+// own, the server stand-in in-process on 127.0.0.1 (the client's SERVER_URL points at it), the levels'
+// objects built when the game loads them (Scenes), frames, and what a frame shows as text.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+namespace GameHost {
+    public sealed class Game : IDisposable {
+        public readonly string DataFolder;
+        public readonly int Port, SocketPort;
+        readonly GameServer.Server server;
+        readonly GameServer.SocketServer socket;
+
+        Game(string dataFolder) {
+            DataFolder = dataFolder;
+            Directory.CreateDirectory(dataFolder);
+            Port = FreePort();
+            SocketPort = FreePort();
+            server = new GameServer.Server(Port, Path.Combine(dataFolder, "server-state.json"));
+            server.Start();
+            socket = new GameServer.SocketServer(SocketPort);
+            socket.Start();
+            GameServer.Server.SocketPort = SocketPort;
+        }
+
+        // Resets the engine, starts the server and loads level 0. A new data folder (null: a fresh one)
+        // is a new device and a new player.
+        public static Game Start(string dataFolder = null) {
+            dataFolder ??= Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            EngineHost.Reset();
+            NGUIHost.Reset();
+            HostInput.Clear();
+            EngineHost.DataRoot = Path.Combine(dataFolder, "device");
+            HostInput.SetScreenSize(640, 960);
+            Prefabs.Install();
+            var game = new Game(dataFolder);
+            PlayerPrefs.SetString(UnityNet.SERVER_URL_KEY, "http://127.0.0.1:" + game.Port + "/");
+            PlayerPrefs.Save();
+            EngineHost.LevelNames = Scenes.Names;
+            EngineHost.LevelLoader = (index, name, additive) => Scenes.Build(index);
+            Application.LoadLevel(0);
+            return game;
+        }
+
+        static int FreePort() {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public void Frames(int n) {
+            for (int i = 0; i < n; i++) Frame();
+        }
+
+        // One frame, after the running requests have answered (game time follows the frames, so a
+        // request would time out in a few fast frames); a request that takes more than a second of the
+        // clock lets the frames go on.
+        static void Frame() {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (EngineHost.PendingDownloads > 0 && clock.ElapsedMilliseconds < 1000) System.Threading.Thread.Sleep(1);
+            EngineHost.Frame();
+        }
+
+        // Runs frames (the server answers on its own thread, so each frame lets it a little time)
+        // until the condition holds; false when it still does not after maxFrames.
+        public bool RunUntil(Func<bool> done, int maxFrames = 3000) {
+            for (int i = 0; i < maxFrames; i++) {
+                if (done()) return true;
+                Frame();
+            }
+            return done();
+        }
+
+        // Runs frames until the screen has stayed the same for the given frames (the game waits for the
+        // player), at most maxFrames; false when it still changes.
+        // Each new screen on the way goes to shown (if given).
+        public bool RunUntilIdle(int maxFrames = 3000, int stableFrames = 60, Action<string> shown = null) {
+            string last = null;
+            int same = 0;
+            return RunUntil(() => {
+                string now = Screen();
+                if (now != last) shown?.Invoke(now);
+                same = now == last && EngineHost.PendingDownloads == 0 ? same + 1 : 0;
+                last = now;
+                return same >= stableFrames;
+            }, maxFrames);
+        }
+
+        // The level the game shows: the loaded levels' names, as the host built them.
+        public IReadOnlyList<string> Levels => Scenes.Loaded;
+
+        // What the last frame drew (GUI records) and the visible widgets of the widget UI.
+        public string Screen() {
+            var w = new StringBuilder();
+            w.Append("levels: ").AppendLine(string.Join(", ", Scenes.Loaded));
+            foreach (var r in GUIRecorder.Records)
+                if (!string.IsNullOrEmpty(r.Text) || r.Kind != "DrawTexture" && r.Kind != "Label")
+                    w.Append("  ").AppendLine(r.ToString());
+            foreach (var line in Widgets.Visible()) w.Append("  ").AppendLine(line);
+            foreach (var line in Scenes.Clickables()) w.Append("  ").AppendLine(line.ToString());
+            return w.ToString();
+        }
+
+        // Clicks the topmost GUI button (or field, toggle) with the text, else a visible widget with
+        // it, else an object of the level shown by that name; false when nothing has it.
+        public bool Click(string text) {
+            var r = GUIRecorder.Records.LastOrDefault(x => x.Text == text && x.Kind != "Label")
+                ?? GUIRecorder.Records.LastOrDefault(x => x.Text == text)
+                ?? GUIRecorder.Records.LastOrDefault(x => x.Kind != "Label" && (x.Text ?? "").Contains(text));
+            if (r != null) {
+                HostInput.Click(r);
+                Settle();
+                return true;
+            }
+            if (Widgets.Click(text)) {
+                Settle();
+                return true;
+            }
+            var o = Scenes.Clickables().FirstOrDefault(c => c.Name == text);
+            if (o != null) {
+                HostInput.Click(o.At);
+                Settle();
+                return true;
+            }
+            return false;
+        }
+
+        // Types into the focused field: a GUI field takes the keys, a widget input the text.
+        public void Type(string text) {
+            if (!Widgets.Type(text)) HostInput.Type(text);
+            Settle();
+        }
+
+        // Runs the queued input and one frame more.
+        public void Settle() {
+            while (HostInput.Pending > 0) Frame();
+            Frame();
+        }
+
+        public void Dispose() {
+            server.Stop();
+            socket.Stop();
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// The start: boots the game through the host (GameHost.Game), prints each screen it shows, and takes
+// typed commands: click <text>, type <text>, frames <n>, screen, quit.
+using System;
+using GameHost;
+
+public static class Program {
+    public static int Main(string[] args) {
+        string data = args.Length > 0 ? args[0] : null;
+        // HOST_RETHROW=1: an exception in a game message stops the start (with its stack) instead of being logged.
+        UnityEngine.EngineHost.RethrowExceptions = Environment.GetEnvironmentVariable("HOST_RETHROW") == "1";
+        using var game = Game.Start(data);
+        Console.WriteLine("data folder: " + game.DataFolder + ", server on 127.0.0.1:" + game.Port);
+        string last = null;
+        void Show(string screen) {
+            if (screen == last) return;
+            last = screen;
+            Console.WriteLine("---- screen");
+            Console.Write(screen);
+        }
+        game.RunUntilIdle(3000, 90, Show);
+        string line;
+        while ((line = Console.ReadLine()) != null) {
+            line = line.Trim();
+            int space = line.IndexOf(' ');
+            string cmd = space < 0 ? line : line.Substring(0, space), arg = space < 0 ? "" : line.Substring(space + 1);
+            switch (cmd) {
+                case "click":
+                    if (!game.Click(arg)) Console.WriteLine("nothing shows \"" + arg + "\"");
+                    game.RunUntilIdle(3000, 90, Show);
+                    break;
+                case "type": game.Type(arg); game.RunUntilIdle(3000, 90, Show); break;
+                case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); break;
+                case "screen": last = null; Show(game.Screen()); continue;
+                case "quit": return 0;
+                case "": continue;
+                default: Console.WriteLine("commands: click <text>, type <text>, frames <n>, screen, quit"); continue;
+            }
+            Show(game.Screen());
+        }
+        return 0;
+    }
+}
