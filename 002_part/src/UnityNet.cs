@@ -43,10 +43,7 @@ public class UnityNet : SELSARENNet
 
 	public static void selectServer(string serverId)
 	{
-		if (!debugServers.ContainsKey(serverId))
-		{
-			DebugServers();
-		}
+		DebugServers();
 		selectedServer = serverId;
 		baseUrl = getSelectedServer();
 	}

@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameHost;
+using Xunit;
+using static SocialWorldBoot;
+
+// The alliance's jobs through the game's Alliance class and screens, the server's answers from its
+// stand-in. Each test boots a player of its own (a second player signs up on another device).
+[Collection("Engine")]
+public class AllianceTests
+{
+    static Alliance A => Alliance.getInstance();
+    static int Me => Datas.instance().tvuid();
+    static int City => GameMain.instance().getCurCityId();
+    static UnityScript.Lang.Array Ids(int id) => new UnityScript.Lang.Array(new object[] { id });
+
+    static void Create(Game g, string name)
+    {
+        bool created = false, loaded = false;
+        A.reqCreateAlliance(name, "the " + name, City, () => created = true);
+        Wait(g, () => created);
+        A.reqAllianceInfo(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+    }
+
+    // The other player founds an alliance through the server: its id.
+    static int CreateOther(Game g, string mobileId, int tvuid, string name)
+    {
+        JsonObject a = Post(g, "allianceCreate", mobileId, tvuid, ("name", name), ("description", ""), ("cityId", OtherCity(g, mobileId, tvuid)));
+        Assert.True((bool)a["ok"], a.ToJsonString());
+        return (int)a["player"]["allianceId"];
+    }
+
+    static int OtherCity(Game g, string mobileId, int tvuid) =>
+        (int)Post(g, "getSeed", mobileId, tvuid)["seed"]["cities"]["a0"]["a0"];
+
+    [Fact]
+    public void CreatingAnAllianceMakesThePlayerItsChancellorAndLoadsIt()
+    {
+        using var g = Boot();
+        Create(g, "Oak");
+        HashObject seedPlayer = GameMain.instance().getSeed()["player"];
+        Assert.True(fortress.Global.INT32(seedPlayer["allianceId"]) > 0);
+        Assert.True(A.IsChancellor());
+        Assert.Equal("Oak", A.myAlliance.name);
+        Assert.Equal(1, A.myAlliance.membersCount);
+        var officer = Assert.Single(A.allianceOfficers.ToBuiltin(typeof(AllianceMemberVO)) as AllianceMemberVO[]);
+        Assert.Equal(Me, officer.userId);
+        Assert.Equal(1, officer.positionType);
+    }
+
+    [Fact]
+    public void AskingToJoinMakesThePlayerAMemberOnceTheChancellorApproves()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        int aid = CreateOther(g, "device-2", other, "Elm");
+        bool asked = false;
+        A.reqJoinAlliance("hello", aid, "let me in", () => asked = true);
+        Wait(g, () => asked);
+        Assert.False(A.hasAllianceInSeed());
+        Assert.True((bool)Post(g, "alliancePendingAction", "device-2", other, ("userIds", Me), ("action", "approve"))["ok"]);
+        bool loaded = false;
+        A.reqAllianceInfo(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+        Assert.Equal(aid, A.MyAllianceId);
+        Assert.Equal(6, A.MyOfficerType);
+        Assert.Equal("Elm", A.myAlliance.name);
+        Assert.Equal(2, A.myAlliance.membersCount);
+    }
+
+    [Fact]
+    public void TheMemberListHoldsTheChancellorAndTheApprovedPlayer()
+    {
+        using var g = Boot();
+        Create(g, "Ash");
+        int other = SignUp(g, "device-2");
+        Assert.True((bool)Post(g, "allianceJoin", "device-2", other, ("allianceId", A.MyAllianceId), ("subject", "hi"), ("message", ""))["ok"]);
+        bool loaded = false, approved = false;
+        A.reqAllianceInfo(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+        Assert.Equal(other, (A.pendingApprovals[0] as AllianceMemberVO).userId);
+        A.reqPendingAction(Ids(other), "approve", () => approved = true);
+        Wait(g, () => approved);
+        Assert.Equal(0, A.pendingApprovals.length);
+        Assert.Equal(2, A.myAlliance.membersCount);
+
+        UnityScript.Lang.Array members = null;
+        int pages = 0;
+        A.reqAllianceMemberList(1, (page, count, list) => { pages = count; members = list; });
+        Wait(g, () => members != null);
+        Assert.Equal(1, pages);
+        var rows = members.ToBuiltin(typeof(AllianceMemberVO)) as AllianceMemberVO[];
+        Assert.Equal(new[] { Me, other }, rows.Select(m => m.userId));
+        Assert.Equal(new[] { 1, 6 }, rows.Select(m => m.positionType));
+    }
+
+    [Fact]
+    public void LeavingEmptiesTheMembershipAndJoiningAgainWaitsForTheCooldown()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        int aid = CreateOther(g, "device-2", other, "Yew");
+        Create(g, "Fir");
+        bool left = false, joined = false;
+        A.reqLeaveAlliance(() => left = true);
+        Wait(g, () => left);
+        Assert.Equal(0, fortress.Global.INT32(GameMain.instance().getSeed()["player"]["allianceId"]));
+        Assert.False(A.hasAllianceInSeed());
+
+        A.reqJoinAlliance("again", aid, "", () => joined = true);
+        string refusal = UnityNet.localError("9131", "the player left an alliance too lately to join another");
+        Wait(g, () => ErrorMgr.instance().IsShowError());
+        Assert.False(joined);
+        Assert.Equal(refusal, ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+    }
+
+    [Fact]
+    public void AChancellorMakesAMemberViceChancellor()
+    {
+        using var g = Boot();
+        Create(g, "Pine");
+        int other = SignUp(g, "device-2");
+        Post(g, "allianceJoin", "device-2", other, ("allianceId", A.MyAllianceId));
+        bool approved = false;
+        A.reqPendingAction(Ids(other), "approve", () => approved = true);
+        Wait(g, () => approved);
+        int rank = 0;
+        A.reqAlliancePromoteMembers(other, 6, 2, r => rank = r);
+        Wait(g, () => rank != 0);
+        Assert.Equal(2, rank);
+        Assert.Equal(2, (int)Post(g, "getSeed", "device-2", other)["seed"]["player"]["officerType"]);
+        bool loaded = false;
+        A.reqAllianceInfo(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+        Assert.False(A.isAvailablePosForViceChancellor() && A.allianceOfficers.length != 2);
+        Assert.Equal(new[] { 1, 2 }, (A.allianceOfficers.ToBuiltin(typeof(AllianceMemberVO)) as AllianceMemberVO[]).Select(m => m.positionType));
+    }
+
+    [Fact]
+    public void OfferingFriendshipLeavesItPendingUntilTheOtherAllianceGivesItBack()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        int theirs = CreateOther(g, "device-2", other, "Birch");
+        Create(g, "Maple");
+        bool set = false;
+        A.reqSetAllianceDiplomacies(Ids(theirs), 1, () => set = true);
+        Wait(g, () => set);
+        var dip = Assert.Single(A.dipAllianceList.ToBuiltin(typeof(DipAllianceVO)) as DipAllianceVO[]);
+        Assert.Equal(theirs, dip.allianceId);
+        Assert.Equal("Birch", dip.name);
+        Assert.Equal(3, dip.status);
+        Assert.NotNull(GameMain.instance().getSeed()["allianceDiplomacies"]["friendlyToThem"]["a" + theirs]);
+
+        Post(g, "allianceDiplomacy", "device-2", other, ("allianceIds", A.MyAllianceId), ("status", 1));
+        set = false;
+        A.reqSetAllianceDiplomacies(Ids(theirs), 1, () => set = true);
+        Wait(g, () => set);
+        Assert.Equal(1, (A.dipAllianceList[0] as DipAllianceVO).status);
+        Assert.NotNull(GameMain.instance().getSeed()["allianceDiplomacies"]["friendly"]["a" + theirs]);
+    }
+}

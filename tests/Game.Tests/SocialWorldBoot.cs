@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using GameHost;
+using Xunit;
+
+// Issue 16's tests boot the game through the host as a player does: the prelude's story, the race
+// choice (a dwarf), then level 1 with GameMain, the sign-up and the seed. Another player (another
+// device) is another mobileid, which a test signs up and plays through the server directly.
+static class SocialWorldBoot
+{
+    public static Game Boot()
+    {
+        var g = Game.Start();
+        Assert.True(g.RunUntil(() => g.Screen().Contains("DwarfBoxColliderListener"), 5000));
+        g.RunUntilIdle();
+        Assert.True(g.Click("DwarfBoxColliderListener"));
+        g.RunUntilIdle();
+        Assert.True(g.Click("ConfirmButton"));
+        Assert.True(g.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null, 5000));
+        g.Frames(30);
+        return g;
+    }
+
+    static readonly HttpClient http = new HttpClient();
+
+    // A post to the game server as the device mobileId (the player tvuid where given): the answer.
+    public static JsonObject Post(Game g, string name, string mobileId, int tvuid, params (string, object)[] fields)
+    {
+        var form = new Dictionary<string, string> { ["mobileid"] = mobileId, ["tvuid"] = tvuid.ToString() };
+        foreach (var (k, v) in fields) form[k] = Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+        var answer = http.PostAsync("http://127.0.0.1:" + g.Port + "/" + name + ".php", new FormUrlEncodedContent(form)).Result;
+        return JsonNode.Parse(answer.Content.ReadAsStringAsync().Result).AsObject();
+    }
+
+    // Another player: signed up on another device (a dwarf), its tvuid.
+    public static int SignUp(Game g, string mobileId)
+    {
+        JsonObject a = Post(g, "signup", mobileId, 0, ("race", 1));
+        Assert.True((bool)a["ok"], a.ToJsonString());
+        return (int)a["tvuid"];
+    }
+
+    // Runs frames until the flag is set (a callback answered).
+    public static void Wait(Game g, Func<bool> done, int frames = 3000) => Assert.True(g.RunUntil(done, frames));
+}
