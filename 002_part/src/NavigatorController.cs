@@ -14,7 +14,8 @@ public class NavigatorController : INavigatorController
 	public static float SLIDE_TIME = 0.25f;
 
 	/// <summary>
-	/// Called right after each push (the screen is already topUI) and after each pop.
+	/// Called right after each push over another screen (the screen is already topUI; the root's
+	/// push calls nothing, as its owner is still being set up) and after each pop.
 	/// </summary>
 	public Action<NavigatorController> pushedFunc;
 	public Action<NavigatorController> popedFunc;
@@ -69,9 +70,9 @@ public class NavigatorController : INavigatorController
 			StartSlide(old, ui, 1);
 			if (soundOn)
 				SoundMgr.instance().PlayEffect("modal_open", false);
+			if (pushedFunc != null)
+				pushedFunc(this);
 		}
-		if (pushedFunc != null)
-			pushedFunc(this);
 	}
 
 	/// <summary>

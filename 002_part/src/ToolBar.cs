@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A row of tabs, one per toolbarStrings entry, side by side across rect. A click on a tab makes
 /// it the selected one and calls indexChangedFunc (and the static staticIndexChangedFunc) with its
-/// index; setting selectedIndex itself calls neither, SelectTab calls them. Draw returns the
+/// index; setting selectedIndex or SelectTab calls neither (a menu selects a tab before its pages
+/// are there). Draw returns the
 /// selected index. A tab can be marked to pulse its text colour (changeColorByIndex) until it is
 /// reset.
 /// </summary>
@@ -43,12 +44,12 @@ public class ToolBar : UIObject
 	}
 
 	/// <summary>
-	/// Selects the tab and calls the change handlers, as a click on it does.
+	/// Selects the tab; the change handlers hear only of a click (AllianceMenu selects its first
+	/// tab on its push, before its tabs are loaded).
 	/// </summary>
 	public virtual void SelectTab(int index)
 	{
 		selectedIndex = index;
-		IndexChanged(index);
 	}
 
 	protected virtual void IndexChanged(int index)

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameHost;
+using SELSAREN.DataTable;
 using Xunit;
 using static SocialWorldBoot;
 
@@ -160,5 +161,94 @@ public class AllianceTests
         Wait(g, () => set);
         Assert.Equal(1, (A.dipAllianceList[0] as DipAllianceVO).status);
         Assert.NotNull(GameMain.instance().getSeed()["allianceDiplomacies"]["friendly"]["a" + theirs]);
+    }
+
+    [Fact]
+    public void TheWallShowsTheNoticeBoardTakesAMessageAndDeletesIt()
+    {
+        using var g = Boot();
+        Create(g, "Cedar");
+        var wall = (MenuMgr.getInstance().GetMenu("AllianceMenu") as AllianceMenu).tab_report.wallCon;
+        wall.PreUIShow();
+        Wait(g, () => wall.wallList.GetDataLength() == 1);
+        var board = wall.wallList.GetItem(0) as AllianceWallItem;
+        Assert.Equal("the Cedar", board.message.txt);
+        Assert.Equal(2, board.messageType);
+
+        wall.inputMessage.SetText("meet at the gate");
+        wall.Return();
+        Wait(g, () => wall.wallList.GetDataLength() == 2);
+        var line = wall.wallList.GetItem(1) as AllianceWallItem;
+        Assert.Equal("meet at the gate", line.message.txt);
+        Assert.Equal(Me, line.msgUserId);
+        Assert.Equal("", wall.inputMessage.GetText());
+
+        wall.handleItemAction(AllianceWallItem.ACTION_DELETE_ITEM, line);
+        Wait(g, () => wall.wallList.GetDataLength() == 1);
+        Assert.Equal(2, (wall.wallList.GetItem(0) as AllianceWallItem).messageType);
+    }
+
+    // The device's player (1001) leads an alliance whose shop is open (its buff t2 at level 1) and
+    // holds 30 alliance points to spend and 50 not yet claimed.
+    const string ShopState = @"{""nextTvuid"":1002,
+        ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc"",""alliancePoints"":{""pep"":30,""paymentPoint"":50}}},
+        ""alliances"":{""1"":{""allianceId"":1,""name"":""Oak"",""level"":1,""acp"":0,""aep"":0,
+            ""members"":{""1001"":{""officerType"":1}},""buffs"":{""t2"":{""cLevel"":1}}}}}";
+
+    static void LoadInfo(Game g)
+    {
+        bool loaded = false;
+        A.reqAllianceInfo(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+    }
+
+    [Fact]
+    public void TheShopListsItsItemsAndAPriceAboveThePointsAsksForMoreDonations()
+    {
+        using var g = Boot(ShopState);
+        LoadInfo(g);
+        Assert.True(AllianceExtInfo.instance().EnableShop);
+        var shop = (MenuMgr.getInstance().GetMenu("AllianceMenu") as AllianceMenu).info2.info2_shop;
+        shop.show(AllianceExtInfo.instance().EnableShop);
+        Wait(g, () => shop.shopList.GetDataLength() == 2);
+        Assert.Equal("30", shop.myPoint.txt);
+        var marble = shop.shopList.GetDataItem(1) as AllianceShopItemData;
+        Assert.Equal(4001, marble.ID);
+        Assert.Equal(20, marble.Price);
+        var rename = shop.shopList.GetDataItem(0) as AllianceShopItemData;
+        Assert.Equal(500, rename.Price);
+
+        shop.handleItemAction("alliance_buy_item", rename);
+        g.Frames(5);
+        Assert.Equal(Data.getArString("Alliance.InsufficientAP_ToBuyAllianceShopItem"), MenuMgr.getInstance().getConfirmDialog().m_msg.txt);
+        Assert.Equal(30, AllianceExtInfo.instance().MyExpendPoint);
+    }
+
+    [Fact]
+    public void ClaimingTheUnclaimedPointsAddsThemToThePointsToSpend()
+    {
+        using var g = Boot(ShopState);
+        LoadInfo(g);
+        Assert.Equal(30, AllianceExtInfo.instance().MyExpendPoint);
+        Assert.Equal(50, AllianceExtInfo.instance().MyUnclaimedAlliancePoint);
+        var pop = MenuMgr.getInstance().GetMenu("ClaimAlliancePointPop") as ClaimAlliancePointPop;
+        pop.OnPush(null);
+        pop.btnClaim.Click(pop.btnClaim.clickParam);
+        Wait(g, () => AllianceExtInfo.instance().MyUnclaimedAlliancePoint == 0);
+        Assert.Equal(80, AllianceExtInfo.instance().MyExpendPoint);
+        LoadInfo(g);
+        Assert.Equal(80, AllianceExtInfo.instance().MyExpendPoint);
+        Assert.Equal(0, AllianceExtInfo.instance().MyUnclaimedAlliancePoint);
+    }
+
+    [Fact]
+    public void TheDonationListHoldsTheCitysResourcesButPearlsWithTheDaysLimit()
+    {
+        using var g = Boot();
+        Create(g, "Alder");
+        var list = Resource.instance().getDonateResourceList(City);
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, list.Select(r => r.id));
+        Assert.All(list, r => Assert.Equal(100000, r.limited));
+        Assert.Equal((long)Resource.instance().getCountForType(1, City), list[1].owned);
     }
 }

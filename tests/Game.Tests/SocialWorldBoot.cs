@@ -11,9 +11,18 @@ using Xunit;
 // device) is another mobileid, which a test signs up and plays through the server directly.
 static class SocialWorldBoot
 {
-    public static Game Boot()
+    // serverState: the server's state as its operator left it (JSON), where the device's player
+    // (1001, on the device "koc": the mobile id the game gives a desktop) finds what the test needs.
+    public static Game Boot(string serverState = null)
     {
-        var g = Game.Start();
+        string folder = null;
+        if (serverState != null)
+        {
+            folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "server-state.json"), serverState);
+        }
+        var g = Game.Start(folder);
         Assert.True(g.RunUntil(() => g.Screen().Contains("DwarfBoxColliderListener"), 5000));
         g.RunUntilIdle();
         Assert.True(g.Click("DwarfBoxColliderListener"));

@@ -1,6 +1,7 @@
 // Stand-in for the game engine: Instantiate's copy of a GameObject tree with its components.
-// Game classes copy their public and [SerializeField] fields of serializable types, as the engine
-// serializes them; stand-in classes copy all their fields. References into the copied tree point to the copies.
+// Game classes copy their public and [SerializeField] fields of serializable types (the engine's
+// serializable classes as copies), as the engine serializes them; stand-in classes copy all their
+// fields. References into the copied tree point to the copies.
 // Defaults: what the engine's serializer gives a new component of a game class (AddComponent): its
 // serialized fields of [Serializable] classes, the engine's serializable classes (GUIStyle, RectOffset,
 // GUIContent, AnimationCurve), strings, arrays and lists are never null; fields of engine objects stay null.
@@ -99,7 +100,7 @@ namespace UnityEngine {
             (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType, 0);
 
         static bool Serializable(Type t, int depth) {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || engineData.ContainsKey(t)) return true;
             if (depth > 0) return false;
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType(), 1);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], 1);
@@ -117,6 +118,11 @@ namespace UnityEngine {
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var mapped) ? mapped : o;
                 case string _: return v;
+                // The engine's serializable classes are copied as values.
+                case GUIStyle style: return new GUIStyle(style);
+                case RectOffset r: return new RectOffset(r.left, r.right, r.top, r.bottom);
+                case GUIContent content: return new GUIContent(content.text, content.image, content.tooltip);
+                case AnimationCurve curve: return new AnimationCurve(curve.keys);
                 case Array a when a.Rank == 1: {
                     var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
