@@ -1,5 +1,5 @@
 // The start: boots the game through the host (GameHost.Game), prints each screen it shows, and takes
-// typed commands: click <text>, type <text>, frames <n>, screen, quit.
+// typed commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, quit.
 using System;
 using GameHost;
 
@@ -12,8 +12,8 @@ public static class Program {
         Console.WriteLine("data folder: " + game.DataFolder + ", server on 127.0.0.1:" + game.Port);
         string last = null;
         void Show(string screen) {
-            if (screen == last) return;
-            last = screen;
+            if (Game.Unplaced(screen) == last) return;
+            last = Game.Unplaced(screen);
             Console.WriteLine("---- screen");
             Console.Write(screen);
         }
@@ -29,11 +29,17 @@ public static class Program {
                     game.RunUntilIdle(3000, 90, Show);
                     break;
                 case "type": game.Type(arg); game.RunUntilIdle(3000, 90, Show); break;
+                case "tap":
+                    string[] xy = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (xy.Length == 2 && float.TryParse(xy[0], out float x) && float.TryParse(xy[1], out float y)) game.Tap(x, y);
+                    game.RunUntilIdle(3000, 90, Show);
+                    break;
                 case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); break;
                 case "screen": last = null; Show(game.Screen()); continue;
+                case "gui": UnityEngine.GUIRecorder.Print(Console.Out); continue;
                 case "quit": return 0;
                 case "": continue;
-                default: Console.WriteLine("commands: click <text>, type <text>, frames <n>, screen, quit"); continue;
+                default: Console.WriteLine("commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, quit"); continue;
             }
             Show(game.Screen());
         }

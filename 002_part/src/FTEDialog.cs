@@ -63,6 +63,8 @@ public class FTEDialog : IEventHandler{
         // Any earlier prev view still fading is dropped.
         prevStepView = nextStepView;
         nextStepView = StepViewFactory.getInstance().creatStepView(stepVO);
+        // The step is drawn over the whole design space (its elements are placed in it).
+        nextStepView.rect = rect;
         nextStepView.Init(stepVO,this);
         
     	startStep();

@@ -14,6 +14,13 @@ public class FTENPCNextButton:SimpleButton
         shakeTime = time;
     }
 
+    // Made with new and Sys_Constructor (NPCView, DialogItem), which place it by the size Init gives.
+    public override void Sys_Constructor()
+    {
+        base.Sys_Constructor();
+        Init();
+    }
+
     public override void  Init()
     {
         rect.width = 320;

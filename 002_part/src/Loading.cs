@@ -6,6 +6,11 @@ using Debug = UnityEngine.Debug;
 public class Loading : MonoBehaviour {
 	public bool bTipFromServer;
 
+	// The bar's percent and the two lines of text (the step, the tip) the loading screen shows.
+	private int percent;
+	private string message = string.Empty;
+	private string message2 = string.Empty;
+
 	public Loading() {
 	}
 
@@ -19,16 +24,27 @@ public class Loading : MonoBehaviour {
 	}
 
 	public virtual void SetMessage(string txt) {
+		message = txt;
 	}
 
 	public virtual void SetMessage2(string txt) {
+		message2 = txt;
 	}
 
 	public virtual void setLoadPercent(int p) {
+		percent = p;
 	}
 
+	/// <summary>
+	/// The bar has reached its end.
+	/// </summary>
 	public virtual bool finished() {
-		return false;
+		return percent >= 100;
+	}
+
+	public virtual void OnGUI() {
+		GUI.Label(new Rect(0, 820, 640, 40), message + " " + percent + "%", GUI.skin.label);
+		GUI.Label(new Rect(0, 870, 640, 60), message2, GUI.skin.label);
 	}
 
 	public virtual void Release() {

@@ -2987,7 +2987,7 @@ public partial class MainChrom : Menu
         }
 
         //处理世界boss
-        if (seed["geEvent"]["worldboss"] != null)
+        if (seed["geEvent"] != null && seed["geEvent"]["worldboss"] != null)
         {
             System.Int32 id = Fortress.Global.INT32(seed["geEvent"]["worldboss"]);
             btnWorldBoss.clickParam = id;

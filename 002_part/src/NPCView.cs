@@ -65,6 +65,8 @@ public class NPCView : UIElement
 	
 	
 	public virtual void Init(ElementVO evo){
+		// The view spans the step's design space; its frame and portrait are placed in it.
+		rect = new Rect(0, 0, 640, 960);
 		string path = ((FTEBaseVO)evo).getString("npcPath");
 	
 		if (path == "character_Morgause")

@@ -79,20 +79,28 @@ namespace GameHost {
             return done();
         }
 
-        // Runs frames until the screen has stayed the same for the given frames (the game waits for the
-        // player), at most maxFrames; false when it still changes.
-        // Each new screen on the way goes to shown (if given).
+        // Runs frames until what the screen shows has stayed the same for the given frames (the game
+        // waits for the player), at most maxFrames; false when it still changes. What moves (an arrow
+        // that shakes) does not count as a change: the screens are compared without their places.
+        // Each new screen on the way that stays a moment (ten frames: not the steps of a menu sliding
+        // in) goes to shown (if given).
         public bool RunUntilIdle(int maxFrames = 3000, int stableFrames = 60, Action<string> shown = null) {
-            string last = null;
+            string last = null, told = null;
             int same = 0;
             return RunUntil(() => {
-                string now = Screen();
-                if (now != last) shown?.Invoke(now);
-                same = now == last && EngineHost.PendingDownloads == 0 ? same + 1 : 0;
-                last = now;
+                string now = Screen(), key = Unplaced(now);
+                same = key == last && EngineHost.PendingDownloads == 0 ? same + 1 : 0;
+                last = key;
+                if (same == 10 && key != told) {
+                    told = key;
+                    shown?.Invoke(now);
+                }
                 return same >= stableFrames;
             }, maxFrames);
         }
+
+        // The screen's text without the places and sizes of what it shows.
+        public static string Unplaced(string screen) => System.Text.RegularExpressions.Regex.Replace(screen, @"\[[-0-9,x ]*\]", "");
 
         // The level the game shows: the loaded levels' names, as the host built them.
         public IReadOnlyList<string> Levels => Scenes.Loaded;
@@ -101,19 +109,30 @@ namespace GameHost {
         public string Screen() {
             var w = new StringBuilder();
             w.Append("levels: ").AppendLine(string.Join(", ", Scenes.Loaded));
-            foreach (var r in GUIRecorder.Records)
-                if (!string.IsNullOrEmpty(r.Text) || r.Kind != "DrawTexture" && r.Kind != "Label")
-                    w.Append("  ").AppendLine(r.ToString());
+            // A picture drawn in tiles (a row of the same texture) shows as one line with its count.
+            GUIRecord last = null;
+            int same = 0;
+            foreach (var r in GUIRecorder.Records.Where(r => !string.IsNullOrEmpty(r.Text) || r.Kind != "Label" && (r.Kind != "DrawTexture" || r.TextureName != null))) {
+                bool tile = last != null && r.Kind == "DrawTexture" && last.Kind == r.Kind && last.TextureName == r.TextureName && string.IsNullOrEmpty(r.Text);
+                if (tile) { same++; continue; }
+                if (same > 0) w.Append("    (").Append(same).AppendLine(" more tiles)");
+                same = 0;
+                last = r;
+                w.Append("  ").AppendLine(r.ToString());
+            }
+            if (same > 0) w.Append("    (").Append(same).AppendLine(" more tiles)");
             foreach (var line in Widgets.Visible()) w.Append("  ").AppendLine(line);
             foreach (var line in Scenes.Clickables()) w.Append("  ").AppendLine(line.ToString());
             return w.ToString();
         }
 
-        // Clicks the topmost GUI button (or field, toggle) with the text, else a visible widget with
+        // Clicks the topmost GUI button (or field, toggle) with the text, else the middle of a label or
+        // picture with that text or texture, or of a button with that background (what covers the
+        // point takes the click), else a visible widget with
         // it, else an object of the level shown by that name; false when nothing has it.
         public bool Click(string text) {
             var r = GUIRecorder.Records.LastOrDefault(x => x.Text == text && x.Kind != "Label")
-                ?? GUIRecorder.Records.LastOrDefault(x => x.Text == text)
+                ?? GUIRecorder.Records.LastOrDefault(x => x.Text == text || x.TextureName == text || x.Kind == "Button" && x.Background == text)
                 ?? GUIRecorder.Records.LastOrDefault(x => x.Kind != "Label" && (x.Text ?? "").Contains(text));
             if (r != null) {
                 HostInput.Click(r);
@@ -131,6 +150,12 @@ namespace GameHost {
                 return true;
             }
             return false;
+        }
+
+        // A tap at a point of the screen (GUI pixels, from the top left).
+        public void Tap(float x, float y) {
+            HostInput.Click(x, y);
+            Settle();
         }
 
         // Types into the focused field: a GUI field takes the keys, a widget input the text.

@@ -22,14 +22,17 @@ namespace GameHost {
         // Instantiate) holding the class that MenuMgr's prefabs table names for "menu/Embassy/EmbassyMenu",
         // or else the class named as the path's last segment; null (a blank placeholder) when there is none.
         public static GameObject Build(string path) {
+            if (Scenes.CityPrefab(path) is GameObject city) return city;
             string key = path.StartsWith("Prefabs/") ? path.Substring("Prefabs/".Length) : path;
             string name = key.Substring(key.LastIndexOf('/') + 1);
-            if (key.StartsWith("NGUI/")) return BuildPane(name);
+            if (key.StartsWith("NGUI/") || key.StartsWith("menu/NewFteNGUI/")) return BuildPane(name);
             Type type = ComponentType(TableName(key)) ?? ComponentType(name);
             if (type == null) return null;
             GameObject go = EngineHost.CreatePrefab(name);
             Component menu = go.AddComponent(type);
             Wire(go, menu, 0);
+            // A menu covers the screen (MenuMgr pops a menu with an empty rect).
+            if (menu is Menu m && m.rect.width == 0) m.rect = new Rect(0, 0, 640, 960);
             // The panes menu puts each pane under a copy of its collider prefab, whose UIPanel orders the panes.
             if (menu is NGUIMenuPanesMenu)
                 typeof(NGUIMenuPanesMenu).GetField("prefabCollider", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -42,6 +45,14 @@ namespace GameHost {
         // NGUIMenuPane (KnightSkillUnlockPane) sits on a child of an NGUIPopMenuPane frame, which the panes
         // menu opens and which is the pane's popMenuPane; null (a blank placeholder) when no class has the name.
         static GameObject BuildPane(string name) {
+            // The tutorial's overlay: its render with the overlay camera and the collider that masks the screen.
+            if (name == "NewFteNGUIRender") {
+                GameObject render = EngineHost.CreatePrefab(name);
+                render.AddComponent<NewFteRender>();
+                Child(render, "Camera").AddComponent<Camera>();
+                Child(render, "ScreenMask").AddComponent<BoxCollider>();
+                return render;
+            }
             Type type = game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
             if (type == null) return null;
             GameObject go = EngineHost.CreatePrefab(name);
@@ -131,10 +142,72 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    Component part = go.AddComponent(f.FieldType);
+                    // A template that the menu copies (clone_menuHead) is a prefab of its own.
+                    GameObject holder = f.Name.StartsWith("clone_") ? EngineHost.CreatePrefab(f.Name) : go;
+                    Component part = holder.AddComponent(f.FieldType);
                     f.SetValue(c, part);
-                    Wire(go, part, depth + 1);
+                    Wire(holder, part, depth + 1);
                 }
+            if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
+            Layout(c);
+        }
+
+        // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
+        // space): a menu's head with its title, back button and gems; its tabs under it; a building's
+        // details (the picture, the description and the next level's, the status and its two buttons).
+        static void Layout(Component c) {
+            switch (c) {
+                case MenuHead h:
+                    h.rect = new Rect(0, 0, 640, 146);
+                    h.btn_back.rect = new Rect(10, 28, 90, 90);
+                    h.l_title.rect = new Rect(110, 40, 300, 60);
+                    h.l_gem.rect = new Rect(410, 48, 100, 44);
+                    h.btn_getmore.rect = new Rect(515, 48, 115, 44);
+                    break;
+                case ToolBar t:
+                    t.rect = new Rect(20, 150, 600, 56);
+                    break;
+                case StandardBuildingContent b:
+                    b.rect = new Rect(0, 180, 640, 700);
+                    b.content.rect = new Rect(0, 40, 640, 300);
+                    b.statuscon.rect = new Rect(0, 340, 640, 110);
+                    Place(b.content, "img_building", 20, 0, 170, 170);
+                    Place(b.content, "l_description", 200, 0, 420, 110);
+                    Place(b.content, "l_title2", 200, 120, 420, 30);
+                    Place(b.content, "l_content2", 200, 150, 420, 110);
+                    Place(b.statuscon, "l_status", 20, 0, 400, 30);
+                    Place(b.statuscon, "l_time", 20, 30, 500, 30);
+                    Place(b.statuscon, "btn_ac1", 40, 60, 260, 50);
+                    Place(b.statuscon, "btn_ac2", 352, 60, 260, 50);
+                    break;
+            }
+        }
+
+        static void Place(ComposedUIObj box, string id, float x, float y, float w, float h) => box.getChildByID(id).rect = new Rect(x, y, w, h);
+
+        // A building's details (StandardBuildingContent) find the parts of its content and status
+        // boxes by their objects' names (getChildByID): those parts stand on children of those names,
+        // in their box's list.
+        static void ComposeBuildingContent(GameObject go, StandardBuildingContent b) {
+            b.content.component = new UIObject[] {
+                Named(go, b, "l_description", null), Named(go, b, "l_title1", "con_title1"), Named(go, b, "l_content1", "con_tc1"),
+                Named(go, b, "l_title2", "con_title2"), Named(go, b, "l_content2", "con_tc2"), Named(go, b, "img_building", "con_img"),
+                Named(go, b, "btn_destroy", "con_btn_destroy"), Named(go, b, "btn_deconstruct", "con_btn_desconstruct"),
+            };
+            b.statuscon.component = new UIObject[] {
+                Named(go, b, "l_bg", "sc_l_bg"), Named(go, b, "l_status", "sc_l_status"), Named(go, b, "l_time", "sc_l_time"),
+                Named(go, b, "l_price", "sc_l_price"), Named(go, b, "btn_ac1", "sc_btn1"), Named(go, b, "btn_ac2", "sc_btn2"),
+            };
+        }
+
+        // The part of the field (a new Label where there is none) on a child object named id.
+        static UIObject Named(GameObject go, Component owner, string id, string field) {
+            FieldInfo f = field == null ? null : owner.GetType().GetField(field);
+            GameObject child = Child(go, id);
+            var part = (UIObject)child.AddComponent(f?.FieldType ?? typeof(Label));
+            f?.SetValue(owner, part);
+            Wire(child, part, 1);
+            return part;
         }
     }
 }

@@ -70,6 +70,8 @@ namespace GameServer {
             seed["castar"] = new JsonObject {
                 ["castarSwitch"] = 0, ["castarValue"] = 0, ["protectTime"] = 0, ["refreshTime"] = 0, ["refreshPrice"] = 0, ["cap"] = 0,
             };
+            // The offers running for the player (none) and whether the player has paid (0: never).
+            seed["activity"] = new JsonObject { ["payingStatus"] = 0 };
             // "s2" set: alliance invitations are blocked.
             seed["playerSettings"] = new JsonObject { ["s2"] = 0 };
         }
