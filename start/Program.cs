@@ -17,7 +17,7 @@ public static class Program {
             Console.WriteLine("---- screen");
             Console.Write(screen);
         }
-        game.RunUntilIdle(3000, 90, Show);
+        game.RunUntilIdle(6000, 330, Show);
         string line;
         while ((line = Console.ReadLine()) != null) {
             line = line.Trim();
@@ -26,13 +26,13 @@ public static class Program {
             switch (cmd) {
                 case "click":
                     if (!game.Click(arg)) Console.WriteLine("nothing shows \"" + arg + "\"");
-                    game.RunUntilIdle(3000, 90, Show);
+                    game.RunUntilIdle(6000, 330, Show);
                     break;
-                case "type": game.Type(arg); game.RunUntilIdle(3000, 90, Show); break;
+                case "type": game.Type(arg); game.RunUntilIdle(6000, 330, Show); break;
                 case "tap":
                     string[] xy = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
                     if (xy.Length == 2 && float.TryParse(xy[0], out float x) && float.TryParse(xy[1], out float y)) game.Tap(x, y);
-                    game.RunUntilIdle(3000, 90, Show);
+                    game.RunUntilIdle(6000, 330, Show);
                     break;
                 case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); break;
                 case "screen": last = null; Show(game.Screen()); continue;

@@ -43,10 +43,8 @@ public class UnityNet : SELSARENNet
 
 	public static void selectServer(string serverId)
 	{
-		if (!debugServers.ContainsKey(serverId))
-		{
-			DebugServers();
-		}
+		// The list is read again from the setting, which may have changed since the last choice.
+		DebugServers();
 		selectedServer = serverId;
 		baseUrl = getSelectedServer();
 	}

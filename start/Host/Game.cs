@@ -170,7 +170,11 @@ namespace GameHost {
             Frame();
         }
 
+        // The game lets go of what it kept (its own restart: the network, its managers, its data), the
+        // engine drops its objects, the server stops.
         public void Dispose() {
+            if (GameMain.instance() != null) GameMain.instance().restartGame();
+            EngineHost.Reset();
             server.Stop();
             socket.Stop();
         }
