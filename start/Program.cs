@@ -1,10 +1,16 @@
 // The start: boots the game through the host (GameHost.Game), prints each screen it shows, and takes
-// typed commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, quit.
+// typed commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, gui, quit.
 using System;
+using System.Globalization;
 using GameHost;
 
 public static class Program {
+    // After each command the game runs until its screen stays the same for eleven seconds of game time
+    // (it waits for the player; the prelude's story turns a page every ten).
+    const int MaxFrames = 6000, IdleFrames = 330;
+
     public static int Main(string[] args) {
+        // The data folder (the device's files and the server's state): a fresh one unless given.
         string data = args.Length > 0 ? args[0] : null;
         // HOST_RETHROW=1: an exception in a game message stops the start (with its stack) instead of being logged.
         UnityEngine.EngineHost.RethrowExceptions = Environment.GetEnvironmentVariable("HOST_RETHROW") == "1";
@@ -17,7 +23,7 @@ public static class Program {
             Console.WriteLine("---- screen");
             Console.Write(screen);
         }
-        game.RunUntilIdle(6000, 330, Show);
+        game.RunUntilIdle(MaxFrames, IdleFrames, Show);
         string line;
         while ((line = Console.ReadLine()) != null) {
             line = line.Trim();
@@ -26,21 +32,24 @@ public static class Program {
             switch (cmd) {
                 case "click":
                     if (!game.Click(arg)) Console.WriteLine("nothing shows \"" + arg + "\"");
-                    game.RunUntilIdle(6000, 330, Show);
                     break;
-                case "type": game.Type(arg); game.RunUntilIdle(6000, 330, Show); break;
                 case "tap":
                     string[] xy = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (xy.Length == 2 && float.TryParse(xy[0], out float x) && float.TryParse(xy[1], out float y)) game.Tap(x, y);
-                    game.RunUntilIdle(6000, 330, Show);
+                    if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                        && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                        game.Tap(x, y);
+                    else
+                        Console.WriteLine("tap <x> <y>");
                     break;
-                case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); break;
+                case "type": game.Type(arg); break;
+                case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); Show(game.Screen()); continue;
                 case "screen": last = null; Show(game.Screen()); continue;
                 case "gui": UnityEngine.GUIRecorder.Print(Console.Out); continue;
                 case "quit": return 0;
                 case "": continue;
-                default: Console.WriteLine("commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, quit"); continue;
+                default: Console.WriteLine("commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, gui, quit"); continue;
             }
+            game.RunUntilIdle(MaxFrames, IdleFrames, Show);
             Show(game.Screen());
         }
         return 0;

@@ -69,8 +69,7 @@ namespace GameHost {
             EngineHost.Frame();
         }
 
-        // Runs frames (the server answers on its own thread, so each frame lets it a little time)
-        // until the condition holds; false when it still does not after maxFrames.
+        // Runs frames until the condition holds; false when it still does not after maxFrames.
         public bool RunUntil(Func<bool> done, int maxFrames = 3000) {
             for (int i = 0; i < maxFrames; i++) {
                 if (done()) return true;
@@ -102,17 +101,19 @@ namespace GameHost {
         // The screen's text without the places and sizes of what it shows.
         public static string Unplaced(string screen) => System.Text.RegularExpressions.Regex.Replace(screen, @"\[[-0-9,x ]*\]", "");
 
-        // The level the game shows: the loaded levels' names, as the host built them.
+        // The levels loaded since level 0, by name, in the order the game loaded them.
         public IReadOnlyList<string> Levels => Scenes.Loaded;
 
-        // What the last frame drew (GUI records) and the visible widgets of the widget UI.
+        // What the last frame shows: the GUI records (all but empty labels and nameless pictures), the
+        // visible widgets of the widget UI, and the buildings of the city that a tap reaches.
         public string Screen() {
             var w = new StringBuilder();
             w.Append("levels: ").AppendLine(string.Join(", ", Scenes.Loaded));
             // A picture drawn in tiles (a row of the same texture) shows as one line with its count.
             GUIRecord last = null;
             int same = 0;
-            foreach (var r in GUIRecorder.Records.Where(r => !string.IsNullOrEmpty(r.Text) || r.Kind != "Label" && (r.Kind != "DrawTexture" || r.TextureName != null))) {
+            foreach (var r in GUIRecorder.Records.Where(r => r.Rect.width > 0 && r.Rect.height > 0 &&
+                    (!string.IsNullOrEmpty(r.Text) || r.Kind != "Label" && (r.Kind != "DrawTexture" || r.TextureName != null)))) {
                 bool tile = last != null && r.Kind == "DrawTexture" && last.Kind == r.Kind && last.TextureName == r.TextureName && string.IsNullOrEmpty(r.Text);
                 if (tile) { same++; continue; }
                 if (same > 0) w.Append("    (").Append(same).AppendLine(" more tiles)");
@@ -128,8 +129,8 @@ namespace GameHost {
 
         // Clicks the topmost GUI button (or field, toggle) with the text, else the middle of a label or
         // picture with that text or texture, or of a button with that background (what covers the
-        // point takes the click), else a visible widget with
-        // it, else an object of the level shown by that name; false when nothing has it.
+        // point takes the click), else a visible widget with it, else a building of the city by that
+        // name; false when nothing shows it.
         public bool Click(string text) {
             var r = GUIRecorder.Records.LastOrDefault(x => x.Text == text && x.Kind != "Label")
                 ?? GUIRecorder.Records.LastOrDefault(x => x.Text == text || x.TextureName == text || x.Kind == "Button" && x.Background == text)
@@ -173,10 +174,13 @@ namespace GameHost {
         // The game lets go of what it kept (its own restart: the network, its managers, its data), the
         // engine drops its objects, the server stops.
         public void Dispose() {
-            if (GameMain.instance() != null) GameMain.instance().restartGame();
-            EngineHost.Reset();
-            server.Stop();
-            socket.Stop();
+            try {
+                if (GameMain.instance() != null) GameMain.instance().restartGame();
+            } finally {
+                EngineHost.Reset();
+                server.Stop();
+                socket.Stop();
+            }
         }
     }
 }

@@ -2,7 +2,9 @@
 // is built in code when the game loads it (EngineHost.PrefabBuilder). The object holds the menu class,
 // and each empty GUI part the menu names (a public or [SerializeField] field of a UIObject type) gets a
 // component of that type on the same object, as the prefab holds its labels and buttons. A widget-UI
-// prefab (Prefabs/NGUI/) holds its pane's class with each widget part on a child object (Parts).
+// prefab (Prefabs/NGUI/, and the tutorial's Prefabs/menu/NewFteNGUI/) holds its pane's class with each
+// widget part on a child object (Parts). The city's prefabs (Prefabs/LakeTown/) are the city level's
+// (Scenes.CityPrefab); the race choice's prefab is built for the prelude (ChooseRace).
 using System;
 using System.Collections;
 using System.Linq;
@@ -136,7 +138,7 @@ namespace GameHost {
         }
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
-        internal static void Wire(GameObject go, Component c, int depth) {
+        static void Wire(GameObject go, Component c, int depth) {
             if (depth > 3) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
