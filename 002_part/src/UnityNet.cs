@@ -43,6 +43,7 @@ public class UnityNet : SELSARENNet
 
 	public static void selectServer(string serverId)
 	{
+		// The list is read again from the setting, which may have changed since the last choice.
 		DebugServers();
 		selectedServer = serverId;
 		baseUrl = getSelectedServer();
