@@ -251,4 +251,103 @@ public class AllianceTests
         Assert.All(list, r => Assert.Equal(100000, r.limited));
         Assert.Equal((long)Resource.instance().getCountForType(1, City), list[1].owned);
     }
+
+    // A second player (device-2) joins the player's alliance, approved by the player.
+    static int Member(Game g)
+    {
+        int other = SignUp(g, "device-2");
+        Post(g, "allianceJoin", "device-2", other, ("allianceId", A.MyAllianceId));
+        bool approved = false;
+        A.reqPendingAction(Ids(other), "approve", () => approved = true);
+        Wait(g, () => approved);
+        return other;
+    }
+
+    [Fact]
+    public void AMembersHelpShortensTheBuildWhenTheChatPollBringsIt()
+    {
+        using var g = Boot();
+        Create(g, "Larch");
+        int other = Member(g);
+        Building.instance().buildAction(0, 1, 0);
+        Wait(g, () => BuildingQueueMgr.instance().first(City) != null);
+        var build = BuildingQueueMgr.instance().first(City);
+        long end = build.endTime;
+        HashObject asked = null;
+        A.reqAllianceHelp(build, r => asked = r);
+        Wait(g, () => asked != null);
+        Assert.True(fortress.Global.ToBool(asked["ok"]));
+        Assert.Equal(10, fortress.Global.INT32(asked["help_max"]));
+
+        var help = Post(g, "giveHelp", "device-2", other, ("inviterId", Me), ("type", 1), ("cityId", City), ("dataId", build.id), ("dataLv", build.level));
+        Assert.True((bool)help["ok"], help.ToJsonString());
+        // The player's chat poll (over HTTP, as the game polls with the chat socket off).
+        ChatData.getInstance().Init();
+        ChatData.getInstance().getChat();
+        Wait(g, () => build.help_cur == 1);
+        Assert.Equal(10, build.help_max);
+        Assert.Equal(end - 60, build.endTime);
+    }
+
+    // The player's alliance (1, its castle "Hold") and another (2, "Stone", its castle "Keep"), and a
+    // battle's replay (77) that the server keeps: two troops over two rounds.
+    const string WarState = @"{""nextTvuid"":1003,
+        ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""},""1002"":{""tvuid"":1002,""mobileid"":""device-2""}},
+        ""alliances"":{
+            ""1"":{""allianceId"":1,""name"":""Oak"",""level"":1,""members"":{""1001"":{""officerType"":1}},
+                ""castle"":{""name"":""Hold"",""x"":100,""y"":120,""level"":1,""exp"":0}},
+            ""2"":{""allianceId"":2,""name"":""Stone"",""level"":1,""members"":{""1002"":{""officerType"":1}},
+                ""castle"":{""name"":""Keep"",""x"":200,""y"":220,""level"":1,""exp"":0}}},
+        ""replays"":{""77"":{""infolist"":[
+                {""id"":""a"",""side"":true,""type"":1,""name"":""Oak"",""maxhp"":1000},
+                {""id"":""d"",""side"":false,""type"":2,""name"":""Keep"",""maxhp"":5000}],
+            ""roundsdata"":[[{""id"":""a"",""hp"":900},{""id"":""d"",""hp"":4000}],[{""id"":""a"",""hp"":700},{""id"":""d"",""hp"":2500}]]}}}";
+
+    [Fact]
+    public void ASiegeStartedOnAnotherAlliancesCastleIsReadBackWithItsTimesAndSlots()
+    {
+        using var g = Boot(WarState);
+        var war = SingletonMonoBehaviour<fortress.Controllers.AllianceWar.AllianceWarController>.Instance;
+        bool? started = null;
+        war.ReqStartSiege(2, "Keep", ok => started = ok);
+        Wait(g, () => started != null);
+        Assert.True(started.Value);
+        war.ReqSiegeInfo();
+        Wait(g, () => war.SiegeIsValid);
+        Assert.Equal((100, 120), (war.SiegeFromXCoord, war.SiegeFromYCoord));
+        Assert.Equal((200, 220), (war.SiegeAttackXCoord, war.SiegeAttackYCoord));
+        Assert.Equal("Keep", war.SiegeAttackCityName);
+        Assert.Equal(3600, war.SiegeEndTime - war.SiegeStartTime);
+        Assert.Equal(600, war.SiegeMarchEndTime - war.SiegeStartTime);
+        Assert.Equal(5, war.SiegeEmptySlotNum);
+
+        started = null;
+        war.ReqStartSiege(2, "Keep", ok => started = ok);
+        Wait(g, () => started != null);
+        Assert.False(started.Value);
+    }
+
+    [Fact]
+    public void AReplayIsDownloadedAndShownAndAnUnknownOneIsReportedExpired()
+    {
+        using var g = Boot(WarState);
+        // The replay pane as its prefab holds it: the replay's model on the prefab it copies.
+        var prefab = UnityEngine.EngineHost.CreatePrefab("replay");
+        prefab.AddComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>();
+        var pane = new UnityEngine.GameObject("AllianceReplay").AddComponent<AllianceReplayMenuPaneImpl>();
+        pane.prefabObject = prefab;
+        pane.InitWithObject("77");
+        var shown = pane.transform.GetChild(0).GetComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>();
+        Wait(g, () => shown.gameObject.activeSelf);
+        var replay = shown.GetReplayData();
+        Assert.Equal(2, replay.GetRoundCount());
+        Assert.Equal(new[] { "Oak", "Keep" }, replay.entityInfoData.Select(e => e.name));
+        Assert.Equal(2500, replay.GetRoundData(1)[1].resultHp);
+
+        var other = new UnityEngine.GameObject("AllianceReplay2").AddComponent<AllianceReplayMenuPaneImpl>();
+        other.prefabObject = prefab;
+        other.InitWithObject("78");
+        Wait(g, () => ErrorMgr.instance().IsShowError());
+        Assert.Equal(NGUIMediator.GetLocalizedString("Battlereport.expired:"), ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+    }
 }

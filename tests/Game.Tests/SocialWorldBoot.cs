@@ -7,8 +7,9 @@ using GameHost;
 using Xunit;
 
 // Issue 16's tests boot the game through the host as a player does: the prelude's story, the race
-// choice (a dwarf), then level 1 with GameMain, the sign-up and the seed. Another player (another
-// device) is another mobileid, which a test signs up and plays through the server directly.
+// choice (a dwarf), level 1 with GameMain, the sign-up and the seed, the city and its tutorials.
+// Another player (another device) is another mobileid, which a test signs up and plays through the
+// server directly.
 static class SocialWorldBoot
 {
     // serverState: the server's state as its operator left it (JSON), where the device's player
@@ -23,13 +24,21 @@ static class SocialWorldBoot
             System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "server-state.json"), serverState);
         }
         var g = Game.Start(folder);
-        Assert.True(g.RunUntil(() => g.Screen().Contains("DwarfBoxColliderListener"), 5000));
-        g.RunUntilIdle();
+        g.RunUntilIdle(6000, 330);
         Assert.True(g.Click("DwarfBoxColliderListener"));
-        g.RunUntilIdle();
         Assert.True(g.Click("ConfirmButton"));
-        Assert.True(g.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null, 5000));
-        g.Frames(30);
+        g.RunUntilIdle(6000, 330);
+        // On the city the tutorials' dialogs are tapped away (while a tutorial runs its own local
+        // server answers the game) and the settings screen that follows is closed.
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(g.Click("pointing_right"));
+            g.RunUntilIdle(6000, 60);
+        }
+        g.Tap(596, 40);
+        g.RunUntilIdle(6000, 60);
+        Assert.NotNull(GameMain.instance().getSeed());
+        Assert.False(FTEMgr.isFTERuning());
         return g;
     }
 
