@@ -86,15 +86,8 @@ public class HashObject
 		return fortress.Global.GetObjectValues(this);
 	}
 
-	public virtual int INT32()
-	{
-		return fortress.Global.INT32(this);
-	}
-
-	public virtual long INT64()
-	{
-		return fortress.Global.INT64(this);
-	}
+	// value.INT32() and value.INT64() are the script code's conversions (ObjectConvertExtensions),
+	// which read a missing value (null) as 0.
 
 	public virtual void Add(string key, HashObject child)
 	{

@@ -834,7 +834,8 @@ namespace GameServer {
 
         /// <summary>
         /// A report of the client (errors, loading and session times, BI events, the install
-        /// notification): kept with the last ones in the state's "reports" and written out.
+        /// notification): kept with the last ones in the state's "clientReports" (its "reports" are
+        /// the march reports, Mail.cs) and written out.
         /// </summary>
         [Php("reportError"), Php("reportPaymentError"), Php("reportPrefStatus"), Php("loginSuccess"), Php("sessionTime"),
          Php("sendBI"), Php("allianceInvitationClickBI"), Php("noticeBI"), Php("paymentBI"), Php("paymentDetailBI"),
@@ -843,8 +844,8 @@ namespace GameServer {
             var fields = new JsonObject();
             foreach (var field in r.Form.Where(f => !AuthFields.Contains(f.Key)))
                 fields[field.Key] = field.Value;
-            if (r.State["reports"] is not JsonArray reports)
-                r.State["reports"] = reports = new JsonArray();
+            if (r.State["clientReports"] is not JsonArray reports)
+                r.State["clientReports"] = reports = new JsonArray();
             reports.Add(new JsonObject { ["name"] = r.Name, ["tvuid"] = Num(r.Player?["tvuid"]), ["time"] = Now, ["fields"] = fields });
             while (reports.Count > ReportsKept)
                 reports.RemoveAt(0);

@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameHost;
+using Xunit;
+using static SocialWorldBoot;
+
+// Mail and the inbox through the game's Message and EmailMenu (the device keeps what it downloads),
+// the server's answers from its stand-in; another player is another device.
+[Collection("Engine")]
+public class MailTests
+{
+    static int Me => Datas.instance().tvuid();
+    static string MyName => GameMain.instance().getSeed()["players"]["u" + Me]["n"].Value as string;
+
+    static JsonObject Inbox(Game g, string device, int tvuid) =>
+        Post(g, "newShowList", device, tvuid, ("box", "inbox"), ("maxId", 0))["message"].AsObject();
+
+    // The mail menu pushed as the chrome's button pushes it, once its downloads are shown.
+    static EmailMenu OpenMail(Game g, int rows)
+    {
+        MenuMgr.getInstance().PushMenu("EmailMenu", null, "trans_zoomComp");
+        Wait(g, () => MenuMgr.getInstance().Top() is EmailMenu);
+        var menu = EmailMenu.getInstance();
+        Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.INBOX_TYPE) == rows);
+        g.RunUntilIdle(600, 30);
+        return menu;
+    }
+
+    [Fact]
+    public void AMailWrittenReachesTheOtherPlayersInbox()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        HashObject sent = null;
+        Message.getInstance().SendMessage("Player" + other, "Hello", "Meet me at the gate", new DelegateCallable(new Action<HashObject>(r => sent = r)));
+        Wait(g, () => sent != null);
+        var mail = Assert.Single(Inbox(g, "device-2", other)).Value;
+        Assert.Equal("Hello", (string)mail["subject"]);
+        Assert.Equal("Meet me at the gate", (string)mail["boxContent"]["messageBody"]);
+        Assert.Equal(Me.ToString(), (string)mail["fromUserId"]);
+    }
+
+    [Fact]
+    public void TheInboxListsTheMailThatCameAndOpensItsText()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        Assert.True((bool)Post(g, "send", "device-2", other, ("to", MyName), ("subject", "Tribute"), ("message", "Gold for you"))["ok"]);
+        var menu = OpenMail(g, 1);
+        var row = Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, 0);
+        Assert.Equal("Tribute", row["subject"].Value);
+        Assert.Equal("Player" + other, row["displayName"].Value);
+
+        object body = null;
+        Message.getInstance().ViewInbox(fortress.Global.INT32(row["messageId"]), new DelegateCallable(new Action<HashObject>(b => body = b)), false);
+        Assert.Equal("Gold for you", (body as HashObject)["messageBody"].Value);
+        Assert.Equal("1", Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, 0)["messageRead"].Value);
+    }
+
+    [Fact]
+    public void AMailToTheAllianceReachesEveryOtherMembersInbox()
+    {
+        using var g = Boot();
+        bool created = false;
+        Alliance.getInstance().reqCreateAlliance("Oak", "", GameMain.instance().getCurCityId(), () => created = true);
+        Wait(g, () => created);
+        int aid = Alliance.getInstance().MyAllianceId;
+        int[] others = { SignUp(g, "device-2"), SignUp(g, "device-3") };
+        foreach (var (device, id) in new[] { ("device-2", others[0]), ("device-3", others[1]) })
+            Post(g, "allianceJoin", device, id, ("allianceId", aid));
+        bool approved = false;
+        Alliance.getInstance().reqPendingAction(new UnityScript.Lang.Array(new object[] { others[0], others[1] }), "approve", () => approved = true);
+        Wait(g, () => approved);
+
+        bool sent = false;
+        Alliance.getInstance().reqAllianceSendMessage(aid, "", "Muster", "All to the castle", "allianceall", new DelegateCallable(new Action(() => sent = true)));
+        Wait(g, () => sent);
+        foreach (var (device, id) in new[] { ("device-2", others[0]), ("device-3", others[1]) })
+            Assert.Equal("Muster", (string)Assert.Single(Inbox(g, device, id)).Value["subject"]);
+        Assert.DoesNotContain(Inbox(g, "koc", Me), m => (string)m.Value["subject"] == "Muster");
+    }
+
+    [Fact]
+    public void DeletingTheTickedRowsLeavesTheOthers()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        foreach (string subject in new[] { "First", "Second", "Third" })
+            Post(g, "send", "device-2", other, ("to", MyName), ("subject", subject), ("message", ""));
+        var menu = OpenMail(g, 3);
+        menu.btnEdit.Click(null);
+        Assert.True(menu.isEditable());
+        var items = menu.mailView.getUIObject().ToBuiltin(typeof(UIObject)).Cast<UIObject>().OfType<EmailItem>().ToList();
+        Assert.Equal(3, items.Count);
+        foreach (var item in items)
+            item.btnNewMultiSelect.selected = Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, item.itemIndex)["subject"].Value as string != "Second";
+        menu.btnDelete.Click(null);
+        Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.INBOX_TYPE) == 1);
+        Assert.Equal("Second", Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, 0)["subject"].Value);
+        Assert.False(menu.isEditable());
+        Assert.Equal(1, Message.getInstance().MessageStatistics.InboxPageCount(10));
+    }
+
+    // The player's scout of the tile (10,12) reported by the server.
+    const string ReportState = @"{""nextTvuid"":1002,
+        ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""}},
+        ""reports"":{""nextId"":5,""list"":[{""marchReportId"":5,""reportUnixTime"":1700000000,""marchType"":3,""marchTypeState"":1,
+            ""side0PlayerId"":0,""side1PlayerId"":1001,""side0XCoord"":10,""side0YCoord"":12,""side1XCoord"":50,""side1YCoord"":60,
+            ""side0TileType"":10,""side0TileLevel"":3,""boxContent"":{}}]}}";
+
+    [Fact]
+    public void TheReportsTabListsTheDownloadedReport()
+    {
+        using var g = Boot(ReportState);
+        var menu = OpenMail(g, 0);
+        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 5);
+        // A tap on the second tab, the reports' (the tabs' texts are strings the server does not serve).
+        UnityEngine.HostInput.Click(UnityEngine.GUIRecorder.Records.Where(r => r.Kind == "Toggle").ElementAt(EmailMenu.REPORT_TYPE));
+        g.Settle();
+        Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.REPORT_TYPE) == 1);
+        var report = Message.getInstance().getMessageHeader(EmailMenu.REPORT_TYPE, 0);
+        Assert.Equal("(" + MyName + ") " + Data.getArString("Common.Scouted") + " (10,12)", report["subject"].Value);
+        Assert.Equal(1, report["side"].INT32());
+    }
+}
