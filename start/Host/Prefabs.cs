@@ -156,7 +156,8 @@ namespace GameHost {
 
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
-        // details (the picture, the description and the next level's, the status and its two buttons).
+        // details (the picture, the description and the next level's, the status and its two buttons);
+        // the teleport menu's two coordinate fields and its submit and cancel buttons.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -168,6 +169,12 @@ namespace GameHost {
                     break;
                 case ToolBar t:
                     t.rect = new Rect(20, 150, 600, 56);
+                    break;
+                case TeleportLocation t:
+                    t.xField.rect = new Rect(140, 420, 150, 60);
+                    t.yField.rect = new Rect(390, 420, 150, 60);
+                    t.btnSubmit.rect = new Rect(60, 760, 240, 70);
+                    t.btnCancel.rect = new Rect(340, 760, 240, 70);
                     break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);

@@ -1,0 +1,43 @@
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// A new player's game as the host boots it (a fresh data folder: a new device and player): the
+// prelude's story, the race choice (the dwarves), the sign-up, the seed and the city with the main
+// screen, over which the tutorials begin.
+static class NewPlayer
+{
+    // To the first step of tutorial 100 (shown with the older tutorial's one step, the guide's words
+    // on the beginner protection).
+    public static Game AtTheTutorials()
+    {
+        var game = Game.Start();
+        Assert.True(game.RunUntil(() => GameObject.Find("DwarfBoxColliderListener") != null));
+        game.RunUntilIdle(3000, 90);
+        Assert.True(game.Click("DwarfBoxColliderListener"));
+        game.RunUntilIdle(3000, 90);
+        Assert.True(game.Click("ConfirmButton"));
+        Assert.True(game.RunUntil(() => NewFteMgrImpl.Instance().GetCurrentFte != null));
+        game.Frames(2);
+        return game;
+    }
+
+    // Past the tutorials as the player taps through them: the older tutorial's next arrow (it ends, and
+    // the game opens the settings to bind the new account), tutorial 100's dialog at both its steps,
+    // then the settings' close button; the main screen then takes the player's taps.
+    public static Game OnTheMainScreen()
+    {
+        var game = AtTheTutorials();
+        Assert.True(game.Click("arrow1"));
+        game.RunUntilIdle(3000, 30);
+        Assert.True(game.Click("pointing_right"));
+        Assert.True(game.Click("pointing_right"));
+        game.RunUntilIdle(3000, 30);
+        Menu settings = MenuMgr.instance.GetCurMenu();
+        Assert.IsType<PlayerSetting>(settings);
+        game.Tap(settings.btnClose.ScreenRect.center.x, settings.btnClose.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom));
+        game.RunUntilIdle(3000, 30);
+        return game;
+    }
+}

@@ -1,0 +1,56 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// The data-driven tutorials (NewFteMgrImpl, Data/Ftes/NewFtes): tutorial 100 begins as a new player's
+// main screen opens and runs its two dialog steps (Data/Ftes/NewFteSteps_100).
+[Collection("Engine")]
+public class TutorialTests
+{
+    const string Step1 = "Welcome, my lord! This is your city.", Step2 = "Tap a building to see what it can do.";
+
+    [Fact]
+    public void TheFirstTutorialBeginsOnTheMainScreenAndATapOnItsDialogLeadsToTheNextStep()
+    {
+        using var game = NewPlayer.AtTheTutorials();
+        NewFte fte = NewFteMgrImpl.Instance().GetCurrentFte;
+        Assert.Equal(100, fte.FteData.id);
+        Assert.Equal(1, fte.CurrStep.StepData.id);
+        Assert.Equal(Step1, fortress.Data.getArString("FTE.NewFte_100_1"));
+        Assert.NotNull(GUIRecorder.Find(Step1, "Label"));
+        // The menus below take no input while the step shows.
+        Assert.True(ServiceLocator.GetNewFteMgr().IsForbidMenuEvent);
+
+        // The guide's portrait in the dialog.
+        Assert.True(game.Click("character_Bard"));
+        Assert.Same(fte, NewFteMgrImpl.Instance().GetCurrentFte);
+        Assert.Equal(2, fte.CurrStep.StepData.id);
+        Assert.NotNull(GUIRecorder.Find(Step2, "Label"));
+        Assert.Null(GUIRecorder.Find(Step1));
+    }
+
+    [Fact]
+    public void TheLastStepEndsTheTutorialForThePlayerAndTellsTheServer()
+    {
+        using var game = NewPlayer.AtTheTutorials();
+        NewFte fte = NewFteMgrImpl.Instance().GetCurrentFte;
+        fte.CurrStep.Complete();
+        Assert.Equal(2, fte.CurrStep.StepData.id);
+        fte.CurrStep.Complete();
+        Assert.Null(NewFteMgrImpl.Instance().GetCurrentFte);
+        Assert.True(NewFteMgrImpl.Instance().IsFteCompleted(100));
+        Assert.False(ServiceLocator.GetNewFteMgr().IsForbidMenuEvent);
+        game.RunUntilIdle(3000, 30);
+        Assert.Null(GUIRecorder.Find(Step2));
+        Assert.Equal("100", PlayerPrefs.GetString("NEW_FTE_DONE_" + Datas.instance().tvuid()));
+
+        // The server keeps the step that asks to be told (step 2) and the tutorial's end.
+        var players = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "server-state.json")))["players"].AsObject();
+        JsonNode done = players.Select(p => p.Value["fte"]).Single(f => f != null);
+        Assert.Equal("finish", (string)done["steps"]["2"]);
+        Assert.Equal("finish", (string)done["branches"]["100"]);
+    }
+}
