@@ -72,4 +72,16 @@ public class MenuMgrTests
         game.RunUntilIdle(3000, 30);
         Assert.EndsWith("(800,12)", ((ConfirmDialog)MenuMgr.instance.GetCurMenu()).m_msg.txt);
     }
+
+    [Fact]
+    public void TheMainScreensInventoryButtonOpensTheInventoryByNameOnItsFirstTab()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        Assert.True(game.Click("Inventory"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu));
+        game.RunUntilIdle(3000, 30);
+        var inventory = (InventoryMenu)MenuMgr.instance.GetCurMenu();
+        Assert.Equal(0, inventory.itemShop.selectedIndex);
+        Assert.Equal("Inventory", GUIRecorder.Records.Last(r => r.Rect == inventory.menuHead.l_title.ScreenRect).Text);
+    }
 }

@@ -21,8 +21,11 @@ public class TutorialTests
         Assert.Equal(1, fte.CurrStep.StepData.id);
         Assert.Equal(Step1, fortress.Data.getArString("FTE.NewFte_100_1"));
         Assert.NotNull(GUIRecorder.Find(Step1, "Label"));
-        // The menus below take no input while the step shows.
+        // The menus below take no taps while the step shows.
         Assert.True(ServiceLocator.GetNewFteMgr().IsForbidMenuEvent);
+        Assert.True(game.Click("Inventory"));
+        game.Frames(5);
+        Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.Top());
 
         // The guide's portrait in the dialog.
         Assert.True(game.Click("character_Bard"));

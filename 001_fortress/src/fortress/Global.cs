@@ -101,7 +101,7 @@ public class Global {
 
     /// <summary>
     /// true/false (also as text), a number or numeric text is true when not 0, other text when
-    /// not empty; null is false.
+    /// not empty, any other object (a table) as a script's condition is; null is false.
     /// </summary>
     public static bool ToBool(object obj) {
         object v = getValue(obj);
@@ -122,6 +122,9 @@ public class Global {
                 return d != 0;
             }
             return s.Length > 0;
+        }
+        if (!(v is IConvertible)) {
+            return true;
         }
         return DOUBLE(v) != 0;
     }
