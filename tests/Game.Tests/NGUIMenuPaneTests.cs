@@ -78,8 +78,10 @@ public class NGUIMenuPaneTests
         Assert.Equal("NGUIMenuPanesMenu", (MenuMgr.instance.Top() as Menu).menuName);
         Assert.Contains("UILabel \"The march was refused.\"", game.Screen());
 
-        Assert.True(game.Click("closeBtn"));
+        // The back key's way.
+        MenuMgrCS.getInstance().PopNGUIMenuPane();
         game.Frames(2);
+        Assert.True(error == null);
         Assert.Null(MenuMgrCS.getInstance().GetCurNGUIMenu());
         Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.Top());
         Assert.Equal(1, MenuMgr.instance.getStackNum());

@@ -56,4 +56,27 @@ public class TutorialTests
         Assert.Equal("finish", (string)done["steps"]["2"]);
         Assert.Equal("finish", (string)done["branches"]["100"]);
     }
+
+    // The older tutorial (FTEMgrImpl): its one step, the guide on the beginner protection, shown with
+    // tutorial 100's; its next arrow ends it.
+    [Fact]
+    public void TheOlderTutorialsNextArrowEndsItAndTheGameAsksTheNewPlayerToBindTheAccount()
+    {
+        using var game = NewPlayer.AtTheTutorials();
+        FTEMgr fteMgr = ServiceLocator.GetFteMgr();
+        Assert.True(FTEMgr.isFTERuning());
+        Assert.NotNull(GUIRecorder.Find(fortress.Data.getArString("FTE.NPC_End_2"), "Label"));
+
+        Assert.True(game.Click("arrow1"));
+        Assert.True(fteMgr.isFinished);
+        Assert.False(FTEMgr.isFTERuning());
+        Assert.Equal(FTEConstant.Step.COMPLETE_STEP, PlayerPrefs.GetInt(FTEMgr.StepKey(Datas.instance().tvuid(), Datas.instance().worldid())));
+        Assert.True(FTEMgr.isUserDidSecondFTE());
+        // An account with no sign-in of its own: the settings open on binding one.
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting));
+        game.RunUntilIdle(3000, 30);
+        Assert.Null(GUIRecorder.Find(fortress.Data.getArString("FTE.NPC_End_2")));
+        var players = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "server-state.json")))["players"].AsObject();
+        Assert.Equal("finish", (string)players.Select(p => p.Value["fte"]).Single(f => f != null)["steps"][FTEConstant.Step.COMPLETE_STEP.ToString()]);
+    }
 }
