@@ -15,6 +15,8 @@ namespace GameHost {
         public readonly string DataFolder;
         public readonly int Port, SocketPort;
         readonly GameServer.Server server;
+        // The server stand-in, for an operator's changes of its state (Server.Edit).
+        public GameServer.Server Server => server;
         readonly GameServer.SocketServer socket;
 
         Game(string dataFolder) {

@@ -181,17 +181,12 @@ namespace GameServer {
 
         // ---- game-data tables ----
 
-        static string GdsDir => Path.Combine(AppContext.BaseDirectory, "gds");
-
         /// <summary>The file of the table, for the race where there is one of the race; null where the server has none.</summary>
         static string GdsFile(string table, long raceId) {
             if (!GdsTables.Contains(table))
                 return null;
-            string byRace = Path.Combine(GdsDir, table + "_" + raceId + ".json");
-            if (raceId > 0 && File.Exists(byRace))
-                return byRace;
-            string plain = Path.Combine(GdsDir, table + ".json");
-            return File.Exists(plain) ? plain : null;
+            string byRace = raceId > 0 ? Server.GdsFile(table + "_" + raceId) : null;
+            return byRace ?? Server.GdsFile(table);
         }
 
         static int GdsVersion(string table, long raceId) {

@@ -180,12 +180,12 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>The row of the gear level-up table (gds/gearLevelUp.json, the table the client reads:
+        /// <summary>The row of the gear level-up table (gds/gearEnhance.json, which the client downloads as its gearLevelUp:
         /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
         /// where the server has no such table or row.</summary>
         static JsonObject LevelUpRow(long gdsId, long level) {
-            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "gearLevelUp.json");
-            if (!System.IO.File.Exists(file))
+            string file = Server.GdsFile("gearEnhance");
+            if (file == null)
                 return null;
             return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
         }
@@ -266,11 +266,11 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>The rows of the client's jewel table (gds/jgds.json: {"data": {"&lt;id&gt;": {itemId,
+        /// <summary>The rows of the jewel table (gds/jewel.json, the client's jgds: {"data": {"&lt;id&gt;": {itemId,
         /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
         static IEnumerable<JsonObject> JewelRows() {
-            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "jgds.json");
-            if (!System.IO.File.Exists(file) || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
+            string file = Server.GdsFile("jewel");
+            if (file == null || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
                 return Enumerable.Empty<JsonObject>();
             return data.Select(p => p.Value as JsonObject).Where(j => j != null);
         }

@@ -50,12 +50,21 @@ namespace GameServer {
         /// <summary>The port of the socket listener, where one runs (0: none).</summary>
         public static int SocketPort;
 
+        /// <summary>The folders of the game-data tables it serves: a "gds" folder beside the state file
+        /// (where there is one) before the one beside the program.</summary>
+        static string[] gdsDirs = { Path.Combine(AppContext.BaseDirectory, "gds") };
+
+        /// <summary>The file of the table "name.json" in the first folder that has it; null where none has.</summary>
+        public static string GdsFile(string name) =>
+            gdsDirs.Select(d => Path.Combine(d, name + ".json")).FirstOrDefault(File.Exists);
+
         public Server(int port, string stateFile) {
             Port = port;
             this.stateFile = stateFile;
             foreach (MethodInfo m in typeof(Server).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
                 foreach (PhpAttribute php in m.GetCustomAttributes<PhpAttribute>())
                     handlers[php.Name] = m;
+            gdsDirs = new[] { Path.Combine(Path.GetDirectoryName(Path.GetFullPath(stateFile)), "gds"), Path.Combine(AppContext.BaseDirectory, "gds") };
             state = File.Exists(stateFile) ? JsonNode.Parse(File.ReadAllText(stateFile)).AsObject() : new JsonObject();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
@@ -66,6 +75,14 @@ namespace GameServer {
         }
 
         public void Stop() => listener.Close();
+
+        /// <summary>An operator's change of the state while the server runs (between requests); kept in the file.</summary>
+        public void Edit(Action<JsonObject> change) {
+            lock (gate) {
+                change(state);
+                File.WriteAllText(stateFile, state.ToJsonString());
+            }
+        }
 
         void Serve() {
             while (listener.IsListening) {

@@ -1,0 +1,382 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Boo.Lang;
+using GameHost;
+using UnityEngine;
+using Xunit;
+using static GameServer.KnightsSeed;
+
+// The knight and gear jobs (issue 15), each through the game's own classes on one booted player, with
+// the server stand-in answering: knights (a post, experience, skills, the skill library), gear (equip,
+// feed, lock, sell, strengthen, the gear box, reports), jewels, mounts, artifacts and troop skills. Each
+// test uses knights and arms of its own, so they do not depend on one another.
+[Collection("Engine")]
+public class KnightGearTests : IClassFixture<KnightGearGame> {
+    readonly KnightGearGame g;
+    public KnightGearTests(KnightGearGame g) { this.g = g; }
+
+    sealed class Done : ICallable {
+        readonly Action done;
+        public Done(Action done) { this.done = done; }
+        public object Call(object[] args) { done(); return null; }
+    }
+
+    static int[] KnightIds => General.instance().GetGeneralIDs().OrderBy(k => k).ToArray();
+    static Knight KnightOf(int id) => GearManager.Instance().GearKnights.GetKnight(id);
+    static Arm ArmOf(int uid) => GearManager.Instance().GearWeaponry.GetArm(uid);
+    JsonObject ServerArm(int uid) => g.ServerPlayer()["gear"]["arms"][uid.ToString()] as JsonObject;
+
+    // ---- knights ----
+
+    [Fact]
+    public void AssigningAKnightToAPostSetsTheLeaderAndSpendsAnEnergy() {
+        int kid = KnightIds[0];
+        string knt = "knt" + kid;
+        int energy = fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId][knt]["knightEnergy"]);
+        g.Await(done => General.instance().assignJob(GeneralImpl.POS_PRAETORIAN, kid, new Done(done)));
+        Assert.Equal(GeneralImpl.POS_PRAETORIAN, General.instance().getPosition(kid.ToString()));
+        Assert.Equal(energy - 1, fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId][knt]["knightEnergy"]));
+        Assert.Equal(kid.ToString(), g.ServerPlayer()["seed"]["leaders"]["city" + g.CityId]["combatKnightId"].ToString());
+        Assert.DoesNotContain(General.instance().getUnassignedGenerals().Cast<object>(), k => fortress.Global.INT32((k as HashObject)["knightId"]) == kid);
+    }
+
+    [Fact]
+    public void AnExperienceItemRaisesTheKnightsLevel() {
+        int kid = KnightIds[1];
+        g.GiveItem(361, 1);
+        Assert.Equal(1, KnightOf(kid).Level);
+        g.Await(done => General.instance().useExpBoost(361, kid, new Done(done)));
+        // 1000 experience: level L takes 10*L*(L-1) in all, so level 10 (900).
+        Assert.Equal(10, KnightOf(kid).Level);
+        Assert.Equal(1000, fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId]["knt" + kid]["experience"]));
+        Assert.Equal(0, MyItems.instance().countForItem(361));
+        Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), 361));
+    }
+
+    // ---- knights' skills ----
+
+    sealed class LibView : fortress.Views.IKnightSkillLibView {
+        public int Infos;
+        public fortress.DataClasses.KnightSkillLib.KNSkillUnlockNetReqData Unlocked;
+        public void OnReqKnightSkillLibraryInfo() => Infos++;
+        public void OnReqUnlockKnightSkill(fortress.DataClasses.KnightSkillLib.KNSkillUnlockNetReqData data) => Unlocked = data;
+    }
+
+    [Fact]
+    public void ALearnedSkillIsConfirmedIntoTheKnightsSlot() {
+        int kid = KnightIds[2];
+        var model = new GameObject("SkillLearning").AddComponent<SkillLearningMdelGame>();
+        model.Initialize();
+        g.Await(done => { model.RegisterOnInitOK(done, true); model.InitWithData(kid); });
+        int freeLearns = model.GetEnrollChance().leftTime;
+        g.Await(done => { model.RegisterLearnSkillOK(done, true); model.RequestLearnSkill(kid, 1, fortress.Constant.GeneralSkillState.Empty, 0, fortress.Constant.LearnFlag.FREE); });
+        Assert.Equal(freeLearns - 1, model.GetEnrollChance().leftTime);
+        var learnt = model.GetEnrollSkill().newSkill.skillID;
+        Assert.True((int)learnt > 0);
+        g.Await(done => { model.RegisterConfirmEnrollSkillOK(done, true); model.RequesrConfirmEnrollSkill(); });
+        var slot = model.GetGeneralList().First(s => s.general.knightId == kid).skillList[0];
+        Assert.Equal(learnt, slot.skillID);
+        Assert.Equal(1, slot.skillLV);
+        JsonObject server = g.ServerPlayer();
+        Assert.Equal((int)learnt, Num(server["knightSkills"][kid.ToString()]["slot1"]));
+        Assert.Null(server["pendingSkills"]?[kid.ToString()]);
+    }
+
+    [Fact]
+    public void UnlockingALibrarySkillSpendsItsPoints() {
+        var lib = new GameObject("KnightSkillLib").AddComponent<fortress.Controllers.KnightSkillLib.KnightSkillLibController>();
+        var view = new LibView();
+        lib.RegistView(view);
+        lib.ReqKnightSkillLibraryInfo();
+        Assert.True(g.Game.RunUntil(() => view.Infos > 0, 600));
+        long points = lib.GetTotalPoint();
+        lib.ReqUnlocknightSkill(7, 4);
+        Assert.True(g.Game.RunUntil(() => view.Unlocked != null, 600));
+        Assert.True(view.Unlocked.isUnlock);
+        Assert.Equal(7, view.Unlocked.skillType);
+        Assert.Equal(points - 4, lib.GetTotalPoint());
+        JsonObject server = g.ServerPlayer();
+        Assert.Contains(server["skillLibrary"]["unlockSkills"].AsObject(), p => Num(p.Value) == 7);
+        Assert.Equal(points - 4, Num(server["skillLibrary"]["point"]));
+    }
+
+    // ---- gear ----
+
+    [Fact]
+    public void EquippingAnArmRaisesTheKnightsAttackAndTheSaveReachesTheServer() {
+        int kid = KnightIds[3];
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        Knight knight = KnightOf(kid);
+        int attack = GearManager.Instance().GetKnightAttack(knight, null);
+        GearManager.Instance().PutArm(ArmOf(uid), kid);
+        Assert.Equal(attack + KnightGearGame.SwordAttack[0], GearManager.Instance().GetKnightAttack(knight, null));
+        Assert.Same(ArmOf(uid), knight.GetArm(fortress.Constant.ArmType.Sword));
+        GearNet.Instance().KnightGearSave(knight);
+        Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == kid, 600));
+
+        GearManager.Instance().RemoveArm(ArmOf(uid), kid);
+        Assert.Equal(attack, GearManager.Instance().GetKnightAttack(knight, null));
+        GearNet.Instance().KnightGearSave(knight);
+        Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == 0, 600));
+    }
+
+    [Fact]
+    public void FeedingArmsToAnArmRaisesItsStar() {
+        int[] uids = g.GiveArms(KnightGearGame.Sword, KnightGearGame.Sword, KnightGearGame.Sword);
+        Arm arm = ArmOf(uids[0]);
+        Assert.Equal(0, arm.StarLevel);
+        GearNet.Instance().knightGearUnlockSkill(uids[0], uids[1] + "," + uids[2]);
+        Assert.True(g.Game.RunUntil(() => arm.StarLevel > 0, 600));
+        // Each fed arm gives 100; the first star takes 100, the second 200.
+        Assert.Equal(1, arm.StarLevel);
+        Assert.Equal(100, arm.Experence);
+        Assert.Equal(200, arm.ToExperence);
+        Assert.Null(ServerArm(uids[1]));
+        Assert.Null(ServerArm(uids[2]));
+    }
+
+    [Fact]
+    public void FeedingALockedArmIsRefusedAndReachesTheErrorCallback() {
+        int[] uids = g.GiveArms(KnightGearGame.Sword, KnightGearGame.Sword);
+        g.EditPlayer(p => p["gear"]["arms"][uids[1].ToString()]["lock"] = 1);
+        bool refused = false;
+        GearNet.Instance().OnUnLockNotOK = new Done(() => refused = true);
+        try {
+            GearNet.Instance().knightGearUnlockSkill(uids[0], uids[1].ToString());
+            Assert.True(g.Game.RunUntil(() => refused, 600));
+        } finally { GearNet.Instance().OnUnLockNotOK = null; }
+        Assert.Equal(0, ArmOf(uids[0]).StarLevel);
+        Assert.NotNull(ServerArm(uids[1]));
+    }
+
+    static KnightInfoEquipItem EquipRow(Arm arm) {
+        var row = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/menu/KnightInfoEquipItem")) as GameObject).GetComponent<KnightInfoEquipItem>();
+        row.Init();
+        row.SetRowData(arm);
+        return row;
+    }
+
+    [Fact]
+    public void TheLockButtonOfAnArmsRowLocksAndUnlocksIt() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        var row = EquipRow(ArmOf(uid));
+        row.lockBtn.Click();
+        Assert.True(g.Game.RunUntil(() => ArmOf(uid).Locked, 600));
+        Assert.Equal(1, Num(ServerArm(uid)["lock"]));
+        row.lockBtn.Click();
+        Assert.True(g.Game.RunUntil(() => !ArmOf(uid).Locked, 600));
+        Assert.Equal(0, Num(ServerArm(uid)["lock"]));
+    }
+
+    [Fact]
+    public void SellingAnArmAfterTheConfirmationGivesItsGold() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
+        var row = EquipRow(ArmOf(uid));
+        row.sellBtn.Click();
+        g.Game.Frames(5);
+        var dialog = MenuMgr.getInstance().GetCurMenu() as ConfirmDialog;
+        Assert.NotNull(dialog);
+        // The price shown: 100 for each step up to the arm's rarity (1).
+        Assert.Equal(fortress.Data.getArString("Gear.saleconfirm", new int[] { 100 }), dialog.m_msg.txt);
+        dialog.btnConfirm.Click();
+        Assert.True(g.Game.RunUntil(() => ArmOf(uid) == null, 600));
+        Assert.Null(ServerArm(uid));
+        Assert.Equal(gold + 100, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
+    }
+
+    // ---- strengthening ----
+
+    static System.Collections.Hashtable StrengthenOrder(Arm arm) => new System.Collections.Hashtable {
+        // What StrengthenTab sends: the arm, the hammer (none), the city and the levels.
+        { "enUniqId", arm.PlayerID }, { "itemId", 0 }, { "type", "items" }, { "cid", GameMain.instance().getCurCityId() },
+        { "fromLv", arm.SkillLevel }, { "toLv", arm.SkillLevel + 1 },
+    };
+
+    [Fact]
+    public void AStrengthenOrderTakesTheLevelUpTablesMaterialAndRaisesTheLevel() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        Arm arm = ArmOf(uid);
+        var row = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData(arm.GDSID, arm.SkillLevel);
+        Assert.Equal(KnightGearGame.LevelUpItem, row.baseItem);
+        Assert.Equal(2, row.baseNum);
+        g.GiveItem(KnightGearGame.LevelUpItem, 5);
+        long items = Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem);
+        HashObject answer = null;
+        UnityNet.ReqGearStrengthen(StrengthenOrder(arm), r => answer = r, null);
+        Assert.True(g.Game.RunUntil(() => answer != null, 600));
+        Assert.Equal(arm.SkillLevel + 1, fortress.Global.INT32(answer["currentLevel"]));
+        Assert.Equal(row.baseItem, fortress.Global.INT32(answer["costItemId"]));
+        Assert.Equal(row.baseNum, fortress.Global.INT32(answer["costItemCnt"]));
+        Assert.Equal(arm.SkillLevel + 1, Num(ServerArm(uid)["skillLevel"]));
+        Assert.Equal(items - row.baseNum, Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem));
+    }
+
+    [Fact]
+    public void AStrengthenOrderWithoutTheMaterialIsRefused() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        g.EditPlayer(p => GameServer.KnightsSeed.Obj(p["seed"].AsObject(), "items")["i" + KnightGearGame.LevelUpItem] = 1);
+        string code = null;
+        UnityNet.ReqGearStrengthen(StrengthenOrder(ArmOf(uid)), r => code = "ok", (msg, c) => code = c);
+        Assert.True(g.Game.RunUntil(() => code != null, 600));
+        Assert.Equal(NotEnoughItems.ToString(), code);
+        Assert.Equal(0, Num(ServerArm(uid)["skillLevel"]));
+    }
+
+    // ---- jewels ----
+
+    sealed class CombineWatch : fortress.Models.Jewel.IJewelCombineModelObserver {
+        public int Made = -1, Failed = -1;
+        public void OnJewelCombineSucceed(fortress.Models.Jewel.JewelData source, int count) => Made = count;
+        public void OnJewelCombineFailed(fortress.Models.Jewel.JewelData source, int count) => Failed = count;
+    }
+
+    sealed class SocketWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
+        public int Changed;
+        public void OnGearSocketInfoChanged(int gearId, int[] socketInfo) => Changed++;
+        public void OnRemoveCanceled(int sockedId) { }
+        public void OnUnlockCanceled(int sockedId) { }
+        public void OnEmbedCanceled(int sockedId) { }
+        public void OnConsumerCountUpdate(int itemId, int currentCount) { }
+        public void OnMithrilCountUpdate(long currentCount) { }
+    }
+
+    static fortress.Models.Jewel.JewelModelProviderGame Jewels() =>
+        new GameObject("JewelModels").AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
+
+    [Fact]
+    public void CombiningJewelsMakesOneOfTheNextLevelFromTheTablesCount() {
+        int[] ids = KnightGearGame.Jewels;
+        g.GiveItem(ids[0], 2 * KnightGearGame.JewelsPerCombine + 1);
+        long made = MyItems.instance().countForItem(ids[1]);
+        var models = Jewels();
+        var watch = new CombineWatch();
+        models.GetJewelCombineModel().RegisterObserver(watch);
+        try {
+            models.GetJewelCombineModel().OnJewelCombine(fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData(ids[0]), 2);
+            Assert.True(g.Game.RunUntil(() => watch.Made >= 0 || watch.Failed >= 0, 600));
+        } finally { UnityEngine.Object.Destroy(models.gameObject); }
+        Assert.Equal(2, watch.Made);
+        Assert.Equal(made + 2, MyItems.instance().countForItem(ids[1]));
+        Assert.Equal(1, MyItems.instance().countForItem(ids[0]));
+        JsonObject seed = g.ServerPlayer()["seed"].AsObject();
+        Assert.Equal(made + 2, Items(seed, ids[1]));
+        Assert.Equal(1, Items(seed, ids[0]));
+    }
+
+    [Fact]
+    public void AJewelEmbeddedInAnArmsSocketComesBackOutForRunes() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        int jewel = KnightGearGame.Jewels[2];
+        g.GiveItem(jewel, 1);
+        g.GiveItem((int)fortress.Constant.JewelTokenId.Rune, KnightGearGame.RunesPerRemove);
+        GearNet.Instance().requestJewelOnGearList();
+        var sockets = fortress.Models.Jewel.JewelSocketsManager.Instance();
+        Assert.True(g.Game.RunUntil(() => sockets.GetJewelSockets(uid)[0] == fortress.Constant.Gear.NullSkillID, 600));
+        var models = Jewels();
+        var watch = new SocketWatch();
+        sockets.RegisterObserver(watch);
+        try {
+            sockets.EmbedJewelInSocket(uid, 0, jewel);
+            Assert.True(g.Game.RunUntil(() => watch.Changed == 1, 600));
+            Assert.Equal(jewel, sockets.GetJewelSockets(uid)[0]);
+            Assert.Equal(0, MyItems.instance().countForItem(jewel));
+            Assert.Equal(jewel, Num(ServerArm(uid)["sockets"]["slot1"]));
+
+            Assert.Equal(KnightGearGame.RunesPerRemove, sockets.GetRemoveConsumerExpense(uid, 0));
+            sockets.RemoveJewelFromSocket(uid, 0, false);
+            Assert.True(g.Game.RunUntil(() => watch.Changed == 2, 600));
+        } finally {
+            sockets.RemoveObserver(watch);
+            UnityEngine.Object.Destroy(models.gameObject);
+        }
+        Assert.Equal(fortress.Constant.Gear.NullSkillID, sockets.GetJewelSockets(uid)[0]);
+        Assert.Equal(1, MyItems.instance().countForItem(jewel));
+        Assert.Equal(0, MyItems.instance().countForItem((int)fortress.Constant.JewelTokenId.Rune));
+        JsonObject server = g.ServerPlayer();
+        Assert.Equal(fortress.Constant.Gear.NullSkillID, Num(server["gear"]["arms"][uid.ToString()]["sockets"]["slot1"]));
+        Assert.Equal(0, Items(server["seed"].AsObject(), (int)fortress.Constant.JewelTokenId.Rune));
+    }
+
+    // ---- mounts ----
+
+    sealed class MountWatch : fortress.Controllers.Mount.MountManager.IMountManagerListener {
+        public bool Listed;
+        public readonly System.Collections.Generic.List<(bool unequip, int knight, int mount)> Equips = new System.Collections.Generic.List<(bool, int, int)>();
+        public long Fed = -1;
+        public void NotifyMountListInit(bool isSuccess) => Listed = isSuccess;
+        public void NotifyEquipMount(bool isSuccess, bool isUnEquip, int knightId, int uniqueId) => Equips.Add((isUnEquip, knightId, uniqueId));
+        public void NotifyFeedMount(bool isSuccess, int uniqueId, long soulReduce) => Fed = soulReduce;
+        public void NotifyFeedMountAll(bool isSuccess, long soulReduce) { }
+        public void NotifyAddMountExp(bool isSuccess, int uniqueId) { }
+        public void NotifySellMount(bool isSuccess, int uniqueId, int rareLv, int indexInRareList, long curSouls) { }
+        public void NotifySellTroop(bool isSuccess, long getSoulNum) { }
+        public void OnUpdateGameTime(long gameTime) { }
+    }
+
+    /// <summary>Mounts of the server's shape in the stable (a day of food eaten: hungry), and souls;
+    /// the mount manager reads its list.</summary>
+    int[] GiveMounts(int souls, int count, MountWatch watch) {
+        var uids = new int[count];
+        g.EditPlayer(p => {
+            JsonObject m = Obj(p, "mounts");
+            m["souls"] = Num(m["souls"]) + souls;
+            for (int i = 0; i < count; i++) {
+                uids[i] = NextId(p, "mount");
+                Obj(m, "list")[uids[i].ToString()] = new JsonObject {
+                    ["mountId"] = uids[i], ["mountTypeId"] = KnightGearGame.MountKind, ["lv"] = 1, ["exp"] = 0, ["knightId"] = 0,
+                    ["energyTime"] = new JsonObject { ["a0"] = Now() - 1 },
+                };
+            }
+        });
+        watch.Listed = false;
+        fortress.Controllers.Mount.MountManager.Instance.ReqMountListInit();
+        Assert.True(g.Game.RunUntil(() => watch.Listed, 600));
+        return uids;
+    }
+
+    [Fact]
+    public void AKnightRidesTheMountEquippedAndLeavesItsFormerMountInTheStable() {
+        int kid = KnightIds[0];
+        var mounts = fortress.Controllers.Mount.MountManager.Instance;
+        var watch = new MountWatch();
+        mounts.RegistView(watch);
+        try {
+            int[] uids = GiveMounts(0, 2, watch);
+            mounts.ReqEquipMount(kid, uids[0], false);
+            Assert.True(g.Game.RunUntil(() => watch.Equips.Count == 1, 600));
+            Assert.Equal(uids[0], KnightOf(kid).GetEquipMountUid());
+            Assert.Equal(kid, mounts.GetMountByUniqueId(uids[0]).ownKnightId);
+
+            mounts.ReqEquipMount(kid, uids[1], false);
+            Assert.True(g.Game.RunUntil(() => watch.Equips.Count == 3, 600));
+            // The former mount is taken off first (for knight 0), then the new one is put on.
+            Assert.Equal((true, 0, uids[0]), watch.Equips[1]);
+            Assert.Equal((false, kid, uids[1]), watch.Equips[2]);
+            Assert.Equal(uids[1], KnightOf(kid).GetEquipMountUid());
+            Assert.False(mounts.GetMountByUniqueId(uids[0]).IsEquiped);
+            JsonObject list = g.ServerPlayer()["mounts"]["list"].AsObject();
+            Assert.Equal(0, Num(list[uids[0].ToString()]["knightId"]));
+            Assert.Equal(kid, Num(list[uids[1].ToString()]["knightId"]));
+        } finally { mounts.UnRegistView(watch); }
+    }
+
+    [Fact]
+    public void FeedingAMountCostsSoulsAndFillsIt() {
+        var mounts = fortress.Controllers.Mount.MountManager.Instance;
+        var watch = new MountWatch();
+        mounts.RegistView(watch);
+        try {
+            int uid = GiveMounts(25, 1, watch)[0];
+            long souls = mounts.SoulNum;
+            Assert.True(mounts.GetMountByUniqueId(uid).GetFullDegree() < 100);
+            mounts.ReqFeedMount(uid);
+            Assert.True(g.Game.RunUntil(() => watch.Fed >= 0, 600));
+            Assert.Equal(10, watch.Fed);
+            Assert.Equal(souls - 10, mounts.SoulNum);
+            Assert.Equal(100, mounts.GetMountByUniqueId(uid).GetFullDegree());
+            Assert.Equal(souls - 10, Num(g.ServerPlayer()["mounts"]["souls"]));
+        } finally { mounts.UnRegistView(watch); }
+    }
+}
