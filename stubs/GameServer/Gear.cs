@@ -4,7 +4,7 @@
 //
 // An arm, as the gear list answers it ("arms": {"<uniqId>": arm}):
 //   uniqId, gdsId (its kind in the game's gear data), knightId (0: not worn), starLevel, exp, toExp
-//   (the experience of the next star), skillLevel, lock (1 locked), stones {"a<i>": stone item of
+//   (the experience of the next star), skillLevel (from 1), lock (1 locked), stones {"a<i>": stone item of
 //   skill slot i}, sockets {"slot1".."slot4": 0 locked, 20000000 open and empty, else the jewel item}.
 // The gear list also answers the client's thresholds (rareNotice, levelTip, rareTotal) and the gear
 // box ("storage": level, building (the blacksmith's slots), slots); the seed carries the box too
@@ -47,7 +47,7 @@ namespace GameServer {
                 sockets["slot" + i] = i == 1 ? SocketEmpty : SocketLocked;
             var arm = new JsonObject {
                 ["uniqId"] = uid, ["gdsId"] = gdsId, ["knightId"] = 0, ["starLevel"] = 0, ["exp"] = 0, ["toExp"] = StarExp,
-                ["skillLevel"] = 0, ["lock"] = 0, ["stones"] = new JsonObject(), ["sockets"] = sockets,
+                ["skillLevel"] = 1, ["lock"] = 0, ["stones"] = new JsonObject(), ["sockets"] = sockets,
             };
             Arms(player)[uid.ToString()] = arm;
             return arm;

@@ -14,16 +14,18 @@ using Xunit;
 public sealed class KnightGearGame : IDisposable {
     public readonly Game Game;
 
-    // The gear kinds of the gear table the tests load: a sword (category 1) with attack by star level.
-    public const int Sword = 1101;
+    // The gear kinds of the gear table the tests load: a sword (category 1) with attack by star level,
+    // and a sword with two skills: AttackSkill (+10% attack at skill level 1, +15% at 2, for troops 1
+    // and 2) in slot 0 and LifeSkill (+5% life, every troop) in slot 1.
+    public const int Sword = 1101, SkilledSword = 1102, AttackSkill = 9101, LifeSkill = 9102;
     public static readonly int[] SwordAttack = { 10, 20, 30, 40 };
 
     // The jewel table: kind 1 at levels 1 to 3 (four of a level make one of the next; taking one out
     // of a socket costs 2 runes or 10 gems).
     public static readonly int[] Jewels = { 4201, 4202, 4203 };
     public const int JewelsPerCombine = 4, RunesPerRemove = 2;
-    // The gear level-up table: the sword from level 0 takes 2 of item 3801 and always succeeds, from
-    // level 1 it takes 3 and always fails.
+    // The gear level-up table: the sword from level 1 takes 2 of item 3801 and always succeeds, from
+    // level 2 it takes 3 and always fails.
     public const int LevelUpItem = 3801;
 
     public KnightGearGame() {
@@ -38,8 +40,8 @@ public sealed class KnightGearGame : IDisposable {
             };
         Table(folder, "jewel", jewels);
         Table(folder, "gearEnhance", new JsonObject { [Sword.ToString()] = new JsonObject {
-            ["0"] = new JsonObject { ["baseItem"] = LevelUpItem, ["baseNum"] = 2, ["baseRate"] = 10000, ["successMight"] = 5, ["failMight"] = 1 },
-            ["1"] = new JsonObject { ["baseItem"] = LevelUpItem, ["baseNum"] = 3, ["baseRate"] = 0, ["successMight"] = 7, ["failMight"] = 2 },
+            ["1"] = new JsonObject { ["baseItem"] = LevelUpItem, ["baseNum"] = 2, ["baseRate"] = 10000, ["successMight"] = 5, ["failMight"] = 1 },
+            ["2"] = new JsonObject { ["baseItem"] = LevelUpItem, ["baseNum"] = 3, ["baseRate"] = 0, ["successMight"] = 7, ["failMight"] = 2 },
         } });
         // An exception in the game's code fails the test that caused it.
         EngineHost.RethrowExceptions = true;
@@ -51,7 +53,10 @@ public sealed class KnightGearGame : IDisposable {
         Game.Click("ConfirmButton");
         Assert.True(Game.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null, 5000));
         Game.RunUntilIdle(2000, 30);
-        LoadGearTable((Sword, 1, fortress.Constant.ArmType.Sword, new int[0], SwordAttack));
+        LoadGearTable((Sword, 1, fortress.Constant.ArmType.Sword, new int[0], SwordAttack),
+            (SkilledSword, 3, fortress.Constant.ArmType.Sword, new[] { AttackSkill, LifeSkill }, SwordAttack));
+        LoadGearSkillTable((AttackSkill, fortress.Constant.GearSkillType.Attack, "1,2", new[] { 1000, 1500 }),
+            (LifeSkill, fortress.Constant.GearSkillType.Life, "", new[] { 500, 600 }));
         LoadMountTable();
     }
 
@@ -68,6 +73,9 @@ public sealed class KnightGearGame : IDisposable {
         start(() => done = true);
         Assert.True(Game.RunUntil(() => done, 600), "no answer");
     }
+
+    /// <summary>An operator's change of the server's state (what every player sees, as the museum).</summary>
+    public void EditState(Action<JsonObject> change) => Game.Server.Edit(change);
 
     /// <summary>An operator's change of the player's state on the server.</summary>
     public void EditPlayer(Action<JsonObject> change) => Game.Server.Edit(state => change(state["players"][Tvuid].AsObject()));
@@ -86,9 +94,18 @@ public sealed class KnightGearGame : IDisposable {
     }
 
     /// <summary>New arms of the kinds on the server; the client reads them with its gear list.</summary>
-    public int[] GiveArms(params int[] gdsIds) {
+    public int[] GiveArms(params int[] gdsIds) => GiveArms(null, gdsIds);
+
+    /// <summary>The same, each arm changed as given (its stars, its knight) before the client reads it.</summary>
+    public int[] GiveArms(Action<JsonObject> change, params int[] gdsIds) {
         var ids = new int[gdsIds.Length];
-        EditPlayer(p => { for (int i = 0; i < gdsIds.Length; i++) ids[i] = (int)GameServer.KnightsSeed.Num(GameServer.Gear.AddArm(p, gdsIds[i])["uniqId"]); });
+        EditPlayer(p => {
+            for (int i = 0; i < gdsIds.Length; i++) {
+                JsonObject arm = GameServer.Gear.AddArm(p, gdsIds[i]);
+                change?.Invoke(arm);
+                ids[i] = (int)GameServer.KnightsSeed.Num(arm["uniqId"]);
+            }
+        });
         int before = GearManager.Instance().GearWeaponry.GetArms().Count;
         GearNet.Instance().knightGearList();
         Assert.True(Game.RunUntil(() => ids.All(id => GearManager.Instance().GearWeaponry.GetArm(id) != null), 600), "the gear list did not bring the arms");
@@ -115,6 +132,16 @@ public sealed class KnightGearGame : IDisposable {
             csv.Append(k.id).Append(',').Append(string.Join(",", cells)).Append('\n');
         }
         GearGDS.instance().SetGearData(System.Text.Encoding.UTF8.GetBytes(csv.ToString()), true, false);
+    }
+
+    /// <summary>The gear skill table (CSV), saved as the client saves a downloaded one: per skill its
+    /// type, the troops it works on, colour, rarity, icons, whether it is a percentage (in
+    /// ten-thousandths) and its figure at each skill level.</summary>
+    public static void LoadGearSkillTable(params (int id, int type, string targets, int[] byLevel)[] skills) {
+        var csv = new System.Text.StringBuilder("id,type,target,color,rare,icon,iconLevel,iconTarget,percent,l1,l2\n");
+        foreach (var k in skills)
+            csv.Append(string.Join(",", k.id, k.type, "\"" + k.targets + "\"", 1, 1, "skill" + k.type, "level", "target", 1, string.Join(",", k.byLevel))).Append('\n');
+        GearSkillGDS.instance().SetGearData(System.Text.Encoding.UTF8.GetBytes(csv.ToString()), true, false);
     }
 
     // The mount kind of the mount table: level 1 costs 10 souls to feed from hungry, and each of its

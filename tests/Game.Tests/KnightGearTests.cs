@@ -221,7 +221,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         UnityNet.ReqGearStrengthen(StrengthenOrder(ArmOf(uid)), r => code = "ok", (msg, c) => code = c);
         Assert.True(g.Game.RunUntil(() => code != null, 600));
         Assert.Equal(NotEnoughItems.ToString(), code);
-        Assert.Equal(0, Num(ServerArm(uid)["skillLevel"]));
+        Assert.Equal(1, Num(ServerArm(uid)["skillLevel"]));
     }
 
     // ---- jewels ----
@@ -378,5 +378,100 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Equal(100, mounts.GetMountByUniqueId(uid).GetFullDegree());
             Assert.Equal(souls - 10, Num(g.ServerPlayer()["mounts"]["souls"]));
         } finally { mounts.UnRegistView(watch); }
+    }
+
+    // ---- gear reports and the troops' skills ----
+
+    [Fact]
+    public void AWarReportsKnightGivesItsTroopsItsArmsWorkingSkillsAndItsMount() {
+        // The report's side 1: a knight with the skilled sword at one star (slot 0 works) and a fed mount.
+        var box = new HashObject(new System.Collections.Hashtable {
+            { "s1knight", new HashObject(new System.Collections.Hashtable {
+                { "knightId", 77 }, { "knightName", "101" }, { "knightLevel", 12 }, { "star", 0 }, { "cityId", 5 },
+                { "arms", new HashObject(new System.Collections.Hashtable { { "a0", new HashObject(new System.Collections.Hashtable {
+                    { "uniqId", 9001 }, { "gdsId", KnightGearGame.SkilledSword }, { "knightId", 77 }, { "starLevel", 1 }, { "skillLevel", 2 } }) } }) },
+                { "mount", new HashObject(new System.Collections.Hashtable { { "mountId", KnightGearGame.MountKind }, { "level", 1 }, { "fullDegree", 80 } }) },
+            }) },
+        });
+        GearReport report = GearReport.Instance();
+        report.ParseSelf(box, 1);
+        Assert.Equal(77, report.Self.KnightID);
+        Arm arm = report.Self.GetArm(fortress.Constant.ArmType.Sword);
+        Assert.Equal(KnightGearGame.SkilledSword, arm.GDSID);
+        var troops = report.Format(report.Calculate(report.Self.Arms, report.Self.Name, true, report.Self, report.SelfMount));
+        // The attack skill at level 2 for troops 1 and 2; the life skill (slot 1) does not work at one
+        // star; the mount gives every troop its figures (1.00 in the table, in hundredths).
+        Assert.Equal(new[] { 1, 2, GearReport.AllTroops }, troops.Keys.OrderBy(k => k));
+        Assert.Equal(0.15, troops[1].attack, 6);
+        Assert.Equal(0.15, troops[2].attack, 6);
+        Assert.Equal(0, troops[1].life, 6);
+        Assert.Equal(0.01, troops[GearReport.AllTroops].attack, 6);
+        Assert.Equal(0.01, troops[GearReport.AllTroops].life, 6);
+    }
+
+    [Fact]
+    public void AWornArmsSkillsShowTheTroopsTheyWorkOnAndGiveThemTheirFigures() {
+        int kid = KnightIds[2];
+        int uid = g.GiveArms(arm => arm["starLevel"] = 2, KnightGearGame.SkilledSword)[0];
+        Knight knight = KnightOf(kid);
+        GearManager.Instance().PutArm(ArmOf(uid), knight);
+        var troops = GearReport.Instance().Format(GearReport.Instance().Calculate(knight.Arms, knight.Name, false, knight, null));
+        // A new arm's skills are at level 1: +10% attack for troops 1 and 2, +5% life for every troop.
+        Assert.Equal(0.10, troops[1].attack, 6);
+        Assert.Equal(0.10, troops[2].attack, 6);
+        Assert.Equal(0.05, troops[GearReport.AllTroops].life, 6);
+
+        var item = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/menu/GearSkillItem")) as GameObject).GetComponent<GearSkillItem>();
+        item.Init();
+        Arm armOf = ArmOf(uid);
+        var before = UnityEngine.Object.FindObjectsOfType<TroopUnitItem>();
+        item.SetData(true, 0, armOf.Skills[0], armOf);
+        Assert.Equal("+10.00 %", item.skillText.txt);
+        // A troop unit for each troop the skill works on.
+        var units = UnityEngine.Object.FindObjectsOfType<TroopUnitItem>().Except(before).ToArray();
+        Assert.Equal(new[] { 1, 2 }, units.Select(u => u.unitIcon.UnitId).OrderBy(id => id));
+        item.SetData(true, 1, armOf.Skills[1], armOf);
+        Assert.Equal("+5.00 %", item.skillText.txt);
+        GearManager.Instance().RemoveArm(armOf, kid);
+    }
+
+    // ---- artifacts ----
+
+    [Fact]
+    public void AnArtifactIsMadeFromItsPiecesAsOftenAsItsLimitAllows() {
+        // The museum's tower 1 offers an artifact (item 4401) made of 3 of item 4301 and 1 of 4302, twice at most.
+        g.EditState(state => Obj(state, "museum")["t1"] = new JsonObject {
+            ["artifacts"] = new JsonArray(new JsonObject {
+                ["id"] = 701, ["category"] = 4401, ["pieces"] = new JsonObject { ["4301"] = 3, ["4302"] = 1 },
+                ["reward"] = new JsonObject { ["4401"] = 1 }, ["limitQuantity"] = 2,
+            }),
+            ["categoryOrder"] = new JsonObject { ["c4401"] = 0 },
+        });
+        g.GiveItem(4301, 10);
+        g.GiveItem(4302, 3);
+        UnityScript.Lang.Array categories = null;
+        ServiceLocator.GetMuseum().GetArtifactCategory(1, new ArgsCall(a => categories = a[0] as UnityScript.Lang.Array));
+        Assert.True(g.Game.RunUntil(() => categories != null, 600));
+        Artifact artifact = ((ArtifactCategory)categories[0]).Artifacts().Cast<Artifact>().Single();
+        Assert.Equal(701, artifact.artifactId);
+        Assert.Equal(2, artifact.CanClaimTimes());
+
+        HashObject result = null;
+        GearExchangeMan.Instance().ClaimArtifact(artifact, new ArgsCall(a => result = a[0] as HashObject));
+        Assert.True(g.Game.RunUntil(() => result != null, 600));
+        Assert.Equal(1, MyItems.instance().countForItem(4401));
+        Assert.Equal(7, MyItems.instance().countForItem(4301));
+        Assert.Equal(2, MyItems.instance().countForItem(4302));
+        // Once more is left (the limit), though the pieces would make two.
+        Assert.Equal(1, artifact.CanClaimTimes());
+        JsonObject seed = g.ServerPlayer()["seed"].AsObject();
+        Assert.Equal(7, Items(seed, 4301));
+        Assert.Equal(1, Items(seed, 4401));
+    }
+
+    sealed class ArgsCall : ICallable {
+        readonly Action<object[]> call;
+        public ArgsCall(Action<object[]> call) { this.call = call; }
+        public object Call(object[] args) { call(args); return null; }
     }
 }
