@@ -435,6 +435,8 @@ public class GeneralImpl : General
 
 		ICallable callbackSuccess = new ResultCallback(delegate(HashObject result)
 		{
+			// A refusal comes here too (no error callback): the post and the energy stay.
+			if (!Global.ToBool(result["ok"])) return;
 			// Assigning a post costs one energy, applied only after the server accepts it.
 			seed["knights"]["city" + cityId]["knt" + iKid]["knightEnergy"].Value = (Global.INT32(seed["knights"]["city" + cityId]["knt" + iKid]["knightEnergy"]) - 1);
 			

@@ -630,6 +630,8 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	
 	void SellEquipmentOk(HashObject result)
 	{
+		// A refusal comes here too (no error callback): the arm stays.
+		if (!fortress.Global.ToBool(result["ok"])) return;
 		// Reads the category before removing the arm, because the list refresh below is keyed by
 		// this type and relies on data still pointing at the sold item.
 		int type = data.Category;

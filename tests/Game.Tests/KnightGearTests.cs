@@ -42,6 +42,22 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     }
 
     [Fact]
+    public void AKnightWithoutEnergyIsRefusedThePostAndKeepsItsEnergy() {
+        int kid = KnightIds[3];
+        // The knight spent its energy elsewhere (the server's count).
+        g.EditPlayer(p => p["seed"]["knights"]["city" + g.CityId]["knt" + kid]["knightEnergy"] = 0);
+        HashObject knight = g.Seed["knights"]["city" + g.CityId]["knt" + kid];
+        int energy = fortress.Global.INT32(knight["knightEnergy"]);
+        int urban = fortress.Global.INT32(g.Seed["leaders"]["city" + g.CityId]["resourcefulnessKnightId"]);
+        General.instance().assignJob(GeneralImpl.POS_URBAN, kid, null);
+        // Each frame waits for the running requests' answers, which their callbacks take the next.
+        g.Game.Frames(3);
+        Assert.Equal(urban, fortress.Global.INT32(g.Seed["leaders"]["city" + g.CityId]["resourcefulnessKnightId"]));
+        Assert.Equal(energy, fortress.Global.INT32(knight["knightEnergy"]));
+        Assert.NotEqual(kid.ToString(), g.ServerPlayer()["seed"]["leaders"]["city" + g.CityId]["resourcefulnessKnightId"].ToString());
+    }
+
+    [Fact]
     public void AnExperienceItemRaisesTheKnightsLevel() {
         int kid = KnightIds[1];
         g.GiveItem(361, 1);
@@ -186,6 +202,22 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(gold + 100, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
     }
 
+    [Fact]
+    public void SellingAnArmLockedElsewhereIsRefusedAndTheArmStays() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        // Locked from another device: the server's arm.
+        g.EditPlayer(p => p["gear"]["arms"][uid.ToString()]["lock"] = 1);
+        long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
+        var row = EquipRow(ArmOf(uid));
+        row.sellBtn.Click();
+        g.Game.Frames(5);
+        (MenuMgr.getInstance().GetCurMenu() as ConfirmDialog).btnConfirm.Click();
+        g.Game.Frames(3);
+        Assert.NotNull(ArmOf(uid));
+        Assert.NotNull(ServerArm(uid));
+        Assert.Equal(gold, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
+    }
+
     // ---- strengthening ----
 
     static System.Collections.Hashtable StrengthenOrder(Arm arm) => new System.Collections.Hashtable {
@@ -297,6 +329,38 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         JsonObject server = g.ServerPlayer();
         Assert.Equal(fortress.Constant.Gear.NullSkillID, Num(server["gear"]["arms"][uid.ToString()]["sockets"]["slot1"]));
         Assert.Equal(0, Items(server["seed"].AsObject(), (int)fortress.Constant.JewelTokenId.Rune));
+    }
+
+    sealed class EmbedWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
+        public int Canceled = -1;
+        public void OnGearSocketInfoChanged(int gearId, int[] socketInfo) { }
+        public void OnRemoveCanceled(int sockedId) { }
+        public void OnUnlockCanceled(int sockedId) { }
+        public void OnEmbedCanceled(int sockedId) => Canceled = sockedId;
+        public void OnConsumerCountUpdate(int itemId, int currentCount) { }
+        public void OnMithrilCountUpdate(long currentCount) { }
+    }
+
+    [Fact]
+    public void AJewelIsNotEmbeddedInALockedSocket() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        int jewel = KnightGearGame.Jewels[1];
+        g.GiveItem(jewel, 1);
+        long jewels = MyItems.instance().countForItem(jewel);
+        var sockets = fortress.Models.Jewel.JewelSocketsManager.Instance();
+        GearNet.Instance().requestJewelOnGearList();
+        Assert.True(g.Game.RunUntil(() => sockets.GetJewelSockets(uid)[0] == fortress.Constant.Gear.NullSkillID, 600));
+        var watch = new EmbedWatch();
+        sockets.RegisterObserver(watch);
+        try {
+            // The second socket of a new arm is locked.
+            sockets.EmbedJewelInSocket(uid, 1, jewel);
+            Assert.True(g.Game.RunUntil(() => watch.Canceled >= 0, 600));
+        } finally { sockets.RemoveObserver(watch); }
+        Assert.Equal(1, watch.Canceled);
+        Assert.Equal(0, sockets.GetJewelSockets(uid)[1]);
+        Assert.Equal(jewels, MyItems.instance().countForItem(jewel));
+        Assert.Equal(0, Num(ServerArm(uid)["sockets"]["slot2"]));
     }
 
     // ---- mounts ----
