@@ -48,9 +48,9 @@ public sealed class KnightGearGame : IDisposable {
         Game = Game.Start(folder);
         Assert.True(Game.RunUntil(() => Game.Screen().Contains("DwarfBoxColliderListener")));
         Game.RunUntilIdle(600, 60);
-        Game.Click("DwarfBoxColliderListener");
+        Assert.True(Game.Click("DwarfBoxColliderListener"));
         Game.RunUntilIdle(600, 60);
-        Game.Click("ConfirmButton");
+        Assert.True(Game.Click("ConfirmButton"));
         Assert.True(Game.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null, 5000));
         Game.RunUntilIdle(2000, 30);
         LoadGearTable((Sword, 1, fortress.Constant.ArmType.Sword, new int[0], SwordAttack),

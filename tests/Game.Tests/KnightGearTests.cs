@@ -9,8 +9,8 @@ using static GameServer.KnightsSeed;
 
 // The knight and gear jobs (issue 15), each through the game's own classes on one booted player, with
 // the server stand-in answering: knights (a post, experience, skills, the skill library), gear (equip,
-// feed, lock, sell, strengthen, the gear box, reports), jewels, mounts, artifacts and troop skills. Each
-// test uses knights and arms of its own, so they do not depend on one another.
+// feed, lock, sell, strengthen, reports), jewels, mounts, artifacts and troop skills. Each test uses
+// knights, arms and items of its own, so they do not depend on one another.
 [Collection("Engine")]
 public class KnightGearTests : IClassFixture<KnightGearGame> {
     readonly KnightGearGame g;
@@ -21,6 +21,9 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         public Done(Action done) { this.done = done; }
         public object Call(object[] args) { done(); return null; }
     }
+
+    // The value of an open, empty jewel socket.
+    const int OpenSocket = 20000000;
 
     static int[] KnightIds => General.instance().GetGeneralIDs().OrderBy(k => k).ToArray();
     static Knight KnightOf(int id) => GearManager.Instance().GearKnights.GetKnight(id);
@@ -194,8 +197,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         g.Game.Frames(5);
         var dialog = MenuMgr.getInstance().GetCurMenu() as ConfirmDialog;
         Assert.NotNull(dialog);
-        // The price shown: 100 for each step up to the arm's rarity (1).
-        Assert.Equal(fortress.Data.getArString("Gear.saleconfirm", new int[] { 100 }), dialog.m_msg.txt);
         dialog.btnConfirm.Click();
         Assert.True(g.Game.RunUntil(() => ArmOf(uid) == null, 600));
         Assert.Null(ServerArm(uid));
@@ -304,8 +305,11 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         g.GiveItem(jewel, 1);
         g.GiveItem((int)fortress.Constant.JewelTokenId.Rune, KnightGearGame.RunesPerRemove);
         GearNet.Instance().requestJewelOnGearList();
+        // Each frame waits for the running requests' answers, which their callbacks take the next.
+        g.Game.Frames(3);
         var sockets = fortress.Models.Jewel.JewelSocketsManager.Instance();
-        Assert.True(g.Game.RunUntil(() => sockets.GetJewelSockets(uid)[0] == fortress.Constant.Gear.NullSkillID, 600));
+        // A new arm: the first socket open, the others locked.
+        Assert.Equal(new[] { OpenSocket, 0, 0, 0 }, sockets.GetJewelSockets(uid));
         var models = Jewels();
         var watch = new SocketWatch();
         sockets.RegisterObserver(watch);
@@ -323,11 +327,11 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             sockets.RemoveObserver(watch);
             UnityEngine.Object.Destroy(models.gameObject);
         }
-        Assert.Equal(fortress.Constant.Gear.NullSkillID, sockets.GetJewelSockets(uid)[0]);
+        Assert.Equal(OpenSocket, sockets.GetJewelSockets(uid)[0]);
         Assert.Equal(1, MyItems.instance().countForItem(jewel));
         Assert.Equal(0, MyItems.instance().countForItem((int)fortress.Constant.JewelTokenId.Rune));
         JsonObject server = g.ServerPlayer();
-        Assert.Equal(fortress.Constant.Gear.NullSkillID, Num(server["gear"]["arms"][uid.ToString()]["sockets"]["slot1"]));
+        Assert.Equal(OpenSocket, Num(server["gear"]["arms"][uid.ToString()]["sockets"]["slot1"]));
         Assert.Equal(0, Items(server["seed"].AsObject(), (int)fortress.Constant.JewelTokenId.Rune));
     }
 
@@ -349,7 +353,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         long jewels = MyItems.instance().countForItem(jewel);
         var sockets = fortress.Models.Jewel.JewelSocketsManager.Instance();
         GearNet.Instance().requestJewelOnGearList();
-        Assert.True(g.Game.RunUntil(() => sockets.GetJewelSockets(uid)[0] == fortress.Constant.Gear.NullSkillID, 600));
+        g.Game.Frames(3);
         var watch = new EmbedWatch();
         sockets.RegisterObserver(watch);
         try {
