@@ -368,6 +368,8 @@ public class GeneralImpl : General
 		parms.Add(gemscost);
 		ICallable callback = new ResultCallback(delegate(HashObject result)
 		{
+			// A refusal comes here too (no error callback): the item and the knight stay.
+			if (!Global.ToBool(result["ok"])) return;
 			//substract item
 			if(seed["items"]["i" + iiid] != null)
 				if(Global.INT32(seed["items"]["i"+iiid])>0) MyItems.instance().subtractItem(iiid);

@@ -73,6 +73,21 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), 361));
     }
 
+    [Fact]
+    public void AnExperienceItemUsedUpElsewhereIsRefusedAndTheKnightKeepsItsLevel() {
+        int kid = KnightIds[2];
+        g.GiveItem(362, 1);
+        // Used on another device: the server's count.
+        g.EditPlayer(p => Obj(p["seed"].AsObject(), "items")["i362"] = 0);
+        int level = KnightOf(kid).Level;
+        General.instance().useExpBoost(362, kid, null);
+        // Each frame waits for the running requests' answers, which their callbacks take the next.
+        g.Game.Frames(3);
+        Assert.Equal(level, KnightOf(kid).Level);
+        Assert.Equal(1, MyItems.instance().countForItem(362));
+        Assert.Equal(level, Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + kid]["knightLevel"]));
+    }
+
     // ---- knights' skills ----
 
     sealed class LibView : fortress.Views.IKnightSkillLibView {
