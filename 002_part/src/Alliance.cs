@@ -197,10 +197,13 @@ public class Alliance
 		}
 	}
 
-	/// <summary>The membership and the diplomacies an answer carries go into the seed.</summary>
+	/// <summary>
+	/// The membership and the diplomacies an answer carries go into the seed; the seed holds
+	/// diplomacies only while the player has an alliance, so a membership without them drops them.
+	/// </summary>
 	protected virtual void applyMembership(HashObject result)
 	{
-		if (result["allianceDiplomacies"] != null)
+		if (result["allianceDiplomacies"] != null || result["player"] != null)
 			GameMain.instance().getSeed()["allianceDiplomacies"] = result["allianceDiplomacies"];
 		if (result["player"] != null)
 			UpdateMyAllianceDataFromUpdateSeed(result["player"]);

@@ -159,10 +159,15 @@ namespace GameServer {
             JsonObject seedPlayer = Obj(seed, "player");
             seedPlayer["allianceId"] = alliance == null ? 0 : AllianceId(alliance);
             seedPlayer["officerType"] = alliance == null ? 0 : OfficerType(alliance, player);
-            JsonObject dip = Obj(seed, "allianceDiplomacies");
-            dip["allianceId"] = alliance == null ? 0 : AllianceId(alliance);
-            foreach (string k in new[] { "friendly", "hostile", "friendlyToThem", "friendlyToYou" })
-                Obj(dip, k);
+            // The seed holds the diplomacy of the player's alliance only while the player has one.
+            if (alliance == null)
+                seed.Remove("allianceDiplomacies");
+            else {
+                JsonObject dip = Obj(seed, "allianceDiplomacies");
+                dip["allianceId"] = AllianceId(alliance);
+                foreach (string k in new[] { "friendly", "hostile", "friendlyToThem", "friendlyToYou" })
+                    Obj(dip, k);
+            }
             if (alliance == null)
                 seed.Remove("allianceBuff");
             else
@@ -178,16 +183,12 @@ namespace GameServer {
                 Sync(state, p);
         }
 
-        // A new player belongs to no alliance and has no mail.
+        // A new player belongs to no alliance (no allianceDiplomacies) and has no mail.
         [SeedPart]
         public static void AllianceSeed(JsonObject seed, JsonObject player) {
             JsonObject seedPlayer = Obj(seed, "player");
             seedPlayer["allianceId"] = 0;
             seedPlayer["officerType"] = 0;
-            seed["allianceDiplomacies"] = new JsonObject {
-                ["allianceId"] = 0, ["friendly"] = new JsonObject(), ["hostile"] = new JsonObject(),
-                ["friendlyToThem"] = new JsonObject(), ["friendlyToYou"] = new JsonObject()
-            };
             seed["allianceNames"] = new JsonObject();
             seed["newMailCount"] = 0;
             seed["newReportCount"] = 0;

@@ -127,21 +127,22 @@ namespace GameServer {
         static void Sync(JsonObject state, JsonObject player) {
             Alliances.Sync(state, player);
             JsonObject own = Alliances.Of(state, player);
+            if (own == null)
+                return;
             JsonObject dip = Alliances.Obj(Alliances.Seed(player), "allianceDiplomacies");
-            dip["allianceName"] = own == null ? "" : Alliances.Str(own["name"]);
+            dip["allianceName"] = Alliances.Str(own["name"]);
             var lists = new Dictionary<string, JsonObject> {
                 ["friendly"] = new JsonObject(), ["hostile"] = new JsonObject(),
                 ["friendlyToThem"] = new JsonObject(), ["friendlyToYou"] = new JsonObject(),
             };
-            if (own != null)
-                foreach (JsonObject other in AllAlliances(state).Where(a => a != own)) {
-                    int mine = Dip(own, other), theirs = Dip(other, own);
-                    string key = mine == 2 ? "hostile" : mine == 1 ? (theirs == 1 ? "friendly" : "friendlyToThem") : theirs == 1 ? "friendlyToYou" : null;
-                    if (key != null)
-                        lists[key]["a" + Alliances.AllianceId(other)] = new JsonObject {
-                            ["allianceId"] = Alliances.AllianceId(other), ["allianceName"] = Alliances.Str(other["name"]),
-                        };
-                }
+            foreach (JsonObject other in AllAlliances(state).Where(a => a != own)) {
+                int mine = Dip(own, other), theirs = Dip(other, own);
+                string key = mine == 2 ? "hostile" : mine == 1 ? (theirs == 1 ? "friendly" : "friendlyToThem") : theirs == 1 ? "friendlyToYou" : null;
+                if (key != null)
+                    lists[key]["a" + Alliances.AllianceId(other)] = new JsonObject {
+                        ["allianceId"] = Alliances.AllianceId(other), ["allianceName"] = Alliances.Str(other["name"]),
+                    };
+            }
             foreach (var list in lists)
                 dip[list.Key] = list.Value;
         }
@@ -158,7 +159,8 @@ namespace GameServer {
             answer["player"] = new JsonObject {
                 ["allianceId"] = Alliances.Int(seed["player"]?["allianceId"]), ["officerType"] = Alliances.Int(seed["player"]?["officerType"]),
             };
-            answer["allianceDiplomacies"] = seed["allianceDiplomacies"]?.DeepClone();
+            if (seed["allianceDiplomacies"] != null)
+                answer["allianceDiplomacies"] = seed["allianceDiplomacies"].DeepClone();
             return answer;
         }
 

@@ -109,6 +109,7 @@ public class AllianceTests
         Wait(g, () => left);
         Assert.Equal(0, fortress.Global.INT32(GameMain.instance().getSeed()["player"]["allianceId"]));
         Assert.False(A.hasAllianceInSeed());
+        Assert.Null(GameMain.instance().getSeed()["allianceDiplomacies"]);
 
         A.reqJoinAlliance("again", aid, "", () => joined = true);
         string refusal = UnityNet.localError("9131", "the player left an alliance too lately to join another");
