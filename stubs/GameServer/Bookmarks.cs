@@ -3,8 +3,8 @@
 // "tileId", "xCoord", "yCoord", "isFavorite", "isFriendly", "isHostile" } } }, values as text as
 // the client reads them.
 //
-// The map is 800 by 800 tiles (x and y from 1, as the map view draws it); the stand-in numbers
-// its tiles row by row: tileId = (y - 1) * 800 + x.
+// The map is 800 by 800 tiles (x and y from 1, as the map view draws it); a tile's id is the one
+// the map's tiles carry (WorldMap.TileId): tileId = (x - 1) + 800 * (y - 1).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -14,7 +14,7 @@ namespace GameServer {
         public const int MapSize = 800;
         const int NoSuchBookmark = 9118;
 
-        public static (int x, int y) Coords(long tileId) => ((int)((tileId - 1) % MapSize) + 1, (int)((tileId - 1) / MapSize) + 1);
+        public static (int x, int y) Coords(long tileId) => ((int)(tileId % MapSize) + 1, (int)(tileId / MapSize) + 1);
 
         static JsonObject List(JsonObject player) => Alliances.Obj(Alliances.Obj(player, "bookmarks"), "list");
 
@@ -36,7 +36,7 @@ namespace GameServer {
                 throw new Refusal(Alliances.Unknown, "no tile to bookmark");
             int bid = 0;
             for (int i = 0; i < tiles.Length; i++) {
-                if (!long.TryParse(tiles[i], out long tileId) || tileId < 1 || tileId > (long)MapSize * MapSize)
+                if (!long.TryParse(tiles[i], out long tileId) || tileId < 0 || tileId >= (long)MapSize * MapSize)
                     throw new Refusal(Alliances.Unknown, "no such tile");
                 JsonObject mark = list.Select(b => b.Value as JsonObject).FirstOrDefault(b => Alliances.Str(b?["tileId"]) == tileId.ToString());
                 if (mark == null) {

@@ -302,7 +302,10 @@ namespace GameServer {
         static JsonObject MoveCity(Request r, JsonObject seed, int x, int y, int province) {
             int cid = CityOf(r, seed);
             if (x < 1 || x > 800 || y < 1 || y > 800) throw new Refusal(BadValue, "no place " + x + "," + y);
-            if (CityIds(seed).Any(c => c != cid && Num(CityEntry(seed, c)["a2"]) == x && Num(CityEntry(seed, c)["a3"]) == y))
+            // Any player's city (the mover's other cities and the other players') holds its tile.
+            JsonObject moving = CityEntry(seed, cid);
+            if (Players.All(r.State).SelectMany(p => p.Value?["seed"]?["cities"] as JsonObject ?? new JsonObject())
+                    .Any(c => c.Value is JsonObject city && city != moving && Num(city["a2"]) == x && Num(city["a3"]) == y))
                 throw new Refusal(BadValue, "a city stands at " + x + "," + y);
             TakeItem(seed, r.Int("iid"), 1);
             JsonObject city = CityEntry(seed, cid);

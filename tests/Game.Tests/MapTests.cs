@@ -1,0 +1,123 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameHost;
+using Xunit;
+using static SocialWorldBoot;
+
+// The world map through the game's MapView (tiles by 5x5 blocks into MapMemCache), its tile popup,
+// Bookmark and MyItems' teleport, the server's answers from its stand-in; another player is another
+// device, whose city the server placed.
+[Collection("Engine")]
+public class MapTests
+{
+    // A player's first city as the server keeps it: its place and name.
+    static (int x, int y, string name, string id) CityOf(Game g, int tvuid)
+    {
+        JsonNode c = null;
+        g.Server.Edit(s => c = ((JsonObject)s["players"][tvuid.ToString()]["seed"]["cities"]).First().Value.DeepClone());
+        return (int.Parse(c["a2"].ToString()), int.Parse(c["a3"].ToString()), c["a1"].ToString(), c["a0"].ToString());
+    }
+
+    static HashObject FetchTile(Game g, int x, int y)
+    {
+        bool fetched = false;
+        MapView.instance().getMoreSlots(new UnityScript.Lang.Array(new object[] { fortress.Constant.Map.TileServerBlockName(x, y) }),
+            new DelegateCallable(new Action<HashObject>(r => fetched = true)), null);
+        Wait(g, () => fetched);
+        return MapMemCache.instance().getTileInfoData(x, y);
+    }
+
+    [Fact]
+    public void AnotherPlayersCityTileShowsItsOwnerAndAlliance()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        var (x, y, name, cid) = CityOf(g, other);
+        Post(g, "allianceCreate", "device-2", other, ("name", "Elm"), ("cityId", cid));
+
+        HashObject tile = FetchTile(g, x, y);
+        Assert.Equal(51, fortress.Global.INT32(tile["tileType"]));
+        Assert.Equal(other, fortress.Global.INT32(tile["tileUserId"]));
+
+        var popup = UnityEngine.Object.Instantiate(GameHost.Prefabs.Build("Prefabs/TileInfoPopUp")).GetComponent(typeof(TileInfoPopUp)) as TileInfoPopUp;
+        popup.DisplayOldData(tile);
+        Assert.Equal(name, popup.title.txt);
+        Assert.Equal("Elm", popup.detailInfo.allianceName);
+        Assert.Equal(ITileInfoPopUp.DetailInfo.OWNER_STRANGER, popup.detailInfo.owner);
+        Assert.Equal((x + "", y + ""), (popup.detailInfo.x, popup.detailInfo.y));
+    }
+
+    [Fact]
+    public void ABookmarkedTileIsListedAtItsPlaceAndCanBeDeleted()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        var (x, y, _, _) = CityOf(g, other);
+        HashObject tile = FetchTile(g, x, y);
+        bool done = false;
+        var ok = new DelegateCallable(new Action(() => done = true));
+        var marks = Bookmark.instance();
+        marks.reqServerBookmarks(ok);
+        Wait(g, () => done);
+        done = false;
+        marks.setLocation(tile["tileId"].Value.ToString(), "rival", x + "", y + "", new UnityScript.Lang.Array(new object[] { 0, 0, 1 }), ok);
+        Wait(g, () => done);
+
+        // Loaded again from the server (a move empties the list): the player's city, then the mark.
+        marks.moveCityTo(1, 1);
+        done = false;
+        marks.reqServerBookmarks(ok);
+        Wait(g, () => done);
+        var mark = marks.getBookmarks(true).ToBuiltin(typeof(object)).Cast<Bookmark.BookmarkItemInfo>().Single(b => b.permitDel);
+        Assert.Equal(("rival", x + "", y + "", true, false), (mark.name, mark.x, mark.y, mark.isHostile, mark.isFavorite));
+
+        done = false;
+        marks.deleteBookmark(new UnityScript.Lang.Array(new object[] { mark.id }), ok);
+        Wait(g, () => done);
+        Assert.DoesNotContain(marks.getBookmarks(true).ToBuiltin(typeof(object)).Cast<Bookmark.BookmarkItemInfo>(), b => b.permitDel);
+        Assert.Empty(Post(g, "bookmarkInfo", "koc", Datas.instance().tvuid())["bookmarkInfo"].AsArray());
+    }
+
+    // The device's player (1001) holds two teleports (item 912), given by the server's operator.
+    static Game BootWithTeleports()
+    {
+        var g = Boot();
+        g.Server.Edit(s => s["players"]["1001"]["seed"]["items"]["i912"] = 2);
+        MyItems.instance().AddItem(912, 2);
+        return g;
+    }
+
+    static (int x, int y) MyCity()
+    {
+        HashObject c = GameMain.instance().GetCityInfo(GameMain.instance().getCurCityId());
+        return (fortress.Global.INT32(c[fortress.Global.ap + 2]), fortress.Global.INT32(c[fortress.Global.ap + 3]));
+    }
+
+    [Fact]
+    public void ATeleportMovesTheCityWhereTheMapShowsIt()
+    {
+        using var g = BootWithTeleports();
+        MyItems.instance().useTeleportDo(912, 321, 654);
+        Wait(g, () => MyCity() == (321, 654));
+        Assert.Equal(1, MyItems.instance().countForItem(912));
+        Assert.Equal((321, 654), (CityQueue.instance().GetCity(GameMain.instance().getCurCityId()).x, CityQueue.instance().GetCity(GameMain.instance().getCurCityId()).y));
+        Assert.Equal((321, 654), (CityOf(g, Datas.instance().tvuid()).x, CityOf(g, Datas.instance().tvuid()).y));
+        HashObject tile = FetchTile(g, 321, 654);
+        Assert.Equal(Datas.instance().tvuid(), fortress.Global.INT32(tile["tileUserId"]));
+    }
+
+    [Fact]
+    public void ATeleportOntoAnotherPlayersCityIsRefused()
+    {
+        using var g = BootWithTeleports();
+        int other = SignUp(g, "device-2");
+        var (x, y, _, _) = CityOf(g, other);
+        var before = MyCity();
+        MyItems.instance().useTeleportDo(912, x, y);
+        g.RunUntilIdle(600, 60);
+        Assert.Equal(before, MyCity());
+        Assert.Equal(2, MyItems.instance().countForItem(912));
+        Assert.Equal(before, (CityOf(g, Datas.instance().tvuid()).x, CityOf(g, Datas.instance().tvuid()).y));
+    }
+}
