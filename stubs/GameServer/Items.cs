@@ -318,12 +318,11 @@ namespace GameServer {
         [Php("relocate")]
         static JsonObject Relocate(Request r) => MoveCity(r, SeedOf(r), r.Int("x"), r.Int("y"), 0);
 
-        /// <summary>A random place in the province (the map's 800x800 tiles, in the province's row of 100 tiles).</summary>
+        /// <summary>A random place in the province (the map's 4 x 4 provinces of 200 x 200 tiles, as WorldMap numbers them).</summary>
         [Php("radomRelocate")]
         static JsonObject RandomRelocate(Request r) {
-            int province = r.Int("pid");
-            int band = Math.Clamp(province - 1, 0, 7) * 100;
-            return MoveCity(r, SeedOf(r), Dice.Next(1, 801), band + Dice.Next(1, 101), province);
+            int province = r.Int("pid"), p = Math.Clamp(province - 1, 0, 15);
+            return MoveCity(r, SeedOf(r), p % 4 * 200 + Dice.Next(1, 201), p / 4 * 200 + Dice.Next(1, 201), province);
         }
 
         static string CheckedName(Request r) {

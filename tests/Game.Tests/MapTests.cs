@@ -79,12 +79,12 @@ public class MapTests
         Assert.Empty(Post(g, "bookmarkInfo", "koc", Datas.instance().tvuid())["bookmarkInfo"].AsArray());
     }
 
-    // The device's player (1001) holds two teleports (item 912), given by the server's operator.
-    static Game BootWithTeleports()
+    // The device's player (1001) holds two teleports (item 912, or 911 to a province), given by the server's operator.
+    static Game BootWithTeleports(int item = 912)
     {
         var g = Boot();
-        g.Server.Edit(s => s["players"]["1001"]["seed"]["items"]["i912"] = 2);
-        MyItems.instance().AddItem(912, 2);
+        g.Server.Edit(s => s["players"]["1001"]["seed"]["items"]["i" + item] = 2);
+        MyItems.instance().AddItem(item, 2);
         return g;
     }
 
@@ -105,6 +105,19 @@ public class MapTests
         Assert.Equal((321, 654), (CityOf(g, Datas.instance().tvuid()).x, CityOf(g, Datas.instance().tvuid()).y));
         HashObject tile = FetchTile(g, 321, 654);
         Assert.Equal(Datas.instance().tvuid(), fortress.Global.INT32(tile["tileUserId"]));
+    }
+
+    [Fact]
+    public void AProvinceTeleportMovesTheCityIntoThatProvinceOfTheMap()
+    {
+        using var g = BootWithTeleports(911);
+        var before = MyCity();
+        MyItems.instance().useTeleportProvinceDo(911, 6);
+        Wait(g, () => MyCity() != before);
+        var (x, y) = MyCity();
+        Assert.Equal("6", GameMain.instance().GetCityInfo(GameMain.instance().getCurCityId())[fortress.Global.ap + 4].Value + "");
+        Assert.Equal(6, fortress.Global.INT32(FetchTile(g, x, y)["tileProvinceId"]));
+        Assert.Equal(1, MyItems.instance().countForItem(911));
     }
 
     [Fact]
