@@ -46,6 +46,13 @@ public class MapTests
         Assert.Equal("Elm", popup.detailInfo.allianceName);
         Assert.Equal(ITileInfoPopUp.DetailInfo.OWNER_STRANGER, popup.detailInfo.owner);
         Assert.Equal((x + "", y + ""), (popup.detailInfo.x, popup.detailInfo.y));
+
+        // A wild woods tile of the map: its kind and level, and the might of its level's defenders.
+        HashObject woods = Enumerable.Range(1, 800).Select(i => FetchTile(g, i, y)).First(t => fortress.Global.INT32(t["tileType"]) == 20);
+        popup.DisplayOldData(woods);
+        string level = woods["tileLevel"].Value + "";
+        Assert.Equal(Datas.getArString("Common.Woods") + "(" + Datas.getArString("Common.Lv") + level + ")", popup.title.txt);
+        Assert.Equal(fortress.Global.NumFormat(fortress.Global.INT64(Datas.instance().getGameData()["wildpowerlevels"]["l" + level])), popup.detailInfo.might);
     }
 
     [Fact]
