@@ -97,6 +97,8 @@ public class NetworkTests
         finally
         {
             NetworkManager.Instance.Close();
+            // The game's handler of chat pushes back in place of the catcher (SocketConnect registers it once a process).
+            NetworkManager.Instance.RegisterHandler(new ChatinfoHandler());
             server.Stop();
         }
     }
