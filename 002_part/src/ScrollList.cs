@@ -153,7 +153,10 @@ public class ScrollList : UIObject
 		items.RemoveAt(index);
 		// Fixed rows belong to the caller and are kept.
 		if (fixedItems == null)
+		{
+			item.OnClear();
 			TryDestroy(item);
+		}
 	}
 
 	/// <summary>

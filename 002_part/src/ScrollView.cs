@@ -61,6 +61,7 @@ public class ScrollView : ComposedUIObj
 	public virtual void DestroyUIObject(UIObject obj)
 	{
 		removeUIObject(obj);
+		obj.OnClear();
 		TryDestroy(obj);
 	}
 
@@ -68,6 +69,7 @@ public class ScrollView : ComposedUIObj
 	{
 		UIObject obj = newComponent[index] as UIObject;
 		newComponent.RemoveAt(index);
+		obj.OnClear();
 		TryDestroy(obj);
 	}
 

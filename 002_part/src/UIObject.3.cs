@@ -269,8 +269,9 @@ public class UIObject : MonoBehaviour, ITouchable
 	}
 
 	/// <summary>
-	/// Clears and destroys the object's game object (the object alone when it was made with new);
-	/// a null (or already destroyed) object is skipped.
+	/// Destroys the object's game object (the object alone when it was made with new); a null (or
+	/// already destroyed) object is skipped. It does not clear it: objects call it from their own
+	/// OnClear and OnPopOver (LegendaryLevel, KnightItemIcon).
 	/// </summary>
 	public static void TryDestroy(UIObject obj)
 	{
@@ -278,7 +279,6 @@ public class UIObject : MonoBehaviour, ITouchable
 		{
 			return;
 		}
-		obj.OnClear();
 		if (obj.gameObject != null)
 		{
 			UnityEngine.Object.Destroy(obj.gameObject);

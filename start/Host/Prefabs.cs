@@ -139,13 +139,16 @@ namespace GameHost {
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         static void Wire(GameObject go, Component c, int depth) {
-            if (depth > 3) return;
+            if (depth > 6) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
+                    // A material the prefab gives a part (a jewel label's) is a plain one of its own.
+                    if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    // A template that the menu copies (clone_menuHead) is a prefab of its own.
-                    GameObject holder = f.Name.StartsWith("clone_") ? EngineHost.CreatePrefab(f.Name) : go;
+                    // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
+                    GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
                     Component part = holder.AddComponent(f.FieldType);
                     f.SetValue(c, part);
                     Wire(holder, part, depth + 1);
@@ -153,6 +156,27 @@ namespace GameHost {
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
             Layout(c);
         }
+
+        // An empty list of GUI parts (a gear tip's skill and jewel rows, the blacksmith's lists) holds as
+        // many parts as the prefab's: the count of what they show (PartCounts), else four (an arm's skills
+        // and jewel sockets).
+        static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
+            Type e = f.FieldType.GetElementType();
+            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract || (f.GetValue(c) as Array)?.Length > 0) return;
+            int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 4;
+            Array parts = Array.CreateInstance(e, count);
+            for (int i = 0; i < count; i++) {
+                GameObject child = Child(go, f.Name + i);
+                parts.SetValue(child.AddComponent(e), i);
+                Wire(child, (Component)parts.GetValue(i), depth + 1);
+            }
+            f.SetValue(c, parts);
+        }
+
+        // The blacksmith's lists: one a gear category (Constant.Gear.ArmCategoryNumber).
+        static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
+            ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
+        };
 
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's

@@ -66,7 +66,9 @@ namespace GameServer {
             seed["players"] = new JsonObject { ["u" + player["tvuid"]] = new JsonObject { ["n"] = name } };
             // The stand-in has no table of levels: the next level takes 100 xp per level.
             seed["xp"] = new JsonObject { ["lvl"] = "1", ["xp"] = "0", ["nextlvlxp"] = "100" };
-            seed["serverSetting"] = new JsonObject { ["beginner_protection_days"] = BeginnerProtectionDays };
+            // The gear system's switches (GearSysControllerImpl): the gear, its reports, mounts, feeding, strengthening and jewels are on.
+            seed["serverSetting"] = new JsonObject { ["beginner_protection_days"] = BeginnerProtectionDays, ["gearMainControl"] = 1, ["gearReportControl"] = 1,
+                ["gearMountControl"] = 1, ["gearEnhanceControl"] = 1, ["gearUpgradeControl"] = 1, ["jewelEmbedControl"] = 1 };
             seed["castar"] = new JsonObject {
                 ["castarSwitch"] = 0, ["castarValue"] = 0, ["protectTime"] = 0, ["refreshTime"] = 0, ["refreshPrice"] = 0, ["cap"] = 0,
             };

@@ -234,6 +234,32 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(gold, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
     }
 
+    [Fact]
+    public void TheBlacksmithListsTheArmsOfAKindAndSellsTheTickedOnesInOneOrder() {
+        int[] uids = g.GiveArms(KnightGearGame.Sword, KnightGearGame.Sword, KnightGearGame.Sword);
+        long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
+        Building.instance().openStandardBuilding(15, 40);
+        Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BlackSmithMenu, 600));
+        var smith = (BlackSmithMenu)MenuMgr.instance.GetCurMenu();
+        // The equipment tab, as the main screen's gear button opens it; swords are the first kind.
+        smith.SetTablIndex(1);
+        g.Game.Frames(3);
+        ScrollList swords = smith.equipTab.equipScrollLists[0];
+        Assert.Equal(uids.OrderBy(u => u), Enumerable.Range(0, swords.Items.length).Select(i => ((Arm)swords.GetDataItem(i)).PlayerID).Where(uids.Contains).OrderBy(u => u));
+        smith.equipTab.btnSell.Click();
+        foreach (int uid in uids.Take(2))
+            ((BlackSmithEquipItem)swords.GetItem(Enumerable.Range(0, swords.Items.length).First(i => ((Arm)swords.GetDataItem(i)).PlayerID == uid))).sellBtn.Click();
+        smith.equipTab.btnSell.Click();
+        Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 600));
+        (MenuMgr.getInstance().GetCurMenu() as ConfirmDialog).btnConfirm.Click();
+        Assert.True(g.Game.RunUntil(() => ArmOf(uids[0]) == null && ArmOf(uids[1]) == null, 600));
+        Assert.NotNull(ArmOf(uids[2]));
+        Assert.Null(ServerArm(uids[0]));
+        Assert.Equal(gold + 200, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
+        MenuMgr.instance.PopMenu(string.Empty);
+        g.Game.Frames(5);
+    }
+
     // ---- strengthening ----
 
     static System.Collections.Hashtable StrengthenOrder(Arm arm) => new System.Collections.Hashtable {
