@@ -42,6 +42,8 @@ namespace GameHost {
             var game = new Game(dataFolder);
             PlayerPrefs.SetString(UnityNet.SERVER_URL_KEY, "http://127.0.0.1:" + game.Port + "/");
             PlayerPrefs.Save();
+            // The game reads the server setting into its list of servers once; a new game reads it again.
+            UnityNet.DebugServers();
             EngineHost.LevelNames = Scenes.Names;
             EngineHost.LevelLoader = (index, name, additive) => Scenes.Build(index);
             Application.LoadLevel(0);
@@ -145,7 +147,10 @@ namespace GameHost {
             Frame();
         }
 
+        // Ends the session as the game's own restart does (its singletons let go of this player's
+        // state), so that the next game in the process starts afresh.
         public void Dispose() {
+            GameMain.instance()?.restartGame();
             server.Stop();
             socket.Stop();
         }
