@@ -139,18 +139,27 @@ namespace GameServer {
             }
         }
 
-        /// <summary>The city's production as the client's UpdateSeed.update_seed reads it ("updateSeed").</summary>
-        public static JsonObject UpdateSeed(JsonObject seed, int cid) {
+        /// <summary>
+        /// The city's production as the client's UpdateSeed.update_seed reads it ("updateSeed"). The
+        /// stocks (gold, population, resources) go along only from a request that changed them here
+        /// (stocks): the client charges the costs of its tables in its own copy, which the stand-in
+        /// does not, and the answer to that request is not to take them back.
+        /// </summary>
+        public static JsonObject UpdateSeed(JsonObject seed, int cid, bool stocks = false) {
             JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid), pop = Obj(stats, "pop"), gold = Obj(stats, "gold");
             var production = new JsonObject {
-                ["population"] = Num(pop["a0"]), ["populationCap"] = Num(pop["a1"]), ["laborPopulation"] = Num(pop["a3"]),
+                ["populationCap"] = Num(pop["a1"]), ["laborPopulation"] = Num(pop["a3"]),
                 ["happiness"] = Text(pop["a2"]), ["extraHappiness"] = Text(pop["a4"]),
                 ["happiness_1"] = Text(pop["a5"]), ["happiness_2"] = Text(pop["a6"]),
-                ["gold"] = Num(gold["a0"]), ["taxRate"] = Num(gold["a1"]),
+                ["taxRate"] = Num(gold["a1"]),
             };
+            if (stocks) {
+                production["population"] = Num(pop["a0"]);
+                production["gold"] = Num(gold["a0"]);
+            }
             foreach (var rec in Obj(Obj(seed, "resources"), "city" + cid)) {
                 string j = rec.Key.Substring("rec".Length);
-                production["resource" + j + "x3600"] = Num(rec.Value?["a0"]);
+                if (stocks) production["resource" + j + "x3600"] = Num(rec.Value?["a0"]);
                 production["resource" + j + "Capx3600"] = Num(rec.Value?["a1"]);
                 production["resource" + j + "Productivity"] = Num(rec.Value?["a2"]);
                 production["resource" + j + "Upkeep"] = Num(rec.Value?["a3"]);
@@ -616,7 +625,7 @@ namespace GameServer {
             int cid = CityOf(r, seed);
             AddResource(seed, cid, 0, Num(Pop(seed, cid)["a0"]));
             AddHappiness(seed, cid, -10);
-            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid, true) };
         }
 
         [Php("changeTaxModal")]

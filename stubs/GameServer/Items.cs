@@ -195,7 +195,7 @@ namespace GameServer {
                 amount = Math.Max(0, Math.Min(amount, (Num(rec["a1"]) - Num(rec["a0"])) / 3600));
             }
             AddResource(seed, cid, type, amount);
-            return new JsonObject { ["rtype"] = type, ["amt"] = amount, ["updateSeed"] = UpdateSeed(seed, cid) };
+            return new JsonObject { ["rtype"] = type, ["amt"] = amount, ["updateSeed"] = UpdateSeed(seed, cid, true) };
         }
 
         /// <summary>Gem items 4301-4303 give 100, 500, 1000 gems; 4311-4313 as many world gems.</summary>
@@ -273,7 +273,7 @@ namespace GameServer {
             TakeItem(seed, r.Int("iid"), 1);
             JsonObject pop = Obj(Obj(Obj(seed, "citystats"), "city" + cid), "pop");
             pop["a0"] = Math.Max(Num(pop["a0"]), Num(pop["a1"]));
-            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid, true) };
         }
 
         /// <summary>Item 355 makes the city fully happy.</summary>
@@ -526,7 +526,7 @@ namespace GameServer {
             AddResource(seed, cid, 0, gold);
             return new JsonObject {
                 ["update_items"] = counts, ["castar"] = new JsonObject { ["castarValue"] = Num(castar["castarValue"]) },
-                ["updateSeed"] = UpdateSeed(seed, cid),
+                ["updateSeed"] = UpdateSeed(seed, cid, true),
             };
         }
     }
