@@ -368,6 +368,8 @@ public class GeneralImpl : General
 		parms.Add(gemscost);
 		ICallable callback = new ResultCallback(delegate(HashObject result)
 		{
+			// A refusal comes here too (no error callback): the item and the knight stay.
+			if (!Global.ToBool(result["ok"])) return;
 			//substract item
 			if(seed["items"]["i" + iiid] != null)
 				if(Global.INT32(seed["items"]["i"+iiid])>0) MyItems.instance().subtractItem(iiid);
@@ -435,6 +437,8 @@ public class GeneralImpl : General
 
 		ICallable callbackSuccess = new ResultCallback(delegate(HashObject result)
 		{
+			// A refusal comes here too (no error callback): the post and the energy stay.
+			if (!Global.ToBool(result["ok"])) return;
 			// Assigning a post costs one energy, applied only after the server accepts it.
 			seed["knights"]["city" + cityId]["knt" + iKid]["knightEnergy"].Value = (Global.INT32(seed["knights"]["city" + cityId]["knt" + iKid]["knightEnergy"]) - 1);
 			
