@@ -33,6 +33,8 @@ public class CheckGds
     public static void Free()
     {
         _instance = null;
+        // The tables go, so do the marks that they were loaded: the next session waits for its own.
+        SaveGdsToLocal.Init();
         fortress.Strings.free();
         Datas.instance().loadPreStr();
         AllianceBossGDS.free();

@@ -206,7 +206,7 @@ public class SellItemPopup : PopMenu , IEventHandler
 			hash.Add("type",CastarConfirmPopup.SELLITEM);
 			hash.Add("sellCastar",sellCastarValue);
 			hash.Add("sellGold",sellGoldValue);
-			hash.Add("closeFunc",new Action(Close));
+			hash.Add("closeFunc",new DelegateCallable(new Action(Close)));
 			// The sale itself is done by the confirmation popup; closeFunc lets it close this
 			// popup afterwards.
 			MenuMgr.instance.PushMenu("CastarConfirmPopup",hash,"trans_pop");

@@ -151,6 +151,9 @@ namespace GameHost {
                     Wire(holder, part, depth + 1);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
+            // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
+            if (c is ItemPic pic && (pic.elements == null || pic.elements.Length == 0))
+                pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
             Layout(c);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using GameHost;
 using UnityEngine;
@@ -13,8 +14,12 @@ public class CityJobTests
     // A fresh device and player, booted to the city with the seed loaded into GameMain and the tutorials
     // gone through by taps (on the topmost dialog, where no other dialog lies under the finger); an
     // exception in a game message then fails the test.
-    internal static Game Boot() {
-        var game = Game.Start();
+    internal static Game Boot(string serverState = null) {
+        // What an operator set up in the server's state (its file) before the server starts.
+        string folder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(folder);
+        if (serverState != null) File.WriteAllText(Path.Combine(folder, "server-state.json"), serverState);
+        var game = Game.Start(folder);
         Assert.True(game.RunUntil(() => game.Screen().Contains("DwarfBoxColliderListener")), game.Screen());
         game.Frames(5);
         game.Click("DwarfBoxColliderListener");
@@ -42,6 +47,9 @@ public class CityJobTests
     }
 
     // Ends the game; an exception in a game message is logged again, as the engine does.
+    internal static HashObject Seed => GameMain.instance().getSeed();
+    internal static int CityId => GameMain.instance().getCurCityId();
+
     internal static void End(Game game) {
         EngineHost.RethrowExceptions = false;
         game.Dispose();
@@ -52,13 +60,11 @@ public class CityJobTests
         public object Call(object[] args) { Args = args; return null; }
     }
 
-    static HashObject Seed => GameMain.instance().getSeed();
-    static int City => GameMain.instance().getCurCityId();
 
     // A building of the type put up in the empty slot (level 1: 30 s on the server), finished at once by a
     // one-minute hourglass.
     static void PutUp(Game game, int type, int slot) {
-        int cid = City;
+        int cid = CityId;
         Building.instance().buildAction(type, 0, slot);
         Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
         var build = BuildingQueueMgr.instance().first(cid);
@@ -76,7 +82,7 @@ public class CityJobTests
     {
         var game = Boot();
         try {
-            int cid = City;
+            int cid = CityId;
             var res = Resource.instance();
             double food = res.getCountForType(1, cid);
             Assert.True(game.Click("Castle"));
@@ -111,7 +117,7 @@ public class CityJobTests
     {
         var game = Boot();
         try {
-            int cid = City;
+            int cid = CityId;
             var res = Resource.instance();
             // 50 people taxed at 20 % an hour; the fields' 100 an hour, the labour not short.
             Assert.Equal(10, res.getFinalResourceProductivity(cid, 0));
@@ -142,7 +148,7 @@ public class CityJobTests
     {
         var game = Boot();
         try {
-            int cid = City;
+            int cid = CityId;
             var res = Resource.instance();
             // No barracks: no slot, the player is told, nothing goes to the server.
             var trained = new Done();
@@ -179,7 +185,7 @@ public class CityJobTests
     {
         var game = Boot();
         try {
-            int cid = City;
+            int cid = CityId;
             var res = Resource.instance();
             double food = res.getCountForType(1, cid), ore = res.getCountForType(4, cid);
             Research.instance().upgrade(1, 1);

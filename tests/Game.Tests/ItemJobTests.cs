@@ -1,0 +1,134 @@
+using System;
+using System.Collections;
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+using static CityJobTests;
+
+// The jobs that spend and earn (issue 14): the inventory, the shop and the offers, booted to the city
+// (CityJobTests.Boot) and run through the game's own classes against the server stand-in.
+[Collection("Engine")]
+public class ItemJobTests
+{
+    static InventoryInfo[] List(int category) {
+        MyItems.instance().InitItemList();
+        return MyItems.instance().GetList(category).ToBuiltin(typeof(InventoryInfo)) as InventoryInfo[];
+    }
+
+    [Fact]
+    public void TheInventoryListsItemsByKindAFoodBoostRaisesTheFarmsAndASaleGivesTheItemsCastar()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            Assert.Equal(new[] { (1, 5), (2, 2) }, List(MyItems.Category.Speed).Select(i => (i.id, i.quant)));
+            Assert.Equal(new[] { 111, 121, 131, 141 }, List(MyItems.Category.Product).Select(i => i.id));
+
+            // The food boost: the server's expiry in the seed, a quarter more food an hour.
+            Assert.Equal(100, Resource.instance().getFinalResourceProductivity(cid, 1));
+            MyItems.instance().Use(111);
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(111) == 0, 300));
+            Assert.True(fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]) > GameMain.unixtime());
+            Assert.Equal(125, Resource.instance().getFinalResourceProductivity(cid, 1));
+
+            // A sale from the inventory's sell popup, confirmed: the server's castar for the item.
+            Assert.True(game.Click("Inventory"), game.Screen());
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300), game.Screen() + MenuMgr.instance.GetCurMenu());
+            var general = List(MyItems.Category.General);
+            var sellable = new UnityScript.Lang.Array(general.Where(i => i.castarValue > 0 || i.goldValue > 0).ToArray());
+            MenuMgr.instance.PushMenu("SellItemPopup", new Hashtable { { "items", sellable }, { "name", "General" } }, "trans_pop");
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is SellItemPopup, 300));
+            general.Single(i => i.id == 923).selectSellCount = 1;
+            (MenuMgr.instance.GetCurMenu() as SellItemPopup).ClickSellBtn();
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is CastarConfirmPopup, 300));
+            (MenuMgr.instance.GetCurMenu() as CastarConfirmPopup).reqSellItem();
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300));
+            Assert.Equal(0, MyItems.instance().countForItem(923));
+            Assert.Equal(10, fortress.Global.INT32(Seed["castar"]["castarValue"]));
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void AChestFromAPromotionCodeOpensIntoTheServersItems()
+    {
+        var game = Boot("{\"settings\":{\"promoCodes\":{\"CHEST\":{\"chestId\":1,\"title\":\"A chest\",\"intr\":\"\",\"price\":0,\"items\":{\"i10003\":1}}}}}");
+        try {
+            HashObject redeemed = null;
+            UnityNet.Redeem("exchange", "CHEST", new UnityNet.ackFun(r => { MyItems.instance().useChestGain(r["items"], 0, true); redeemed = r; }), null);
+            Assert.True(game.RunUntil(() => redeemed != null, 300));
+            var chest = Assert.Single(List(MyItems.Category.Chest));
+            Assert.Equal((10003, 1), (chest.id, chest.quant));
+
+            MyItems.instance().Use(10003);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ChestDetail, 300));
+            // The server's chest: two one-minute hourglasses, a 15-minute one, the four boosts...
+            Assert.Equal(0, MyItems.instance().countForItem(10003));
+            Assert.Equal(7, MyItems.instance().countForItem(1));
+            Assert.Equal(3, MyItems.instance().countForItem(2));
+            Assert.Equal(2, MyItems.instance().countForItem(121));
+        } finally { End(game); }
+    }
+
+    static AmazonReceipt paid;
+    static void Paid(AmazonReceipt receipt) => paid = receipt;
+
+    [Fact]
+    public void TheShopSellsForGemsAtTheServersPricesAndAStorePurchaseStaysUnpaid()
+    {
+        // A package of 500 gems that the operator sells.
+        var game = Boot("{\"settings\":{\"paymentPackages\":{\"a0\":{\"itunes_productid\":\"gems500\",\"category\":2,\"payoutid\":7,\"currency\":500,\"currency_code\":\"USD\",\"cents\":499,\"description\":\"500 gems\"}}}}");
+        AmazonIAPManager.purchaseSuccessfulEvent += Paid;
+        try {
+            Shop.Init();
+            var shown = new Done();
+            Shop.instance.getShopData(shown);
+            Assert.True(game.RunUntil(() => shown.Args != null, 300));
+            // The server's price of the 15-minute hourglass, not the table's 3 gems.
+            Assert.Equal(5, Shop.instance.getPriceOfItem(2, false));
+
+            // No gems: the purchase stops at the gems, no item comes.
+            Assert.Equal(0, Payment.instance().Gems);
+            Shop.instance.BuyInventory(new Hashtable { { "iid", 2 }, { "price", 5 } });
+            game.RunUntilIdle(600, 10);
+            Assert.Equal(2, MyItems.instance().countForItem(2));
+
+            // The store says it was paid; the server cannot verify it: no gems, the receipt kept for a retry.
+            paid = null;
+            AmazonIAP.PayNextPurchaseForTest("amazon-user");
+            AmazonPayment.getInstance().BuyAppProduct("gems500");
+            Assert.True(game.RunUntil(() => paid != null, 300));
+            AmazonPayment.getInstance().VerifyPayment("amazon-user", paid);
+            game.RunUntilIdle(600, 10);
+            Assert.Equal(0, Payment.instance().Gems);
+            Assert.Single(AmazonPaymentRecorder.getInstance().getRecords());
+        } finally {
+            AmazonIAPManager.purchaseSuccessfulEvent -= Paid;
+            End(game);
+        }
+    }
+
+    [Fact]
+    public void NoMysteryOfferIsRunningSoItsChestIsRefusedAndASaleShowsOnlyInItsWindow()
+    {
+        var game = Boot();
+        try {
+            HashObject answer = null;
+            new OfferToolNetJSImpl().BuyMysteryOfferItem("10003", "offer1", r => answer = r);
+            Assert.True(game.RunUntil(() => answer != null, 300));
+            Assert.False(fortress.Global.ToBool(answer["ok"]));
+            Assert.Equal(0, MyItems.instance().countForItem(10003));
+            // The server's seed has no blue light bonus for a player who never paid.
+            Assert.False(Payment.instance().blueLightData.showIcon);
+
+            var sale = (Resources.Load("Prefabs/menu/Gear/StrengthenMatMenu") as GameObject).GetComponent<StrengthenMatMenu>().boostItem.saleComponent;
+            long now = GameMain.unixtime();
+            sale.setData(100, 60, now - 10, now + 2, 1);
+            Assert.True(sale.isShowSale);
+            Assert.Equal(("100", "60"), (sale.price.txt, sale.salePrice.txt));
+            Assert.True(game.RunUntil(() => GameMain.unixtime() > now + 2, 300));
+            sale.Update();
+            Assert.False(sale.isShowSale);
+        } finally { End(game); }
+    }
+}
