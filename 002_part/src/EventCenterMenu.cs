@@ -35,7 +35,7 @@ public class EventCenterMenu : Menu, IEventHandler {
 		
 		detailInfo.Init(nc);
 		
-		Texture2D bgMiddleBodyTexture = (Texture2D)TextureMgr.instance ().LoadTexture ("ui_paper_bottom");
+		Texture2D bgMiddleBodyTexture = (Texture2D)TextureMgr.instance ().LoadTexture ("Textures/UI/background/ui_paper_bottom");
 		bgMiddleBodyPic.spt = SELSARENSprite.CreatSprite (bgMiddleBodyTexture, null);
 		bgMiddleBodyPic.name = "ui_paper_bottom";
 		bgMiddleBodyPic.rect = bgMiddleBodyPic.spt.GetTileRect ("ui_paper_bottom");

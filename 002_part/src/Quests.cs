@@ -213,6 +213,8 @@ public class Quests
         /// </summary>
         public void Invoke(HashObject result)
         {
+            // A refusal comes here too (no error callback): no reward, the quest stays.
+            if (!fortress.Global.ToBool(result["ok"])) return;
             this.owner.giveRewards(this.context.questId);
             int rewardedQuestId = this.context.questId;
             if (rewardedQuestId == 8003)

@@ -34,7 +34,7 @@ namespace GameServer {
 
         // ---- the event center ----
         // state["events"]["<eventId>"] = { eventId, eventType, isCrossWorld (0/1), name, priority, status,
-        //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } },
+        //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } }, glory: { "<rank>": n },
         //   spendRewards: { "<idx>": { items: { "<itemId>": count }, claims: n } },
         //   scores: { "<tvuid>": score }, prizes: { "<tvuid>": 1 } }
         // The player sees an event's "prize" as the client reads it: 0 none, 1 a prize to claim (the
@@ -159,7 +159,14 @@ namespace GameServer {
             JsonObject items = rank > 0 ? e["rewards"]?[rank.ToString()] as JsonObject : null;
             if (items == null) throw new Refusal(NoSuchEvent, "no prize for the player");
             Obj(e, "prizes")[me] = 1;
-            return new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 2, ["reward"] = Grant(seed, items, 1) };
+            var answer = new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 2, ["reward"] = Grant(seed, items, 1) };
+            // A glory event's rank also gives glory ("glory": { "<rank>": n }), added to the player's might.
+            long glory = Num(e["glory"]?[rank.ToString()]);
+            if (glory > 0) {
+                Obj(seed, "player")["might"] = Num(seed["player"]?["might"]) + glory;
+                answer["glory"] = glory;
+            }
+            return answer;
         }
 
         /// <summary>A spend-and-get reward, while its claims last.</summary>

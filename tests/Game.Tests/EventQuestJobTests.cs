@@ -1,0 +1,94 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+using static CityJobTests;
+
+// The event centre (events, rankings, a glory event's prize) and the quests (issue 14), booted to the
+// city (CityJobTests.Boot) and run through the game's own classes against the server stand-in.
+[Collection("Engine")]
+public class EventQuestJobTests
+{
+    static string[] Ids(UnityScript.Lang.Array list, string key) =>
+        ((object[])list.ToBuiltin(typeof(object))).Cast<HashObject>().Select(h => h[key].Value.ToString()).ToArray();
+
+    [Fact]
+    public void TheEventCentreListsTheServersEventsRanksThePlayerAndGivesARanksPrizeOnce()
+    {
+        var game = Boot();
+        try {
+            var center = EventCenter.getInstance();
+            string me = Datas.instance().tvuid().ToString();
+            long now = GameServer.City.Now;
+            // A running event, and a glory event that is over: the player second of three, rank 2 gives
+            // three 15-minute hourglasses and 40 glory.
+            game.Server.Edit(s => s["events"] = JsonNode.Parse("{\"8\":{\"eventId\":8,\"name\":\"Builders\",\"image\":\"ev1\",\"priority\":1,\"status\":1," +
+                $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}," +
+                "\"7\":{\"eventId\":7,\"name\":\"Glory\",\"image\":\"ev2\",\"priority\":1,\"status\":1," +
+                $"\"startTime\":{now - 7200},\"endTime\":{now - 60},\"rewardEndTime\":{now + 3600}," +
+                $"\"rewards\":{{\"2\":{{\"i2\":3}}}},\"glory\":{{\"2\":40}},\"scores\":{{\"{me}\":500,\"901\":800,\"902\":100}}}}}}"));
+            center.reqGetEventList(false);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EventCenterMenu, 300));
+            // The prize waiting comes first.
+            Assert.Equal(new[] { "7", "8" }, Ids(center.getEventListData(), "eventId"));
+
+            var done = new Done();
+            center.reqGetEventDetailInfo("7", done, false);
+            Assert.True(game.RunUntil(() => done.Args != null, 300));
+            Assert.Equal(new[] { "901", me, "902" }, Ids(center.getCurEventCurPageList(), "tvuid"));
+
+            var prize = new Done();
+            center.reqGetPrize("7", prize);
+            Assert.True(game.RunUntil(() => prize.Args != null, 300));
+            var got = (object[])(prize.Args[0] as UnityScript.Lang.Array).ToBuiltin(typeof(object));
+            Assert.Equal((2, 3), ((got[0] as InventoryInfo).id, (got[0] as InventoryInfo).quant));
+            Assert.Equal(40, (got[1] as GloryEventReward).gloryCount);
+            Assert.Equal(5, MyItems.instance().countForItem(2));
+            Assert.Equal("2", center.getOneEventData("7")["prize"].Value.ToString());
+            // Claimed: the server refuses a second claim, no item comes.
+            var again = new Done();
+            center.reqGetPrize("7", again);
+            game.Frames(5);
+            Assert.Null(again.Args);
+            Assert.Equal(5, MyItems.instance().countForItem(2));
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void AResearchQuestIsDoneWhenItsStudyLandsAndItsRewardIsGivenOnce()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            var quests = Quests.instance();
+            // The academy's quest (1111) was claimed in the tutorial: the research quest follows it.
+            quests.createDisplayInfor();
+            Assert.Equal((2011, false), (quests.recommandQuest.questId, quests.recommandQuest.isFinish));
+
+            Research.instance().upgrade(1, 1);
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
+            var sped = new Done();
+            SpeedUp.instance().apply(SpeedUp.PLAYER_ACTION_RESEARCH, 1, Research.instance().getItemAtQueue(0, cid).id, Research.instance().getItemAtQueue(0, cid), sped);
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) == null, 600));
+            Assert.True(quests.recommandQuest.isFinish);
+            Assert.Equal(1, quests.GetQuestComp());
+
+            var res = Resource.instance();
+            double food = res.getCountForType(1, cid);
+            var claimed = new Done();
+            quests.getReward(2011, claimed);
+            Assert.True(game.RunUntil(() => claimed.Args != null, 300));
+            // The table's reward: 500 food and a 15-minute hourglass.
+            Assert.Equal(food + 500, res.getCountForType(1, cid));
+            Assert.Equal(3, MyItems.instance().countForItem(2));
+            Assert.Equal("1", Seed["quests"]["q2011"].Value.ToString());
+            quests.createDisplayInfor();
+            Assert.Null(quests.recommandQuest);
+
+            var again = new Done();
+            quests.getReward(2011, again);
+            game.Frames(5);
+            Assert.Null(again.Args);
+            Assert.Equal(food + 500, res.getCountForType(1, cid));
+        } finally { End(game); }
+    }
+}
