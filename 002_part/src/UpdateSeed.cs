@@ -532,9 +532,6 @@ public class UpdateSeed
 				seed["geEvent"] = result["geEvent"];
 				KingdomGateLogic.Instance.UpdateEventSeed(seed["geEvent"]["crossWorldEvents"]);
 			}
-			// This is called on every successful sync with null, whether or not geEvent was
-			// present.
-			GuardianStatueLogic.Instance.UpdateEventSeed(null);
 
 			if(result["global_update_time"] != null && result["global_update_time"]["show_shop_uptime"] != null)
 			{
@@ -591,6 +588,9 @@ public class UpdateSeed
 				seed["cityBuff"] = result["cityBuff"];
 				GodBuffData.getInstance().updateBuff(seed["cityBuff"]);
 			}
+			// This is called on every successful sync with null, whether or not geEvent was
+			// present, after the city's god buffs of this sync.
+			GuardianStatueLogic.Instance.UpdateEventSeed(null);
 
 			ServiceLocator.GetMuseum().UpdateEventNum(result);
 			GearManager.Instance().UpdateBySeed(seed);

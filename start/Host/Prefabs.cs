@@ -151,6 +151,8 @@ namespace GameHost {
                     Wire(holder, part, depth + 1);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
+            // An item's picture holds its layers (the icon and the frame): two labels.
+            if (c is ItemPic pic && (pic.elements == null || pic.elements.Length == 0)) pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
             Layout(c);
         }
 

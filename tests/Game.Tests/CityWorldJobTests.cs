@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// The city's other jobs (issue 14): the god buff and the guardian statue, a new city, the watchtower, the mini-games. One boot (CityJobTests.Boot) for the
+// class; each test counts from what it finds, so the others' changes do not matter.
+public sealed class CityWorld : IDisposable {
+    public readonly Game Game = CityJobTests.Boot();
+    public void Dispose() => CityJobTests.End(Game);
+}
+
+[Collection("Engine")]
+public class CityWorldJobTests : IClassFixture<CityWorld>
+{
+    readonly Game game;
+    public CityWorldJobTests(CityWorld world) { game = world.Game; }
+
+    static HashObject Seed => GameMain.instance().getSeed();
+    static int City => GameMain.instance().getCurCityId();
+
+    void Await(Func<bool> done) => Assert.True(game.RunUntil(done, 600), "no answer");
+
+    // The player's seed on the server, changed or read by the operator.
+    JsonObject ServerSeed(Action<JsonObject> change = null) {
+        JsonObject copy = null;
+        game.Server.Edit(s => {
+            var seed = s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject();
+            change?.Invoke(seed);
+            copy = seed.DeepClone().AsObject();
+        });
+        return copy;
+    }
+
+    static long Num(JsonNode n) => GameServer.KnightsSeed.Num(n);
+
+    // The player gets the items: on the server and in the client's count, as after a purchase.
+    void Give(int itemId, int count) {
+        ServerSeed(s => GameServer.City.AddItem(s, itemId, count));
+        MyItems.instance().AddItem(itemId, count);
+    }
+
+    [Fact]
+    public void TheGodBuffsLevelUpTakesItsItemsRaisesItsPercentAndPutsOutTheStatuesStar()
+    {
+        int cid = City;
+        // The server flags the resource buff as ready: the next sync brings it and the statue shows it.
+        ServerSeed(s => s["cityBuff"][cid.ToString()]["4"]["levelup"] = true);
+        var synced = new CityJobTests.Done();
+        UpdateSeed.instance().update_seed_ajax(true, synced);
+        Await(() => synced.Args != null);
+        Assert.True(fortress.Map.GuardianStatueLogic.Instance.HasBuffLevelUp);
+
+        Give(3905, 2);
+        var buffs = GodBuffData.getInstance();
+        buffs.getBufferList(cid);
+        buffs.exchange((int)GodBuffType.RESOURCE);
+        Await(() => MyItems.instance().countForItem(3905) == 0);
+        // Level 1 of the table: 2 of item 3905 for 10 % more of each resource.
+        buffs.getBufferList(cid);
+        Assert.Equal("1", buffs.getCurBuffLevel(GodBuffType.RESOURCE));
+        Assert.Equal("10", buffs.getCurBuffValue(GodBuffType.RESOURCE));
+        Assert.Equal(1, Num(ServerSeed()["cityBuff"][cid.ToString()]["4"]["lelvel"]));
+        fortress.Map.GuardianStatueLogic.Instance.UpdateBuildingState();
+        Assert.False(fortress.Map.GuardianStatueLogic.Instance.HasBuffLevelUp);
+    }
+
+    [Fact]
+    public void ANewCityIsBuiltOnThePlainAndTheRestartReadsItWithItsOwnStocks()
+    {
+        ServerSeed(s => s["player"]["title"] = 10);
+        // The name given for the plain at (6, 10), as the menu's naming step sends it.
+        var naming = new GameObject("newCity").AddComponent<SetCityName>();
+        naming.nameTextfiled = naming.gameObject.AddComponent<TextField>();
+        (naming.citySequence, naming.plainId) = (2, 5 + 800 * 9);
+        naming.nameTextfiled.txt = "Avalon";
+        naming.BuildCity();
+        string notice = fortress.Data.getArString("AdditionalCity.RestartNotif2");
+        Await(() => ServerSeed()["cities"].AsObject().Count == 2);
+        game.Frames(3);
+        Assert.Equal(notice, ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+        var city = ServerSeed()["cities"].AsObject().Select(c => c.Value).Single(c => Num(c["a6"]) == 2);
+        Assert.Equal(("Avalon", 6L, 10L), (city["a1"].ToString(), Num(city["a2"]), Num(city["a3"])));
+        int cid = (int)Num(city["a0"]);
+        UnityEngine.Object.Destroy(naming.gameObject);
+
+        // The restart the notice asks for reads the seed again, with the new city.
+        GameMain.instance().restartGame();
+        Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["cities"]?["a1"] != null, 3000));
+        game.RunUntilIdle(3000, 30);
+        Assert.Equal(5000, Resource.instance().getCountForType(1, cid));
+    }
+
+    [Fact]
+    public void TheWatchtowerHidesTheCityForADayForFiveGems()
+    {
+        int cid = City;
+        ServerSeed(s => GameServer.City.SetGems(s, 10, 0));
+        Seed["player"]["gems"].Value = "10";
+        Watchtower.instance().useHide();
+        Await(() => Watchtower.instance().remainingAntiScoutingTime > 0);
+        Assert.InRange(Watchtower.instance().remainingAntiScoutingTime, 86390, 86400);
+        Assert.Equal(5, Resource.instance().getGems());
+        var server = ServerSeed();
+        Assert.Equal(5, Num(server["player"]["gems"]));
+        Assert.True(Num(server["antiscouting"]["city" + cid]) > GameMain.unixtime());
+    }
+
+    static readonly int[] Prizes = { 1, 2, 3, 5, 7, 102, 351, 901, 922, 10003, 10011 };
+    static long PrizesHeld() => Prizes.Sum(p => MyItems.instance().countForItem(p));
+
+    [Fact]
+    public void TheGamblesFreeRoundGivesTheServersPrizeAndSpendsTheFreePlay()
+    {
+        MenuMgr.instance.PushMenu("GambleMenu", null);
+        game.RunUntilIdle(300, 10);
+        var gamble = MenuMgr.instance.GetMenu("GambleMenu") as GambleMenu;
+        long held = PrizesHeld();
+        Assert.Equal("true", Seed["hasFreePlay"].Value);
+        gamble.chooseMmbCard(0);
+        Await(() => PrizesHeld() == held + 1);
+        Assert.Equal("false", Seed["hasFreePlay"].Value);
+        Assert.Equal("false", ServerSeed()["hasFreePlay"].ToString());
+        MenuMgr.instance.PopMenu("");
+        game.RunUntilIdle(300, 10);
+    }
+
+    [Fact]
+    public void TheShootingGamesRoundTakesTheEventsItemsAndGivesAPrize()
+    {
+        // The shooting game's event: a round takes 2 of item 3906.
+        game.Server.Edit(s => (s["settings"] ??= new JsonObject())["gambleEvent"] = new JsonObject { ["itemid"] = 3906, ["count"] = 2, ["icon"] = new JsonArray() });
+        Give(3906, 2);
+        var model = new GameObject("shootGame").AddComponent<GambleModelJ>();
+        var round = new Hashtable();
+        model.UpdateAdvancedGambleInfo(round);
+        Await(() => round["tokenId"] != null);
+        Assert.Equal((3906, 2), ((int)round["tokenId"], (int)round["requiredToken"]));
+        HashObject shot = null;
+        model.RegisterReceiveChestResult(r => shot = r);
+        model.GetResultForSelectChest(1, 0);
+        Await(() => shot != null);
+        int prize = fortress.Global.INT32(shot["prize"]);
+        Assert.Contains(prize, Prizes);
+        var server = ServerSeed();
+        Assert.Equal(0, Num(server["items"]["i3906"]));
+        Assert.True(Num(server["items"]["i" + prize]) >= 1);
+        UnityEngine.Object.Destroy(model.gameObject);
+    }
+
+    [Fact]
+    public void TheCardFlipOpensTwoCardsOfTheServersBoardForOneFreeTurn()
+    {
+        var cards = new GameObject("cardFlip").AddComponent<fortress.Controllers.CardFlipGame.CardFlipGameController>();
+        cards.ReqGameInit();
+        Await(() => cards.MAX_FREE_TURN == 3);
+        Assert.True(cards.IsInGame);
+        int turns = cards.FreeTurnLeft;
+        cards.ReqFlipCard(1);
+        Await(() => cards.TryGetBoardCache(1, out _));
+        cards.ReqFlipCard(2);
+        Await(() => cards.TryGetBoardCache(2, out _));
+        Assert.Equal(turns - 1, cards.FreeTurnLeft);
+        cards.TryGetBoardCache(1, out int first);
+        cards.TryGetBoardCache(2, out int second);
+        Assert.All(new[] { first, second }, s => Assert.Contains(s, new[] { 6081, 6082, 6083 }));
+        UnityEngine.Object.Destroy(cards.gameObject);
+    }
+}
