@@ -44,6 +44,21 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     }
 
     [Fact]
+    public void AFoodBoostTakesTheItemAndRaisesTheFoodRateAQuarterForADay()
+    {
+        int cid = City;
+        Give(111, 1);
+        long held = MyItems.instance().countForItem(111), food = Resource.instance().getFinalResourceProductivity(cid, 1);
+        long expire = Math.Max(GameMain.unixtime(), fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]));
+        MyItems.instance().UseBoostProduction(111);
+        Await(() => MyItems.instance().countForItem(111) == held - 1);
+        // A quarter of the fields' 100 an hour more, for a day more.
+        Assert.Equal(food + 25, Resource.instance().getFinalResourceProductivity(cid, 1));
+        Assert.InRange(fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]) - expire, 86390, 86400);
+        Assert.Equal(held - 1, Num(ServerSeed()["items"]["i111"]));
+    }
+
+    [Fact]
     public void TheGodBuffsLevelUpTakesItsItemsRaisesItsPercentAndPutsOutTheStatuesStar()
     {
         int cid = City;
