@@ -234,7 +234,9 @@ namespace GameServer {
             Obj(seed, "fortify_queue")["c" + cid] = fortify;
             Obj(seed, "wilderness")[c] = new JsonObject();
             Obj(seed, "antiscouting")[c] = 0;
-            // No knight and no posts held yet (the client reads both for each city).
+            // No march, no scouting, no knight and no posts held yet (the client reads them for each city).
+            Obj(Obj(seed, "outgoing_marches"), "c" + cid);
+            Obj(seed, "scouting")[c] = new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
             Obj(Obj(seed, "knights"), c);
             Obj(seed, "leaders")[c] = new JsonObject { ["resourcefulnessKnightId"] = "0", ["politicsKnightId"] = "0", ["combatKnightId"] = "0", ["intelligenceKnightId"] = "0" };
             Events.FillCity(seed, cid);

@@ -6,7 +6,8 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's other jobs (issue 14): the god buff and the guardian statue, a new city, the watchtower, the mini-games. One boot (CityJobTests.Boot) for the
+// The city's other jobs (issue 14): a production boost, the god buff and the guardian statue, a new
+// city and the switch to it, the watchtower, the mini-games. One boot (CityJobTests.Boot) for the
 // class; each test counts from what it finds, so the others' changes do not matter.
 public sealed class CityWorld : IDisposable {
     public readonly Game Game = CityJobTests.Boot();
@@ -84,7 +85,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     }
 
     [Fact]
-    public void ANewCityIsBuiltOnThePlainAndTheRestartReadsItWithItsOwnStocks()
+    public void ANewCityIsBuiltOnThePlainReadByTheRestartAndTheGameSwitchesToIt()
     {
         ServerSeed(s => s["player"]["title"] = 10);
         // The name given for the plain at (6, 10), as the menu's naming step sends it.
@@ -106,7 +107,18 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         GameMain.instance().restartGame();
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["cities"]?["a1"] != null, 3000));
         game.RunUntilIdle(3000, 30);
-        Assert.Equal(5000, Resource.instance().getCountForType(1, cid));
+        // The switch to it loads the city level with the new city's own stocks; the switch back, the first's.
+        int home = City;
+        try {
+            GameMain.instance().changeCity(cid);
+            game.RunUntilIdle(600, 10);
+            Assert.Equal((cid, cid), (City, Datas.instance().getCityId()));
+            Assert.Equal(5000, Resource.instance().getCountForType(1, cid));
+        } finally {
+            GameMain.instance().changeCity(home);
+            game.RunUntilIdle(600, 10);
+        }
+        Assert.Equal(home, City);
     }
 
     [Fact]
