@@ -279,6 +279,11 @@ namespace GameServer {
                 if (Num(e["a1"]) <= 0) buildings.Remove(pos);
                 else if (buildings[pos] is JsonObject b) b["a1"] = Num(e["a1"]).ToString();
                 cons.Remove(q.Key);
+                // The fields (farm, sawmill, quarry, mine: types 1 to 4) set their resource's rate:
+                // the city's 100 an hour and 100 more for each level of its fields.
+                for (int t = 1; t <= 4; t++)
+                    Obj(Obj(Obj(seed, "resources"), "city" + cid), "rec" + t)["a2"] =
+                        100 + 100 * buildings.Where(f => Num(f.Value?["a0"]) == t).Sum(f => Num(f.Value["a1"]));
             }
             JsonObject tch = Obj(Obj(seed, "queue_tch"), "city" + cid);
             foreach (var q in tch.ToList()) {

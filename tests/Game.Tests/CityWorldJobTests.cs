@@ -45,6 +45,29 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     }
 
     [Fact]
+    public void AFarmOnAFieldChargesItsCostAndRaisesTheFoodRateWhenItLands()
+    {
+        int cid = City;
+        var res = Resource.instance();
+        double wood = res.getCountForType(2, cid);
+        int rate = res.GetBaseProduction(1, cid);
+        Building.instance().buildAction(1, 0, 100);
+        Await(() => BuildingQueueMgr.instance().first(cid) != null);
+        var build = BuildingQueueMgr.instance().first(cid);
+        Assert.Equal((1, 100, 30L), (build.itemType, build.slotId, build.needed));
+        Assert.Equal(wood - 100, res.getCountForType(2, cid));
+        // A one-minute hourglass lands it; the sync after it brings the server's rate: 100 more an hour.
+        var sped = new CityJobTests.Done();
+        SpeedUp.instance().apply(SpeedUp.PLAYER_ACTION_CONSTRUCT, 1, build.id, build, sped);
+        Await(() => sped.Args != null);
+        BuildingQueueMgr.instance().update();
+        BuildingQueueMgr.instance().update();
+        Await(() => res.GetBaseProduction(1, cid) != rate);
+        Assert.Equal(rate + 100, res.GetBaseProduction(1, cid));
+        Assert.Equal(1, Building.instance().getCountForType(1, cid));
+    }
+
+    [Fact]
     public void AFoodBoostTakesTheItemAndRaisesTheFoodRateAQuarterForADay()
     {
         int cid = City;
@@ -53,8 +76,8 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         long expire = Math.Max(GameMain.unixtime(), fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]));
         MyItems.instance().UseBoostProduction(111);
         Await(() => MyItems.instance().countForItem(111) == held - 1);
-        // A quarter of the fields' 100 an hour more, for a day more.
-        Assert.Equal(food + 25, Resource.instance().getFinalResourceProductivity(cid, 1));
+        // A quarter of the fields' rate more, for a day more.
+        Assert.Equal(food + Resource.instance().GetBaseProduction(1, cid) / 4, Resource.instance().getFinalResourceProductivity(cid, 1));
         Assert.InRange(fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]) - expire, 86390, 86400);
         Assert.Equal(held - 1, Num(ServerSeed()["items"]["i111"]));
     }
