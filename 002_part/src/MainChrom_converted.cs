@@ -1473,6 +1473,7 @@ public partial class MainChrom : Menu
     private void SecondUpdate()
     {
         UpdateBuffer();
+        UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
     }
 

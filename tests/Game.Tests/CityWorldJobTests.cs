@@ -145,6 +145,25 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     }
 
     [Fact]
+    public void TheSeedsWheelGameOpensItAndTheChromesWheelTimerCountsDown()
+    {
+        // The wheel game open for an hour more (the operator's change), read by the restart.
+        long now = GameMain.unixtime();
+        ServerSeed(s => s["wheelgame"] = new JsonObject { ["startTime"] = now - 60, ["endTime"] = now + 3600 });
+        GameMain.instance().restartGame();
+        Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["wheelgame"] != null, 3000));
+        game.RunUntilIdle(3000, 30);
+        var wheel = WheelGameDataProvider.GetInstance();
+        Assert.True(wheel.IsWheelGameEnabled);
+        Assert.Equal(now + 3600, wheel.endTime);
+        // The chrome's wheel timer counts down each second.
+        var label = MenuMgr.instance.MainChrom.labelWheel;
+        string first = label.txt;
+        Assert.Matches(@"^(01:00:0\d|59:\d\d)$", first);
+        Await(() => label.txt != first && label.txt == wheel.TimeLeftStr(false));
+    }
+
+    [Fact]
     public void TheWatchtowerHidesTheCityForADayForFiveGems()
     {
         int cid = City;
