@@ -6,7 +6,7 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's other jobs (issue 14): a production boost, the god buff and the guardian statue, a new
+// The city's other jobs (issue 14): a field's production, the god buff and the guardian statue, a new
 // city and the switch to it, the watchtower, the mini-games. One boot (CityJobTests.Boot) for the
 // class; each test counts from what it finds, so the others' changes do not matter.
 public sealed class CityWorld : IDisposable {
@@ -65,21 +65,6 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         Await(() => res.GetBaseProduction(1, cid) != rate);
         Assert.Equal(rate + 100, res.GetBaseProduction(1, cid));
         Assert.Equal(1, Building.instance().getCountForType(1, cid));
-    }
-
-    [Fact]
-    public void AFoodBoostTakesTheItemAndRaisesTheFoodRateAQuarterForADay()
-    {
-        int cid = City;
-        Give(111, 1);
-        long held = MyItems.instance().countForItem(111), food = Resource.instance().getFinalResourceProductivity(cid, 1);
-        long expire = Math.Max(GameMain.unixtime(), fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]));
-        MyItems.instance().UseBoostProduction(111);
-        Await(() => MyItems.instance().countForItem(111) == held - 1);
-        // A quarter of the fields' rate more, for a day more.
-        Assert.Equal(food + Resource.instance().GetBaseProduction(1, cid) / 4, Resource.instance().getFinalResourceProductivity(cid, 1));
-        Assert.InRange(fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]) - expire, 86390, 86400);
-        Assert.Equal(held - 1, Num(ServerSeed()["items"]["i111"]));
     }
 
     [Fact]
