@@ -1,5 +1,6 @@
 // Stand-in for the game engine: Input (mouse, touches, keys). It answers from what the host
-// injected for the current frame through HostInput; finger 0 is also the mouse (left button).
+// injected for the current frame through HostInput; finger 0 is also the mouse (left button). The
+// fingers are touches on a phone's platform only: a desktop player has the mouse alone.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -24,9 +25,10 @@ namespace UnityEngine {
         public static bool GetMouseButton(int button) => button == 0 && InputState.Now.mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && InputState.Now.mouseDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && InputState.Now.mouseUp;
-        public static Touch[] touches => (Touch[])InputState.Now.touches.Clone();
-        public static int touchCount => InputState.Now.touches.Length;
-        public static Touch GetTouch(int index) => InputState.Now.touches[index];
+        public static Touch[] touches => Touchscreen ? (Touch[])InputState.Now.touches.Clone() : new Touch[0];
+        public static int touchCount => Touchscreen ? InputState.Now.touches.Length : 0;
+        public static Touch GetTouch(int index) => (Touchscreen ? InputState.Now.touches : new Touch[0])[index];
+        static bool Touchscreen => Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
         public static bool GetKeyDown(KeyCode key) => InputState.Now.keys.Contains(key);
     }
 

@@ -1,0 +1,40 @@
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// The world map as the player reaches it: the main screen's view switch goes from the city to its field,
+// then to the world map (the 2D map level), whose tiles around the city come from the server through
+// MapView and MapMemCache; a tap on a tile opens its tile info; the switch goes back to the city.
+[Collection("Engine")]
+public class WorldMapTests
+{
+    [Fact]
+    public void TheSwitchOpensTheWorldMapWhoseTileShowsItsInfoAndGoesBackToTheCity()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        HashObject city = GameMain.instance().GetCityInfo(GameMain.instance().getCurCityId());
+        string tile = "l_" + city[fortress.Global.ap + 2].Value + "_t_" + city[fortress.Global.ap + 3].Value;
+        Assert.True(game.Click("button_switchview_city_normal"));
+        game.RunUntilIdle(600, 30);
+        Assert.True(game.Click("button_switchview_field_normal"));
+        game.RunUntilIdle(3000, 60);
+
+        Assert.Equal("World2D", game.Levels.Last());
+        string screen = game.Screen();
+        Assert.Contains("\"" + tile + "\"", screen);
+        Assert.True(screen.Split('\n').Count(l => l.Contains("\"l_")) > 20, screen);
+        Assert.Equal(Datas.instance().tvuid(), fortress.Global.INT32(MapMemCache.instance().getTileInfoData(tile)["tileUserId"]));
+
+        Assert.True(game.Click(tile));
+        game.RunUntilIdle(600, 30);
+        Assert.True(GameMain.instance().GetTilePopupManager().IsPopUpVisiable());
+        Assert.Contains("\"" + city[fortress.Global.ap + 1].Value + "\"", game.Screen());
+
+        Assert.True(game.Click("button_switchview_worldmap_normal"));
+        game.RunUntilIdle(3000, 60);
+        Assert.Equal(fortress.GameMainCS.CITY_SCENCE_LEVEL, GameMain.instance().curSceneLev());
+        Assert.Contains("\"" + Datas.getArString("buildingName.b0") + "\"", game.Screen());
+        Assert.DoesNotContain("\"" + tile + "\"", game.Screen());
+    }
+}
