@@ -4,7 +4,7 @@
 //
 // An arm, as the gear list answers it ("arms": {"<uniqId>": arm}):
 //   uniqId, gdsId (its kind in the game's gear data), knightId (0: not worn), starLevel, exp, toExp
-//   (the experience of the next star), skillLevel, lock (1 locked), stones {"a<i>": stone item of
+//   (the experience of the next star), skillLevel (from 1), lock (1 locked), stones {"a<i>": stone item of
 //   skill slot i}, sockets {"slot1".."slot4": 0 locked, 20000000 open and empty, else the jewel item}.
 // The gear list also answers the client's thresholds (rareNotice, levelTip, rareTotal) and the gear
 // box ("storage": level, building (the blacksmith's slots), slots); the seed carries the box too
@@ -47,7 +47,7 @@ namespace GameServer {
                 sockets["slot" + i] = i == 1 ? SocketEmpty : SocketLocked;
             var arm = new JsonObject {
                 ["uniqId"] = uid, ["gdsId"] = gdsId, ["knightId"] = 0, ["starLevel"] = 0, ["exp"] = 0, ["toExp"] = StarExp,
-                ["skillLevel"] = 0, ["lock"] = 0, ["stones"] = new JsonObject(), ["sockets"] = sockets,
+                ["skillLevel"] = 1, ["lock"] = 0, ["stones"] = new JsonObject(), ["sockets"] = sockets,
             };
             Arms(player)[uid.ToString()] = arm;
             return arm;
@@ -180,12 +180,12 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>The row of the gear level-up table (gds/gearLevelUp.json, the table the client reads:
+        /// <summary>The row of the gear level-up table (gds/gearEnhance.json, which the client downloads as its gearLevelUp:
         /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
         /// where the server has no such table or row.</summary>
         static JsonObject LevelUpRow(long gdsId, long level) {
-            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "gearLevelUp.json");
-            if (!System.IO.File.Exists(file))
+            string file = Server.GdsFile("gearEnhance");
+            if (file == null)
                 return null;
             return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
         }
@@ -266,11 +266,11 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>The rows of the client's jewel table (gds/jgds.json: {"data": {"&lt;id&gt;": {itemId,
+        /// <summary>The rows of the jewel table (gds/jewel.json, the client's jgds: {"data": {"&lt;id&gt;": {itemId,
         /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
         static IEnumerable<JsonObject> JewelRows() {
-            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "gds", "jgds.json");
-            if (!System.IO.File.Exists(file) || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
+            string file = Server.GdsFile("jewel");
+            if (file == null || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
                 return Enumerable.Empty<JsonObject>();
             return data.Select(p => p.Value as JsonObject).Where(j => j != null);
         }
