@@ -137,6 +137,12 @@ namespace GameHost {
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
+        // The list item templates whose prefab holds a class of its own (the field names its base class),
+        // and the parts of that class it has not (the march menu's rows show no donation's remainder).
+        static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
+            ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         static void Wire(GameObject go, Component c, int depth) {
             if (depth > 3) return;
@@ -146,9 +152,11 @@ namespace GameHost {
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead) is a prefab of its own.
                     GameObject holder = f.Name.StartsWith("clone_") ? EngineHost.CreatePrefab(f.Name) : go;
-                    Component part = holder.AddComponent(f.FieldType);
+                    bool own = ItemTemplates.TryGetValue(t.Name + "." + f.Name, out var item);
+                    Component part = holder.AddComponent(own ? item.type : f.FieldType);
                     f.SetValue(c, part);
                     Wire(holder, part, depth + 1);
+                    if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
             Layout(c);
