@@ -357,7 +357,7 @@ public class MarchMenuUIData
 	/// <summary>
 	/// What the client does once the server took the march: keeps the march in the seed and the
 	/// march manager, takes the troops and resources out of the city, marks the general away;
-	/// a campaign march's level is linked to it and its report kept for its end.
+	/// a campaign march's level is linked to it and its report shown at its end.
 	/// </summary>
 	protected virtual void MarchStarted(int cityId, HashObject result)
 	{
@@ -389,6 +389,7 @@ public class MarchMenuUIData
 		{
 			PVEManager.instance().addMarchIdforLevel(pve_levelId, Global.INT32(march["marchId"]));
 			March.instance().ReportPVE(result);
+			MenuMgr.getInstance().InvokeFunc(1);
 		}
 	}
 }

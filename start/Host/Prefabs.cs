@@ -143,12 +143,19 @@ namespace GameHost {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
         };
 
+        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
+            ["PVEScore.numberPrefab"] = typeof(Label),
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         static void Wire(GameObject go, Component c, int depth) {
             if (depth > 3) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
+                        f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead) is a prefab of its own.
                     GameObject holder = f.Name.StartsWith("clone_") ? EngineHost.CreatePrefab(f.Name) : go;

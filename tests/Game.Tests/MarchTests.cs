@@ -21,6 +21,10 @@ public class MarchTests
     static readonly (string, JsonObject)[] Tables = {
         Table("troop", "troop_1.txt", d => d["unit"]["u2"] = JsonNode.Parse(@"{""city"":{""a0"":1},""tab"":1,""s"":{""a0"":100,""a1"":10,""a2"":100,""a3"":20,""a7"":1}}")),
         Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
+        ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
+            ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
+                ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
+                    ""reward"":{""gold"":100,""food"":0,""wood"":0,""stone"":0,""ore"":0}}}}}}}}}").AsObject()),
         Table("data", "gamedata.txt", d => { foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}"); }),
     };
 
@@ -99,5 +103,29 @@ public class MarchTests
         MarchVO mine = March.instance().getMarch((int)N(march["marchId"]));
         Assert.Equal(300, mine.destinationUnixTime - mine.marchUnixTime);
         Assert.Equal(600, mine.returnUnixTime - mine.marchUnixTime);
+    }
+
+    // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
+    [Fact]
+    public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
+    {
+        using var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        Muster(g, 200);
+        bool loaded = false;
+        PVEManager.instance().CheckPveData(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
+        PVELevel level = map.getLevelByid(1001001);
+        // The march menu as the level's menu (PVEMarchMenu) opens it.
+        var menu = SendMarch(g, new Hash { { "levelId", 1001001L }, { "type", 10 }, { "distance", level.Distance }, { "campaignType", 0 } }, 140);
+        Assert.Equal(fortress.Global.timeFormatStr(30), menu.l_mtile.txt);
+        menu.btn_next.Click(null);
+        // The battle's report, shown once the march ends.
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
+        Assert.Equal(1, map.curKeys);
+        Assert.Equal(1235, level.ScoreDetail.stt);
+        Assert.Equal(13, level.resultXp);
+        Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
     }
 }
