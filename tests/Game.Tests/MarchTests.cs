@@ -25,7 +25,10 @@ public class MarchTests
             ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
                 ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
                     ""reward"":{""gold"":100,""food"":0,""wood"":0,""stone"":0,""ore"":0}}}}}}}}}").AsObject()),
-        Table("data", "gamedata.txt", d => { foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}"); }),
+        Table("data", "gamedata.txt", d => {
+            foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}");
+            d["pveTierConfig"] = JsonNode.Parse(@"{""t1"":{""name"":""PVERank.Tier1"",""from"":1,""to"":100,""grade"":1}}");
+        }),
     };
 
     static (string, JsonObject) Table(string name, string bundled, Action<JsonObject> add)
@@ -70,9 +73,12 @@ public class MarchTests
 
     // The march menu as the map's tile menu opens it (target and type), its pages gone through: the
     // general (row 0), the troops typed into the first row, the boosts; the march's answer awaited.
-    static MarchMenu SendMarch(Game g, Hash param, int troops)
+    static MarchMenu SendMarch(Game g, Hash param, int troops) =>
+        SendMarch(g, () => MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_pop"), troops);
+
+    static MarchMenu SendMarch(Game g, Action open, int troops)
     {
-        MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_pop");
+        open();
         Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
         var menu = (MarchMenu)MenuMgr.getInstance().Top();
         g.RunUntilIdle(600, 30);
@@ -127,5 +133,69 @@ public class MarchTests
         Assert.Equal(1235, level.ScoreDetail.stt);
         Assert.Equal(13, level.resultXp);
         Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+
+        // The campaign's world board: the player above another who has not played.
+        int other = SignUp(g, "device-2");
+        RankItem[] board = null;
+        PVELeaderBoard.ReqPVELeaderBoard(new DelegateCallable(new Action<UnityScript.Lang.Array, int, int, int>((rows, total, size, page) =>
+            board = rows.ToBuiltin(typeof(RankItem)) as RankItem[])), PVELeaderBoard.Type.World, "0", "", 1, 10, 0, false);
+        Wait(g, () => board != null);
+        Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
+    }
+
+    // The world boss event 7 (the event center's type 15): its rank 1 wins two of item 1.
+    [Fact]
+    public void AnAttackOnTheWorldBossRanksThePlayerByItsTroops()
+    {
+        using var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        Muster(g, 100);
+        g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
+            @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
+        // Another player hits the boss with 25 troops.
+        int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
+        g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
+        Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
+
+        // The world boss screen's model (its prefab's), its attack button's march.
+        var model = new UnityEngine.GameObject("WorldBoss").AddComponent<WorldBossModelJ>();
+        var menu = SendMarch(g, () => model.OpenMarchMenuForWorldBoss(7), 40);
+        menu.btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        Assert.Equal(16, N(ServerMarches(g).Single().Value["marchType"]));
+
+        HashObject ranking = null;
+        model.OnRefreshRankingData += r => ranking = r;
+        model.GoToRankingPage(1, 7);
+        Wait(g, () => ranking != null);
+        HashObject first = ranking["ranks"]["a0"], second = ranking["ranks"]["a1"];
+        Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, first["name"].Value);
+        Assert.Equal(40, first["score"].INT32());
+        Assert.Equal(2, first["reward"]["a0"]["num"].INT32());
+        Assert.Equal(25, second["score"].INT32());
+        Assert.Equal("2", second["rank"].Value);
+    }
+
+    // The might board of the world: the players by might, a name searched.
+    [Fact]
+    public void TheMightBoardRanksThePlayersAndFindsOneByName()
+    {
+        using var g = Boot();
+        int strong = SignUp(g, "device-2"), weak = SignUp(g, "device-3");
+        g.Server.Edit(s => {
+            s["players"][strong.ToString()]["seed"]["player"]["might"] = 500;
+            s["players"][weak.ToString()]["seed"]["player"]["might"] = 200;
+        });
+        MightItem[] board = null;
+        Action<string> read = keyword => {
+            board = null;
+            Leaderboard.ReqLeaderBoard(new DelegateCallable(new Action<UnityScript.Lang.Array, int, int, int, HashObject>((rows, total, size, page, raw) =>
+                board = rows.ToBuiltin(typeof(MightItem)) as MightItem[])), 1, keyword, Leaderboard.Type.Might, Leaderboard.DateType.All);
+            Wait(g, () => board != null);
+        };
+        read(null);
+        Assert.Equal(new[] { (1, strong, 500L), (2, weak, 200L), (3, Me, 0L) }, board.Select(m => (m.Rank, m.UserId, m.Might)));
+        read("Player" + weak);
+        Assert.Equal((2, weak), board.Select(m => (m.Rank, m.UserId)).Single());
     }
 }
