@@ -44,10 +44,11 @@ namespace GameServer {
                 foreach (var m in marches.ToList()) {
                     if (m.Value is not JsonObject march || Num(march["marchStatus"]) == 2) continue;
                     long back = Num(march["returnUnixTime"]);
-                    // A march that stays (returnUnixTime 0) is at its target once it arrives.
-                    if (back == 0 && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now)
+                    // A march that stays (a reinforcement, or returnUnixTime 0) is at its target once it arrives.
+                    bool stays = back == 0 || Num(march["marchType"]) == 2;
+                    if (stays && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now)
                         march["marchStatus"] = 2;
-                    if (back == 0 || back > now) continue;
+                    if ((stays && Num(march["marchStatus"]) == 1) || back == 0 || back > now) continue;
                     JsonObject units = Obj(Obj(seed, "units"), "city" + cid);
                     foreach (var f in march.ToList())
                         if (f.Key.StartsWith("unit") && f.Key.EndsWith("Return")) {
@@ -171,10 +172,8 @@ namespace GameServer {
                         there += ms.Count(m => Num(m.Value["toXCoord"]) == x && Num(m.Value["toYCoord"]) == y && Num(m.Value["marchStatus"]) != 0 && Num(m.Value["marchType"]) == 2);
             if (there >= ReinforceLimit && r["force"] != "1")
                 return new JsonObject { ["isReinforcedOverload"] = 1 };
-            JsonObject march = MapMarch(r, 2);
-            // Reinforcements stay until recalled.
-            march["returnUnixTime"] = 0;
-            return Answer(march);
+            // Reinforcements stay until recalled (Settle); the return time gives the client the way back's length.
+            return Answer(MapMarch(r, 2));
         }
 
         /// <summary>A march on a campaign level: it costs energy, the battle is fought at once (the
@@ -395,13 +394,14 @@ namespace GameServer {
             return new JsonObject { ["cityId"] = cid, ["march"] = march.DeepClone() };
         }
 
-        /// <summary>Calls a march back: it turns round now and takes as long to come back as it went.</summary>
+        /// <summary>Calls a march back: it turns round now and takes as long to come back as its way
+        /// there takes (the client's rally point counts the same: its return less its arrival).</summary>
         static JsonObject Recall(int cid, JsonObject march) {
             long status = Num(march["marchStatus"]);
             if (status != 1 && status != 2)
                 throw new Refusal(NotAllowed, "the march is coming back already");
             long now = Now(), start = Num(march["marchUnixTime"]), arrive = Num(march["destinationUnixTime"]);
-            long leg = status == 1 ? Math.Max(0, now - start) : Math.Max(0, arrive - start);
+            long leg = Math.Max(0, Num(march["returnUnixTime"]) > 0 ? Num(march["returnUnixTime"]) - arrive : arrive - start);
             march["marchStatus"] = 8;
             march["destinationUnixTime"] = now;
             march["marchUnixTime"] = now - leg;

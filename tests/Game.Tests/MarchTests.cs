@@ -82,12 +82,17 @@ public class MarchTests
         Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
         var menu = (MarchMenu)MenuMgr.getInstance().Top();
         g.RunUntilIdle(600, 30);
-        menu.handleItemAction("march_general_select", menu.scroll_general.GetDataItem(0));
-        menu.btn_next.Click(null);
+        if (Page(menu) == menu.con_general)
+        {
+            menu.handleItemAction("march_general_select", menu.scroll_general.GetDataItem(0));
+            menu.btn_next.Click(null);
+        }
         ((MarchResourceItem2)menu.scroll_troop.items[0]).handlerFilterInputFunc("", troops.ToString());
         menu.btn_next.Click(null);
         return menu;
     }
+
+    static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
 
     [Fact]
     public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()
@@ -197,5 +202,55 @@ public class MarchTests
         Assert.Equal(new[] { (1, strong, 500L), (2, weak, 200L), (3, Me, 0L) }, board.Select(m => (m.Rank, m.UserId, m.Might)));
         read("Player" + weak);
         Assert.Equal((2, weak), board.Select(m => (m.Rank, m.UserId)).Single());
+    }
+
+    // The city at (21,1) is the second player's.
+    [Fact]
+    public void ATransportCarriesNoMoreThanItsTroopsLoad()
+    {
+        using var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        Muster(g, 100);
+        SignUp(g, "device-2");
+        // Ten troops carry 200 (a load of 20 each).
+        var menu = SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 1 } }, 10);
+        Assert.Same(menu.con_resource, Page(menu));
+        var food = menu.scroll_resource.items.ToBuiltin(typeof(object)).Cast<MarchResourceItem2>().Single(r => ((ResourceVO)r.data).id == 1);
+        food.handlerFilterInputFunc("", "201");
+        menu.btn_next.Click(null);
+        g.RunUntilIdle(600, 30);
+        Assert.Empty(ServerMarches(g));
+        food.handlerFilterInputFunc("", "200");
+        menu.btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        var march = ServerMarches(g).Single().Value;
+        Assert.Equal((1, 10, 200, 0), (N(march["marchType"]), N(march["unit2Count"]), N(march["resource1"]), N(march["knightId"])));
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        Assert.Equal(4800L * 3600, fortress.Global.INT64(MySeed["resources"]["city" + City]["rec1"]["a0"]));
+    }
+
+    [Fact]
+    public void AReinforcementRecalledComesBackAsLongAsItWent()
+    {
+        using var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        Muster(g, 100);
+        SignUp(g, "device-2");
+        SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 2 } }, 30).btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        var march = ServerMarches(g).Single().Value;
+        int mid = (int)N(march["marchId"]);
+        Assert.Equal(2, N(march["marchType"]));
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        Assert.Equal(70, MySeed["units"]["city" + City]["unt2"].INT32());
+
+        HashObject recalled = null;
+        RallyPoint.instance().recall(mid, 2, City, new DelegateCallable(new Action<HashObject>(r => recalled = r)));
+        Wait(g, () => recalled != null);
+        // The way back as long as the way there (20 tiles, 200 seconds), on the server and the client.
+        var back = ServerMarches(g)["m" + mid];
+        Assert.Equal((8, 200), (N(back["marchStatus"]), N(back["returnUnixTime"]) - N(back["destinationUnixTime"])));
+        MarchVO mine = March.instance().getQueue(City).GetData().ToBuiltin(typeof(MarchVO)).Cast<MarchVO>().Single(m => m.marchStatus == 8);
+        Assert.Equal(200, mine.returnUnixTime - mine.destinationUnixTime);
     }
 }
