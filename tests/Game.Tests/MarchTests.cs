@@ -253,4 +253,20 @@ public class MarchTests
         MarchVO mine = March.instance().getQueue(City).GetData().ToBuiltin(typeof(MarchVO)).Cast<MarchVO>().Single(m => m.marchStatus == 8);
         Assert.Equal(200, mine.returnUnixTime - mine.destinationUnixTime);
     }
+
+    // A scout of (41,1), 40 tiles from the city: 3 seconds a tile.
+    [Fact]
+    public void AScoutTakesThreeSecondsATileOnTheClientAndTheServer()
+    {
+        using var g = Boot();
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        object sent = null;
+        Scout.instance().scout("41", "1", false, new Function(new Action<bool>(instant => sent = instant)));
+        Wait(g, () => sent != null);
+        Scout.ScoutItem item = Scout.instance().getScout();
+        Assert.Equal(("41", "1", 120L), (item.x, item.y, item.endTime - item.startTime));
+        JsonNode scouting = null;
+        g.Server.Edit(s => scouting = s["players"][Me.ToString()]["seed"]["scouting"]["city" + City].DeepClone());
+        Assert.Equal((120, item.endTime), (N(scouting["scoutingDuration"]), N(scouting["scoutingUnixtime"])));
+    }
 }
