@@ -269,4 +269,30 @@ public class MarchTests
         g.Server.Edit(s => scouting = s["players"][Me.ToString()]["seed"]["scouting"]["city" + City].DeepClone());
         Assert.Equal((120, item.endTime), (N(scouting["scoutingDuration"]), N(scouting["scoutingUnixtime"])));
     }
+
+    // The operator plans the merge of the player's world into world 9 in an hour.
+    [Fact]
+    public void AWorldMergeShowsOnTheChromeAndTakesThePlayersChoiceOfWorld()
+    {
+        using var g = Boot();
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        int world = Datas.instance().worldid();
+        long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+        g.Server.Edit(s => {
+            s["players"][Me.ToString()]["seed"]["servermerge"] = new JsonObject { ["status"] = 1, ["starttime"] = start };
+            GameServer.KnightsSeed.Obj(s, "settings")["mergePlans"] = JsonNode.Parse(@"{""1"":{""starttime"":" + start + @",""targetWorld"":9,""sourceWorlds"":{""a0"":" + world + "}}}");
+        });
+        bool updated = false;
+        UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(new Action(() => updated = true)));
+        Wait(g, () => updated);
+        var merge = fortress.WorldMerge.WorldMergeMan.GetInstance();
+        Assert.Equal(fortress.WorldMerge.WorldMergeStatus.BeforeMerge, merge.Status);
+        Assert.True(MenuMgr.getInstance().MainChrom.btnWorldMerge.visible);
+
+        HashObject chosen = null;
+        merge.UpdateSourceWorld(9, world, r => chosen = r);
+        Wait(g, () => chosen != null);
+        JsonObject plan = Post(g, "worldMergeData", "koc", Me)["mergeplan"]["a0"].AsObject();
+        Assert.Equal((world, 9L), (N(plan["choice"]), N(plan["targetServer"]["serverId"])));
+    }
 }
