@@ -195,7 +195,7 @@ namespace GameServer {
                 amount = Math.Max(0, Math.Min(amount, (Num(rec["a1"]) - Num(rec["a0"])) / 3600));
             }
             AddResource(seed, cid, type, amount);
-            return new JsonObject { ["rtype"] = type, ["amt"] = amount, ["updateSeed"] = UpdateSeed(seed, cid) };
+            return new JsonObject { ["rtype"] = type, ["amt"] = amount, ["updateSeed"] = UpdateSeed(seed, cid, true) };
         }
 
         /// <summary>Gem items 4301-4303 give 100, 500, 1000 gems; 4311-4313 as many world gems.</summary>
@@ -273,7 +273,7 @@ namespace GameServer {
             TakeItem(seed, r.Int("iid"), 1);
             JsonObject pop = Obj(Obj(Obj(seed, "citystats"), "city" + cid), "pop");
             pop["a0"] = Math.Max(Num(pop["a0"]), Num(pop["a1"]));
-            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
+            return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid, true) };
         }
 
         /// <summary>Item 355 makes the city fully happy.</summary>
@@ -302,7 +302,10 @@ namespace GameServer {
         static JsonObject MoveCity(Request r, JsonObject seed, int x, int y, int province) {
             int cid = CityOf(r, seed);
             if (x < 1 || x > 800 || y < 1 || y > 800) throw new Refusal(BadValue, "no place " + x + "," + y);
-            if (CityIds(seed).Any(c => c != cid && Num(CityEntry(seed, c)["a2"]) == x && Num(CityEntry(seed, c)["a3"]) == y))
+            // Any player's city (the mover's other cities and the other players') holds its tile.
+            JsonObject moving = CityEntry(seed, cid);
+            if (Players.All(r.State).SelectMany(p => p.Value?["seed"]?["cities"] as JsonObject ?? new JsonObject())
+                    .Any(c => c.Value is JsonObject city && city != moving && Num(city["a2"]) == x && Num(city["a3"]) == y))
                 throw new Refusal(BadValue, "a city stands at " + x + "," + y);
             TakeItem(seed, r.Int("iid"), 1);
             JsonObject city = CityEntry(seed, cid);
@@ -315,12 +318,11 @@ namespace GameServer {
         [Php("relocate")]
         static JsonObject Relocate(Request r) => MoveCity(r, SeedOf(r), r.Int("x"), r.Int("y"), 0);
 
-        /// <summary>A random place in the province (the map's 800x800 tiles, in the province's row of 100 tiles).</summary>
+        /// <summary>A random place in the province (the map's 4 x 4 provinces of 200 x 200 tiles, as WorldMap numbers them).</summary>
         [Php("radomRelocate")]
         static JsonObject RandomRelocate(Request r) {
-            int province = r.Int("pid");
-            int band = Math.Clamp(province - 1, 0, 7) * 100;
-            return MoveCity(r, SeedOf(r), Dice.Next(1, 801), band + Dice.Next(1, 101), province);
+            int province = r.Int("pid"), p = Math.Clamp(province - 1, 0, 15);
+            return MoveCity(r, SeedOf(r), p % 4 * 200 + Dice.Next(1, 201), p / 4 * 200 + Dice.Next(1, 201), province);
         }
 
         static string CheckedName(Request r) {
@@ -526,7 +528,7 @@ namespace GameServer {
             AddResource(seed, cid, 0, gold);
             return new JsonObject {
                 ["update_items"] = counts, ["castar"] = new JsonObject { ["castarValue"] = Num(castar["castarValue"]) },
-                ["updateSeed"] = UpdateSeed(seed, cid),
+                ["updateSeed"] = UpdateSeed(seed, cid, true),
             };
         }
     }

@@ -16,10 +16,9 @@ public class MarchTests
     static int City => GameMain.instance().getCurCityId();
     static HashObject MySeed => GameMain.instance().getSeed();
 
-    // The game data a march reads: unit 2 (load 20), the rally point's march size (1000 troops)
+    // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
     // and the boost items the march's last page offers; each table the bundled one and these.
     static readonly (string, JsonObject)[] Tables = {
-        Table("troop", "troop_1.txt", d => d["unit"]["u2"] = JsonNode.Parse(@"{""city"":{""a0"":1},""tab"":1,""s"":{""a0"":100,""a1"":10,""a2"":100,""a3"":20,""a7"":1}}")),
         Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
         ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
             ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
