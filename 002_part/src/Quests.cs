@@ -265,12 +265,16 @@ public class Quests
             // Removing the claimed quest and setting the dirty flag makes the next
             // createDisplayInfor rebuild without it. updateQuestData then looks for quests it
             // unlocks.
+            // Under the quests' lock: the start's worker thread may still be reading them (initQuestData).
+            lock (this.owner)
+            {
             if (this.owner.unlockedQuests.ContainsKey(this.context.questId))
             {
                 this.owner.unlockedQuests.Remove(this.context.questId);
                 this.owner.isUpdateDisplayInfor = true;
             }
             this.owner.updateQuestData();
+            }
             // Achievements are reported only when the platform is not GAMECENTER and the Android
             // publish setting is not "Amazon". An empty or null achievement id is skipped.
             if ((fortress.Data.GetPlatform() != fortress.Data.AppStore.GAMECENTER) && (fortress.BuildSetting.ANDROID_PUBLISH_VERSION != "Amazon"))
@@ -514,14 +518,20 @@ public class Quests
     /// </summary>
     public  virtual  void updateQuestData()
     {
+        lock (this)
+        {
         this.validQuests(false);
         this.checkAfterValid();
+        }
     }
     
     public  virtual  void initQuestData()
     {
+        lock (this)
+        {
         this.validQuests(true);
         this.checkAfterValid();
+        }
     }
     
     public  virtual  void validQuests( bool isInit)

@@ -10,8 +10,19 @@ using static SocialWorldBoot;
 // classes, the server's answers from its stand-in. The operator gives the player troops and the
 // buildings a march needs (the server's seed and the client's, as after a training and a build).
 [Collection("Engine")]
-public class MarchTests
+public class MarchTests : IDisposable
 {
+    // An exception in the game's code fails the test that caused it.
+    static Game Start(int troops = 0)
+    {
+        var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        if (troops > 0) Muster(g, troops);
+        return g;
+    }
+
+    public void Dispose() => UnityEngine.EngineHost.RethrowExceptions = false;
+
     static int Me => Datas.instance().tvuid();
     static int City => GameMain.instance().getCurCityId();
     static HashObject MySeed => GameMain.instance().getSeed();
@@ -96,9 +107,7 @@ public class MarchTests
     [Fact]
     public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()
     {
-        using var g = Boot(null, Tables);
-        UnityEngine.EngineHost.RethrowExceptions = true;
-        Muster(g, 100);
+        using var g = Start(100);
         // The city stands at (1,1): 30 tiles to (31,1), 10 seconds a tile.
         var menu = SendMarch(g, new Hash { { "x", 31 }, { "y", 1 }, { "type", 4 } }, 40);
         Assert.Equal(fortress.Global.timeFormatStr(300), menu.l_mtile.txt);
@@ -119,9 +128,7 @@ public class MarchTests
     [Fact]
     public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
     {
-        using var g = Boot(null, Tables);
-        UnityEngine.EngineHost.RethrowExceptions = true;
-        Muster(g, 200);
+        using var g = Start(200);
         bool loaded = false;
         PVEManager.instance().CheckPveData(new DelegateCallable(new Action(() => loaded = true)));
         Wait(g, () => loaded);
@@ -151,9 +158,7 @@ public class MarchTests
     [Fact]
     public void AnAttackOnTheWorldBossRanksThePlayerByItsTroops()
     {
-        using var g = Boot(null, Tables);
-        UnityEngine.EngineHost.RethrowExceptions = true;
-        Muster(g, 100);
+        using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
         // Another player hits the boss with 25 troops.
@@ -184,7 +189,7 @@ public class MarchTests
     [Fact]
     public void TheMightBoardRanksThePlayersAndFindsOneByName()
     {
-        using var g = Boot();
+        using var g = Start();
         int strong = SignUp(g, "device-2"), weak = SignUp(g, "device-3");
         g.Server.Edit(s => {
             s["players"][strong.ToString()]["seed"]["player"]["might"] = 500;
@@ -207,9 +212,7 @@ public class MarchTests
     [Fact]
     public void ATransportCarriesNoMoreThanItsTroopsLoad()
     {
-        using var g = Boot(null, Tables);
-        UnityEngine.EngineHost.RethrowExceptions = true;
-        Muster(g, 100);
+        using var g = Start(100);
         SignUp(g, "device-2");
         // Ten troops carry 200 (a load of 20 each).
         var menu = SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 1 } }, 10);
@@ -231,9 +234,7 @@ public class MarchTests
     [Fact]
     public void AReinforcementRecalledComesBackAsLongAsItWent()
     {
-        using var g = Boot(null, Tables);
-        UnityEngine.EngineHost.RethrowExceptions = true;
-        Muster(g, 100);
+        using var g = Start(100);
         SignUp(g, "device-2");
         SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 2 } }, 30).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
@@ -257,8 +258,7 @@ public class MarchTests
     [Fact]
     public void AScoutTakesThreeSecondsATileOnTheClientAndTheServer()
     {
-        using var g = Boot();
-        UnityEngine.EngineHost.RethrowExceptions = true;
+        using var g = Start();
         object sent = null;
         Scout.instance().scout("41", "1", false, new Function(new Action<bool>(instant => sent = instant)));
         Wait(g, () => sent != null);
@@ -273,8 +273,7 @@ public class MarchTests
     [Fact]
     public void AWorldMergeShowsOnTheChromeAndTakesThePlayersChoiceOfWorld()
     {
-        using var g = Boot();
-        UnityEngine.EngineHost.RethrowExceptions = true;
+        using var g = Start();
         int world = Datas.instance().worldid();
         long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
         g.Server.Edit(s => {
