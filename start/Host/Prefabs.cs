@@ -137,6 +137,17 @@ namespace GameHost {
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
+        // The list item templates whose prefab holds a class of its own (the field names its base class),
+        // and the parts of that class it has not (the march menu's rows show no donation's remainder).
+        static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
+            ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+        };
+
+        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
+            ["PVEScore.numberPrefab"] = typeof(Label),
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
@@ -146,12 +157,16 @@ namespace GameHost {
                     if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
                     // A material the prefab gives a part (a jewel label's) is a plain one of its own.
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
+                    if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
+                        f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
-                    Component part = holder.AddComponent(f.FieldType);
+                    bool own = ItemTemplates.TryGetValue(t.Name + "." + f.Name, out var item);
+                    Component part = holder.AddComponent(own ? item.type : f.FieldType);
                     f.SetValue(c, part);
                     Wire(holder, part, depth + 1);
+                    if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
             // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
