@@ -124,6 +124,26 @@ public class MarchTests : IDisposable
         Assert.Equal(600, mine.returnUnixTime - mine.marchUnixTime);
     }
 
+    // The world map (the main screen's switch, past the field) shows the march out: its marker on the way
+    // from the city's tile (1,1) to the target's (4,2).
+    [Fact]
+    public void AMarchOutShowsOnTheWorldMapBetweenTheCityAndItsTarget()
+    {
+        using var g = Start(100);
+        SendMarch(g, new Hash { { "x", 4 }, { "y", 2 }, { "type", 4 } }, 40).btn_next.Click(null);
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        GameMain.instance().NextViewState();
+        GameMain.instance().NextViewState();
+        g.RunUntilIdle(600, 30);
+        var at = new System.Collections.Generic.Dictionary<string, UnityEngine.Vector3>();
+        var camera = UnityEngine.GameObject.Find("mapCamera").GetComponent<UnityEngine.Camera>();
+        foreach (string name in new[] { "l_1_t_1", "l_4_t_2", "troopObj(Clone)" })
+            at[name] = camera.WorldToScreenPoint(UnityEngine.GameObject.Find(name).transform.position);
+        // Within half a tile (48 of the screen) of the way (the marker sits a little off its tiles).
+        Assert.InRange(at["troopObj(Clone)"].x, at["l_1_t_1"].x - 48, at["l_4_t_2"].x + 48);
+        Assert.InRange(at["troopObj(Clone)"].y, at["l_4_t_2"].y - 48, at["l_1_t_1"].y + 48);
+    }
+
     // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
     [Fact]
     public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
