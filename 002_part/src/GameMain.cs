@@ -600,6 +600,13 @@ public class GameMain : fortress.GameMainCS
 				yield return null;
 			
 			loading.Release();
+			// The prelude (level 0, under this level loaded over it) with its race choice goes with the loading.
+			Prelude prelude = FindObjectOfType(typeof(Prelude)) as Prelude;
+			if (prelude != null)
+			{
+				prelude.Release();
+				Destroy(prelude.gameObject);
+			}
 			Destroy(loadingCameraObj);
 			loadingCameraObj = null;
 			loading = null;

@@ -479,6 +479,7 @@ public partial class MainChrom : Menu
         mailCnt = Fortress.Global.INT32(seed["newMailCount"]) + Fortress.Global.INT32(seed["newReportCount"]);
 
         btnCities.OnClick = OpenCities;
+        btnHome.OnClick = OpenPlayerInfo;
         // The bar takes nextlvlxp plus 1 as its maximum.
         int nextXP = Fortress.Global.INT32(seed["xp"]["nextlvlxp"]) + 1;
         xpBar.Init (Fortress.Global.INT32(seed["xp"]["xp"]), nextXP);
@@ -1469,12 +1470,32 @@ public partial class MainChrom : Menu
         eventAnimation.Update();
     }
 
-    // The once-a-second work: the offer timers and the chat lines.
+    // The once-a-second work: the offer timers, the chat lines and the head's figures.
     private void SecondUpdate()
     {
         UpdateBuffer();
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
+        UpdateHead();
+    }
+
+    // The head: the player's name, level, might and gems, the city's name and place, and the city's
+    // resources as they grow.
+    private void UpdateHead()
+    {
+        HashObject seed = GameMain.instance().getSeed();
+        int cityId = GameMain.instance().getCurCityId();
+        userName.txt = Fortress.Global.GetString(seed["player"]["name"]);
+        level.txt = GameMain.instance().getPlayerLevel().ToString();
+        might.txt = Fortress.Global.NumFormat(Fortress.Global.INT64(seed["player"]["might"]));
+        money.txt = Payment.instance().DisplayGems.ToString();
+        cityName.txt = GameMain.instance().getCityNameById(cityId);
+        UnityEngine.Vector2 coor = GameMain.instance().getCurCityCoor(cityId);
+        citycoord.txt = "(" + coor.x + "," + coor.y + ")";
+        Label[] counts = { gold, food, lumber, stone, steel, null, null, pearl };
+        for (int i = 0; i < counts.Length; i++)
+            if (counts[i] != null)
+                counts[i].txt = Fortress.Global.NumSimlify((long)Resource.instance().getCountForType(i, cityId));
     }
 
     /// <summary>
@@ -2318,6 +2339,7 @@ public partial class MainChrom : Menu
         ShowChatBar () ;
 
         OnUpdateSeed();
+        UpdateHead();
 
         // Pixels per second: 20 / 0.5 = 40, so a full roll takes half a second. This must be set
         // before SetMightDisplay runs, or delta stays 0.

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A composed object whose parts scroll up and down inside rect: AutoLayout stacks the parts (the
-/// fixed ones, then the added ones) from the top, a drag moves them while scrollAble is on, the
+/// fixed ones, then the added ones) from the top (from the left, and they scroll sideways, in a
+/// horizontal view), a drag moves them while scrollAble is on, the
 /// view keeps moving a little after the release and springs back inside its ends. Only the parts
 /// in view are drawn, clipped to rect.
 /// </summary>
@@ -17,6 +18,7 @@ public class ScrollView : ComposedUIObj
 	public static float SPRING = 12f;
 
 	public bool scrollAble = true;
+	public bool horizontal = false;
 
 	// How far the parts have moved up, in GUI pixels.
 	protected float offset;
@@ -91,13 +93,24 @@ public class ScrollView : ComposedUIObj
 	{
 		if (obj == null || !obj.isVisible())
 			return y;
+		if (horizontal)
+		{
+			obj.rect.x = y;
+			return y + obj.rect.width;
+		}
 		obj.rect.y = y;
 		return y + obj.rect.height;
 	}
 
 	protected virtual float MaxOffset()
 	{
-		return Mathf.Max(0, contentHeight - rect.height);
+		return Mathf.Max(0, contentHeight - (horizontal ? rect.width : rect.height));
+	}
+
+	// A point's place along the direction the parts scroll.
+	protected float Along(Vector2 p)
+	{
+		return horizontal ? p.x : p.y;
 	}
 
 	public virtual void MoveToTop()
@@ -168,7 +181,7 @@ public class ScrollView : ComposedUIObj
 			pressed = rect.Contains(p);
 			dragging = false;
 			pressPos = p;
-			lastY = p.y;
+			lastY = Along(p);
 			lastMoveTime = Time.realtimeSinceStartup;
 			if (pressed)
 				velocity = 0;
@@ -177,11 +190,11 @@ public class ScrollView : ComposedUIObj
 		{
 			if (!dragging)
 			{
-				if (Mathf.Abs(p.y - pressPos.y) < DRAG_START)
+				if (Mathf.Abs(Along(p) - Along(pressPos)) < DRAG_START)
 					return;
 				dragging = true;
 			}
-			float delta = p.y - lastY;
+			float delta = Along(p) - lastY;
 			float max = MaxOffset();
 			offset -= delta;
 			if (offset < 0 || offset > max)
@@ -190,7 +203,7 @@ public class ScrollView : ComposedUIObj
 			if (now > lastMoveTime)
 				velocity = -delta / (now - lastMoveTime);
 			lastMoveTime = now;
-			lastY = p.y;
+			lastY = Along(p);
 			e.Use();
 		}
 		else if (e.type == EventType.MouseUp && pressed)
@@ -213,7 +226,10 @@ public class ScrollView : ComposedUIObj
 		prot_calcScreenRect();
 		if (scrollAble && !disabled)
 			HandleDrag();
-		GUI.BeginScrollView(rect, new Vector2(0, offset), new Rect(0, 0, rect.width, Mathf.Max(contentHeight, rect.height)));
+		if (horizontal)
+			GUI.BeginScrollView(rect, new Vector2(offset, 0), new Rect(0, 0, Mathf.Max(contentHeight, rect.width), rect.height));
+		else
+			GUI.BeginScrollView(rect, new Vector2(0, offset), new Rect(0, 0, rect.width, Mathf.Max(contentHeight, rect.height)));
 		for (int i = 0; i < component.Length; i++)
 			DrawPart(component[i]);
 		for (int i = 0; i < newComponent.length; i++)
@@ -226,7 +242,7 @@ public class ScrollView : ComposedUIObj
 	{
 		if (obj == null)
 			return;
-		if (obj.rect.yMax <= offset || obj.rect.y >= offset + rect.height)
+		if (horizontal ? obj.rect.xMax <= offset || obj.rect.x >= offset + rect.width : obj.rect.yMax <= offset || obj.rect.y >= offset + rect.height)
 			return;
 		obj.Draw();
 	}

@@ -157,6 +157,8 @@ namespace GameHost {
             // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
             if (c is ItemPic pic && (pic.elements == null || pic.elements.Length == 0))
                 pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
+            // A city row's attack warning frame fades by its tween.
+            if (c is NewCitySelectItem city) city.redFrame.gameObject.AddComponent<TweenLabelAlpha>();
             Layout(c);
         }
 

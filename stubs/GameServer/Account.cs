@@ -793,19 +793,22 @@ namespace GameServer {
             var shown = r.Int("mode") == 2
                 ? ranked.Where(p => NameOf(p, (JsonObject)p["seed"]).Contains(keyword, StringComparison.OrdinalIgnoreCase)).ToList()
                 : ranked;
-            var page = shown.Skip(r.Int("page") * LeaderboardPageSize).Take(LeaderboardPageSize).Select(p => {
+            JsonObject Entry(JsonObject p) {
                 var seed = (JsonObject)p["seed"];
                 long value = RankValue(seed, type);
-                return (JsonNode)new JsonObject {
+                return new JsonObject {
                     ["userId"] = Num(p["tvuid"]), ["displayName"] = NameOf(p, seed), ["race"] = Num(p["race"]),
                     ["rank"] = ranked.IndexOf(p) + 1, ["might"] = value, ["glory"] = value,
-                    ["allianceId"] = Num(seed["player"]?["allianceId"]), ["allianceName"] = Copy(seed["player"]?["allianceName"]),
+                    ["allianceId"] = Num(seed["player"]?["allianceId"]), ["allianceName"] = Copy(seed["player"]?["allianceName"]) ?? string.Empty,
                     ["gloryIcon"] = Text(seed["gloryIcon"]) ?? string.Empty,
                 };
-            });
+            }
+            var page = shown.Skip(r.Int("page") * LeaderboardPageSize).Take(LeaderboardPageSize).Select(p => (JsonNode)Entry((JsonObject)p));
+            // The player's own row ("self"); no glory season runs (its "endTime" is past).
             return new JsonObject {
                 ["totalPlayer"] = shown.Count, ["pageSize"] = LeaderboardPageSize,
                 ["leaderboard"] = Seed.Arr(page.ToArray()), ["lastUpdate"] = Now,
+                ["self"] = Entry(me), ["endTime"] = 0,
             };
         }
 

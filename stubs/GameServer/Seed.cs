@@ -90,7 +90,7 @@ namespace GameServer {
             int x = 1 + n * 20 % 800, y = 1 + n * 20 / 800 * 20 % 800;
             int province = 1 + (y - 1) / 200 * 4 + (x - 1) / 200;
             int cityId = (int)player["tvuid"] * 10 + 1;
-            var city = Arr(cityId, "Castle", x, y, province.ToString());
+            var city = Arr(cityId, "Capital", x, y, province.ToString());
             city["a6"] = 1;
             seed["cities"] = Arr(city);
         }

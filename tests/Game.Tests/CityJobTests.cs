@@ -135,7 +135,7 @@ public class CityJobTests
             Assert.True(game.Click("Overview"));
             var overview = (MenuMgr.instance.GetMenu("NewCastleMenu") as NewCastleMenu).overviewContent;
             var row = Assert.Single(overview.cityList.items.ToBuiltin(typeof(ListItem)) as ListItem[]);
-            Assert.Equal("Castle (1,1)", row.title.txt);
+            Assert.Equal("Capital (1,1)", row.title.txt);
             var lines = row.description.txt.TrimEnd('\n').Split('\n');
             Assert.Equal(5, lines.Length);
             Assert.EndsWith(" 1,000 (20/h)", lines[0]);

@@ -67,6 +67,9 @@ namespace UnityEngine {
             Scheduler.RunTimers();
             Scheduler.Run(false);
             Call("LateUpdate");
+            // What the frame destroyed goes before the GUI draws (the engine's destroys are done
+            // before it renders), and what the GUI and the frame's end destroyed after it.
+            DestroyQueued();
             GUIHost.Frame();
             Scheduler.Run(true);
             DestroyQueued();
