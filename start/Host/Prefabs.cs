@@ -132,8 +132,9 @@ namespace GameHost {
             return table?.Cast<DictionaryEntry>().Where(e => Equals(e.Value, key)).Select(e => e.Key as string).FirstOrDefault();
         }
 
+        // (A prefab's file name may differ from its class's name in case: BuffSubmenuItem holds BuffSubMenuItem.)
         static Type ComponentType(string name) {
-            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name);
+            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name) ?? game.GetType(name, false, true);
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
