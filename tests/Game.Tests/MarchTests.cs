@@ -1,0 +1,296 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Boo.Lang;
+using GameHost;
+using Xunit;
+using static SocialWorldBoot;
+
+// Marches, the campaign, the world boss and the leaderboards through the game's own menus and
+// classes, the server's answers from its stand-in. The operator gives the player troops and the
+// buildings a march needs (the server's seed and the client's, as after a training and a build).
+[Collection("Engine")]
+public class MarchTests : IDisposable
+{
+    // An exception in the game's code fails the test that caused it.
+    static Game Start(int troops = 0)
+    {
+        var g = Boot(null, Tables);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        if (troops > 0) Muster(g, troops);
+        return g;
+    }
+
+    public void Dispose() => UnityEngine.EngineHost.RethrowExceptions = false;
+
+    static int Me => Datas.instance().tvuid();
+    static int City => GameMain.instance().getCurCityId();
+    static HashObject MySeed => GameMain.instance().getSeed();
+
+    // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
+    // and the boost items the march's last page offers; each table the bundled one and these.
+    static readonly (string, JsonObject)[] Tables = {
+        Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
+        ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
+            ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
+                ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
+                    ""reward"":{""gold"":100,""food"":0,""wood"":0,""stone"":0,""ore"":0}}}}}}}}}").AsObject()),
+        Table("data", "gamedata.txt", d => {
+            foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}");
+            d["pveTierConfig"] = JsonNode.Parse(@"{""t1"":{""name"":""PVERank.Tier1"",""from"":1,""to"":100,""grade"":1}}");
+        }),
+    };
+
+    static (string, JsonObject) Table(string name, string bundled, Action<JsonObject> add)
+    {
+        var t = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", bundled))).AsObject();
+        t["ver"] = 2;
+        add(t["data"].AsObject());
+        return (name, t);
+    }
+
+    // The player's troops of unit 2 and a rally point (type 12) and generals' quarters (type 7) at level 1.
+    static void Muster(Game g, int troops)
+    {
+        string c = "city" + City;
+        g.Server.Edit(s => {
+            var seed = s["players"][Me.ToString()]["seed"];
+            seed["units"][c]["unt2"] = troops;
+            seed["buildings"][c]["pos2"] = GameServer.Seed.Arr("12", "1", "2", 9002);
+            seed["buildings"][c]["pos3"] = GameServer.Seed.Arr("7", "1", "3", 9003);
+        });
+        MySeed["units"][c]["unt2"] = new HashObject(troops);
+        MySeed["buildings"][c]["pos2"] = Arr("12", "1", "2", 9002);
+        MySeed["buildings"][c]["pos3"] = Arr("7", "1", "3", 9003);
+        Barracks.instance().UpadateAllTroop();
+    }
+
+    static HashObject Arr(params object[] v)
+    {
+        var h = new HashObject();
+        for (int i = 0; i < v.Length; i++) h["a" + i] = new HashObject(v[i]);
+        return h;
+    }
+
+    static JsonObject ServerMarches(Game g)
+    {
+        JsonObject m = null;
+        g.Server.Edit(s => m = s["players"][Me.ToString()]["seed"]["outgoing_marches"]["c" + City].DeepClone().AsObject());
+        return m;
+    }
+
+    static long N(JsonNode n) => GameServer.KnightsSeed.Num(n);
+
+    // The march menu as the map's tile menu opens it (target and type), its pages gone through: the
+    // general (row 0), the troops typed into the first row, the boosts; the march's answer awaited.
+    static MarchMenu SendMarch(Game g, Hash param, int troops) =>
+        SendMarch(g, () => MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_pop"), troops);
+
+    static MarchMenu SendMarch(Game g, Action open, int troops)
+    {
+        open();
+        Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
+        var menu = (MarchMenu)MenuMgr.getInstance().Top();
+        g.RunUntilIdle(600, 30);
+        if (Page(menu) == menu.con_general)
+        {
+            menu.handleItemAction("march_general_select", menu.scroll_general.GetDataItem(0));
+            menu.btn_next.Click(null);
+        }
+        ((MarchResourceItem2)menu.scroll_troop.items[0]).handlerFilterInputFunc("", troops.ToString());
+        menu.btn_next.Click(null);
+        return menu;
+    }
+
+    static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
+
+    [Fact]
+    public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()
+    {
+        using var g = Start(100);
+        // The city stands at (1,1): 30 tiles to (31,1), 10 seconds a tile.
+        var menu = SendMarch(g, new Hash { { "x", 31 }, { "y", 1 }, { "type", 4 } }, 40);
+        Assert.Equal(fortress.Global.timeFormatStr(300), menu.l_mtile.txt);
+        menu.btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        var march = ServerMarches(g).Single().Value;
+        Assert.Equal(40, N(march["unit2Count"]));
+        Assert.Equal(4, N(march["marchType"]));
+        Assert.Equal(((GeneralInfoVO)menu.scroll_general.GetDataItem(0)).knightId, N(march["knightId"]));
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+        MarchVO mine = March.instance().getMarch((int)N(march["marchId"]));
+        Assert.Equal(300, mine.destinationUnixTime - mine.marchUnixTime);
+        Assert.Equal(600, mine.returnUnixTime - mine.marchUnixTime);
+    }
+
+    // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
+    [Fact]
+    public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
+    {
+        using var g = Start(200);
+        bool loaded = false;
+        PVEManager.instance().CheckPveData(new DelegateCallable(new Action(() => loaded = true)));
+        Wait(g, () => loaded);
+        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
+        PVELevel level = map.getLevelByid(1001001);
+        // The march menu as the level's menu (PVEMarchMenu) opens it.
+        var menu = SendMarch(g, new Hash { { "levelId", 1001001L }, { "type", 10 }, { "distance", level.Distance }, { "campaignType", 0 } }, 140);
+        Assert.Equal(fortress.Global.timeFormatStr(30), menu.l_mtile.txt);
+        menu.btn_next.Click(null);
+        // The battle's report, shown once the march ends.
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
+        Assert.Equal(1, map.curKeys);
+        Assert.Equal(1235, level.ScoreDetail.stt);
+        Assert.Equal(13, level.resultXp);
+        Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+
+        // The campaign's world board: the player above another who has not played.
+        int other = SignUp(g, "device-2");
+        RankItem[] board = null;
+        PVELeaderBoard.ReqPVELeaderBoard(new DelegateCallable(new Action<UnityScript.Lang.Array, int, int, int>((rows, total, size, page) =>
+            board = rows.ToBuiltin(typeof(RankItem)) as RankItem[])), PVELeaderBoard.Type.World, "0", "", 1, 10, 0, false);
+        Wait(g, () => board != null);
+        Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
+    }
+
+    // The world boss event 7 (the event center's type 15): its rank 1 wins two of item 1.
+    [Fact]
+    public void AnAttackOnTheWorldBossRanksThePlayerByItsTroops()
+    {
+        using var g = Start(100);
+        g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
+            @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
+        // Another player hits the boss with 25 troops.
+        int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
+        g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
+        Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
+
+        // The world boss screen's model (its prefab's), its attack button's march.
+        var model = new UnityEngine.GameObject("WorldBoss").AddComponent<WorldBossModelJ>();
+        var menu = SendMarch(g, () => model.OpenMarchMenuForWorldBoss(7), 40);
+        menu.btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        Assert.Equal(16, N(ServerMarches(g).Single().Value["marchType"]));
+
+        HashObject ranking = null;
+        model.OnRefreshRankingData += r => ranking = r;
+        model.GoToRankingPage(1, 7);
+        Wait(g, () => ranking != null);
+        HashObject first = ranking["ranks"]["a0"], second = ranking["ranks"]["a1"];
+        Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, first["name"].Value);
+        Assert.Equal(40, first["score"].INT32());
+        Assert.Equal(2, first["reward"]["a0"]["num"].INT32());
+        Assert.Equal(25, second["score"].INT32());
+        Assert.Equal("2", second["rank"].Value);
+    }
+
+    // The might board of the world: the players by might, a name searched.
+    [Fact]
+    public void TheMightBoardRanksThePlayersAndFindsOneByName()
+    {
+        using var g = Start();
+        int strong = SignUp(g, "device-2"), weak = SignUp(g, "device-3");
+        g.Server.Edit(s => {
+            s["players"][strong.ToString()]["seed"]["player"]["might"] = 500;
+            s["players"][weak.ToString()]["seed"]["player"]["might"] = 200;
+        });
+        MightItem[] board = null;
+        Action<string> read = keyword => {
+            board = null;
+            Leaderboard.ReqLeaderBoard(new DelegateCallable(new Action<UnityScript.Lang.Array, int, int, int, HashObject>((rows, total, size, page, raw) =>
+                board = rows.ToBuiltin(typeof(MightItem)) as MightItem[])), 1, keyword, Leaderboard.Type.Might, Leaderboard.DateType.All);
+            Wait(g, () => board != null);
+        };
+        read(null);
+        Assert.Equal(new[] { (1, strong, 500L), (2, weak, 200L), (3, Me, 0L) }, board.Select(m => (m.Rank, m.UserId, m.Might)));
+        read("Player" + weak);
+        Assert.Equal((2, weak), board.Select(m => (m.Rank, m.UserId)).Single());
+    }
+
+    // The city at (21,1) is the second player's.
+    [Fact]
+    public void ATransportCarriesNoMoreThanItsTroopsLoad()
+    {
+        using var g = Start(100);
+        SignUp(g, "device-2");
+        // Ten troops carry 200 (a load of 20 each).
+        var menu = SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 1 } }, 10);
+        Assert.Same(menu.con_resource, Page(menu));
+        var food = menu.scroll_resource.items.ToBuiltin(typeof(object)).Cast<MarchResourceItem2>().Single(r => ((ResourceVO)r.data).id == 1);
+        food.handlerFilterInputFunc("", "201");
+        menu.btn_next.Click(null);
+        g.RunUntilIdle(600, 30);
+        Assert.Empty(ServerMarches(g));
+        food.handlerFilterInputFunc("", "200");
+        menu.btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        var march = ServerMarches(g).Single().Value;
+        Assert.Equal((1, 10, 200, 0), (N(march["marchType"]), N(march["unit2Count"]), N(march["resource1"]), N(march["knightId"])));
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        Assert.Equal(4800L * 3600, fortress.Global.INT64(MySeed["resources"]["city" + City]["rec1"]["a0"]));
+    }
+
+    [Fact]
+    public void AReinforcementRecalledComesBackAsLongAsItWent()
+    {
+        using var g = Start(100);
+        SignUp(g, "device-2");
+        SendMarch(g, new Hash { { "x", 21 }, { "y", 1 }, { "type", 2 } }, 30).btn_next.Click(null);
+        Wait(g, () => ServerMarches(g).Count == 1);
+        var march = ServerMarches(g).Single().Value;
+        int mid = (int)N(march["marchId"]);
+        Assert.Equal(2, N(march["marchType"]));
+        Wait(g, () => !(MenuMgr.getInstance().Top() is MarchMenu));
+        Assert.Equal(70, MySeed["units"]["city" + City]["unt2"].INT32());
+
+        HashObject recalled = null;
+        RallyPoint.instance().recall(mid, 2, City, new DelegateCallable(new Action<HashObject>(r => recalled = r)));
+        Wait(g, () => recalled != null);
+        // The way back as long as the way there (20 tiles, 200 seconds), on the server and the client.
+        var back = ServerMarches(g)["m" + mid];
+        Assert.Equal((8, 200), (N(back["marchStatus"]), N(back["returnUnixTime"]) - N(back["destinationUnixTime"])));
+        MarchVO mine = March.instance().getQueue(City).GetData().ToBuiltin(typeof(MarchVO)).Cast<MarchVO>().Single(m => m.marchStatus == 8);
+        Assert.Equal(200, mine.returnUnixTime - mine.destinationUnixTime);
+    }
+
+    // A scout of (41,1), 40 tiles from the city: 3 seconds a tile.
+    [Fact]
+    public void AScoutTakesThreeSecondsATileOnTheClientAndTheServer()
+    {
+        using var g = Start();
+        object sent = null;
+        Scout.instance().scout("41", "1", false, new Function(new Action<bool>(instant => sent = instant)));
+        Wait(g, () => sent != null);
+        Scout.ScoutItem item = Scout.instance().getScout();
+        Assert.Equal(("41", "1", 120L), (item.x, item.y, item.endTime - item.startTime));
+        JsonNode scouting = null;
+        g.Server.Edit(s => scouting = s["players"][Me.ToString()]["seed"]["scouting"]["city" + City].DeepClone());
+        Assert.Equal((120, item.endTime), (N(scouting["scoutingDuration"]), N(scouting["scoutingUnixtime"])));
+    }
+
+    // The operator plans the merge of the player's world into world 9 in an hour.
+    [Fact]
+    public void AWorldMergeShowsOnTheChromeAndTakesThePlayersChoiceOfWorld()
+    {
+        using var g = Start();
+        int world = Datas.instance().worldid();
+        long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+        g.Server.Edit(s => {
+            s["players"][Me.ToString()]["seed"]["servermerge"] = new JsonObject { ["status"] = 1, ["starttime"] = start };
+            GameServer.KnightsSeed.Obj(s, "settings")["mergePlans"] = JsonNode.Parse(@"{""1"":{""starttime"":" + start + @",""targetWorld"":9,""sourceWorlds"":{""a0"":" + world + "}}}");
+        });
+        bool updated = false;
+        UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(new Action(() => updated = true)));
+        Wait(g, () => updated);
+        var merge = fortress.WorldMerge.WorldMergeMan.GetInstance();
+        Assert.Equal(fortress.WorldMerge.WorldMergeStatus.BeforeMerge, merge.Status);
+        Assert.True(MenuMgr.getInstance().MainChrom.btnWorldMerge.visible);
+
+        HashObject chosen = null;
+        merge.UpdateSourceWorld(9, world, r => chosen = r);
+        Wait(g, () => chosen != null);
+        JsonObject plan = Post(g, "worldMergeData", "koc", Me)["mergeplan"]["a0"].AsObject();
+        Assert.Equal((world, 9L), (N(plan["choice"]), N(plan["targetServer"]["serverId"])));
+    }
+}
