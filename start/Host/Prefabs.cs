@@ -132,8 +132,9 @@ namespace GameHost {
             return table?.Cast<DictionaryEntry>().Where(e => Equals(e.Value, key)).Select(e => e.Key as string).FirstOrDefault();
         }
 
+        // (A prefab's file name may differ from its class's name in case: BuffSubmenuItem holds BuffSubMenuItem.)
         static Type ComponentType(string name) {
-            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name);
+            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name) ?? game.GetType(name, false, true);
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
@@ -172,6 +173,8 @@ namespace GameHost {
             // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
             if (c is ItemPic pic && (pic.elements == null || pic.elements.Length == 0))
                 pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
+            // A city row's attack warning frame fades by its tween.
+            if (c is NewCitySelectItem city) city.redFrame.gameObject.AddComponent<TweenLabelAlpha>();
             Layout(c);
         }
 
