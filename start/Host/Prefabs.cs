@@ -28,6 +28,7 @@ namespace GameHost {
             string key = path.StartsWith("Prefabs/") ? path.Substring("Prefabs/".Length) : path;
             string name = key.Substring(key.LastIndexOf('/') + 1);
             if (key.StartsWith("NGUI/") || key.StartsWith("menu/NewFteNGUI/")) return BuildPane(name);
+            if (MenuPanes.TryGetValue(TableName(key) ?? name, out string paneName)) return BuildPaneMenu(name, paneName);
             Type type = ComponentType(TableName(key)) ?? ComponentType(name);
             if (type == null) return null;
             GameObject go = EngineHost.CreatePrefab(name);
@@ -35,6 +36,9 @@ namespace GameHost {
             Wire(go, menu, 0);
             // A menu covers the screen (MenuMgr pops a menu with an empty rect).
             if (menu is Menu m && m.rect.width == 0) m.rect = new Rect(0, 0, 640, 960);
+            // Its close button has its picture (a blank placeholder), whose size some menus' layout reads.
+            if (menu is Menu c && c.btnClose != null && c.btnClose.mystyle.normal.background == null)
+                c.btnClose.mystyle.normal.background = new Texture2D(100, 100) { name = "btnClose" };
             // The panes menu puts each pane under a copy of its collider prefab, whose UIPanel orders the panes.
             if (menu is NGUIMenuPanesMenu)
                 typeof(NGUIMenuPanesMenu).GetField("prefabCollider", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -89,6 +93,24 @@ namespace GameHost {
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
 
+        // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
+        // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName
+        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu").
+        static readonly System.Collections.Generic.Dictionary<string, string> MenuPanes = new() {
+            ["AllianceWarMenu"] = "AllianceWarInfoPane", ["AllianceWarReportPopMenu"] = "AllianceWarReportView",
+            ["AllianceCityMapPopMenu"] = "AllianceCastleMenuPane",
+            ["WorldMergeMainMenu"] = "WorldMergeMainPane", ["WorldMergeInfoMenu"] = "WorldMergeInfoPane",
+        };
+
+        static GameObject BuildPaneMenu(string name, string pane) {
+            GameObject go = EngineHost.CreatePrefab(name);
+            var menu = go.AddComponent<KOMNGUIMenu>();
+            menu.rect = new Rect(0, 0, 640, 960);
+            menu.nGUIContainer = Child(go, "nGUIContainer").AddComponent<NGUIMenuContainer>();
+            typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(menu.nGUIContainer, BuildPane(pane));
+            return go;
+        }
+
         // The race choice of the prelude (Prelude.chooseRacePrefab): the screen's class with its widget
         // parts, a camera, and the state machine that its actions drive (RaceChoiceFsm).
         public static GameObject ChooseRace() {
@@ -133,7 +155,7 @@ namespace GameHost {
         }
 
         static Type ComponentType(string name) {
-            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name);
+            Type t = string.IsNullOrEmpty(name) ? null : game.GetType(name, false, true);
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
@@ -144,6 +166,11 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
+                    // A copied template object (a score's digit) holds the part its copies are taken as.
+                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) == null && Templates.TryGetValue(c.GetType().Name + "." + f.Name, out Type held)) {
+                        f.SetValue(c, Prefab(f.Name, held));
+                        continue;
+                    }
                     // A material the prefab gives a part (a jewel label's) is a plain one of its own.
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
@@ -165,8 +192,14 @@ namespace GameHost {
         // and jewel sockets).
         static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
             Type e = f.FieldType.GetElementType();
-            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract || (f.GetValue(c) as Array)?.Length > 0) return;
-            int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 4;
+            if ((f.GetValue(c) as Array)?.Length > 0) return;
+            int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) || PartCounts.TryGetValue(c.GetType().Name, out n) ? n : 4;
+            // A list of pictures (a gear kind's icons) where the prefab gives the list's count: blank placeholders.
+            if (e == typeof(Texture) && PartCounts.ContainsKey(c.GetType().Name)) {
+                f.SetValue(c, Enumerable.Range(0, count).Select(i => (Texture)new Texture2D(8, 8) { name = f.Name + i }).ToArray());
+                return;
+            }
+            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract) return;
             Array parts = Array.CreateInstance(e, count);
             for (int i = 0; i < count; i++) {
                 GameObject child = Child(go, f.Name + i);
@@ -176,9 +209,17 @@ namespace GameHost {
             f.SetValue(c, parts);
         }
 
-        // The blacksmith's lists: one a gear category (Constant.Gear.ArmCategoryNumber).
+        // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
+        // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
         static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
+        };
+
+        // The template objects that a part copies, and the part each copy is taken as (a score's digits).
+        static readonly System.Collections.Generic.Dictionary<string, Type> Templates = new() {
+            ["PVEScore.numberPrefab"] = typeof(Label),
         };
 
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
