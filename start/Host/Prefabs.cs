@@ -225,7 +225,8 @@ namespace GameHost {
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
-        // the teleport menu's two coordinate fields and its submit and cancel buttons.
+        // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
+        // time and its two buttons.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -243,6 +244,13 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    break;
+                case ScoutMenu s:
+                    s.title.rect = new Rect(0, 40, 640, 60);
+                    s.l_target.rect = new Rect(60, 300, 520, 40);
+                    s.l_time.rect = new Rect(60, 360, 520, 40);
+                    s.btnScout.rect = new Rect(60, 760, 240, 70);
+                    s.btnInstant.rect = new Rect(340, 760, 240, 70);
                     break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
