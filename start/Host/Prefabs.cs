@@ -176,7 +176,7 @@ namespace GameHost {
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
-                    Component part = holder.AddComponent(f.FieldType);
+                    Component part = holder.AddComponent(RowTypes.TryGetValue(c.GetType().Name + "." + f.Name, out Type row) ? row : f.FieldType);
                     f.SetValue(c, part);
                     Wire(holder, part, depth + 1);
                 }
@@ -217,6 +217,11 @@ namespace GameHost {
             ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
         };
 
+        // The row that a list's template holds where the part names only ListItem (the wall's defences).
+        static readonly System.Collections.Generic.Dictionary<string, Type> RowTypes = new() {
+            ["WallTroops.troopItem"] = typeof(WallTroopItem),
+        };
+
         // The template objects that a part copies, and the part each copy is taken as (a score's digits).
         static readonly System.Collections.Generic.Dictionary<string, Type> Templates = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
@@ -226,7 +231,7 @@ namespace GameHost {
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
-        // time and its two buttons.
+        // time and its two buttons; the wall's tabs, their rows and its training.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -244,6 +249,26 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    break;
+                case WallMenu w:
+                    w.wallTroops.rect = w.menuTrainWall.rect = w.trainningList.rect = new Rect(0, 210, 640, 700);
+                    w.trainItem.rect = new Rect(0, 0, 640, 130);
+                    Place((w.trainItem.title, 20, 10, 400, 30), (w.trainItem.owned, 20, 45, 300, 30), (w.trainItem.leftTime, 20, 80, 300, 30),
+                        (w.trainItem.btnSelect, 470, 15, 150, 45), (w.trainItem.btnCancel, 470, 70, 150, 45));
+                    w.trainEmpty.rect = new Rect(0, 400, 640, 40);
+                    break;
+                case WallTroops t:
+                    for (int i = 0; i < 5; i++) new[] { t.limit1, t.limit2, t.limit3, t.limit4, t.limitDesc }[i].rect = new Rect(30, 10 + 30 * i, 580, 30);
+                    t.troopList.rect = new Rect(0, 180, 640, 500);
+                    t.troopItem.rect = new Rect(0, 0, 640, 130);
+                    if (t.troopItem is WallTroopItem row)
+                        Place((row.title, 20, 10, 400, 30), (row.description, 20, 45, 440, 50), (row.owned, 20, 100, 300, 25), (row.btnSelect, 470, 40, 150, 50));
+                    break;
+                case TrainWallTroop t:
+                    Place((t.btnBack, 10, 0, 90, 50), (t.troopName, 110, 10, 500, 40), (t.owned, 20, 150, 300, 30), (t.slider, 20, 200, 440, 40),
+                        (t.trainCnt, 480, 200, 140, 40), (t.trainTime, 20, 250, 400, 30), (t.btnTrain, 380, 300, 240, 60));
+                    t.description.rect = new Rect(20, 60, 600, 80);
+                    t.unitUnlock.rect = new Rect(20, 200, 600, 60);
                     break;
                 case ScoutMenu s:
                     s.title.rect = new Rect(0, 40, 640, 60);
@@ -266,6 +291,10 @@ namespace GameHost {
                     Place(b.statuscon, "btn_ac2", 352, 60, 260, 50);
                     break;
             }
+        }
+
+        static void Place(params (UIObject part, float x, float y, float w, float h)[] parts) {
+            foreach (var p in parts) p.part.rect = new Rect(p.x, p.y, p.w, p.h);
         }
 
         static void Place(ComposedUIObj box, string id, float x, float y, float w, float h) => box.getChildByID(id).rect = new Rect(x, y, w, h);

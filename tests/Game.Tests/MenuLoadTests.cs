@@ -9,14 +9,12 @@ using Xunit;
 [Collection("Engine")]
 public class MenuLoadTests
 {
-    // Menus whose class the first commit lacks: the wall's (with the parts that only it would hold: its
-    // troops' row, their training and its queue's row), the ones that would make server calls the
-    // client lacks (the alliance's donations, the bug report, the wheel game's spins), and two that
-    // nothing opens (the alliance buff's detail, the wheel game's prize). Their prefab holds no menu,
-    // so MenuMgr cannot load them.
+    // Menus whose class the first commit lacks: the ones that would make server calls the client
+    // lacks (the alliance's donations, the bug report, the wheel game's spins), and two that nothing
+    // opens (the alliance buff's detail, the wheel game's prize). Their prefab holds no menu, so
+    // MenuMgr cannot load them.
     static readonly string[] Absent = {
-        "AllianceBuffDetailPop", "BugsAndIssues", "DonateItemPop", "DonatePopup", "WallMenu",
-        "WheelGameAwardPopMenu", "WheelGameMenu",
+        "AllianceBuffDetailPop", "BugsAndIssues", "DonateItemPop", "DonatePopup", "WheelGameAwardPopMenu", "WheelGameMenu",
     };
 
     [Fact]

@@ -1,0 +1,43 @@
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// The wall's menu, opened by a tap on the wall of the city: its details; its defences with the room
+// the wall gives them, where a defence's row opens its training; the training sent switches to the
+// defences in training, which the wall's queue holds.
+[Collection("Engine")]
+public class WallMenuTests
+{
+    [Fact]
+    public void TheWallsMenuTrainsADefenceAndShowsItInTraining()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        EngineHost.RethrowExceptions = true;
+        try {
+            Assert.True(game.Click("Wall"));
+            game.RunUntilIdle(3000, 30);
+            var menu = Assert.IsType<WallMenu>(MenuMgr.instance.GetCurMenu());
+            Assert.Contains("\"Wall (Lv 1)\"", game.Screen());
+
+            Assert.True(game.Click("Train"));
+            game.Settle();
+            // The level 1 wall's room for the first kind of defence, none of it used.
+            Assert.Contains("\": 0/100\"", game.Screen());
+            var row = (WallTroopItem)menu.wallTroops.troopList.Items[0];
+            game.Tap(row.btnSelect.ScreenRect.center.x, row.btnSelect.ScreenRect.center.y);
+            game.RunUntilIdle(3000, 30);
+            // As many as the wall has room for, the city's resources allowing.
+            Assert.Equal("50", menu.menuTrainWall.trainCnt.txt);
+
+            game.Tap(menu.menuTrainWall.btnTrain.ScreenRect.center.x, menu.menuTrainWall.btnTrain.ScreenRect.center.y);
+            Assert.True(game.RunUntil(() => menu.selectedTab == 2));
+            game.RunUntilIdle(3000, 30);
+            var training = (Walls.TrainInfo)Walls.instance().Queue.GetTraiQueue()[0];
+            Assert.Equal((53, 50), (training.itemType, training.quant));
+            Assert.Contains("\"Train:50\"", game.Screen());
+        } finally {
+            EngineHost.RethrowExceptions = false;
+        }
+    }
+}
