@@ -159,6 +159,18 @@ namespace GameHost {
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
+        // The list item templates whose prefab holds a class of its own (the field names its base class: the wall's defences' rows),
+        // and the parts of that class it has not (the march menu's rows show no donation's remainder).
+        static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
+            ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
+        };
+
+        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
+            ["PVEScore.numberPrefab"] = typeof(Label),
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
@@ -166,19 +178,18 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
-                    // A copied template object (a score's digit) holds the part its copies are taken as.
-                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) == null && Templates.TryGetValue(c.GetType().Name + "." + f.Name, out Type held)) {
-                        f.SetValue(c, Prefab(f.Name, held));
-                        continue;
-                    }
                     // A material the prefab gives a part (a jewel label's) is a plain one of its own.
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
+                    if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
+                        f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
-                    Component part = holder.AddComponent(RowTypes.TryGetValue(c.GetType().Name + "." + f.Name, out Type row) ? row : f.FieldType);
+                    bool own = ItemTemplates.TryGetValue(t.Name + "." + f.Name, out var item);
+                    Component part = holder.AddComponent(own ? item.type : f.FieldType);
                     f.SetValue(c, part);
                     Wire(holder, part, depth + 1);
+                    if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
             // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
@@ -215,16 +226,6 @@ namespace GameHost {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
             ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber,
             ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
-        };
-
-        // The row that a list's template holds where the part names only ListItem (the wall's defences).
-        static readonly System.Collections.Generic.Dictionary<string, Type> RowTypes = new() {
-            ["WallTroops.troopItem"] = typeof(WallTroopItem),
-        };
-
-        // The template objects that a part copies, and the part each copy is taken as (a score's digits).
-        static readonly System.Collections.Generic.Dictionary<string, Type> Templates = new() {
-            ["PVEScore.numberPrefab"] = typeof(Label),
         };
 
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
