@@ -28,6 +28,7 @@ namespace GameHost {
             string key = path.StartsWith("Prefabs/") ? path.Substring("Prefabs/".Length) : path;
             string name = key.Substring(key.LastIndexOf('/') + 1);
             if (key.StartsWith("NGUI/") || key.StartsWith("menu/NewFteNGUI/")) return BuildPane(name);
+            if (MenuPanes.TryGetValue(TableName(key) ?? name, out string paneName)) return BuildPaneMenu(name, paneName);
             Type type = ComponentType(TableName(key)) ?? ComponentType(name);
             if (type == null) return null;
             GameObject go = EngineHost.CreatePrefab(name);
@@ -35,6 +36,9 @@ namespace GameHost {
             Wire(go, menu, 0);
             // A menu covers the screen (MenuMgr pops a menu with an empty rect).
             if (menu is Menu m && m.rect.width == 0) m.rect = new Rect(0, 0, 640, 960);
+            // Its close button has its picture (a blank placeholder), whose size some menus' layout reads.
+            if (menu is Menu c && c.btnClose != null && c.btnClose.mystyle.normal.background == null)
+                c.btnClose.mystyle.normal.background = new Texture2D(100, 100) { name = "btnClose" };
             // The panes menu puts each pane under a copy of its collider prefab, whose UIPanel orders the panes.
             if (menu is NGUIMenuPanesMenu)
                 typeof(NGUIMenuPanesMenu).GetField("prefabCollider", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -89,6 +93,24 @@ namespace GameHost {
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
 
+        // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
+        // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName
+        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu").
+        static readonly System.Collections.Generic.Dictionary<string, string> MenuPanes = new() {
+            ["AllianceWarMenu"] = "AllianceWarInfoPane", ["AllianceWarReportPopMenu"] = "AllianceWarReportView",
+            ["AllianceCityMapPopMenu"] = "AllianceCastleMenuPane",
+            ["WorldMergeMainMenu"] = "WorldMergeMainPane", ["WorldMergeInfoMenu"] = "WorldMergeInfoPane",
+        };
+
+        static GameObject BuildPaneMenu(string name, string pane) {
+            GameObject go = EngineHost.CreatePrefab(name);
+            var menu = go.AddComponent<KOMNGUIMenu>();
+            menu.rect = new Rect(0, 0, 640, 960);
+            menu.nGUIContainer = Child(go, "nGUIContainer").AddComponent<NGUIMenuContainer>();
+            typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(menu.nGUIContainer, BuildPane(pane));
+            return go;
+        }
+
         // The race choice of the prelude (Prelude.chooseRacePrefab): the screen's class with its widget
         // parts, a camera, and the state machine that its actions drive (RaceChoiceFsm).
         public static GameObject ChooseRace() {
@@ -138,10 +160,11 @@ namespace GameHost {
             return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? t : null;
         }
 
-        // The list item templates whose prefab holds a class of its own (the field names its base class),
+        // The list item templates whose prefab holds a class of its own (the field names its base class: the wall's defences' rows),
         // and the parts of that class it has not (the march menu's rows show no donation's remainder).
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -183,8 +206,14 @@ namespace GameHost {
         // and jewel sockets).
         static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
             Type e = f.FieldType.GetElementType();
-            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract || (f.GetValue(c) as Array)?.Length > 0) return;
-            int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 4;
+            if ((f.GetValue(c) as Array)?.Length > 0) return;
+            int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) || PartCounts.TryGetValue(c.GetType().Name, out n) ? n : 4;
+            // A list of pictures (a gear kind's icons) where the prefab gives the list's count: blank placeholders.
+            if (e == typeof(Texture) && PartCounts.ContainsKey(c.GetType().Name)) {
+                f.SetValue(c, Enumerable.Range(0, count).Select(i => (Texture)new Texture2D(8, 8) { name = f.Name + i }).ToArray());
+                return;
+            }
+            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract) return;
             Array parts = Array.CreateInstance(e, count);
             for (int i = 0; i < count; i++) {
                 GameObject child = Child(go, f.Name + i);
@@ -194,15 +223,19 @@ namespace GameHost {
             f.SetValue(c, parts);
         }
 
-        // The blacksmith's lists: one a gear category (Constant.Gear.ArmCategoryNumber).
+        // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
+        // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
         static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
         };
 
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
-        // the teleport menu's two coordinate fields and its submit and cancel buttons.
+        // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
+        // time and its two buttons; the wall's tabs, their rows and its training.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -221,6 +254,33 @@ namespace GameHost {
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
                     break;
+                case WallMenu w:
+                    w.wallTroops.rect = w.menuTrainWall.rect = w.trainningList.rect = new Rect(0, 210, 640, 700);
+                    w.trainItem.rect = new Rect(0, 0, 640, 130);
+                    Place((w.trainItem.title, 20, 10, 400, 30), (w.trainItem.owned, 20, 45, 300, 30), (w.trainItem.leftTime, 20, 80, 300, 30),
+                        (w.trainItem.btnSelect, 470, 15, 150, 45), (w.trainItem.btnCancel, 470, 70, 150, 45));
+                    w.trainEmpty.rect = new Rect(0, 400, 640, 40);
+                    break;
+                case WallTroops t:
+                    for (int i = 0; i < 5; i++) new[] { t.limit1, t.limit2, t.limit3, t.limit4, t.limitDesc }[i].rect = new Rect(30, 10 + 30 * i, 580, 30);
+                    t.troopList.rect = new Rect(0, 180, 640, 500);
+                    t.troopItem.rect = new Rect(0, 0, 640, 130);
+                    if (t.troopItem is WallTroopItem row)
+                        Place((row.title, 20, 10, 400, 30), (row.description, 20, 45, 440, 50), (row.owned, 20, 100, 300, 25), (row.btnSelect, 470, 40, 150, 50));
+                    break;
+                case TrainWallTroop t:
+                    Place((t.btnBack, 10, 0, 90, 50), (t.troopName, 110, 10, 500, 40), (t.owned, 20, 150, 300, 30), (t.slider, 20, 200, 440, 40),
+                        (t.trainCnt, 480, 200, 140, 40), (t.trainTime, 20, 250, 400, 30), (t.btnTrain, 380, 300, 240, 60));
+                    t.description.rect = new Rect(20, 60, 600, 80);
+                    t.unitUnlock.rect = new Rect(20, 200, 600, 60);
+                    break;
+                case ScoutMenu s:
+                    s.title.rect = new Rect(0, 40, 640, 60);
+                    s.l_target.rect = new Rect(60, 300, 520, 40);
+                    s.l_time.rect = new Rect(60, 360, 520, 40);
+                    s.btnScout.rect = new Rect(60, 760, 240, 70);
+                    s.btnInstant.rect = new Rect(340, 760, 240, 70);
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);
@@ -235,6 +295,10 @@ namespace GameHost {
                     Place(b.statuscon, "btn_ac2", 352, 60, 260, 50);
                     break;
             }
+        }
+
+        static void Place(params (UIObject part, float x, float y, float w, float h)[] parts) {
+            foreach (var p in parts) p.part.rect = new Rect(p.x, p.y, p.w, p.h);
         }
 
         static void Place(ComposedUIObj box, string id, float x, float y, float w, float h) => box.getChildByID(id).rect = new Rect(x, y, w, h);
