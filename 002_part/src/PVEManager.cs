@@ -766,6 +766,7 @@ public class PVEManager : fortress.pve.PVEManager
     {
         CurChapter = null;
         periodChapterInfo = null;
+        currentCampaignType = campaignType;
         if (data["timeperiod"] != null)
         {
             HashObject timeperiodInfo = data["timeperiod"];

@@ -4,7 +4,7 @@
 //
 // alliance["castle"] = { "name", "tileId", "x", "y", "level", "exp" }
 // alliance["siege"] = { "toAllianceId", "defendCityName", "fromXCoord", "fromYCoord", "toXCoord",
-//   "toYCoord", "siegeBeginTS", "siegeEndTS", "marchedEtaTS", "siegeSlot", "troops": { "<knightId>":
+//   "toYCoord", "siegeBeginTS", "siegeEndTS", "marchedEtaTS", "siegeSlot", "troops": { "<playerId>_<knightId>" (knight ids are the player's own):
 //   { the participant as the client reads it, and "units": { "<unitId>": count } } } }
 // player["awVehicle"] = { "num", "base" }: the siege vehicles the player bought.
 // player["allianceHonor"] = { "attack", "siege" }: honor won in the war.
@@ -148,6 +148,8 @@ namespace GameServer {
                     if (siege != null) {
                         var s = (JsonObject)siege.DeepClone();
                         s.Remove("troops");
+                        // The client reads siegeSlot as the slots still empty (a join takes one).
+                        s["siegeSlot"] = I(siege["siegeSlot"]) - ((siege["troops"] as JsonObject)?.Count ?? 0);
                         s["aVehicleNum"] = Vehicles(r.State, alliance);
                         s["aVehicleNextUT"] = 0;
                         data["siege"] = s;
@@ -187,7 +189,7 @@ namespace GameServer {
                     int cityId = r.Int("cid"), knightId = r.Int("knightId");
                     JsonObject seed = Alliances.Seed(player);
                     JsonObject knight = seed["knights"]?["city" + cityId]?["knt" + knightId] as JsonObject ?? throw new Refusal(NoSuchKnight, "no such knight");
-                    if (troops[knightId.ToString()] != null)
+                    if (troops[Alliances.Id(player) + "_" + knightId] != null)
                         throw new Refusal(KnightBusy, "the knight is in the siege");
                     JsonObject cityUnits = seed["units"]?["city" + cityId] as JsonObject;
                     var units = new JsonObject();
@@ -203,7 +205,7 @@ namespace GameServer {
                     foreach (var u in units)
                         cityUnits["unt" + u.Key] = L(cityUnits["unt" + u.Key]) - L(u.Value);
                     var cityIds = ((seed["cities"] as JsonObject) ?? new JsonObject()).Select(c => I(c.Value?["a0"])).ToList();
-                    troops[knightId.ToString()] = new JsonObject {
+                    troops[Alliances.Id(player) + "_" + knightId] = new JsonObject {
                         ["playerName"] = Alliances.Name(player), ["fromPlayerId"] = Alliances.Id(player), ["knightId"] = knightId,
                         ["knightName"] = I(knight["knightName"]), ["knightStar"] = I(knight["knightStar"]), ["knightLevel"] = I(knight["knightLevel"]),
                         ["fromCityId"] = cityId, ["fromCityOrder"] = cityIds.IndexOf(cityId) + 1, ["fromRace"] = Alliances.Race(player),
@@ -213,13 +215,13 @@ namespace GameServer {
                 }
                 case "recall": {
                     JsonObject troops = (alliance["siege"] as JsonObject)?["troops"] as JsonObject;
-                    JsonObject troop = troops?[r.Int("knightId").ToString()] as JsonObject;
+                    JsonObject troop = troops?[Alliances.Id(player) + "_" + r.Int("knightId")] as JsonObject;
                     if (troop == null || I(troop["fromPlayerId"]) != Alliances.Id(player))
                         throw new Refusal(NoSuchKnight, "the knight is not in the siege");
                     JsonObject cityUnits = Alliances.Obj(Alliances.Obj(Alliances.Seed(player), "units"), "city" + I(troop["fromCityId"]));
                     foreach (var u in (JsonObject)troop["units"])
                         cityUnits["unt" + u.Key] = L(cityUnits["unt" + u.Key]) + L(u.Value);
-                    troops.Remove(r.Int("knightId").ToString());
+                    troops.Remove(Alliances.Id(player) + "_" + r.Int("knightId"));
                     return new JsonObject();
                 }
             }

@@ -16,7 +16,7 @@ public class AllianceTests
     static int City => GameMain.instance().getCurCityId();
     static UnityScript.Lang.Array Ids(int id) => new UnityScript.Lang.Array(new object[] { id });
 
-    static void Create(Game g, string name)
+    internal static void Create(Game g, string name)
     {
         bool created = false, loaded = false;
         A.reqCreateAlliance(name, "the " + name, City, () => created = true);
@@ -292,7 +292,7 @@ public class AllianceTests
 
     // The player's alliance (1, its castle "Hold") and another (2, "Stone", its castle "Keep"), and a
     // battle's replay (77) that the server keeps: two troops over two rounds.
-    const string WarState = @"{""nextTvuid"":1003,
+    internal const string WarState = @"{""nextTvuid"":1003,
         ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""},""1002"":{""tvuid"":1002,""mobileid"":""device-2""}},
         ""alliances"":{
             ""1"":{""allianceId"":1,""name"":""Oak"",""level"":1,""members"":{""1001"":{""officerType"":1}},

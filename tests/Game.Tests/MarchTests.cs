@@ -13,9 +13,9 @@ using static SocialWorldBoot;
 public class MarchTests : IDisposable
 {
     // An exception in the game's code fails the test that caused it.
-    static Game Start(int troops = 0)
+    internal static Game Start(int troops = 0, params (string, JsonObject)[] more)
     {
-        var g = Boot(null, Tables);
+        var g = Boot(null, Tables.Concat(more).ToArray());
         UnityEngine.EngineHost.RethrowExceptions = true;
         if (troops > 0) Muster(g, troops);
         return g;
@@ -23,13 +23,13 @@ public class MarchTests : IDisposable
 
     public void Dispose() => UnityEngine.EngineHost.RethrowExceptions = false;
 
-    static int Me => Datas.instance().tvuid();
-    static int City => GameMain.instance().getCurCityId();
-    static HashObject MySeed => GameMain.instance().getSeed();
+    internal static int Me => Datas.instance().tvuid();
+    internal static int City => GameMain.instance().getCurCityId();
+    internal static HashObject MySeed => GameMain.instance().getSeed();
 
     // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
     // and the boost items the march's last page offers; each table the bundled one and these.
-    static readonly (string, JsonObject)[] Tables = {
+    internal static readonly (string, JsonObject)[] Tables = {
         Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
         ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
             ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
@@ -41,7 +41,7 @@ public class MarchTests : IDisposable
         }),
     };
 
-    static (string, JsonObject) Table(string name, string bundled, Action<JsonObject> add)
+    internal static (string, JsonObject) Table(string name, string bundled, Action<JsonObject> add)
     {
         var t = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", bundled))).AsObject();
         t["ver"] = 2;
@@ -50,7 +50,7 @@ public class MarchTests : IDisposable
     }
 
     // The player's troops of unit 2 and a rally point (type 12) and generals' quarters (type 7) at level 1.
-    static void Muster(Game g, int troops)
+    internal static void Muster(Game g, int troops)
     {
         string c = "city" + City;
         g.Server.Edit(s => {
@@ -72,21 +72,21 @@ public class MarchTests : IDisposable
         return h;
     }
 
-    static JsonObject ServerMarches(Game g)
+    internal static JsonObject ServerMarches(Game g)
     {
         JsonObject m = null;
         g.Server.Edit(s => m = s["players"][Me.ToString()]["seed"]["outgoing_marches"]["c" + City].DeepClone().AsObject());
         return m;
     }
 
-    static long N(JsonNode n) => GameServer.KnightsSeed.Num(n);
+    internal static long N(JsonNode n) => GameServer.KnightsSeed.Num(n);
 
     // The march menu as the map's tile menu opens it (target and type), its pages gone through: the
     // general (row 0), the troops typed into the first row, the boosts; the march's answer awaited.
-    static MarchMenu SendMarch(Game g, Hash param, int troops) =>
+    internal static MarchMenu SendMarch(Game g, Hash param, int troops) =>
         SendMarch(g, () => MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_pop"), troops);
 
-    static MarchMenu SendMarch(Game g, Action open, int troops)
+    internal static MarchMenu SendMarch(Game g, Action open, int troops)
     {
         open();
         Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
@@ -102,7 +102,7 @@ public class MarchTests : IDisposable
         return menu;
     }
 
-    static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
+    internal static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
 
     [Fact]
     public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()
