@@ -41,6 +41,7 @@ namespace GameHost {
             EngineHost.DataRoot = Path.Combine(dataFolder, "device");
             HostInput.SetScreenSize(640, 960);
             Prefabs.Install();
+            EngineHost.JavaCall = NativeStore.Call;
             var game = new Game(dataFolder);
             PlayerPrefs.SetString(UnityNet.SERVER_URL_KEY, "http://127.0.0.1:" + game.Port + "/");
             PlayerPrefs.Save();
@@ -68,6 +69,7 @@ namespace GameHost {
         static void Frame() {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (EngineHost.PendingDownloads > 0 && clock.ElapsedMilliseconds < 1000) System.Threading.Thread.Sleep(1);
+            NativeStore.Answer();
             EngineHost.Frame();
         }
 

@@ -84,14 +84,30 @@ namespace GameHost {
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
-                        : ft == typeof(Transform) ? Child(go, f.Name).transform
-                        : ft.Assembly == ngui && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
+                        : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
+                        : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
+                        : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
                     if (part != null) f.SetValue(c, part);
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
+
+        // The widget a pane's part object holds where the pane reads it from the object (the shop's rows'
+        // table).
+        static GameObject Widget(GameObject part, string field) {
+            if (field == "PaymentMenuCS.uiTableTf") part.AddComponent<UITable>();
+            return part;
+        }
+
+        // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
+        // holding that class with its widget parts.
+        static Component ItemPrefab(string name, Type type) {
+            Component item = Prefab(name, type).GetComponent(type);
+            Parts(item.gameObject, item);
+            return item;
+        }
 
         // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
         // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName

@@ -45,4 +45,21 @@ public class MainChromeTests
         var board = (LeaderboardMenu)MenuMgr.instance.GetCurMenu();
         Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
     }
+
+    [Fact]
+    public void GetMoreOpensTheShopWithTheServersPackagesAndABuyThroughTheStoreStaysUnpaid()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        game.Server.Edit(state => state["settings"] = new System.Text.Json.Nodes.JsonObject { ["paymentPackages"] = new System.Text.Json.Nodes.JsonObject {
+            ["a0"] = new System.Text.Json.Nodes.JsonObject { ["itunes_productid"] = ".tier5", ["payoutid"] = 1, ["currency"] = 50, ["description"] = "50 gems" } } });
+        long gems = Payment.instance().DisplayGems;
+        Assert.True(game.Click("Get More"));
+        Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
+        var row = Object.FindObjectsOfType<fortress.Payments.BasicItem>().Single(i => i.gameObject.activeInHierarchy);
+        row.InvokeBuyProduct();
+        Assert.True(MenuMgr.instance.netBlock);
+        game.Frames(3);
+        Assert.False(MenuMgr.instance.netBlock);
+        Assert.Equal(gems, Payment.instance().DisplayGems);
+    }
 }

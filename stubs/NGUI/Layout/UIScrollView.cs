@@ -3,6 +3,7 @@
 // and SpringPanel (eases a panel's content to a position over the frames).
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour {
     public delegate void OnDragNotification();
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

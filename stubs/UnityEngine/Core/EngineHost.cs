@@ -17,6 +17,9 @@ namespace UnityEngine {
         // before a blank placeholder is made: the host builds what the prefab holds (a prefab-like object,
         // see CreatePrefab), or returns null for the blank one. Null: every prefab is blank.
         public static Func<string, GameObject> PrefabBuilder;
+        // Called with a Java call's method and arguments (AndroidJavaObject.Call): a device's plug-in, where the
+        // host stands in for one. Null: no Java is there.
+        public static Action<string, object[]> JavaCall;
         // Level names by number, to answer LoadLevel by name or by number.
         public static string[] LevelNames = new string[0];
         public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;

@@ -24,11 +24,12 @@ namespace UnityEngine {
         public static void ShowAchievementsUI() => Debug.Log("Social: no user signed in, no achievements shown");
     }
 
-    // Calls reach no Java: they do nothing; a call or field that answers a Java object answers an empty one,
+    // Calls reach no Java: they do nothing (a call without an answer goes to EngineHost.JavaCall, where the
+    // host stands in for a device's plug-in); a call or field that answers a Java object answers an empty one,
     // any other answer is the type's default (null, 0, false).
     public class AndroidJavaObject {
         internal AndroidJavaObject() { }
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args) => EngineHost.JavaCall?.Invoke(methodName, args);
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
         public T GetStatic<T>(string fieldName) => Answer<T>();
