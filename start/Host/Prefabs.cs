@@ -151,6 +151,7 @@ namespace GameHost {
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
                     Component part = holder.AddComponent(f.FieldType);
                     f.SetValue(c, part);
+                    if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
                     Wire(holder, part, depth + 1);
                 }
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
@@ -176,6 +177,18 @@ namespace GameHost {
             f.SetValue(c, parts);
         }
 
+        // A tab that shows a widget-UI pane (NGUITabContainer) copies its prefab: the pane's class with its
+        // widget parts. The academy's skill library and the stables' mounts and souls.
+        static readonly System.Collections.Generic.Dictionary<string, string> TabPanes = new() {
+            ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
+        };
+
+        static void TabPane(NGUITabContainer tab, string name) {
+            GameObject go = EngineHost.CreatePrefab(name);
+            Parts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)));
+            typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
+        }
+
         // The blacksmith's lists: one a gear category (Constant.Gear.ArmCategoryNumber).
         static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
@@ -184,7 +197,7 @@ namespace GameHost {
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
-        // the teleport menu's two coordinate fields and its submit and cancel buttons.
+        // the teleport menu's two coordinate fields and its submit and cancel buttons; the rally point's tabs.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -202,6 +215,13 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    break;
+                // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
+                // one, the march button at the bottom.
+                case RallyPointBuilding r:
+                    r.con2_troopScroll.rect = r.con3_moveScroll.rect = new Rect(20, 210, 600, 560);
+                    r.blankTip.rect = new Rect(20, 400, 600, 60);
+                    r.btn_2March.rect = new Rect(190, 780, 260, 60);
                     break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);

@@ -63,7 +63,7 @@ public class CityJobTests
 
     // A building of the type put up in the empty slot (level 1: 30 s on the server), finished at once by a
     // one-minute hourglass.
-    static void PutUp(Game game, int type, int slot) {
+    internal static void PutUp(Game game, int type, int slot) {
         int cid = CityId;
         Building.instance().buildAction(type, 0, slot);
         Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));

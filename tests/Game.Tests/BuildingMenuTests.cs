@@ -1,0 +1,30 @@
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+// A building's menu opened as a tap on the building opens it (Building.openStandardBuilding), its tabs
+// and its main button.
+[Collection("Engine")]
+public class BuildingMenuTests
+{
+    [Fact]
+    public void TheRallyPointsMenuShowsItsLevelAndTheEmptyTroopsTabAndItsMarchButtonOpensTheMarch()
+    {
+        var game = NewPlayer.OnTheMainScreen();
+        try {
+            EngineHost.RethrowExceptions = true;
+            CityJobTests.PutUp(game, 12, 6);
+            Assert.True(game.Click("Rally Point"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is RallyPointBuilding, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Rally Point (Lv 1)\"", game.Screen());
+            // A new player's city holds no troops: the troops' tab says so.
+            Assert.True(game.Click("My Troops"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"No troops are in the city.\"", game.Screen());
+            Assert.True(game.Click("March Troops"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is MarchMenu, 300));
+            game.RunUntilIdle(600, 10);
+        } finally { CityJobTests.End(game); }
+    }
+}
