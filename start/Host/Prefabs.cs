@@ -183,9 +183,21 @@ namespace GameHost {
             ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
         };
 
+        // The game's own parts the pane names: a controller (the skill library's) on the pane's object,
+        // others (its tab buttons) on a child of their name with their widget parts.
         static void TabPane(NGUITabContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
-            Parts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)));
+            Component pane = go.AddComponent(game.GetTypes().First(t => t.Name == name));
+            Parts(go, pane);
+            foreach (FieldInfo f in pane.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.IsDefined(typeof(SerializeField), false) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType) && (UnityEngine.Object)f.GetValue(pane) == null) {
+                    GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                    // A scroll view clips to the panel on its object.
+                    if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                    Component part = holder.AddComponent(f.FieldType);
+                    f.SetValue(pane, part);
+                    if (holder != go) Parts(holder, part);
+                }
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
