@@ -183,22 +183,29 @@ namespace GameHost {
             ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
         };
 
-        // The game's own parts the pane names: a controller (the skill library's) on the pane's object,
-        // others (its tab buttons) on a child of their name with their widget parts.
+        // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
+        // library's) on the pane's object, others (tab buttons, a mount's details) on a child of their name
+        // with their widget parts.
         static void TabPane(NGUITabContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
-            Component pane = go.AddComponent(game.GetTypes().First(t => t.Name == name));
-            Parts(go, pane);
-            foreach (FieldInfo f in pane.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (f.IsDefined(typeof(SerializeField), false) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType) && (UnityEngine.Object)f.GetValue(pane) == null) {
-                    GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
-                    // A scroll view clips to the panel on its object.
-                    if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
-                    Component part = holder.AddComponent(f.FieldType);
-                    f.SetValue(pane, part);
-                    if (holder != go) Parts(holder, part);
-                }
+            OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
+        }
+
+        static void OwnParts(GameObject go, Component c, int depth) {
+            Parts(go, c);
+            if (depth > 4) return;
+            for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
+                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
+                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                        // A scroll view clips to the panel on its object.
+                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        Component part = holder.AddComponent(f.FieldType);
+                        f.SetValue(c, part);
+                        if (holder != go) OwnParts(holder, part, depth + 1);
+                    }
         }
 
         // The blacksmith's lists: one a gear category (Constant.Gear.ArmCategoryNumber).
