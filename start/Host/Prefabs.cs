@@ -141,6 +141,7 @@ namespace GameHost {
         // and the parts of that class it has not (the march menu's rows show no donation's remainder).
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -249,6 +250,37 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    break;
+                // The barracks' tabs over the whole menu: the troops' kinds and list under the tabs, the training
+                // list and the tip of an empty one; a troop's row: its picture, name, count and description.
+                case BarrackMenu b:
+                    b.troopTab.rect = b.trainTab.rect = new Rect(0, 0, 640, 960);
+                    b.troopSubTab.rect = new Rect(20, 210, 600, 50);
+                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 270, 640, 560);
+                    b.trainningList.rect = new Rect(0, 210, 640, 620);
+                    b.trainEmpty.rect = new Rect(20, 400, 600, 60);
+                    break;
+                case TroopItem i:
+                    i.rect = new Rect(0, 0, 640, 140);
+                    i.unitIcon.rect = new Rect(10, 10, 120, 120);
+                    i.title.rect = new Rect(150, 10, 300, 30);
+                    i.owned.rect = new Rect(460, 10, 170, 30);
+                    i.description.rect = new Rect(150, 45, 470, 85);
+                    break;
+                // The training of a troop, over the barracks' tabs: its name, description and back button, its
+                // tabs (train, dismiss), the count, its slider, the time and the train button.
+                case TrainTroop t:
+                    t.rect = new Rect(0, 0, 640, 960);
+                    t.btnBack.rect = new Rect(10, 220, 90, 90);
+                    t.troopName.rect = new Rect(150, 220, 460, 40);
+                    t.description.rect = new Rect(150, 260, 460, 80);
+                    t.tab.rect = new Rect(20, 360, 600, 50);
+                    t.owned.rect = new Rect(40, 420, 300, 30);
+                    t.trainCnt.rect = new Rect(40, 460, 200, 60);
+                    t.slider.rect = new Rect(260, 470, 340, 40);
+                    t.unitUnlock.rect = new Rect(40, 460, 560, 60);
+                    t.trainTime.rect = new Rect(40, 540, 320, 40);
+                    t.btnTrain.rect = new Rect(380, 540, 240, 60);
                     break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
                 // one, the march button at the bottom.
