@@ -68,12 +68,15 @@ public class ScrollList : UIObject
 	}
 
 	/// <summary>
-	/// Fixed rows: row i is items[i] itself (no copies), for the rows there are items for.
+	/// Fixed rows: row i is items[i] itself (no copies), for the rows there are items for; each is
+	/// initialised here, as a copy is when it is made.
 	/// </summary>
 	public virtual void Init(ListItem[] rowItems)
 	{
 		itemTemplate = null;
 		fixedItems = rowItems;
+		foreach (ListItem row in rowItems)
+			row.Init();
 		InitScrollList();
 	}
 

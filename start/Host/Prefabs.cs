@@ -142,6 +142,7 @@ namespace GameHost {
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
+            ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -187,7 +188,10 @@ namespace GameHost {
             Array parts = Array.CreateInstance(e, count);
             for (int i = 0; i < count; i++) {
                 GameObject child = Child(go, f.Name + i);
-                parts.SetValue(child.AddComponent(e), i);
+                parts.SetValue(child.AddComponent(ItemTemplates.TryGetValue(c.GetType().Name + "." + f.Name, out var item) ? item.type : e), i);
+                // A row of its own class is disabled, as the prefab holds it: its list updates it (a training's
+                // row has nothing to update before the list gives it its training).
+                if (item.type != null) ((Behaviour)parts.GetValue(i)).enabled = false;
                 Wire(child, (Component)parts.GetValue(i), depth + 1);
             }
             f.SetValue(c, parts);
@@ -252,13 +256,25 @@ namespace GameHost {
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
                     break;
                 // The barracks' tabs over the whole menu: the troops' kinds and list under the tabs, the training
-                // list and the tip of an empty one; a troop's row: its picture, name, count and description.
+                // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
+                // description; a training's row: its count, progress, time, speed-up and cancel buttons.
                 case BarrackMenu b:
                     b.troopTab.rect = b.trainTab.rect = new Rect(0, 0, 640, 960);
                     b.troopSubTab.rect = new Rect(20, 210, 600, 50);
                     b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 270, 640, 560);
                     b.trainningList.rect = new Rect(0, 210, 640, 620);
+                    b.trainningList.rowDist = 140;
                     b.trainEmpty.rect = new Rect(20, 400, 600, 60);
+                    break;
+                case TrainItem i:
+                    i.rect = new Rect(0, 0, 640, 140);
+                    i.icon.rect = new Rect(10, 10, 120, 120);
+                    i.title.rect = new Rect(150, 10, 300, 30);
+                    i.owned.rect = new Rect(460, 10, 170, 30);
+                    i.progress.rect = i.description.rect = new Rect(150, 50, 300, 30);
+                    i.leftTime.rect = i.wait.rect = new Rect(150, 85, 300, 30);
+                    i.btnSelect.rect = new Rect(470, 50, 160, 40);
+                    i.btnCancel.rect = new Rect(470, 95, 160, 40);
                     break;
                 case TroopItem i:
                     i.rect = new Rect(0, 0, 640, 140);
