@@ -298,6 +298,17 @@ namespace GameHost {
                     t.trainTime.rect = new Rect(40, 540, 320, 40);
                     t.btnTrain.rect = new Rect(380, 540, 240, 60);
                     break;
+                // The embassy's allies' tab: its list, or the line on the player's alliance and the button to it; the
+                // watchtower's attacks' tab: its list and the tip of an empty one.
+                case EmbassyMenu e:
+                    e.troopList.rect = new Rect(0, 220, 640, 600);
+                    e.allianceStatusLabel.rect = new Rect(20, 300, 600, 60);
+                    e.viewAllianceBtn.rect = new Rect(190, 380, 260, 60);
+                    break;
+                case WatchTowerMenu w:
+                    w.attackList.rect = new Rect(0, 220, 640, 600);
+                    w.blankTip.rect = new Rect(20, 400, 600, 60);
+                    break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
                 // one, the march button at the bottom.
                 case RallyPointBuilding r:
