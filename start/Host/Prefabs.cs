@@ -180,6 +180,8 @@ namespace GameHost {
         // and the parts of that class it has not (the march menu's rows show no donation's remainder).
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
+            ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
         };
 
@@ -205,6 +207,7 @@ namespace GameHost {
                     bool own = ItemTemplates.TryGetValue(t.Name + "." + f.Name, out var item);
                     Component part = holder.AddComponent(own ? item.type : f.FieldType);
                     f.SetValue(c, part);
+                    if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
                     Wire(holder, part, depth + 1);
                     if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
@@ -233,10 +236,44 @@ namespace GameHost {
             Array parts = Array.CreateInstance(e, count);
             for (int i = 0; i < count; i++) {
                 GameObject child = Child(go, f.Name + i);
-                parts.SetValue(child.AddComponent(e), i);
+                parts.SetValue(child.AddComponent(ItemTemplates.TryGetValue(c.GetType().Name + "." + f.Name, out var item) ? item.type : e), i);
+                // A row of its own class is disabled, as the prefab holds it: its list updates it (a training's
+                // row has nothing to update before the list gives it its training).
+                if (item.type != null) ((Behaviour)parts.GetValue(i)).enabled = false;
                 Wire(child, (Component)parts.GetValue(i), depth + 1);
             }
             f.SetValue(c, parts);
+        }
+
+        // A tab that shows a widget-UI pane (NGUITabContainer) copies its prefab: the pane's class with its
+        // widget parts. The academy's skill library and the stables' mounts and souls.
+        static readonly System.Collections.Generic.Dictionary<string, string> TabPanes = new() {
+            ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
+        };
+
+        // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
+        // library's) on the pane's object, others (tab buttons, a mount's details) on a child of their name
+        // with their widget parts.
+        static void TabPane(NGUITabContainer tab, string name) {
+            GameObject go = EngineHost.CreatePrefab(name);
+            OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
+            typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
+        }
+
+        static void OwnParts(GameObject go, Component c, int depth) {
+            Parts(go, c);
+            if (depth > 4) return;
+            for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
+                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
+                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                        // A scroll view clips to the panel on its object.
+                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        Component part = holder.AddComponent(f.FieldType);
+                        f.SetValue(c, part);
+                        if (holder != go) OwnParts(holder, part, depth + 1);
+                    }
         }
 
         // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
@@ -251,7 +288,8 @@ namespace GameHost {
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
-        // time and its two buttons; the wall's tabs, their rows and its training.
+        // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
+        // barracks', the embassy's and the watchtower's tabs.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -269,6 +307,67 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    break;
+                // The barracks' tabs over the whole menu: the troops' kinds and list under the tabs, the training
+                // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
+                // description; a training's row: its count, progress, time, speed-up and cancel buttons.
+                case BarrackMenu b:
+                    b.troopTab.rect = b.trainTab.rect = new Rect(0, 0, 640, 960);
+                    b.troopSubTab.rect = new Rect(20, 210, 600, 50);
+                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 270, 640, 560);
+                    b.trainningList.rect = new Rect(0, 210, 640, 620);
+                    b.trainningList.rowDist = 140;
+                    b.trainEmpty.rect = new Rect(20, 400, 600, 60);
+                    break;
+                case TrainItem i:
+                    i.rect = new Rect(0, 0, 640, 140);
+                    i.icon.rect = new Rect(10, 10, 120, 120);
+                    i.title.rect = new Rect(150, 10, 300, 30);
+                    i.owned.rect = new Rect(460, 10, 170, 30);
+                    i.progress.rect = i.description.rect = new Rect(150, 50, 300, 30);
+                    i.leftTime.rect = i.wait.rect = new Rect(150, 85, 300, 30);
+                    i.btnSelect.rect = new Rect(470, 50, 160, 40);
+                    i.btnCancel.rect = new Rect(470, 95, 160, 40);
+                    break;
+                case TroopItem i:
+                    i.rect = new Rect(0, 0, 640, 140);
+                    i.unitIcon.rect = new Rect(10, 10, 120, 120);
+                    i.title.rect = new Rect(150, 10, 300, 30);
+                    i.owned.rect = new Rect(460, 10, 170, 30);
+                    i.description.rect = new Rect(150, 45, 470, 85);
+                    break;
+                // The training of a troop, over the barracks' tabs: its name, description and back button, its
+                // tabs (train, dismiss), the count, its slider, the time and the train button.
+                case TrainTroop t:
+                    t.rect = new Rect(0, 0, 640, 960);
+                    t.btnBack.rect = new Rect(10, 220, 90, 90);
+                    t.troopName.rect = new Rect(150, 220, 460, 40);
+                    t.description.rect = new Rect(150, 260, 460, 80);
+                    t.tab.rect = new Rect(20, 360, 600, 50);
+                    t.owned.rect = new Rect(40, 420, 300, 30);
+                    t.trainCnt.rect = new Rect(40, 460, 200, 60);
+                    t.slider.rect = new Rect(260, 470, 340, 40);
+                    t.unitUnlock.rect = new Rect(40, 460, 560, 60);
+                    t.trainTime.rect = new Rect(40, 540, 320, 40);
+                    t.btnTrain.rect = new Rect(380, 540, 240, 60);
+                    break;
+                // The embassy's allies' tab: its list, or the line on the player's alliance and the button to it; the
+                // watchtower's attacks' tab: its list and the tip of an empty one.
+                case EmbassyMenu e:
+                    e.troopList.rect = new Rect(0, 220, 640, 600);
+                    e.allianceStatusLabel.rect = new Rect(20, 300, 600, 60);
+                    e.viewAllianceBtn.rect = new Rect(190, 380, 260, 60);
+                    break;
+                case WatchTowerMenu w:
+                    w.attackList.rect = new Rect(0, 220, 640, 600);
+                    w.blankTip.rect = new Rect(20, 400, 600, 60);
+                    break;
+                // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
+                // one, the march button at the bottom.
+                case RallyPointBuilding r:
+                    r.con2_troopScroll.rect = r.con3_moveScroll.rect = new Rect(20, 210, 600, 560);
+                    r.blankTip.rect = new Rect(20, 400, 600, 60);
+                    r.btn_2March.rect = new Rect(190, 780, 260, 60);
                     break;
                 case WallMenu w:
                     w.wallTroops.rect = w.menuTrainWall.rect = w.trainningList.rect = new Rect(0, 210, 640, 700);
