@@ -203,9 +203,12 @@ namespace GameHost {
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
-                    GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : go;
+                    // Any other part stands on a child of its name (a copy of it copies that child alone).
+                    GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                     bool own = ItemTemplates.TryGetValue(t.Name + "." + f.Name, out var item);
                     Component part = holder.AddComponent(own ? item.type : f.FieldType);
+                    // Disabled, as in the prefab: the menu updates its parts (an alliance tab before its Init has nothing to update).
+                    ((Behaviour)part).enabled = false;
                     f.SetValue(c, part);
                     if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
                     Wire(holder, part, depth + 1);

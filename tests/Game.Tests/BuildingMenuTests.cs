@@ -27,4 +27,26 @@ public class BuildingMenuTests
             game.RunUntilIdle(600, 10);
         } finally { CityJobTests.End(game); }
     }
+
+    [Fact]
+    public void TheEmbassyOfAPlayerWithoutAnAllianceSaysSoAndGivesWayToTheAllianceMenu()
+    {
+        var game = NewPlayer.OnTheMainScreen();
+        try {
+            EngineHost.RethrowExceptions = true;
+            Building.instance().openStandardBuilding(8, 30);
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Encamped Allies"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"You are not in an alliance.\"", game.Screen());
+            Assert.True(game.Click("View Alliance"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is AllianceMenu, 300));
+            game.RunUntilIdle(600, 10);
+            // The embassy closed before the alliance menu opened: closing it leads back to the main screen.
+            MenuMgr.instance.PopMenu(string.Empty);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom, 300));
+            game.RunUntilIdle(600, 10);
+        } finally { CityJobTests.End(game); }
+    }
 }
+
