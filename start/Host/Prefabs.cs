@@ -273,6 +273,9 @@ namespace GameHost {
                         GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
+                        foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
+                            if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
                         Component part = holder.AddComponent(f.FieldType);
                         f.SetValue(c, part);
                         if (holder != go) OwnParts(holder, part, depth + 1);

@@ -69,6 +69,8 @@ namespace GameServer {
             // The gear system's switches (GearSysControllerImpl): the gear, its reports, mounts, feeding, strengthening and jewels are on.
             seed["serverSetting"] = new JsonObject { ["beginner_protection_days"] = BeginnerProtectionDays, ["gearMainControl"] = 1, ["gearReportControl"] = 1,
                 ["gearMountControl"] = 1, ["gearEnhanceControl"] = 1, ["gearUpgradeControl"] = 1, ["jewelEmbedControl"] = 1 };
+            // The mounts' switch (MountManager): on, so the stables open their own menu.
+            seed["mountSwitch"] = 1;
             seed["castar"] = new JsonObject {
                 ["castarSwitch"] = 0, ["castarValue"] = 0, ["protectTime"] = 0, ["refreshTime"] = 0, ["refreshPrice"] = 0, ["cap"] = 0,
             };

@@ -48,5 +48,20 @@ public class BuildingMenuTests
             game.RunUntilIdle(600, 10);
         } finally { CityJobTests.End(game); }
     }
+
+    [Fact]
+    public void TheStablesOpenTheirOwnMenuWhereTheServerSwitchesMountsOn()
+    {
+        var game = NewPlayer.OnTheMainScreen();
+        try {
+            EngineHost.RethrowExceptions = true;
+            Building.instance().openStandardBuilding(17, 31);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is StablesMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Mounts"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Mounts\" (on)", game.Screen());
+        } finally { CityJobTests.End(game); }
+    }
 }
 
