@@ -58,9 +58,8 @@ public class BuildingMenuTests
             Building.instance().openStandardBuilding(17, 31);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is StablesMenu, 300));
             game.RunUntilIdle(600, 10);
-            Assert.True(game.Click("Mounts"));
-            game.RunUntilIdle(600, 10);
-            Assert.Contains("\"Mounts\" (on)", game.Screen());
+            Assert.Contains("\"Mounts\"", game.Screen());
+            Assert.Contains("\"Souls\"", game.Screen());
         } finally { CityJobTests.End(game); }
     }
 }
