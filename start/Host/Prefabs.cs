@@ -94,10 +94,13 @@ namespace GameHost {
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
 
-        // The widget a pane's part object holds where the pane reads it from the object (the shop's rows'
-        // table).
+        // The widget a pane's part object holds where the pane reads it from the object: the shop's rows' table.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PartWidgets = new() {
+            ["PaymentMenuCS.uiTableTf"] = typeof(UITable),
+        };
+
         static GameObject Widget(GameObject part, string field) {
-            if (field == "PaymentMenuCS.uiTableTf") part.AddComponent<UITable>();
+            if (PartWidgets.TryGetValue(field, out Type widget)) part.AddComponent(widget);
             return part;
         }
 

@@ -245,10 +245,11 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         smith.SetTablIndex(1);
         g.Game.Frames(3);
         ScrollList swords = smith.equipTab.equipScrollLists[0];
-        Assert.Equal(uids.OrderBy(u => u), Enumerable.Range(0, swords.Items.length).Select(i => ((Arm)swords.GetDataItem(i)).PlayerID).Where(uids.Contains).OrderBy(u => u));
+        int[] listed = Enumerable.Range(0, swords.Items.length).Select(i => ((Arm)swords.GetDataItem(i)).PlayerID).ToArray();
+        Assert.Equal(uids.OrderBy(u => u), listed.Where(uids.Contains).OrderBy(u => u));
         smith.equipTab.btnSell.Click();
         foreach (int uid in uids.Take(2))
-            ((BlackSmithEquipItem)swords.GetItem(Enumerable.Range(0, swords.Items.length).First(i => ((Arm)swords.GetDataItem(i)).PlayerID == uid))).sellBtn.Click();
+            ((BlackSmithEquipItem)swords.GetItem(Array.IndexOf(listed, uid))).sellBtn.Click();
         smith.equipTab.btnSell.Click();
         Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 600));
         (MenuMgr.getInstance().GetCurMenu() as ConfirmDialog).btnConfirm.Click();
