@@ -14,7 +14,7 @@ using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
 namespace GameHost {
-    public static class Prefabs {
+    public static partial class Prefabs {
         static readonly Assembly game = typeof(UIObject).Assembly;
 
         // Makes Resources.Load build menu prefabs.
@@ -36,6 +36,7 @@ namespace GameHost {
             Wire(go, menu, 0);
             // A menu covers the screen (MenuMgr pops a menu with an empty rect).
             if (menu is Menu m && m.rect.width == 0) m.rect = new Rect(0, 0, 640, 960);
+            Place(menu);
             // Its close button has its picture (a blank placeholder), whose size some menus' layout reads.
             if (menu is Menu c && c.btnClose != null && c.btnClose.mystyle.normal.background == null)
                 c.btnClose.mystyle.normal.background = new Texture2D(100, 100) { name = "btnClose" };
