@@ -24,6 +24,9 @@ namespace GameHost {
             Directory.CreateDirectory(dataFolder);
             Port = FreePort();
             SocketPort = FreePort();
+            // The server's clock runs with the game's time (the frames'), from the clock's time at the start.
+            long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            GameServer.Server.Clock = () => start + (long)Time.time;
             server = new GameServer.Server(Port, Path.Combine(dataFolder, "server-state.json"));
             server.Start();
             socket = new GameServer.SocketServer(SocketPort);

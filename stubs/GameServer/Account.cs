@@ -49,7 +49,7 @@ namespace GameServer {
 
         // ---- helpers ----
 
-        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        static long Now => Server.Now;
 
         /// <summary>A number of the state, kept as a number, a numeric text or a bool; 0 for anything else.</summary>
         static long Num(JsonNode node) {
@@ -140,7 +140,7 @@ namespace GameServer {
             if (worlds.Count == 0)
                 worlds[FirstWorld.ToString()] = new JsonObject {
                     ["worldId"] = FirstWorld, ["worldName"] = "World " + FirstWorld,
-                    ["createDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ["isTestWorld"] = false,
+                    ["createDate"] = Server.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ["isTestWorld"] = false,
                 };
             return worlds;
         }
@@ -642,7 +642,7 @@ namespace GameServer {
             JsonObject config = CalendarConfig(r);
             if (config == null)
                 return new JsonObject { ["status"] = false };
-            DateTime today = DateTime.UtcNow.Date;
+            DateTime today = Server.UtcNow.Date;
             JsonObject month = PlayerMonth(player, today);
             int days = DateTime.DaysInMonth(today.Year, today.Month);
             var daysDetail = new JsonObject();
@@ -666,7 +666,7 @@ namespace GameServer {
         static JsonObject UserCheckIn(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject config = CalendarConfig(r) ?? throw new Refusal(NoCalendar, "no sign-in calendar");
-            DateTime today = DateTime.UtcNow.Date;
+            DateTime today = Server.UtcNow.Date;
             JsonObject signed = Obj(PlayerMonth(player, today), "signed");
             if (signed[today.Day.ToString()] != null)
                 throw new Refusal(AlreadySigned, "signed today already");
@@ -682,7 +682,7 @@ namespace GameServer {
             JsonObject config = CalendarConfig(r) ?? throw new Refusal(NoCalendar, "no sign-in calendar");
             int days = r.Int("rewardDays");
             JsonObject chest = ByNumber(config["chestsList"], days) ?? throw new Refusal(CannotClaim, "no chest for " + days + " days");
-            JsonObject month = PlayerMonth(player, DateTime.UtcNow.Date);
+            JsonObject month = PlayerMonth(player, Server.UtcNow.Date);
             JsonObject claimed = Obj(month, "claimed");
             if (Obj(month, "signed").Count < days || claimed.Any(c => Num(c.Value) == days))
                 throw new Refusal(CannotClaim, "the chest cannot be claimed");

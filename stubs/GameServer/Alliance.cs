@@ -39,7 +39,7 @@ namespace GameServer {
         public const int HelpFull = 9116;
         public const int NothingToHelp = 9117;
 
-        public static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public static long Now => Server.Now;
 
         // ---- values of the state and of the form, which the client sends as text ----
 
@@ -438,7 +438,7 @@ namespace GameServer {
             var board = new JsonArray();
             foreach (JsonObject a in shown.Skip((page - 1) * PageSize).Take(PageSize))
                 board.Add(GloryRow(r.State, a, ranked.IndexOf(a) + 1));
-            DateTime today = DateTime.UtcNow.Date;
+            DateTime today = Server.UtcNow.Date;
             int days = ((int)DayOfWeek.Monday - (int)today.DayOfWeek + 7) % 7;
             long seasonEnd = new DateTimeOffset(today.AddDays(days == 0 ? 7 : days), TimeSpan.Zero).ToUnixTimeSeconds();
             var answer = new JsonObject { ["leaderboard"] = board, ["currentPage"] = page, ["noOfPages"] = pages, ["endTime"] = seasonEnd };

@@ -1,11 +1,12 @@
 // Stand-in for the game's server: the city and its economy. A player's cities live in the seed
 // the client reads at start ("buildings", "resources", "citystats", the queues...); the handlers
 // here change that seed as the client's requests mean, so that the next seed the client reads
-// shows the same city. The stand-in has none of the game's data tables: where the client takes
-// a cost or a time from its own tables, the server does not charge that cost (the client charges
-// it in its copy of the seed) and uses the plain times written below.
+// shows the same city. Where the client takes a cost from its own tables, the server does not
+// charge that cost (the client charges it in its copy of the seed); the times of builds, research
+// and training it takes from the rows of the tables that the client ships, as the client does.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -38,7 +39,7 @@ namespace GameServer {
 
         // ---- JSON and time helpers ----
 
-        public static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public static long Now => Server.Now;
 
         /// <summary>A number of the state, written as a number or as text.</summary>
         public static long Num(JsonNode node) {
@@ -304,10 +305,38 @@ namespace GameServer {
             }
         }
 
-        // Plain times of the stand-in (the game's own come from its data tables).
-        static long BuildSeconds(long level) => 30 * level * level;
-        static long ResearchSeconds(long level) => 60 * level * level;
-        static long TrainSeconds(long quant) => 5 * quant;
+        // ---- times: the client's own, from the rows of the tables that it ships ----
+
+        /// <summary>The "data" of a table that the client ships (Resources/Data beside the program); null where there is none.</summary>
+        static JsonNode Rows(string name) {
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", name + ".txt");
+            return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))["data"] : null;
+        }
+
+        static string Race(Request r) => "_" + Num(r.Player?["race"]);
+
+        // The times as the client works them out for a player without research, knights, alliance or god
+        // buffs that shorten them. A build (Building.getBuildTimeForLevel): the level's row (c.a6); none: 0.
+        static long BuildSeconds(Request r, int type, long level) => Num(Rows("building" + Race(r))?["b" + type]?["l" + level]?["c"]?["a6"]);
+
+        // The first level of these technologies has its own time (Research.getResearchAloneTime).
+        static readonly Dictionary<int, long> FirstResearchSeconds = new() { [1] = 30, [2] = 40, [3] = 50, [4] = 60, [6] = 30, [18] = 70 };
+
+        /// <summary>A research: the technology's row (c.a10), doubled for each level after the first.</summary>
+        static long ResearchSeconds(int tid, long level) => level == 1 && FirstResearchSeconds.TryGetValue(tid, out long first) ? first
+            : Num(Rows("gamedata")?["research"]?["t" + tid]?["c"]?["a10"]) << (int)(level - 1);
+
+        /// <summary>Training (Barracks.trainTime, Walls.trainTime): the row's time (c.a6) for each; a unit's over the
+        /// command centres' training (their levels and 9 each, over 10) times 1 + a tenth of its own building's level.</summary>
+        static long TrainSeconds(Request r, JsonObject seed, int cid, bool walls, int type, long quant) {
+            long time = Num(Rows("troop" + Race(r))?[walls ? "fort" : "unit"]?[(walls ? "f" : "u") + type]?["c"]?["a6"]) * quant;
+            var built = Buildings(seed, cid).Select(b => (type: Num(b.Value?["a0"]), level: Num(b.Value?["a1"]))).Where(b => b.level > 0).ToList();
+            float training = built.Where(b => b.type == 13).Sum(b => b.level + 9) / 10f;
+            if (walls || training == 0) return walls ? time : 1;
+            int home = type is 7 or 8 or 16 ? 17 : type is >= 9 and <= 12 or 15 ? 16 : type < 100 ? 15 : 0;
+            long homeLevel = built.Where(b => b.type == home).Select(b => b.level).DefaultIfEmpty(0).Max();
+            return (long)Math.Max(1, Math.Ceiling(1f * time / (training * (1 + homeLevel * 0.1f))));
+        }
 
         // ---- buildings ----
 
@@ -333,7 +362,7 @@ namespace GameServer {
             if (BuildQueue(seed, cid).Count > 0)
                 throw new Refusal(QueueBusy, "the city is already building");
             long bid = NewOrExisting(seed, cid, pos, lv, type);
-            long now = Now, needed = BuildSeconds(lv);
+            long now = Now, needed = BuildSeconds(r, type, lv);
             BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, MaxHelps, pos, lv - 1);
             JsonObject answer = Times(now, needed, MaxHelps);
             answer["buildingId"] = bid;
@@ -376,7 +405,7 @@ namespace GameServer {
             if (BuildQueue(seed, cid).Count > 0)
                 throw new Refusal(QueueBusy, "the city is already building");
             long bid = Num(BuildingAt(seed, cid, pos, lv + 1, type)["a3"]);
-            long now = Now, needed = Math.Max(1, BuildSeconds(lv + 1) / 2);
+            long now = Now, needed = Math.Max(1, BuildSeconds(r, type, lv + 1) / 2);
             BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, 0, pos, lv + 1);
             JsonObject answer = Times(now, needed);
             answer["buildingId"] = bid;
@@ -425,7 +454,7 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "the city is already researching");
             if (lv < 1 || TechLevel(seed, tid) != lv - 1)
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
-            long now = Now, needed = ResearchSeconds(lv);
+            long now = Now, needed = ResearchSeconds(tid, lv);
             queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, MaxHelps);
             JsonObject answer = Times(now, needed, MaxHelps);
             answer["techId"] = tid;
@@ -463,7 +492,7 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "queue slot " + r["slot"] + " is busy");
             if (type <= 0 || quant <= 0)
                 throw new Refusal(BadValue, "nothing to train");
-            long needed = TrainSeconds(quant);
+            long needed = TrainSeconds(r, seed, cid, walls, type, quant);
             if (iid == TrainSpeedItem) {
                 TakeItem(seed, iid, 1);
                 needed = needed * 7 / 10;

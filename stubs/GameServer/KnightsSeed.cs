@@ -14,7 +14,7 @@ namespace GameServer {
         // Refusal codes of these handlers.
         public const int NoSuchThing = 2, NotEnoughGems = 4, NotEnoughItems = 5, NotAllowed = 6, NoEnergy = 7;
 
-        public static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public static long Now() => Server.Now;
 
         /// <summary>The child object under key, made empty where missing.</summary>
         public static JsonObject Obj(JsonObject parent, string key) {

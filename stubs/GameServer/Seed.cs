@@ -54,7 +54,7 @@ namespace GameServer {
         /// </summary>
         [SeedPart]
         static void PlayerInfo(JsonObject seed, JsonObject player) {
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long now = Server.Now;
             string name = DefaultName(player);
             seed["player"] = new JsonObject {
                 ["name"] = name, ["displayName"] = name, ["title"] = 1, ["might"] = 0,

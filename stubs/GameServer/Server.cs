@@ -47,6 +47,12 @@ namespace GameServer {
 
         public readonly int Port;
 
+        /// <summary>The server's one clock, in Unix seconds: the wall clock, or the game time of a host that
+        /// runs time at its own pace (the in-process start sets it). Read on the server's threads.</summary>
+        public static Func<long> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public static long Now => Clock();
+        public static DateTime UtcNow => DateTimeOffset.FromUnixTimeSeconds(Now).UtcDateTime;
+
         /// <summary>The port of the socket listener, where one runs (0: none).</summary>
         public static int SocketPort;
 

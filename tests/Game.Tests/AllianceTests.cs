@@ -282,12 +282,14 @@ public class AllianceTests
 
         var help = Post(g, "giveHelp", "device-2", other, ("inviterId", Me), ("type", 1), ("cityId", City), ("dataId", build.id), ("dataLv", build.level));
         Assert.True((bool)help["ok"], help.ToJsonString());
+        long given = GameServer.Server.Now;
         // The player's chat poll (over HTTP, as the game polls with the chat socket off).
         ChatData.getInstance().Init();
         ChatData.getInstance().getChat();
         Wait(g, () => build.help_cur == 1);
         Assert.Equal(10, build.help_max);
-        Assert.Equal(end - 60, build.endTime);
+        // A minute off the time left, not past the time of the help.
+        Assert.Equal(Math.Max(end - 60, given), build.endTime);
     }
 
     // The player's alliance (1, its castle "Hold") and another (2, "Stone", its castle "Keep"), and a

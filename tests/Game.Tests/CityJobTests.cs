@@ -92,10 +92,10 @@ public class CityJobTests
             Assert.True(game.Click("Upgrade"));
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
             var build = BuildingQueueMgr.instance().first(cid);
-            // The castle to level 2: the server's time (30 s times the level squared), the table's cost.
+            // The castle to level 2: the table's time and cost.
             Assert.Equal(2, build.level);
-            Assert.Equal(120, build.needed);
-            Assert.Equal(120, build.endTime - build.startTime);
+            Assert.Equal(60, build.needed);
+            Assert.Equal(60, build.endTime - build.startTime);
             Assert.Equal(food - 200, res.getCountForType(1, cid));
             Assert.True(BuildingQueueMgr.instance().full(cid));
 
@@ -109,6 +109,40 @@ public class CityJobTests
             BuildingQueueMgr.instance().update();
             Assert.Null(BuildingQueueMgr.instance().first(cid));
             Assert.Equal("2", Seed["buildings"]["city" + cid]["pos0"][fortress.Global.ap + 1].Value);
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheCastlesUpgradeLandsOnTheClientAndOnTheServerAtTheSameGameTime()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            // The castle's level on the server, its city brought up to the server's now.
+            long ServerCastle() {
+                long level = 0;
+                game.Server.Edit(s => {
+                    var player = s["players"][Datas.instance().tvuid().ToString()].AsObject();
+                    GameServer.City.Settle(player, player["seed"].AsObject(), cid);
+                    level = GameServer.City.Num(player["seed"]["buildings"]["city" + cid]["pos0"]["a1"]);
+                });
+                return level;
+            }
+            Assert.True(game.Click("Castle"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is NewCastleMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Upgrade"));
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
+            long end = BuildingQueueMgr.instance().first(cid).endTime;
+            // A second before the end by the frames' time: level 1 on both sides.
+            Assert.True(game.RunUntil(() => GameServer.Server.Now >= end - 1, 1900));
+            Assert.Equal((1, 1L), (fortress.Global.INT32(Seed["buildings"]["city" + cid]["pos0"][fortress.Global.ap + 1]), ServerCastle()));
+            // The client lands it at its next tick or two after the end (its clock counts whole seconds).
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 120));
+            Assert.InRange(GameServer.Server.Now, end, end + 2);
+            Assert.Equal(2, ServerCastle());
+            Assert.True(game.Click("Castle"));
+            Assert.True(game.RunUntil(() => GUIRecorder.Find("Castle (Lv 2)", "Label") != null, 300));
         } finally { End(game); }
     }
 
@@ -163,8 +197,8 @@ public class CityJobTests
             Barracks.instance().trainUnit(2, 10, 0, trained);
             Assert.True(game.RunUntil(() => trained.Args != null, 300));
             var train = Assert.Single(Barracks.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Barracks.TrainInfo)) as Barracks.TrainInfo[]);
-            // Ten of unit 2 at 10 gold, 50 food and one person each; the server's 5 s a unit.
-            Assert.Equal((2, 10, 50L), (train.itemType, train.quant, train.needed));
+            // Ten of unit 2 at 10 gold, 50 food and one person each; the table's 10 s a unit (one command centre at level 1).
+            Assert.Equal((2, 10, 100L), (train.itemType, train.quant, train.needed));
             Assert.Equal(food - 500, res.getCountForType(1, cid));
             Assert.Equal(gold - 100, res.getCountForType(0, cid));
             Assert.Equal(people - 10, res.getCountForType(5, cid));
@@ -174,7 +208,7 @@ public class CityJobTests
             Walls.instance().trainDefense(53, 4, 0, fortified);
             Assert.True(game.RunUntil(() => fortified.Args != null, 300));
             var fort = Assert.Single(Walls.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Walls.TrainInfo)) as Walls.TrainInfo[]);
-            Assert.Equal((53, 4, 20L), (fort.itemType, fort.quant, fort.needed));
+            Assert.Equal((53, 4, 120L), (fort.itemType, fort.quant, fort.needed));
             Assert.Equal(wood - 400, res.getCountForType(2, cid));
             Assert.Equal(stone - 200, res.getCountForType(3, cid));
         } finally { End(game); }
@@ -191,8 +225,8 @@ public class CityJobTests
             Research.instance().upgrade(1, 1);
             Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
             var study = Research.instance().getItemAtQueue(0, cid);
-            // Level 1 of technology 1: the table's cost once; the server's 60 s.
-            Assert.Equal((1, 1, 60L), (study.id, study.level, study.needed));
+            // Level 1 of technology 1: the table's cost once; the client's own 30 s for its first level.
+            Assert.Equal((1, 1, 30L), (study.id, study.level, study.needed));
             Assert.Equal(food - 500, res.getCountForType(1, cid));
             Assert.Equal(ore - 100, res.getCountForType(4, cid));
             Assert.True(Research.instance().isQueueFull(cid));
