@@ -29,7 +29,8 @@ namespace GameHost {
             string name = key.Substring(key.LastIndexOf('/') + 1);
             if (key.StartsWith("NGUI/") || key.StartsWith("menu/NewFteNGUI/")) return BuildPane(name);
             if (MenuPanes.TryGetValue(TableName(key) ?? name, out string paneName)) return BuildPaneMenu(name, paneName);
-            Type type = ComponentType(TableName(key)) ?? ComponentType(name);
+            // (An event detail's part for a player not yet ranked, EventDetailRankIneligible, holds the part's class in another look.)
+            Type type = ComponentType(TableName(key)) ?? ComponentType(name) ?? ComponentType(name.EndsWith("Ineligible") ? name.Substring(0, name.Length - 10) : null);
             if (type == null) return null;
             GameObject go = EngineHost.CreatePrefab(name);
             Component menu = go.AddComponent(type);
@@ -187,6 +188,10 @@ namespace GameHost {
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
+            ["ChatMenu.tempItem"] = (typeof(MessageItem), new string[0]),
+            ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
+            ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
+            ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -195,7 +200,7 @@ namespace GameHost {
         };
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
-        static void Wire(GameObject go, Component c, int depth) {
+        internal static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -239,7 +244,8 @@ namespace GameHost {
                 f.SetValue(c, Enumerable.Range(0, count).Select(i => (Texture)new Texture2D(8, 8) { name = f.Name + i }).ToArray());
                 return;
             }
-            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract) return;
+            // A list of plain UIObjects (a box's components) holds what the prefab put in it, which its class does not tell: none.
+            if (!typeof(UIObject).IsAssignableFrom(e) || e.IsAbstract || e == typeof(UIObject)) return;
             Array parts = Array.CreateInstance(e, count);
             for (int i = 0; i < count; i++) {
                 GameObject child = Child(go, f.Name + i);
@@ -405,6 +411,121 @@ namespace GameHost {
                     s.l_time.rect = new Rect(60, 360, 520, 40);
                     s.btnScout.rect = new Rect(60, 760, 240, 70);
                     s.btnInstant.rect = new Rect(340, 760, 240, 70);
+                    break;
+                // The mail's list box under its tabs (its parts stand in it from Init): the list, the page
+                // buttons, compose and edit, and under them edit mode's delete, mark read and select all;
+                // a mail's row (a tap on it opens the mail; in edit mode its tick); the mail to write.
+                case EmailMenu e:
+                    e.listCon.rect = new Rect(0, 210, 640, 750);
+                    Place((e.mailView, 0, 0, 640, 470), (e.lblEmpty, 20, 200, 600, 40), (e.pageBar, 0, 480, 640, 60), (e.btnCompose, 20, 560, 190, 60),
+                        (e.btnEdit, 430, 560, 190, 60), (e.btnDelete, 20, 630, 190, 60), (e.btnRead, 225, 630, 190, 60), (e.btnSelectAll, 430, 630, 190, 60));
+                    break;
+                case EmailItem i:
+                    i.rect = new Rect(0, 0, 640, 100);
+                    Place((i.bgUnread, 0, 0, 640, 100), (i.bgClick, 0, 0, 640, 100), (i.clickBtn, 0, 0, 640, 100), (i.envelopeIcon, 10, 20, 60, 60),
+                        (i.userName, 80, 10, 330, 35), (i.reportMes, 80, 10, 330, 35), (i.date, 420, 10, 200, 35), (i.subject, 80, 55, 500, 35),
+                        (i.reportSub, 80, 55, 500, 35), (i.btnNewMultiSelect, 5, 30, 40, 40), (i.iconGoto, 590, 35, 30, 30), (i.divideline, 0, 98, 640, 2));
+                    break;
+                case ComposeObj o:
+                    Place((o.labelTitle, 20, 10, 600, 40), (o.labelTo, 20, 60, 110, 50), (o.txtTo, 140, 60, 480, 50), (o.labelSubject, 20, 120, 110, 50),
+                        (o.txtSubject, 140, 120, 480, 50), (o.txtMessage, 20, 180, 600, 300), (o.btnSend, 430, 500, 190, 60), (o.icon, 580, 65, 40, 40));
+                    break;
+                case Button4Page p:
+                    Place((p.btnPrev, 20, 0, 120, 50), (p.l_page, 260, 0, 120, 50), (p.btnNext, 500, 0, 120, 50));
+                    break;
+                // The chat (a menu of the scene): its tabs and the settings button beside them, the notice's row, the
+                // line and tips of a player without an alliance, the private tab's edit button, and the input bar at
+                // the bottom, whose box holds the field, the send and request buttons and the private tab's counts
+                // (the code moves the bar and sets the lists' places).
+                case ChatMenu m:
+                    m.componentMove.component = new UIObject[] { m.g_bgBottom, m.g_messageTxt, m.g_buttonSend, m.g_buttonRequest, m.lblPrivateListNum, m.lblNew };
+                    m.componentMove.rect = new Rect(0, 875, 640, 90);
+                    Place((m.g_toolBar, 10, 150, 380, 46), (m.userSettingBtn, 400, 150, 230, 46), (m.tbOfficer, 20, 200, 600, 46), (m.g_bgMiddleBodyTop, 0, 142, 640, 8),
+                        (m.noticeRow, 0, 200, 640, 68), (m.noticeIcon, 10, 204, 60, 60), (m.noticeTitle, 80, 200, 540, 68), (m.noticeButton, 0, 200, 640, 68),
+                        (m.allianceAlert, 20, 205, 400, 40), (m.allianceBtn, 0, 180, 160, 50), (m.alliancePic, 170, 255, 300, 180), (m.alliancejoinerObj, 10, 445, 620, 400),
+                        (m.privateAlert, 20, 205, 600, 40), (m.btnEdit, 260, 885, 180, 60), (m.inputImply, 20, 890, 420, 60), (m.g_bgBottom, 0, 0, 640, 90),
+                        (m.g_messageTxt, 10, 15, 440, 60), (m.g_buttonSend, 460, 15, 170, 60), (m.g_buttonRequest, 565, 15, 70, 60), (m.lblPrivateListNum, 10, 10, 240, 35), (m.lblNew, 10, 45, 240, 35));
+                    break;
+                // The alliance tab of a player without an alliance, under the head: its title and picture, the rows
+                // to join and to create one (Init sets the create row's height), the tips; its screens over the tab
+                // (their parts stand in them from Init): the back button and title they share, the list of
+                // alliances with its search, heads and pages, an alliance's details, and the new alliance's fields.
+                case AllianceInfo1 a:
+                    a.infoCon.rect = a.allianceListCon.rect = a.allianceDetailCon.rect = a.allianceCreatCon.rect = new Rect(0, 0, 640, 960);
+                    Place((a.info_title, 20, 160, 600, 40), (a.info_pic, 20, 205, 600, 150), (a.info_l_joinTitle, 20, 372, 420, 35), (a.info_l_joinContent, 20, 410, 420, 45),
+                        (a.info_btn_join, 450, 382, 170, 60), (a.info_tb_join, 0, 370, 640, 90), (a.info_l_creatTitle, 20, 0, 420, 35), (a.info_l_creatContent, 20, 0, 420, 45),
+                        (a.info_btn_creat, 450, 0, 170, 60), (a.info_tb_creat, 0, 465, 640, 90), (a.info_l_errorTip, 20, 470, 600, 60), (a.info_alliancejoinObj, 10, 575, 620, 375),
+                        (a.alc_btn_back, 10, 150, 100, 50), (a.alc_l_title, 120, 150, 400, 50), (a.alc_as_bar, 0, 210, 640, 60), (a.alc_l_bg1, 0, 275, 640, 40),
+                        (a.alc_l_t1, 10, 275, 60, 40), (a.alc_l_t2, 80, 275, 280, 40), (a.alc_l_t3, 360, 275, 10, 40), (a.alc_l_t4, 370, 275, 120, 40), (a.alc_l_t5, 500, 275, 130, 40),
+                        (a.alc_l_bg2, 0, 315, 640, 520), (a.alc_sv_scroll, 0, 315, 640, 520), (a.alc_l_warning, 20, 450, 600, 40), (a.alc_l_bg3, 0, 840, 640, 70), (a.alc_sv_b4g, 0, 850, 640, 50),
+                        (a.ald_detail, 25, 105, 590, 640), (a.ald_btn_join, 190, 760, 260, 60), (a.aln_l_bg1, 0, 210, 640, 420), (a.aln_l_bg2, 10, 220, 620, 400),
+                        (a.aln_l_name, 20, 230, 600, 35), (a.aln_it_name, 20, 270, 600, 60), (a.aln_l_desc, 20, 345, 600, 35), (a.aln_it_desc, 20, 385, 600, 160), (a.aln_btn_creat, 190, 560, 260, 60));
+                    break;
+                case AllianceSearchBar b:
+                    Place((b.it_search, 10, 0, 420, 60), (b.btn_x, 440, 0, 60, 60), (b.btn_search, 510, 0, 120, 60));
+                    break;
+                // The quests' box (Init fills it, the code sets its top and its list's height): the tabs, the recommended
+                // quest's bar, picture, name, go and claim buttons, the list under them; the tabs' marks of the
+                // campaign; a quest's details (the box the code pushes holds them): their back button, title,
+                // picture, description, claim button and rewards.
+                case Mission m:
+                    m.scrollView.component = new UIObject[] { m.missionItemObj };
+                    m.scrollView.rect = new Rect(0, 146, 640, 814);
+                    m.componentRec.rect = new Rect(0, 50, 640, 910);
+                    Place((m.toolBar, 20, 100, 600, 56), (m.framelbl, 0, 156, 640, 8), (m.titleBg, 0, 160, 640, 36), (m.titleRec, 20, 160, 400, 36), (m.titleStar, 590, 163, 30, 30),
+                        (m.itemBg, 0, 196, 640, 100), (m.finishBg, 0, 196, 640, 100), (m.iconWomen, 10, 200, 90, 90), (m.itemTitle, 110, 206, 350, 40), (m.finishDescription, 110, 246, 350, 40),
+                        (m.btnGoto, 0, 196, 460, 100), (m.itemGoto, 430, 231, 30, 30), (m.btnClaim, 470, 221, 150, 50), (m.btnAchievement, 470, 221, 150, 50), (m.itemDivide, 0, 298, 640, 2),
+                        (m.scrollList, 0, 300, 640, 605), (m.newChapter, 580, 150, 40, 40), (m.lockPVE, 580, 155, 40, 40));
+                    break;
+                case MIssionItemObj o:
+                    o.rect = new Rect(0, 0, 640, 550);
+                    Place((o.btnBack, 10, 10, 90, 50), (o.subMenuTitle, 110, 10, 420, 50), (o.itemIcon, 20, 80, 120, 120), (o.questDescription, 160, 80, 460, 300),
+                        (o.btnGetReward, 220, 0, 200, 60), (o.itemDecoration, 430, 0, 60, 60), (o.divideline, 0, 0, 640, 4), (o.questReward, 20, 0, 600, 35), (o.componentObj, 0, 0, 640, 0));
+                    o.rewardItem.rect = new Rect(0, 0, 270, 130);
+                    break;
+                // An event's row: its picture (or lock), name, time or state, the new and prize marks.
+                case EventCenterItem i:
+                    i.rect = new Rect(0, 0, 640, 120);
+                    Place((i.icon, 10, 20, 80, 80), (i.lockIcon, 10, 20, 80, 80), (i.eventName, 100, 10, 400, 35), (i.timeDescription, 100, 50, 180, 30),
+                        (i.eventTimeFrame, 270, 48, 230, 34), (i.eventTime, 280, 50, 220, 30), (i.stateDescription, 100, 50, 400, 30), (i.crossTips, 100, 85, 400, 30),
+                        (i.lNew, 520, 10, 100, 30), (i.prizeIcon, 530, 45, 90, 60), (i.bulletLabel, 505, 55, 20, 20), (i.btnSelect, 570, 40, 60, 40));
+                    break;
+                // An event's details, one under another (the detail stacks their prefabs; the time and the prize draw
+                // their parts in the detail's place, the title and the ranking as their boxes' parts): the title with
+                // its picture, name, description, help and goal buttons; the time; the prize's line and button; the
+                // ranking's heads, list, the player's line and its pages.
+                case EventDetailEventTitle t:
+                    t.rect = new Rect(0, 0, 640, 180);
+                    t.component = new UIObject[] { t.titleBg, t.icon, t.lockIcon, t.eventName, t.eventDesc, t.seriesTitle, t.seriesIndex, t.seriesDesc, t.crossTips, t.btn_Help, t.btn_goal };
+                    Place((t.icon, 20, 20, 80, 80), (t.lockIcon, 20, 20, 80, 80), (t.eventName, 120, 15, 420, 40), (t.eventDesc, 120, 60, 500, 60),
+                        (t.btn_Help, 560, 15, 60, 50), (t.btn_goal, 430, 125, 190, 50));
+                    break;
+                case EventDetailTimeBar b:
+                    Place((b.timeDescription, 20, 190, 250, 30), (b.eventTimeFrame, 270, 185, 250, 40), (b.eventTime, 280, 190, 230, 30));
+                    break;
+                case EventDetailRewardClaim r:
+                    Place((r.description, 20, 235, 400, 60), (r.btn_Prize, 430, 235, 190, 60));
+                    break;
+                case EventDetailRank k:
+                    k.rect = new Rect(0, 300, 640, 440);
+                    // (A series event's ranking shows its points: the prefab of a plain event has none.)
+                    k.titleSeriesPoint = k.mySeriesPoint = null;
+                    k.component = new UIObject[] { k.bgFlag, k.titleRank, k.titleName, k.titleWorld, k.titleScore, k.splitLine1, k.splitLine2, k.splitLine3,
+                        k.rankList, k.tipsOnLeaderboard, k.myRank, k.myName, k.myScore, k.ec_Btn4Page, k.l_ClickTip };
+                    Place((k.titleRank, 23, 0, 110, 40), (k.titleName, 143, 0, 280, 40), (k.titleWorld, 360, 0, 100, 40), (k.titleScore, 430, 0, 190, 40),
+                        (k.rankList, 0, 45, 640, 230), (k.tipsOnLeaderboard, 20, 280, 600, 30), (k.bgFlag, 0, 310, 640, 45),
+                        (k.myRank, 23, 312, 110, 40), (k.myName, 143, 312, 280, 40), (k.myScore, 430, 312, 190, 40),
+                        (k.ec_Btn4Page, 0, 360, 640, 40), (k.l_ClickTip, 20, 405, 600, 30));
+                    break;
+                case Input2Page p:
+                    Place((p.btnPrev, 20, 0, 100, 40), (p.inputPage, 200, 0, 100, 40), (p.l_total, 300, 0, 80, 40), (p.btnGo, 390, 0, 100, 40), (p.btnNext, 520, 0, 100, 40));
+                    break;
+                // A chat line (the code sets its heights and the message's place): the rules' row (its picture, text
+                // and line), a player's line with its picture, name, time, message and help button.
+                case MessageItem m:
+                    m.rect = new Rect(0, 0, 640, Row);
+                    Place((m.bgChatRules, 0, 0, 640, 0), (m.chatRules, 160, 0, 460, 0), (m.lineRule, 0, 0, 640, 4), (m.btnBackground, 0, 0, 640, 0), (m.iconType, 20, 10, 80, 80),
+                        (m.btnUserInfo, 20, 10, 80, 80), (m.userName, 120, 10, 330, 30), (m.time, 460, 10, 160, 30), (m.message, 120, 0, 420, 0), (m.helpBg, 110, 0, 520, 0), (m.helpBtn, 540, 50, 90, 50));
                     break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);

@@ -37,6 +37,26 @@ public class AllianceTests
         (int)Post(g, "getSeed", mobileId, tvuid)["seed"]["cities"]["a0"]["a0"];
 
     [Fact]
+    public void APlayerWithoutAnAllianceSeesTheRowsToJoinOrCreateOneAndTheirScreens()
+    {
+        using var g = Boot();
+        CityJobTests.PutUp(g, 8, 30);
+        Assert.True(g.Click("Alliance"));
+        Wait(g, () => Shown("Label", "Start Your Own"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Start Your Own"));
+        Wait(g, () => Shown("Button", "Create"));
+        Assert.True(Shown("Label", "Name") && Shown("TextField"));
+        g.RunUntilIdle(600, 10);
+        g.Tap(60, 175);
+        Wait(g, () => Shown("Label", "Join an Alliance"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Join an Alliance"));
+        Wait(g, () => Shown("Button", "Search"));
+        Assert.True(Shown("Label", "Browse Alliances"));
+    }
+
+    [Fact]
     public void CreatingAnAllianceMakesThePlayerItsChancellorAndLoadsIt()
     {
         using var g = Boot();

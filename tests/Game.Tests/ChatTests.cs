@@ -153,6 +153,19 @@ public class ChatTests
     }
 
     [Fact]
+    public void TheChatShowsItsNamedTabsItsFieldAndSendButtonAndATabSwitches()
+    {
+        using var g = Boot();
+        g.Tap(320, 830);
+        Wait(g, () => Shown("Button", "Send"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Toggle", "World") && Shown("Toggle", "Alliance") && Shown("TextField"));
+        Assert.True(g.Click("Private"));
+        Wait(g, () => Shown("Button", "Empty"));
+        Assert.True(Shown("Label", "No conversations yet.") && Shown("Button", "Edit"));
+    }
+
+    [Fact]
     public void ALineWithCoordinatesLinksThemToTheMap()
     {
         using var g = Boot();

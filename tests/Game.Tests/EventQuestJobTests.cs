@@ -54,6 +54,36 @@ public class EventQuestJobTests
     }
 
     [Fact]
+    public void TheQuestsShowTheirTabsAndTheRecommendedQuestWhoseTapOpensItsDetails()
+    {
+        var game = Boot();
+        try {
+            Assert.True(game.Click("Quests"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Study a Technology"), 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(SocialWorldBoot.Shown("Toggle", "Quests") && SocialWorldBoot.Shown("Toggle", "Campaign"));
+            Assert.True(game.Click("Study a Technology"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Research a technology at the Academy."), 300));
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheEventCentreShowsAnEventsRowWhoseTapOpensItsDetails()
+    {
+        var game = Boot();
+        try {
+            long now = GameServer.City.Now;
+            game.Server.Edit(s => s["events"] = JsonNode.Parse("{\"8\":{\"eventId\":8,\"eventType\":1,\"name\":\"Builders\",\"image\":\"ev1\",\"priority\":1,\"status\":1," +
+                $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}}}"));
+            EventCenter.getInstance().reqGetEventList(false);
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Builders"), 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Builders"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Rank") && SocialWorldBoot.Shown("Label", "Ends in"), 300));
+        } finally { End(game); }
+    }
+
+    [Fact]
     public void AResearchQuestIsDoneWhenItsStudyLandsAndItsRewardIsGivenOnce()
     {
         var game = Boot();

@@ -102,6 +102,28 @@ public class MailTests
         Assert.Equal(1, Message.getInstance().MessageStatistics.InboxPageCount(10));
     }
 
+    [Fact]
+    public void TheInboxShowsItsRowAndItsButtonsDeleteATickedRowAndCompose()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        Post(g, "send", "device-2", other, ("to", MyName), ("subject", "Tribute"), ("message", ""));
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Shown("Label", "Tribute"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Edit"));
+        Wait(g, () => Shown("Button", "Delete"));
+        // The row's tick, at its left once the row has moved aside.
+        var row = EmailMenu.getInstance().mailView.getUIObject()[0] as EmailItem;
+        g.Frames(12);
+        g.Tap(row.btnNewMultiSelect.ScreenRect.center.x, row.btnNewMultiSelect.ScreenRect.center.y);
+        Assert.True(g.Click("Delete"));
+        Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.INBOX_TYPE) == 0 && !Shown("Label", "Tribute"));
+        Assert.True(g.Click("Compose"));
+        Wait(g, () => Shown("Button", "Send"));
+        Assert.True(Shown("Label", "To") && Shown("Label", "Subject"));
+    }
+
     // The player's scout of the tile (10,12) reported by the server.
     const string ReportState = @"{""nextTvuid"":1002,
         ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""}},

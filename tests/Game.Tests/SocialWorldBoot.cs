@@ -65,6 +65,10 @@ static class SocialWorldBoot
         return (int)a["tvuid"];
     }
 
+    // The last frame drew a part of the kind with the text (any text where none is given) inside the screen.
+    public static bool Shown(string kind, string text = null) => UnityEngine.GUIRecorder.Records.Any(r => r.Kind == kind && (text == null || r.Text == text)
+        && r.Rect.width > 0 && r.Rect.height > 0 && r.Rect.xMin >= 0 && r.Rect.yMin >= 0 && r.Rect.xMax <= 640 && r.Rect.yMax <= 960);
+
     // Runs frames until the flag is set (a callback answered).
     public static void Wait(Game g, Func<bool> done, int frames = 3000) => Assert.True(g.RunUntil(done, frames));
 }
