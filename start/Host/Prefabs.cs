@@ -406,6 +406,74 @@ namespace GameHost {
                     s.btnScout.rect = new Rect(60, 760, 240, 70);
                     s.btnInstant.rect = new Rect(340, 760, 240, 70);
                     break;
+                // The march menu: the navigator's title and back button at the top; its pages (drawn in the
+                // navigator's 570-wide group) with their lists under the title; under the lists the capacity
+                // bars (the menu puts them), the totals, the hint and the next button.
+                case MarchMenu m:
+                    m.navHead.rect = new Rect(0, 0, 640, 90);
+                    Place((m.navHead.l_title, 100, 15, 440, 60), (m.navHead.btn_back, 10, 10, 80, 70), (m.mc_type.l_coor, 10, 600, 200, 50),
+                        (m.mc_type.p_it_x, 220, 600, 160, 50), (m.mc_type.p_it_y, 400, 600, 160, 50), (m.ins_capacity, 10, 0, 600, 60),
+                        (m.blankTip, 20, 300, 530, 60), (m.bottomHint, 20, 780, 600, 40), (m.btn_next, 200, 840, 240, 70));
+                    foreach (UIObject page in new UIObject[] { m.mc_type, m.con_general, m.con_troop, m.con_resource, m.mc_boost }) page.rect = new Rect(0, 0, 570, 800);
+                    foreach (UIObject list in new UIObject[] { m.mc_type.t_scroll, m.scroll_general, m.scroll_troop, m.scroll_troop_legendary, m.scroll_resource, m.mc_boost.l_boosts })
+                        list.rect = new Rect(0, 90, 570, 500);
+                    m.ins_GeneralItem.rect = m.ins_TroopItem.rect = m.mc_type.ins_typeItem.rect = m.mc_boost.ins_boostItem.rect = new Rect(0, 0, 570, 120);
+                    m.tp_l_resource.rect = m.tp_l_resource2.rect = m.resourceBack.rect = m.l_mtile.rect = m.reassignTime.rect = new Rect(20, 730, 600, 45);
+                    break;
+                // A troop's or a resource's row: its picture, name, slider, count field and limits.
+                case MarchResourceItem2 i:
+                    i.rect = i.redFrame.rect = new Rect(0, 0, 550, 140);
+                    Place((i.l_img, 10, 10, 110, 110), (i.l_name, 130, 5, 410, 40), (i.slider, 130, 50, 280, 40), (i.input_number, 420, 45, 120, 50),
+                        (i.l_min, 130, 95, 100, 35), (i.l_max, 240, 95, 300, 35));
+                    foreach (Label l in new[] { i.residueTip, i.residue, i.actionTip }) if (l != null) l.rect = new Rect(130, 95, 410, 35);
+                    break;
+                // The city list: its title and line, the list of the cities' rows; a row: its frames and picture, the
+                // city's number and name, the lock or the current city's mark, the switch that hides its troops, the
+                // button of the whole row (drawn after the switch, which keeps its clicks).
+                case NewCities n:
+                    Place((n.title, 100, 20, 440, 60), (n.titleLine, 20, 90, 600, 4), (n.cityList, 0, 100, 640, 840), (n.cityItem, 0, 0, 640, 150));
+                    break;
+                case NewCitySelectItem i:
+                    i.rect = i.btnDefault.rect = i.backFrame.rect = i.currentFrame.rect = i.redFrame.rect = new Rect(0, 0, 640, 150);
+                    i.cityFrame.rect = new Rect(10, 5, 620, 140);
+                    Place((i.cityIcon, 230, 25, 180, 110), (i.blackBar_small, 10, 5, 620, 45), (i.blackBar_big, 10, 95, 620, 50), (i.number, 20, 10, 40, 36), (i.cityName, 70, 10, 550, 36),
+                        (i.curTxt, 470, 100, 150, 40), (i.entryBtn, 570, 50, 50, 50), (i.state_1, 430, 80, 50, 50), (i.state_2, 445, 95, 20, 20),
+                        (i.lockIcon, 300, 50, 40, 40), (i.lockTxt, 160, 100, 300, 40), (i.shadowLine, 10, 144, 620, 6), (i.btnOnAndOff, 5, 100, 145, 45),
+                        (i.hiddenTroopsIcon, 7, 100, 40, 40));
+                    i.btnOnAndOff.textRectOn = new Rect(5, 0, 95, 45);
+                    i.btnOnAndOff.textRectOff = new Rect(45, 0, 95, 45);
+                    break;
+                // The campaign: its tabs' parts stand in its box (componentRec, which the menu puts 50 down) under the
+                // tabs: the featured chapter (its picture, title, text, time and chest, the go button over it), the bar
+                // of the current chapter with the energy and its add button, the chapters' list or the alliance bosses'
+                // list with its cool-down, buttons and pages; the menu's marks on the tabs.
+                case CampaignMenu p:
+                    p.componentRec.rect = new Rect(0, 50, 640, 910);
+                    p.itemBg.rect = p.eliteUI_bg.rect = p.eliteUI_maskBg.rect = p.btnGoto.rect = new Rect(0, 160, 640, 200);
+                    p.titleBg.rect = p.eliteUI_titleBg.rect = new Rect(0, 370, 640, 50);
+                    p.scrolllistChapters.rect = p.eliteUI_scrollListChapter.rect = p.eliteUI_scrollListBg.rect = new Rect(0, 425, 640, 485);
+                    p.scrollAllianceBoss.rect = p.newAllianceMask.rect = new Rect(0, 425, 640, 340);
+                    p.chapterGoto.rect = p.eliteUI_iconGoto.rect = new Rect(570, 290, 50, 50);
+                    p.EnergyHeart.rect = p.eliteUI_potionIcon.rect = new Rect(370, 375, 40, 40);
+                    p.EnergyAddBG.rect = p.btnAddEnergy.rect = new Rect(480, 375, 40, 40);
+                    Place((p.iconWomen, 10, 165, 150, 190), (p.itemTitle, 170, 161, 450, 40), (p.itemDesc, 170, 205, 450, 80), (p.timeLeft, 170, 290, 300, 30),
+                        (p.iconChest, 540, 170, 80, 80), (p.iconChestShadow, 545, 175, 80, 80), (p.flashBackLight, 520, 150, 120, 120),
+                        (p.eliteUI_chainLeft, 0, 160, 30, 200), (p.eliteUI_chainRight, 610, 160, 30, 200), (p.itemDivide, 0, 364, 640, 4), (p.framelbl, 0, 156, 640, 8),
+                        (p.titleRec, 60, 370, 300, 50), (p.EnergyNum1, 440, 380, 18, 30), (p.EnergyNum2, 422, 380, 18, 30), (p.EnergyNum3, 404, 380, 18, 30),
+                        (p.timeRemaining, 525, 370, 110, 50), (p.coolDwonBG, 20, 375, 40, 40), (p.btnCooldown, 20, 375, 220, 40), (p.coolDownTime, 60, 375, 180, 40),
+                        (p.actionBack, 0, 770, 640, 140), (p.btnRefresh, 20, 780, 190, 60), (p.btnAttack, 225, 780, 190, 60), (p.btnGetReward, 430, 780, 190, 60),
+                        (p.newAllianceBoss, 20, 560, 600, 60), (p.inputPager, 100, 850, 440, 50), (p.inputPager.btnPrev, 0, 0, 60, 50),
+                        (p.inputPager.inputPage, 70, 0, 100, 50), (p.inputPager.l_total, 175, 0, 60, 50), (p.inputPager.btnNext, 240, 0, 60, 50),
+                        (p.inputPager.btnGo, 320, 0, 120, 50), (p.newChapter, 170, 150, 40, 40), (p.lockPVE, 180, 160, 30, 36),
+                        (p.eliteUI_lockPVE, 385, 160, 30, 36), (p.flashLabel, 430, 830, 190, 60));
+                    break;
+                // A chapter's row: the button of the whole row, its name, marks and decoration; a group's title row.
+                case ChapterItem i:
+                    i.rect = i.btnDefault.rect = i.decoration.rect = new Rect(0, 0, 640, 100);
+                    Place((i.lockIcon, 20, 30, 40, 40), (i.chapterName, 80, 20, 460, 60), (i.swordsIcon, 540, 25, 50, 50), (i.iconNext, 590, 30, 40, 40),
+                        (i.titleBgLeft, 0, 30, 200, 40), (i.titleBgRight, 440, 30, 200, 40), (i.titleBgEdgeUP, 0, 28, 640, 2),
+                        (i.titleBgEdgeDown, 0, 70, 640, 2), (i.itemTitle, 200, 20, 240, 60));
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);

@@ -31,4 +31,52 @@ public class MenuLoadTests
             EngineHost.RethrowExceptions = false;
         }
     }
+
+    // Menus that draw nothing but their head and close button yet when pushed with no parameter: the
+    // screens of issue 21 that other parts of it lay out (the alliance, the event centre, the quests,
+    // the settings: their head only); the ones whose words and rows all come from their parameter or
+    // from data the player has not (a notice, an item, a mail, a tile's troops, an event's rules and
+    // prizes, a level's drops and report, a story, a help topic, a skill, a general's post or boosts,
+    // a new city, a win, the sign-up's reward, the loading's turning picture).
+    static readonly string[] DrawNothingYet = {
+        "AllianceMenu", "EventCenterMenu", "Mission", "PlayerSetting",
+        "AllianceWinMenu", "AssignGeneralMenu", "AssignLeaderMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
+        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "GenExpBoostMenu", "InGameHelp", "ItemDescDialog",
+        "NetConnectMenu", "NoticePopup", "PVEDroplistPop", "PVELSInfo", "PVEMarchReport", "PVEPeriodRules", "SignupPop",
+        "SkillInformationMenu", "StoryMenu", "StrengthenMatMenu", "SubEmailDetail", "TileTroopMenu",
+    };
+
+    // Each menu that loads, made as a push with no parameter makes it (shown, enabled, its OnPush; one that
+    // needs its parameter throws there and stays as its Init and OnPush left it) and drawn by an owner of the
+    // test's, draws besides its heads and close button a control or a text with an area inside the screen.
+    // The widget-UI menus (KOMNGUIMenu, the panes menu) show widgets, not GUI parts.
+    [Fact]
+    public void EveryMenuThatLoadsDrawsPartsInsideTheScreen()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        var table = (Hashtable)typeof(MenuMgr).GetField("prefabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MenuMgr.instance);
+        var blank = new System.Collections.Generic.List<string>();
+        foreach (string name in table.Keys.Cast<string>().Except(Absent).OrderBy(n => n)) {
+            var menu = (Menu)MenuMgr.instance.GetMenu(name);
+            if (menu is KOMNGUIMenu || menu is NGUIMenuPanesMenu) continue;
+            menu.SetVisible(true);
+            menu.SetDisabled(false);
+            try { menu.OnPush(null); } catch (System.Exception) { }
+            var owner = new GameObject("owner").AddComponent<MenuTests.Owner>();
+            owner.ui = menu;
+            game.Frames(2);
+            var heads = new System.Collections.Generic.List<Rect>();
+            for (var t = menu.GetType(); t != typeof(UIObject); t = t.BaseType)
+                heads.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Select(f => f.GetValue(menu)).OfType<MenuHead>().Select(h => h.ScreenRect));
+            string close = menu.btnClose?.mystyle.normal.background?.name;
+            if (!GUIRecorder.Records.Any(r => r.Owner == nameof(MenuTests.Owner) && r.Rect.width > 0 && r.Rect.height > 0
+                    && new Rect(0, 0, 640, 960).Contains(r.Rect.min) && new Rect(0, 0, 641, 961).Contains(r.Rect.max)
+                    && (r.Kind == "Label" ? (r.Text ?? "").Any(char.IsLetterOrDigit) : r.Kind != "DrawTexture" && r.Kind != "SliderThumb")
+                    && (close == null || r.Background != close) && !heads.Any(h => h.Contains(r.Rect.min) && h.Contains(r.Rect.max - Vector2.one))))
+                blank.Add(name);
+            Object.Destroy(owner.gameObject);
+        }
+        Assert.Empty(blank.Except(DrawNothingYet));
+    }
 }
