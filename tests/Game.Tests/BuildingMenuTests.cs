@@ -25,6 +25,16 @@ public class BuildingMenuTests
             Assert.True(game.Click("March Troops"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is MarchMenu, 300));
             game.RunUntilIdle(600, 10);
+            // The march's first page: its title and the target's two fields; Next goes on to the troops and the march's capacity.
+            Assert.Contains(GUIRecorder.Records, r => r.Kind == "Label" && r.Text == "March");
+            foreach (var (x, n) in new[] { (310, "3"), (490, "2") }) {
+                game.Tap(x, 625);
+                game.Type(n);
+            }
+            Assert.True(game.Click("Next"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Choose Troops\"", game.Screen());
+            Assert.Contains("\"Capacity\"", game.Screen());
         } finally { CityJobTests.End(game); }
     }
 
