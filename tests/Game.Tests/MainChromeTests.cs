@@ -28,6 +28,30 @@ public class MainChromeTests
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
     }
 
+    // The city's button at the top lists the player's cities: the current one with its switch that hides
+    // its troops (switched off, it asks first), the new cities' rows saying they are not open yet; a tap on
+    // one of them shows what a new city needs (the player's info).
+    [Fact]
+    public void TheCityButtonListsTheCitiesAndANewCitysRowShowsWhatItNeeds()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        MainChrom chrome = MenuMgr.instance.MainChrom;
+        game.Tap(chrome.btnCities.ScreenRect.center.x, chrome.btnCities.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is NewCities, 300));
+        game.RunUntilIdle(600, 10);
+        string city = GameMain.instance().getCityNameById(GameMain.instance().getCurCityId());
+        Assert.Contains("\"" + city + " (1,1)\"", game.Screen());
+        Assert.Contains("\"Current\"", game.Screen());
+        Assert.Equal(3, GUIRecorder.FindAll("Build a new city", "Label").Count());
+        Assert.True(game.Click("Hide"));
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Show the troops of " + city + " again?\"", game.Screen());
+        Assert.True(game.Click("Cancel"));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Build a new city"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+    }
+
     [Fact]
     public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardWithThePlayersRow()
     {
