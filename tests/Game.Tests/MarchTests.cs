@@ -144,6 +144,24 @@ public class MarchTests : IDisposable
         Assert.InRange(at["troopObj(Clone)"].y, at["l_4_t_2"].y - 48, at["l_1_t_1"].y + 48);
     }
 
+    // The chrome's campaign button opens the campaign (on its elite tab: the server opens it to a new
+    // player); its campaign tab lists the chapters under their group's title, and a chapter's row opens
+    // the chapter's map.
+    [Fact]
+    public void TheCampaignTabListsTheChaptersAndAChaptersRowOpensItsMap()
+    {
+        using var g = Start();
+        Assert.True(g.Click("Campaign"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Campaign"));
+        g.RunUntilIdle(600, 10);
+        Assert.Contains(UnityEngine.GUIRecorder.Records, r => r.Kind == "Label" && r.Text == "Campaign");
+        var chapter = ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters.items[1] as ChapterItem;
+        g.Tap(chapter.ScreenRect.center.x, chapter.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
+    }
+
     // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
     [Fact]
     public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
