@@ -299,7 +299,7 @@ namespace GameHost {
         // details (the picture, the description and the next level's, the status and its two buttons);
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs.
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
