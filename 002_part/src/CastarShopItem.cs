@@ -129,7 +129,7 @@ public class CastarShopItem : ListItem
 		};
 	}
 	
-	public virtual void InitContent()
+	public override void InitContent()
 	{
 		InitItemUIData(icon, title, description, frame, _ItemData.Category, ID);
 	}

@@ -225,7 +225,7 @@ public class InventoryObj:ListItem
 				{"itemName",title.txt}};
 		}
 	}
-	public virtual void InitContent ()
+	public override void InitContent ()
 	{
 		InitItemUIData(this.icon,this.title,this.description,this.frame,_ItemData.Category,ID);
 		

@@ -127,7 +127,7 @@ public class InventoryObj2 : ListItem
 				{"itemName",title.txt}};
 		}
 	}
-	public virtual void InitContent ()
+	public override void InitContent ()
 	{
 		InventoryObj.InitItemUIData(this.icon,this.title,this.description,this.frame,m_data.category,ID);
 	}

@@ -64,9 +64,15 @@ public class ListItem : UIObject
 	{
 	}
 
+	// A row of an id shows what that id is (an item's name, picture and description).
 	public virtual void SetID(int id)
 	{
 		ID = id;
+		InitContent();
+	}
+
+	public virtual void InitContent()
+	{
 	}
 
 	public virtual int GetID()

@@ -187,6 +187,16 @@ namespace GameHost {
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
+            ["InventoryMenu.itemTemplate"] = (typeof(InventoryObj), new string[0]),
+            ["InventoryMenu.myItemTemplate"] = (typeof(InventoryObj2), new string[0]),
+            ["InventoryMenu.myBulkItemTemplate"] = (typeof(InventoryObj2), new string[0]),
+            ["InventoryMenu.castarShopItemTemplate"] = (typeof(CastarShopItem), new string[0]),
+        };
+
+        // A menu's field that stands for a part its prefab shares with another field: the inventory's
+        // shop / my-items bar is the tabs that ComposedMenu draws.
+        static readonly System.Collections.Generic.Dictionary<string, string> SharedParts = new() {
+            ["InventoryMenu.itemShop"] = "titleTab",
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -218,6 +228,8 @@ namespace GameHost {
                     Wire(holder, part, depth + 1);
                     if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
+            foreach (var s in SharedParts.Where(s => s.Key.StartsWith(c.GetType().Name + ".")))
+                c.GetType().GetField(s.Value).SetValue(c, c.GetType().GetField(s.Key.Substring(s.Key.IndexOf('.') + 1)).GetValue(c));
             if (c is StandardBuildingContent building) ComposeBuildingContent(go, building);
             // An item's picture holds its two labels: the icon, and a jewel's or a gem's second one (MyItemLayout).
             if (c is ItemPic pic && (pic.elements == null || pic.elements.Length == 0))
@@ -299,7 +311,8 @@ namespace GameHost {
         // details (the picture, the description and the next level's, the status and its two buttons);
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs.
+        // barracks', the embassy's and the watchtower's tabs; the items' screens (the inventory, the gamble,
+        // the boosts, a speed-up) and their rows; the academy's technologies and the museum's artifact kinds.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -406,6 +419,72 @@ namespace GameHost {
                     s.btnScout.rect = new Rect(60, 760, 240, 70);
                     s.btnInstant.rect = new Rect(340, 760, 240, 70);
                     break;
+                // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom.
+                case InventoryMenu m:
+                    foreach (ScrollList l in new[] { m.generalList, m.speedList, m.attackList, m.productionList, m.chestList, m.castarList,
+                            m.generalShopList, m.speedShopList, m.attackShopList, m.productShopList, m.chestShopList })
+                        l.rect = new Rect(0, 270, 640, 590);
+                    Place((m.emptyBack, 20, 300, 600, 100), (m.empty, 40, 320, 560, 60), (m.sellBg, 0, 865, 640, 95), (m.sellButton, 420, 880, 200, 60));
+                    break;
+                // The inventory's rows (the shop's, the player's items', the castar shop's): the item's picture, name,
+                // description and count, the amount's slider and field, the price and the buy (use) button.
+                case InventoryObj i:
+                    ItemRow(i, i.owned, i.btnDetail, i.frame, i.sliderFrame, i.slider, i.buyCnt);
+                    Place((i.priceFrame, 470, 0, 170, 80), (i.price, 480, 5, 150, 25), (i.salePrice, 480, 30, 150, 25), (i.totalPrice, 480, 55, 150, 25),
+                        (i.sale, 430, 5, 45, 25), (i.deleteLine, 480, 17, 0, 2), (i.cdFrame, 330, 85, 140, 28), (i.countDown, 335, 88, 130, 25));
+                    break;
+                case InventoryObj2 i:
+                    ItemRow(i, i.owned, i.btnDetail, i.frame, i.sliderFrame, i.slider, i.useCnt);
+                    break;
+                case CastarShopItem i:
+                    ItemRow(i, i.owned, i.btnDetail, i.frame, i.sliderFrame, i.slider, i.buyCnt);
+                    Place((i.price, 480, 5, 150, 25), (i.avaliableCount, 480, 40, 150, 25));
+                    break;
+                // The gamble: Merlin and his words, the basic / advanced tabs, the nine boxes (their places are the code's)
+                // under the mask with the description and the play buttons (their heights are the code's), the prize's name.
+                case GambleMenu g:
+                    g.toolBar.rect = new Rect(20, 300, 600, 56);
+                    Place((g.chaIcon, 10, 150, 150, 145), (g.chaIcon_specEvent, 10, 150, 150, 145), (g.chatFrame, 170, 155, 450, 140), (g.costStatus, 190, 165, 410, 120),
+                        (g.lockLabel, 570, 308, 40, 40), (g.btnHelp, 560, 370, 60, 60), (g.lockDescription, 40, 450, 560, 120),
+                        (g.boxesComposeObj, 0, 360, 640, 530), (g.giftsComposeObj, 0, 360, 640, 530), (g.labelBackFrame, 0, 360, 640, 530),
+                        (g.labelMask, 0, 360, 640, 530), (g.labelMask1, 0, 360, 640, 530), (g.labelMaskFrame, 0, 360, 640, 530),
+                        (g.labelDescription, 40, 540, 560, 60), (g.lableDesc_ownToken, 40, 600, 560, 40), (g.labelAdvanceDes, 40, 600, 560, 50),
+                        (g.btnPlay, 190, 700, 260, 70), (g.btnBuyAndPlay, 190, 700, 260, 70), (g.btnFreeToken, 190, 700, 260, 70), (g.btnOK, 190, 860, 260, 70),
+                        (g.labelIcon1, 130, 500, 100, 100), (g.labelIcon2, 260, 500, 100, 100), (g.labelIcon3, 390, 500, 100, 100),
+                        (g.wonComposeObj, 40, 640, 560, 200), (g.giftName, 0, 0, 560, 40), (g.explanationForGift, 0, 40, 560, 150));
+                    g.wonComposeObj.component = new UIObject[] { g.giftName, g.explanationForGift };
+                    break;
+                // The boosts' pop-up: its title and line over the list; a boost's row: its picture, what it does, the
+                // time left (or its alert), the row's button to its details and its arrow.
+                case BuffMenu m:
+                    Place((m.title, 20, 20, 520, 60), (m.divideLine, 20, 90, 600, 4), (m.scrollList, 0, 100, 640, 840));
+                    break;
+                case BuffListItem i:
+                    Place((i.itemIcon, 20, 15, 90, 90), (i.itemIconMask, 20, 15, 90, 90), (i.itemDescription, 125, 10, 370, 60), (i.leftTimeIcon, 125, 75, 30, 30),
+                        (i.leftTime, 160, 75, 330, 30), (i.alert, 125, 75, 370, 30), (i.btnGoto, 0, 0, 640, 120), (i.labelGoto, 560, 35, 50, 50), (i.divideline, 15, 116, 610, 4));
+                    break;
+                // A speed-up: its title, the time left and its bar, the instant finish and the gems, the items' list; an
+                // item's row: its picture, name, description, count (or price) and the use (buy and use) button.
+                case SpeedUpMenu m:
+                    Place((m.title, 20, 20, 520, 60), (m.timeIconLabel, 30, 95, 40, 40), (m.timeTxtLabel, 80, 95, 240, 40), (m.instantFinishBtn, 330, 90, 290, 50),
+                        (m.crossIcon, 330, 100, 40, 30), (m.percentBar, 30, 145, 580, 30), (m.l_gem_label, 30, 185, 100, 30), (m.l_gem, 130, 185, 200, 30),
+                        (m.separateLine1, 20, 225, 600, 4), (m.listView, 0, 235, 640, 715));
+                    break;
+                case SpeedUpItem i:
+                    Place((i.icon, 10, 10, 100, 100), (i.title, 120, 10, 340, 30), (i.description, 120, 45, 340, 45), (i.cntLabel, 120, 92, 200, 25),
+                        (i.price, 480, 10, 150, 30), (i.sale, 430, 10, 45, 30), (i.salePrice, 480, 40, 150, 25), (i.deleteLine, 480, 25, 0, 2), (i.btnSelect, 480, 65, 150, 50));
+                    break;
+                // The academy's technologies (the list, a technology's page) under its tabs; a technology's and an artifact
+                // kind's row: its picture, name and description.
+                case TechnologyList or TechnologyContent:
+                    ((UIObject)c).rect = new Rect(0, 210, 640, 750);
+                    break;
+                case TechnologyItem i:
+                    Place((i.l_img, 10, 10, 100, 100), (i.l_title, 120, 10, 420, 35), (i.l_description, 120, 50, 420, 60), (i.btn_right, 550, 35, 70, 50));
+                    break;
+                case ArtifactCategoryItem i:
+                    Place((i.lbl_icon, 10, 10, 100, 100), (i.lblTitle, 120, 10, 420, 35), (i.lblDes, 120, 50, 420, 60), (i.btnNext, 550, 35, 70, 50));
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);
@@ -424,6 +503,12 @@ namespace GameHost {
 
         static void Place(params (UIObject part, float x, float y, float w, float h)[] parts) {
             foreach (var p in parts) p.part.rect = new Rect(p.x, p.y, p.w, p.h);
+        }
+
+        static void ItemRow(ListItem r, UIObject owned, UIObject detail, UIObject frame, UIObject sliderFrame, UIObject slider, UIObject count) {
+            r.rect = new Rect(0, 0, 640, 150);
+            Place((r.icon, 10, 10, 100, 100), (frame, 10, 10, 100, 100), (detail, 10, 115, 100, 30), (r.title, 120, 5, 300, 30), (r.description, 120, 35, 340, 50),
+                (owned, 120, 88, 200, 25), (sliderFrame, 120, 115, 240, 30), (slider, 130, 115, 220, 30), (count, 370, 112, 90, 36), (r.btnSelect, 480, 85, 150, 50));
         }
 
         static void Place(ComposedUIObj box, string id, float x, float y, float w, float h) => box.getChildByID(id).rect = new Rect(x, y, w, h);

@@ -62,5 +62,48 @@ public class BuildingMenuTests
             Assert.Contains("\"Souls\"", game.Screen());
         } finally { CityJobTests.End(game); }
     }
+
+    [Fact]
+    public void TheAcademysTechnologiesShowUnderItsTabsAndOneOpensItsPage()
+    {
+        var game = NewPlayer.OnTheMainScreen();
+        try {
+            EngineHost.RethrowExceptions = true;
+            Assert.True(game.Click("Academy"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is AcademyBuilding, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Technology"));
+            game.RunUntilIdle(600, 10);
+            var academy = (AcademyBuilding)MenuMgr.instance.GetCurMenu();
+            Assert.Contains("(Lv 0)\"", game.Screen());
+            Rect row = ((FullClickItem)academy.technologyList.scroll.Items[0]).btnDefault.ScreenRect;
+            Assert.True(row.yMin > 200 && row.yMax < 960, row.ToString());
+            game.Tap(row.center.x, row.center.y);
+            game.RunUntilIdle(600, 10);
+            Assert.Same(academy.technologyContent, ((NavigatorController)academy.getmyNavigator()).topUI);
+        } finally { CityJobTests.End(game); }
+    }
+
+    [Fact]
+    public void TheMuseumsArtifactsTabListsTheKindsOfTheServersArtifactsAndOneOpensThem()
+    {
+        var game = NewPlayer.OnTheMainScreen();
+        try {
+            EngineHost.RethrowExceptions = true;
+            game.Server.Edit(s => s["museum"] = System.Text.Json.Nodes.JsonNode.Parse("{\"t20\":{\"artifacts\":[{\"id\":701,\"category\":4401," +
+                "\"pieces\":{\"4301\":3},\"reward\":{\"4401\":1},\"limitQuantity\":2}],\"categoryOrder\":{\"c4401\":0}}}"));
+            Building.instance().openStandardBuilding(20, 32);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is MuseumBuilding, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Artifacts"));
+            var museum = (MuseumBuilding)MenuMgr.instance.GetCurMenu();
+            Assert.True(game.RunUntil(() => museum.scrolllist.GetDataLength() == 1, 300));
+            game.RunUntilIdle(600, 10);
+            Rect row = ((FullClickItem)museum.scrolllist.Items[0]).btnDefault.ScreenRect;
+            Assert.True(row.yMin > 200 && row.yMax < 960, row.ToString());
+            game.Tap(row.center.x, row.center.y);
+            Assert.IsType<ArtifactDetailScrollView>(((NavigatorController)museum.getmyNavigator()).topUI);
+        } finally { CityJobTests.End(game); }
+    }
 }
 

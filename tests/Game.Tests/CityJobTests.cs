@@ -99,11 +99,18 @@ public class CityJobTests
             Assert.Equal(food - 200, res.getCountForType(1, cid));
             Assert.True(BuildingQueueMgr.instance().full(cid));
 
-            // A 15-minute hourglass: the server takes the item and moves the end; the queue then lands the level.
-            var sped = new Done();
-            SpeedUp.instance().apply(SpeedUp.PLAYER_ACTION_CONSTRUCT, 2, build.id, build, sped);
-            Assert.True(game.RunUntil(() => sped.Args != null, 300));
-            Assert.True(build.endTime <= GameMain.unixtime());
+            // The build's speed-up (the chrome's building queue, the castle's Speed Up) lists the hourglasses; the
+            // 15-minute one's Use: the server takes the item and moves the end; the queue then lands the level.
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Building"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is NewCastleMenu, 300));
+            game.RunUntilIdle(600, 60);
+            Assert.True(game.Click("Speed Up"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is SpeedUpMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"15-Minute Speed Up\"", game.Screen());
+            Assert.True(game.Click("Use"));
+            Assert.True(game.RunUntil(() => build.endTime <= GameMain.unixtime(), 300));
             Assert.Equal(1, MyItems.instance().countForItem(2));
             BuildingQueueMgr.instance().update();
             BuildingQueueMgr.instance().update();

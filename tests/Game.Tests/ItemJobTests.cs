@@ -131,4 +131,53 @@ public class ItemJobTests
             Assert.False(sale.isShowSale);
         } finally { End(game); }
     }
+
+    // The screens of the items (issue 21): each shows its bars, rows and buttons with words, and a click reaches its handler.
+    [Fact]
+    public void TheInventoryShowsItsShopAndMyItemsBarsItsKindsAndTheRowsOfTheKindTapped()
+    {
+        var game = Boot();
+        try {
+            Assert.True(game.Click("Inventory"));
+            game.RunUntilIdle(600, 10);
+            foreach (string tab in new[] { "Shop", "My Items", "Misc", "Speed Up", "Combat", "Resources", "Chests", "Buy" })
+                Assert.Contains("\"" + tab + "\"", game.Screen());
+            Assert.True(game.Click("My Items"));
+            Assert.True(game.Click("Speed Up"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"1-Minute Speed Up\"", game.Screen());
+            Assert.Contains("\"Owned:5\"", game.Screen());
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheGambleOffersItsFreePlayAndABoxThenGivesItsPrize()
+    {
+        var game = Boot();
+        try {
+            Assert.True(game.Click("Gamble"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Basic\"", game.Screen());
+            Assert.True(game.Click("Free Play"));
+            var box = (MenuMgr.instance.GetCurMenu() as GambleMenu).btnBox1.ScreenRect;
+            game.Tap(box.center.x, box.center.y);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheBoostsStripOpensTheBoostsAndARowItsDetails()
+    {
+        var game = Boot();
+        try {
+            var strip = MenuMgr.instance.MainChrom.buffObj;
+            game.Tap(strip.rect.x + strip.simpleBtn.rect.center.x, strip.rect.y + strip.simpleBtn.rect.center.y);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BuffMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Boosts\"", game.Screen());
+            Assert.Contains("\"Beginner protection\"", game.Screen());
+            Assert.True(game.Click("Beginner protection"));
+            Assert.IsType<BuffSubMenu>(((NavigatorController)(MenuMgr.instance.GetCurMenu() as BuffMenu).getmyNavigator()).topUI);
+        } finally { End(game); }
+    }
 }

@@ -22,7 +22,7 @@ public class ScoutTests
             var menu = (ScoutMenu)MenuMgr.instance.GetCurMenu();
             // Fifty tiles away: three seconds a tile; done at once, the speed-up's price and five gems.
             Assert.Contains(": 00:02:30", game.Screen());
-            Assert.Contains("\"Speed Up 8 \"", game.Screen());
+            Assert.Contains("\"Speed Up 8 Gems\"", game.Screen());
 
             game.Tap(menu.btnScout.ScreenRect.center.x, menu.btnScout.ScreenRect.center.y);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom));
