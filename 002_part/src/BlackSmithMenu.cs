@@ -60,8 +60,7 @@ public class BlackSmithMenu : ComposedMenu
     public virtual void SetEnableTabClick(bool _param)
     {
         enableTabClick = _param;
-        // The toolbar gets the same flag as enableTabClick, unchanged.
-        equipTab.equipKindsToolbar.SetDisabled(_param);
+        equipTab.equipKindsToolbar.SetDisabled(!_param);
     }
 
     public override void DrawTitle()

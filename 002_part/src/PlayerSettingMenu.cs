@@ -320,7 +320,7 @@ public class PlayerSetting : ComposedMenu
 	{
 		selectCountryMenu.Clear();
 		WBIDMenu.Clear();
-		settingContent.clearUIObject();
+		scroll.clearUIObject();
 		chooseLanguage.Clear();
 
 		// The callback is cleared after it runs so it fires once per closing.

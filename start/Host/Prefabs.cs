@@ -232,7 +232,8 @@ namespace GameHost {
         // and jewel sockets).
         static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
             Type e = f.FieldType.GetElementType();
-            if ((f.GetValue(c) as Array)?.Length > 0) return;
+            // A composed part's list of parts (ComposedUIObj.component) is what its code composes: none of the prefab's.
+            if ((f.GetValue(c) as Array)?.Length > 0 || f.DeclaringType == typeof(ComposedUIObj)) return;
             int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) || PartCounts.TryGetValue(c.GetType().Name, out n) ? n : 4;
             // A list of pictures (a gear kind's icons) where the prefab gives the list's count: blank placeholders.
             if (e == typeof(Texture) && PartCounts.ContainsKey(c.GetType().Name)) {
@@ -283,8 +284,21 @@ namespace GameHost {
                         Component part = holder.AddComponent(f.FieldType);
                         f.SetValue(c, part);
                         if (holder != go) OwnParts(holder, part, depth + 1);
+                        // A tab button takes taps (its button), and its label says the words the prefab gives it.
+                        if (part is TabViewBtnCtrl) {
+                            holder.AddComponent<UIButton>();
+                            if (TabWords.TryGetValue(f.Name, out string key)) {
+                                var words = holder.GetComponentInChildren<UILabel>().gameObject.AddComponent<NGUILocalize>();
+                                typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(words, key);
+                            }
+                        }
                     }
         }
+
+        // The words of the skill library's rarity tabs.
+        static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
+            ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
+        };
 
         // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
         // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
@@ -405,6 +419,80 @@ namespace GameHost {
                     s.l_time.rect = new Rect(60, 360, 520, 40);
                     s.btnScout.rect = new Rect(60, 760, 240, 70);
                     s.btnInstant.rect = new Rect(340, 760, 240, 70);
+                    break;
+                // The settings popup: its title and the list of its items (a row each) under it, over the whole popup; the
+                // pages its items open cover it too, with their title and back button at the top. The page that offers
+                // an account: its texts, its two items (create, sign in) and the button to go on as a guest.
+                case PlayerSetting s:
+                    s.mask.rect = s.settingContent.rect = new Rect(0, 0, 640, 960);
+                    Place((s.title, 20, 15, 520, 60), (s.line, 20, 85, 600, 4), (s.backLabel2, 0, 95, 640, 845), (s.scroll, 0, 95, 640, 845));
+                    foreach (SubMenu m in PartsOf(s).OfType<SubMenu>()) {
+                        Place((m, 0, 0, 640, 960), (m.title, 110, 15, 420, 60), (m.btnBack, 10, 10, 90, 60));
+                        int k = 0;
+                        foreach (SoundItem i in PartsOf(m).OfType<SoundItem>()) Place((i, 20, 125 + 100 * k++, 600, 100));
+                    }
+                    s.chooseLanguage.langList.rect = new Rect(0, 90, 640, 760);
+                    break;
+                // The chat's user settings: the blocked or ignored players' list under the tabs and the box at the bottom
+                // that holds the switch for alliance invitations (its prefab composes the box of its two parts).
+                case UserSettingMenu u:
+                    u.invitation.component = new UIObject[] { u.invitationBg, u.invitationRecvEnable };
+                    Place((u.scrollList, 0, 210, 640, 630), (u.noUserSetting, 20, 400, 600, 60), (u.invitation, 0, 840, 640, 120),
+                        (u.invitationBg, 0, 0, 640, 120), (u.invitationRecvEnable, 20, 10, 600, 100));
+                    break;
+                case SoundItem i:
+                    Place((i.l_text, 20, 0, 370, 100), (i.b_switch, 400, 25, 180, 50), (i.line, 0, 98, 600, 2));
+                    i.b_switch.textRectOn = i.b_switch.textRectOff = new Rect(0, 0, 180, 50);
+                    break;
+                case PrivetorId p:
+                    Place((p.logo, 20, 90, 600, 120), (p.privetorDesc, 40, 215, 560, 80), (p.line, 20, 300, 600, 2), (p.advertise, 40, 310, 400, 40),
+                        (p.bonus1, 40, 355, 400, 35), (p.bonus2, 40, 395, 400, 35), (p.bonus3, 40, 435, 400, 35), (p.lblGem, 460, 330, 140, 140),
+                        (p.post, 40, 480, 560, 40), (p.backLabel, 0, 530, 640, 240), (p.creat, 0, 530, 640, 120), (p.manageId, 0, 650, 640, 120),
+                        (p.btnContinue, 170, 800, 300, 60));
+                    break;
+                // The profile's tabs: the details' parts stand in the menu's grid (the details cover the menu), the cities'
+                // and the worlds' lists under the tabs.
+                case PlayerInfo p:
+                    p.detailTab.rect = new Rect(0, 0, 640, 960);
+                    p.cityList.rect = p.worldList.rect = new Rect(0, 210, 640, 750);
+                    p.btnSetting.txt = fortress.Data.getArString("Common.Settings_Title");
+                    p.btnHelp.txt = fortress.Data.getArString("Settings.Help");
+                    p.btnItems.txt = fortress.Data.getArString("Common.Inventory");
+                    break;
+                // The knights' hall: a knight's row (its picture, name, level, experience, figures and its buttons) and a post's
+                // row (its picture and flag, the post, its effect, who holds it, the salary and the assign button).
+                case GeneralItem i:
+                    Place((i.genIcon, 10, 10, 100, 100), (i.genIcon.frame, 0, 0, 100, 100), (i.genIcon.icon, 0, 0, 100, 100), (i.flag, 10, 10, 30, 30),
+                        (i.title, 120, 5, 270, 32), (i.levelIcon, 395, 5, 30, 30), (i.description, 425, 5, 60, 32), (i.experience, 120, 40, 200, 28),
+                        (i.percentBar, 120, 72, 200, 16), (i.attackIcon, 330, 40, 30, 30), (i.attackContent, 360, 40, 60, 30), (i.healthIcon, 330, 78, 30, 30),
+                        (i.healthContent, 360, 78, 60, 30), (i.troopCntIcon, 420, 40, 65, 30), (i.tacticalCntIcon, 420, 78, 65, 30),
+                        (i.btnSelect, 490, 5, 140, 34), (i.dressBtn, 490, 43, 140, 34), (i.skillBtn, 490, 81, 140, 34), (i.line, 0, 118, 640, 2));
+                    break;
+                case PositionItem i:
+                    Place((i.bgLabel, 0, 0, 640, 120), (i.icon, 10, 10, 100, 100), (i.flag, 10, 10, 30, 30), (i.title, 120, 5, 110, 28), (i.titleContent, 230, 5, 240, 28),
+                        (i.description, 120, 33, 110, 28), (i.descriptionContent, 230, 33, 400, 28), (i.incumbent, 120, 61, 110, 28), (i.incumbentContent, 230, 61, 240, 28),
+                        (i.salaryDes, 120, 89, 350, 28), (i.btnSelect, 480, 65, 150, 45), (i.separateLine, 0, 118, 640, 2));
+                    break;
+                // The blacksmith's equipment: the gear kinds' tabs under the menu's tabs, the kinds' lists under them, the bottom bar
+                // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's).
+                case BlackSmithEquipTab t:
+                    Place((t, 0, 0, 640, 960), (t.equipKindsToolbar, 20, 210, 600, 56), (t.lblMaskScrollist, 0, 270, 640, 560), (t.lockedPrompt, 20, 500, 600, 40),
+                        (t.toastText, 20, 780, 600, 40), (t.bottomBg, 0, 840, 640, 90), (t.storageCnt, 20, 855, 220, 60), (t.cntAddBg, 245, 865, 40, 40),
+                        (t.storageCntAddBtn, 245, 865, 40, 40), (t.btnSell, 420, 855, 200, 60), (t.btnCancel, 210, 855, 200, 60));
+                    foreach (ScrollList l in t.equipScrollLists) l.rect = new Rect(0, 270, 640, 560);
+                    break;
+                // An arm's row there: its check box (when selling: the arm moves right by xOffset), its lock, and the arm (its
+                // picture, name, owner, figures, skills and the button to strengthen it).
+                case BlackSmithEquipItem i:
+                    KnightInfoEquipItem a = i.equipItem;
+                    i.xOffset = 60;
+                    Place((i, 0, 0, 640, 150), (i.sellBtn, 5, 50, 50, 50), (i.armNewTag, 10, 5, 60, 25), (i.nameBg, 130, 5, 300, 32), (i.lockBtn, 570, 5, 60, 50),
+                        (a, 0, 0, 560, 150), (a.itemIcon, 10, 10, 100, 100), (a.itemIcon.btn, 0, 0, 100, 100), (a.itemIcon.icon, 0, 0, 100, 100),
+                        (a.itemIcon.star, 0, 75, 100, 25), (a.itemName, 130, 5, 300, 32), (a.itemOwner, 130, 38, 300, 28), (a.nullItemPrompt, 130, 38, 300, 28),
+                        (a.itemPropAttack, 130, 70, 100, 28), (a.itemPropLife, 235, 70, 100, 28), (a.itemPropTroopsLimit, 340, 70, 100, 28),
+                        (a.skillBGLabel, 130, 102, 420, 40), (a.reinforceBtn, 440, 40, 120, 45), (a.lockBtn, 570, 5, 60, 50), (a.sellBtn, 5, 50, 50, 50));
+                    for (int k = 0; k < a.skillProps.Length; k++) a.skillProps[k].rect = new Rect(130 + 105 * k, 102, 100, 40);
+                    a.reinforceBtn.txt = fortress.Data.getArString("Gear.Enhance");
                     break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);

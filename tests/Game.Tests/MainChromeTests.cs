@@ -28,6 +28,48 @@ public class MainChromeTests
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
     }
 
+    static void OpenTheProfile(Game game) {
+        MainChrom chrome = MenuMgr.instance.MainChrom;
+        game.Tap(chrome.btnHome.ScreenRect.center.x, chrome.btnHome.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+        game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheProfilesTabsShowThePlayersDetailsTheCitiesWithTheirRenameButtonAndTheWorlds()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.Contains("\"Might: \"", game.Screen());
+        Assert.NotNull(GUIRecorder.Find("Change your name", "Label"));
+        Assert.True(game.Click("Cities"));
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Coordinates: 1,1\"", game.Screen());
+        Assert.NotNull(GUIRecorder.Find("Rename", "Button"));
+        Assert.True(game.Click("Worlds"));
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Current World\"", game.Screen());
+    }
+
+    [Fact]
+    public void TheProfilesSettingsOpenTheSettingsListFromItsTopAndTheSoundPagesSwitchTurnsTheMusicOff()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
+        // The tutorial's opening of the settings left no second copy of the items under the first: the account's row shows.
+        Assert.NotNull(GUIRecorder.Find("Account", "Label"));
+        Assert.True(game.Click("Sound"));
+        game.RunUntilIdle(600, 10);
+        Assert.NotNull(GUIRecorder.Find("Music", "Label"));
+        HostInput.Click(GUIRecorder.FindAll("On", "Label").First());
+        game.Settle();
+        Assert.Equal(0, PlayerPrefs.GetInt("GAME_MUSIC", 1));
+        Assert.NotNull(GUIRecorder.Find("Off", "Label"));
+    }
+
     [Fact]
     public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardWithThePlayersRow()
     {
