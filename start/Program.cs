@@ -1,5 +1,5 @@
 // The start: boots the game through the host (GameHost.Game), prints each screen it shows, and takes
-// typed commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, gui, quit.
+// typed commands: click <text>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, type <text>, frames <n>, screen, gui, quit.
 using System;
 using System.Globalization;
 using GameHost;
@@ -34,12 +34,14 @@ public static class Program {
                     if (!game.Click(arg)) Console.WriteLine("nothing shows \"" + arg + "\"");
                     break;
                 case "tap":
+                case "drag":
                     string[] xy = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                        && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
-                        game.Tap(x, y);
-                    else
-                        Console.WriteLine("tap <x> <y>");
+                    var p = new float[xy.Length];
+                    bool ok = xy.Length == (cmd == "tap" ? 2 : 4);
+                    for (int i = 0; ok && i < xy.Length; i++) ok = float.TryParse(xy[i], NumberStyles.Float, CultureInfo.InvariantCulture, out p[i]);
+                    if (!ok) Console.WriteLine(cmd == "tap" ? "tap <x> <y>" : "drag <x1> <y1> <x2> <y2>");
+                    else if (cmd == "tap") game.Tap(p[0], p[1]);
+                    else game.Drag(p[0], p[1], p[2], p[3]);
                     break;
                 case "type": game.Type(arg); break;
                 case "frames": game.Frames(int.TryParse(arg, out int n) ? n : 1); Show(game.Screen()); continue;
@@ -47,7 +49,7 @@ public static class Program {
                 case "gui": UnityEngine.GUIRecorder.Print(Console.Out); continue;
                 case "quit": return 0;
                 case "": continue;
-                default: Console.WriteLine("commands: click <text>, tap <x> <y>, type <text>, frames <n>, screen, gui, quit"); continue;
+                default: Console.WriteLine("commands: click <text>, tap <x> <y>, drag <x1> <y1> <x2> <y2>, type <text>, frames <n>, screen, gui, quit"); continue;
             }
             game.RunUntilIdle(MaxFrames, IdleFrames, Show);
             Show(game.Screen());

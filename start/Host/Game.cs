@@ -163,6 +163,13 @@ namespace GameHost {
             Settle();
         }
 
+        // A drag from one point of the screen to another (GUI pixels, from the top left): the finger
+        // goes down, moves there in eight frames and lets go.
+        public void Drag(float x1, float y1, float x2, float y2) {
+            HostInput.Drag(x1, y1, x2, y2, 8);
+            Settle();
+        }
+
         // Types into the focused field: a GUI field takes the keys, a widget input the text.
         public void Type(string text) {
             if (!Widgets.Type(text)) HostInput.Type(text);

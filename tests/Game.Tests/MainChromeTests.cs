@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The main screen (MainChrom) past the tutorials: the head with the player's and the city's figures
-// from the seed, and the row of the chrome's buttons over the bottom bar, which scrolls sideways.
+// from the seed, the event icon under the museum's, and the row of the chrome's buttons over the bottom
+// bar, which a drag scrolls sideways.
 [Collection("Engine")]
 public class MainChromeTests
 {
@@ -35,8 +36,7 @@ public class MainChromeTests
         Assert.NotNull(GUIRecorder.Find("Inventory", "Button"));
         Assert.Null(GUIRecorder.Find("Rank", "Button"));
 
-        HostInput.Drag(600, 900, 100, 900, 8);
-        game.Settle();
+        game.Drag(600, 900, 100, 900);
         game.RunUntilIdle(3000, 30);
         Assert.Null(GUIRecorder.Find("Inventory", "Button"));
         Assert.True(game.Click("Rank"));
@@ -44,6 +44,21 @@ public class MainChromeTests
         game.RunUntilIdle(3000, 30);
         var board = (LeaderboardMenu)MenuMgr.instance.GetCurMenu();
         Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
+    }
+
+    [Fact]
+    public void TheEventIconBesideTheMuseumsOpensTheEventCentreOnceTheServerHasAnEvent()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        MainChrom chrome = MenuMgr.instance.MainChrom;
+        long now = GameServer.City.Now;
+        game.Server.Edit(s => s["events"] = System.Text.Json.Nodes.JsonNode.Parse("{\"8\":{\"eventId\":8,\"name\":\"Builders\",\"priority\":1,\"status\":1," +
+            $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}}}"));
+        // The seed's next update shows it.
+        Assert.True(game.RunUntil(() => chrome.btnEventCenter.isVisible(), 1500));
+        Assert.False(chrome.btnEventCenter.rect.Overlaps(chrome.btnRoundTower.rect));
+        Assert.True(game.Click("Event_icon_normal"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EventCenterMenu, 300));
     }
 
     [Fact]

@@ -5,7 +5,8 @@ using Xunit;
 
 // The world map as the player reaches it: the main screen's view switch goes from the city to its field,
 // then to the world map (the 2D map level), whose tiles around the city come from the server through
-// MapView and MapMemCache; a tap on a tile opens its tile info; the switch goes back to the city.
+// MapView and MapMemCache; a tap on a tile opens its tile info; a drag moves the map; a wild tile's info
+// opens its bookmark page; the switch goes back to the city.
 [Collection("Engine")]
 public class WorldMapTests
 {
@@ -30,6 +31,22 @@ public class WorldMapTests
         game.RunUntilIdle(600, 30);
         Assert.True(GameMain.instance().GetTilePopupManager().IsPopUpVisiable());
         Assert.Contains("\"" + city[fortress.Global.ap + 1].Value + "\"", game.Screen());
+
+        // A drag under the info moves the map and closes the info; a wild tile's info has its bookmark
+        // button inside it, which opens its bookmark page with the name's field.
+        TileInfoPopUp info = GameMain.instance().GetTilePopupManager().GetOldTilePopUpCom();
+        Vector2 at = Scenes.Clickables().First(c => c.Name == tile).At;
+        game.Drag(320, info.rect.yMax + 60, 320, info.rect.yMax - 100);
+        game.RunUntilIdle(600, 30);
+        Assert.False(GameMain.instance().GetTilePopupManager().IsPopUpVisiable());
+        Assert.NotEqual(at, Scenes.Clickables().First(c => c.Name == tile).At);
+        Assert.True(game.Click(Scenes.Clickables().First(c => c.At.y > 150 && c.At.y < 700 &&
+            fortress.Global.INT32(MapMemCache.instance().getTileInfoData(c.Name)["tileType"]) is not (0 or 51)).Name));
+        game.RunUntilIdle(600, 30);
+        Assert.True(info.rect.Contains(GUIRecorder.Records.Last(r => r.Background == "bookmarkBtn").Center));
+        Assert.True(game.Click("bookmarkBtn"));
+        game.RunUntilIdle(600, 30);
+        Assert.True(info.rect.Contains(GUIRecorder.Records.Last(r => r.Kind == "TextField" && r.Text == info.inputTextBookmarkName.txt).Center));
 
         Assert.True(game.Click("button_switchview_worldmap_normal"));
         game.RunUntilIdle(3000, 60);

@@ -26,11 +26,14 @@ namespace UnityEngine {
         public static void Click(float x, float y) { Press(x, y); Release(); }
         public static void Click(Vector2 p) => Click(p.x, p.y);
         public static void Click(GUIRecord r) => Click(r.Center);
-        // steps+2 frames: press at the start, steps moves to the end, release.
+        // steps+2 frames: press at the start, steps moves to the end, release; a finger on the touchscreen
+        // on any platform (Input.touches), which the mouse follows.
         public static void Drag(float x0, float y0, float x1, float y1, int steps = 4) {
+            int from = Pending;
             Press(x0, y0);
             for (int i = 1; i <= steps; i++) Move(x0 + (x1 - x0) * i / steps, y0 + (y1 - y0) * i / steps);
             Release();
+            foreach (var s in InputState.queue.Skip(from)) s.touch = true;
         }
         // One frame with fingers 0..n-1 held at the points (none: all fingers up), for pinches.
         public static void Touches(params Vector2[] points) {

@@ -1,6 +1,7 @@
 // Stand-in for the game engine: Input (mouse, touches, keys). It answers from what the host
 // injected for the current frame through HostInput; finger 0 is also the mouse (left button). The
-// fingers are touches on a phone's platform only: a desktop player has the mouse alone.
+// fingers are touches on a phone's platform only: a desktop player has the mouse alone, but for a
+// drag (HostInput.Drag), a finger on a touchscreen, by which the game pans its maps.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -28,7 +29,7 @@ namespace UnityEngine {
         public static Touch[] touches => Touchscreen ? (Touch[])InputState.Now.touches.Clone() : new Touch[0];
         public static int touchCount => Touchscreen ? InputState.Now.touches.Length : 0;
         public static Touch GetTouch(int index) => (Touchscreen ? InputState.Now.touches : new Touch[0])[index];
-        static bool Touchscreen => Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+        static bool Touchscreen => Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || InputState.Now.touch;
         public static bool GetKeyDown(KeyCode key) => InputState.Now.keys.Contains(key);
     }
 
@@ -38,6 +39,7 @@ namespace UnityEngine {
             public Dictionary<int, Vector2> fingers;
             public List<KeyCode> keys = new List<KeyCode>();
             public string text = "";
+            public bool touch;
         }
         internal static readonly Queue<Step> queue = new Queue<Step>();
         static InputState now = new InputState();
@@ -45,7 +47,7 @@ namespace UnityEngine {
 
         public Dictionary<int, Vector2> held = new Dictionary<int, Vector2>();
         public Vector2 mouse;                      // screen pixels, top-left origin
-        public bool mouseHeld, mouseDown, mouseUp;
+        public bool mouseHeld, mouseDown, mouseUp, touch;
         public Touch[] touches = new Touch[0];
         public HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public List<Event> events = new List<Event>();
@@ -67,7 +69,7 @@ namespace UnityEngine {
         }
 
         static InputState Next(InputState prev, Step step) {
-            var s = new InputState { mouse = prev.mouse };
+            var s = new InputState { mouse = prev.mouse, touch = step != null && step.touch };
             s.held = step?.fingers != null ? new Dictionary<int, Vector2>(step.fingers) : new Dictionary<int, Vector2>(prev.held);
             var list = new List<Touch>();
             foreach (var id in s.held.Keys.Union(prev.held.Keys).OrderBy(i => i)) {
