@@ -99,12 +99,9 @@ public class CityJobTests
             Assert.Equal(food - 200, res.getCountForType(1, cid));
             Assert.True(BuildingQueueMgr.instance().full(cid));
 
-            // The build's speed-up (the chrome's building queue, the castle's Speed Up) lists the hourglasses; the
-            // 15-minute one's Use: the server takes the item and moves the end; the queue then lands the level.
+            // The build's speed-up (the Speed Up of the castle's row in the chrome's building queue) lists the hourglasses;
+            // the 15-minute one's Use: the server takes the item and moves the end; the queue then lands the level.
             game.RunUntilIdle(600, 10);
-            Assert.True(game.Click("Building"));
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is NewCastleMenu, 300));
-            game.RunUntilIdle(600, 60);
             Assert.True(game.Click("Speed Up"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is SpeedUpMenu, 300));
             game.RunUntilIdle(600, 10);
