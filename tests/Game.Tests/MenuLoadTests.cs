@@ -32,15 +32,14 @@ public class MenuLoadTests
         }
     }
 
-    // Menus that draw nothing but their head and close button yet when pushed with no parameter: the
-    // screens of issue 21 that other parts of it lay out (the alliance, the event centre, the quests,
-    // the settings: their head only); the ones whose words and rows all come from their parameter or
-    // from data the player has not (a notice, an item, a mail, a tile's troops, an event's rules and
-    // prizes, a level's drops and report, a story, a help topic, a skill, a general's post or boosts,
-    // a new city, a win, the sign-up's reward, the loading's turning picture).
+    // Menus that draw nothing but their head and close button when pushed with no parameter: the ones whose
+    // words and rows all come from their parameter or from data a new player has not (the alliance of a player
+    // with no embassy, the events when none runs, a notice, an item, a mail, a tile's troops, an event's rules
+    // and prizes, a level's drops and report, a story, a help topic, a skill, a general's boosts, a new city, a
+    // win, the sign-up's reward, the loading's turning picture).
     static readonly string[] DrawNothingYet = {
-        "AllianceMenu", "EventCenterMenu", "Mission", "PlayerSetting",
-        "AllianceWinMenu", "AssignGeneralMenu", "AssignLeaderMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
+        "AllianceMenu", "EventCenterMenu",
+        "AllianceWinMenu", "AssignGeneralMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
         "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "GenExpBoostMenu", "InGameHelp", "ItemDescDialog",
         "NetConnectMenu", "NoticePopup", "PVEDroplistPop", "PVELSInfo", "PVEMarchReport", "PVEPeriodRules", "SignupPop",
         "SkillInformationMenu", "StoryMenu", "StrengthenMatMenu", "SubEmailDetail", "TileTroopMenu",
@@ -77,6 +76,6 @@ public class MenuLoadTests
                 blank.Add(name);
             Object.Destroy(owner.gameObject);
         }
-        Assert.Empty(blank.Except(DrawNothingYet));
+        Assert.Equal(DrawNothingYet.OrderBy(n => n), blank.OrderBy(n => n));
     }
 }
