@@ -383,7 +383,7 @@ public class BuffSubMenu : UIObject
             {
                 boosttime = (long)data["endTime"];
                 ibuffTime = (long)data["ibuffTime"];
-                aliBuffTime = (long)data["aliBuffTime"];
+                aliBuffTime = Global.INT64(data["aliBuffTime"]);
                 eventAdd = 0;
                 timeStr = Global.timeFormatStr(endTimer - current);
 

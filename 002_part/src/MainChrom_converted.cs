@@ -1444,6 +1444,7 @@ public partial class MainChrom : Menu
 
         if (gloryFlag)
             SetMightDisplay();
+        buffObj.Update();
         buffObj.UpdateFrame();
 
         //update gems animation

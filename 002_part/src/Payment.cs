@@ -316,8 +316,8 @@ public class Payment
 			PaymentElement payElement = null;
 			HashObject e = null;
 			_blocked = object.Equals(result["blocked"].Value, true);
-			// These keys are built with the current prefix, so initPayment must run before a list
-			// request or no product id will match.
+			// These keys are built with the prefix of the list's product ids.
+			initPayment(result["packageData"]);
 			Hash itemData = new Hash
 			{
 				{prefix + ".tier5", new Hash{{"icon","50g"},{"bi",11}}},

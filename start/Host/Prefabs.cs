@@ -78,7 +78,8 @@ namespace GameHost {
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
         // Transform field a child object of its name, a field of a widget type of the NGUI stand-in a child
         // holding that widget, a GameObject field named as a prefab (itemPrefab) an empty prefab of its own,
-        // a field of the type of a component above the pane (a content pane's frame) that component.
+        // a field of the type of a component above the pane (a content pane's frame) that component, else
+        // a child holding a part of a game class that stands on a widget (OwnPart).
         static void Parts(GameObject go, Component c) {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -89,12 +90,21 @@ namespace GameHost {
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
-                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
+                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
                     if (part != null) f.SetValue(c, part);
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
+
+        // A part of a game class that stands on a widget (a check box on its texture): a child holding it with its widget parts.
+        static Component OwnPart(GameObject go, string name, Type type) {
+            if (type.Assembly != game || type.IsAbstract || !type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0?.Assembly == ngui)) return null;
+            GameObject child = Child(go, name);
+            Component part = child.AddComponent(type);
+            Parts(child, part);
+            return part;
+        }
 
         // The widget a pane's part object holds where the pane reads it from the object: the shop's rows' table.
         static readonly System.Collections.Generic.Dictionary<string, Type> PartWidgets = new() {
@@ -107,12 +117,20 @@ namespace GameHost {
         }
 
         // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
-        // holding that class with its widget parts.
+        // holding that class with its widget parts, and the button its prefab holds (ItemButtons).
         static Component ItemPrefab(string name, Type type) {
             Component item = Prefab(name, type).GetComponent(type);
             Parts(item.gameObject, item);
+            if (ItemButtons.TryGetValue(type.Name, out var b))
+                ((Component)type.GetField(b.part, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item)).gameObject
+                    .AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)item, b.method));
             return item;
         }
+
+        // The part of a row that is its button and the row's method a click calls: a package of the shop is bought by its price.
+        static readonly System.Collections.Generic.Dictionary<string, (string part, string method)> ItemButtons = new() {
+            ["BasicItem"] = ("priceLabel", "BuyProduct"),
+        };
 
         // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
         // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName
@@ -196,6 +214,7 @@ namespace GameHost {
             ["InventoryMenu.myItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.myBulkItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.castarShopItemTemplate"] = (typeof(CastarShopItem), new string[0]),
+            ["SellItemPopup.itemTemplate"] = (typeof(SellItem), new string[0]),
         };
 
         // A menu's field that stands for a part its prefab shares with another field: the inventory's
@@ -318,8 +337,8 @@ namespace GameHost {
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
         // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows;
-        // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
-        // and the museum's artifact kinds.
+        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
+        // and the museum's artifact kinds and artifacts.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -630,6 +649,21 @@ namespace GameHost {
                     ItemRow(i, i.owned, i.btnDetail, i.frame, i.sliderFrame, i.slider, i.buyCnt);
                     Place((i.price, 480, 5, 150, 25), (i.avaliableCount, 480, 40, 150, 25));
                     break;
+                // The sale of a kind's items: the castar, the kind and its protection over the items' list, what the sale
+                // gives and its buttons; an item's row: its picture, name and count, the slider and field of the count to
+                // sell; the sale's confirmation: what it gives and its two buttons.
+                case SellItemPopup p:
+                    Place((p.castValue, 20, 20, 520, 40), (p.sellType, 20, 60, 520, 40), (p.proTip, 20, 100, 600, 40), (p.bg, 0, 145, 640, 590),
+                        (p.sellList, 0, 145, 640, 590), (p.sellTips, 20, 745, 600, 50), (p.sellBtn, 60, 820, 240, 70), (p.cancelBtn, 340, 820, 240, 70));
+                    break;
+                case SellItem i:
+                    i.rect = new Rect(0, 0, 640, 150);
+                    Place((i.icon, 10, 10, 100, 100), (i.frame, 10, 10, 100, 100), (i.title, 120, 5, 500, 30), (i.description, 120, 35, 500, 50),
+                        (i.owned, 120, 88, 200, 25), (i.slider, 130, 115, 300, 30), (i.useCnt, 450, 110, 120, 40));
+                    break;
+                case CastarConfirmPopup p:
+                    Place((p.sellTip, 40, 300, 560, 160), (p.sellTip3, 40, 470, 560, 60), (p.sellBtn, 60, 560, 240, 70), (p.cancelBtn, 340, 560, 240, 70));
+                    break;
                 // The gamble: Merlin and his words, the basic / advanced tabs, the nine boxes (their places are the code's)
                 // under the mask with the description and the play buttons (their heights are the code's), the prize's name.
                 case GambleMenu g:
@@ -675,6 +709,24 @@ namespace GameHost {
                 case ArtifactCategoryItem i:
                     Place((i.lbl_icon, 10, 10, 100, 100), (i.lblTitle, 120, 10, 420, 35), (i.lblDes, 120, 50, 420, 60), (i.btnNext, 550, 35, 70, 50));
                     break;
+                // A kind's artifacts (drawn in the museum's place): the back button and the kind's name over their list; an
+                // artifact's row: its picture, name and the pieces it needs (a box), how often it may be claimed and the
+                // claim button, the count to claim and what it costs (a box).
+                case ArtifactDetailScrollView v:
+                    Place((v.title, 110, 215, 420, 50), (Part(v, "btnBack"), 10, 210, 90, 60), (Part(v, "desLabel"), 20, 280, 600, 80), (Part(v, "scrollView"), 0, 280, 640, 670));
+                    break;
+                case ArtifactDetailItem i:
+                    i.rect = new Rect(0, 0, 640, 260);
+                    var info = (ComposedUIObj)Part(i, "composedUiObj_info");
+                    var batch = (ComposedUIObj)Part(i, "composedUiObj_slider");
+                    info.component = new[] { "lbl_name", "lbl_req1", "lbl_req2", "lbl_req3", "lbl_more" }.Select(n => Part(i, n)).ToArray();
+                    batch.component = new UIObject[] { i.sliderFrame, i.slider, i.changeCnt }.Concat(new[] { "lbl_sp1", "lbl_sp2", "lbl_sp3", "lbl_more2" }.Select(n => Part(i, n))).ToArray();
+                    for (int n = 0; n < 5; n++) info.component[n].rect = new Rect(0, 5 + 30 * n, 350, 30);
+                    for (int n = 3; n < 7; n++) batch.component[n].rect = new Rect(120 + 170 * (n - 3), 55, n < 6 ? 170 : 40, 30);
+                    Place((Part(i, "lbl_icon"), 10, 10, 100, 100), (Part(i, "btnPic"), 10, 10, 100, 100), (i.texLabel, 10, 115, 100, 30), (Part(i, "lbl_x"), 80, 80, 30, 30),
+                        (info, 120, 0, 350, 160), (Part(i, "btnClaim"), 480, 20, 150, 50), (Part(i, "lb_available"), 480, 80, 150, 60), (batch, 0, 160, 640, 100),
+                        (i.sliderFrame, 120, 5, 260, 40), (i.slider, 130, 10, 240, 30), (i.changeCnt, 390, 5, 80, 40));
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);
@@ -690,6 +742,9 @@ namespace GameHost {
                     break;
             }
         }
+
+        // A part the class keeps to itself ([SerializeField] private).
+        static UIObject Part(object owner, string field) => (UIObject)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
         static void Place(params (UIObject part, float x, float y, float w, float h)[] parts) {
             foreach (var p in parts) p.part.rect = new Rect(p.x, p.y, p.w, p.h);

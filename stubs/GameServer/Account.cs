@@ -10,7 +10,8 @@
 // "itemsCastarSell", "broadcasts" ({id: popup}), "promoCodes" ({code: chest}), "registerRewards",
 // "signUpCalendar" ({"chestsList", "dailyreward"}), "mergePlans" ({planId: {"starttime",
 // "targetWorld", "sourceWorlds"}}), "gcLeaderboards" ({boardId: "might" or "title"}),
-// "paymentPackages", "blueLightSetting" and "fteRewards" ({branch: {"items"}}).
+// "paymentPackages" (their product ids begin with "paymentPrefix"), "blueLightSetting" and
+// "fteRewards" ({branch: {"items"}}).
 // The game-data tables that downloadGds.php serves are the files of the folder gds/ beside the
 // program: "<table>.json" (or "<table>_<raceId>.json" for one race) holding {"ver":..,"data":..}.
 // Purchases are never paid: the stand-in cannot check a purchase with a store and refuses to.
@@ -865,7 +866,7 @@ namespace GameServer {
         /// <summary>The packages the server sells (paymentList.php) and whether the player's payments are blocked.</summary>
         [Php("paymentList")]
         static JsonObject PaymentList(Request r) => new JsonObject {
-            ["packageData"] = new JsonObject { ["packages"] = Copy(Settings(r)["paymentPackages"]) ?? new JsonObject() },
+            ["packageData"] = new JsonObject { ["packages"] = Copy(Settings(r)["paymentPackages"]) ?? new JsonObject(), ["prefix"] = Text(Settings(r)["paymentPrefix"]) ?? "" },
             ["blocked"] = Num(Players.Require(r)["paymentBlocked"]) != 0,
         };
 

@@ -95,7 +95,7 @@ public class BuildingMenuTests
     }
 
     [Fact]
-    public void TheMuseumsArtifactsTabListsTheKindsOfTheServersArtifactsAndOneOpensThem()
+    public void TheMuseumsArtifactsTabListsTheKindsOfTheServersArtifactsAndOneOpensItsArtifacts()
     {
         var game = NewPlayer.OnTheMainScreen();
         try {
@@ -113,6 +113,12 @@ public class BuildingMenuTests
             Assert.True(row.yMin > 200 && row.yMax < 960, row.ToString());
             game.Tap(row.center.x, row.center.y);
             Assert.IsType<ArtifactDetailScrollView>(((NavigatorController)museum.getmyNavigator()).topUI);
+            // The kind's artifact: what it gives, the pieces it needs (none of the 3 owned), the claims left and its claim button.
+            game.RunUntilIdle(600, 10);
+            foreach (string shown in new[] { "X 1\"", " 0/3\"", "\"Claims left: 2\"" })
+                Assert.Contains(shown, game.Screen());
+            Rect claim = GUIRecorder.Find("Claim", "Button").Rect;
+            Assert.True(claim.yMin > 210 && claim.yMax < 960, claim.ToString());
         } finally { CityJobTests.End(game); }
     }
 }

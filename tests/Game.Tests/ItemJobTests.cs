@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -16,36 +17,116 @@ public class ItemJobTests
         return MyItems.instance().GetList(category).ToBuiltin(typeof(InventoryInfo)) as InventoryInfo[];
     }
 
+    static long Num(JsonNode n) => GameServer.KnightsSeed.Num(n);
+
+    static JsonObject ServerSeed(Game game) {
+        JsonObject copy = null;
+        game.Server.Edit(s => copy = s["players"][Datas.instance().tvuid().ToString()]["seed"].DeepClone().AsObject());
+        return copy;
+    }
+
+    // The operator gives the player gems and items (the day's free gamble played); the game's restart reads them.
+    static void Give(Game game, long gems, params (int id, int count)[] items) {
+        game.Server.Edit(s => {
+            var seed = s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject();
+            GameServer.City.SetGems(seed, gems, 0);
+            foreach (var (id, count) in items) GameServer.City.AddItem(seed, id, count);
+            seed["hasFreePlay"] = "false";
+        });
+        GameMain.instance().restartGame();
+        Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["hasFreePlay"]?.Value as string == "false", 3000));
+        game.RunUntilIdle(3000, 30);
+    }
+
+    // The inventory's My Items of a kind.
+    static void MyItemsOf(Game game, string kind) {
+        Assert.True(game.Click("Inventory"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("My Items"));
+        Assert.True(game.Click(kind));
+        game.RunUntilIdle(600, 10);
+    }
+
+    // A tap on the button of the item's row (Use, Buy: at the right, under the item's name).
+    static void TapRowButton(Game game, string item) {
+        game.Tap(555, GUIRecorder.Find(item, "Label").Rect.y + 105);
+        game.RunUntilIdle(600, 10);
+    }
+
+    // A resource item (10,000 food), below the boosts in the resources' list, which scrolls; a teleport, to the
+    // place typed into its menu's fields.
     [Fact]
-    public void TheInventoryListsItemsByKindAFoodBoostRaisesTheFarmsAndASaleGivesTheItemsCastar()
+    public void TheInventorysResourceItemAddsItsFoodAndItsTeleportMovesTheCity()
     {
         var game = Boot();
         try {
+            Give(game, 0, (1015, 2), (912, 1));
             int cid = CityId;
-            Assert.Equal(new[] { (1, 5), (2, 2) }, List(MyItems.Category.Speed).Select(i => (i.id, i.quant)));
-            Assert.Equal(new[] { 111, 121, 131, 141 }, List(MyItems.Category.Product).Select(i => i.id));
+            double food = Resource.instance().getCountForType(1, cid);
+            MyItemsOf(game, "Resources");
+            HostInput.Drag(320, 800, 320, 300, 8);
+            game.Settle();
+            game.RunUntilIdle(600, 10);
+            TapRowButton(game, "10,000 Food");
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(1015) == 1, 300));
+            Assert.InRange(Resource.instance().getCountForType(1, cid) - food, 10000, 10100);
+            Assert.Equal(1, Num(ServerSeed(game)["items"]["i1015"]));
 
-            // The food boost: the server's expiry in the seed, a quarter more food an hour.
-            Assert.Equal(100, Resource.instance().getFinalResourceProductivity(cid, 1));
-            MyItems.instance().Use(111);
-            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(111) == 0, 300));
-            Assert.True(fortress.Global.INT64(Seed["bonus"]["bC1100"]["bT1101"]) > GameMain.unixtime());
-            Assert.Equal(125, Resource.instance().getFinalResourceProductivity(cid, 1));
+            Assert.True(game.Click("Misc"));
+            game.RunUntilIdle(600, 10);
+            TapRowButton(game, "Teleport");
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is TeleportLocation, 300));
+            game.RunUntilIdle(600, 10);
+            foreach (var (x, n) in new[] { (215, "321"), (465, "654") }) {
+                game.Tap(x, 450);
+                game.Type("\b" + n);
+            }
+            Assert.True(game.Click("Submit"));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("OK"));
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(912) == 0, 300));
+            var city = ServerSeed(game)["cities"]["a0"];
+            Assert.Equal((321L, 654L), (Num(city["a2"]), Num(city["a3"])));
+        } finally { End(game); }
+    }
 
-            // A sale from the inventory's sell popup, confirmed: the server's castar for the item.
-            Assert.True(game.Click("Inventory"), game.Screen());
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300), game.Screen() + MenuMgr.instance.GetCurMenu());
-            var general = List(MyItems.Category.General);
-            var sellable = new UnityScript.Lang.Array(general.Where(i => i.castarValue > 0 || i.goldValue > 0).ToArray());
-            MenuMgr.instance.PushMenu("SellItemPopup", new Hashtable { { "items", sellable }, { "name", "General" } }, "trans_pop");
+    // My Items' Sell sells the count typed into an item's row for the castar the server gives it; the shop's row
+    // buys for gems after its confirmation, and where the gems left do not pay opens the gems' shop, buying nothing.
+    [Fact]
+    public void TheInventorySellsForCastarAndItsShopBuysForGemsUntilTheyRunOut()
+    {
+        var game = Boot();
+        try {
+            Give(game, 5);
+            MyItemsOf(game, "Misc");
+            Assert.True(game.Click("Sell"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is SellItemPopup, 300));
-            general.Single(i => i.id == 923).selectSellCount = 1;
-            (MenuMgr.instance.GetCurMenu() as SellItemPopup).ClickSellBtn();
+            game.RunUntilIdle(600, 10);
+            game.Tap(510, GUIRecorder.Find("Gamble Token", "Label").Rect.y + 125);
+            game.Type("1");
+            Assert.Contains("\"You get 5 castar and 0 gold.\"", game.Screen());
+            Assert.True(game.Click("Sell"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is CastarConfirmPopup, 300));
-            (MenuMgr.instance.GetCurMenu() as CastarConfirmPopup).reqSellItem();
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("OK"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300));
-            Assert.Equal(0, MyItems.instance().countForItem(923));
-            Assert.Equal(10, fortress.Global.INT32(Seed["castar"]["castarValue"]));
+            var seed = ServerSeed(game);
+            Assert.Equal((0L, 5L), (Num(seed["items"]["i599"]), Num(seed["castar"]["castarValue"])));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Shop"));
+            game.RunUntilIdle(600, 10);
+            TapRowButton(game, "Gamble Token");
+            Assert.Contains("\"Buy 1 Gamble Token?\"", game.Screen());
+            Assert.True(game.Click("buyButton"));
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(599) == 1, 300));
+            seed = ServerSeed(game);
+            Assert.Equal((1L, 0L), (Num(seed["items"]["i599"]), Num(seed["player"]["totalGems"])));
+            Assert.Equal(0, Payment.instance().Gems);
+
+            TapRowButton(game, "Gamble Token");
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
+            Assert.Equal(1L, Num(ServerSeed(game)["items"]["i599"]));
         } finally { End(game); }
     }
 
@@ -165,18 +246,30 @@ public class ItemJobTests
         } finally { End(game); }
     }
 
+    // A food boost used from the inventory: the server's expiry, a quarter more food an hour; its icon beside the
+    // beginner protection's in the boosts' strip, which opens the boosts, where its row opens its details.
     [Fact]
-    public void TheBoostsStripOpensTheBoostsAndARowItsDetails()
+    public void AFoodBoostFromTheInventoryShowsInTheBoostsStripAndTheBoosts()
     {
         var game = Boot();
         try {
+            int cid = CityId;
+            Assert.Equal(100, Resource.instance().getFinalResourceProductivity(cid, 1));
+            MyItemsOf(game, "Resources");
+            TapRowButton(game, "Food Boost (1 day)");
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(111) == 0, 300));
+            Assert.True(Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]) > GameMain.unixtime());
+            Assert.Equal(125, Resource.instance().getFinalResourceProductivity(cid, 1));
+            Assert.True(game.Click("button_home_normal"));
+            game.RunUntilIdle(600, 10);
             var strip = MenuMgr.instance.MainChrom.buffObj;
+            Assert.Equal(2, GUIRecorder.Records.Count(r => r.Kind == "DrawTexture" && r.Rect.y == strip.rect.y && r.Rect.x >= 360));
             game.Tap(strip.rect.x + strip.simpleBtn.rect.center.x, strip.rect.y + strip.simpleBtn.rect.center.y);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BuffMenu, 300));
             game.RunUntilIdle(600, 10);
             Assert.Contains("\"Boosts\"", game.Screen());
             Assert.Contains("\"Beginner protection\"", game.Screen());
-            Assert.True(game.Click("Beginner protection"));
+            Assert.True(game.Click("Food production boost"));
             Assert.IsType<BuffSubMenu>(((NavigatorController)(MenuMgr.instance.GetCurMenu() as BuffMenu).getmyNavigator()).topUI);
         } finally { End(game); }
     }

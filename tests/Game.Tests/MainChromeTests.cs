@@ -70,20 +70,22 @@ public class MainChromeTests
         Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
     }
 
+    // The operator's packages (their product ids begin with the game's prefix) are the shop's rows; a click on a
+    // row's price buys through the store, which pays nothing.
     [Fact]
     public void GetMoreOpensTheShopWithTheServersPackagesAndABuyThroughTheStoreStaysUnpaid()
     {
         using var game = NewPlayer.OnTheMainScreen();
-        game.Server.Edit(state => state["settings"] = new System.Text.Json.Nodes.JsonObject { ["paymentPackages"] = new System.Text.Json.Nodes.JsonObject {
-            ["a0"] = new System.Text.Json.Nodes.JsonObject { ["itunes_productid"] = ".tier5", ["payoutid"] = 1, ["currency"] = 50, ["description"] = "50 gems" } } });
+        game.Server.Edit(state => state["settings"] = System.Text.Json.Nodes.JsonNode.Parse("{\"paymentPrefix\":\"com.example.game\",\"paymentPackages\":" +
+            "{\"a0\":{\"itunes_productid\":\"com.example.game.tier5\",\"payoutid\":1,\"currency\":50,\"description\":\"50 gems\"}}}"));
         long gems = Payment.instance().DisplayGems;
         Assert.True(game.Click("Get More"));
         Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
-        var row = Object.FindObjectsOfType<fortress.Payments.BasicItem>().Single(i => i.gameObject.activeInHierarchy);
-        row.InvokeBuyProduct();
-        Assert.True(MenuMgr.instance.netBlock);
-        game.Frames(3);
-        Assert.False(MenuMgr.instance.netBlock);
+        game.RunUntilIdle(600, 10);
+        Assert.Single(Object.FindObjectsOfType<fortress.Payments.BasicItem>(), i => i.gameObject.activeInHierarchy);
+        Assert.True(game.Click("priceLabel"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.netBlock, 60));
+        Assert.True(game.RunUntil(() => !MenuMgr.instance.netBlock, 60));
         Assert.Equal(gems, Payment.instance().DisplayGems);
     }
 }

@@ -136,7 +136,8 @@ namespace UnityEngine {
                 foreach (var item in (IList)v) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (depth < 7 && GameData(type)) {
+            // A plug-in's serializable class (a button's call of a method of a component of the tree) is copied too.
+            if (depth < 7 && (GameData(type) || IsStandIn(type) && type.IsDefined(typeof(SerializableAttribute), false) && !(v is ICollection))) {
                 var copy = memberwise.Invoke(v, null);
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
