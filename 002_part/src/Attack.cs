@@ -52,14 +52,14 @@ public class Attack
         ));
         int count = array.length;
 
-        // The march limit comes from the building whose slot "0" equals 12, taking its slot "1" as
+        // The march limit comes from the building whose type (a0) is 12, taking its level (a1) as
         // the cap. With no such building max stays -1 and no march is allowed.
         Array temp = _Global.GetObjectKeys(seed["buildings"]["city"+city]);
         int max = -1;
         for (int i = 0;  i < temp.length;   i++) {
             HashObject t = seed["buildings"]["city"+city][temp[i] as string];
-            if(fortress.Global.INT32(t[""+0]) == 12)
-                max = fortress.Global.INT32(t[""+1]);
+            if(fortress.Global.INT32(t[fortress.Global.ap + 0]) == 12)
+                max = fortress.Global.INT32(t[fortress.Global.ap + 1]);
         }
 
         return count < max;

@@ -7,7 +7,7 @@ using Boo.Lang;
 /// <summary>
 /// The march menu's first page: the march types to pick from (a list of
 /// {"type", "name", "selected"} rows; a picked row is told to the menu as "TYPE_SELECT") and the
-/// target's coordinates.
+/// target's coordinates, which the bookmarks' list may give (the menu's setXYfromBookMark).
 /// </summary>
 [Serializable]
 public class MarchTypeCon : ComposedUIObj
@@ -20,6 +20,7 @@ public class MarchTypeCon : ComposedUIObj
 	public Label l_coor;
 	public InputText p_it_x;
 	public InputText p_it_y;
+	public Button btn_bookmark;
 
 	private UnityScript.Lang.Array typeDatas = new UnityScript.Lang.Array();
 
@@ -30,7 +31,15 @@ public class MarchTypeCon : ComposedUIObj
 		p_it_x.type = TouchScreenKeyboardType.NumberPad;
 		p_it_y.type = TouchScreenKeyboardType.NumberPad;
 		l_coor.txt = Data.getArString("Common.Coordinates");
-		component = new UIObject[] { t_scroll, l_coor, p_it_x, p_it_y };
+		btn_bookmark.txt = Data.getArString("Bookmark.Bookmarks");
+		btn_bookmark.OnClick = new Action<object>(delegate(object param)
+		{
+			MenuMgr.instance.PushMenu("BookmarkMenu", new DelegateCallable(new Action<int, int>(delegate(int x, int y)
+			{
+				(MenuMgr.instance.getMenu("MarchMenu") as MarchMenu).setXYfromBookMark(x.ToString(), y.ToString());
+			})));
+		});
+		component = new UIObject[] { t_scroll, l_coor, p_it_x, p_it_y, btn_bookmark };
 	}
 
 	/// <summary>

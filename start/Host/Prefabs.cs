@@ -185,6 +185,11 @@ namespace GameHost {
         // and the parts of that class it has not (the march menu's rows show no donation's remainder).
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["MarchMenu.ins_GeneralItem"] = (typeof(MarchGeneralItem), new string[0]),
+            ["MarchTypeCon.ins_typeItem"] = (typeof(MarchTypeItem), new string[0]),
+            ["MarchBoostCon.ins_boostItem"] = (typeof(PropItem), new string[0]),
+            ["BookmarkMenu.listItem"] = (typeof(BookmarkItem), new string[0]),
+            ["RallyMarchInfo.ins_troopItem"] = (typeof(RallyTroopItem), new string[0]),
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
@@ -315,9 +320,10 @@ namespace GameHost {
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
-        // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
+        // the teleport menu's title, picture, the city's place, the two coordinate fields with their names, the
+        // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows;
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign, the city list and their rows;
         // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
         // and the museum's artifact kinds.
         static void Layout(Component c) {
@@ -337,6 +343,8 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    Place((t.title, 100, 20, 440, 60), (t.icon, 40, 150, 100, 100), (t.curCoord, 160, 150, 440, 100), (t.line, 20, 265, 600, 4),
+                        (t.newCoord, 40, 300, 560, 60), (t.xLabel, 40, 420, 90, 60), (t.yLabel, 300, 420, 80, 60), (t.notify, 40, 520, 560, 200));
                     break;
                 // The barracks' tabs over the whole menu: the troops' kinds and list under the tabs, the training
                 // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
@@ -393,11 +401,22 @@ namespace GameHost {
                     w.blankTip.rect = new Rect(20, 400, 600, 60);
                     break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
-                // one, the march button at the bottom.
+                // one, the march button at the bottom; a march's details over the marches' list (the menu puts it
+                // at y 150): its back button and title under the tabs, the general's picture, name, the march's
+                // type, status, target and owner, its troops' list, the recall or speed-up button (the code centres it).
                 case RallyPointBuilding r:
                     r.con2_troopScroll.rect = r.con3_moveScroll.rect = new Rect(20, 210, 600, 560);
                     r.blankTip.rect = new Rect(20, 400, 600, 60);
                     r.btn_2March.rect = new Rect(190, 780, 260, 60);
+                    break;
+                case RallyMarchInfo r:
+                    r.rect = new Rect(0, 150, 640, 620);
+                    r.component = new UIObject[] { r.l_bg1, r.btn_back, r.l_title, r.l_img, r.knightAvatar, r.l_name, r.l_type, r.l_status, r.l_tileType,
+                        r.l_owner, r.seperateLine, r.scroll_troop, r.btn_recall, r.btn_speedup };
+                    Place((r.btn_back, 10, 60, 90, 50), (r.l_title, 110, 60, 510, 50), (r.l_bg1, 0, 120, 640, 170), (r.l_img, 20, 130, 110, 110),
+                        (r.knightAvatar, 20, 130, 110, 110), (r.l_name, 150, 125, 470, 30), (r.l_type, 150, 158, 470, 30), (r.l_status, 150, 191, 470, 30),
+                        (r.l_tileType, 150, 224, 470, 30), (r.l_owner, 150, 257, 470, 30), (r.seperateLine, 0, 295, 640, 4), (r.scroll_troop, 0, 300, 640, 230),
+                        (r.btn_recall, 0, 545, 260, 60), (r.btn_speedup, 0, 545, 260, 60));
                     break;
                 case WallMenu w:
                     w.wallTroops.rect = w.menuTrainWall.rect = w.trainningList.rect = new Rect(0, 210, 640, 700);
@@ -547,13 +566,43 @@ namespace GameHost {
                 case MarchMenu m:
                     m.navHead.rect = new Rect(0, 0, 640, 90);
                     Place((m.navHead.l_title, 100, 15, 440, 60), (m.navHead.btn_back, 10, 10, 80, 70), (m.mc_type.l_coor, 10, 600, 200, 50),
-                        (m.mc_type.p_it_x, 220, 600, 160, 50), (m.mc_type.p_it_y, 400, 600, 160, 50), (m.ins_capacity, 10, 0, 600, 60),
+                        (m.mc_type.p_it_x, 220, 600, 160, 50), (m.mc_type.p_it_y, 400, 600, 160, 50), (m.mc_type.btn_bookmark, 400, 660, 160, 50), (m.ins_capacity, 10, 0, 600, 60),
                         (m.blankTip, 20, 300, 530, 60), (m.bottomHint, 20, 780, 600, 40), (m.btn_next, 200, 840, 240, 70));
                     foreach (UIObject page in new UIObject[] { m.mc_type, m.con_general, m.con_troop, m.con_resource, m.mc_boost }) page.rect = new Rect(0, 0, 570, 800);
                     foreach (UIObject list in new UIObject[] { m.mc_type.t_scroll, m.scroll_general, m.scroll_troop, m.scroll_troop_legendary, m.scroll_resource, m.mc_boost.l_boosts })
                         list.rect = new Rect(0, 90, 570, 500);
                     m.ins_GeneralItem.rect = m.ins_TroopItem.rect = m.mc_type.ins_typeItem.rect = m.mc_boost.ins_boostItem.rect = new Rect(0, 0, 570, 120);
                     m.tp_l_resource.rect = m.tp_l_resource2.rect = m.resourceBack.rect = m.l_mtile.rect = m.reassignTime.rect = new Rect(20, 730, 600, 45);
+                    break;
+                // A march type's and a general's row: the radio button with the name, the general's level; a boost's row:
+                // its picture, name and description, the price or count and its buttons.
+                case MarchTypeItem i:
+                    i.radioBtn.rect = new Rect(20, 10, 530, 100);
+                    break;
+                case MarchGeneralItem i:
+                    Place((i.radioBtn, 20, 10, 400, 100), (i.description, 430, 35, 120, 50));
+                    break;
+                case PropItem i:
+                    Place((i.l_img, 10, 10, 100, 100), (i.l_title, 120, 5, 290, 35), (i.l_description, 120, 45, 290, 70), (i.st1_l_price, 420, 5, 140, 30),
+                        (i.st2_l_num, 420, 5, 140, 30), (i.st1_btn_buyuse, 420, 50, 140, 50), (i.st2_btn_use, 420, 40, 140, 36), (i.st2_btn_buy, 420, 80, 140, 36));
+                    break;
+                // The bookmarks: the head with its title, home, delete and edit buttons and the tick of all, the list, its
+                // pages, the line of an empty one, the filters at the bottom (all, favourite, friendly, hostile); a bookmark's
+                // row: the button of the whole row, the tick (edit mode), the name (or its field), the place, the edit and tag buttons.
+                case BookmarkMenu m:
+                    Place((m.headBgLabel, 0, 0, 640, 86), (m.l_title, 110, 15, 300, 56), (m.btn_home, 10, 8, 90, 70), (m.btn_del, 310, 15, 150, 56),
+                        (m.btn_edit, 470, 15, 150, 56), (m.togbtSelectedAll, 20, 90, 300, 40), (m.scrollList, 0, 135, 640, 635), (m.bg, 0, 775, 640, 60),
+                        (m.b4g, 0, 780, 640, 50), (m.lblEmpty, 20, 300, 600, 60), (m.bottomBgLabel, 0, 850, 640, 110));
+                    for (int i = 0; i < 4; i++) {
+                        new[] { m.lblAll, m.lblFavorite, m.lblFriendly, m.lblHostile }[i].rect = new Rect(160 * i, 850, 160, 110);
+                        new[] { m.btnAll, m.btnFavorite, m.btnFriendly, m.btnHostile }[i].rect = new Rect(160 * i + 30, 855, 100, 100);
+                    }
+                    break;
+                case BookmarkItem i:
+                    i.bgButton.rect = i.bgClick.rect = i.lblbg.rect = new Rect(0, 0, 640, 120);
+                    Place((i.toggle, 10, 40, 40, 40), (i.title, 60, 10, 360, 45), (i.inputTextTitle, 60, 10, 360, 45), (i.description, 60, 60, 360, 45),
+                        (i.lblAttachInfo, 60, 60, 360, 45), (i.btnEdit, 430, 35, 90, 50), (i.btnFavorite, 430, 35, 60, 50), (i.btnFriendly, 500, 35, 60, 50),
+                        (i.btnHostile, 570, 35, 60, 50), (i.divideline, 0, 116, 640, 4));
                     break;
                 // A troop's or a resource's row: its picture, name, slider, count field and limits.
                 case MarchResourceItem2 i:

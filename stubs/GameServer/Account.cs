@@ -290,8 +290,8 @@ namespace GameServer {
         }
 
         /// <summary>Brings the player's marches and cities up to now.</summary>
-        static void Settle(JsonObject player) {
-            Marches.Settle(player);
+        static void Settle(JsonObject player, JsonObject state) {
+            Marches.Settle(player, state);
             foreach (var city in SeedOf(player)["cities"] as JsonObject ?? new JsonObject())
                 City.Settle(player, SeedOf(player), (int)Num(city.Value?["a0"]));
         }
@@ -299,7 +299,8 @@ namespace GameServer {
         /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.</summary>
         [Php("getSeed")]
         static JsonObject GetSeed(Request r) {
-            Settle(Players.Require(r));
+            Settle(Players.Require(r), r.State);
+            Marches.TakeNews(Players.Require(r));
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
             Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)
@@ -309,12 +310,12 @@ namespace GameServer {
 
         /// <summary>
         /// What the client merges into its seed (updateSeed.php): the server time, each city's stocks
-        /// and people ("updateSeed"), the xp, the gems ("private_update"), and the parts of the seed
-        /// that the client takes whole from the answer.
+        /// and people ("updateSeed"), the xp, the gems ("private_update"), the marches' news
+        /// ("updateMarch"), and the parts of the seed that the client takes whole from the answer.
         /// </summary>
         [Php("updateSeed")]
         static JsonObject UpdateSeed(Request r) {
-            Settle(Players.Require(r));
+            Settle(Players.Require(r), r.State);
             JsonObject seed = SeedOf(Players.Require(r));
             var cities = new JsonObject();
             foreach (var city in seed["cities"] as JsonObject ?? new JsonObject()) {
@@ -350,6 +351,8 @@ namespace GameServer {
                 ["updateSeed"] = new JsonObject { ["city"] = cities, ["xp"] = Copy(seed["xp"]) },
                 ["private_update"] = new JsonObject { ["gems"] = Num(seed["player"]?["gems"]), ["worldGems"] = Num(seed["player"]?["worldGems"]) },
             };
+            if (Marches.TakeNews(Players.Require(r)) is JsonNode news)
+                answer["updateMarch"] = news;
             foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge" })
                 if (seed[key] != null)
                     answer[key] = Copy(seed[key]);

@@ -100,6 +100,13 @@ namespace GameServer {
         static bool Involves(JsonObject report, int tvuid) =>
             Alliances.Int(report["side0PlayerId"]) == tvuid || Alliances.Int(report["side1PlayerId"]) == tvuid;
 
+        // A march report (a fight of Marches): its id and time.
+        internal static void Report(JsonObject state, JsonObject report) {
+            report["marchReportId"] = Alliances.NextId(Alliances.Obj(state, "reports"));
+            report["reportUnixTime"] = Alliances.Now;
+            List(state, "reports", "list").Add(report);
+        }
+
         // The player's march reports newer than "maxId".
         [Php("newShowMarchReportsList")]
         static JsonObject NewShowMarchReportsList(Request r) {

@@ -26,7 +26,7 @@ namespace GameServer {
                 .Select(b => b.Value).Where(b => b != null && Num(b["a0"]) == 0).Select(b => Num(b["a1"])).DefaultIfEmpty(1).Max());
 
         static JsonObject Tile(long x, long y, int type, long level, long userId, long cityId, long allianceId) => new JsonObject {
-            ["tileId"] = TileId(x, y), ["tileType"] = type, ["tileLevel"] = level.ToString(),
+            ["tileId"] = TileId(x, y).ToString(), ["tileType"] = type, ["tileLevel"] = level.ToString(),
             ["tileUserId"] = userId.ToString(), ["tileCityId"] = cityId.ToString(), ["tileAllianceId"] = allianceId.ToString(),
             ["tileProvinceId"] = Province(x, y).ToString(), ["xCoord"] = x.ToString(), ["yCoord"] = y.ToString(),
         };
@@ -65,6 +65,10 @@ namespace GameServer {
             return held;
         }
 
+        /// <summary>The tile at x, y: a player's city or wild tile, else the wild land's.</summary>
+        internal static JsonObject TileAt(JsonObject state, long x, long y) =>
+            HeldTiles(state).TryGetValue(TileId(x, y), out var held) ? held.tile : WildTile(x, y);
+
         /// <summary>What the map shows of a tile's owner: name, level, might, race, alliance, war status.</summary>
         static JsonObject Owner(JsonObject player) {
             JsonObject seed = Seed(player);
@@ -98,7 +102,7 @@ namespace GameServer {
                         JsonObject tile;
                         if (mines.TryGetValue(tid, out JsonObject mine)) {
                             tile = (JsonObject)mine.DeepClone();
-                            tile["tileId"] = tid;
+                            tile["tileId"] = tid.ToString();
                             tile["tileType"] = MineType;
                         } else if (held.TryGetValue(tid, out var h)) {
                             tile = (JsonObject)h.tile.DeepClone();

@@ -18,15 +18,16 @@ using static GameServer.KnightsSeed;
 namespace GameServer {
     public static class Marches {
         // Plain figures: seconds per tile of a march and of a scout, the shortest of each, the time
-        // of a campaign march, reinforcements an ally takes, an alliance boss attack's cooldown, the
-        // world boss's free attacks a day, the gems of a cheer and of an extra attack, the wheel's slots.
+        // of a campaign march, reinforcements an ally takes, an alliance boss attack's cooldown, a wild
+        // tile's defenders a level, the world boss's free attacks a day, the gems of a cheer and of an extra attack, the wheel's slots.
         const int SecondsPerTile = 10, MinMarch = 30, ScoutSecondsPerTile = 3, MinScout = 30, CampaignMarch = 30;
-        const int ReinforceLimit = 5, BossCooldown = 3600;
+        const int ReinforceLimit = 5, BossCooldown = 3600, DefendersPerLevel = 20;
         internal const int WorldBossFreeAttacks = 3, CheerGems = 20, ChanceGems = 50, WheelSlots = 8;
 
-        /// <summary>An empty march list and no scouting in each city of a new player.</summary>
+        /// <summary>An empty march list and no scouting in each city of a new player, no marches coming in.</summary>
         [SeedPart]
         static void MarchesPart(JsonObject seed, JsonObject player) {
+            Obj(seed, "queue_atkinc");
             foreach (int cid in CityIds(seed)) {
                 Obj(Obj(seed, "outgoing_marches"), "c" + cid);
                 Obj(seed, "scouting")["city" + cid] ??= new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
@@ -34,8 +35,9 @@ namespace GameServer {
         }
 
         /// <summary>Ends the marches whose return time has passed: troops back to the city, the
-        /// knight free again.</summary>
-        public static void Settle(JsonObject player) {
+        /// knight free again. A march that arrives to stay, or an attack that fights on arrival
+        /// (Fight), leaves the news for the client's next seed update (News).</summary>
+        public static void Settle(JsonObject player, JsonObject state) {
             JsonObject seed = Seed(player);
             long now = Now();
             foreach (var city in Obj(seed, "outgoing_marches").ToList()) {
@@ -46,8 +48,13 @@ namespace GameServer {
                     long back = Num(march["returnUnixTime"]);
                     // A march that stays (a reinforcement, or returnUnixTime 0) is at its target once it arrives.
                     bool stays = back == 0 || Num(march["marchType"]) == 2;
-                    if (stays && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now)
+                    if (stays && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now) {
                         march["marchStatus"] = 2;
+                        News(player, cid, march)["marchStatus"] = 2;
+                    }
+                    if (Num(march["marchType"]) == 4 && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now)
+                        Fight(state, player, cid, march);
+                    if (Num(march["marchStatus"]) == 2) continue;
                     if ((stays && Num(march["marchStatus"]) == 1) || back == 0 || back > now) continue;
                     JsonObject units = Obj(Obj(seed, "units"), "city" + cid);
                     foreach (var f in march.ToList())
@@ -59,6 +66,56 @@ namespace GameServer {
                     marches.Remove(m.Key);
                 }
             }
+        }
+
+        /// <summary>What the client is told of the march at its next seed update ("updateMarch": {"c&lt;cid&gt;":
+        /// {"m&lt;mid&gt;": ...}}), kept under the player till then.</summary>
+        static JsonObject News(JsonObject player, int cid, JsonObject march) =>
+            Obj(Obj(Obj(player, "marchNews"), "c" + cid), "m" + Num(march["marchId"]));
+
+        /// <summary>The news of the marches since the last seed update, taken.</summary>
+        public static JsonNode TakeNews(JsonObject player) {
+            JsonNode news = player["marchNews"];
+            player.Remove("marchNews");
+            return news;
+        }
+
+        /// <summary>An attack that arrives on a tile no player holds (wild land, a barbarian camp): its
+        /// defenders (DefendersPerLevel a level) against the troops, each side losing half the smaller
+        /// count. Won, a wild tile joins the city's wilderness and the troops stay on it (till recalled);
+        /// else they turn home. Either way the survivors, and the player's report.</summary>
+        static void Fight(JsonObject state, JsonObject player, int cid, JsonObject march) {
+            long x = Num(march["toXCoord"]), y = Num(march["toYCoord"]);
+            JsonObject tile = WorldMap.TileAt(state, x, y), seed = Seed(player);
+            if (Num(tile["tileUserId"]) != 0) return;
+            long level = Num(tile["tileLevel"]), sent = Troops(march), defenders = DefendersPerLevel * level;
+            long left = sent - Math.Min(sent, defenders) / 2;
+            var survivors = new JsonObject();
+            foreach (var f in march.Where(f => f.Key.StartsWith("unit") && f.Key.EndsWith("Count")).ToList()) {
+                string unit = f.Key.Substring(4, f.Key.Length - 9);
+                march["unit" + unit + "Return"] = sent == 0 ? 0 : Num(f.Value) * left / sent;
+                survivors["u" + unit] = new JsonObject { ["a1"] = Num(march["unit" + unit + "Return"]) };
+            }
+            JsonObject news = News(player, cid, march);
+            news["fght"] = new JsonObject { ["s1"] = new JsonObject { ["r" + Num(player["race"])] = survivors } };
+            bool won = sent > defenders;
+            if (won && Num(tile["tileType"]) != WorldMap.CityType) {
+                Obj(Obj(seed, "wilderness"), "city" + cid)["t" + Num(tile["tileId"])] = new JsonObject {
+                    ["tileId"] = Num(tile["tileId"]), ["xCoord"] = x, ["yCoord"] = y, ["tileType"] = Num(tile["tileType"]), ["tileLevel"] = level,
+                };
+                march["marchStatus"] = 2;
+                news["conquered"] = 1;
+            } else {
+                march["marchStatus"] = 8;
+                news["marchStatus"] = 8;
+            }
+            var (cx, cy) = CityPosition(seed, cid);
+            Mail.Report(state, new JsonObject {
+                ["marchType"] = 4, ["marchTypeState"] = 1, ["side0PlayerId"] = 0, ["side1PlayerId"] = Num(player["tvuid"]),
+                ["side0CityId"] = 0, ["side1CityId"] = cid, ["side0AllianceId"] = 0, ["side1AllianceId"] = Num(seed["player"]?["allianceId"]),
+                ["side0XCoord"] = x, ["side0YCoord"] = y, ["side1XCoord"] = cx, ["side1YCoord"] = cy,
+                ["side0TileType"] = Num(tile["tileType"]), ["side0TileLevel"] = level, ["boxContent"] = new JsonObject { ["winner"] = won ? 1 : 0 },
+            });
         }
 
         static void SetKnightStatus(JsonObject seed, int cid, int kid, int status) {
@@ -83,7 +140,7 @@ namespace GameServer {
         /// <summary>Starts a march from the form: the knight (if named) leaves, the troops, gold and
         /// resources leave the city; refuses where the city lacks them.</summary>
         static JsonObject Start(Request r, JsonObject player, int type, long toX, long toY, long travel, bool needTroops = true) {
-            Settle(player);
+            Settle(player, r.State);
             JsonObject seed = Seed(player);
             int cid = City(r, seed), kid = r.Int("kid");
             if (kid > 0) {
@@ -145,15 +202,22 @@ namespace GameServer {
             ["march"] = march.DeepClone(),
         };
 
+        /// <summary>A march to a tile of the map, which it names (toTileId, toTileType, toTileLevel).</summary>
         static JsonObject MapMarch(Request r, int type) {
             JsonObject player = Players.Require(r);
             JsonObject seed = Seed(player);
             long x = r.Int("xcoord"), y = r.Int("ycoord");
-            return Start(r, player, type, x, y, TravelTime(seed, City(r, seed), x, y, SecondsPerTile, MinMarch));
+            JsonObject march = Start(r, player, type, x, y, TravelTime(seed, City(r, seed), x, y, SecondsPerTile, MinMarch));
+            JsonObject tile = WorldMap.TileAt(r.State, x, y);
+            march["toTileId"] = Num(tile["tileId"]);
+            march["toTileType"] = Num(tile["tileType"]);
+            march["toTileLevel"] = Num(tile["tileLevel"]);
+            return march;
         }
 
         /// <summary>A march on the map (transport, reinforce, attack, reassign...): it goes and comes
-        /// back with its troops; the fight on the target belongs to the map's owner.</summary>
+        /// back with its troops; an attack fights wild land on arrival (Fight), a player's tile's
+        /// fight belongs to its owner.</summary>
         [Php("march")]
         static JsonObject March(Request r) => Answer(MapMarch(r, r.Int("type")));
 
@@ -389,7 +453,7 @@ namespace GameServer {
         [Php("fetchMarch")]
         static JsonObject Fetch(Request r) {
             JsonObject player = Players.Require(r);
-            Settle(player);
+            Settle(player, r.State);
             var (cid, march) = FindMarch(Seed(player), r.Int("mid"));
             return new JsonObject { ["cityId"] = cid, ["march"] = march.DeepClone() };
         }

@@ -9,8 +9,11 @@ using static SocialWorldBoot;
 // Bookmark and MyItems' teleport, the server's answers from its stand-in; another player is another
 // device, whose city the server placed.
 [Collection("Engine")]
-public class MapTests
+public class MapTests : IDisposable
 {
+    // (A player the operator mustered fails the test on an exception in the game's code.)
+    public void Dispose() => UnityEngine.EngineHost.RethrowExceptions = false;
+
     // A player's first city as the server keeps it: its place and name.
     static (int x, int y, string name, string id) CityOf(Game g, int tvuid)
     {
@@ -101,17 +104,61 @@ public class MapTests
         return (fortress.Global.INT32(c[fortress.Global.ap + 2]), fortress.Global.INT32(c[fortress.Global.ap + 3]));
     }
 
+    // The teleport's menu as the item's use opens it: the place typed into its fields, submitted and confirmed.
     [Fact]
     public void ATeleportMovesTheCityWhereTheMapShowsIt()
     {
         using var g = BootWithTeleports();
-        MyItems.instance().useTeleportDo(912, 321, 654);
+        MyItems.instance().UseTeleport(912);
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is TeleportLocation);
+        g.RunUntilIdle(600, 30);
+        var menu = (TeleportLocation)MenuMgr.instance.GetCurMenu();
+        foreach (var (field, value) in new[] { (menu.xField, "321"), (menu.yField, "654") }) {
+            MarchTests.TapOn(g, field);
+            g.Type("\b" + value);
+            UnityEngine.HostInput.Key(UnityEngine.KeyCode.Return);
+            g.Settle();
+        }
+        Assert.True(g.Click("Submit"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("OK"));
         Wait(g, () => MyCity() == (321, 654));
         Assert.Equal(1, MyItems.instance().countForItem(912));
         Assert.Equal((321, 654), (CityQueue.instance().GetCity(GameMain.instance().getCurCityId()).x, CityQueue.instance().GetCity(GameMain.instance().getCurCityId()).y));
         Assert.Equal((321, 654), (CityOf(g, Datas.instance().tvuid()).x, CityOf(g, Datas.instance().tvuid()).y));
-        HashObject tile = FetchTile(g, 321, 654);
-        Assert.Equal(Datas.instance().tvuid(), fortress.Global.INT32(tile["tileUserId"]));
+        // The world map around the city's new tile, whose info is the player's city's.
+        MarchTests.TileInfo(g, "l_321_t_654");
+        Assert.True(Shown("Label", GameMain.instance().GetCityInfo(GameMain.instance().getCurCityId())[fortress.Global.ap + 1].Value + ""));
+    }
+
+    // Two tiles' infos bookmarked under the names typed; the march's target page lists them, and one picked is the target.
+    [Fact]
+    public void TwoBookmarksMadeFromTilesInfosAreListedWhereAMarchTakesItsTarget()
+    {
+        using var g = MarchTests.Mustered();
+        foreach (var (tile, name) in new[] { ("l_3_t_2", "hill"), ("l_2_t_3", "grass") }) {
+            TileInfoPopUp info = MarchTests.TileInfo(g, tile);
+            Assert.True(g.Click("bookmarkBtn"));
+            g.RunUntilIdle(600, 30);
+            MarchTests.TapOn(g, info.inputTextBookmarkName);
+            g.Type(new string('\b', 20) + name);
+            UnityEngine.HostInput.Key(UnityEngine.KeyCode.Return);
+            Assert.True(g.Click("Save"));
+            g.RunUntilIdle(600, 30);
+        }
+        Assert.True(g.Click("button_switchview_worldmap_normal"));
+        g.RunUntilIdle(3000, 60);
+        Assert.True(g.Click("Rally Point"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("March Troops"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Bookmarks"));
+        Wait(g, () => Shown("Label", "hill") && Shown("Label", "grass") && Shown("Label", "(2,3)"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("hill"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
+        var type = ((MarchMenu)MenuMgr.instance.GetCurMenu()).mc_type;
+        Assert.Equal(("3", "2"), (type.p_it_x.txt, type.p_it_y.txt));
     }
 
     [Fact]

@@ -27,10 +27,9 @@ public class MarchTests : IDisposable
     internal static int City => GameMain.instance().getCurCityId();
     internal static HashObject MySeed => GameMain.instance().getSeed();
 
-    // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
-    // and the boost items the march's last page offers; each table the bundled one and these.
+    // The game data a march reads (besides the bundled unit 2, load 20, and the rally point's march size, 1000
+    // troops): the boost items the march's last page offers; each table the bundled one and these.
     internal static readonly (string, JsonObject)[] Tables = {
-        Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
         ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
             ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
                 ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
@@ -63,6 +62,73 @@ public class MarchTests : IDisposable
         MySeed["buildings"][c]["pos2"] = Arr("12", "1", "2", 9002);
         MySeed["buildings"][c]["pos3"] = Arr("7", "1", "3", 9003);
         Barracks.instance().UpadateAllTroop();
+    }
+
+    // A new player to whom the operator gave troops of unit 2, a rally point, generals' quarters and the scout's
+    // research (6) at level 1 (and what more gives) in the server's state, which the game reads at its next start.
+    internal static Game Mustered(int troops = 100, Action<JsonNode, string> more = null)
+    {
+        var g = NewPlayer.OnTheMainScreen();
+        string c = "city" + City;
+        g.Server.Edit(s => {
+            var seed = s["players"][Me.ToString()]["seed"];
+            seed["units"][c]["unt2"] = troops;
+            seed["buildings"][c]["pos2"] = GameServer.Seed.Arr("12", "1", "2", 9002);
+            seed["buildings"][c]["pos3"] = GameServer.Seed.Arr("7", "1", "3", 9003);
+            seed["tech"]["tch6"] = "1";
+            more?.Invoke(seed, c);
+        });
+        g = NewPlayer.Again(g);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        return g;
+    }
+
+    // The world map as the main screen's view switch reaches it (the city's field, then the map), around the
+    // new player's city at (1,1); a tap on a tile opens its info.
+    internal static TileInfoPopUp TileInfo(Game g, string tile)
+    {
+        for (int i = 0; i < 2 && !g.Screen().Contains("bg=button_switchview_worldmap_normal"); i++) {
+            Assert.True(g.Click("button_switchview_city_normal") || g.Click("button_switchview_field_normal"));
+            g.RunUntilIdle(3000, 60);
+        }
+        Assert.True(g.Click(tile));
+        g.RunUntilIdle(600, 30);
+        return GameMain.instance().GetTilePopupManager().GetOldTilePopUpCom();
+    }
+
+    internal static void TapOn(Game g, UIObject part) => g.Tap(part.ScreenRect.center.x, part.ScreenRect.center.y);
+
+    // The march menu's general page: the first general's row picked, Next.
+    static MarchMenu GeneralPicked(Game g)
+    {
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
+        g.RunUntilIdle(600, 10);
+        var menu = (MarchMenu)MenuMgr.instance.GetCurMenu();
+        TapOn(g, ((MarchGeneralItem)menu.scroll_general.items[0]).radioBtn);
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+        return menu;
+    }
+
+    // The troops page: the count typed into the first troop's field, Next (to the boosts' page).
+    static void TroopsTyped(Game g, MarchMenu menu, int troops)
+    {
+        TapOn(g, ((MarchResourceItem2)menu.scroll_troop.items[0]).input_number);
+        g.Type(troops.ToString());
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+    }
+
+    // The rally point's marches (back in the city).
+    static void ToTheMarches(Game g)
+    {
+        g.RunUntilIdle(600, 30);
+        if (g.Click("button_switchview_worldmap_normal"))
+            g.RunUntilIdle(3000, 60);
+        Assert.True(g.Click("Rally Point"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Troop Movement"));
+        g.RunUntilIdle(600, 30);
     }
 
     static HashObject Arr(params object[] v)
@@ -103,6 +169,76 @@ public class MarchTests : IDisposable
     }
 
     internal static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
+
+    // The hills of level 4 at (3,2), beside the city: 80 defenders, who fall to 100 troops (40 lost). The won tile is
+    // the player's, its troops stay on it (encamped) till recalled.
+    [Fact]
+    public void AnAttackFromATilesInfoWinsTheTileItsReportIsInTheMessagesAndTheSurvivorsComeBackWhenRecalled()
+    {
+        using var g = Mustered(100);
+        TileInfo(g, "l_3_t_2");
+        Assert.True(g.Click("Attack"));
+        TroopsTyped(g, GeneralPicked(g), 100);
+        Assert.True(g.Click("Attack"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        ToTheMarches(g);
+        Assert.True(Shown("Label", "(3,2)") && Shown("Label", "Attack"));
+        Wait(g, () => Shown("Label", "Encamped"));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+
+        Assert.True(g.Click("Messages"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Reports"));
+        Wait(g, () => Shown("Label", "(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4"));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+
+        ToTheMarches(g);
+        Assert.True(g.Click("(3,2)"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Recall"));
+        Wait(g, () => Shown("Label", "No marches are under way."));
+        Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+        Assert.True(g.Click("My Troops"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Label", "60"));
+    }
+
+    // The operator gave the player the grassland at (2,3) (held by the city) and two 1-minute hourglasses.
+    [Fact]
+    public void AnAttackWithoutTroopsIsRefusedAndAReinforcementOfTheOwnTileIsSpedUpThere()
+    {
+        using var g = Mustered(100, (seed, c) => {
+            seed["wilderness"] = new JsonObject { [c] = new JsonObject { ["t1601"] = JsonNode.Parse(@"{""tileId"":1601,""xCoord"":2,""yCoord"":3,""tileType"":10,""tileLevel"":2}") } };
+            seed["items"]["i1"] = 2;
+        });
+        TileInfo(g, "l_3_t_2");
+        Assert.True(g.Click("Attack"));
+        var menu = GeneralPicked(g);
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", Datas.getArString("Error.March_NeedTroops")));
+        Assert.True(g.Click("OK"));
+        TapOn(g, menu.btnClose);
+        g.RunUntilIdle(600, 30);
+
+        TileInfo(g, "l_2_t_3");
+        Assert.True(g.Click("Reinforce"));
+        TroopsTyped(g, GeneralPicked(g), 50);
+        Assert.True(g.Click("Reinforce"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        ToTheMarches(g);
+        Assert.True(g.Click("(2,3)"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Speed Up"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is SpeedUpMenu);
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Use"));
+        // The way there (30 seconds) ends at once: the troops are on the tile.
+        Wait(g, () => Shown("Label", "Encamped"), 300);
+        Assert.Equal(2, N(ServerMarches(g).Single().Value["marchStatus"]));
+    }
 
     [Fact]
     public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()

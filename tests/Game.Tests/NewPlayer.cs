@@ -40,4 +40,20 @@ static class NewPlayer
         game.RunUntilIdle(3000, 30);
         return game;
     }
+
+    // The player's next start on the same device, after the operator's change of the server's state
+    // (which the game reads at its start): the gamble's free play of the day greets the player, whose
+    // home button leads to the main screen.
+    public static Game Again(Game game)
+    {
+        string folder = game.DataFolder;
+        game.Dispose();
+        game = Game.Start(folder);
+        Assert.True(game.RunUntil(() => MenuMgr.instance?.GetCurMenu() is GambleMenu));
+        game.RunUntilIdle(3000, 30);
+        Assert.True(game.Click("button_home_normal"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom));
+        game.RunUntilIdle(3000, 30);
+        return game;
+    }
 }

@@ -5,7 +5,8 @@ using Xunit;
 
 // The world map as the player reaches it: the main screen's view switch goes from the city to its field,
 // then to the world map (the 2D map level), whose tiles around the city come from the server through
-// MapView and MapMemCache; a tap on a tile opens its tile info; the switch goes back to the city.
+// MapView and MapMemCache; a tap on a tile opens its tile info (the city's, a wild one's); the switch goes back
+// to the city.
 [Collection("Engine")]
 public class WorldMapTests
 {
@@ -30,6 +31,11 @@ public class WorldMapTests
         game.RunUntilIdle(600, 30);
         Assert.True(GameMain.instance().GetTilePopupManager().IsPopUpVisiable());
         Assert.Contains("\"" + city[fortress.Global.ap + 1].Value + "\"", game.Screen());
+        // The hills of level 4 at (3,2) (the server's wild land): their kind, level and defenders' might.
+        Assert.True(game.Click("l_3_t_2"));
+        game.RunUntilIdle(600, 30);
+        Assert.Contains("\"Hills(Lv 4)\"", game.Screen());
+        Assert.Contains("\"Might: 8,000\"", game.Screen());
 
         Assert.True(game.Click("button_switchview_worldmap_normal"));
         game.RunUntilIdle(3000, 60);
