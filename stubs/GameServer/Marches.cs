@@ -19,7 +19,8 @@ namespace GameServer {
     public static class Marches {
         // Plain figures: seconds per tile of a march and of a scout, the shortest of each, the time
         // of a campaign march, reinforcements an ally takes, an alliance boss attack's cooldown, a wild
-        // tile's defenders a level, the world boss's free attacks a day, the gems of a cheer and of an extra attack, the wheel's slots.
+        // tile's defenders a level, the world boss's free attacks a day, the gems of a cheer and of an
+        // extra attack, the wheel's slots.
         const int SecondsPerTile = 10, MinMarch = 30, ScoutSecondsPerTile = 3, MinScout = 30, CampaignMarch = 30;
         const int ReinforceLimit = 5, BossCooldown = 3600, DefendersPerLevel = 20;
         internal const int WorldBossFreeAttacks = 3, CheerGems = 20, ChanceGems = 50, WheelSlots = 8;
