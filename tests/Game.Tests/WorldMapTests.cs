@@ -37,15 +37,15 @@ public class WorldMapTests
         Assert.Contains("\"Hills(Lv 4)\"", game.Screen());
         Assert.Contains("\"Might: 8,000\"", game.Screen());
 
-        // A drag under the info moves the map and closes the info; a wild tile's info has its bookmark
-        // button inside it, which opens its bookmark page with the name's field.
+        // A drag under the info moves the map and closes the info; a wild tile's info (of a tile low enough for the
+        // info to stand above it) has its bookmark button inside it, which opens its bookmark page with the name's field.
         TileInfoPopUp info = GameMain.instance().GetTilePopupManager().GetOldTilePopUpCom();
         Vector2 at = Scenes.Clickables().First(c => c.Name == tile).At;
         game.Drag(320, info.rect.yMax + 60, 320, info.rect.yMax - 100);
         game.RunUntilIdle(600, 30);
         Assert.False(GameMain.instance().GetTilePopupManager().IsPopUpVisiable());
         Assert.NotEqual(at, Scenes.Clickables().First(c => c.Name == tile).At);
-        Assert.True(game.Click(Scenes.Clickables().First(c => c.At.y > 150 && c.At.y < 700 &&
+        Assert.True(game.Click(Scenes.Clickables().First(c => c.At.y > 560 && c.At.y < 700 &&
             fortress.Global.INT32(MapMemCache.instance().getTileInfoData(c.Name)["tileType"]) is not (0 or 51)).Name));
         game.RunUntilIdle(600, 30);
         Assert.True(info.rect.Contains(GUIRecorder.Records.Last(r => r.Background == "bookmarkBtn").Center));
