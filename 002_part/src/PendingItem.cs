@@ -44,8 +44,9 @@ public class PendingItem : ListItem {
 
     virtual protected void buttonHandler(object clickParam)
     {
-        // A tap anywhere on the row toggles the box, which sends the change through selectChange.
+        // A tap anywhere on the row toggles the box and sends the change through selectChange.
         checkBox.selected = !checkBox.selected;
+        selectChange(checkBox.selected);
     }
 
     override public int Draw()

@@ -93,6 +93,8 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		timeIconLabel.Draw();
 		timeTxtLabel.Draw();
 		instantFinishBtn.Draw();
+		btn_allianeHelp.Draw();
+		l_allianceHelpCount.Draw();
 		l_gem.Draw();
 		l_gem_label.Draw();
 		crossIcon.Draw();

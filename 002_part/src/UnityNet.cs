@@ -1713,6 +1713,18 @@ public class UnityNet : SELSARENNet
 		Post("claimAlliancePoint.php", form, okFunc, null);
 	}
 
+	// Gives the alliance resources of the city "cid" ("gold", "r1".."r4") for alliance points; the answer holds the new "ext".
+	public static void AllianceDonate(object form, Action<HashObject> okFunc)
+	{
+		Post("allianceDonate.php", form, okFunc, null);
+	}
+
+	// Gives the alliance "count" of the donation item "itemId" for alliance points; the answer holds the new "ext".
+	public static void AllianceDonateItem(object form, Action<HashObject> okFunc)
+	{
+		Post("allianceDonateItem.php", form, okFunc, null);
+	}
+
 	public static void GetAllianceInfo(int allianceId, Action<HashObject> okFunc, Action<string, string> errorFunc, bool blockUI)
 	{
 		Hash form = new Hash();

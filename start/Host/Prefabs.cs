@@ -191,6 +191,8 @@ namespace GameHost {
             ["ChatMenu.tempItem"] = (typeof(MessageItem), new string[0]),
             ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
             ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
+            ["AllianceMembers.ins_item"] = (typeof(LeadersItem), new string[0]),
+            ["Info2_Leaders.ins_leaderItem"] = (typeof(LeadersItem), new string[0]),
             ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
         };
 
@@ -463,6 +465,77 @@ namespace GameHost {
                     break;
                 case AllianceSearchBar b:
                     Place((b.it_search, 10, 0, 420, 60), (b.btn_x, 440, 0, 60, 60), (b.btn_search, 510, 0, 120, 60));
+                    break;
+                // A member's alliance tabs under the menu's tabs (y 150 on, the bottom bar at 705 in them): the info tab's
+                // scroll view (the code stacks its details and its bottom box in it): the name, rename and help buttons,
+                // the leader, members, ranking, might, requirements and description rows, the level with its bar and the
+                // donation buttons; the bottom box's rows (an option row each), the message and leave buttons.
+                case AllianceInfo2 a:
+                    a.rect = new Rect(0, 150, 640, 810);
+                    break;
+                case Info2_Main m:
+                    m.rect = new Rect(0, 0, 640, 810);
+                    m.component = new UIObject[] { m.scroll_view };
+                    m.detailCon.component = new UIObject[] { m.l_bg2, m.l_bg1, m.ld_name, m.iconRename, m.btnRename, m.btnHelp, m.sv_l_leader, m.ld_leader,
+                        m.sv_l_members, m.ld_members, m.sv_l_ranking, m.glory_icon, m.ld_ranking, m.sv_l_might, m.ld_might, m.sv_l_join, m.btn_joinMatch,
+                        m.sv_l_des, m.btn_des, m.allianceIcon, m.lblAllianceLvl, m.percentBack, m.percentBar, m.percent, m.apNew, m.btnDonate, m.btnDonateItem, m.btnDonateRules };
+                    m.bottomCon.component = new UIObject[] { m.sv_box, m.btn_message, m.btn_leave };
+                    Place((m.scroll_view, 0, 62, 640, 640), (m.detailCon, 0, 0, 640, 490), (m.bottomCon, 0, 0, 640, 300), (m.l_bg2, 0, 0, 640, 490), (m.l_bg1, 5, 5, 630, 480),
+                        (m.ld_name, 20, 10, 360, 45), (m.iconRename, 390, 15, 35, 35), (m.btnRename, 430, 10, 120, 45), (m.btnHelp, 560, 10, 60, 45),
+                        (m.sv_l_leader, 20, 60, 160, 35), (m.ld_leader, 180, 60, 440, 35), (m.sv_l_members, 20, 100, 160, 35), (m.ld_members, 180, 100, 440, 35),
+                        (m.sv_l_ranking, 20, 140, 160, 35), (m.glory_icon, 180, 140, 80, 35), (m.ld_ranking, 180, 140, 440, 35), (m.sv_l_might, 20, 180, 160, 35),
+                        (m.ld_might, 180, 180, 440, 35), (m.sv_l_join, 20, 225, 370, 40), (m.btn_joinMatch, 400, 220, 220, 50), (m.sv_l_des, 20, 280, 370, 40),
+                        (m.btn_des, 400, 275, 220, 50), (m.allianceIcon, 20, 340, 70, 60), (m.lblAllianceLvl, 20, 350, 70, 40), (m.percentBack, 100, 355, 420, 35),
+                        (m.percentBar, 100, 355, 420, 35), (m.percent, 100, 355, 420, 35), (m.apNew, 530, 355, 90, 35), (m.btnDonate, 20, 420, 190, 55),
+                        (m.btnDonateItem, 225, 420, 190, 55), (m.btnDonateRules, 430, 420, 190, 55), (m.sv_box, 0, 0, 640, 0), (m.btn_message, 20, 0, 290, 60), (m.btn_leave, 330, 0, 290, 60));
+                    break;
+                case Info_Button b:
+                    b.rect = new Rect(0, 0, 640, 80);
+                    Place((b.l_title, 20, 5, 520, 35), (b.l_content, 20, 40, 520, 30), (b.newIcon, 540, 5, 40, 30), (b.btn_next, 560, 15, 60, 50));
+                    break;
+                // The players asking to join, over the info tab: the head, the list's heads, rows and pages, the count and the two buttons.
+                case Info2_Pending p:
+                    p.component = new UIObject[] { p.nav_head, p.listCon, p.bottom_l, p.btn_refuse, p.btn_accept };
+                    p.listCon.component = new UIObject[] { p.check_all, p.tb_l1, p.tb_l2, p.tb_l3, p.scroll_list, p.b4g };
+                    Place((p.nav_head, 0, 60, 640, 50), (p.listCon, 0, 115, 640, 510), (p.check_all, 10, 0, 50, 40), (p.tb_l1, 70, 0, 250, 40), (p.tb_l2, 330, 0, 130, 40),
+                        (p.tb_l3, 470, 0, 150, 40), (p.scroll_list, 0, 45, 640, 400), (p.b4g, 0, 455, 640, 50), (p.bottom_l, 20, 640, 280, 50), (p.btn_refuse, 310, 635, 150, 60), (p.btn_accept, 470, 635, 150, 60));
+                    break;
+                case NavigatorHead h:
+                    Place((h.btn_back, 10, 0, 100, 50), (h.l_title, 120, 0, 400, 50));
+                    break;
+                case PendingItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.area_Btn, 0, 0, 640, 80), (i.line_bg, 0, 78, 640, 2), (i.checkBox, 10, 20, 40, 40), (i.l_name, 70, 20, 250, 40), (i.l_cn, 330, 20, 130, 40), (i.l_might, 470, 20, 150, 40));
+                    break;
+                // The members tab: its tabs, the members' and the leaders' lists with their heads and the pages; a member's row.
+                case AllianceMembers m:
+                    m.rect = new Rect(0, 150, 640, 810);
+                    m.memCon.component = new UIObject[] { m.tl_1, m.tl_3, m.tl_4, m.scroll_list, m.b4g };
+                    m.leadCon.component = new UIObject[] { m.leadCon.tl1, m.leadCon.tl2, m.leadCon.tl3, m.leadCon.scroll_list };
+                    Place((m.tab, 20, 60, 600, 50), (m.memCon, 0, 115, 640, 590), (m.leadCon, 0, 115, 640, 590), (m.tl_1, 20, 0, 280, 40), (m.tl_3, 300, 0, 150, 40),
+                        (m.tl_4, 460, 0, 170, 40), (m.scroll_list, 0, 45, 640, 480), (m.b4g, 0, 535, 640, 50), (m.leadCon.tl1, 70, 0, 260, 40), (m.leadCon.tl2, 330, 0, 130, 40),
+                        (m.leadCon.tl3, 460, 0, 160, 40), (m.leadCon.scroll_list, 0, 45, 640, 540));
+                    break;
+                // The donations: the title, the resources' rows, the points they bring and the button; the donation
+                // items' tabs, the item's picture, name, description, count held and given today, the count to give.
+                case DonatePopup d:
+                    Place((d.title, 20, 20, 520, 60), (d.resourceList, 20, 100, 600, 640), (d.pointTip, 30, 760, 580, 40), (d.btnDonate, 220, 820, 200, 60));
+                    break;
+                // A resource's (or troop's) row of the donation and of the march: its picture and name, the amount to give and
+                // its field, what the city keeps, and the slider between its ends (the code shows the ends or the donation's tips).
+                case MarchResourceItem2 i:
+                    i.rect = new Rect(0, 0, 600, 150);
+                    Place((i.l_img, 10, 10, 70, 70), (i.l_name, 90, 5, 180, 35), (i.actionTip, 280, 5, 70, 40), (i.input_number, 350, 5, 130, 40), (i.residueTip, 90, 45, 90, 30),
+                        (i.residue, 180, 45, 150, 30), (i.l_min, 10, 90, 70, 30), (i.slider, 90, 90, 380, 30), (i.l_max, 480, 90, 120, 30));
+                    if (i.redFrame != null) i.redFrame.rect = i.input_number.rect;
+                    break;
+                case DonateItemPop d:
+                    Place((d.title, 20, 20, 520, 60), (d.itemTabs, 20, 100, 600, 50), (d.icon, 40, 170, 120, 120), (d.itemName, 180, 170, 420, 40), (d.itemDesc, 180, 215, 420, 80),
+                        (d.owned, 40, 310, 560, 40), (d.todayTip, 40, 355, 560, 40), (d.inputCount, 40, 420, 260, 60), (d.pointTip, 320, 430, 300, 40), (d.btnDonate, 220, 520, 200, 60));
+                    break;
+                case LeadersItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.l_RaceIcon, 10, 16, 48, 48), (i.btn_name, 70, 15, 250, 50), (i.l_cities, 330, 20, 120, 40), (i.l_might, 420, 20, 120, 40), (i.btn_mail, 540, 15, 90, 50), (i.l_line, 0, 78, 640, 2));
                     break;
                 // The quests' box (Init fills it, the code sets its top and its list's height): the tabs, the recommended
                 // quest's bar, picture, name, go and claim buttons, the list under them; the tabs' marks of the

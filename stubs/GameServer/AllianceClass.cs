@@ -1,7 +1,8 @@
 // Part of the stand-in for the game's server (not the real server): the requests of the client's
 // Alliance class and its screens, on the alliances that Alliance.cs keeps: founding, joining,
 // leaving, the members and their ranks, the players asking to join, invitations, diplomacy, mail to
-// members, help on a member's queue, the wall, and the alliance's information with its points.
+// members, help on a member's queue, the wall, and the alliance's information with its points and
+// the donations that bring them.
 //
 // Kept beside Alliance.cs's shapes, in state["alliances"]["<allianceId>"]:
 //   "pending": { "<tvuid>": { "time" } }       players asking to join
@@ -12,7 +13,8 @@
 //   "wall": { "nextId", "lines": [ { "id", "type" (1 message, 2 notice board, 3 war report),
 //             "userId", "message", "time" } ] }
 //   "helpAsks": [ { "inviterId", "cityId", "type", "dataId", "dataLv", "dataType", "time" } ]
-// and player["allianceLeftAt"]: when the player last left an alliance (the join cooldown).
+// and player["allianceLeftAt"]: when the player last left an alliance (the join cooldown);
+// player["allianceDonations"]: { "day", "<resource key>": points, "i<item id>": count } given today.
 // Mail goes into state["mail"] as Mail.cs keeps it. The levels, figures and rates below are the
 // stand-in's own plain figures.
 using System;
@@ -247,10 +249,13 @@ namespace GameServer {
             long acp = Alliances.Long(alliance["acp"]);
             var formula = new JsonObject { ["gems"] = new JsonObject { ["t"] = 10, ["f"] = 1, ["b"] = 1 } };
             var limited = new JsonObject { ["gems"] = new JsonObject { ["ad"] = DailyPoints, ["ar"] = DailyPoints } };
-            foreach (string k in new[] { "gold", "r1", "r2", "r3", "r4" }) {
-                formula[k] = new JsonObject { ["t"] = 1, ["f"] = 1000, ["b"] = 2 };
-                limited[k] = new JsonObject { ["ad"] = DailyPoints, ["ar"] = DailyPoints };
+            JsonObject given = Donations(player);
+            foreach (string k in ResourceKeys) {
+                formula[k] = new JsonObject { ["t"] = 1, ["f"] = ResourcePerPoint, ["b"] = 2 };
+                limited[k] = new JsonObject { ["ad"] = DailyPoints, ["ar"] = DailyPoints - Alliances.Long(given[k]) };
             }
+            formula["i" + DonationItem] = new JsonObject { ["t"] = PointsPerItem, ["f"] = 1, ["b"] = 3 };
+            limited["i" + DonationItem] = new JsonObject { ["nd"] = Alliances.Long(given["i" + DonationItem]), ["nr"] = DailyItems - Alliances.Long(given["i" + DonationItem]) };
             var ext = new JsonObject {
                 ["ali"] = new JsonObject {
                     ["acp"] = acp, ["aep"] = Alliances.Long(alliance["aep"]), ["cLevel"] = level, ["isTopLevel"] = top,
@@ -261,13 +266,84 @@ namespace GameServer {
                 ["apPoint"] = Alliances.Long(points["mbpay_ap"]) + Alliances.Long(points["paymentPoint"]),
                 ["mbpay_ap"] = Alliances.Long(points["mbpay_ap"]), ["ownpay_ap"] = Alliances.Long(points["ownpay_ap"]),
                 ["paymentPoint"] = Alliances.Long(points["paymentPoint"]),
-                ["isAPEnable"] = true, ["isRankEnable"] = true, ["isDonateEnable"] = true, ["isDonateItemEnable"] = false,
+                ["isAPEnable"] = true, ["isRankEnable"] = true, ["isDonateEnable"] = true, ["isDonateItemEnable"] = true,
                 ["isGetMoreAPEnable"] = true,
-                ["dr"] = new JsonObject { ["formual"] = formula, ["limited"] = limited }, ["di"] = new JsonObject(),
+                ["dr"] = new JsonObject { ["formual"] = formula, ["limited"] = limited }, ["di"] = new JsonObject { ["a0"] = DonationItem },
             };
             if (Alliances.Seed(player)["allianceBuff"]?["bonus"] is JsonNode bonus)
                 ext["allianceBuff"] = bonus.DeepClone();
             return ext;
+        }
+
+        // ---- donations: resources and the donation item for alliance points, within a day's limits ----
+
+        static readonly string[] ResourceKeys = { "gold", "r1", "r2", "r3", "r4" };
+        const long ResourcePerPoint = 1000;    // a resource's amount for one point
+        const int DonationItem = 4101;         // the item made for donating
+        const long PointsPerItem = 10, DailyItems = 20;
+
+        // What the player gave today: points by resource key and items by "i<id>" (a new day starts anew).
+        static JsonObject Donations(JsonObject player) {
+            long day = Now / 86400;
+            JsonObject given = Alliances.Obj(player, "allianceDonations");
+            if (Alliances.Long(given["day"]) != day)
+                player["allianceDonations"] = given = new JsonObject { ["day"] = day };
+            return given;
+        }
+
+        // The points go to the player (to spend and gathered) and to the alliance; the answer is the new ext.
+        static JsonObject Donated(JsonObject alliance, JsonObject player, long points) {
+            JsonObject own = Alliances.Points(player);
+            own["pcp"] = Alliances.Long(own["pcp"]) + points;
+            own["pep"] = Alliances.Long(own["pep"]) + points;
+            alliance["acp"] = Alliances.Long(alliance["acp"]) + points;
+            alliance["aep"] = Alliances.Long(alliance["aep"]) + points;
+            return new JsonObject { ["ext"] = Ext(alliance, player) };
+        }
+
+        // "cid" and the amounts "gold", "r1".."r4": each brings a point a ResourcePerPoint, within today's points.
+        [Php("allianceDonate")]
+        static JsonObject AllianceDonate(Request r) {
+            JsonObject player = Players.Require(r);
+            JsonObject alliance = Alliances.Require(r);
+            JsonObject seed = Alliances.Seed(player), given = Donations(player);
+            int cid = r.Int("cid");
+            if (Alliances.City(player, cid) == null)
+                throw new Refusal(Alliances.NoSuchCity, "no such city");
+            long points = 0;
+            for (int i = 0; i < ResourceKeys.Length; i++) {
+                long amount = Alliances.Long(r, ResourceKeys[i]);
+                long have = i == 0 ? Alliances.Long(seed["citystats"]?["city" + cid]?["gold"]?["a0"]) : Alliances.Long(seed["resources"]?["city" + cid]?["rec" + i]?["a0"]) / 3600;
+                if (amount < 0 || amount > have)
+                    throw new Refusal(Alliances.NotAllowed, "not that much of the resource " + i);
+                if (amount / ResourcePerPoint + Alliances.Long(given[ResourceKeys[i]]) > DailyPoints)
+                    throw new Refusal(Alliances.NotAllowed, "past today's donations of the resource " + i);
+                points += amount / ResourcePerPoint;
+            }
+            if (points <= 0)
+                throw new Refusal(Alliances.NotAllowed, "too little to bring a point");
+            for (int i = 0; i < ResourceKeys.Length; i++) {
+                long amount = Alliances.Long(r, ResourceKeys[i]);
+                City.AddResource(seed, cid, i, -amount);
+                given[ResourceKeys[i]] = Alliances.Long(given[ResourceKeys[i]]) + amount / ResourcePerPoint;
+            }
+            return Donated(alliance, player, points);
+        }
+
+        // "itemId" (the donation item) and its "count", within today's count.
+        [Php("allianceDonateItem")]
+        static JsonObject AllianceDonateItem(Request r) {
+            JsonObject player = Players.Require(r);
+            JsonObject alliance = Alliances.Require(r);
+            JsonObject given = Donations(player);
+            long count = Alliances.Long(r, "count");
+            if (r.Int("itemId") != DonationItem)
+                throw new Refusal(Alliances.Unknown, "the item is not one to donate");
+            if (count + Alliances.Long(given["i" + DonationItem]) > DailyItems)
+                throw new Refusal(Alliances.NotAllowed, "past today's donations of the item");
+            City.TakeItem(Alliances.Seed(player), DonationItem, count);
+            given["i" + DonationItem] = Alliances.Long(given["i" + DonationItem]) + count;
+            return Donated(alliance, player, count * PointsPerItem);
         }
 
         static int AliveBosses(Request r, JsonObject player, int type) =>

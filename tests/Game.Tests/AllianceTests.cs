@@ -56,6 +56,114 @@ public class AllianceTests
         Assert.True(Shown("Label", "Browse Alliances"));
     }
 
+    // The alliance of the server's state where the player is a member (null for none).
+    static JsonNode ServerAlliance(Game g)
+    {
+        JsonNode a = null;
+        g.Server.Edit(s => a = GameServer.Alliances.Of(s, GameServer.Alliances.Player(s, Me))?.DeepClone());
+        return a;
+    }
+
+    // The player with an embassy opens the alliance screen.
+    static Game WithEmbassy()
+    {
+        var g = Boot();
+        CityJobTests.PutUp(g, 8, 30);
+        return g;
+    }
+
+    static void OpenAlliance(Game g, string shows)
+    {
+        Assert.True(g.Click("Alliance"));
+        Wait(g, () => Shown("Label", shows));
+        g.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void AnAllianceWithoutANameIsRefusedAndANamedOneIsCreatedWithThePlayerAsChancellor()
+    {
+        using var g = WithEmbassy();
+        OpenAlliance(g, "Start Your Own");
+        Assert.True(g.Click("Start Your Own"));
+        Wait(g, () => Shown("Button", "Create"));
+        Assert.True(g.Click("Create"));
+        Wait(g, () => ErrorMgr.instance().IsShowError());
+        Assert.Equal("the name is empty", ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+        Assert.Null(ServerAlliance(g));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("OK"));
+        g.RunUntilIdle(600, 10);
+        g.Tap(300, 300);
+        g.Type("Oak");
+        Assert.True(g.Click("Create"));
+        Wait(g, () => Shown("Label", "Oak") && Shown("Toggle", "Members"));
+        Assert.Equal("Oak", (string)ServerAlliance(g)["name"]);
+        Assert.Equal(1, (int)ServerAlliance(g)["members"][Me.ToString()]["officerType"]);
+    }
+
+    // The player's alliance "Ash", founded through the server.
+    static void Found(Game g) =>
+        Assert.True((bool)Post(g, "allianceCreate", "koc", Me, ("name", "Ash"), ("description", ""), ("cityId", City))["ok"]);
+
+    [Fact]
+    public void TheChancellorTakesInAPlayerAskingToJoinAndTheMembersListShowsBoth()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        int other = SignUp(g, "device-2");
+        Assert.True((bool)Post(g, "allianceJoin", "device-2", other, ("allianceId", (int)ServerAlliance(g)["allianceId"]), ("subject", "hi"), ("message", ""))["ok"]);
+        OpenAlliance(g, "Ash");
+        // The rows under the alliance's details, up into view.
+        UnityEngine.HostInput.Drag(320, 800, 320, 300, 8);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Requests to join"));
+        Wait(g, () => Shown("Label", "Player" + other));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Player" + other));
+        Assert.True(g.Click("Approve"));
+        Wait(g, () => ServerAlliance(g)["members"][other.ToString()] != null);
+        Assert.True(g.Click("Members"));
+        Wait(g, () => Shown("Button", "Player" + other) && Shown("Button", "Player" + Me));
+    }
+
+    [Fact]
+    public void DonatedResourcesAndItemsBringPointsToThePlayerAndTheAlliance()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        g.Server.Edit(s => GameServer.City.AddItem(s["players"][Me.ToString()]["seed"].AsObject(), 4101, 3));
+        MyItems.instance().AddItem(4101, 3);
+        double food = Resource.instance().getCountForType(1, City);
+        OpenAlliance(g, "Ash");
+        Assert.True(g.Click("Donate"));
+        Wait(g, () => Shown("Label", "Food"));
+        g.RunUntilIdle(600, 10);
+        // The food's field (the second row's).
+        g.Tap(430, 275);
+        g.Type("3000");
+        Wait(g, () => Shown("Label", "You get 3 alliance points."));
+        Assert.True(g.Click("Donate"));
+        Wait(g, () => Shown("Label", "Thank you! You have 3 alliance points."));
+        Assert.Equal(food - 3000, Resource.instance().getCountForType(1, City));
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => Shown("Label", "3/1,000"));
+
+        Assert.True(g.Click("Donate Items"));
+        Wait(g, () => Shown("Label", "Given today: 0/20"));
+        g.RunUntilIdle(600, 10);
+        g.Tap(170, 450);
+        g.Type("2");
+        Wait(g, () => Shown("Label", "You get 20 alliance points."));
+        Assert.True(g.Click("Donate Items"));
+        Wait(g, () => Shown("Label", "Given today: 2/20"));
+        Assert.Equal(1, MyItems.instance().countForItem(4101));
+        JsonNode a = ServerAlliance(g);
+        Assert.Equal((23L, 23L), ((long)a["acp"], (long)a["aep"]));
+        long n = 0, pep = 0;
+        g.Server.Edit(s => { n = GameServer.City.ItemCount(s["players"][Me.ToString()]["seed"].AsObject(), 4101); pep = (long)s["players"][Me.ToString()]["alliancePoints"]["pep"]; });
+        Assert.Equal((1L, 23L), (n, pep));
+    }
+
     [Fact]
     public void CreatingAnAllianceMakesThePlayerItsChancellorAndLoadsIt()
     {
