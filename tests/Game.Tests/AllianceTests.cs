@@ -68,7 +68,7 @@ public class AllianceTests
     static Game WithEmbassy()
     {
         var g = Boot();
-        CityJobTests.PutUp(g, 8, 30);
+        CityJobTests.PutUp(g, 8, 4);
         return g;
     }
 
@@ -162,6 +162,47 @@ public class AllianceTests
         long n = 0, pep = 0;
         g.Server.Edit(s => { n = GameServer.City.ItemCount(s["players"][Me.ToString()]["seed"].AsObject(), 4101); pep = (long)s["players"][Me.ToString()]["alliancePoints"]["pep"]; });
         Assert.Equal((1L, 23L), (n, pep));
+    }
+
+    [Fact]
+    public void AHelpAskedFromTheSpeedUpIsGivenByAMember()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        int other = SignUp(g, "device-2");
+        Post(g, "allianceJoin", "device-2", other, ("allianceId", (int)ServerAlliance(g)["allianceId"]));
+        Assert.True((bool)Post(g, "alliancePendingAction", "koc", Me, ("userIds", other), ("action", "approve"))["ok"]);
+        OpenAlliance(g, "Ash");
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        // The castle's upgrade (a minute), then its speed-up from the castle.
+        Assert.True(g.Click("Castle"));
+        Wait(g, () => Shown("Button", "Upgrade"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Upgrade"));
+        Wait(g, () => BuildingQueueMgr.instance().first(City) != null && MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        var build = BuildingQueueMgr.instance().first(City);
+        long end = build.endTime;
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Castle"));
+        Wait(g, () => Shown("Button", "Speed Up"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Speed Up"));
+        Wait(g, () => Shown("Button", "Ask for Help"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Ask for Help"));
+        Wait(g, () => Shown("Button", "Post"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Post"));
+        Wait(g, () => Shown("Label", "Your alliance was asked for help."));
+        var ask = Assert.Single(ServerAlliance(g)["helpAsks"].AsArray());
+        Assert.Equal((Me, build.id), ((int)ask["inviterId"], (int)ask["dataId"]));
+
+        // The member helps: a minute off the build on the server, which counts the help.
+        Assert.True((bool)Post(g, "giveHelp", "device-2", other, ("inviterId", Me), ("type", 1), ("cityId", City), ("dataId", build.id), ("dataLv", build.level))["ok"]);
+        JsonNode entry = null;
+        g.Server.Edit(s => entry = ((JsonObject)s["players"][Me.ToString()]["seed"]["queue_con"]["city" + City]).First().Value.DeepClone());
+        Assert.Equal((1, Math.Max(end - 60, GameServer.Server.Now)), ((int)entry["a7"], (long)entry["a4"]));
     }
 
     [Fact]
