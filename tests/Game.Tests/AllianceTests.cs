@@ -206,6 +206,19 @@ public class AllianceTests
     }
 
     [Fact]
+    public void TheAllianceBossRowOpensTheCampaignAtItsAllianceBosses()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        OpenAlliance(g, "Ash");
+        UnityEngine.HostInput.Drag(320, 800, 320, 300, 8);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("No boss to fight"));
+        Wait(g, () => UnityEngine.GUIRecorder.Records.Any(r => r.Kind == "Toggle" && r.Text == "Alliance Boss" && r.Value == "on"));
+        Assert.IsType<CampaignMenu>(MenuMgr.instance.GetCurMenu());
+    }
+
+    [Fact]
     public void CreatingAnAllianceMakesThePlayerItsChancellorAndLoadsIt()
     {
         using var g = Boot();
