@@ -500,6 +500,7 @@ public class MenuMgr : MenuMgrCS
             //AllianceWar
             {"AllianceWarMenu","menu/AllianceWar/AllianceWarMenu"},
             {"AllianceWarReportPopMenu","menu/AllianceWar/AllianceWarReportPopMenu"},
+            {"AllianceWarReplayMenu","menu/AllianceWar/AllianceWarReplayMenu"},
             {"AllianceCityMapPopMenu","menu/AllianceWar/AllianceCityMapPopMenu"},
             {"BuyAlliAttackCntMenu","menu/AllianceWar/BuyAlliAttackCntMenu"},
             {"CheckboxDialog","menu/CheckboxDialog"},

@@ -77,15 +77,16 @@ namespace GameHost {
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
         // Transform field a child object of its name, a field of a widget type of the NGUI stand-in a child
-        // holding that widget, a GameObject field named as a prefab (itemPrefab) an empty prefab of its own,
-        // a field of the type of a component above the pane (a content pane's frame) that component.
+        // holding that widget, a GameObject field named as a prefab (itemPrefab) a prefab of its own (holding
+        // the part PrefabFields names), a field of the type of a component above the pane (a content pane's frame) that component.
         static void Parts(GameObject go, Component c) {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
+                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+                            ? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
@@ -116,9 +117,11 @@ namespace GameHost {
 
         // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
         // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName
-        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu").
+        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu"),
+        // or the pane made for it (the battle's replay).
         static readonly System.Collections.Generic.Dictionary<string, string> MenuPanes = new() {
             ["AllianceWarMenu"] = "AllianceWarInfoPane", ["AllianceWarReportPopMenu"] = "AllianceWarReportView",
+            ["AllianceWarReplayMenu"] = "AllianceReplayMenuPaneImpl",
             ["AllianceCityMapPopMenu"] = "AllianceCastleMenuPane",
             ["WorldMergeMainMenu"] = "WorldMergeMainPane", ["WorldMergeInfoMenu"] = "WorldMergeInfoPane",
         };
@@ -196,9 +199,10 @@ namespace GameHost {
             ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
         };
 
-        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
+            ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
         };
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).

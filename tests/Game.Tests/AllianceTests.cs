@@ -512,6 +512,41 @@ public class AllianceTests
         Assert.False(started.Value);
     }
 
+    // WarState with the player's siege report of the other alliance's castle, whose battle is the replay 77.
+    static string SiegeReportState()
+    {
+        JsonObject state = JsonNode.Parse(WarState).AsObject();
+        state["reports"] = JsonNode.Parse(@"{""nextId"":6,""list"":[{""marchReportId"":6,""reportUnixTime"":1700000000,""marchType"":13,""marchTypeState"":1,
+            ""side0PlayerId"":1002,""side1PlayerId"":1001,""side0AllianceId"":2,""side1AllianceId"":1,""side0XCoord"":200,""side0YCoord"":220,
+            ""side1XCoord"":100,""side1YCoord"":120,""side0TileType"":0,""side0TileLevel"":1,""s0AlcName"":""Stone"",
+            ""boxContent"":{""awar"":{""side0_acname"":""Stone"",""p_point_dc"":5,""p_point_km"":3,""a_point"":8},""anima_id"":""77""}}]}");
+        return state.ToJsonString();
+    }
+
+    [Fact]
+    public void ASiegeReportsReplayButtonOpensTheReplay()
+    {
+        using var g = Boot(SiegeReportState());
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => MenuMgr.getInstance().Top() is EmailMenu);
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Reports"));
+        Wait(g, () => UnityEngine.GUIRecorder.Records.Any(r => r.Text?.EndsWith("(200,220)") == true));
+        g.RunUntilIdle(600, 30);
+        var row = UnityEngine.GUIRecorder.Records.Last(r => r.Text?.EndsWith("(200,220)") == true);
+        g.Tap(row.Center.x, row.Center.y);
+        Wait(g, () => Shown("Button", "Replay"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Replay"));
+        Wait(g, () => (MenuMgr.getInstance().Top() as Menu)?.menuName == "AllianceWarReplayMenu");
+        // The replay menu's pane shows the battle that the server keeps once it has it.
+        fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel shown = null;
+        Wait(g, () => (shown = UnityEngine.EngineHost.Objects.Where(o => o.activeInHierarchy)
+            .Select(o => o.GetComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>()).FirstOrDefault(m => m != null)) != null);
+        Assert.Equal(new[] { "Oak", "Keep" }, shown.GetReplayData().entityInfoData.Select(e => e.name));
+        Assert.Equal(2, shown.GetReplayData().GetRoundCount());
+    }
+
     [Fact]
     public void AReplayIsDownloadedAndShownAndAnUnknownOneIsReportedExpired()
     {
