@@ -71,7 +71,7 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else Parts(go, go.AddComponent(type));
+            } else OwnParts(go, go.AddComponent(type), 0);
             return go;
         }
 

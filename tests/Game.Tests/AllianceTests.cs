@@ -548,6 +548,20 @@ public class AllianceTests
     }
 
     [Fact]
+    public void TheAllianceWarPaneShowsTheCastlesStatusWhoseButtonGoesToTheCastleOnTheMap()
+    {
+        using var g = Boot(WarState);
+        // The pane's opener (MainChrom's alliance-war button) is drawn nowhere: the pane is opened by its name, as it does.
+        MenuMgrCS.getInstance().PushNGUIMenuPane(fortress.NGUIMenuPaneName.AllianceWar, null);
+        Wait(g, () => g.Screen().Contains("<guildBaseBtn>"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("guildBaseBtn"));
+        g.RunUntilIdle(3000, 60);
+        Assert.Equal("World2D", g.Levels.Last());
+        Assert.Contains("\"l_100_t_120\"", g.Screen());
+    }
+
+    [Fact]
     public void AReplayIsDownloadedAndShownAndAnUnknownOneIsReportedExpired()
     {
         using var g = Boot(WarState);
