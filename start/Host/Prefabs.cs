@@ -511,35 +511,35 @@ namespace GameHost {
                     i.rect = new Rect(0, 0, 640, 80);
                     Place((i.area_Btn, 0, 0, 640, 80), (i.line_bg, 0, 78, 640, 2), (i.checkBox, 10, 20, 40, 40), (i.l_name, 70, 20, 250, 40), (i.l_cn, 330, 20, 130, 40), (i.l_might, 470, 20, 150, 40));
                     break;
-                // The members tab: its tabs, the members' and the leaders' lists with their heads and the pages; a member's row.
+                // The members tab: its tabs, the members' and the leaders' lists with their heads and the pages; a member's row
+                // (its name, cities, might and mail button: the last login that a head names it has not).
                 case AllianceMembers m:
                     m.rect = new Rect(0, 150, 640, 810);
-                    m.memCon.component = new UIObject[] { m.tl_1, m.tl_3, m.tl_4, m.scroll_list, m.b4g };
+                    m.memCon.component = new UIObject[] { m.tl_1, m.tl_3, m.scroll_list, m.b4g };
                     m.leadCon.component = new UIObject[] { m.leadCon.tl1, m.leadCon.tl2, m.leadCon.tl3, m.leadCon.scroll_list };
-                    Place((m.tab, 20, 60, 600, 50), (m.memCon, 0, 115, 640, 590), (m.leadCon, 0, 115, 640, 590), (m.tl_1, 20, 0, 280, 40), (m.tl_3, 300, 0, 150, 40),
-                        (m.tl_4, 460, 0, 170, 40), (m.scroll_list, 0, 45, 640, 480), (m.b4g, 0, 535, 640, 50), (m.leadCon.tl1, 70, 0, 260, 40), (m.leadCon.tl2, 330, 0, 130, 40),
-                        (m.leadCon.tl3, 460, 0, 160, 40), (m.leadCon.scroll_list, 0, 45, 640, 540));
+                    Place((m.tab, 20, 60, 600, 50), (m.memCon, 0, 115, 640, 590), (m.leadCon, 0, 115, 640, 590), (m.tl_1, 70, 0, 250, 40), (m.tl_3, 420, 0, 120, 40),
+                        (m.scroll_list, 0, 45, 640, 480), (m.b4g, 0, 535, 640, 50), (m.leadCon.tl1, 70, 0, 250, 40), (m.leadCon.tl2, 330, 0, 90, 40),
+                        (m.leadCon.tl3, 420, 0, 120, 40), (m.leadCon.scroll_list, 0, 45, 640, 540));
                     break;
                 // The donations: the title, the resources' rows, the points they bring and the button; the donation
                 // items' tabs, the item's picture, name, description, count held and given today, the count to give.
                 case DonatePopup d:
                     Place((d.title, 20, 20, 520, 60), (d.resourceList, 20, 100, 600, 640), (d.pointTip, 30, 760, 580, 40), (d.btnDonate, 220, 820, 200, 60));
                     break;
+                case DonateItemPop d:
+                    Place((d.title, 20, 20, 520, 60), (d.itemTabs, 20, 100, 600, 50), (d.icon, 40, 170, 120, 120), (d.itemName, 180, 170, 420, 40), (d.itemDesc, 180, 215, 420, 80),
+                        (d.owned, 40, 310, 560, 40), (d.todayTip, 40, 355, 560, 40), (d.inputCount, 40, 420, 260, 60), (d.pointTip, 320, 430, 300, 40), (d.btnDonate, 220, 520, 200, 60));
+                    break;
                 // A resource's (or troop's) row of the donation and of the march: its picture and name, the amount to give and
                 // its field, what the city keeps, and the slider between its ends (the code shows the ends or the donation's tips).
                 case MarchResourceItem2 i:
                     i.rect = new Rect(0, 0, 600, 150);
                     Place((i.l_img, 10, 10, 70, 70), (i.l_name, 90, 5, 180, 35), (i.actionTip, 280, 5, 70, 40), (i.input_number, 350, 5, 130, 40), (i.residueTip, 90, 45, 90, 30),
-                        (i.residue, 180, 45, 150, 30), (i.l_min, 10, 90, 70, 30), (i.slider, 90, 90, 380, 30), (i.l_max, 480, 90, 120, 30));
-                    if (i.redFrame != null) i.redFrame.rect = i.input_number.rect;
-                    break;
-                case DonateItemPop d:
-                    Place((d.title, 20, 20, 520, 60), (d.itemTabs, 20, 100, 600, 50), (d.icon, 40, 170, 120, 120), (d.itemName, 180, 170, 420, 40), (d.itemDesc, 180, 215, 420, 80),
-                        (d.owned, 40, 310, 560, 40), (d.todayTip, 40, 355, 560, 40), (d.inputCount, 40, 420, 260, 60), (d.pointTip, 320, 430, 300, 40), (d.btnDonate, 220, 520, 200, 60));
+                        (i.residue, 180, 45, 150, 30), (i.l_min, 10, 90, 70, 30), (i.slider, 90, 90, 380, 30), (i.l_max, 480, 90, 120, 30), (i.redFrame, 350, 5, 130, 40));
                     break;
                 case LeadersItem i:
                     i.rect = new Rect(0, 0, 640, 80);
-                    Place((i.l_RaceIcon, 10, 16, 48, 48), (i.btn_name, 70, 15, 250, 50), (i.l_cities, 330, 20, 120, 40), (i.l_might, 420, 20, 120, 40), (i.btn_mail, 540, 15, 90, 50), (i.l_line, 0, 78, 640, 2));
+                    Place((i.l_RaceIcon, 10, 16, 48, 48), (i.btn_name, 70, 15, 250, 50), (i.l_cities, 330, 20, 90, 40), (i.l_might, 420, 20, 120, 40), (i.btn_mail, 540, 15, 90, 50), (i.l_line, 0, 78, 640, 2));
                     break;
                 // The quests' box (Init fills it, the code sets its top and its list's height): the tabs, the recommended
                 // quest's bar, picture, name, go and claim buttons, the list under them; the tabs' marks of the

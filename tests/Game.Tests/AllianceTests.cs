@@ -64,7 +64,7 @@ public class AllianceTests
         return a;
     }
 
-    // The player with an embassy opens the alliance screen.
+    // A new player with an embassy, which the alliance screen needs.
     static Game WithEmbassy()
     {
         var g = Boot();
