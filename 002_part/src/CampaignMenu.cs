@@ -977,9 +977,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 			}
 		}
 		SetToolbarSelectedIndex(toolbarIndex);
-		// Only the normal tab is built here; other tabs are built by the toolbar change handler.
-		if  (toolbarIndex == TOOLBAR_INDEX_CAMPAIGN)
-			resetCampaignUI();
+		indexChangedFunc(toolbarIndex);
 	}
 
 	private void InitComponetForCampaign ()

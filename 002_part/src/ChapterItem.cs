@@ -75,7 +75,7 @@ public class ChapterItem : FullClickItem {
 			g_needDivideLine = true;
 			btnDefault.SetVisible(true);
 			chapterId = data.Id;
-			chapterName.txt = fortress.Data.getArString(data.Name);
+			chapterName.txt = data.Name;
 			lockIcon.SetVisible(data.Locked);
 			// The next arrow appears only on iPhone and only for unlocked chapters.
 			iconNext.SetVisible(!data.Locked && Application.platform == RuntimePlatform.IPhonePlayer);

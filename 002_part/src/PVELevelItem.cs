@@ -699,7 +699,7 @@ public class PVELevelItem : SimpleUIObj
 		// taps and the story's end both lead to the march screen.
 		m_data.isStoryShow = true;
 		UnityScript.Lang.Array narr = (UnityScript.Lang.Array)(System.Array)(object[])fortress.Global.GetObjectValues(m_data.Guides);
-		if(narr.length == 0) {
+		if(narr == null || narr.length == 0) {
 			OnMarchMenu();
 			return;
 		}

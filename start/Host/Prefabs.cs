@@ -602,6 +602,24 @@ namespace GameHost {
                         (p.inputPager.btnGo, 320, 0, 120, 50), (p.newChapter, 170, 150, 40, 40), (p.lockPVE, 180, 160, 30, 36),
                         (p.eliteUI_lockPVE, 385, 160, 30, 36), (p.flashLabel, 430, 830, 190, 60));
                     break;
+                // A campaign level's pop-up: the enemy's picture; its boxes' parts (the prefab's), one box under another:
+                // the enemy (name, level, might, life), the score, the chance to find (the code sets their heights), the
+                // resources won (drawn side by side), the attack's row (the code sets the buttons' places).
+                case PVEMarchMenu m:
+                    m.Boss_Info_con.component = new UIObject[] { m.EnemyName, m.EnemyLevel, m.might, m.HP, m.HPBar };
+                    m.Score_Info_con.component = new UIObject[] { m.scoreDesc, m.cup, m.moreInfoBtn };
+                    m.ChanceReward_con.component = new UIObject[] { m.CR_title, m.CR_Icon, m.NoItemsTip, m.CR_Icon_describle, m.CR_describle, m.keyIcon };
+                    m.ResourseReward_con.component = new UIObject[] { m.gold, m.food, m.wood, m.tie, m.ore, m.xp };
+                    m.Action_con.component = new UIObject[] { m.labelStamina, m.attackBtn, m.resetBtn, m.detailsBtn };
+                    Place((m.l_icon, 20, 100, 200, 200), (m.iconBack, 20, 100, 200, 200), (m.Boss_Info_con, 0, 8, 640, 300), (m.EnemyName, 240, 100, 380, 40),
+                        (m.EnemyLevel, 240, 145, 380, 40), (m.might, 240, 190, 380, 40), (m.HP, 240, 235, 380, 40), (m.HPBar, 240, 235, 380, 30),
+                        (m.Score_Info_con, 0, 310, 640, 60), (m.scoreDesc, 20, 0, 200, 50), (m.cup, 220, 0, 250, 50), (m.moreInfoBtn, 480, 0, 140, 50),
+                        (m.ChanceReward_con, 0, 300, 640, 320), (m.CR_title, 20, 0, 600, 40), (m.CR_Icon, 20, 0, 100, 100), (m.NoItemsTip, 160, 0, 460, 40),
+                        (m.CR_Icon_describle, 160, 0, 460, 40), (m.CR_describle, 160, 0, 460, 60), (m.keyIcon, 560, 170, 60, 60), (m.avia, 20, 640, 600, 40),
+                        (m.ResourseReward_con, 20, 680, 600, 50), (m.gold, 0, 0, 100, 50), (m.food, 0, 0, 100, 50), (m.wood, 0, 0, 100, 50),
+                        (m.tie, 0, 0, 100, 50), (m.ore, 0, 0, 100, 50), (m.xp, 0, 0, 100, 50), (m.Action_con, 0, 730, 640, 230), (m.labelStamina, 0, 100, 300, 40),
+                        (m.attackBtn, 0, 0, 0, 60), (m.resetBtn, 0, 0, 0, 60), (m.detailsBtn, 0, 0, 0, 60));
+                    break;
                 // A chapter's row: the button of the whole row, its name, marks and decoration; a group's title row.
                 case ChapterItem i:
                     i.rect = i.btnDefault.rect = i.decoration.rect = new Rect(0, 0, 640, 100);

@@ -228,12 +228,21 @@ namespace GameServer {
             map["collected_keys"] = Num(map["collected_keys"]) + keyDropped;
             if (keyDropped > 0)
                 map["activated"] = 1;
+            // A win's reward (the level's row): gold and resources to the city, in the report as the client reads it.
+            var reward = new JsonObject();
+            if (won && Campaign.LevelRow(lid, type)?["reward"] is JsonObject row) {
+                string[] kinds = { "gold", "food", "wood", "stone", "ore" };
+                for (int i = 0; i < kinds.Length; i++) {
+                    City.AddResource(seed, (int)Num(march["fromCityId"]), i, Num(row[kinds[i]]));
+                    reward[i == 0 ? "gold" : "r" + i] = Num(row[kinds[i]]);
+                }
+            }
             long xp = won ? Campaign.EnemyCount(lid, type) / 10 : 0;
             JsonObject knight = Knight(seed, (int)Num(march["fromCityId"]), r.Int("kid"));
             if (xp > 0)
                 AddKnightExp(seed, knight, xp);
             var report = new JsonObject {
-                ["marchId"] = Num(march["marchId"]), ["marchType"] = Num(march["marchType"]), ["lid"] = lid, ["winner"] = won ? 1 : 0, ["xp"] = xp,
+                ["marchId"] = Num(march["marchId"]), ["marchType"] = Num(march["marchType"]), ["lid"] = lid, ["winner"] = won ? 1 : 0, ["xp"] = xp, ["resource"] = reward,
                 ["finishResult"] = new JsonObject { ["key_dropped"] = keyDropped, ["activated"] = Num(map["activated"]), ["map_unlocked"] = Num(map["map_unlocked"]) },
                 ["levelHistory"] = rec.DeepClone(),
                 ["mapHistory"] = new JsonObject { ["stt"] = Campaign.MapScore(pve["levels"][mapId.ToString()].AsObject()) },
