@@ -97,7 +97,8 @@ namespace GameServer {
 
         /// <summary>
         /// The events the seed shows the event center's button by (the client's "geEvent": "events"
-        /// and "crossWorldEvents", as the player sees them); none where the state has no event.
+        /// and "crossWorldEvents", as the player sees them, and "worldboss", the id of a world boss
+        /// event running now, which shows the chrome's world boss button); none where the state has no event.
         /// </summary>
         public static void SetGeEvent(JsonObject state, JsonObject player, JsonObject target) {
             var all = AllEvents(state).Select(e => e.Value as JsonObject).Where(e => e != null).ToList();
@@ -109,6 +110,8 @@ namespace GameServer {
                 ["events"] = Arr(all.Where(e => Num(e["isCrossWorld"]) != 1).Select(e => (JsonNode)View(e, player)).ToArray()),
                 ["crossWorldEvents"] = Arr(all.Where(e => Num(e["isCrossWorld"]) == 1).Select(e => (JsonNode)View(e, player)).ToArray()),
             };
+            if (all.FirstOrDefault(e => WorldBossEvents.Is(e) && Num(e["startTime"]) <= Now && Now < Num(e["endTime"])) is JsonObject boss)
+                target["geEvent"]["worldboss"] = Num(boss["eventId"]);
         }
 
         [Php("getEventList")]

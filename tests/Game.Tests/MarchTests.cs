@@ -27,14 +27,10 @@ public class MarchTests : IDisposable
     internal static int City => GameMain.instance().getCurCityId();
     internal static HashObject MySeed => GameMain.instance().getSeed();
 
-    // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
-    // and the boost items the march's last page offers; each table the bundled one and these.
+    // The game data a march reads (besides the bundled unit 2, load 20, and the shipped campaign): the rally point's march
+    // size (1000 troops) and the boost items the march's last page offers; each table the bundled one and these.
     internal static readonly (string, JsonObject)[] Tables = {
         Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
-        ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
-            ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
-                ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
-                    ""reward"":{""gold"":100,""food"":0,""wood"":0,""stone"":0,""ore"":0}}}}}}}}}").AsObject()),
         Table("data", "gamedata.txt", d => {
             foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}");
             d["pveTierConfig"] = JsonNode.Parse(@"{""t1"":{""name"":""PVERank.Tier1"",""from"":1,""to"":100,""grade"":1}}");
@@ -144,44 +140,32 @@ public class MarchTests : IDisposable
         Assert.InRange(at["troopObj(Clone)"].y, at["l_4_t_2"].y - 48, at["l_1_t_1"].y + 48);
     }
 
-    // The chrome's campaign button opens the campaign (on its elite tab: the server opens it to a new
-    // player); its campaign tab lists the chapters under their group's title, and a chapter's row opens
-    // the chapter's map.
+    // The campaign from the chrome's button (on its elite tab: the server opens it to a new player): its campaign tab
+    // lists the chapters under their group's title; chapter 1's row opens its map, the map's level its pop-up, whose
+    // attack opens the march. Level 1 of map 1001 (130 enemies at the stand-in's count) won: its score, a key and the
+    // gold of its row, which the city keeps.
     [Fact]
-    public void TheCampaignTabListsTheChaptersAndAChaptersRowOpensItsMap()
-    {
-        using var g = Start();
-        Assert.True(g.Click("Campaign"));
-        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Campaign"));
-        g.RunUntilIdle(600, 10);
-        Assert.Contains(UnityEngine.GUIRecorder.Records, r => r.Kind == "Label" && r.Text == "Campaign");
-        var chapter = ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters.items[1] as ChapterItem;
-        g.Tap(chapter.ScreenRect.center.x, chapter.ScreenRect.center.y);
-        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
-    }
-
-    // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
-    [Fact]
-    public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
+    public void ACampaignLevelOpenedFromItsChapterIsWonWithItsScoreAKeyAndItsGold()
     {
         using var g = Start(200);
-        bool loaded = false;
-        PVEManager.instance().CheckPveData(new DelegateCallable(new Action(() => loaded = true)));
-        Wait(g, () => loaded);
-        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
-        PVELevel level = map.getLevelByid(1001001);
-        // The march menu as the level's menu (PVEMarchMenu) opens it.
-        var menu = SendMarch(g, new Hash { { "levelId", 1001001L }, { "type", 10 }, { "distance", level.Distance }, { "campaignType", 0 } }, 140);
+        OpenLevel(g, () => {
+            Assert.True(g.Click("Campaign"));
+            g.RunUntilIdle(600, 10);
+            Assert.True(Shown("Label", "The North") && Shown("Label", "The Old Fort"));
+            return ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters;
+        });
+        Assert.True(Shown("Label", "Wolf Pack"));
+        long gold = Gold(g);
+        var menu = SendMarch(g, () => Assert.True(g.Click("Attack")), 140);
         Assert.Equal(fortress.Global.timeFormatStr(30), menu.l_mtile.txt);
         menu.btn_next.Click(null);
         // The battle's report, shown once the march ends.
         Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
-        Assert.Equal(1, map.curKeys);
-        Assert.Equal(1235, level.ScoreDetail.stt);
-        Assert.Equal(13, level.resultXp);
+        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
+        PVELevel level = map.getLevelByid(1001001);
+        Assert.Equal((1, 1235L, 13, 100L), (map.curKeys, level.ScoreDetail.stt, level.resultXp, level.Res[0]));
         Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+        Assert.InRange(Gold(g), gold + 100, gold + 110);
 
         // The campaign's world board: the player above another who has not played.
         int other = SignUp(g, "device-2");
@@ -190,6 +174,29 @@ public class MarchTests : IDisposable
             board = rows.ToBuiltin(typeof(RankItem)) as RankItem[])), PVELeaderBoard.Type.World, "0", "", 1, 10, 0, false);
         Wait(g, () => board != null);
         Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
+    }
+
+    // The chrome's campaign button, a tab's list of chapters (the first row the group's title), the first chapter's
+    // row, its map's first level: the level's pop-up.
+    internal static void OpenLevel(Game g, Func<ScrollList> chapters)
+    {
+        Assert.True(g.Click("Campaign"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        var row = (ChapterItem)chapters().items[1];
+        g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("npc"));
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
+        g.RunUntilIdle(600, 10);
+    }
+
+    internal static long Gold(Game g)
+    {
+        long n = 0;
+        g.Server.Edit(s => n = N(s["players"][Me.ToString()]["seed"]["citystats"]["city" + City]["gold"]["a0"]));
+        return n;
     }
 
     // The world boss event 7 (the event center's type 15): its rank 1 wins two of item 1.

@@ -59,19 +59,16 @@ public class RallyBossTests : IDisposable
         Assert.Equal((had, had), (MyItems.instance().countForItem(1), ServerItems(g, 1)));
     }
 
-    // The elite campaign (the same chapter as the normal one): level 1001001 holds 260 enemies.
+    // The elite campaign, the tab the campaign opens on: level 1001001 holds 260 enemies.
     [Fact]
     public void AnEliteMarchFacesTwiceTheEnemyAndAKeyFragmentAddsAKey()
     {
-        using var g = Start(300, ("elitecampaign", Tables.Single(t => t.Item1 == "campaign").Item2.DeepClone().AsObject()));
-        // As the campaign menu's elite tab loads it.
-        PVEManager.instance().SetNeedSync(1);
-        Call(g, PVEManager.instance().CheckPveData_Elite);
+        using var g = Start(300);
+        OpenLevel(g, () => ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).eliteUI_scrollListChapter);
+        SendMarch(g, () => Assert.True(g.Click("Attack")), 280).btn_next.Click(null);
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
         PVEMap map = PVEManager.instance().GetMapByID(1001, 1);
         PVELevel level = map.getLevelByid(1001001);
-        var menu = SendMarch(g, new Hash { { "levelId", 1001001L }, { "type", 17 }, { "distance", level.Distance }, { "campaignType", 1 } }, 280);
-        menu.btn_next.Click(null);
-        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
         // Won with 130 lost: ten points an enemy less the losses.
         Assert.Equal((1, 2470L), (map.curKeys, level.ScoreDetail.stt));
         Assert.Equal(17, N(ServerMarches(g).Single().Value["marchType"]));
