@@ -71,7 +71,8 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else Parts(go, go.AddComponent(type));
+            } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
+            else Parts(go, go.AddComponent(type));
             return go;
         }
 
@@ -285,22 +286,29 @@ namespace GameHost {
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
+        // The panes that hold the game's own parts too (the world boss screen's controller, its view and model), and the
+        // class the prefab holds for a part of an abstract type.
+        static readonly string[] OwnPanes = { "WorldBossMenuPane" };
+        static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
+            ["WorldBossController.model"] = typeof(WorldBossModelJ),
+        };
+
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
             if (depth > 4) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
-                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
+                            && (!f.FieldType.IsAbstract || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
                         GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
-                        Component part = holder.AddComponent(f.FieldType);
+                        Component part = holder.AddComponent(Concrete.TryGetValue(t.Name + "." + f.Name, out Type k) ? k : f.FieldType);
                         f.SetValue(c, part);
-                        if (holder != go) OwnParts(holder, part, depth + 1);
+                        OwnParts(holder, part, depth + 1);
                     }
         }
 

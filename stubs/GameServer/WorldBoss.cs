@@ -3,7 +3,7 @@
 // the world boss screen reads: "config" (the cheer's gems "mithrilcost", an extra attack's
 // "price", the player's attacks "freeattack" as "left:free a day", the cheer's items
 // "itemidcount" as "itemId:count", the wheel's bonuses "buff" {"1": [type, percent]...} and the
-// one in force "activatedbuff") and "ranking" (ranks by damage with each rank's rewards, the
+// one in force "activatedbuff", -1 for none) and "ranking" (ranks by damage with each rank's rewards, the
 // player's own). The event's own "config" may set itemidcount and buff; the rest is the player's
 // (Marches.WorldBoss) and the damage board (state["worldBossEvents"]).
 using System;
@@ -70,7 +70,7 @@ namespace GameServer {
             view["config"] = new JsonObject {
                 ["mithrilcost"] = Marches.CheerGems, ["price"] = Marches.ChanceGems,
                 ["freeattack"] = left + ":" + Marches.WorldBossFreeAttacks, ["itemidcount"] = itemId + ":" + count,
-                ["buff"] = Buffs(e), ["activatedbuff"] = Num(wb["activatedbuff"]),
+                ["buff"] = Buffs(e), ["activatedbuff"] = wb["activatedbuff"]?.DeepClone() ?? -1,
             };
             JsonObject ranking = Ranking(state, e, 1);
             string me = Num(player["tvuid"]).ToString();

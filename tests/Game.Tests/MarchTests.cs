@@ -199,22 +199,28 @@ public class MarchTests : IDisposable
         return n;
     }
 
-    // The world boss event 7 (the event center's type 15): its rank 1 wins two of item 1.
+    // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
+    // button, which opens the boss's screen, whose attack button opens the march. The server counts the troops on
+    // the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1.
     [Fact]
-    public void AnAttackOnTheWorldBossRanksThePlayerByItsTroops()
+    public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
         using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
-        // Another player hits the boss with 25 troops.
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
         Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
-
-        // The world boss screen's model (its prefab's), its attack button's march.
-        var model = new UnityEngine.GameObject("WorldBoss").AddComponent<WorldBossModelJ>();
-        var menu = SendMarch(g, () => model.OpenMarchMenuForWorldBoss(7), 40);
-        menu.btn_next.Click(null);
+        bool updated = false;
+        UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(new Action(() => updated = true)));
+        Wait(g, () => updated);
+        g.RunUntilIdle(600, 10);
+        var button = MenuMgr.getInstance().MainChrom.btnWorldBoss;
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldBoss.WorldBossMenuPane);
+        g.RunUntilIdle(600, 10);
+        var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
+        SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
         Assert.Equal(16, N(ServerMarches(g).Single().Value["marchType"]));
 
