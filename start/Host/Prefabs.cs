@@ -286,11 +286,13 @@ namespace GameHost {
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
-        // The panes that hold the game's own parts too (the world boss screen's controller, its view and model), and the
-        // class the prefab holds for a part of an abstract type.
-        static readonly string[] OwnPanes = { "WorldBossMenuPane" };
+        // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
+        // merge's lists and pop-ups), and the class the prefab holds for a part of an abstract type (by its class's or
+        // its object's name and the field's): the world boss's model, the merge's lists' rows.
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ),
+            ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
         };
 
         static void OwnParts(GameObject go, Component c, int depth) {
@@ -299,14 +301,14 @@ namespace GameHost {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
-                            && (!f.FieldType.IsAbstract || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
-                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                            && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
+                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
-                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
-                        Component part = holder.AddComponent(Concrete.TryGetValue(t.Name + "." + f.Name, out Type k) ? k : f.FieldType);
+                        Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
                         OwnParts(holder, part, depth + 1);
                     }

@@ -320,7 +320,7 @@ public class MarchTests : IDisposable
         Assert.Equal((120, item.endTime), (N(scouting["scoutingDuration"]), N(scouting["scoutingUnixtime"])));
     }
 
-    // The operator plans the merge of the player's world into world 9 in an hour.
+    // The operator plans the merge of the player's world into world 9 in an hour: the chrome shows its button.
     [Fact]
     public void AWorldMergeShowsOnTheChromeAndTakesThePlayersChoiceOfWorld()
     {
@@ -336,7 +336,14 @@ public class MarchTests : IDisposable
         Wait(g, () => updated);
         var merge = fortress.WorldMerge.WorldMergeMan.GetInstance();
         Assert.Equal(fortress.WorldMerge.WorldMergeStatus.BeforeMerge, merge.Status);
-        Assert.True(MenuMgr.getInstance().MainChrom.btnWorldMerge.visible);
+        // The chrome's merge button opens the merge's screen: the plan's row, into world 9 in an hour.
+        var button = MenuMgr.getInstance().MainChrom.btnWorldMerge;
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldMerge.WorldMergeMainPane);
+        g.RunUntilIdle(600, 10);
+        var row = UnityEngine.Object.FindObjectsOfType<fortress.WorldMerge.MergePlanListItem>().Single(i => i.gameObject.activeInHierarchy && i.itemData != null);
+        Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
+        Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
 
         HashObject chosen = null;
         merge.UpdateSourceWorld(9, world, r => chosen = r);
