@@ -92,41 +92,79 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         Assert.False(fortress.Map.GuardianStatueLogic.Instance.HasBuffLevelUp);
     }
 
+    // The player, at level 10, holds the plain at (2,1) beside the city (the operator's change, read by the restart):
+    // the city list's first new city lists the plain, which opens the naming of the city; its build asks for a
+    // restart, after which the city list switches to the new city and back.
     [Fact]
-    public void ANewCityIsBuiltOnThePlainReadByTheRestartAndTheGameSwitchesToIt()
+    public void ANewCityIsBuiltOnAHeldPlainAndTheCityListSwitchesToItAndBack()
     {
-        ServerSeed(s => s["player"]["title"] = 10);
-        // The name given for the plain at (6, 10), as the menu's naming step sends it.
-        var naming = new GameObject("newCity").AddComponent<SetCityName>();
-        naming.nameTextfiled = naming.gameObject.AddComponent<TextField>();
-        (naming.citySequence, naming.plainId) = (2, 5 + 800 * 9);
-        naming.nameTextfiled.txt = "Avalon";
-        naming.BuildCity();
-        string notice = fortress.Data.getArString("AdditionalCity.RestartNotif2");
+        int home = City, tile = 1;
+        ServerSeed(s => {
+            s["player"]["title"] = 10;
+            s["wilderness"]["city" + home]["t" + tile] = new JsonObject { ["tileId"] = tile, ["xCoord"] = 2, ["yCoord"] = 1, ["tileType"] = 50, ["tileLevel"] = 1 };
+        });
+        Restart();
+        OpenCityList();
+        var build = GUIRecorder.FindAll("Build a new city", "Label").First();
+        game.Tap(build.Rect.center.x, build.Rect.center.y);
+        Await(() => MenuMgr.instance.GetCurMenu() is CreatNewCity);
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("(2,1)"));
+        game.RunUntilIdle(600, 10);
+        var naming = ((CreatNewCity)MenuMgr.instance.GetCurMenu()).cityName.nameTextfiled;
+        game.Tap(naming.ScreenRect.center.x, naming.ScreenRect.center.y);
+        game.Type("Avalon");
+        Assert.True(game.Click("Create"));
         Await(() => ServerSeed()["cities"].AsObject().Count == 2);
-        game.Frames(3);
-        Assert.Equal(notice, ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Your new city is built. Restart to enter it.\"", game.Screen());
         var city = ServerSeed()["cities"].AsObject().Select(c => c.Value).Single(c => Num(c["a6"]) == 2);
-        Assert.Equal(("Avalon", 6L, 10L), (city["a1"].ToString(), Num(city["a2"]), Num(city["a3"])));
+        Assert.Equal(("Avalon", 2L, 1L), (city["a1"].ToString(), Num(city["a2"]), Num(city["a3"])));
         int cid = (int)Num(city["a0"]);
-        UnityEngine.Object.Destroy(naming.gameObject);
 
-        // The restart the notice asks for reads the seed again, with the new city.
-        GameMain.instance().restartGame();
+        Assert.True(game.Click("Restart"));
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["cities"]?["a1"] != null, 3000));
-        game.RunUntilIdle(3000, 30);
-        // The switch to it loads the city level with the new city's own stocks; the switch back, the first's.
-        int home = City;
+        Restart(false);
         try {
-            GameMain.instance().changeCity(cid);
-            game.RunUntilIdle(600, 10);
+            SwitchTo("Avalon");
             Assert.Equal((cid, cid), (City, Datas.instance().getCityId()));
             Assert.Equal(5000, Resource.instance().getCountForType(1, cid));
         } finally {
-            GameMain.instance().changeCity(home);
-            game.RunUntilIdle(600, 10);
+            SwitchTo(GameMain.instance().getCityNameById(home));
         }
         Assert.Equal(home, City);
+    }
+
+    // The restart, and the menu it opens (the gamble's free play) closed by its back (or close) button.
+    void Restart(bool start = true)
+    {
+        if (start) GameMain.instance().restartGame();
+        Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GambleMenu || !"true".Equals(Seed["hasFreePlay"]?.Value), 600));
+        game.RunUntilIdle(3000, 30);
+        for (int i = 0; i < 3 && MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom; i++) {
+            var close = MenuMgr.instance.GetCurMenu() is ComposedMenu m ? m.menuHead.btn_back : MenuMgr.instance.GetCurMenu().btnClose;
+            game.Tap(close.ScreenRect.center.x, close.ScreenRect.center.y);
+            game.RunUntilIdle(600, 30);
+        }
+    }
+
+    // The chrome's city button: the list of the cities.
+    void OpenCityList()
+    {
+        var cities = MenuMgr.instance.MainChrom.btnCities;
+        game.Tap(cities.ScreenRect.center.x, cities.ScreenRect.center.y);
+        Await(() => MenuMgr.instance.GetCurMenu() is NewCities);
+        game.RunUntilIdle(600, 10);
+    }
+
+    // The city's row in the list.
+    void SwitchTo(string name)
+    {
+        OpenCityList();
+        var row = GUIRecorder.Records.First(r => r.Kind == "Label" && r.Text != null && r.Text.StartsWith(name + " ("));
+        game.Tap(row.Rect.center.x, row.Rect.center.y);
+        game.RunUntilIdle(3000, 30);
     }
 
     [Fact]
