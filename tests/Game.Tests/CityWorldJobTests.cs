@@ -96,7 +96,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     // the city list's first new city lists the plain, which opens the naming of the city; its build asks for a
     // restart, after which the city list switches to the new city and back.
     [Fact]
-    public void ANewCityIsBuiltOnAHeldPlainAndTheCityListSwitchesToItAndBack()
+    public void ANewCityIsBuiltOnThePlainReadByTheRestartAndTheGameSwitchesToIt()
     {
         int home = City, tile = 1;
         ServerSeed(s => {
