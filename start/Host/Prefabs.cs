@@ -278,8 +278,8 @@ namespace GameHost {
         };
 
         // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
-        // library's) on the pane's object, others (tab buttons, a mount's details) on a child of their name
-        // with their widget parts.
+        // library's) on the pane's object, a row's prefab (itemPrefab) a prefab of its own, others (tab
+        // buttons, a mount's details) on a child of their name; each with its widget parts.
         static void TabPane(NGUITabContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
             OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
@@ -327,7 +327,7 @@ namespace GameHost {
         // details (the picture, the description and the next level's, the status and its two buttons);
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows;
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign (and a level's pop-up), the city list and their rows;
         // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
         // and the museum's artifact kinds.
         static void Layout(Component c) {

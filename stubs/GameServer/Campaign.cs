@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the campaign (PVE). The chapters, maps and levels themselves are
-// the game data that the server serves (gds/campaign.json, elitecampaign.json); the server keeps, per player and campaign type (0 normal, 1 elite, 2
+// the client's game data; the server keeps, per player and campaign type (0 normal, 1 elite, 2
 // time-limited), which maps are open, the keys collected on each and the record of each level
 // played, under "pve": {"t<type>": {"maps": {"<mapId>": {...}}, "levels": {"<mapId>": {"<levelId>":
 // {...}}}, "m_lid": last level marched on}}. Ids nest: map = chapter * 1000 + n, level = map * 1000 + n.
@@ -159,11 +159,11 @@ namespace GameServer {
             return new JsonObject { ["chapterInfo"] = info.DeepClone(), ["history"] = ChapterHistory(pve, chapterId), ["mapOpen"] = mapOpen };
         }
 
-        /// <summary>The level's row of the campaign type's table; null where it has none.</summary>
+        /// <summary>The level's row of the campaign type's table that the client ships (Resources/Data beside the program); null where there is none.</summary>
         public static JsonNode LevelRow(long levelId, int type) {
-            string file = Server.GdsFile(type == 1 ? "elitecampaign" : "campaign");
-            return file == null ? null : JsonNode.Parse(System.IO.File.ReadAllText(file))["data"]?["chapters"]?[(levelId / 1000000).ToString()]?
-                ["maps"]?[(levelId / 1000).ToString()]?["levels"]?[levelId.ToString()];
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", (type == 1 ? "elitecampaign" : "campaign") + ".txt");
+            return System.IO.File.Exists(file) ? JsonNode.Parse(System.IO.File.ReadAllText(file))["data"]?["chapters"]?[(levelId / 1000000).ToString()]?
+                ["maps"]?[(levelId / 1000).ToString()]?["levels"]?[levelId.ToString()] : null;
         }
 
         /// <summary>The enemy troops of a level: a plain number that grows with chapter, map and level
