@@ -307,13 +307,20 @@ namespace GameHost {
         };
 
         // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
-        // library's) on the pane's object, others (tab buttons, a mount's details) on a child of their name
-        // with their widget parts.
+        // library's) on the pane's object, a row's prefab (itemPrefab) a prefab of its own, others (tab
+        // buttons, a mount's details) on a child of their name; each with its widget parts.
         static void TabPane(NGUITabContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
             OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
+
+        // The class the prefab holds for a part of an abstract type (by its class's or its object's name and the
+        // field's): the world boss's model, the merge's lists' rows.
+        static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
+            ["WorldBossController.model"] = typeof(WorldBossModelJ),
+            ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+        };
 
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
@@ -321,16 +328,16 @@ namespace GameHost {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
-                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
-                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                            && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
+                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
-                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
-                        Component part = holder.AddComponent(f.FieldType);
+                        Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
-                        if (holder != go) OwnParts(holder, part, depth + 1);
+                        OwnParts(holder, part, depth + 1);
                         // A tab button takes taps (its button), and its label says the words the prefab gives it.
                         if (part is TabViewBtnCtrl) {
                             holder.AddComponent<UIButton>();
@@ -361,7 +368,7 @@ namespace GameHost {
         // the teleport menu's title, picture, the city's place, the two coordinate fields with their names, the
         // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign, the city list and their rows;
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign (and a level's pop-up), the city list and their rows;
         // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
         // and the museum's artifact kinds and artifacts.
         static void Layout(Component c) {
@@ -753,6 +760,24 @@ namespace GameHost {
                         (p.inputPager.inputPage, 70, 0, 100, 50), (p.inputPager.l_total, 175, 0, 60, 50), (p.inputPager.btnNext, 240, 0, 60, 50),
                         (p.inputPager.btnGo, 320, 0, 120, 50), (p.newChapter, 170, 150, 40, 40), (p.lockPVE, 180, 160, 30, 36),
                         (p.eliteUI_lockPVE, 385, 160, 30, 36), (p.flashLabel, 430, 830, 190, 60));
+                    break;
+                // A campaign level's pop-up: the enemy's picture; its boxes' parts (the prefab's), one box under another:
+                // the enemy (name, level, might, life), the score, the chance to find (the code sets their heights), the
+                // resources won (drawn side by side), the attack's row (the code sets the buttons' places).
+                case PVEMarchMenu m:
+                    m.Boss_Info_con.component = new UIObject[] { m.EnemyName, m.EnemyLevel, m.might, m.HP, m.HPBar };
+                    m.Score_Info_con.component = new UIObject[] { m.scoreDesc, m.cup, m.moreInfoBtn };
+                    m.ChanceReward_con.component = new UIObject[] { m.CR_title, m.CR_Icon, m.NoItemsTip, m.CR_Icon_describle, m.CR_describle, m.keyIcon };
+                    m.ResourseReward_con.component = new UIObject[] { m.gold, m.food, m.wood, m.tie, m.ore, m.xp };
+                    m.Action_con.component = new UIObject[] { m.labelStamina, m.attackBtn, m.resetBtn, m.detailsBtn };
+                    Place((m.l_icon, 20, 100, 200, 200), (m.iconBack, 20, 100, 200, 200), (m.Boss_Info_con, 0, 8, 640, 300), (m.EnemyName, 240, 100, 380, 40),
+                        (m.EnemyLevel, 240, 145, 380, 40), (m.might, 240, 190, 380, 40), (m.HP, 240, 235, 380, 40), (m.HPBar, 240, 235, 380, 30),
+                        (m.Score_Info_con, 0, 310, 640, 60), (m.scoreDesc, 20, 0, 200, 50), (m.cup, 220, 0, 250, 50), (m.moreInfoBtn, 480, 0, 140, 50),
+                        (m.ChanceReward_con, 0, 300, 640, 320), (m.CR_title, 20, 0, 600, 40), (m.CR_Icon, 20, 0, 100, 100), (m.NoItemsTip, 160, 0, 460, 40),
+                        (m.CR_Icon_describle, 160, 0, 460, 40), (m.CR_describle, 160, 0, 460, 60), (m.keyIcon, 560, 170, 60, 60), (m.avia, 20, 640, 600, 40),
+                        (m.ResourseReward_con, 20, 680, 600, 50), (m.gold, 0, 0, 100, 50), (m.food, 0, 0, 100, 50), (m.wood, 0, 0, 100, 50),
+                        (m.tie, 0, 0, 100, 50), (m.ore, 0, 0, 100, 50), (m.xp, 0, 0, 100, 50), (m.Action_con, 0, 730, 640, 230), (m.labelStamina, 0, 100, 300, 40),
+                        (m.attackBtn, 0, 0, 0, 60), (m.resetBtn, 0, 0, 0, 60), (m.detailsBtn, 0, 0, 0, 60));
                     break;
                 // A chapter's row: the button of the whole row, its name, marks and decoration; a group's title row.
                 case ChapterItem i:
