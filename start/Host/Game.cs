@@ -87,14 +87,15 @@ namespace GameHost {
 
         // Runs frames until what the screen shows has stayed the same for the given frames (the game
         // waits for the player), at most maxFrames; false when it still changes. What moves (an arrow
-        // that shakes) does not count as a change: the screens are compared without their places.
+        // that shakes) and what counts (a build's time left) do not count as a change: the screens are
+        // compared without their places and digits.
         // Each new screen on the way that stays a moment (ten frames: not the steps of a menu sliding
         // in) goes to shown (if given).
         public bool RunUntilIdle(int maxFrames = 3000, int stableFrames = 60, Action<string> shown = null) {
             string last = null, told = null;
             int same = 0;
             return RunUntil(() => {
-                string now = Screen(), key = Unplaced(now);
+                string now = Screen(), key = System.Text.RegularExpressions.Regex.Replace(Unplaced(now), "[0-9]", "");
                 same = key == last && EngineHost.PendingDownloads == 0 ? same + 1 : 0;
                 last = key;
                 if (same == 10 && key != told) {

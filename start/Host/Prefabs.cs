@@ -71,7 +71,8 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else OwnParts(go, go.AddComponent(type), 0);
+            } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
+            else Parts(go, go.AddComponent(type));
             return go;
         }
 
@@ -315,8 +316,10 @@ namespace GameHost {
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
-        // The class the prefab holds for a part of an abstract type (by its class's or its object's name and the
-        // field's): the world boss's model, the merge's lists' rows.
+        // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
+        // merge's lists and pop-ups; the alliance war's tabs), and the class the prefab holds for a part of an abstract type
+        // (by its class's or its object's name and the field's): the world boss's model, the merge's lists' rows.
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
