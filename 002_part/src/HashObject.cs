@@ -113,9 +113,10 @@ public class HashObject
 		return table.ContainsKey(key);
 	}
 
+	/// <summary>A script's test of the node: a table with entries, or a true value.</summary>
 	public static explicit operator bool(HashObject ho)
 	{
-		return ho != null && Boo.Lang.Runtime.RuntimeServices.ToBool(ho.value);
+		return ho != null && (ho.table.Count > 0 || Boo.Lang.Runtime.RuntimeServices.ToBool(ho.value));
 	}
 
 	/// <summary>The value as text, or the table as JSON.</summary>

@@ -296,10 +296,12 @@ namespace GameServer {
                 City.Settle(player, SeedOf(player), (int)Num(city.Value?["a0"]));
         }
 
-        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.</summary>
+        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.
+        /// Its alliance part follows the alliances as the state holds them (an operator may have put the player in one).</summary>
         [Php("getSeed")]
         static JsonObject GetSeed(Request r) {
             Settle(Players.Require(r));
+            AllianceClass.Sync(r.State, Players.Require(r));
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
             Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)

@@ -124,7 +124,7 @@ namespace GameServer {
             List(AllAlliances(state).Where(a => a != own && Status(own, a) != 0).Select(a => DipRow(state, own, a)));
 
         // Alliance.cs's membership, then the diplomacy lists and the alliance's name.
-        static void Sync(JsonObject state, JsonObject player) {
+        internal static void Sync(JsonObject state, JsonObject player) {
             Alliances.Sync(state, player);
             JsonObject own = Alliances.Of(state, player);
             if (own == null)

@@ -6,10 +6,11 @@
 //   8001 signup    - remembers the connection's player (playerid, nick, realmid, alliance id);
 //                    nothing is sent back (the client has no handler for an answer).
 //   8002 heartbeat - sends a heartbeat back (opcode 8002, empty body).
-//   8005 chat      - sends the chat packet, unchanged, to each signed-up connection it is for,
-//                    the sender's own included: a whisper (receiverid not 0) to the receiver and
-//                    the sender, an alliance line (channelid not 0) to the members of that
-//                    alliance, any other line to everyone.
+//   8005 chat      - sends the chat packet, unchanged, to each other signed-up connection it is
+//                    for: a whisper (receiverid not 0) to the receiver, an alliance line (channelid
+//                    not 0) to the members of that alliance, any other line to everyone. The sender
+//                    shows its own line as it sends it; only an alliance boss's invite (its last
+//                    extattr "alliance_boss") comes back to it too, as the client shows it then.
 // Other packets are ignored. The few protobuf fields it reads and writes are coded by hand.
 using System;
 using System.Collections.Generic;
@@ -109,13 +110,12 @@ namespace GameServer {
             var fields = Fields(chat);
             int channelId = (int)Varint(fields, 5);
             int receiverId = (int)Varint(fields, 6);
+            bool echo = Encoding.UTF8.GetString(Bytes(Fields(Bytes(fields, 7) ?? new byte[0]), 2) ?? new byte[0]) == "alliance_boss";
             var to = new List<Connection>();
             lock (connections) {
                 foreach (Connection c in connections) {
-                    if (!c.SignedUp && c != sender)
-                        continue;
-                    if (receiverId != 0 ? c == sender || c.PlayerId == receiverId
-                        : channelId == 0 || c.AllianceId == channelId)
+                    if (c == sender ? echo : c.SignedUp && (receiverId != 0 ? c.PlayerId == receiverId
+                        : channelId == 0 || c.AllianceId == channelId))
                         to.Add(c);
                 }
             }
