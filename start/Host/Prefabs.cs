@@ -460,6 +460,21 @@ namespace GameHost {
                 case Button4Page p:
                     Place((p.btnPrev, 20, 0, 120, 50), (p.l_page, 260, 0, 120, 50), (p.btnNext, 500, 0, 120, 50));
                     break;
+                // A mail read over the list: its head (the envelope, from or to whom, the subject, the date) over its body
+                // in its scroll view; a report: its head (where, the date and its number) over its scene and outcome.
+                case InboxObj o:
+                    o.scrollView.component = new UIObject[] { o.titleComponent, o.messageComponent };
+                    o.titleComponent.component = new UIObject[] { o.iconEnvelope, o.messageToOrFrom, o.userName, o.messageSubject, o.labelDate, o.divideline1 };
+                    Place((o.titleComponent, 0, 0, 640, 140), (o.iconEnvelope, 20, 10, 80, 80), (o.messageToOrFrom, 110, 10, 80, 35), (o.userName, 190, 10, 430, 35),
+                        (o.messageSubject, 110, 50, 510, 35), (o.labelDate, 110, 90, 510, 35), (o.divideline1, 0, 136, 640, 4), (o.messageComponent, 0, 0, 640, 0), (o.messageBody, 20, 0, 600, 0));
+                    break;
+                case ReportObj r:
+                    r.componentHeader.component = new UIObject[] { r.headerTitle, r.titleLocationBtn, r.titleLocationBtn1, r.titleConquer, r.headerDate, r.headerNo };
+                    r.componentScene.component = new UIObject[] { r.labelPic, r.labelTitle };
+                    Place((r, 0, 0, 640, 380), (r.scrollDisplay, 0, 0, 640, 380), (r.componentHeader, 0, 0, 640, 90), (r.headerTitle, 20, 5, 0, 35), (r.titleLocationBtn, 20, 5, 0, 35), (r.titleLocationBtn1, 20, 5, 0, 35),
+                        (r.titleConquer, 20, 5, 300, 35), (r.headerDate, 20, 45, 300, 35), (r.headerNo, 340, 45, 280, 35), (r.componentScene, 0, 0, 640, 200),
+                        (r.labelPic, 0, 0, 640, 200), (r.labelTitle, 20, 150, 600, 40));
+                    break;
                 // The chat (a menu of the scene): its tabs and the settings button beside them, the notice's row, the
                 // line and tips of a player without an alliance, the private tab's edit button, and the input bar at
                 // the bottom, whose box holds the field, the send and request buttons and the private tab's counts
