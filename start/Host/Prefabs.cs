@@ -192,6 +192,7 @@ namespace GameHost {
             ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
             ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
             ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
+            ["LeaderboardMenu.itemTemplate"] = (typeof(MightBoardItem), new string[0]),
             ["InventoryMenu.itemTemplate"] = (typeof(InventoryObj), new string[0]),
             ["InventoryMenu.myItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.myBulkItemTemplate"] = (typeof(InventoryObj2), new string[0]),
@@ -202,6 +203,7 @@ namespace GameHost {
         // shop / my-items bar is the tabs that ComposedMenu draws.
         static readonly System.Collections.Generic.Dictionary<string, string> SharedParts = new() {
             ["InventoryMenu.itemShop"] = "titleTab",
+            ["LeaderboardMenu.toolBarTypes"] = "titleTab",
         };
 
         // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
@@ -524,6 +526,28 @@ namespace GameHost {
                     Place((o.btnBack, 10, 10, 90, 50), (o.subMenuTitle, 110, 10, 420, 50), (o.itemIcon, 20, 80, 120, 120), (o.questDescription, 160, 80, 460, 300),
                         (o.btnGetReward, 220, 0, 200, 60), (o.itemDecoration, 430, 0, 60, 60), (o.divideline, 0, 0, 640, 4), (o.questReward, 20, 0, 600, 35), (o.componentObj, 0, 0, 640, 0));
                     o.rewardItem.rect = new Rect(0, 0, 270, 130);
+                    break;
+                // The leaderboard (the code sets the search's places and the list's): the date tabs (or the tips) and help under the search,
+                // the columns' heads over the list, the player's own row, the season's time and the pages under it.
+                case LeaderboardMenu m:
+                    Place((m.input_key, 27, 230, 300, 60), (m.btn_x, 333, 230, 60, 60), (m.toolBarDates, 23, 300, 389, 40), (m.lblTips1, 20, 290, 480, 25),
+                        (m.lblTips2, 20, 315, 480, 25), (m.btnHelp, 512, 295, 60, 50), (m.gloryIcon, 450, 295, 50, 50), (m.lblFrameBack, 0, 340, 640, 430),
+                        (m.lblTipColumns, 0, 345, 640, 60), (m.lblRank, 25, 360, 130, 40), (m.userName, 160, 355, 180, 30), (m.lblAlcAndName, 256, 375, 180, 30),
+                        (m.lblMight, 340, 360, 120, 40), (m.lbl_noresult, 20, 560, 600, 40), (m.l_my_bg, 0, 770, 640, 80), (m.myIndex, 25, 790, 40, 40),
+                        (m.mylblRank, 70, 790, 40, 40), (m.mylblName, 160, 775, 180, 35), (m.mylblAllianceName, 160, 810, 180, 35), (m.mylblMight, 340, 790, 120, 40),
+                        (m.t_bg, 0, 850, 640, 45), (m.t_name, 0, 850, 400, 45), (m.t_name2, 400, 850, 220, 45), (m.inputPager, 0, 900, 640, 50));
+                    break;
+                // A help page: its topic, then its sections (a title over a text each) and the link in the scroll view.
+                case InGameHelp h:
+                    foreach (Label l in h.subTitles.Concat(h.texts)) l.rect = new Rect(20, 0, 600, 40);
+                    Place((h.subTitle, 20, 150, 600, 50), (h.scroll, 0, 200, 640, 760), (h.helpLink, 20, 0, 600, 50));
+                    break;
+                // A player's row of the leaderboard: the rank, the badge or race, the name over the alliance, the glory or
+                // might, the glory's buff (the code sets their x).
+                case MightBoardItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.lblRank, 25, 20, 40, 40), (i.lblRaceIcon, 70, 20, 40, 40), (i.lblName, 160, 5, 180, 35), (i.lblAllianceName, 160, 40, 180, 35),
+                        (i.lblMight, 340, 20, 120, 40), (i.lblBuff, 460, 20, 170, 40));
                     break;
                 // An event's row: its picture (or lock), name, time or state, the new and prize marks.
                 case EventCenterItem i:

@@ -33,7 +33,8 @@ namespace GameServer {
         }
 
         // ---- the event center ----
-        // state["events"]["<eventId>"] = { eventId, eventType, isCrossWorld (0/1), name, priority, status,
+        // state["events"]["<eventId>"] = { eventId, eventType (1 where none), image (the event centre's icon where none),
+        //   isCrossWorld (0/1), name, priority, status,
         //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } }, glory: { "<rank>": n },
         //   spendRewards: { "<idx>": { items: { "<itemId>": count }, claims: n } },
         //   scores: { "<tvuid>": score }, prizes: { "<tvuid>": 1 } }
@@ -53,6 +54,8 @@ namespace GameServer {
         /// <summary>The event as the player sees it: without the others' scores, with the player's rank, score and prize.</summary>
         static JsonObject View(JsonObject e, JsonObject player) {
             var view = (JsonObject)e.DeepClone();
+            view["eventType"] ??= 1;
+            view["image"] ??= "Event_icon_normal";
             view.Remove("scores");
             view.Remove("prizes");
             string me = Num(player["tvuid"]).ToString();
