@@ -464,6 +464,14 @@ public class UnityNet : SELSARENNet
 		Post("getHelp.php", form, okFunc, errorFunc);
 	}
 
+	/// <summary>The player's report of a bug or an issue (reportBug.php).</summary>
+	public static void reqReportBug(string message, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hashtable form = new Hashtable();
+		form["message"] = message;
+		Post("reportBug.php", form, okFunc, errorFunc);
+	}
+
 	/// <summary>Redeems a promotion code (redeem.php) for its chest.</summary>
 	public static void Redeem(string action, string code, ackFun okFunc, object errorFunc)
 	{

@@ -537,6 +537,10 @@ namespace GameHost {
                         (m.mylblRank, 70, 790, 40, 40), (m.mylblName, 160, 775, 180, 35), (m.mylblAllianceName, 160, 810, 180, 35), (m.mylblMight, 340, 790, 120, 40),
                         (m.t_bg, 0, 850, 640, 45), (m.t_name, 0, 850, 400, 45), (m.t_name2, 400, 850, 220, 45), (m.inputPager, 0, 900, 640, 50));
                     break;
+                // The report of a bug: its title, what to write, the field and the send button.
+                case BugsAndIssues b:
+                    Place((b.title, 20, 20, 520, 60), (b.labelDesc, 20, 100, 600, 60), (b.inputReport, 20, 170, 600, 400), (b.btnSend, 220, 600, 200, 60));
+                    break;
                 // A help page: its topic, then its sections (a title over a text each) and the link in the scroll view.
                 case InGameHelp h:
                     foreach (Label l in h.subTitles.Concat(h.texts)) l.rect = new Rect(20, 0, 600, 40);

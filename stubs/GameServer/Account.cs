@@ -834,12 +834,12 @@ namespace GameServer {
 
         /// <summary>
         /// A report of the client (errors, loading and session times, BI events, the install
-        /// notification): kept with the last ones in the state's "clientReports" (its "reports" are
+        /// notification, the player's report of a bug): kept with the last ones in the state's "clientReports" (its "reports" are
         /// the march reports, Mail.cs) and written out.
         /// </summary>
         [Php("reportError"), Php("reportPaymentError"), Php("reportPrefStatus"), Php("loginSuccess"), Php("sessionTime"),
          Php("sendBI"), Php("allianceInvitationClickBI"), Php("noticeBI"), Php("paymentBI"), Php("paymentDetailBI"),
-         Php("preLoadBI"), Php("privetorBI"), Php("pushBI"), Php("raterBI"), Php("installNotify")]
+         Php("preLoadBI"), Php("privetorBI"), Php("pushBI"), Php("raterBI"), Php("installNotify"), Php("reportBug")]
         static JsonObject Report(Request r) {
             var fields = new JsonObject();
             foreach (var field in r.Form.Where(f => !AuthFields.Contains(f.Key)))

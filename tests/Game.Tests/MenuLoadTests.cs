@@ -14,7 +14,7 @@ public class MenuLoadTests
     // opens (the alliance buff's detail, the wheel game's prize). Their prefab holds no menu, so
     // MenuMgr cannot load them.
     static readonly string[] Absent = {
-        "AllianceBuffDetailPop", "BugsAndIssues", "DonateItemPop", "DonatePopup", "WheelGameAwardPopMenu", "WheelGameMenu",
+        "AllianceBuffDetailPop", "DonateItemPop", "DonatePopup", "WheelGameAwardPopMenu", "WheelGameMenu",
     };
 
     [Fact]
