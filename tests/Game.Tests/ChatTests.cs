@@ -152,17 +152,42 @@ public class ChatTests
         Assert.Equal("whisper", shown["type"]);
     }
 
-    [Fact]
-    public void TheChatShowsItsNamedTabsItsFieldAndSendButtonAndATabSwitches()
+    // The device's player (1001), put by the operator in the alliance Oak.
+    const string InOak = @"{""nextTvuid"":1002, ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""}},
+        ""alliances"":{""1"":{""allianceId"":1,""name"":""Oak"",""level"":1,""members"":{""1001"":{""officerType"":1}}}}}";
+
+    // The chat's rows showing the text (the chrome under the chat shows its lines too, with their senders).
+    static int Lines(string text) => UnityEngine.GUIRecorder.Records.Count(r => r.Kind == "Label" && r.Text == text && r.Rect.y > 200);
+
+    static void Say(Game g, string line)
     {
-        using var g = Boot();
+        g.Tap(200, 920);
+        g.Type(line);
+        Assert.True(g.Click("Send"));
+        g.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TwoLinesSentInTheWorldAndInTheAllianceChatAreListedOnceAndAnEmptyOneIsNotSent()
+    {
+        using var g = Boot(InOak);
         g.Tap(320, 830);
         Wait(g, () => Shown("Button", "Send"));
         g.RunUntilIdle(600, 10);
-        Assert.True(Shown("Toggle", "World") && Shown("Toggle", "Alliance") && Shown("TextField"));
+        Say(g, "hello all");
+        Say(g, "who is near");
+        Assert.True(g.Click("Send"));
+        g.RunUntilIdle(600, 10);
+        Assert.Equal((1, 1, 2), (Lines("hello all"), Lines("who is near"), Lines(MyName)));
+
+        Assert.True(g.Click("Alliance"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Toggle", "Members") && Lines("hello all") == 0);
+        Say(g, "to arms");
+        Say(g, "hold the gate");
+        Assert.Equal((1, 1), (Lines("to arms"), Lines("hold the gate")));
         Assert.True(g.Click("Private"));
-        Wait(g, () => Shown("Button", "Empty"));
-        Assert.True(Shown("Label", "No conversations yet.") && Shown("Button", "Edit"));
+        Wait(g, () => Shown("Label", "No conversations yet."));
     }
 
     [Fact]

@@ -68,18 +68,27 @@ public class EventQuestJobTests
     }
 
     [Fact]
-    public void TheEventCentreShowsAnEventsRowWhoseTapOpensItsDetails()
+    public void TheEventIconOpensTheEventCentreWithARunningAndAnEndedEventWhoseRowShowsItsRanks()
     {
         var game = Boot();
         try {
             long now = GameServer.City.Now;
-            game.Server.Edit(s => s["events"] = JsonNode.Parse("{\"8\":{\"eventId\":8,\"eventType\":1,\"name\":\"Builders\",\"image\":\"ev1\",\"priority\":1,\"status\":1," +
-                $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}}}"));
-            EventCenter.getInstance().reqGetEventList(false);
-            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Builders"), 300));
+            string me = Datas.instance().tvuid().ToString();
+            int other = SocialWorldBoot.SignUp(game, "device-2");
+            // Neither gives its type or picture: the stand-in sends a plain event's.
+            game.Server.Edit(s => s["events"] = JsonNode.Parse("{\"8\":{\"eventId\":8,\"name\":\"Builders\",\"priority\":1,\"status\":1," +
+                $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}," +
+                "\"7\":{\"eventId\":7,\"name\":\"Glory\",\"priority\":1,\"status\":1," +
+                $"\"startTime\":{now - 7200},\"endTime\":{now - 60},\"rewardEndTime\":{now + 3600},\"scores\":{{\"{me}\":500,\"{other}\":800}}}}}}"));
+            var icon = MenuMgr.instance.MainChrom.btnEventCenter;
+            Assert.True(game.RunUntil(() => icon.isVisible(), 1500));
+            game.Tap(icon.ScreenRect.center.x, icon.ScreenRect.center.y);
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Builders") && SocialWorldBoot.Shown("Label", "Glory"), 300));
             game.RunUntilIdle(600, 10);
-            Assert.True(game.Click("Builders"));
-            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Rank") && SocialWorldBoot.Shown("Label", "Ends in"), 300));
+            Assert.True(SocialWorldBoot.Shown("Label", "Ends in"));
+            Assert.True(game.Click("Glory"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Player" + other) && SocialWorldBoot.Shown("Label", "800"), 300));
+            Assert.True(SocialWorldBoot.Shown("Label", "Player" + me) && SocialWorldBoot.Shown("Label", "500") && SocialWorldBoot.Shown("Label", "Rank"));
         } finally { End(game); }
     }
 

@@ -119,9 +119,52 @@ public class MailTests
         g.Tap(row.btnNewMultiSelect.ScreenRect.center.x, row.btnNewMultiSelect.ScreenRect.center.y);
         Assert.True(g.Click("Delete"));
         Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.INBOX_TYPE) == 0 && !Shown("Label", "Tribute"));
+    }
+
+    // Types into the mail's n-th field (to, subject, text).
+    static void Fill(Game g, int n, string text)
+    {
+        var field = UnityEngine.GUIRecorder.Records.Where(r => r.Kind == "TextField").ElementAt(n).Rect;
+        g.Tap(field.center.x, field.center.y);
+        g.Type(text);
+    }
+
+    [Fact]
+    public void AMailWithoutRecipientIsNotSentOneToTheSecondPlayerIsAndItIsReadAndDeletedInTheSentBox()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Shown("Button", "Compose"));
+        g.RunUntilIdle(600, 10);
         Assert.True(g.Click("Compose"));
-        Wait(g, () => Shown("Button", "Send"));
-        Assert.True(Shown("Label", "To") && Shown("Label", "Subject"));
+        Wait(g, () => Shown("Label", "Subject"));
+        g.RunUntilIdle(600, 10);
+        Fill(g, 1, "Hello");
+        Fill(g, 2, "Meet me at the gate");
+        Assert.True(g.Click("Send"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Subject"));
+        Assert.Empty(Inbox(g, "device-2", other));
+        Fill(g, 0, "Player" + other);
+        Assert.True(g.Click("Send"));
+        Wait(g, () => !Shown("Label", "Subject"));
+        Assert.Equal("Meet me at the gate", (string)Assert.Single(Inbox(g, "device-2", other)).Value["boxContent"]["messageBody"]);
+
+        // Opened again, the mail downloads the sent box.
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Shown("Button", "Compose"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Sent"));
+        Wait(g, () => Shown("Label", "Hello"));
+        Assert.True(g.Click("Hello"));
+        Wait(g, () => Shown("Label", "Meet me at the gate"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Button", "Player" + other));
+        Assert.True(g.Click("Delete"));
+        Wait(g, () => Shown("Label", "Empty") && !Shown("Label", "Hello"));
     }
 
     // The player's scout of the tile (10,12) reported by the server.
@@ -129,20 +172,21 @@ public class MailTests
         ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""}},
         ""reports"":{""nextId"":5,""list"":[{""marchReportId"":5,""reportUnixTime"":1700000000,""marchType"":3,""marchTypeState"":1,
             ""side0PlayerId"":0,""side1PlayerId"":1001,""side0XCoord"":10,""side0YCoord"":12,""side1XCoord"":50,""side1YCoord"":60,
-            ""side0TileType"":10,""side0TileLevel"":3,""boxContent"":{}}]}}";
+            ""side0TileType"":10,""side0TileLevel"":3,""boxContent"":{""success"":1}}]}}";
 
     [Fact]
-    public void TheReportsTabListsTheDownloadedReport()
+    public void AMarchReportIsListedInTheReportsTabAndReadWithItsPlaceAndOutcome()
     {
         using var g = Boot(ReportState);
-        var menu = OpenMail(g, 0);
+        Assert.True(g.Click("Messages"));
         Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 5);
-        // A tap on the second tab, the reports' (the tabs' texts are strings the server does not serve).
-        UnityEngine.HostInput.Click(UnityEngine.GUIRecorder.Records.Where(r => r.Kind == "Toggle").ElementAt(EmailMenu.REPORT_TYPE));
-        g.Settle();
-        Wait(g, () => Message.getInstance().getHeadersCount(EmailMenu.REPORT_TYPE) == 1);
-        var report = Message.getInstance().getMessageHeader(EmailMenu.REPORT_TYPE, 0);
-        Assert.Equal("(" + MyName + ") " + Data.getArString("Common.Scouted") + " (10,12)", report["subject"].Value);
-        Assert.Equal(1, report["side"].INT32());
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Reports"));
+        string subject = "(" + MyName + ") Scouted (10,12)";
+        Wait(g, () => Shown("Label", subject));
+        Assert.True(g.Click(subject));
+        Wait(g, () => Shown("Label", "SCOUTING SUCCESSFUL"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Report No.: 5") && Shown("Button", " (10,12)"));
     }
 }

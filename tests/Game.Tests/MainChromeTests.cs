@@ -96,9 +96,10 @@ public class MainChromeTests
     }
 
     [Fact]
-    public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardWithThePlayersRow()
+    public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardOfThePlayersAndItsHelp()
     {
         using var game = NewPlayer.OnTheMainScreen();
+        int other = SocialWorldBoot.SignUp(game, "device-2");
         Assert.NotNull(GUIRecorder.Find("Inventory", "Button"));
         Assert.Null(GUIRecorder.Find("Rank", "Button"));
 
@@ -108,8 +109,59 @@ public class MainChromeTests
         Assert.True(game.Click("Rank"));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is LeaderboardMenu, 300));
         game.RunUntilIdle(3000, 30);
-        var board = (LeaderboardMenu)MenuMgr.instance.GetCurMenu();
-        Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
+        // Both players' rows, and the player's own row under them.
+        Assert.NotNull(GUIRecorder.Find("Player" + other, "Label"));
+        string me = GameMain.instance().getSeed()["player"]["name"].Value as string;
+        Assert.Equal(2, GUIRecorder.Records.Count(r => r.Kind == "Label" && r.Text == me && r.Rect.y > 400));
+        var help = ((LeaderboardMenu)MenuMgr.instance.GetCurMenu()).btnHelp;
+        game.Tap(help.ScreenRect.center.x, help.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InGameHelp, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.NotNull(GUIRecorder.Find("What is glory?", "Label"));
+    }
+
+    // The language page's rows: a language's name and its radio button under it.
+    [Fact]
+    public void TheLanguageChosenInTheSettingsIsTheGamesWhenItHasStartedAgain()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Language"));
+        game.RunUntilIdle(600, 10);
+        Rect french = GUIRecorder.Find("French", "Label").Rect;
+        HostInput.Click(GUIRecorder.Records.First(r => r.Kind == "Toggle" && r.Rect.y > french.y && r.Rect.y < french.y + 100));
+        game.Settle();
+        Assert.True(game.Click("OK"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance?.MainChrom != null && GameMain.instance()?.getSeed() != null, 6000));
+        Assert.Equal("fr", Datas.instance().getGameLanguageAb());
+    }
+
+    [Fact]
+    public void TheProfilesSupportButtonSendsTheReportOfABugButNotABlankOne()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        string[] Reports() {
+            string[] sent = null;
+            game.Server.Edit(s => sent = (s["clientReports"] as System.Text.Json.Nodes.JsonArray ?? new System.Text.Json.Nodes.JsonArray())
+                .Where(r => (string)r["name"] == "reportBug").Select(r => (string)r["fields"]["message"]).ToArray());
+            return sent;
+        }
+        OpenTheProfile(game);
+        Assert.True(game.Click("Support"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BugsAndIssues, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Send"));
+        game.RunUntilIdle(600, 10);
+        Assert.IsType<BugsAndIssues>(MenuMgr.instance.GetCurMenu());
+        var field = GUIRecorder.Find("", "TextField").Rect;
+        game.Tap(field.center.x, field.center.y);
+        game.Type("The castle will not upgrade");
+        Assert.True(game.Click("Send"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+        Assert.Equal(new[] { "The castle will not upgrade" }, Reports());
     }
 
     [Fact]
