@@ -74,7 +74,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void AChatLineSentOnTheSocketComesBackAsAChatPush()
+    public void AnAllianceBossInviteSentOnTheSocketComesBackAsAChatPush()
     {
         EngineHost.Reset();
         int port = FreePort();
@@ -89,7 +89,10 @@ public class NetworkTests
             // SocketConnect.Update pumps the manager each frame; here the test does.
             RunUntil(() => { NetworkManager.Instance.Update(); return NetworkManager.Instance.Connected; });
             NetworkManager.Instance.Send(new egs_packet.signup { playerid = 7, nick = "Arthur" }, "Signup");
-            NetworkManager.Instance.Send(new dorbenex.chatinfo { senderid = 7, sendernick = "Arthur", msg = "hello" }, "Chat");
+            // (The one line that comes back to its sender, who shows the others as it sends them.)
+            var invite = new dorbenex.chatinfo { senderid = 7, sendernick = "Arthur", msg = "hello" };
+            invite.extattr.Add(new dorbenex.sigpara { key = "additionalInfo", val = "alliance_boss" });
+            NetworkManager.Instance.Send(invite, "Chat");
             RunUntil(() => { NetworkManager.Instance.Update(); return catcher.Received != null; });
             Assert.Equal("hello", catcher.Received.msg);
             Assert.Equal("Arthur", catcher.Received.sendernick);
