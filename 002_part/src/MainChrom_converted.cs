@@ -1471,9 +1471,13 @@ public partial class MainChrom : Menu
         eventAnimation.Update();
     }
 
-    // The once-a-second work: the offer timers, the chat lines and the head's figures.
+    // The once-a-second work: the queues' rows (their time left; a finished one leaves), the offer
+    // timers, the chat lines and the head's figures.
     private void SecondUpdate()
     {
+        buidingList.UpdateData();
+        trainList.UpdateData();
+        marchList.UpdateData();
         UpdateBuffer();
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();

@@ -185,7 +185,7 @@ public class AllianceTests
         long end = build.endTime;
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("Castle"));
-        Wait(g, () => Shown("Button", "Speed Up"));
+        Wait(g, () => Shown("Button", "Cancel"));
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("Speed Up"));
         Wait(g, () => Shown("Button", "Ask for Help"));
