@@ -783,6 +783,11 @@ namespace GameHost {
                     i.btnOnAndOff.textRectOn = new Rect(5, 0, 95, 45);
                     i.btnOnAndOff.textRectOff = new Rect(45, 0, 95, 45);
                     break;
+                // A held plain's row in the new city's plains: the button of the whole row, the picture, the name, the place
+                // (the row puts it after the name) and the arrow.
+                case PlainItem i:
+                    Place((i.btnSelect, 0, 0, 640, 120), (i.icon, 10, 10, 100, 100), (i.labelTypeAndCoor, 130, 40, 300, 40), (i.labelPosition, 0, 40, 150, 40), (i.arrow, 570, 35, 50, 50));
+                    break;
                 // The campaign: its tabs' parts stand in its box (componentRec, which the menu puts 50 down) under the
                 // tabs: the featured chapter (its picture, title, text, time and chest, the go button over it), the bar
                 // of the current chapter with the energy and its add button, the chapters' list or the alliance bosses'
