@@ -1,9 +1,9 @@
 // Stand-in for the game's server: the city and its economy. A player's cities live in the seed
 // the client reads at start ("buildings", "resources", "citystats", the queues...); the handlers
 // here change that seed as the client's requests mean, so that the next seed the client reads
-// shows the same city. Where the client takes a cost from its own tables, the server does not
-// charge that cost (the client charges it in its copy of the seed); the times of builds, research
-// and training it takes from the rows of the tables that the client ships, as the client does.
+// shows the same city. The costs, requirements and times of builds, research and training, and the
+// quests' objectives and rewards, it takes from the rows of the tables that the client ships, as the
+// client does (the client charges the same costs in its copy of the seed).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +16,7 @@ namespace GameServer {
         // Refusals of the city's requests (the client shows "Error.err_<code>" or the message).
         public const int NoCity = 7001, NotEnoughItems = 7002, NotEnoughGems = 7003, QueueBusy = 7004,
             NoSuchBuilding = 7005, NothingToSpeedUp = 7006, NotEnoughUnits = 7007, NotSold = 7008,
-            BadValue = 7009, NotYet = 7010, NoSuchEvent = 7011;
+            BadValue = 7009, NotYet = 7010, NoSuchEvent = 7011, NotEnoughResources = 7012, Locked = 7013, Unfinished = 7014;
         // Codes the client itself tests: a name equal to the old one, a name not allowed, and a
         // quest reward already claimed (LevelUp.claim treats 1701 as claimed).
         public const int SameName = 50, NameNotAllowed = 51, AlreadyClaimed = 1701;
@@ -142,9 +142,8 @@ namespace GameServer {
 
         /// <summary>
         /// The city's production as the client's UpdateSeed.update_seed reads it ("updateSeed"). The
-        /// stocks (gold, population, resources) go along only from a request that changed them here
-        /// (stocks): the client charges the costs of its tables in its own copy, which the stand-in
-        /// does not, and the answer to that request is not to take them back.
+        /// stocks (gold, population, resources) go along only from a request whose change the client
+        /// does not make itself (stocks): the costs of its tables it charges in its own copy too.
         /// </summary>
         public static JsonObject UpdateSeed(JsonObject seed, int cid, bool stocks = false) {
             JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid), pop = Obj(stats, "pop"), gold = Obj(stats, "gold");
@@ -175,6 +174,12 @@ namespace GameServer {
         public static void CityParts(JsonObject seed, JsonObject player) {
             foreach (int cid in CityIds(seed).ToList())
                 FillCity(seed, cid);
+            // The old tutorial's first step, where every new player begins (FTELocalServer.fillSeedByStep):
+            // the academy in slot 2 and a farm in slot 100; the step claims the academy's quest at once.
+            int first = CityIds(seed).First();
+            Buildings(seed, first)["pos2"] = Arr("11", "1", "2", NextBuildingId(seed));
+            Buildings(seed, first)["pos100"] = Arr("1", "1", "100", NextBuildingId(seed));
+            FieldRates(seed, first);
             JsonObject tech = Obj(seed, "tech");
             foreach (int t in TechIds)
                 tech["tch" + t] = 0;
@@ -280,11 +285,7 @@ namespace GameServer {
                 if (Num(e["a1"]) <= 0) buildings.Remove(pos);
                 else if (buildings[pos] is JsonObject b) b["a1"] = Num(e["a1"]).ToString();
                 cons.Remove(q.Key);
-                // The fields (farm, sawmill, quarry, mine: types 1 to 4) set their resource's rate:
-                // the city's 100 an hour and 100 more for each level of its fields.
-                for (int t = 1; t <= 4; t++)
-                    Obj(Obj(Obj(seed, "resources"), "city" + cid), "rec" + t)["a2"] =
-                        100 + 100 * buildings.Where(f => Num(f.Value?["a0"]) == t).Sum(f => Num(f.Value["a1"]));
+                FieldRates(seed, cid);
             }
             JsonObject tch = Obj(Obj(seed, "queue_tch"), "city" + cid);
             foreach (var q in tch.ToList()) {
@@ -294,6 +295,14 @@ namespace GameServer {
             }
             LandTroops(Obj(Obj(seed, "training_queue"), "c" + cid), Obj(Obj(seed, "units"), "city" + cid), "unt", now);
             LandTroops(Obj(Obj(seed, "fortify_queue"), "c" + cid), Obj(Obj(seed, "fortifications"), "city" + cid), "fort", now);
+        }
+
+        /// <summary>The fields (farm, sawmill, quarry, mine: types 1 to 4) set their resource's rate: the city's
+        /// 100 an hour and 100 more for each level of its fields.</summary>
+        static void FieldRates(JsonObject seed, int cid) {
+            for (int t = 1; t <= 4; t++)
+                Obj(Obj(Obj(seed, "resources"), "city" + cid), "rec" + t)["a2"] =
+                    100 + 100 * Buildings(seed, cid).Where(f => Num(f.Value?["a0"]) == t).Sum(f => Num(f.Value["a1"]));
         }
 
         static void LandTroops(JsonObject slots, JsonObject owned, string prefix, long now) {
@@ -317,7 +326,9 @@ namespace GameServer {
 
         // The times as the client works them out for a player without research, knights, alliance or god
         // buffs that shorten them. A build (Building.getBuildTimeForLevel): the level's row (c.a6); none: 0.
-        static long BuildSeconds(Request r, int type, long level) => Num(Rows("building" + Race(r))?["b" + type]?["l" + level]?["c"]?["a6"]);
+        static long BuildSeconds(Request r, int type, long level) => Num(BuildingRow(r, type, level)?["c"]?["a6"]);
+
+        static JsonNode BuildingRow(Request r, int type, long level) => Rows("building" + Race(r))?["b" + type]?["l" + level];
 
         // The first level of these technologies has its own time (Research.getResearchAloneTime).
         static readonly Dictionary<int, long> FirstResearchSeconds = new() { [1] = 30, [2] = 40, [3] = 50, [4] = 60, [6] = 30, [18] = 70 };
@@ -329,13 +340,64 @@ namespace GameServer {
         /// <summary>Training (Barracks.trainTime, Walls.trainTime): the row's time (c.a6) for each; a unit's over the
         /// command centres' training (their levels and 9 each, over 10) times 1 + a tenth of its own building's level.</summary>
         static long TrainSeconds(Request r, JsonObject seed, int cid, bool walls, int type, long quant) {
-            long time = Num(Rows("troop" + Race(r))?[walls ? "fort" : "unit"]?[(walls ? "f" : "u") + type]?["c"]?["a6"]) * quant;
+            long time = Num(TroopRow(r, walls, type)?["c"]?["a6"]) * quant;
             var built = Buildings(seed, cid).Select(b => (type: Num(b.Value?["a0"]), level: Num(b.Value?["a1"]))).Where(b => b.level > 0).ToList();
             float training = built.Where(b => b.type == 13).Sum(b => b.level + 9) / 10f;
             if (walls || training == 0) return walls ? time : 1;
             int home = type is 7 or 8 or 16 ? 17 : type is >= 9 and <= 12 or 15 ? 16 : type < 100 ? 15 : 0;
             long homeLevel = built.Where(b => b.type == home).Select(b => b.level).DefaultIfEmpty(0).Max();
             return (long)Math.Max(1, Math.Ceiling(1f * time / (training * (1 + homeLevel * 0.1f))));
+        }
+
+        // ---- costs and requirements: the client's own checks, from the same rows ----
+
+        /// <summary>What the city holds of a cost's kind: gold (0), a resource (1 to 4), the idle people (5: beyond the labour).</summary>
+        static long Stock(JsonObject seed, int cid, int type) {
+            JsonObject stats = Obj(Obj(seed, "citystats"), "city" + cid);
+            return type == 0 ? Num(stats["gold"]?["a0"]) : type == 5 ? Num(stats["pop"]?["a0"]) - Num(stats["pop"]?["a3"])
+                : Num(seed["resources"]?["city" + cid]?["rec" + type]?["a0"]) / 3600;
+        }
+
+        /// <summary>Takes a row's costs (c: a0 gold, a1 to a4 resources, a5 people; the kinds 0 to last) times mul from
+        /// the city, or refuses where it holds less of one; take false checks only.</summary>
+        static void Charge(JsonObject seed, int cid, JsonNode costs, long mul, int last, bool take = true) {
+            for (int t = 0; t <= last; t++)
+                if (Num(costs?["a" + t]) * mul > Stock(seed, cid, t))
+                    throw new Refusal(NotEnoughResources, "not enough of resource " + t);
+            for (int t = 0; take && t <= last; t++)
+                AddResource(seed, cid, t, -Num(costs?["a" + t]) * mul);
+        }
+
+        /// <summary>A cancel gives back half of the costs of kinds 0 to 4 (rounded down), as the client does.</summary>
+        static void Refund(JsonObject seed, int cid, JsonNode costs, long mul) {
+            for (int t = 0; t <= 4; t++)
+                AddResource(seed, cid, t, Num(costs?["a" + t]) * mul / 2);
+        }
+
+        static long MaxLevel(JsonObject seed, int cid, int type) =>
+            Buildings(seed, cid).Where(b => Num(b.Value?["a0"]) == type).Select(b => Num(b.Value["a1"])).DefaultIfEmpty(0).Max();
+
+        /// <summary>Refuses what a building's or a troop's requirements (r) lock: r11 the player's level, r1_X the
+        /// level of building X in the city, r2_X that of technology X.</summary>
+        static void Unlock(JsonObject seed, int cid, JsonNode reqs) {
+            foreach (var (key, value) in reqs as JsonObject ?? new JsonObject()) {
+                long own = key == "r11" ? Num(seed["player"]?["title"]) : key.StartsWith("r1_") ? MaxLevel(seed, cid, int.Parse(key.Substring(3)))
+                    : key.StartsWith("r2_") ? TechLevel(seed, int.Parse(key.Substring(3))) : Num(value);
+                if (own < Num(value)) throw new Refusal(Locked, key + " asks for level " + Num(value));
+            }
+        }
+
+        /// <summary>The same for a technology's level lv (Utility.checkreq): r11.p2 the player's level, r1.bX building X,
+        /// r2.tX technology X, each a level (a0 1) or an offset (from the player's level, from lv); the academy at lv at least.</summary>
+        static void UnlockResearch(JsonObject seed, int cid, JsonNode reqs, long lv) {
+            static long Need(JsonNode q, long from) => Num(q?["a0"]) == 1 ? Num(q["a1"]) : from + Num(q?["a1"]);
+            long title = Num(seed["player"]?["title"]);
+            if (reqs?["r11"]?["p2"] is JsonNode p2 && title < Need(p2, title)) throw new Refusal(Locked, "the player's level is too low");
+            foreach (var (b, q) in reqs?["r1"] as JsonObject ?? new JsonObject())
+                if (MaxLevel(seed, cid, int.Parse(b.Substring(1))) < (b == "b11" ? Math.Max(Need(q, lv), lv) : Need(q, lv)))
+                    throw new Refusal(Locked, "building " + b + " is too low");
+            foreach (var (t, q) in reqs?["r2"] as JsonObject ?? new JsonObject())
+                if (TechLevel(seed, int.Parse(t.Substring(1))) < Need(q, lv)) throw new Refusal(Locked, "technology " + t + " is too low");
         }
 
         // ---- buildings ----
@@ -361,7 +423,12 @@ namespace GameServer {
             int cid = CityOf(r, seed), pos = r.Int("pos"), lv = r.Int("lv"), type = r.Int("type");
             if (BuildQueue(seed, cid).Count > 0)
                 throw new Refusal(QueueBusy, "the city is already building");
+            // As Building.buildAction: the level's requirements met, its costs of kinds 0 to 4 taken.
+            JsonNode row = BuildingRow(r, type, lv) ?? throw new Refusal(BadValue, "no level " + lv + " of building " + type);
+            Unlock(seed, cid, row["r"]);
+            Charge(seed, cid, row["c"], 1, 4, false);
             long bid = NewOrExisting(seed, cid, pos, lv, type);
+            Charge(seed, cid, row["c"], 1, 4);
             long now = Now, needed = BuildSeconds(r, type, lv);
             BuildQueue(seed, cid)["a0"] = Arr(type, lv, bid, now, now + needed, needed, needed, 0, MaxHelps, pos, lv - 1);
             JsonObject answer = Times(now, needed, MaxHelps);
@@ -391,6 +458,8 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "slot " + pos + " is being built");
             long gems = r.Int("gems");
             if (Gems(seed) < gems) throw new Refusal(NotEnoughGems, "not enough gems");
+            // The gems pay the time and what the city lacks (Building.purchaseBuild takes no resources).
+            Unlock(seed, cid, (BuildingRow(r, type, lv) ?? throw new Refusal(BadValue, "no level " + lv + " of building " + type))["r"]);
             long bid = NewOrExisting(seed, cid, pos, lv, type);
             SpendGems(seed, gems);
             Buildings(seed, cid)["pos" + pos]["a1"] = lv.ToString();
@@ -422,7 +491,10 @@ namespace GameServer {
             if (entry.Value == null)
                 throw new Refusal(NothingToSpeedUp, "nothing is being built in slot " + pos);
             queue.Remove(entry.Key);
-            if (Buildings(seed, cid)["pos" + pos] is JsonObject b && Num(b["a1"]) == 0)
+            // As Building.cancelAction: half the cost of an upgrade back; none for a new building or a take-down.
+            if (Buildings(seed, cid)["pos" + pos] is JsonObject b && Num(b["a1"]) > 0 && Num(entry.Value["a1"]) > Num(b["a1"]))
+                Refund(seed, cid, BuildingRow(r, (int)Num(b["a0"]), Num(entry.Value["a1"]))?["c"], 1);
+            if (Buildings(seed, cid)["pos" + pos] is JsonObject n && Num(n["a1"]) == 0)
                 Buildings(seed, cid).Remove("pos" + pos);
             return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
         }
@@ -445,6 +517,8 @@ namespace GameServer {
 
         static long TechLevel(JsonObject seed, int tid) => Num(seed["tech"]?["tch" + tid]);
 
+        static JsonNode TechRow(int tid) => Rows("gamedata")?["research"]?["t" + tid] ?? throw new Refusal(BadValue, "no technology " + tid);
+
         [Php("research")]
         static JsonObject StartResearch(Request r) {
             JsonObject seed = SeedOf(r);
@@ -454,6 +528,9 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "the city is already researching");
             if (lv < 1 || TechLevel(seed, tid) != lv - 1)
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
+            // As Research.upgrade: the row's requirements, its costs of kinds 0 to 4 doubled for each level after the first.
+            UnlockResearch(seed, cid, TechRow(tid)["r"], lv);
+            Charge(seed, cid, TechRow(tid)["c"], 1L << (lv - 1), 4);
             long now = Now, needed = ResearchSeconds(tid, lv);
             queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, MaxHelps);
             JsonObject answer = Times(now, needed, MaxHelps);
@@ -469,12 +546,18 @@ namespace GameServer {
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
             if (Obj(Obj(seed, "queue_tch"), "city" + cid)["a0"] is JsonObject q && Num(q["a0"]) == tid)
                 throw new Refusal(QueueBusy, "technology " + tid + " is being researched");
+            UnlockResearch(seed, cid, TechRow(tid)["r"], lv);
             SpendGems(seed, r.Int("gems"));
+            // Research.purchaseResearch takes the costs too: what the city lacks the gems paid.
+            for (int t = 0; t <= 4; t++)
+                AddResource(seed, cid, t, -Math.Min(Num(TechRow(tid)["c"]?["a" + t]) << (lv - 1), Stock(seed, cid, t)));
             Obj(seed, "tech")["tch" + tid] = lv.ToString();
             return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
         }
 
         // ---- troops and defenses ----
+
+        static JsonNode TroopRow(Request r, bool walls, int type) => Rows("troop" + Race(r))?[walls ? "fort" : "unit"]?[(walls ? "f" : "u") + type];
 
         static JsonObject Slots(JsonObject seed, int cid, bool walls) =>
             Obj(Obj(seed, walls ? "fortify_queue" : "training_queue"), "c" + cid);
@@ -492,11 +575,19 @@ namespace GameServer {
                 throw new Refusal(QueueBusy, "queue slot " + r["slot"] + " is busy");
             if (type <= 0 || quant <= 0)
                 throw new Refusal(BadValue, "nothing to train");
+            // As the barracks and the wall: the troop's requirements, a barracks for each training under way, the
+            // row's costs of kinds 0 to 5 for each.
+            JsonNode row = TroopRow(r, walls, type) ?? throw new Refusal(BadValue, "no troop " + type);
+            Unlock(seed, cid, row["r"]);
+            if (!walls && Buildings(seed, cid).Count(b => Num(b.Value?["a0"]) == 13 && Num(b.Value["a1"]) > 0) <= Slots(seed, cid, false).Count(s => Num(s.Value?["eta"]) > now))
+                throw new Refusal(QueueBusy, "no barracks is free");
+            Charge(seed, cid, row["c"], quant, 5, false);
             long needed = TrainSeconds(r, seed, cid, walls, type, quant);
             if (iid == TrainSpeedItem) {
                 TakeItem(seed, iid, 1);
                 needed = needed * 7 / 10;
             }
+            Charge(seed, cid, row["c"], quant, 5);
             long start = Math.Max(now, Slots(seed, cid, walls).Select(s => Num(s.Value?["eta"])).DefaultIfEmpty(0).Max());
             slot["type"] = type; slot["quant"] = quant; slot["ticker"] = start; slot["eta"] = start + needed;
             slot["needed"] = needed; slot["progress"] = 0; slot["status"] = 1; slot["canCancel"] = 1;
@@ -516,6 +607,7 @@ namespace GameServer {
             long now = Now, eta = Num(slot["eta"]);
             if (eta <= now || Num(slot["quant"]) <= 0)
                 throw new Refusal(NothingToSpeedUp, "queue slot " + r["slot"] + " is not training");
+            Refund(seed, cid, TroopRow(r, walls, (int)Num(slot["type"]))?["c"], Num(slot["quant"]));
             long freed = eta - Math.Max(now, Num(slot["ticker"]));
             foreach (var s in Slots(seed, cid, walls))
                 if (s.Value is JsonObject other && other != slot && Num(other["ticker"]) >= eta) {
@@ -708,7 +800,12 @@ namespace GameServer {
 
         // ---- quests and new cities ----
 
-        /// <summary>Marks the quest's reward claimed. The rewards are in the client's quest table, which the client applies.</summary>
+        /// <summary>
+        /// Gives a finished quest's reward and marks it claimed, from the client's quest table (gamedata's
+        /// questlist, as Quests reads it): unlocked (its level and its prerequisites claimed) and its objective
+        /// met in the quest's city ("qcid"), the reward to the current city. A quest the table lacks (the level's
+        /// rewards) is marked claimed alone.
+        /// </summary>
         [Php("quest")]
         [Php("claimLevelUp")]
         static JsonObject ClaimQuest(Request r) {
@@ -716,8 +813,44 @@ namespace GameServer {
             int cid = CityOf(r, seed), qid = r.Int("qid");
             JsonObject quests = Obj(seed, "quests");
             if (Num(quests["q" + qid]) == 1) throw new Refusal(AlreadyClaimed, "quest " + qid + " already claimed");
+            if (Rows("gamedata")?["questlist"]?["q" + qid] is JsonObject quest) {
+                int qcid = r.Int("qcid") > 0 ? CityOf(r, seed, "qcid") : cid;
+                bool open = Num(seed["player"]?["title"]) >= Num(quest["levelreq"]) && Text(quest["prerequisite"]).Split(',', StringSplitOptions.RemoveEmptyEntries)
+                    .All(p => Num(quests["q" + p]) == 1 || p is "9999" or "99999" && quests["q" + p] != null);
+                if (!open || !Met(seed, qcid, quest["objective"])) throw new Refusal(Unfinished, "quest " + qid + " is not finished");
+                GiveReward(seed, cid, quest["reward"]);
+            }
             quests["q" + qid] = "1";
             return new JsonObject { ["questId"] = qid, ["updateSeed"] = UpdateSeed(seed, cid) };
+        }
+
+        /// <summary>The objective (a0 its kind, a1 what, a2 how many) as Quests.checkObjective counts it: 1 a building's
+        /// level, 2 a technology's, 3 troops, 4 defences, 5 and 9 a stock; the stand-in takes the other kinds as met.</summary>
+        static bool Met(JsonObject seed, int cid, JsonNode objective) {
+            int what = (int)Num(objective?["a1"]);
+            long count = Num(objective?["a0"]) switch {
+                1 => MaxLevel(seed, cid, what), 2 => TechLevel(seed, what),
+                3 => Num(seed["units"]?["city" + cid]?["unt" + what]), 4 => Num(seed["fortifications"]?["city" + cid]?["fort" + what]),
+                5 or 9 => Stock(seed, cid, what), _ => long.MaxValue,
+            };
+            return count >= Num(objective?["a2"]);
+        }
+
+        /// <summary>A quest's reward as Quests.giveRewards gives it: a0 resources by kind, a1 troops and a2 items
+        /// (each a0 the id, a1 the count), a3 gems (a0), might (a1) and the player's level (a2).</summary>
+        static void GiveReward(JsonObject seed, int cid, JsonNode reward) {
+            foreach (var (kind, count) in reward?["a0"] as JsonObject ?? new JsonObject())
+                AddResource(seed, cid, int.Parse(kind.Substring(1)), Math.Max(0, Num(count)));
+            JsonObject units = Obj(Obj(seed, "units"), "city" + cid);
+            foreach (var (_, u) in reward?["a1"] as JsonObject ?? new JsonObject())
+                if (Num(u?["a0"]) > 0 && Num(u["a1"]) > 0) units["unt" + Num(u["a0"])] = Num(units["unt" + Num(u["a0"])]) + Num(u["a1"]);
+            foreach (var (_, i) in reward?["a2"] as JsonObject ?? new JsonObject())
+                if (Num(i?["a0"]) > 0 && Num(i["a1"]) > 0) AddItem(seed, (int)Num(i["a0"]), Num(i["a1"]));
+            JsonNode special = reward?["a3"];
+            JsonObject player = Obj(seed, "player");
+            if (Num(special?["a0"]) > 0) SetGems(seed, Num(player["gems"]) + Num(special["a0"]), Num(player["worldGems"]));
+            if (Num(special?["a1"]) > 0) player["might"] = Num(player["might"]) + Num(special["a1"]);
+            if (Num(special?["a2"]) > 0) player["title"] = Num(special["a2"]);
         }
 
         /// <summary>A new city on the map tile (MapData's numbering: tile = (x-1) + 800*(y-1)).</summary>

@@ -173,7 +173,9 @@ public class CityJobTests
             var lines = row.description.txt.TrimEnd('\n').Split('\n');
             Assert.Equal(5, lines.Length);
             Assert.EndsWith(" 1,000 (20/h)", lines[0]);
-            Assert.All(lines.Skip(1), line => Assert.EndsWith(" 5,000 (100/h)", line));
+            // Food: the city's 100 an hour and the first farm's 100.
+            Assert.EndsWith(" 5,000 (200/h)", lines[1]);
+            Assert.All(lines.Skip(2), line => Assert.EndsWith(" 5,000 (100/h)", line));
         } finally { End(game); }
     }
 
@@ -192,7 +194,7 @@ public class CityJobTests
             Assert.Equal(fortress.Data.getArString("Error.NoTrainSlot"), ErrorMgr.instance().m_errorDialog.errorMsg.txt);
             Assert.Equal(0, Barracks.instance().Queue.GetTraiQueue().length);
 
-            PutUp(game, 13, 2);
+            PutUp(game, 13, 3);
             double food = res.getCountForType(1, cid), gold = res.getCountForType(0, cid), people = res.getCountForType(5, cid);
             Barracks.instance().trainUnit(2, 10, 0, trained);
             Assert.True(game.RunUntil(() => trained.Args != null, 300));

@@ -51,10 +51,10 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         var res = Resource.instance();
         double wood = res.getCountForType(2, cid);
         int rate = res.GetBaseProduction(1, cid);
-        Building.instance().buildAction(1, 0, 100);
+        Building.instance().buildAction(1, 0, 101);
         Await(() => BuildingQueueMgr.instance().first(cid) != null);
         var build = BuildingQueueMgr.instance().first(cid);
-        Assert.Equal((1, 100, 30L), (build.itemType, build.slotId, build.needed));
+        Assert.Equal((1, 101, 30L), (build.itemType, build.slotId, build.needed));
         Assert.Equal(wood - 100, res.getCountForType(2, cid));
         // A one-minute hourglass lands it; the sync after it brings the server's rate: 100 more an hour.
         var sped = new CityJobTests.Done();
@@ -64,7 +64,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         BuildingQueueMgr.instance().update();
         Await(() => res.GetBaseProduction(1, cid) != rate);
         Assert.Equal(rate + 100, res.GetBaseProduction(1, cid));
-        Assert.Equal(1, Building.instance().getCountForType(1, cid));
+        Assert.Equal(2, Building.instance().getCountForType(1, cid));
     }
 
     [Fact]
