@@ -408,7 +408,6 @@ public class CreatBuilding : Menu
 
     protected virtual void gotoStandardBuilding(Building.BuildingInfo buildingInfo)
     {
-        nc.push(con2);
         menuHead.leftHandler = menuLeft;
 
         // A null argument re-shows the current selection, as handleComplete does.
@@ -417,6 +416,7 @@ public class CreatBuilding : Menu
             this.buildingInfo = buildingInfo;
         }
         this.selectBuildingInfo = this.buildingInfo;
+        nc.push(con2);
         this.UpdateSubContainerView();
     }
 

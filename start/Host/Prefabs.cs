@@ -595,6 +595,29 @@ namespace GameHost {
                         (i.titleBgLeft, 0, 30, 200, 40), (i.titleBgRight, 440, 30, 200, 40), (i.titleBgEdgeUP, 0, 28, 640, 2),
                         (i.titleBgEdgeDown, 0, 70, 640, 2), (i.itemTitle, 200, 20, 240, 60));
                     break;
+                // The build menu's details of a building, over its list (Init puts the parts in con2): the picture, the
+                // description, the level and its text, the requirements (the code sets their top), the error or the
+                // instant build's tip, the time over the build button (the code moves both to the second column)
+                // beside the instant build's price and button; the tutorial's build button hidden.
+                case CreatBuilding m:
+                    Place((m.con2, 0, 150, 640, 810), (m.st2_l_bg1, 0, 0, 640, 810), (m.st2_l_bg2, 10, 0, 620, 310), (m.st2_l_img, 20, 0, 180, 180),
+                        (m.st2_l_description, 220, 0, 400, 100), (m.st2_l_level, 220, 110, 400, 35), (m.st2_l_level_des, 220, 150, 400, 150),
+                        (m.st2_requirecon, 20, 320, 600, 0), (m.st2_l_error, 20, 630, 600, 40), (m.sc_l_instanttip, 20, 630, 600, 40), (m.st2_l_time, 140, 680, 200, 40),
+                        (m.st2_btn_build, 140, 730, 200, 60), (m.st2_btn_build_fte, 140, 730, 200, 60), (m.st2_l_price, 420, 680, 200, 40),
+                        (m.crossIcon, 420, 680, 60, 40), (m.st2_btn_buildnow, 420, 730, 200, 60));
+                    m.st2_btn_build_fte.SetVisible(false);
+                    break;
+                // The requirements' box (its list's height follows its rows): the heads of its columns over the rows;
+                // a row: what is needed, how much (a building's prestige under it), what the player has, the mark.
+                case RequireContent r:
+                    Place((r.sbg_1, 0, 0, 600, 40), (r.sbg_2, 0, 40, 600, 0), (r.l_needTitle, 20, 5, 230, 35), (r.l_needNum, 260, 5, 160, 35),
+                        (r.l_have, 430, 5, 170, 35), (r.scroll, 0, 40, 600, 0));
+                    break;
+                case RequireItem i:
+                    i.rect = new Rect(0, 0, 600, 40);
+                    Place((i.title, 20, 0, 230, 40), (i.l_required, 260, 0, 160, 40), (i.l_reqPrestige, 260, 25, 160, 15), (i.l_own, 430, 0, 130, 40),
+                        (i.l_ownPrestige, 430, 25, 130, 15), (i.l_ok, 565, 5, 30, 30));
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);
