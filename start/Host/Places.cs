@@ -29,10 +29,12 @@ namespace GameHost {
             Rect area = c is UIObject u && u.rect.width > 0 ? new Rect(0, 0, u.rect.width, u.rect.height) : new Rect(0, 0, 640, 960);
             List<UIObject> parts = PartsOf(c);
             float top = parts.OfType<MenuHead>().Any() || c.GetType().GetField("clone_menuHead") != null ? 146f + Gap : 0f;
-            // Tabs stack under the head, one under another (every ToolBar's own place is the first one's).
-            float tabs = -1;
+            // Tabs stack under the head, one under another (every ToolBar's own place is the first one's; one that a
+            // Layout case put elsewhere, in a box of its own, stays).
+            float tabs = -1, first = -1;
             foreach (ToolBar bar in parts.OfType<ToolBar>().Where(b => b.rect.height > 0).Distinct()) {
-                if (tabs >= 0 && bar.rect.y <= tabs) bar.rect.y = tabs + Gap;
+                if (first < 0) first = bar.rect.y;
+                else if (bar.rect.y == first && bar.rect.y <= tabs) bar.rect.y = tabs + Gap;
                 tabs = bar.rect.yMax;
             }
             foreach (UIObject p in parts.Where(p => p.rect.height > 0 && (p is MenuHead || p is ToolBar) && p.rect.y < area.height / 3))

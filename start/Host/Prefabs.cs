@@ -342,9 +342,11 @@ namespace GameHost {
                 // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
                 // description; a training's row: its count, progress, time, speed-up and cancel buttons.
                 case BarrackMenu b:
-                    b.troopTab.rect = b.trainTab.rect = new Rect(0, 0, 640, 960);
-                    b.troopSubTab.rect = new Rect(20, 210, 600, 50);
-                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 270, 640, 560);
+                    b.trainTab.rect = new Rect(0, 0, 640, 960);
+                    // (The troops' tab 40 down: the code puts the basic list 230 down in it, under the kinds.)
+                    b.troopTab.rect = new Rect(0, 40, 640, 920);
+                    b.troopSubTab.rect = new Rect(20, 170, 600, 50);
+                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 230, 640, 560);
                     b.trainningList.rect = new Rect(0, 210, 640, 620);
                     b.trainningList.rowDist = 140;
                     b.trainEmpty.rect = new Rect(20, 400, 600, 60);
@@ -366,20 +368,20 @@ namespace GameHost {
                     i.owned.rect = new Rect(460, 10, 170, 30);
                     i.description.rect = new Rect(150, 45, 470, 85);
                     break;
-                // The training of a troop, over the barracks' tabs: its name, description and back button, its
-                // tabs (train, dismiss), the count, its slider, the time and the train button.
+                // The training of a troop, over the barracks' tabs: its back button, name, description and picture, its
+                // kind, stars, strength, speed, load, might and upkeep (the code puts the upkeep's figure and the stars);
+                // its tabs (train, dismiss), the count, its slider (or the lock), the time and the train button; the
+                // requirements under them, the troop's sayings at the bottom.
                 case TrainTroop t:
                     t.rect = new Rect(0, 0, 640, 960);
-                    t.btnBack.rect = new Rect(10, 220, 90, 90);
-                    t.troopName.rect = new Rect(150, 220, 460, 40);
-                    t.description.rect = new Rect(150, 260, 460, 80);
-                    t.tab.rect = new Rect(20, 360, 600, 50);
-                    t.owned.rect = new Rect(40, 420, 300, 30);
-                    t.trainCnt.rect = new Rect(40, 460, 200, 60);
-                    t.slider.rect = new Rect(260, 470, 340, 40);
-                    t.unitUnlock.rect = new Rect(40, 460, 560, 60);
-                    t.trainTime.rect = new Rect(40, 540, 320, 40);
-                    t.btnTrain.rect = new Rect(380, 540, 240, 60);
+                    Place((t.btnBack, 10, 220, 90, 90), (t.icon, 530, 220, 90, 90), (t.troopName, 110, 220, 410, 40), (t.description, 110, 260, 410, 60),
+                        (t.propertyBack, 0, 320, 640, 100), (t.l_type, 420, 325, 60, 30), (t.l_ribbon, 500, 325, 120, 30), (t.level, 505, 325, 120, 30),
+                        (t.attack, 20, 325, 200, 30), (t.health, 220, 325, 200, 30), (t.speed, 20, 355, 200, 30), (t.load, 220, 355, 200, 30),
+                        (t.might, 420, 355, 200, 30), (t.upkeepTitle, 20, 385, 100, 30), (t.upkeep, 130, 385, 150, 30),
+                        (t.trainAreaBack, 0, 420, 640, 230), (t.trainAreaBorder, 0, 420, 640, 230), (t.reconBack, 0, 650, 640, 240),
+                        (t.tab, 20, 425, 600, 50), (t.owned, 40, 480, 300, 30), (t.trainCnt, 40, 515, 200, 60), (t.slider, 260, 525, 340, 40),
+                        (t.unitUnlock, 40, 515, 560, 60), (t.trainTime, 40, 590, 320, 40), (t.btnTrain, 380, 585, 240, 60),
+                        (t.reqCon, 20, 660, 600, 0), (t.lose, 20, 900, 600, 25), (t.win, 20, 930, 600, 25));
                     break;
                 // The embassy's allies' tab: its list, or the line on the player's alliance and the button to it; the
                 // watchtower's attacks' tab: its list and the tip of an empty one.
@@ -689,8 +691,25 @@ namespace GameHost {
                     break;
                 // The academy's technologies (the list, a technology's page) under its tabs; a technology's and an artifact
                 // kind's row: its picture, name and description.
-                case TechnologyList or TechnologyContent:
-                    ((UIObject)c).rect = new Rect(0, 210, 640, 750);
+                case TechnologyList l:
+                    l.rect = new Rect(0, 210, 640, 750);
+                    break;
+                // A technology's page: its back button, name, picture and description; one of its four status boxes
+                // (the code shows one) over the requirements (the code sets their top): the time over the research
+                // button beside the instant research's price and button; the research under way (its line, time, cancel
+                // and speed-up buttons); the line why it cannot; the instant research's tip beside its button.
+                case TechnologyContent t:
+                    t.rect = new Rect(0, 210, 640, 750);
+                    t.status_con1.component = new UIObject[] { t.l_cm_time, t.btn_research, t.l_price, t.crossIcon, t.btn_instantResearch };
+                    t.status_con2.component = new UIObject[] { t.l_up_status, t.l_up_time, t.btn_cancel, t.btn_speedup };
+                    t.status_con3.component = new UIObject[] { t.l_bg, t.l_notmet };
+                    t.status_con4.component = new UIObject[] { t.l_instanttip, t.l_price, t.crossIcon, t.btn_instantResearch };
+                    t.status_con1.rect = t.status_con2.rect = t.status_con3.rect = t.status_con4.rect = new Rect(0, 195, 640, 85);
+                    Place((t.btn_back, 10, 0, 90, 50), (t.l_title, 110, 0, 510, 45), (t.l_icon, 20, 55, 130, 130), (t.l_description, 170, 55, 450, 130),
+                        (t.l_cm_time, 100, 0, 220, 30), (t.btn_research, 100, 30, 220, 50), (t.l_price, 360, 0, 220, 30), (t.crossIcon, 360, 0, 40, 30),
+                        (t.btn_instantResearch, 360, 30, 220, 50), (t.l_up_status, 20, 0, 300, 30), (t.l_up_time, 20, 35, 300, 30),
+                        (t.btn_cancel, 330, 30, 140, 50), (t.btn_speedup, 480, 30, 140, 50), (t.l_bg, 0, 0, 640, 85), (t.l_notmet, 20, 10, 600, 65),
+                        (t.l_instanttip, 20, 0, 330, 85), (t.clone_requirecon, 20, 285, 600, 0));
                     break;
                 case TechnologyItem i:
                     Place((i.l_img, 10, 10, 100, 100), (i.l_title, 120, 10, 420, 35), (i.l_description, 120, 50, 420, 60), (i.btn_right, 550, 35, 70, 50));
@@ -698,18 +717,26 @@ namespace GameHost {
                 case ArtifactCategoryItem i:
                     Place((i.lbl_icon, 10, 10, 100, 100), (i.lblTitle, 120, 10, 420, 35), (i.lblDes, 120, 50, 420, 60), (i.btnNext, 550, 35, 70, 50));
                     break;
+                // A building's details under the menu's tabs: the picture, the description, the next level's title and text
+                // (and the help button) over the status (its line and time over the two buttons, which the code moves to its columns, the instant
+                // build's price; the error's line over them), the requirements under them (the code sets their top) with the
+                // salvage and demolish buttons under those.
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
-                    b.content.rect = new Rect(0, 40, 640, 300);
-                    b.statuscon.rect = new Rect(0, 340, 640, 110);
+                    b.content.rect = new Rect(0, 56, 640, 180);
+                    b.statuscon.rect = new Rect(0, 240, 640, 120);
                     Place(b.content, "img_building", 20, 0, 170, 170);
-                    Place(b.content, "l_description", 200, 0, 420, 110);
-                    Place(b.content, "l_title2", 200, 120, 420, 30);
-                    Place(b.content, "l_content2", 200, 150, 420, 110);
+                    Place(b.content, "l_description", 200, 0, 360, 75);
+                    Place(b.content, "l_title2", 200, 80, 420, 30);
+                    Place(b.content, "l_content2", 200, 110, 420, 70);
+                    Place(b.content, "btn_destroy", 20, 0, 200, 60);
+                    Place(b.content, "btn_deconstruct", 420, 0, 200, 60);
                     Place(b.statuscon, "l_status", 20, 0, 400, 30);
                     Place(b.statuscon, "l_time", 20, 30, 500, 30);
-                    Place(b.statuscon, "btn_ac1", 40, 60, 260, 50);
-                    Place(b.statuscon, "btn_ac2", 352, 60, 260, 50);
+                    Place(b.statuscon, "l_price", 352, 30, 250, 30);
+                    Place(b.statuscon, "btn_ac1", 140, 62, 200, 50);
+                    Place(b.statuscon, "btn_ac2", 352, 62, 200, 50);
+                    Place((b.sc_l_err, 20, 240, 370, 106), (b.btnHelp, 570, 56, 50, 50));
                     break;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -60,6 +61,46 @@ public class CityJobTests
         public object Call(object[] args) { Args = args; return null; }
     }
 
+
+    // What the screen shows is in front: the button or label with the text tapped, frames run until the menu
+    // of the type is the current one.
+    internal static T Open<T>(Game game, string text) where T : Menu {
+        Assert.True(game.Click(text), text);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is T, 300), text);
+        game.RunUntilIdle(600, 10);
+        return (T)MenuMgr.instance.GetCurMenu();
+    }
+
+    internal static void Tap(Game game, string text) {
+        Assert.True(game.Click(text), text);
+        game.RunUntilIdle(600, 10);
+    }
+
+    // Back to the city: each menu's home button.
+    internal static void Home(Game game) {
+        for (int i = 0; i < 4 && MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom; i++)
+            Tap(game, "button_home_normal");
+        Assert.True(MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+    }
+
+    // The player's seed on the server, brought up to the server's now (an operator's change of it where given).
+    internal static JsonObject ServerSeed(Game game, Action<JsonObject> change = null) {
+        JsonObject copy = null;
+        game.Server.Edit(s => {
+            var player = s["players"][Datas.instance().tvuid().ToString()].AsObject();
+            GameServer.City.Settle(player, player["seed"].AsObject(), CityId);
+            change?.Invoke(player["seed"].AsObject());
+            copy = player["seed"].DeepClone().AsObject();
+        });
+        return copy;
+    }
+
+    // The server's stock of a resource (food 1 ... ore 4) and the client's, which should agree.
+    static void SameStocks(Game game) {
+        var seed = ServerSeed(game);
+        for (int r = 1; r <= 4; r++)
+            Assert.InRange(GameServer.City.Num(seed["resources"]["city" + CityId]["rec" + r]["a0"]) / 3600 - Resource.instance().getCountForType(r, CityId), -2, 2);
+    }
 
     // A building of the type put up in the empty slot (level 1: 30 s on the server), finished at once by a
     // one-minute hourglass.
@@ -183,6 +224,49 @@ public class CityJobTests
             // Food: the city's 100 an hour and the first farm's 100.
             Assert.EndsWith(" 5,000 (200/h)", lines[1]);
             Assert.All(lines.Skip(2), line => Assert.EndsWith(" 5,000 (100/h)", line));
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void ABarracksGoesUpOnAnEmptySlotOfTheCityAndAFarmOnTheFieldsOneFinishedByAnHourglassOneByGems()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            // Gems the player bought (on the server, and in the client's seed as a purchase leaves them).
+            ServerSeed(game, s => GameServer.City.SetGems(s, 100, 0));
+            Seed["player"]["gems"].Value = "100";
+            double food = Resource.instance().getCountForType(1, cid);
+            Open<CreatBuilding>(game, "Empty slot 3");
+            Tap(game, "Barracks");
+            Tap(game, "Build");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
+            Assert.True(Resource.instance().getCountForType(1, cid) < food);
+            // The chrome's building queue opens it; its speed-up lists the hourglasses.
+            Open<BarrackMenu>(game, "Building");
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Use");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
+            Home(game);
+
+            Tap(game, "button_switchview_city_normal");
+            Open<CreatBuilding>(game, "Empty slot 101");
+            Tap(game, "Farm");
+            Tap(game, "Build");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
+            Assert.True(game.Click("Building"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom, 300));
+            game.RunUntilIdle(600, 10);
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Finish Now");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
+
+            var server = ServerSeed(game);
+            var city = server["buildings"]["city" + cid];
+            Assert.Equal(("13", "1", "1", "1"), (city["pos3"]["a0"].ToString(), city["pos3"]["a1"].ToString(), city["pos101"]["a0"].ToString(), city["pos101"]["a1"].ToString()));
+            Assert.Equal(GameServer.City.Num(server["player"]["gems"]), Payment.instance().Gems);
+            Assert.True(Payment.instance().Gems < 100);
+            SameStocks(game);
         } finally { End(game); }
     }
 
