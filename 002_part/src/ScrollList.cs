@@ -110,10 +110,11 @@ public class ScrollList : UIObject
 
 	/// <summary>
 	/// One row per element of data; rows made before are reused and the ones left over destroyed.
+	/// The list keeps data: an element that leaves it (a training that ends) takes its row along.
 	/// </summary>
 	public virtual void SetData(UnityScript.Lang.Array data)
 	{
-		datas = data == null ? new UnityScript.Lang.Array() : new UnityScript.Lang.Array((System.Collections.IEnumerable)data);
+		datas = data == null ? new UnityScript.Lang.Array() : data;
 		int count = datas.length;
 		if (fixedItems != null && count > fixedItems.Length)
 			count = fixedItems.Length;
@@ -388,6 +389,8 @@ public class ScrollList : UIObject
 			else if (offset < 0 || offset > max)
 				targetOffset = Mathf.Clamp(offset, 0, max);
 		}
+		if (items.length != datas.length && (fixedItems == null || items.length < fixedItems.Length))
+			SetData(datas);
 		for (int i = 0; i < items.length; i++)
 			(items[i] as ListItem).Update();
 	}

@@ -76,6 +76,19 @@ public class CityJobTests
         game.RunUntilIdle(600, 10);
     }
 
+    // The start again on the same data folder (the same device and player): the city from the server's state,
+    // the menu that a login opens (the day's gamble) closed.
+    internal static Game Restart(Game game) {
+        string folder = game.DataFolder;
+        End(game);
+        var again = Game.Start(folder);
+        Assert.True(again.RunUntil(() => GameMain.instance()?.getSeed() != null, 6000));
+        again.RunUntilIdle(3000, 200);
+        Home(again);
+        EngineHost.RethrowExceptions = true;
+        return again;
+    }
+
     // Back to the city: each menu's home button.
     internal static void Home(Game game) {
         for (int i = 0; i < 4 && MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom; i++)
@@ -271,39 +284,110 @@ public class CityJobTests
     }
 
     [Fact]
-    public void TroopsTrainOnlyWithABarracksAndTheWallsTrainDefencesEachChargedAndQueuedForTheServersTime()
+    public void TheCastleThenTheWallGoUpTheStocksStayAfterARestartAndABuildTheCityCannotPayIsRefused()
     {
         var game = Boot();
         try {
             int cid = CityId;
-            var res = Resource.instance();
-            // No barracks: no slot, the player is told, nothing goes to the server.
-            var trained = new Done();
-            Barracks.instance().trainUnit(2, 10, 0, trained);
-            game.Frames(5);
-            Assert.Null(trained.Args);
-            Assert.Equal(fortress.Data.getArString("Error.NoTrainSlot"), ErrorMgr.instance().m_errorDialog.errorMsg.txt);
-            Assert.Equal(0, Barracks.instance().Queue.GetTraiQueue().length);
+            Open<NewCastleMenu>(game, "Castle");
+            Tap(game, "Upgrade");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
+            Home(game);
+            Open<WallMenu>(game, "Wall");
+            Tap(game, "Upgrade");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
+            Home(game);
+            var city = ServerSeed(game)["buildings"]["city" + cid];
+            Assert.Equal(("2", "2"), (city["pos0"]["a1"].ToString(), city["pos1"]["a1"].ToString()));
+            SameStocks(game);
 
-            PutUp(game, 13, 3);
-            double food = res.getCountForType(1, cid), gold = res.getCountForType(0, cid), people = res.getCountForType(5, cid);
-            Barracks.instance().trainUnit(2, 10, 0, trained);
-            Assert.True(game.RunUntil(() => trained.Args != null, 300));
-            var train = Assert.Single(Barracks.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Barracks.TrainInfo)) as Barracks.TrainInfo[]);
-            // Ten of unit 2 at 10 gold, 50 food and one person each; the table's 10 s a unit (one command centre at level 1).
-            Assert.Equal((2, 10, 100L), (train.itemType, train.quant, train.needed));
-            Assert.Equal(food - 500, res.getCountForType(1, cid));
-            Assert.Equal(gold - 100, res.getCountForType(0, cid));
-            Assert.Equal(people - 10, res.getCountForType(5, cid));
+            // The city loses its food on the server (an operator's change); the restart shows the server's stocks.
+            ServerSeed(game, s => s["resources"]["city" + cid]["rec1"]["a0"] = 0);
+            game = Restart(game);
+            SameStocks(game);
+            Assert.Contains("\"Academy\"", game.Screen());
+            Open<CreatBuilding>(game, "Empty slot 3");
+            Tap(game, "Barracks");
+            Assert.Contains("\"Requirements not met\"", game.Screen());
+            Tap(game, "Build");
+            Assert.Null(BuildingQueueMgr.instance().first(cid));
+        } finally { End(game); }
+    }
 
-            double wood = res.getCountForType(2, cid), stone = res.getCountForType(3, cid);
-            var fortified = new Done();
-            Walls.instance().trainDefense(53, 4, 0, fortified);
-            Assert.True(game.RunUntil(() => fortified.Args != null, 300));
-            var fort = Assert.Single(Walls.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Walls.TrainInfo)) as Walls.TrainInfo[]);
-            Assert.Equal((53, 4, 120L), (fort.itemType, fort.quant, fort.needed));
-            Assert.Equal(wood - 400, res.getCountForType(2, cid));
-            Assert.Equal(stone - 200, res.getCountForType(3, cid));
+    // The troop's training from its row of the barracks' kind tab: the count typed over the most the city can
+    // train, the train button.
+    static void Train(Game game, string kind, string troop, string count) {
+        Tap(game, "Train Troops");
+        Tap(game, kind);
+        Tap(game, troop);
+        var field = GUIRecorder.Records.Last(r => r.Kind == "TextField");
+        game.Tap(field.Rect.center.x, field.Rect.center.y);
+        game.Type(new string('\b', field.Text.Length) + count);
+        Tap(game, "Train");
+    }
+
+    [Fact]
+    public void TheBarracksTrainTwoKindsOfTroopsAndACancelledTrainingGivesBackHalfItsCost()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            // Two barracks in the city (an operator's change), one training each; the restart reads them.
+            ServerSeed(game, s => {
+                s["buildings"]["city" + cid]["pos3"] = GameServer.City.Arr("13", "1", "3", 91);
+                s["buildings"]["city" + cid]["pos4"] = GameServer.City.Arr("13", "1", "4", 92);
+            });
+            game = Restart(game);
+            Open<BarrackMenu>(game, "Barracks");
+            Train(game, "Basic", "Militia", "10");
+            Train(game, "Advanced", "Swordsman", "5");
+            var slots = ServerSeed(game)["training_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(new[] { (1L, 10L), (2L, 5L) }, slots.Select(q => (GameServer.City.Num(q["type"]), GameServer.City.Num(q["quant"]))).OrderBy(q => q));
+            SameStocks(game);
+            Assert.Contains("\"Swordsman\"", game.Screen());
+
+            Tap(game, "Cancel");
+            slots = ServerSeed(game)["training_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(1L, GameServer.City.Num(Assert.Single(slots)["type"]));
+            Assert.False(game.Screen().Contains("\"Swordsman\""), game.Screen());
+            SameStocks(game);
+        } finally { End(game); }
+    }
+
+    // A row's button of the text: the one level with the row's title.
+    static void TapRow(Game game, string title, string button) {
+        var row = GUIRecorder.Records.LastOrDefault(r => r.Kind == "Label" && r.Text == title);
+        Assert.True(row != null, game.Screen());
+        var b = GUIRecorder.Records.First(r => r.Kind == "Button" && r.Text == button && r.Rect.y >= row.Rect.y && r.Rect.y < row.Rect.y + 100);
+        game.Tap(b.Rect.center.x, b.Rect.center.y);
+        game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheWallTrainsTwoKindsOfDefencesEachChargedAsTheServerCharges()
+    {
+        // (The wall lists its defences with the names of the strings the sign-in downloads: a player who takes
+        // the time of the tutorials has them.)
+        var game = NewPlayer.OnTheMainScreen();
+        EngineHost.RethrowExceptions = true;
+        try {
+            int cid = CityId;
+            Open<WallMenu>(game, "Wall");
+            foreach (string defence in new[] { "Spikes", "Crossbows" }) {
+                Tap(game, "Train");
+                TapRow(game, defence, "Train");
+                Assert.Contains("\"" + defence + "\"", game.Screen());
+                // A quarter of the most the wall has room for, on the slider.
+                var slider = GUIRecorder.Records.Last(r => r.Kind == "HorizontalSlider").Rect;
+                game.Tap(slider.x + slider.width / 4, slider.center.y);
+                Tap(game, "Train");
+                Assert.True(game.RunUntil(() => GUIRecorder.Find("In Training", "Toggle")?.Value == "on", 300), game.Screen());
+            }
+            var slots = ServerSeed(game)["fortify_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(new[] { 52L, 53L }, slots.Select(q => GameServer.City.Num(q["type"])).OrderBy(t => t));
+            Assert.Contains("\"Spikes\"", game.Screen());
+            Assert.Contains("\"Crossbows\"", game.Screen());
+            SameStocks(game);
         } finally { End(game); }
     }
 
