@@ -72,7 +72,7 @@ public class CityJobTests
     }
 
     internal static void Tap(Game game, string text) {
-        Assert.True(game.Click(text), text);
+        Assert.True(game.Click(text), text + "\n" + game.Screen());
         game.RunUntilIdle(600, 10);
     }
 
@@ -366,10 +366,7 @@ public class CityJobTests
     [Fact]
     public void TheWallTrainsTwoKindsOfDefencesEachChargedAsTheServerCharges()
     {
-        // (The wall lists its defences with the names of the strings the sign-in downloads: a player who takes
-        // the time of the tutorials has them.)
-        var game = NewPlayer.OnTheMainScreen();
-        EngineHost.RethrowExceptions = true;
+        var game = Boot();
         try {
             int cid = CityId;
             Open<WallMenu>(game, "Wall");
@@ -391,24 +388,36 @@ public class CityJobTests
         } finally { End(game); }
     }
 
+    // A technology's page in the academy.
+    static void Technology(Game game, string title) {
+        Open<AcademyBuilding>(game, "Academy");
+        Tap(game, "Technology");
+        Tap(game, title);
+    }
+
     [Fact]
-    public void AResearchOrderChargesTheDoubledCostAndTakesTheOneQueueOfTheCity()
+    public void TheAcademyStartsTwoResearchesTheFirstSpedUpByAnHourglass()
     {
         var game = Boot();
         try {
             int cid = CityId;
-            var res = Resource.instance();
-            double food = res.getCountForType(1, cid), ore = res.getCountForType(4, cid);
-            Research.instance().upgrade(1, 1);
+            Technology(game, "Food Production (Lv 0)");
+            Tap(game, "Research");
             Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
-            var study = Research.instance().getItemAtQueue(0, cid);
-            // Level 1 of technology 1: the table's cost once; the client's own 30 s for its first level.
-            Assert.Equal((1, 1, 30L), (study.id, study.level, study.needed));
-            Assert.Equal(food - 500, res.getCountForType(1, cid));
-            Assert.Equal(ore - 100, res.getCountForType(4, cid));
-            Assert.True(Research.instance().isQueueFull(cid));
-            // A second order while the city researches is refused before it reaches the server.
-            Assert.False(Research.instance().upgrade(2, 1));
+            Home(game);
+            Technology(game, "Food Production (Lv 0)");
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Use");
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) == null, 600));
+            Home(game);
+            Technology(game, "Lumber Production (Lv 0)");
+            Tap(game, "Research");
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
+
+            var server = ServerSeed(game);
+            Assert.Equal(1, GameServer.City.Num(server["tech"]["tch1"]));
+            Assert.Equal(2, GameServer.City.Num(server["queue_tch"]["city" + cid]["a0"]["a0"]));
+            SameStocks(game);
         } finally { End(game); }
     }
 }

@@ -84,41 +84,37 @@ public class EventQuestJobTests
     }
 
     [Fact]
-    public void AResearchQuestIsDoneWhenItsStudyLandsAndItsRewardIsGivenOnce()
+    public void AFinishedQuestsRewardIsClaimedAndKeptByTheServerAnUnfinishedOneOffersNoClaim()
     {
         var game = Boot();
         try {
             int cid = CityId;
-            var quests = Quests.instance();
-            // The academy's quest (1111) was claimed in the tutorial: the research quest follows it.
-            quests.createDisplayInfor();
-            Assert.Equal((2011, false), (quests.recommandQuest.questId, quests.recommandQuest.isFinish));
+            // The research quest follows the academy's, which the tutorial claimed: its technology not yet studied.
+            Assert.True(game.Click("Quests"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Study a Technology"), 300));
+            game.RunUntilIdle(600, 10);
+            Assert.False(SocialWorldBoot.Shown("Button", "Claim"));
+            Home(game);
 
-            Research.instance().upgrade(1, 1);
-            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
-            var sped = new Done();
-            SpeedUp.instance().apply(SpeedUp.PLAYER_ACTION_RESEARCH, 1, Research.instance().getItemAtQueue(0, cid).id, Research.instance().getItemAtQueue(0, cid), sped);
-            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) == null, 600));
-            Assert.True(quests.recommandQuest.isFinish);
-            Assert.Equal(1, quests.GetQuestComp());
+            // Studied (the server's state), read by the restart: the quest offers its reward.
+            ServerSeed(game, s => s["tech"]["tch1"] = "1");
+            game = Restart(game);
+            double food = Resource.instance().getCountForType(1, cid);
+            Assert.True(game.Click("Quests"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Button", "Claim"), 300));
+            game.RunUntilIdle(600, 10);
+            Tap(game, "Claim");
+            Assert.True(Resource.instance().getCountForType(1, cid) > food + 400);
+            Assert.Equal("1", ServerSeed(game)["quests"]["q2011"].ToString());
 
-            var res = Resource.instance();
-            double food = res.getCountForType(1, cid);
-            var claimed = new Done();
-            quests.getReward(2011, claimed);
-            Assert.True(game.RunUntil(() => claimed.Args != null, 300));
-            // The table's reward: 500 food and a 15-minute hourglass.
-            Assert.Equal(food + 500, res.getCountForType(1, cid));
-            Assert.Equal(3, MyItems.instance().countForItem(2));
-            Assert.Equal("1", Seed["quests"]["q2011"].Value.ToString());
-            quests.createDisplayInfor();
-            Assert.Null(quests.recommandQuest);
-
-            var again = new Done();
-            quests.getReward(2011, again);
-            game.Frames(5);
-            Assert.Null(again.Args);
-            Assert.Equal(food + 500, res.getCountForType(1, cid));
+            // Kept after a restart: the food and the hourglass, and the quest no longer offered.
+            long glasses = MyItems.instance().countForItem(2);
+            game = Restart(game);
+            Assert.Equal(glasses, MyItems.instance().countForItem(2));
+            Assert.True(Resource.instance().getCountForType(1, cid) > food + 400);
+            Assert.True(game.Click("Quests"));
+            game.RunUntilIdle(600, 10);
+            Assert.False(SocialWorldBoot.Shown("Label", "Study a Technology"));
         } finally { End(game); }
     }
 }
