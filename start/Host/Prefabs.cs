@@ -71,30 +71,41 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else Parts(go, go.AddComponent(type));
+            } else OwnParts(go, go.AddComponent(type), 0);
             return go;
         }
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
         // Transform field a child object of its name, a field of a widget type of the NGUI stand-in a child
-        // holding that widget, a GameObject field named as a prefab (itemPrefab) an empty prefab of its own,
-        // a field of the type of a component above the pane (a content pane's frame) that component.
+        // holding that widget, a GameObject field named as a prefab (itemPrefab) a prefab of its own (holding
+        // the part PrefabFields names), a field of the type of a component above the pane (a content pane's frame) that
+        // component, else a child holding a part of a game class that stands on a widget (OwnPart).
         static void Parts(GameObject go, Component c) {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
+                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+                            ? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
-                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
+                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
                     if (part != null) f.SetValue(c, part);
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
+
+        // A part of a game class that stands on a widget (a check box on its texture): a child holding it with its widget parts.
+        static Component OwnPart(GameObject go, string name, Type type) {
+            if (type.Assembly != game || type.IsAbstract || !type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0?.Assembly == ngui)) return null;
+            GameObject child = Child(go, name);
+            Component part = child.AddComponent(type);
+            Parts(child, part);
+            return part;
+        }
 
         // The widget a pane's part object holds where the pane reads it from the object: the shop's rows' table.
         static readonly System.Collections.Generic.Dictionary<string, Type> PartWidgets = new() {
@@ -107,18 +118,28 @@ namespace GameHost {
         }
 
         // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
-        // holding that class with its widget parts.
+        // holding that class with its widget parts, and the button its prefab holds (ItemButtons).
         static Component ItemPrefab(string name, Type type) {
             Component item = Prefab(name, type).GetComponent(type);
             Parts(item.gameObject, item);
+            if (ItemButtons.TryGetValue(type.Name, out var b))
+                ((Component)type.GetField(b.part, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item)).gameObject
+                    .AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)item, b.method));
             return item;
         }
 
+        // The part of a row that is its button and the row's method a click calls: a package of the shop is bought by its price.
+        static readonly System.Collections.Generic.Dictionary<string, (string part, string method)> ItemButtons = new() {
+            ["BasicItem"] = ("priceLabel", "BuyProduct"),
+        };
+
         // The menus of MenuMgr's table that show a widget-UI pane (their prefab: a KOMNGUIMenu whose
         // NGUIMenuContainer copies the pane's prefab): the pane that the same screen's NGUIMenuPaneName
-        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu").
+        // opens, or the pane that names the menu (the siege report's view pops "AllianceWarReportPopMenu"),
+        // or the pane made for it (the battle's replay).
         static readonly System.Collections.Generic.Dictionary<string, string> MenuPanes = new() {
             ["AllianceWarMenu"] = "AllianceWarInfoPane", ["AllianceWarReportPopMenu"] = "AllianceWarReportView",
+            ["AllianceWarReplayMenu"] = "AllianceReplayMenuPaneImpl",
             ["AllianceCityMapPopMenu"] = "AllianceCastleMenuPane",
             ["WorldMergeMainMenu"] = "WorldMergeMainPane", ["WorldMergeInfoMenu"] = "WorldMergeInfoPane",
         };
@@ -185,17 +206,25 @@ namespace GameHost {
         // and the parts of that class it has not (the march menu's rows show no donation's remainder).
         static readonly System.Collections.Generic.Dictionary<string, (Type type, string[] without)> ItemTemplates = new() {
             ["MarchMenu.ins_ResourceItem"] = (typeof(MarchResourceItem2), new[] { "residue", "residueTip" }),
+            ["MarchMenu.ins_GeneralItem"] = (typeof(MarchGeneralItem), new string[0]),
+            ["MarchTypeCon.ins_typeItem"] = (typeof(MarchTypeItem), new string[0]),
+            ["MarchBoostCon.ins_boostItem"] = (typeof(PropItem), new string[0]),
+            ["BookmarkMenu.listItem"] = (typeof(BookmarkItem), new string[0]),
+            ["RallyMarchInfo.ins_troopItem"] = (typeof(RallyTroopItem), new string[0]),
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
             ["ChatMenu.tempItem"] = (typeof(MessageItem), new string[0]),
             ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
             ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
+            ["AllianceMembers.ins_item"] = (typeof(LeadersItem), new string[0]),
+            ["Info2_Leaders.ins_leaderItem"] = (typeof(LeadersItem), new string[0]),
             ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
             ["InventoryMenu.itemTemplate"] = (typeof(InventoryObj), new string[0]),
             ["InventoryMenu.myItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.myBulkItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.castarShopItemTemplate"] = (typeof(CastarShopItem), new string[0]),
+            ["SellItemPopup.itemTemplate"] = (typeof(SellItem), new string[0]),
         };
 
         // A menu's field that stands for a part its prefab shares with another field: the inventory's
@@ -204,9 +233,10 @@ namespace GameHost {
             ["InventoryMenu.itemShop"] = "titleTab",
         };
 
-        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
+            ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
         };
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
@@ -301,8 +331,21 @@ namespace GameHost {
                         Component part = holder.AddComponent(f.FieldType);
                         f.SetValue(c, part);
                         if (holder != go) OwnParts(holder, part, depth + 1);
+                        // A tab button takes taps (its button), and its label says the words the prefab gives it.
+                        if (part is TabViewBtnCtrl) {
+                            holder.AddComponent<UIButton>();
+                            if (TabWords.TryGetValue(f.Name, out string key)) {
+                                var words = holder.GetComponentInChildren<UILabel>().gameObject.AddComponent<NGUILocalize>();
+                                typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(words, key);
+                            }
+                        }
                     }
         }
+
+        // The words of the skill library's rarity tabs.
+        static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
+            ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
+        };
 
         // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
         // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
@@ -315,11 +358,12 @@ namespace GameHost {
         // Where the parts that building menus share stand (their prefabs' layout, in the 640 x 960 GUI
         // space): a menu's head with its title, back button and gems; its tabs under it; a building's
         // details (the picture, the description and the next level's, the status and its two buttons);
-        // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
+        // the teleport menu's title, picture, the city's place, the two coordinate fields with their names, the
+        // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows;
-        // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
-        // and the museum's artifact kinds.
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign, the city list and their rows;
+        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
+        // and the museum's artifact kinds and artifacts.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -337,6 +381,8 @@ namespace GameHost {
                     t.yField.rect = new Rect(390, 420, 150, 60);
                     t.btnSubmit.rect = new Rect(60, 760, 240, 70);
                     t.btnCancel.rect = new Rect(340, 760, 240, 70);
+                    Place((t.title, 100, 20, 440, 60), (t.icon, 40, 150, 100, 100), (t.curCoord, 160, 150, 440, 100), (t.line, 20, 265, 600, 4),
+                        (t.newCoord, 40, 300, 560, 60), (t.xLabel, 40, 420, 90, 60), (t.yLabel, 300, 420, 80, 60), (t.notify, 40, 520, 560, 200));
                     break;
                 // The barracks' tabs over the whole menu: the troops' kinds and list under the tabs, the training
                 // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
@@ -395,11 +441,22 @@ namespace GameHost {
                     w.blankTip.rect = new Rect(20, 400, 600, 60);
                     break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
-                // one, the march button at the bottom.
+                // one, the march button at the bottom; a march's details over the marches' list (the menu puts it
+                // at y 150): its back button and title under the tabs, the general's picture, name, the march's
+                // type, status, target and owner, its troops' list, the recall or speed-up button (the code centres it).
                 case RallyPointBuilding r:
                     r.con2_troopScroll.rect = r.con3_moveScroll.rect = new Rect(20, 210, 600, 560);
                     r.blankTip.rect = new Rect(20, 400, 600, 60);
                     r.btn_2March.rect = new Rect(190, 780, 260, 60);
+                    break;
+                case RallyMarchInfo r:
+                    r.rect = new Rect(0, 150, 640, 620);
+                    r.component = new UIObject[] { r.l_bg1, r.btn_back, r.l_title, r.l_img, r.knightAvatar, r.l_name, r.l_type, r.l_status, r.l_tileType,
+                        r.l_owner, r.seperateLine, r.scroll_troop, r.btn_recall, r.btn_speedup };
+                    Place((r.btn_back, 10, 60, 90, 50), (r.l_title, 110, 60, 510, 50), (r.l_bg1, 0, 120, 640, 170), (r.l_img, 20, 130, 110, 110),
+                        (r.knightAvatar, 20, 130, 110, 110), (r.l_name, 150, 125, 470, 30), (r.l_type, 150, 158, 470, 30), (r.l_status, 150, 191, 470, 30),
+                        (r.l_tileType, 150, 224, 470, 30), (r.l_owner, 150, 257, 470, 30), (r.seperateLine, 0, 295, 640, 4), (r.scroll_troop, 0, 300, 640, 230),
+                        (r.btn_recall, 0, 545, 260, 60), (r.btn_speedup, 0, 545, 260, 60));
                     break;
                 case WallMenu w:
                     w.wallTroops.rect = w.menuTrainWall.rect = w.trainningList.rect = new Rect(0, 210, 640, 700);
@@ -480,6 +537,77 @@ namespace GameHost {
                 case AllianceSearchBar b:
                     Place((b.it_search, 10, 0, 420, 60), (b.btn_x, 440, 0, 60, 60), (b.btn_search, 510, 0, 120, 60));
                     break;
+                // A member's alliance tabs under the menu's tabs (y 150 on, the bottom bar at 705 in them): the info tab's
+                // scroll view (the code stacks its details and its bottom box in it): the name, rename and help buttons,
+                // the leader, members, ranking, might, requirements and description rows, the level with its bar and the
+                // donation buttons; the bottom box's rows (an option row each), the message and leave buttons.
+                case AllianceInfo2 a:
+                    a.rect = new Rect(0, 150, 640, 810);
+                    break;
+                case Info2_Main m:
+                    m.rect = new Rect(0, 0, 640, 810);
+                    m.component = new UIObject[] { m.scroll_view };
+                    m.detailCon.component = new UIObject[] { m.l_bg2, m.l_bg1, m.ld_name, m.iconRename, m.btnRename, m.btnHelp, m.sv_l_leader, m.ld_leader,
+                        m.sv_l_members, m.ld_members, m.sv_l_ranking, m.glory_icon, m.ld_ranking, m.sv_l_might, m.ld_might, m.sv_l_join, m.btn_joinMatch,
+                        m.sv_l_des, m.btn_des, m.allianceIcon, m.lblAllianceLvl, m.percentBack, m.percentBar, m.percent, m.apNew, m.btnDonate, m.btnDonateItem, m.btnDonateRules };
+                    m.bottomCon.component = new UIObject[] { m.sv_box, m.btn_message, m.btn_leave };
+                    Place((m.scroll_view, 0, 62, 640, 640), (m.detailCon, 0, 0, 640, 490), (m.bottomCon, 0, 0, 640, 300), (m.l_bg2, 0, 0, 640, 490), (m.l_bg1, 5, 5, 630, 480),
+                        (m.ld_name, 20, 10, 360, 45), (m.iconRename, 390, 15, 35, 35), (m.btnRename, 430, 10, 120, 45), (m.btnHelp, 560, 10, 60, 45),
+                        (m.sv_l_leader, 20, 60, 160, 35), (m.ld_leader, 180, 60, 440, 35), (m.sv_l_members, 20, 100, 160, 35), (m.ld_members, 180, 100, 440, 35),
+                        (m.sv_l_ranking, 20, 140, 160, 35), (m.glory_icon, 180, 140, 80, 35), (m.ld_ranking, 180, 140, 440, 35), (m.sv_l_might, 20, 180, 160, 35),
+                        (m.ld_might, 180, 180, 440, 35), (m.sv_l_join, 20, 225, 370, 40), (m.btn_joinMatch, 400, 220, 220, 50), (m.sv_l_des, 20, 280, 370, 40),
+                        (m.btn_des, 400, 275, 220, 50), (m.allianceIcon, 20, 340, 70, 60), (m.lblAllianceLvl, 20, 350, 70, 40), (m.percentBack, 100, 355, 420, 35),
+                        (m.percentBar, 100, 355, 420, 35), (m.percent, 100, 355, 420, 35), (m.apNew, 530, 355, 90, 35), (m.btnDonate, 20, 420, 190, 55),
+                        (m.btnDonateItem, 225, 420, 190, 55), (m.btnDonateRules, 430, 420, 190, 55), (m.sv_box, 0, 0, 640, 0), (m.btn_message, 20, 0, 290, 60), (m.btn_leave, 330, 0, 290, 60));
+                    break;
+                case Info_Button b:
+                    b.rect = new Rect(0, 0, 640, 80);
+                    Place((b.l_title, 20, 5, 520, 35), (b.l_content, 20, 40, 520, 30), (b.newIcon, 540, 5, 40, 30), (b.btn_next, 560, 15, 60, 50));
+                    break;
+                // The players asking to join, over the info tab: the head, the list's heads, rows and pages, the count and the two buttons.
+                case Info2_Pending p:
+                    p.component = new UIObject[] { p.nav_head, p.listCon, p.bottom_l, p.btn_refuse, p.btn_accept };
+                    p.listCon.component = new UIObject[] { p.check_all, p.tb_l1, p.tb_l2, p.tb_l3, p.scroll_list, p.b4g };
+                    Place((p.nav_head, 0, 60, 640, 50), (p.listCon, 0, 115, 640, 510), (p.check_all, 10, 0, 50, 40), (p.tb_l1, 70, 0, 250, 40), (p.tb_l2, 330, 0, 130, 40),
+                        (p.tb_l3, 470, 0, 150, 40), (p.scroll_list, 0, 45, 640, 400), (p.b4g, 0, 455, 640, 50), (p.bottom_l, 20, 640, 280, 50), (p.btn_refuse, 310, 635, 150, 60), (p.btn_accept, 470, 635, 150, 60));
+                    break;
+                case NavigatorHead h:
+                    Place((h.btn_back, 10, 0, 100, 50), (h.l_title, 120, 0, 400, 50));
+                    break;
+                case PendingItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.area_Btn, 0, 0, 640, 80), (i.line_bg, 0, 78, 640, 2), (i.checkBox, 10, 20, 40, 40), (i.l_name, 70, 20, 250, 40), (i.l_cn, 330, 20, 130, 40), (i.l_might, 470, 20, 150, 40));
+                    break;
+                // The members tab: its tabs, the members' and the leaders' lists with their heads and the pages; a member's row
+                // (its name, cities, might and mail button: the last login that a head names it has not).
+                case AllianceMembers m:
+                    m.rect = new Rect(0, 150, 640, 810);
+                    m.memCon.component = new UIObject[] { m.tl_1, m.tl_3, m.scroll_list, m.b4g };
+                    m.leadCon.component = new UIObject[] { m.leadCon.tl1, m.leadCon.tl2, m.leadCon.tl3, m.leadCon.scroll_list };
+                    Place((m.tab, 20, 60, 600, 50), (m.memCon, 0, 115, 640, 590), (m.leadCon, 0, 115, 640, 590), (m.tl_1, 70, 0, 250, 40), (m.tl_3, 420, 0, 120, 40),
+                        (m.scroll_list, 0, 45, 640, 480), (m.b4g, 0, 535, 640, 50), (m.leadCon.tl1, 70, 0, 250, 40), (m.leadCon.tl2, 330, 0, 90, 40),
+                        (m.leadCon.tl3, 420, 0, 120, 40), (m.leadCon.scroll_list, 0, 45, 640, 540));
+                    break;
+                // The donations: the title, the resources' rows, the points they bring and the button; the donation
+                // items' tabs, the item's picture, name, description, count held and given today, the count to give.
+                case DonatePopup d:
+                    Place((d.title, 20, 20, 520, 60), (d.resourceList, 20, 100, 600, 640), (d.pointTip, 30, 760, 580, 40), (d.btnDonate, 220, 820, 200, 60));
+                    break;
+                case DonateItemPop d:
+                    Place((d.title, 20, 20, 520, 60), (d.itemTabs, 20, 100, 600, 50), (d.icon, 40, 170, 120, 120), (d.itemName, 180, 170, 420, 40), (d.itemDesc, 180, 215, 420, 80),
+                        (d.owned, 40, 310, 560, 40), (d.todayTip, 40, 355, 560, 40), (d.inputCount, 40, 420, 260, 60), (d.pointTip, 320, 430, 300, 40), (d.btnDonate, 220, 520, 200, 60));
+                    break;
+                // A resource's (or troop's) row of the donation and of the march: its picture and name, the amount to give and
+                // its field, what the city keeps, and the slider between its ends (the code shows the ends or the donation's tips).
+                case MarchResourceItem2 i:
+                    i.rect = new Rect(0, 0, 570, 150);
+                    Place((i.l_img, 10, 10, 70, 70), (i.l_name, 90, 5, 180, 35), (i.actionTip, 280, 5, 70, 40), (i.input_number, 350, 5, 130, 40), (i.residueTip, 90, 45, 90, 30),
+                        (i.residue, 180, 45, 150, 30), (i.l_min, 10, 90, 70, 30), (i.slider, 90, 90, 370, 30), (i.l_max, 470, 90, 100, 30), (i.redFrame, 350, 5, 130, 40));
+                    break;
+                case LeadersItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.l_RaceIcon, 10, 16, 48, 48), (i.btn_name, 70, 15, 250, 50), (i.l_cities, 330, 20, 90, 40), (i.l_might, 420, 20, 120, 40), (i.btn_mail, 540, 15, 90, 50), (i.l_line, 0, 78, 640, 2));
+                    break;
                 // The quests' box (Init fills it, the code sets its top and its list's height): the tabs, the recommended
                 // quest's bar, picture, name, go and claim buttons, the list under them; the tabs' marks of the
                 // campaign; a quest's details (the box the code pushes holds them): their back button, title,
@@ -549,7 +677,7 @@ namespace GameHost {
                 case MarchMenu m:
                     m.navHead.rect = new Rect(0, 0, 640, 90);
                     Place((m.navHead.l_title, 100, 15, 440, 60), (m.navHead.btn_back, 10, 10, 80, 70), (m.mc_type.l_coor, 10, 600, 200, 50),
-                        (m.mc_type.p_it_x, 220, 600, 160, 50), (m.mc_type.p_it_y, 400, 600, 160, 50), (m.ins_capacity, 10, 0, 600, 60),
+                        (m.mc_type.p_it_x, 220, 600, 160, 50), (m.mc_type.p_it_y, 400, 600, 160, 50), (m.mc_type.btn_bookmark, 400, 660, 160, 50), (m.ins_capacity, 10, 0, 600, 60),
                         (m.blankTip, 20, 300, 530, 60), (m.bottomHint, 20, 780, 600, 40), (m.btn_next, 200, 840, 240, 70));
                     foreach (UIObject page in new UIObject[] { m.mc_type, m.con_general, m.con_troop, m.con_resource, m.mc_boost }) page.rect = new Rect(0, 0, 570, 800);
                     foreach (UIObject list in new UIObject[] { m.mc_type.t_scroll, m.scroll_general, m.scroll_troop, m.scroll_troop_legendary, m.scroll_resource, m.mc_boost.l_boosts })
@@ -557,13 +685,37 @@ namespace GameHost {
                     m.ins_GeneralItem.rect = m.ins_TroopItem.rect = m.mc_type.ins_typeItem.rect = m.mc_boost.ins_boostItem.rect = new Rect(0, 0, 570, 120);
                     m.tp_l_resource.rect = m.tp_l_resource2.rect = m.resourceBack.rect = m.l_mtile.rect = m.reassignTime.rect = new Rect(20, 730, 600, 45);
                     break;
-                // A troop's or a resource's row: its picture, name, slider, count field and limits.
-                case MarchResourceItem2 i:
-                    i.rect = i.redFrame.rect = new Rect(0, 0, 550, 140);
-                    Place((i.l_img, 10, 10, 110, 110), (i.l_name, 130, 5, 410, 40), (i.slider, 130, 50, 280, 40), (i.input_number, 420, 45, 120, 50),
-                        (i.l_min, 130, 95, 100, 35), (i.l_max, 240, 95, 300, 35));
-                    foreach (Label l in new[] { i.residueTip, i.residue, i.actionTip }) if (l != null) l.rect = new Rect(130, 95, 410, 35);
+                // A march type's and a general's row: the radio button with the name, the general's level; a boost's row:
+                // its picture, name and description, the price or count and its buttons.
+                case MarchTypeItem i:
+                    i.radioBtn.rect = new Rect(20, 10, 530, 100);
                     break;
+                case MarchGeneralItem i:
+                    Place((i.radioBtn, 20, 10, 400, 100), (i.description, 430, 35, 120, 50));
+                    break;
+                case PropItem i:
+                    Place((i.l_img, 10, 10, 100, 100), (i.l_title, 120, 5, 290, 35), (i.l_description, 120, 45, 290, 70), (i.st1_l_price, 420, 5, 140, 30),
+                        (i.st2_l_num, 420, 5, 140, 30), (i.st1_btn_buyuse, 420, 50, 140, 50), (i.st2_btn_use, 420, 40, 140, 36), (i.st2_btn_buy, 420, 80, 140, 36));
+                    break;
+                // The bookmarks: the head with its title, home, delete and edit buttons and the tick of all, the list, its
+                // pages, the line of an empty one, the filters at the bottom (all, favourite, friendly, hostile); a bookmark's
+                // row: the button of the whole row, the tick (edit mode), the name (or its field), the place, the edit and tag buttons.
+                case BookmarkMenu m:
+                    Place((m.headBgLabel, 0, 0, 640, 86), (m.l_title, 110, 15, 300, 56), (m.btn_home, 10, 8, 90, 70), (m.btn_del, 310, 15, 150, 56),
+                        (m.btn_edit, 470, 15, 150, 56), (m.togbtSelectedAll, 20, 90, 300, 40), (m.scrollList, 0, 135, 640, 635), (m.bg, 0, 775, 640, 60),
+                        (m.b4g, 0, 780, 640, 50), (m.lblEmpty, 20, 300, 600, 60), (m.bottomBgLabel, 0, 850, 640, 110));
+                    for (int i = 0; i < 4; i++) {
+                        new[] { m.lblAll, m.lblFavorite, m.lblFriendly, m.lblHostile }[i].rect = new Rect(160 * i, 850, 160, 110);
+                        new[] { m.btnAll, m.btnFavorite, m.btnFriendly, m.btnHostile }[i].rect = new Rect(160 * i + 30, 855, 100, 100);
+                    }
+                    break;
+                case BookmarkItem i:
+                    i.bgButton.rect = i.bgClick.rect = i.lblbg.rect = new Rect(0, 0, 640, 120);
+                    Place((i.toggle, 10, 40, 40, 40), (i.title, 60, 10, 360, 45), (i.inputTextTitle, 60, 10, 360, 45), (i.description, 60, 60, 360, 45),
+                        (i.lblAttachInfo, 60, 60, 360, 45), (i.btnEdit, 430, 35, 90, 50), (i.btnFavorite, 430, 35, 60, 50), (i.btnFriendly, 500, 35, 60, 50),
+                        (i.btnHostile, 570, 35, 60, 50), (i.divideline, 0, 116, 640, 4));
+                    break;
+                // A troop's or a resource's row: its picture, name, slider, count field and limits.
                 // The city list: its title and line, the list of the cities' rows; a row: its frames and picture, the
                 // city's number and name, the lock or the current city's mark, the switch that hides its troops, the
                 // button of the whole row (drawn after the switch, which keeps its clicks).
@@ -655,6 +807,21 @@ namespace GameHost {
                     ItemRow(i, i.owned, i.btnDetail, i.frame, i.sliderFrame, i.slider, i.buyCnt);
                     Place((i.price, 480, 5, 150, 25), (i.avaliableCount, 480, 40, 150, 25));
                     break;
+                // The sale of a kind's items: the castar, the kind and its protection over the items' list, what the sale
+                // gives and its buttons; an item's row: its picture, name and count, the slider and field of the count to
+                // sell; the sale's confirmation: what it gives and its two buttons.
+                case SellItemPopup p:
+                    Place((p.castValue, 20, 20, 520, 40), (p.sellType, 20, 60, 520, 40), (p.proTip, 20, 100, 600, 40), (p.bg, 0, 145, 640, 590),
+                        (p.sellList, 0, 145, 640, 590), (p.sellTips, 20, 745, 600, 50), (p.sellBtn, 60, 820, 240, 70), (p.cancelBtn, 340, 820, 240, 70));
+                    break;
+                case SellItem i:
+                    i.rect = new Rect(0, 0, 640, 150);
+                    Place((i.icon, 10, 10, 100, 100), (i.frame, 10, 10, 100, 100), (i.title, 120, 5, 500, 30), (i.description, 120, 35, 500, 50),
+                        (i.owned, 120, 88, 200, 25), (i.slider, 130, 115, 300, 30), (i.useCnt, 450, 110, 120, 40));
+                    break;
+                case CastarConfirmPopup p:
+                    Place((p.sellTip, 40, 300, 560, 160), (p.sellTip3, 40, 470, 560, 60), (p.sellBtn, 60, 560, 240, 70), (p.cancelBtn, 340, 560, 240, 70));
+                    break;
                 // The gamble: Merlin and his words, the basic / advanced tabs, the nine boxes (their places are the code's)
                 // under the mask with the description and the play buttons (their heights are the code's), the prize's name.
                 case GambleMenu g:
@@ -717,6 +884,98 @@ namespace GameHost {
                 case ArtifactCategoryItem i:
                     Place((i.lbl_icon, 10, 10, 100, 100), (i.lblTitle, 120, 10, 420, 35), (i.lblDes, 120, 50, 420, 60), (i.btnNext, 550, 35, 70, 50));
                     break;
+                // The settings popup: its title and the list of its items (a row each) under it, over the whole popup; the
+                // pages its items open cover it too, with their title and back button at the top. The page that offers
+                // an account: its texts, its two items (create, sign in) and the button to go on as a guest.
+                case PlayerSetting s:
+                    s.mask.rect = s.settingContent.rect = new Rect(0, 0, 640, 960);
+                    Place((s.title, 20, 15, 520, 60), (s.line, 20, 85, 600, 4), (s.backLabel2, 0, 95, 640, 845), (s.scroll, 0, 95, 640, 845));
+                    foreach (SubMenu m in PartsOf(s).OfType<SubMenu>()) {
+                        Place((m, 0, 0, 640, 960), (m.title, 110, 15, 420, 60), (m.btnBack, 10, 10, 90, 60));
+                        int k = 0;
+                        foreach (SoundItem i in PartsOf(m).OfType<SoundItem>()) Place((i, 20, 125 + 100 * k++, 600, 100));
+                    }
+                    s.chooseLanguage.langList.rect = new Rect(0, 90, 640, 760);
+                    break;
+                // The chat's user settings: the blocked or ignored players' list under the tabs and the box at the bottom
+                // that holds the switch for alliance invitations (its prefab composes the box of its two parts).
+                case UserSettingMenu u:
+                    u.invitation.component = new UIObject[] { u.invitationBg, u.invitationRecvEnable };
+                    Place((u.scrollList, 0, 210, 640, 630), (u.noUserSetting, 20, 400, 600, 60), (u.invitation, 0, 840, 640, 120),
+                        (u.invitationBg, 0, 0, 640, 120), (u.invitationRecvEnable, 20, 10, 600, 100));
+                    break;
+                case SoundItem i:
+                    Place((i.l_text, 20, 0, 370, 100), (i.b_switch, 400, 25, 180, 50), (i.line, 0, 98, 600, 2));
+                    i.b_switch.textRectOn = i.b_switch.textRectOff = new Rect(0, 0, 180, 50);
+                    break;
+                case PrivetorId p:
+                    Place((p.logo, 20, 90, 600, 120), (p.privetorDesc, 40, 215, 560, 80), (p.line, 20, 300, 600, 2), (p.advertise, 40, 310, 400, 40),
+                        (p.bonus1, 40, 355, 400, 35), (p.bonus2, 40, 395, 400, 35), (p.bonus3, 40, 435, 400, 35), (p.lblGem, 460, 330, 140, 140),
+                        (p.post, 40, 480, 560, 40), (p.backLabel, 0, 530, 640, 240), (p.creat, 0, 530, 640, 120), (p.manageId, 0, 650, 640, 120),
+                        (p.btnContinue, 170, 800, 300, 60));
+                    break;
+                // The profile's tabs: the details' parts stand in the menu's grid (the details cover the menu), the cities'
+                // and the worlds' lists under the tabs.
+                case PlayerInfo p:
+                    p.detailTab.rect = new Rect(0, 0, 640, 960);
+                    p.cityList.rect = p.worldList.rect = new Rect(0, 210, 640, 750);
+                    p.btnSetting.txt = fortress.Data.getArString("Common.Settings_Title");
+                    p.btnHelp.txt = fortress.Data.getArString("Settings.Help");
+                    p.btnItems.txt = fortress.Data.getArString("Common.Inventory");
+                    break;
+                // The knights' hall: a knight's row (its picture, name, level, experience, figures and its buttons) and a post's
+                // row (its picture and flag, the post, its effect, who holds it, the salary and the assign button).
+                case GeneralItem i:
+                    Place((i.genIcon, 10, 10, 100, 100), (i.genIcon.frame, 0, 0, 100, 100), (i.genIcon.icon, 0, 0, 100, 100), (i.flag, 10, 10, 30, 30),
+                        (i.title, 120, 5, 270, 32), (i.levelIcon, 395, 5, 30, 30), (i.description, 425, 5, 60, 32), (i.experience, 120, 40, 200, 28),
+                        (i.percentBar, 120, 72, 200, 16), (i.attackIcon, 330, 40, 30, 30), (i.attackContent, 360, 40, 60, 30), (i.healthIcon, 330, 78, 30, 30),
+                        (i.healthContent, 360, 78, 60, 30), (i.troopCntIcon, 420, 40, 65, 30), (i.tacticalCntIcon, 420, 78, 65, 30),
+                        (i.btnSelect, 490, 5, 140, 34), (i.dressBtn, 490, 43, 140, 34), (i.skillBtn, 490, 81, 140, 34), (i.line, 0, 118, 640, 2));
+                    break;
+                case PositionItem i:
+                    Place((i.bgLabel, 0, 0, 640, 120), (i.icon, 10, 10, 100, 100), (i.flag, 10, 10, 30, 30), (i.title, 120, 5, 110, 28), (i.titleContent, 230, 5, 240, 28),
+                        (i.description, 120, 33, 110, 28), (i.descriptionContent, 230, 33, 400, 28), (i.incumbent, 120, 61, 110, 28), (i.incumbentContent, 230, 61, 240, 28),
+                        (i.salaryDes, 120, 89, 350, 28), (i.btnSelect, 480, 65, 150, 45), (i.separateLine, 0, 118, 640, 2));
+                    break;
+                // The blacksmith's equipment: the gear kinds' tabs under the menu's tabs, the kinds' lists under them, the bottom bar
+                // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's).
+                case BlackSmithEquipTab t:
+                    Place((t, 0, 0, 640, 960), (t.equipKindsToolbar, 20, 210, 600, 56), (t.lblMaskScrollist, 0, 270, 640, 560), (t.lockedPrompt, 20, 500, 600, 40),
+                        (t.toastText, 20, 780, 600, 40), (t.bottomBg, 0, 840, 640, 90), (t.storageCnt, 20, 855, 220, 60), (t.cntAddBg, 245, 865, 40, 40),
+                        (t.storageCntAddBtn, 245, 865, 40, 40), (t.btnSell, 420, 855, 200, 60), (t.btnCancel, 210, 855, 200, 60));
+                    foreach (ScrollList l in t.equipScrollLists) l.rect = new Rect(0, 270, 640, 560);
+                    break;
+                // An arm's row there: its check box (when selling: the arm moves right by xOffset), its lock, and the arm (its
+                // picture, name, owner, figures, skills and the button to strengthen it).
+                case BlackSmithEquipItem i:
+                    KnightInfoEquipItem arm = i.equipItem;
+                    i.xOffset = 60;
+                    Place((i, 0, 0, 640, 150), (i.sellBtn, 5, 50, 50, 50), (i.armNewTag, 10, 5, 60, 25), (i.nameBg, 130, 5, 300, 32), (i.lockBtn, 570, 5, 60, 50),
+                        (arm, 0, 0, 560, 150), (arm.itemIcon, 10, 10, 100, 100), (arm.itemIcon.btn, 0, 0, 100, 100), (arm.itemIcon.icon, 0, 0, 100, 100),
+                        (arm.itemIcon.star, 0, 75, 100, 25), (arm.itemName, 130, 5, 300, 32), (arm.itemOwner, 130, 38, 300, 28), (arm.nullItemPrompt, 130, 38, 300, 28),
+                        (arm.itemPropAttack, 130, 70, 100, 28), (arm.itemPropLife, 235, 70, 100, 28), (arm.itemPropTroopsLimit, 340, 70, 100, 28),
+                        (arm.skillBGLabel, 130, 102, 420, 40), (arm.reinforceBtn, 440, 40, 120, 45), (arm.lockBtn, 570, 5, 60, 50), (arm.sellBtn, 5, 50, 50, 50));
+                    for (int k = 0; k < arm.skillProps.Length; k++) arm.skillProps[k].rect = new Rect(130 + 105 * k, 102, 100, 40);
+                    arm.reinforceBtn.txt = fortress.Data.getArString("Gear.Enhance");
+                    break;
+                // A kind's artifacts (drawn in the museum's place): the back button and the kind's name over their list; an
+                // artifact's row: its picture, name and the pieces it needs (a box), how often it may be claimed and the
+                // claim button, the count to claim and what it costs (a box).
+                case ArtifactDetailScrollView v:
+                    Place((v.title, 110, 215, 420, 50), (Part(v, "btnBack"), 10, 210, 90, 60), (Part(v, "desLabel"), 20, 280, 600, 80), (Part(v, "scrollView"), 0, 280, 640, 670));
+                    break;
+                case ArtifactDetailItem i:
+                    i.rect = new Rect(0, 0, 640, 260);
+                    var info = (ComposedUIObj)Part(i, "composedUiObj_info");
+                    var batch = (ComposedUIObj)Part(i, "composedUiObj_slider");
+                    info.component = new[] { "lbl_name", "lbl_req1", "lbl_req2", "lbl_req3", "lbl_more" }.Select(n => Part(i, n)).ToArray();
+                    batch.component = new UIObject[] { i.sliderFrame, i.slider, i.changeCnt }.Concat(new[] { "lbl_sp1", "lbl_sp2", "lbl_sp3", "lbl_more2" }.Select(n => Part(i, n))).ToArray();
+                    for (int n = 0; n < 5; n++) info.component[n].rect = new Rect(0, 5 + 30 * n, 350, 30);
+                    for (int n = 3; n < 7; n++) batch.component[n].rect = new Rect(120 + 170 * (n - 3), 55, n < 6 ? 170 : 40, 30);
+                    Place((Part(i, "lbl_icon"), 10, 10, 100, 100), (Part(i, "btnPic"), 10, 10, 100, 100), (i.texLabel, 10, 115, 100, 30), (Part(i, "lbl_x"), 80, 80, 30, 30),
+                        (info, 120, 0, 350, 160), (Part(i, "btnClaim"), 480, 20, 150, 50), (Part(i, "lb_available"), 480, 80, 150, 60), (batch, 0, 160, 640, 100),
+                        (i.sliderFrame, 120, 5, 260, 40), (i.slider, 130, 10, 240, 30), (i.changeCnt, 390, 5, 80, 40));
+                    break;
                 // A building's details under the menu's tabs: the picture, the description, the next level's title and text
                 // (and the help button) over the status (its line and time over the two buttons, which the code moves to its columns, the instant
                 // build's price; the error's line over them), the requirements under them (the code sets their top) with the
@@ -740,6 +999,9 @@ namespace GameHost {
                     break;
             }
         }
+
+        // A part the class keeps to itself ([SerializeField] private).
+        static UIObject Part(object owner, string field) => (UIObject)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
         static void Place(params (UIObject part, float x, float y, float w, float h)[] parts) {
             foreach (var p in parts) p.part.rect = new Rect(p.x, p.y, p.w, p.h);

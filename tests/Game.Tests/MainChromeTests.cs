@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The main screen (MainChrom) past the tutorials: the head with the player's and the city's figures
-// from the seed, and the row of the chrome's buttons over the bottom bar, which scrolls sideways.
+// from the seed, the event icon under the museum's, and the row of the chrome's buttons over the bottom
+// bar, which a drag scrolls sideways.
 [Collection("Engine")]
 public class MainChromeTests
 {
@@ -52,6 +53,48 @@ public class MainChromeTests
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
     }
 
+    static void OpenTheProfile(Game game) {
+        MainChrom chrome = MenuMgr.instance.MainChrom;
+        game.Tap(chrome.btnHome.ScreenRect.center.x, chrome.btnHome.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+        game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheProfilesTabsShowThePlayersDetailsTheCitiesWithTheirRenameButtonAndTheWorlds()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.Contains("\"Might: \"", game.Screen());
+        Assert.NotNull(GUIRecorder.Find("Change your name", "Label"));
+        Assert.True(game.Click("Cities"));
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Coordinates: 1,1\"", game.Screen());
+        Assert.NotNull(GUIRecorder.Find("Rename", "Button"));
+        Assert.True(game.Click("Worlds"));
+        game.RunUntilIdle(600, 10);
+        Assert.Contains("\"Current World\"", game.Screen());
+    }
+
+    [Fact]
+    public void TheProfilesSettingsOpenTheSettingsListFromItsTopAndTheSoundPagesSwitchTurnsTheMusicOff()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
+        // The tutorial's opening of the settings left no second copy of the items under the first: the account's row shows.
+        Assert.NotNull(GUIRecorder.Find("Account", "Label"));
+        Assert.True(game.Click("Sound"));
+        game.RunUntilIdle(600, 10);
+        Assert.NotNull(GUIRecorder.Find("Music", "Label"));
+        HostInput.Click(GUIRecorder.FindAll("On", "Label").First());
+        game.Settle();
+        Assert.Equal(0, PlayerPrefs.GetInt("GAME_MUSIC", 1));
+        Assert.NotNull(GUIRecorder.Find("Off", "Label"));
+    }
+
     [Fact]
     public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardWithThePlayersRow()
     {
@@ -59,8 +102,7 @@ public class MainChromeTests
         Assert.NotNull(GUIRecorder.Find("Inventory", "Button"));
         Assert.Null(GUIRecorder.Find("Rank", "Button"));
 
-        HostInput.Drag(600, 900, 100, 900, 8);
-        game.Settle();
+        game.Drag(600, 900, 100, 900);
         game.RunUntilIdle(3000, 30);
         Assert.Null(GUIRecorder.Find("Inventory", "Button"));
         Assert.True(game.Click("Rank"));
@@ -70,20 +112,37 @@ public class MainChromeTests
         Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
     }
 
+    // The operator's packages (their product ids begin with the game's prefix) are the shop's rows; a click on a
+    // row's price buys through the store, which pays nothing.
+    [Fact]
+    public void TheEventIconBesideTheMuseumsOpensTheEventCentreOnceTheServerHasAnEvent()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        MainChrom chrome = MenuMgr.instance.MainChrom;
+        long now = GameServer.City.Now;
+        game.Server.Edit(s => s["events"] = System.Text.Json.Nodes.JsonNode.Parse("{\"8\":{\"eventId\":8,\"name\":\"Builders\",\"priority\":1,\"status\":1," +
+            $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}}}"));
+        // The seed's next update shows it.
+        Assert.True(game.RunUntil(() => chrome.btnEventCenter.isVisible(), 1500));
+        Assert.False(chrome.btnEventCenter.rect.Overlaps(chrome.btnRoundTower.rect));
+        Assert.True(game.Click("Event_icon_normal"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EventCenterMenu, 300));
+    }
+
     [Fact]
     public void GetMoreOpensTheShopWithTheServersPackagesAndABuyThroughTheStoreStaysUnpaid()
     {
         using var game = NewPlayer.OnTheMainScreen();
-        game.Server.Edit(state => state["settings"] = new System.Text.Json.Nodes.JsonObject { ["paymentPackages"] = new System.Text.Json.Nodes.JsonObject {
-            ["a0"] = new System.Text.Json.Nodes.JsonObject { ["itunes_productid"] = ".tier5", ["payoutid"] = 1, ["currency"] = 50, ["description"] = "50 gems" } } });
+        game.Server.Edit(state => state["settings"] = System.Text.Json.Nodes.JsonNode.Parse("{\"paymentPrefix\":\"com.example.game\",\"paymentPackages\":" +
+            "{\"a0\":{\"itunes_productid\":\"com.example.game.tier5\",\"payoutid\":1,\"currency\":50,\"description\":\"50 gems\"}}}"));
         long gems = Payment.instance().DisplayGems;
         Assert.True(game.Click("Get More"));
         Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
-        var row = Object.FindObjectsOfType<fortress.Payments.BasicItem>().Single(i => i.gameObject.activeInHierarchy);
-        row.InvokeBuyProduct();
-        Assert.True(MenuMgr.instance.netBlock);
-        game.Frames(3);
-        Assert.False(MenuMgr.instance.netBlock);
+        game.RunUntilIdle(600, 10);
+        Assert.Single(Object.FindObjectsOfType<fortress.Payments.BasicItem>(), i => i.gameObject.activeInHierarchy);
+        Assert.True(game.Click("priceLabel"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.netBlock, 60));
+        Assert.True(game.RunUntil(() => !MenuMgr.instance.netBlock, 60));
         Assert.Equal(gems, Payment.instance().DisplayGems);
     }
 }
