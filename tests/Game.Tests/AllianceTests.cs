@@ -185,8 +185,9 @@ public class AllianceTests
         long end = build.endTime;
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("Castle"));
-        Wait(g, () => Shown("Button", "Speed Up"));
-        g.RunUntilIdle(600, 10);
+        // (The chrome's building queue shows a Speed Up too: the castle's menu in place, its own.)
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is NewCastleMenu && Shown("Button", "Speed Up"));
+        g.RunUntilIdle(600, 30);
         Assert.True(g.Click("Speed Up"));
         Wait(g, () => Shown("Button", "Ask for Help"));
         g.RunUntilIdle(600, 10);

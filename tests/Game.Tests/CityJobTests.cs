@@ -66,7 +66,7 @@ public class CityJobTests
     // of the type is the current one.
     internal static T Open<T>(Game game, string text) where T : Menu {
         Assert.True(game.Click(text), text);
-        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is T, 300), text);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is T, 300), text + "\n" + game.Screen());
         game.RunUntilIdle(600, 10);
         return (T)MenuMgr.instance.GetCurMenu();
     }
@@ -252,8 +252,7 @@ public class CityJobTests
             Tap(game, "Build");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
             Assert.True(Resource.instance().getCountForType(1, cid) < food);
-            // The chrome's building queue opens it; its speed-up lists the hourglasses.
-            Open<BarrackMenu>(game, "Building");
+            // The speed-up of its row in the chrome's building queue lists the hourglasses.
             Open<SpeedUpMenu>(game, "Speed Up");
             Tap(game, "Use");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
@@ -264,9 +263,6 @@ public class CityJobTests
             Tap(game, "Farm");
             Tap(game, "Build");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
-            Assert.True(game.Click("Building"));
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom, 300));
-            game.RunUntilIdle(600, 10);
             Open<SpeedUpMenu>(game, "Speed Up");
             Tap(game, "Finish Now");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));

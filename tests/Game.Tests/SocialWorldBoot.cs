@@ -70,5 +70,5 @@ static class SocialWorldBoot
         && r.Rect.width > 0 && r.Rect.height > 0 && r.Rect.xMin >= 0 && r.Rect.yMin >= 0 && r.Rect.xMax <= 640 && r.Rect.yMax <= 960);
 
     // Runs frames until the flag is set (a callback answered).
-    public static void Wait(Game g, Func<bool> done, int frames = 3000) => Assert.True(g.RunUntil(done, frames));
+    public static void Wait(Game g, Func<bool> done, int frames = 3000) => Assert.True(g.RunUntil(done, frames), g.Screen());
 }
