@@ -1478,9 +1478,8 @@ public partial class MainChrom : Menu
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
         UpdateHead();
-        // The shown queue's rows count down; those that ended leave it.
-        if (curProgressList != null)
-            curProgressList.UpdateData();
+        // The building queue's rows count down; those that ended leave it.
+        buidingList.UpdateData();
     }
 
     // The head: the player's name, level, might and gems, the city's name and place, and the city's
