@@ -10,6 +10,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using fortress.Views.Common;
+using fortress.Views.CardFlipGame;
 using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
@@ -72,6 +73,8 @@ namespace GameHost {
                 Parts(go, frame);
                 Parts(content, pane);
             } else Parts(go, go.AddComponent(type));
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's.
+            if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             return go;
         }
 
@@ -85,11 +88,14 @@ namespace GameHost {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
+                    object part = ft == typeof(GameObject) ? (PrefabFields.TryGetValue(c.GetType().Name + "." + f.Name, out Type held) ? ItemPrefab(f.Name, held).gameObject
+                            : f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
-                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
+                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? (ft.Assembly == game && ft.Name.EndsWith("Controller") ? go.AddComponent(ft) : null) : null;
+                    // A texture button takes taps while its collider is enabled (it has one in the prefab).
+                    if (part is NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                     if (part != null) f.SetValue(c, part);
                 }
         }
@@ -107,9 +113,15 @@ namespace GameHost {
         }
 
         // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
-        // holding that class with its widget parts.
+        // holding that class with its widget parts; its engine parts (a card's collider, mesh and animators) on its object.
         static Component ItemPrefab(string name, Type type) {
             Component item = Prefab(name, type).GetComponent(type);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (f.FieldType.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.IsDefined(typeof(SerializeField), false)) {
+                    Component part = item.gameObject.AddComponent(f.FieldType);
+                    if (part is Renderer r) r.sharedMaterial = new Material((Shader)null);
+                    f.SetValue(item, part);
+                }
             Parts(item.gameObject, item);
             return item;
         }
@@ -204,9 +216,14 @@ namespace GameHost {
             ["InventoryMenu.itemShop"] = "titleTab",
         };
 
-        // The prefabs a part copies (a GameObject field) and the GUI part each holds: the score's digits.
+        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits; the memory
+        // game's cards, symbols' counts and counts' labels, and its particles that fly to a match's count.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
+            ["CardFlipGameMainPane.flipCardPrefab"] = typeof(ItemFlipCard), ["ItemMatchInfo.flipCardPrefab"] = typeof(ItemFlipCard),
+            ["SymbolClaimRetPane.flipCardPrefab"] = typeof(ItemFlipCard), ["TutorialPane.cardPrefab"] = typeof(ItemFlipCard),
+            ["CardFlipGameMainPane.matchInfoPrefab"] = typeof(ItemMatchInfo), ["SymbolClaimRetPane.symNumProtype"] = typeof(UILabel),
+            ["CardFlipGameMainPane.matchFlyParGo1"] = typeof(ParticleSystemRenderer), ["CardFlipGameMainPane.matchFlyParGo2"] = typeof(ParticleSystemRenderer),
         };
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).

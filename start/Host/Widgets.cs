@@ -2,15 +2,18 @@
 // click or typed text on one of them (NGUIHost), found by its text or its object's name.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace GameHost {
     public static class Widgets {
         static bool Shown(Behaviour b) => b != null && b.enabled && b.gameObject.activeInHierarchy && !(b is UIWidget w && w.alpha <= 0f);
 
-        // An object a player taps: one with a button, a toggle or an event listener.
+        // An object a player taps: one with a button (of any look), a toggle or an event listener, or with a
+        // collider and a class that takes its clicks (OnClick: a memory game's card).
         static bool Tappable(GameObject go) =>
-            go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null || go.GetComponent<UIEventListener>() != null;
+            go.GetComponent<UIButtonColor>() != null || go.GetComponent<UIToggle>() != null || go.GetComponent<UIEventListener>() != null
+            || go.GetComponent<Collider>() != null && go.GetComponents<MonoBehaviour>().Any(b => b.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 
         // The text a tappable object shows: its own label or the first label below it.
         static string TextOf(GameObject go) {

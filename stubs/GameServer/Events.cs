@@ -465,7 +465,7 @@ namespace GameServer {
                         ["firstFlipPos"] = first, ["firstSymbol"] = Sym(g, first), ["totalSymNum"] = Copy(g["total"]),
                         ["gameId"] = GameId, ["sageTowerSwitch"] = SageTower, ["maxTurnRecover"] = MaxFreeTurns, ["turnRefillInterval"] = RefillSeconds,
                         ["buyTurnNumLimit"] = BuyLimit, ["turnNumBuyOnce"] = TurnsPerBuy, ["buyTurnPrice"] = TurnPrice, ["hero"] = Hero,
-                        ["titleKey"] = "GAME_TITLE_KEY", ["descKey"] = "GAME_DESC_KEY",
+                        ["titleKey"] = "MemoryGame.Title", ["descKey"] = "MemoryGame.Desc",
                         ["itemIdList"] = new JsonObject(Symbols.Select((s, i) => KeyValuePair.Create(i.ToString(), (JsonNode)s))),
                         ["leftBuyTurnTime"] = BuyLimit - Num(g["bought"]),
                     };

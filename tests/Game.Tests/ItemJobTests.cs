@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -162,6 +163,38 @@ public class ItemJobTests
             var box = (MenuMgr.instance.GetCurMenu() as GambleMenu).btnBox1.ScreenRect;
             game.Tap(box.center.x, box.center.y);
             Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+        } finally { End(game); }
+    }
+
+    // The player's part of the server's state, changed by the operator.
+    static void EditPlayer(Game game, Action<JsonNode> change) => game.Server.Edit(s => change(s["players"][Datas.instance().tvuid().ToString()]));
+
+    [Fact]
+    public void TheMemoryGamesButtonOpensItAPairTakesAFreeTurnAndItsClaimGivesTheSymbol()
+    {
+        var game = Boot();
+        try {
+            // The memory game's window in the seed, which the next sync brings.
+            long now = GameMain.unixtime();
+            EditPlayer(game, p => p["seed"]["memoryGame"] = new JsonObject { ["endTime"] = now + 3600, ["clearTime"] = now + 7200 });
+            var synced = new Done();
+            UpdateSeed.instance().update_seed_ajax(true, synced);
+            Assert.True(game.RunUntil(() => synced.Args != null, 300));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("bg=memory_game_icon"), 300), game.Screen());
+            Assert.True(game.Click("memory_game_icon"));
+            game.RunUntilIdle(600, 30);
+            // The server's board for it: one symbol, so any two cards match; no free turn comes back for an hour.
+            EditPlayer(game, p => {
+                p["memoryGame"]["board"] = new JsonArray(Enumerable.Range(0, 16).Select(_ => (JsonNode)6082).ToArray());
+                p["memoryGame"]["lastRefill"] = now + 3600;
+            });
+            foreach (string part in new[] { "okBtn", "FlipCard1", "FlipCard2", "claimBtn" }) {
+                Assert.True(game.Click(part), part + game.Screen());
+                game.RunUntilIdle(600, 30);
+            }
+            Assert.Contains("UILabel \"x1\" <num2>", game.Screen());
+            EditPlayer(game, p => Assert.Equal((2L, 1L), ((long)p["memoryGame"]["free"], (long)p["seed"]["items"]["i6082"])));
+            Assert.Equal(1, MyItems.instance().countForItem(6082));
         } finally { End(game); }
     }
 

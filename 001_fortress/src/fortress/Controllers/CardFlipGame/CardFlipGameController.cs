@@ -582,8 +582,7 @@ namespace fortress.Controllers.CardFlipGame {
                 atlas = SingletonMonoBehaviour<IconSpriteManager>.Instance.GetAtlas(TextureType.ICON_ITEM);
                 spName = "icon_default";
             }
-            // atlas.GetSprite is called without checking that the fallback atlas is non-null.
-            if (atlas.GetSprite (spName) == null) {
+            if (atlas != null && atlas.GetSprite (spName) == null) {
                 atlas = SingletonMonoBehaviour<IconSpriteManager>.Instance.GetAtlas(TextureType.ICON_ITEM);
                 spName = "icon_default";
             }
