@@ -152,7 +152,7 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void TheGambleOffersItsFreePlayAndABoxThenGivesItsPrize()
+    public void TheGambleOffersItsFreePlayAndABoxThenATokensRoundWhosePrizeTheServerKeeps()
     {
         var game = Boot();
         try {
@@ -163,8 +163,22 @@ public class ItemJobTests
             var box = (MenuMgr.instance.GetCurMenu() as GambleMenu).btnBox1.ScreenRect;
             game.Tap(box.center.x, box.center.y);
             Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+
+            // A round for the seed's token: the server takes it and keeps the prize whose name shows.
+            JsonObject before = null, after = null;
+            EditPlayer(game, p => before = p["seed"]["items"].DeepClone().AsObject());
+            Assert.True(game.Click("OK"));
+            Assert.True(game.Click("Play"));
+            game.Tap(box.center.x, box.center.y);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+            EditPlayer(game, p => after = p["seed"]["items"].DeepClone().AsObject());
+            Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
+            string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
+            Assert.Contains("\"" + Datas.getArString("itemName." + won) + "\"", game.Screen());
         } finally { End(game); }
     }
+
+    static long Num(JsonNode n) => GameServer.KnightsSeed.Num(n);
 
     // The player's part of the server's state, changed by the operator.
     static void EditPlayer(Game game, Action<JsonNode> change) => game.Server.Edit(s => change(s["players"][Datas.instance().tvuid().ToString()]));
@@ -193,7 +207,7 @@ public class ItemJobTests
                 game.RunUntilIdle(600, 30);
             }
             Assert.Contains("UILabel \"x1\" <num2>", game.Screen());
-            EditPlayer(game, p => Assert.Equal((2L, 1L), ((long)p["memoryGame"]["free"], (long)p["seed"]["items"]["i6082"])));
+            EditPlayer(game, p => Assert.Equal((2L, 1L), (Num(p["memoryGame"]["free"]), Num(p["seed"]["items"]["i6082"]))));
             Assert.Equal(1, MyItems.instance().countForItem(6082));
         } finally { End(game); }
     }
