@@ -1320,6 +1320,12 @@ public class UnityNet : SELSARENNet
 		Post("getTokens.php", CityFields(args, "iid", "count"), okFunc, errorFunc);
 	}
 
+	/// <summary>The wheel game: "info" (its prizes, key holes, jackpot and price) or "spin".</summary>
+	public static void reqWheelGame(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("wheelGame.php", CityFields(args, "_ac"), okFunc, errorFunc);
+	}
+
 	// Mines and the watchtower.
 
 	public static void ReqScanTiles(int x, int y, Action<HashObject> okFunc, Action<string, string> errorFunc)

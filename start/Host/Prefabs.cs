@@ -335,8 +335,8 @@ namespace GameHost {
         // the teleport menu's two coordinate fields and its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
         // barracks', the embassy's and the watchtower's tabs; the march menu, the campaign, the city list and their rows;
-        // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
-        // and the museum's artifact kinds.
+        // the items' screens (the inventory, the gamble, the boosts, a speed-up) and their rows; the wheel game and its prize;
+        // the academy's technologies and the museum's artifact kinds.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -660,6 +660,15 @@ namespace GameHost {
                         (g.labelIcon1, 130, 500, 100, 100), (g.labelIcon2, 260, 500, 100, 100), (g.labelIcon3, 390, 500, 100, 100),
                         (g.wonComposeObj, 40, 640, 560, 200), (g.giftName, 0, 0, 560, 40), (g.explanationForGift, 0, 40, 560, 150));
                     g.wonComposeObj.component = new UIObject[] { g.giftName, g.explanationForGift };
+                    break;
+                // The wheel game: its title in the title bar, the spin button on the wheel's centre, the cost in the
+                // footer; its prize: a pop-up with its title, the prize's picture and name, and OK.
+                case WheelGameMenu w:
+                    Place((w.title, 0, 10, 640, 60), (w.btnSpin, 260, 330, 120, 120), (w.lblCost, 20, 880, 600, 60));
+                    break;
+                case WheelGameAwardPopMenu w:
+                    w.rect = new Rect(40, 230, 560, 500);
+                    Place((w.title, 20, 20, 520, 60), (w.itemIcon, 210, 110, 140, 140), (w.itemName, 20, 270, 520, 50), (w.btnOK, 170, 380, 220, 70));
                     break;
                 // The boosts' pop-up: its title and line over the list; a boost's row: its picture, what it does, the
                 // time left (or its alert), the row's button to its details and its arrow.

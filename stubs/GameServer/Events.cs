@@ -1,7 +1,7 @@
 // Stand-in for the game's server: events and mini-games of the city. The events of the event
 // center and the museum's exchanges are set up in the state file by whoever runs the stand-in
 // (none by default; their shape is written at each section below); the moon rune, the gamble,
-// the memory game, mines and the watchtower keep each player's part with the player.
+// the memory game, the wheel game, mines and the watchtower keep each player's part with the player.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -533,6 +533,57 @@ namespace GameServer {
                 default:
                     throw new Refusal(BadValue, "unknown action " + r["action"]);
             }
+        }
+
+        // ---- the wheel game (WheelGameMenu): open while the seed's "wheelgame" window runs. A spin takes a wheel
+        // token (when the player has one) or gems and stops on one of eight slots; a key (item 2401) opens the next
+        // of the chest's five key holes, the fifth gives the chest's jackpot and the holes close again. ----
+        // The wheel is set up in state["settings"]["wheelGame"] = { prizes: [ { itemId, count } x 8 ], jackpot:
+        // { itemId, count, chest ("wg_gold"...) }, price (gems), token (item), wheelType, heroType }, else the stand-in's.
+
+        const int WheelKey = 2401, WheelToken = 2400, WheelPrice = 20, KeyHoles = 5;
+        static readonly int[] WheelItems = { 1, WheelKey, 3, 901, WheelKey, 2, 922, 10003 };
+
+        static JsonObject Wheel(Request r) {
+            JsonObject w = r.State["settings"]?["wheelGame"] as JsonObject ?? new JsonObject();
+            var prizes = (w["prizes"] as JsonArray)?.Select(Copy).ToArray()
+                ?? WheelItems.Select(i => (JsonNode)new JsonObject { ["itemId"] = i, ["count"] = 1 }).ToArray();
+            return new JsonObject {
+                ["prizes"] = Arr(prizes), ["jackpot"] = Copy(w["jackpot"]) ?? new JsonObject { ["itemId"] = 10011, ["count"] = 1, ["chest"] = "wg_gold" },
+                ["price"] = w["price"] == null ? WheelPrice : Num(w["price"]), ["tokenId"] = w["token"] == null ? WheelToken : Num(w["token"]),
+                ["wheelType"] = Num(w["wheelType"]), ["heroType"] = Num(w["heroType"]),
+            };
+        }
+
+        [Php("wheelGame")]
+        static JsonObject WheelGame(Request r) {
+            JsonObject seed = SeedOf(r), wheel = Wheel(r), mine = Obj(r.Player, "wheelGame");
+            if (r["_ac"] != "spin") {
+                wheel["keys"] = Num(mine["keys"]);
+                return wheel;
+            }
+            long now = Now;
+            if (Num(seed["wheelgame"]?["startTime"]) > now || Num(seed["wheelgame"]?["endTime"]) <= now)
+                throw new Refusal(NotYet, "the wheel game is closed");
+            int token = (int)Num(wheel["tokenId"]);
+            if (ItemCount(seed, token) > 0) TakeItem(seed, token, 1);
+            else SpendGems(seed, Num(wheel["price"]));
+            int slot = Dice.Next(8);
+            JsonNode prize = wheel["prizes"]["a" + slot];
+            var answer = new JsonObject { ["slot"] = slot, ["prize"] = Copy(prize) };
+            if (Num(prize["itemId"]) != WheelKey)
+                AddItem(seed, (int)Num(prize["itemId"]), Math.Max(1, Num(prize["count"])));
+            else if (Num(mine["keys"]) + 1 < KeyHoles)
+                mine["keys"] = Num(mine["keys"]) + 1;
+            else {
+                JsonNode jackpot = wheel["jackpot"];
+                AddItem(seed, (int)Num(jackpot["itemId"]), Math.Max(1, Num(jackpot["count"])));
+                answer["jackpot"] = Copy(jackpot);
+                mine["keys"] = 0;
+            }
+            answer["keys"] = Num(mine["keys"]);
+            answer["gems"] = Gems(seed);
+            return answer;
         }
 
         // ---- mines and the watchtower ----

@@ -213,6 +213,34 @@ public class ItemJobTests
     }
 
     [Fact]
+    public void TheWheelsSpinTakesItsGemsAndItsKeyPrizeOpensAKeyHole()
+    {
+        var game = Boot();
+        try {
+            // The wheel game open for an hour, read by the restart; 50 gems; a wheel of keys.
+            long now = GameMain.unixtime();
+            game.Server.Edit(s => {
+                var seed = s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject();
+                seed["wheelgame"] = new JsonObject { ["startTime"] = now - 60, ["endTime"] = now + 3600 };
+                seed["hasFreePlay"] = "false";
+                GameServer.City.SetGems(seed, 50, 0);
+                s["settings"] = new JsonObject { ["wheelGame"] = new JsonObject {
+                    ["prizes"] = new JsonArray(Enumerable.Range(0, 8).Select(_ => (JsonNode)new JsonObject { ["itemId"] = 2401, ["count"] = 1 }).ToArray()) } };
+            });
+            GameMain.instance().restartGame();
+            Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["wheelgame"] != null, 3000));
+            game.RunUntilIdle(3000, 30);
+            Assert.True(game.Click("wheel_game_icon"));
+            game.RunUntilIdle(600, 30);
+            Assert.Contains("\"A spin costs 20 gems.\"", game.Screen());
+            Assert.True(game.Click("Spin"));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Wheel Key x1\""), 600), game.Screen());
+            EditPlayer(game, p => Assert.Equal((30L, 1L), (Num(p["seed"]["player"]["gems"]), Num(p["wheelGame"]["keys"]))));
+            Assert.Equal(30, Payment.instance().Gems);
+        } finally { End(game); }
+    }
+
+    [Fact]
     public void TheBoostsStripOpensTheBoostsAndARowItsDetails()
     {
         var game = Boot();

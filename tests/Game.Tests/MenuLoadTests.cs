@@ -10,11 +10,10 @@ using Xunit;
 public class MenuLoadTests
 {
     // Menus whose class the first commit lacks: the ones that would make server calls the client
-    // lacks (the alliance's donations, the bug report, the wheel game's spins), and two that nothing
-    // opens (the alliance buff's detail, the wheel game's prize). Their prefab holds no menu, so
-    // MenuMgr cannot load them.
+    // lacks (the alliance's donations, the bug report), and one that nothing opens (the alliance
+    // buff's detail). Their prefab holds no menu, so MenuMgr cannot load them.
     static readonly string[] Absent = {
-        "AllianceBuffDetailPop", "BugsAndIssues", "DonateItemPop", "DonatePopup", "WheelGameAwardPopMenu", "WheelGameMenu",
+        "AllianceBuffDetailPop", "BugsAndIssues", "DonateItemPop", "DonatePopup",
     };
 
     [Fact]
