@@ -50,9 +50,9 @@ public class GambleModelJ : GambleModelPorxy
             if (sprite != null)
             {
                 itemInfo.atlas = sprite.atlas;
-                // When the atlas lacks the sprite name, the icon falls back to "icon_default"
-                // while the atlas itself is kept.
-                if (itemInfo.atlas.GetListOfSprites().Contains(iconName) == false)
+                // When the sprite has no atlas (a single picture) or the atlas lacks the sprite name,
+                // the icon falls back to "icon_default" while the atlas itself is kept.
+                if (itemInfo.atlas == null || itemInfo.atlas.GetListOfSprites().Contains(iconName) == false)
                 {
                     itemInfo.iconName = "icon_default";
                 }

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Reflection;
 using fortress.Views.Common;
 using fortress.Views.CardFlipGame;
+using fortress.ShootGame;
 using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
@@ -75,7 +76,28 @@ namespace GameHost {
             } else Parts(go, go.AddComponent(type));
             // A pane with the widget menu's head (its title, gems and home button): the memory game's.
             if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            if (go.GetComponent<ShootGameMenuPane>() is ShootGameMenuPane shoot) ShootGame(go, shoot);
             return go;
+        }
+
+        // The shooting game (the gamble's event): the game on a child, its effects and its model (GambleModelJ)
+        // beside it, three places for the chests, and its parts (OwnParts: the bow, the prize's panel...). The chest
+        // and the arrow it copies are prefabs of their own; a chest takes a tap on its button (OnChestClicked), the
+        // prize's panel's buttons play again or close the game, as its prefab wires them.
+        static void ShootGame(GameObject go, ShootGameMenuPane pane) {
+            const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+            GameObject child = Child(go, "shootGameMenu");
+            var menu = child.AddComponent<ShootGameMenu>();
+            typeof(ShootGameMenu).GetField("effectManager", own).SetValue(menu, child.AddComponent<ShootGameEffect>());
+            typeof(ShootGameMenu).GetField("model", own).SetValue(menu, child.AddComponent<GambleModelJ>());
+            typeof(ShootGameMenuPane).GetField("shootGameMenu", own).SetValue(pane, menu);
+            menu.transForChests = Enumerable.Range(1, 3).Select(i => Child(child, "chestPlace" + i).transform).ToArray();
+            OwnParts(child, menu, 0);
+            menu.originChest.transform.parent = menu.bow.originArrow.transform.parent = null;
+            menu.originChest.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu.originChest, "OnChestClicked"));
+            var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", own).GetValue(menu);
+            prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
+            prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
         }
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or

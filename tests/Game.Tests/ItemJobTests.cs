@@ -180,6 +180,34 @@ public class ItemJobTests
 
     static long Num(JsonNode n) => GameServer.KnightsSeed.Num(n);
 
+    [Fact]
+    public void TheGamblesShootingEventTakesItsItemAndTheChestShotGivesThePrizeTheServerKeeps()
+    {
+        var game = Boot();
+        try {
+            // The advanced gamble open to the player (title 10) with the shooting event: a round takes a gamble token.
+            game.Server.Edit(s => {
+                var seed = s["players"][Datas.instance().tvuid().ToString()]["seed"];
+                (seed["player"]["title"], seed["hasFreePlay"]) = (10, "false");
+                s["settings"] = new JsonObject { ["gambleEvent"] = new JsonObject { ["itemid"] = 599, ["count"] = 1, ["icon"] = new JsonArray() } };
+            });
+            GameMain.instance().restartGame();
+            Assert.True(game.RunUntil(() => "false".Equals(GameMain.instance()?.getSeed()?["hasFreePlay"]?.Value) && game.Screen().Contains("\"Gamble\""), 3000), game.Screen());
+            JsonObject before = null, after = null;
+            EditPlayer(game, p => before = p["seed"]["items"].DeepClone().AsObject());
+            foreach (string part in new[] { "Gamble", "Advanced", "Play", "originChest(Clone)" }) {
+                Assert.True(game.Click(part), part + game.Screen());
+                game.RunUntilIdle(600, 30);
+                if (part == "Advanced") Assert.Contains("\"A round takes 1 Gamble Token.\"", game.Screen());
+            }
+            Assert.True(game.RunUntil(() => game.Screen().Contains("<lbItemName>"), 600), game.Screen());
+            EditPlayer(game, p => after = p["seed"]["items"].DeepClone().AsObject());
+            Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
+            string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
+            Assert.Contains("UILabel \"" + Datas.getArString("itemName." + won) + "\" <lbItemName>", game.Screen());
+        } finally { End(game); }
+    }
+
     // The player's part of the server's state, changed by the operator.
     static void EditPlayer(Game game, Action<JsonNode> change) => game.Server.Edit(s => change(s["players"][Datas.instance().tvuid().ToString()]));
 
@@ -228,8 +256,7 @@ public class ItemJobTests
                     ["prizes"] = new JsonArray(Enumerable.Range(0, 8).Select(_ => (JsonNode)new JsonObject { ["itemId"] = 2401, ["count"] = 1 }).ToArray()) } };
             });
             GameMain.instance().restartGame();
-            Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["wheelgame"] != null, 3000));
-            game.RunUntilIdle(3000, 30);
+            Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["wheelgame"] != null && game.Screen().Contains("bg=wheel_game_icon"), 3000), game.Screen());
             Assert.True(game.Click("wheel_game_icon"));
             game.RunUntilIdle(600, 30);
             Assert.Contains("\"A spin costs 20 gems.\"", game.Screen());

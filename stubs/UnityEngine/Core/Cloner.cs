@@ -1,7 +1,7 @@
 // Stand-in for the game engine: Instantiate's copy of a GameObject tree with its components.
 // Game classes copy their public and [SerializeField] fields of serializable types (the engine's
 // serializable classes as copies), as the engine serializes them; stand-in classes copy all their
-// fields. References into the copied tree point to the copies.
+// fields. References into the copied tree point to the copies (a click delegate's target too).
 // Defaults: what the engine's serializer gives a new component of a game class (AddComponent): its
 // serialized fields of [Serializable] classes, the engine's serializable classes (GUIStyle, RectOffset,
 // GUIContent, AnimationCurve), strings, arrays and lists are never null; fields of engine objects stay null.
@@ -136,7 +136,8 @@ namespace UnityEngine {
                 foreach (var item in (IList)v) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (depth < 7 && GameData(type)) {
+            // A plug-in's serializable data (a button's click delegate) is copied too, its target the copy's.
+            if (depth < 7 && (GameData(type) || IsStandIn(type) && type.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && !(v is Delegate))) {
                 var copy = memberwise.Invoke(v, null);
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
