@@ -56,6 +56,168 @@ public class AllianceTests
         Assert.True(Shown("Label", "Browse Alliances"));
     }
 
+    // The alliance of the server's state where the player is a member (null for none).
+    static JsonNode ServerAlliance(Game g)
+    {
+        JsonNode a = null;
+        g.Server.Edit(s => a = GameServer.Alliances.Of(s, GameServer.Alliances.Player(s, Me))?.DeepClone());
+        return a;
+    }
+
+    // A new player with an embassy, which the alliance screen needs.
+    static Game WithEmbassy()
+    {
+        var g = Boot();
+        CityJobTests.PutUp(g, 8, 4);
+        return g;
+    }
+
+    static void OpenAlliance(Game g, string shows)
+    {
+        Assert.True(g.Click("Alliance"));
+        Wait(g, () => Shown("Label", shows));
+        g.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void AnAllianceWithoutANameIsRefusedAndANamedOneIsCreatedWithThePlayerAsChancellor()
+    {
+        using var g = WithEmbassy();
+        OpenAlliance(g, "Start Your Own");
+        Assert.True(g.Click("Start Your Own"));
+        Wait(g, () => Shown("Button", "Create"));
+        Assert.True(g.Click("Create"));
+        Wait(g, () => ErrorMgr.instance().IsShowError());
+        Assert.Equal("the name is empty", ErrorMgr.instance().m_errorDialog.errorMsg.txt);
+        Assert.Null(ServerAlliance(g));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("OK"));
+        g.RunUntilIdle(600, 10);
+        g.Tap(300, 300);
+        g.Type("Oak");
+        Assert.True(g.Click("Create"));
+        Wait(g, () => Shown("Label", "Oak") && Shown("Toggle", "Members"));
+        Assert.Equal("Oak", (string)ServerAlliance(g)["name"]);
+        Assert.Equal(1, (int)ServerAlliance(g)["members"][Me.ToString()]["officerType"]);
+    }
+
+    // The player's alliance "Ash", founded through the server.
+    static void Found(Game g) =>
+        Assert.True((bool)Post(g, "allianceCreate", "koc", Me, ("name", "Ash"), ("description", ""), ("cityId", City))["ok"]);
+
+    [Fact]
+    public void TheChancellorTakesInAPlayerAskingToJoinAndTheMembersListShowsBoth()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        int other = SignUp(g, "device-2");
+        Assert.True((bool)Post(g, "allianceJoin", "device-2", other, ("allianceId", (int)ServerAlliance(g)["allianceId"]), ("subject", "hi"), ("message", ""))["ok"]);
+        OpenAlliance(g, "Ash");
+        // The rows under the alliance's details, up into view.
+        UnityEngine.HostInput.Drag(320, 800, 320, 300, 8);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Requests to join"));
+        Wait(g, () => Shown("Label", "Player" + other));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Player" + other));
+        Assert.True(g.Click("Approve"));
+        Wait(g, () => ServerAlliance(g)["members"][other.ToString()] != null);
+        Assert.True(g.Click("Members"));
+        Wait(g, () => Shown("Button", "Player" + other) && Shown("Button", "Player" + Me));
+    }
+
+    [Fact]
+    public void DonatedResourcesAndItemsBringPointsToThePlayerAndTheAlliance()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        g.Server.Edit(s => GameServer.City.AddItem(s["players"][Me.ToString()]["seed"].AsObject(), 4101, 3));
+        MyItems.instance().AddItem(4101, 3);
+        double food = Resource.instance().getCountForType(1, City);
+        OpenAlliance(g, "Ash");
+        Assert.True(g.Click("Donate"));
+        Wait(g, () => Shown("Label", "Food"));
+        g.RunUntilIdle(600, 10);
+        // The food's field (the second row's).
+        g.Tap(430, 275);
+        g.Type("3000");
+        Wait(g, () => Shown("Label", "You get 3 alliance points."));
+        Assert.True(g.Click("Donate"));
+        Wait(g, () => Shown("Label", "Thank you! You have 3 alliance points."));
+        Assert.Equal(food - 3000, Resource.instance().getCountForType(1, City));
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => Shown("Label", "3/1,000"));
+
+        Assert.True(g.Click("Donate Items"));
+        Wait(g, () => Shown("Label", "Given today: 0/20"));
+        g.RunUntilIdle(600, 10);
+        g.Tap(170, 450);
+        g.Type("2");
+        Wait(g, () => Shown("Label", "You get 20 alliance points."));
+        Assert.True(g.Click("Donate Items"));
+        Wait(g, () => Shown("Label", "Given today: 2/20"));
+        Assert.Equal(1, MyItems.instance().countForItem(4101));
+        JsonNode a = ServerAlliance(g);
+        Assert.Equal((23L, 23L), ((long)a["acp"], (long)a["aep"]));
+        long n = 0, pep = 0;
+        g.Server.Edit(s => { n = GameServer.City.ItemCount(s["players"][Me.ToString()]["seed"].AsObject(), 4101); pep = (long)s["players"][Me.ToString()]["alliancePoints"]["pep"]; });
+        Assert.Equal((1L, 23L), (n, pep));
+    }
+
+    [Fact]
+    public void AHelpAskedFromTheSpeedUpIsGivenByAMember()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        int other = SignUp(g, "device-2");
+        Post(g, "allianceJoin", "device-2", other, ("allianceId", (int)ServerAlliance(g)["allianceId"]));
+        Assert.True((bool)Post(g, "alliancePendingAction", "koc", Me, ("userIds", other), ("action", "approve"))["ok"]);
+        OpenAlliance(g, "Ash");
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        // The castle's upgrade (a minute), then its speed-up from the castle.
+        Assert.True(g.Click("Castle"));
+        Wait(g, () => Shown("Button", "Upgrade"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Upgrade"));
+        Wait(g, () => BuildingQueueMgr.instance().first(City) != null && MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        var build = BuildingQueueMgr.instance().first(City);
+        long end = build.endTime;
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Castle"));
+        Wait(g, () => Shown("Button", "Speed Up"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Speed Up"));
+        Wait(g, () => Shown("Button", "Ask for Help"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Ask for Help"));
+        Wait(g, () => Shown("Button", "Post"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Post"));
+        Wait(g, () => Shown("Label", "Your alliance was asked for help."));
+        var ask = Assert.Single(ServerAlliance(g)["helpAsks"].AsArray());
+        Assert.Equal((Me, build.id), ((int)ask["inviterId"], (int)ask["dataId"]));
+
+        // The member helps: a minute off the build on the server, which counts the help.
+        Assert.True((bool)Post(g, "giveHelp", "device-2", other, ("inviterId", Me), ("type", 1), ("cityId", City), ("dataId", build.id), ("dataLv", build.level))["ok"]);
+        JsonNode entry = null;
+        g.Server.Edit(s => entry = ((JsonObject)s["players"][Me.ToString()]["seed"]["queue_con"]["city" + City]).First().Value.DeepClone());
+        Assert.Equal((1, Math.Max(end - 60, GameServer.Server.Now)), ((int)entry["a7"], (long)entry["a4"]));
+    }
+
+    [Fact]
+    public void TheAllianceBossRowOpensTheCampaignAtItsAllianceBosses()
+    {
+        using var g = WithEmbassy();
+        Found(g);
+        OpenAlliance(g, "Ash");
+        UnityEngine.HostInput.Drag(320, 800, 320, 300, 8);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("No boss to fight"));
+        Wait(g, () => UnityEngine.GUIRecorder.Records.Any(r => r.Kind == "Toggle" && r.Text == "Alliance Boss" && r.Value == "on"));
+        Assert.IsType<CampaignMenu>(MenuMgr.instance.GetCurMenu());
+    }
+
     [Fact]
     public void CreatingAnAllianceMakesThePlayerItsChancellorAndLoadsIt()
     {
@@ -348,6 +510,55 @@ public class AllianceTests
         war.ReqStartSiege(2, "Keep", ok => started = ok);
         Wait(g, () => started != null);
         Assert.False(started.Value);
+    }
+
+    // WarState with the player's siege report of the other alliance's castle, whose battle is the replay 77.
+    static string SiegeReportState()
+    {
+        JsonObject state = JsonNode.Parse(WarState).AsObject();
+        state["reports"] = JsonNode.Parse(@"{""nextId"":6,""list"":[{""marchReportId"":6,""reportUnixTime"":1700000000,""marchType"":13,""marchTypeState"":1,
+            ""side0PlayerId"":1002,""side1PlayerId"":1001,""side0AllianceId"":2,""side1AllianceId"":1,""side0XCoord"":200,""side0YCoord"":220,
+            ""side1XCoord"":100,""side1YCoord"":120,""side0TileType"":0,""side0TileLevel"":1,""s0AlcName"":""Stone"",
+            ""boxContent"":{""awar"":{""side0_acname"":""Stone"",""p_point_dc"":5,""p_point_km"":3,""a_point"":8},""anima_id"":""77""}}]}");
+        return state.ToJsonString();
+    }
+
+    [Fact]
+    public void ASiegeReportsReplayButtonOpensTheReplay()
+    {
+        using var g = Boot(SiegeReportState());
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => MenuMgr.getInstance().Top() is EmailMenu);
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Reports"));
+        Wait(g, () => UnityEngine.GUIRecorder.Records.Any(r => r.Text?.EndsWith("(200,220)") == true));
+        g.RunUntilIdle(600, 30);
+        var row = UnityEngine.GUIRecorder.Records.Last(r => r.Text?.EndsWith("(200,220)") == true);
+        g.Tap(row.Center.x, row.Center.y);
+        Wait(g, () => Shown("Button", "Replay"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Replay"));
+        Wait(g, () => (MenuMgr.getInstance().Top() as Menu)?.menuName == "AllianceWarReplayMenu");
+        // The replay menu's pane shows the battle that the server keeps once it has it.
+        fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel shown = null;
+        Wait(g, () => (shown = UnityEngine.EngineHost.Objects.Where(o => o.activeInHierarchy)
+            .Select(o => o.GetComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>()).FirstOrDefault(m => m != null)) != null);
+        Assert.Equal(new[] { "Oak", "Keep" }, shown.GetReplayData().entityInfoData.Select(e => e.name));
+        Assert.Equal(2, shown.GetReplayData().GetRoundCount());
+    }
+
+    [Fact]
+    public void TheAllianceWarPaneShowsTheCastlesStatusWhoseButtonGoesToTheCastleOnTheMap()
+    {
+        using var g = Boot(WarState);
+        // The pane's opener (MainChrom's alliance-war button) is drawn nowhere: the pane is opened by its name, as it does.
+        MenuMgrCS.getInstance().PushNGUIMenuPane(fortress.NGUIMenuPaneName.AllianceWar, null);
+        Wait(g, () => g.Screen().Contains("<guildBaseBtn>"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("guildBaseBtn"));
+        g.RunUntilIdle(3000, 60);
+        Assert.Equal("World2D", g.Levels.Last());
+        Assert.Contains("\"l_100_t_120\"", g.Screen());
     }
 
     [Fact]
