@@ -297,11 +297,13 @@ namespace GameServer {
                 City.Settle(player, SeedOf(player), (int)Num(city.Value?["a0"]));
         }
 
-        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.</summary>
+        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.
+        /// Its alliance part follows the alliances as the state holds them (an operator may have put the player in one).</summary>
         [Php("getSeed")]
         static JsonObject GetSeed(Request r) {
             Settle(Players.Require(r), r.State);
             Marches.TakeNews(Players.Require(r));
+            AllianceClass.Sync(r.State, Players.Require(r));
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
             Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)
@@ -836,12 +838,12 @@ namespace GameServer {
 
         /// <summary>
         /// A report of the client (errors, loading and session times, BI events, the install
-        /// notification): kept with the last ones in the state's "clientReports" (its "reports" are
+        /// notification, the player's report of a bug): kept with the last ones in the state's "clientReports" (its "reports" are
         /// the march reports, Mail.cs) and written out.
         /// </summary>
         [Php("reportError"), Php("reportPaymentError"), Php("reportPrefStatus"), Php("loginSuccess"), Php("sessionTime"),
          Php("sendBI"), Php("allianceInvitationClickBI"), Php("noticeBI"), Php("paymentBI"), Php("paymentDetailBI"),
-         Php("preLoadBI"), Php("privetorBI"), Php("pushBI"), Php("raterBI"), Php("installNotify")]
+         Php("preLoadBI"), Php("privetorBI"), Php("pushBI"), Php("raterBI"), Php("installNotify"), Php("reportBug")]
         static JsonObject Report(Request r) {
             var fields = new JsonObject();
             foreach (var field in r.Form.Where(f => !AuthFields.Contains(f.Key)))

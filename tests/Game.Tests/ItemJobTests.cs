@@ -309,7 +309,7 @@ public class ItemJobTests
                 Assert.True(game.Click(part), part + game.Screen());
                 game.RunUntilIdle(600, 30);
             }
-            Assert.Contains("UILabel \"x1\" <num2>", game.Screen());
+            Assert.True(game.RunUntil(() => game.Screen().Contains("UILabel \"x1\" <num2>"), 600), game.Screen());
             EditPlayer(game, p => Assert.Equal((2L, 1L), (Num(p["memoryGame"]["free"]), Num(p["seed"]["items"]["i6082"]))));
             Assert.Equal(1, MyItems.instance().countForItem(6082));
         } finally { End(game); }
