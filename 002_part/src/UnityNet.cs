@@ -464,6 +464,14 @@ public class UnityNet : SELSARENNet
 		Post("getHelp.php", form, okFunc, errorFunc);
 	}
 
+	/// <summary>The player's report of a bug or an issue (reportBug.php).</summary>
+	public static void reqReportBug(string message, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hashtable form = new Hashtable();
+		form["message"] = message;
+		Post("reportBug.php", form, okFunc, errorFunc);
+	}
+
 	/// <summary>Redeems a promotion code (redeem.php) for its chest.</summary>
 	public static void Redeem(string action, string code, ackFun okFunc, object errorFunc)
 	{
@@ -1318,6 +1326,12 @@ public class UnityNet : SELSARENNet
 	public static void reqGetTokens(UnityScript.Lang.Array args, object okFunc, object errorFunc)
 	{
 		Post("getTokens.php", CityFields(args, "iid", "count"), okFunc, errorFunc);
+	}
+
+	/// <summary>The wheel game: "info" (its prizes, key holes, jackpot and price) or "spin".</summary>
+	public static void reqWheelGame(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("wheelGame.php", CityFields(args, "_ac"), okFunc, errorFunc);
 	}
 
 	// Mines and the watchtower.

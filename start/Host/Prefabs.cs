@@ -10,6 +10,8 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using fortress.Views.Common;
+using fortress.Views.CardFlipGame;
+using fortress.ShootGame;
 using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
@@ -71,8 +73,25 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else OwnParts(go, go.AddComponent(type), 0);
+            } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
+            else Parts(go, go.AddComponent(type));
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's.
+            if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             return go;
+        }
+
+        // The shooting game (the gamble's event, ShootGameMenuPane's own part): its effects on its object, three
+        // places for the chests; the chest and the arrow it copies are prefabs of their own; a chest takes a tap on
+        // its button (OnChestClicked), the prize's panel's buttons play again or close the game, as its prefab wires them.
+        static void ShootGame(ShootGameMenu menu) {
+            menu.gameObject.AddComponent<ShootGameEffect>();
+            menu.transForChests = Enumerable.Range(1, 3).Select(i => Child(menu.gameObject, "chestPlace" + i).transform).ToArray();
+            menu.originChest.transform.parent = menu.bow.originArrow.transform.parent = null;
+            menu.originChest.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu.originChest, "OnChestClicked"));
+            var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+            prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
+            prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
         }
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
@@ -86,12 +105,15 @@ namespace GameHost {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+                    object part = ft == typeof(GameObject) ? (PrefabItems.TryGetValue(t.Name + "." + f.Name, out Type item) ? ItemPrefab(f.Name, item).gameObject
+                            : f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
                             ? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
+                    // A texture button takes taps while its collider is enabled (it has one in the prefab).
+                    if (part is NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                     if (part != null) f.SetValue(c, part);
                 }
         }
@@ -118,9 +140,16 @@ namespace GameHost {
         }
 
         // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
-        // holding that class with its widget parts, and the button its prefab holds (ItemButtons).
+        // holding that class with its widget parts, its engine parts (a card's collider, mesh and animators) on its
+        // object, and the button its prefab holds (ItemButtons).
         static Component ItemPrefab(string name, Type type) {
             Component item = Prefab(name, type).GetComponent(type);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (f.FieldType.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.IsDefined(typeof(SerializeField), false)) {
+                    Component part = item.gameObject.AddComponent(f.FieldType);
+                    if (part is Renderer r) r.sharedMaterial = new Material((Shader)null);
+                    f.SetValue(item, part);
+                }
             Parts(item.gameObject, item);
             if (ItemButtons.TryGetValue(type.Name, out var b))
                 ((Component)type.GetField(b.part, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item)).gameObject
@@ -220,6 +249,7 @@ namespace GameHost {
             ["AllianceMembers.ins_item"] = (typeof(LeadersItem), new string[0]),
             ["Info2_Leaders.ins_leaderItem"] = (typeof(LeadersItem), new string[0]),
             ["EventDetailRank.rankItem"] = (typeof(EventRankItem), new string[0]),
+            ["LeaderboardMenu.itemTemplate"] = (typeof(MightBoardItem), new string[0]),
             ["InventoryMenu.itemTemplate"] = (typeof(InventoryObj), new string[0]),
             ["InventoryMenu.myItemTemplate"] = (typeof(InventoryObj2), new string[0]),
             ["InventoryMenu.myBulkItemTemplate"] = (typeof(InventoryObj2), new string[0]),
@@ -231,12 +261,22 @@ namespace GameHost {
         // shop / my-items bar is the tabs that ComposedMenu draws.
         static readonly System.Collections.Generic.Dictionary<string, string> SharedParts = new() {
             ["InventoryMenu.itemShop"] = "titleTab",
+            ["LeaderboardMenu.toolBarTypes"] = "titleTab",
         };
 
         // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
             ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
+        };
+
+        // The prefabs (and particles) a pane copies that hold an item of their own with its parts: the memory game's
+        // cards, symbols' counts and counts' labels, and its particles that fly to a match's count.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabItems = new() {
+            ["CardFlipGameMainPane.flipCardPrefab"] = typeof(ItemFlipCard), ["ItemMatchInfo.flipCardPrefab"] = typeof(ItemFlipCard),
+            ["SymbolClaimRetPane.flipCardPrefab"] = typeof(ItemFlipCard), ["TutorialPane.cardPrefab"] = typeof(ItemFlipCard),
+            ["CardFlipGameMainPane.matchInfoPrefab"] = typeof(ItemMatchInfo), ["SymbolClaimRetPane.symNumProtype"] = typeof(UILabel),
+            ["CardFlipGameMainPane.matchFlyParGo1"] = typeof(ParticleSystemRenderer), ["CardFlipGameMainPane.matchFlyParGo2"] = typeof(ParticleSystemRenderer),
         };
 
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
@@ -307,13 +347,23 @@ namespace GameHost {
         };
 
         // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
-        // library's) on the pane's object, others (tab buttons, a mount's details) on a child of their name
-        // with their widget parts.
+        // library's) on the pane's object, a row's prefab (itemPrefab) a prefab of its own, others (tab
+        // buttons, a mount's details) on a child of their name; each with its widget parts.
         static void TabPane(NGUITabContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
             OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
+
+        // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
+        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game), and the class
+        // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
+        // boss's and the shooting game's models, the merge's lists' rows.
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
+        static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
+            ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
+            ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+        };
 
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
@@ -321,16 +371,16 @@ namespace GameHost {
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
-                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
-                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
+                            && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
+                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
-                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
+                        if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
-                        Component part = holder.AddComponent(f.FieldType);
+                        Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
-                        if (holder != go) OwnParts(holder, part, depth + 1);
+                        OwnParts(holder, part, depth + 1);
                         // A tab button takes taps (its button), and its label says the words the prefab gives it.
                         if (part is TabViewBtnCtrl) {
                             holder.AddComponent<UIButton>();
@@ -361,9 +411,9 @@ namespace GameHost {
         // the teleport menu's title, picture, the city's place, the two coordinate fields with their names, the
         // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
-        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign, the city list and their rows;
-        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
-        // and the museum's artifact kinds and artifacts.
+        // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign (and a level's pop-up), the city list and their rows;
+        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the wheel game and its
+        // prize; the academy's technologies and the museum's artifact kinds and artifacts.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -506,6 +556,21 @@ namespace GameHost {
                 case Button4Page p:
                     Place((p.btnPrev, 20, 0, 120, 50), (p.l_page, 260, 0, 120, 50), (p.btnNext, 500, 0, 120, 50));
                     break;
+                // A mail read over the list: its head (the envelope, from or to whom, the subject, the date) over its body
+                // in its scroll view; a report: its head (where, the date and its number) over its scene and outcome.
+                case InboxObj o:
+                    o.scrollView.component = new UIObject[] { o.titleComponent, o.messageComponent };
+                    o.titleComponent.component = new UIObject[] { o.iconEnvelope, o.messageToOrFrom, o.userName, o.messageSubject, o.labelDate, o.divideline1 };
+                    Place((o.titleComponent, 0, 0, 640, 140), (o.iconEnvelope, 20, 10, 80, 80), (o.messageToOrFrom, 110, 10, 80, 35), (o.userName, 190, 10, 430, 35),
+                        (o.messageSubject, 110, 50, 510, 35), (o.labelDate, 110, 90, 510, 35), (o.divideline1, 0, 136, 640, 4), (o.messageComponent, 0, 0, 640, 0), (o.messageBody, 20, 0, 600, 0));
+                    break;
+                case ReportObj r:
+                    r.componentHeader.component = new UIObject[] { r.headerTitle, r.titleLocationBtn, r.titleLocationBtn1, r.titleConquer, r.headerDate, r.headerNo };
+                    r.componentScene.component = new UIObject[] { r.labelPic, r.labelTitle };
+                    Place((r, 0, 0, 640, 380), (r.scrollDisplay, 0, 0, 640, 380), (r.componentHeader, 0, 0, 640, 90), (r.headerTitle, 20, 5, 0, 35), (r.titleLocationBtn, 20, 5, 0, 35), (r.titleLocationBtn1, 20, 5, 0, 35),
+                        (r.titleConquer, 20, 5, 300, 35), (r.headerDate, 20, 45, 300, 35), (r.headerNo, 340, 45, 280, 35), (r.componentScene, 0, 0, 640, 200),
+                        (r.labelPic, 0, 0, 640, 200), (r.labelTitle, 20, 150, 600, 40));
+                    break;
                 // The chat (a menu of the scene): its tabs and the settings button beside them, the notice's row, the
                 // line and tips of a player without an alliance, the private tab's edit button, and the input bar at
                 // the bottom, whose box holds the field, the send and request buttons and the private tab's counts
@@ -626,6 +691,32 @@ namespace GameHost {
                     Place((o.btnBack, 10, 10, 90, 50), (o.subMenuTitle, 110, 10, 420, 50), (o.itemIcon, 20, 80, 120, 120), (o.questDescription, 160, 80, 460, 300),
                         (o.btnGetReward, 220, 0, 200, 60), (o.itemDecoration, 430, 0, 60, 60), (o.divideline, 0, 0, 640, 4), (o.questReward, 20, 0, 600, 35), (o.componentObj, 0, 0, 640, 0));
                     o.rewardItem.rect = new Rect(0, 0, 270, 130);
+                    break;
+                // The leaderboard (the code sets the search's places and the list's): the date tabs (or the tips) and help under the search,
+                // the columns' heads over the list, the player's own row, the season's time and the pages under it.
+                case LeaderboardMenu m:
+                    Place((m.input_key, 27, 230, 300, 60), (m.btn_x, 333, 230, 60, 60), (m.toolBarDates, 23, 300, 389, 40), (m.lblTips1, 20, 290, 480, 25),
+                        (m.lblTips2, 20, 315, 480, 25), (m.btnHelp, 512, 295, 60, 50), (m.gloryIcon, 450, 295, 50, 50), (m.lblFrameBack, 0, 340, 640, 430),
+                        (m.lblTipColumns, 0, 345, 640, 60), (m.lblRank, 25, 360, 130, 40), (m.userName, 160, 355, 180, 30), (m.lblAlcAndName, 256, 375, 180, 30),
+                        (m.lblMight, 340, 360, 120, 40), (m.lbl_noresult, 20, 560, 600, 40), (m.l_my_bg, 0, 770, 640, 80), (m.myIndex, 25, 790, 40, 40),
+                        (m.mylblRank, 70, 790, 40, 40), (m.mylblName, 160, 775, 180, 35), (m.mylblAllianceName, 160, 810, 180, 35), (m.mylblMight, 340, 790, 120, 40),
+                        (m.t_bg, 0, 850, 640, 45), (m.t_name, 0, 850, 400, 45), (m.t_name2, 400, 850, 220, 45), (m.inputPager, 0, 900, 640, 50));
+                    break;
+                // The report of a bug: its title, what to write, the field and the send button.
+                case BugsAndIssues b:
+                    Place((b.title, 20, 20, 520, 60), (b.labelDesc, 20, 100, 600, 60), (b.inputReport, 20, 170, 600, 400), (b.btnSend, 220, 600, 200, 60));
+                    break;
+                // A help page: its topic, then its sections (a title over a text each) and the link in the scroll view.
+                case InGameHelp h:
+                    foreach (Label l in h.subTitles.Concat(h.texts)) l.rect = new Rect(20, 0, 600, 40);
+                    Place((h.subTitle, 20, 150, 600, 50), (h.scroll, 0, 200, 640, 760), (h.helpLink, 20, 0, 600, 50));
+                    break;
+                // A player's row of the leaderboard: the rank, the badge or race, the name over the alliance, the glory or
+                // might, the glory's buff (the code sets their x).
+                case MightBoardItem i:
+                    i.rect = new Rect(0, 0, 640, 80);
+                    Place((i.lblRank, 25, 20, 40, 40), (i.lblRaceIcon, 70, 20, 40, 40), (i.lblName, 160, 5, 180, 35), (i.lblAllianceName, 160, 40, 180, 35),
+                        (i.lblMight, 340, 20, 120, 40), (i.lblBuff, 460, 20, 170, 40));
                     break;
                 // An event's row: its picture (or lock), name, time or state, the new and prize marks.
                 case EventCenterItem i:
@@ -756,6 +847,24 @@ namespace GameHost {
                         (p.inputPager.btnGo, 320, 0, 120, 50), (p.newChapter, 170, 150, 40, 40), (p.lockPVE, 180, 160, 30, 36),
                         (p.eliteUI_lockPVE, 385, 160, 30, 36), (p.flashLabel, 430, 830, 190, 60));
                     break;
+                // A campaign level's pop-up: the enemy's picture; its boxes' parts (the prefab's), one box under another:
+                // the enemy (name, level, might, life), the score, the chance to find (the code sets their heights), the
+                // resources won (drawn side by side), the attack's row (the code sets the buttons' places).
+                case PVEMarchMenu m:
+                    m.Boss_Info_con.component = new UIObject[] { m.EnemyName, m.EnemyLevel, m.might, m.HP, m.HPBar };
+                    m.Score_Info_con.component = new UIObject[] { m.scoreDesc, m.cup, m.moreInfoBtn };
+                    m.ChanceReward_con.component = new UIObject[] { m.CR_title, m.CR_Icon, m.NoItemsTip, m.CR_Icon_describle, m.CR_describle, m.keyIcon };
+                    m.ResourseReward_con.component = new UIObject[] { m.gold, m.food, m.wood, m.tie, m.ore, m.xp };
+                    m.Action_con.component = new UIObject[] { m.labelStamina, m.attackBtn, m.resetBtn, m.detailsBtn };
+                    Place((m.l_icon, 20, 100, 200, 200), (m.iconBack, 20, 100, 200, 200), (m.Boss_Info_con, 0, 8, 640, 300), (m.EnemyName, 240, 100, 380, 40),
+                        (m.EnemyLevel, 240, 145, 380, 40), (m.might, 240, 190, 380, 40), (m.HP, 240, 235, 380, 40), (m.HPBar, 240, 235, 380, 30),
+                        (m.Score_Info_con, 0, 310, 640, 60), (m.scoreDesc, 20, 0, 200, 50), (m.cup, 220, 0, 250, 50), (m.moreInfoBtn, 480, 0, 140, 50),
+                        (m.ChanceReward_con, 0, 300, 640, 320), (m.CR_title, 20, 0, 600, 40), (m.CR_Icon, 20, 0, 100, 100), (m.NoItemsTip, 160, 0, 460, 40),
+                        (m.CR_Icon_describle, 160, 0, 460, 40), (m.CR_describle, 160, 0, 460, 60), (m.keyIcon, 560, 170, 60, 60), (m.avia, 20, 640, 600, 40),
+                        (m.ResourseReward_con, 20, 680, 600, 50), (m.gold, 0, 0, 100, 50), (m.food, 0, 0, 100, 50), (m.wood, 0, 0, 100, 50),
+                        (m.tie, 0, 0, 100, 50), (m.ore, 0, 0, 100, 50), (m.xp, 0, 0, 100, 50), (m.Action_con, 0, 730, 640, 230), (m.labelStamina, 0, 100, 300, 40),
+                        (m.attackBtn, 0, 0, 0, 60), (m.resetBtn, 0, 0, 0, 60), (m.detailsBtn, 0, 0, 0, 60));
+                    break;
                 // A chapter's row: the button of the whole row, its name, marks and decoration; a group's title row.
                 case ChapterItem i:
                     i.rect = i.btnDefault.rect = i.decoration.rect = new Rect(0, 0, 640, 100);
@@ -835,6 +944,15 @@ namespace GameHost {
                         (g.labelIcon1, 130, 500, 100, 100), (g.labelIcon2, 260, 500, 100, 100), (g.labelIcon3, 390, 500, 100, 100),
                         (g.wonComposeObj, 40, 640, 560, 200), (g.giftName, 0, 0, 560, 40), (g.explanationForGift, 0, 40, 560, 150));
                     g.wonComposeObj.component = new UIObject[] { g.giftName, g.explanationForGift };
+                    break;
+                // The wheel game: its title in the title bar, the spin button on the wheel's centre, the cost in the
+                // footer; its prize: a pop-up with its title, the prize's picture and name, and OK.
+                case WheelGameMenu w:
+                    Place((w.title, 0, 10, 640, 60), (w.btnSpin, 260, 330, 120, 120), (w.lblCost, 20, 880, 600, 60));
+                    break;
+                case WheelGameAwardPopMenu w:
+                    w.rect = new Rect(40, 230, 560, 500);
+                    Place((w.title, 20, 20, 520, 60), (w.itemIcon, 210, 110, 140, 140), (w.itemName, 20, 270, 520, 50), (w.btnOK, 170, 380, 220, 70));
                     break;
                 // The boosts' pop-up: its title and line over the list; a boost's row: its picture, what it does, the
                 // time left (or its alert), the row's button to its details and its arrow.

@@ -159,6 +159,13 @@ namespace GameServer {
             return new JsonObject { ["chapterInfo"] = info.DeepClone(), ["history"] = ChapterHistory(pve, chapterId), ["mapOpen"] = mapOpen };
         }
 
+        /// <summary>The level's row of the campaign type's table that the client ships (Resources/Data beside the program); null where there is none.</summary>
+        public static JsonNode LevelRow(long levelId, int type) {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", (type == 1 ? "elitecampaign" : "campaign") + ".txt");
+            return System.IO.File.Exists(file) ? JsonNode.Parse(System.IO.File.ReadAllText(file))["data"]?["chapters"]?[(levelId / 1000000).ToString()]?
+                ["maps"]?[(levelId / 1000).ToString()]?["levels"]?[levelId.ToString()] : null;
+        }
+
         /// <summary>The enemy troops of a level: a plain number that grows with chapter, map and level
         /// (twice as many in the elite campaign).</summary>
         public static long EnemyCount(long levelId, int type) {

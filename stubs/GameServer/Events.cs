@@ -1,7 +1,7 @@
 // Stand-in for the game's server: events and mini-games of the city. The events of the event
 // center and the museum's exchanges are set up in the state file by whoever runs the stand-in
 // (none by default; their shape is written at each section below); the moon rune, the gamble,
-// the memory game, mines and the watchtower keep each player's part with the player.
+// the memory game, the wheel game, mines and the watchtower keep each player's part with the player.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,8 @@ namespace GameServer {
         }
 
         // ---- the event center ----
-        // state["events"]["<eventId>"] = { eventId, eventType, isCrossWorld (0/1), name, priority, status,
+        // state["events"]["<eventId>"] = { eventId, eventType (1 where none), image (the event centre's icon where none),
+        //   isCrossWorld (0/1), name, priority, status,
         //   startTime, endTime, rewardEndTime, rewards: { "<rank>": { "<itemId>": count } }, glory: { "<rank>": n },
         //   spendRewards: { "<idx>": { items: { "<itemId>": count }, claims: n } },
         //   scores: { "<tvuid>": score }, prizes: { "<tvuid>": 1 } }
@@ -53,6 +54,8 @@ namespace GameServer {
         /// <summary>The event as the player sees it: without the others' scores, with the player's rank, score and prize.</summary>
         static JsonObject View(JsonObject e, JsonObject player) {
             var view = (JsonObject)e.DeepClone();
+            view["eventType"] ??= 1;
+            view["image"] ??= "Event_icon_normal";
             view.Remove("scores");
             view.Remove("prizes");
             string me = Num(player["tvuid"]).ToString();
@@ -97,7 +100,8 @@ namespace GameServer {
 
         /// <summary>
         /// The events the seed shows the event center's button by (the client's "geEvent": "events"
-        /// and "crossWorldEvents", as the player sees them); none where the state has no event.
+        /// and "crossWorldEvents", as the player sees them, and "worldboss", the id of a world boss
+        /// event running now, which shows the chrome's world boss button); none where the state has no event.
         /// </summary>
         public static void SetGeEvent(JsonObject state, JsonObject player, JsonObject target) {
             var all = AllEvents(state).Select(e => e.Value as JsonObject).Where(e => e != null).ToList();
@@ -109,6 +113,8 @@ namespace GameServer {
                 ["events"] = Arr(all.Where(e => Num(e["isCrossWorld"]) != 1).Select(e => (JsonNode)View(e, player)).ToArray()),
                 ["crossWorldEvents"] = Arr(all.Where(e => Num(e["isCrossWorld"]) == 1).Select(e => (JsonNode)View(e, player)).ToArray()),
             };
+            if (all.FirstOrDefault(e => WorldBossEvents.Is(e) && Num(e["startTime"]) <= Now && Now < Num(e["endTime"])) is JsonObject boss)
+                target["geEvent"]["worldboss"] = Num(boss["eventId"]);
         }
 
         [Php("getEventList")]
@@ -465,7 +471,7 @@ namespace GameServer {
                         ["firstFlipPos"] = first, ["firstSymbol"] = Sym(g, first), ["totalSymNum"] = Copy(g["total"]),
                         ["gameId"] = GameId, ["sageTowerSwitch"] = SageTower, ["maxTurnRecover"] = MaxFreeTurns, ["turnRefillInterval"] = RefillSeconds,
                         ["buyTurnNumLimit"] = BuyLimit, ["turnNumBuyOnce"] = TurnsPerBuy, ["buyTurnPrice"] = TurnPrice, ["hero"] = Hero,
-                        ["titleKey"] = "GAME_TITLE_KEY", ["descKey"] = "GAME_DESC_KEY",
+                        ["titleKey"] = "MemoryGame.Title", ["descKey"] = "MemoryGame.Desc",
                         ["itemIdList"] = new JsonObject(Symbols.Select((s, i) => KeyValuePair.Create(i.ToString(), (JsonNode)s))),
                         ["leftBuyTurnTime"] = BuyLimit - Num(g["bought"]),
                     };
@@ -533,6 +539,57 @@ namespace GameServer {
                 default:
                     throw new Refusal(BadValue, "unknown action " + r["action"]);
             }
+        }
+
+        // ---- the wheel game (WheelGameMenu): open while the seed's "wheelgame" window runs. A spin takes a wheel
+        // token (when the player has one) or gems and stops on one of eight slots; a key (item 2401) opens the next
+        // of the chest's five key holes, the fifth gives the chest's jackpot and the holes close again. ----
+        // The wheel is set up in state["settings"]["wheelGame"] = { prizes: [ { itemId, count } x 8 ], jackpot:
+        // { itemId, count, chest ("wg_gold"...) }, price (gems), token (item), wheelType, heroType }, else the stand-in's.
+
+        const int WheelKey = 2401, WheelToken = 2400, WheelPrice = 20, KeyHoles = 5;
+        static readonly int[] WheelItems = { 1, WheelKey, 3, 901, WheelKey, 2, 922, 10003 };
+
+        static JsonObject Wheel(Request r) {
+            JsonObject w = r.State["settings"]?["wheelGame"] as JsonObject ?? new JsonObject();
+            var prizes = (w["prizes"] as JsonArray)?.Select(Copy).ToArray()
+                ?? WheelItems.Select(i => (JsonNode)new JsonObject { ["itemId"] = i, ["count"] = 1 }).ToArray();
+            return new JsonObject {
+                ["prizes"] = Arr(prizes), ["jackpot"] = Copy(w["jackpot"]) ?? new JsonObject { ["itemId"] = 10011, ["count"] = 1, ["chest"] = "wg_gold" },
+                ["price"] = w["price"] == null ? WheelPrice : Num(w["price"]), ["tokenId"] = w["token"] == null ? WheelToken : Num(w["token"]),
+                ["wheelType"] = Num(w["wheelType"]), ["heroType"] = Num(w["heroType"]),
+            };
+        }
+
+        [Php("wheelGame")]
+        static JsonObject WheelGame(Request r) {
+            JsonObject seed = SeedOf(r), wheel = Wheel(r), mine = Obj(r.Player, "wheelGame");
+            if (r["_ac"] != "spin") {
+                wheel["keys"] = Num(mine["keys"]);
+                return wheel;
+            }
+            long now = Now;
+            if (Num(seed["wheelgame"]?["startTime"]) > now || Num(seed["wheelgame"]?["endTime"]) <= now)
+                throw new Refusal(NotYet, "the wheel game is closed");
+            int token = (int)Num(wheel["tokenId"]);
+            if (ItemCount(seed, token) > 0) TakeItem(seed, token, 1);
+            else SpendGems(seed, Num(wheel["price"]));
+            int slot = Dice.Next(8);
+            JsonNode prize = wheel["prizes"]["a" + slot];
+            var answer = new JsonObject { ["slot"] = slot, ["prize"] = Copy(prize) };
+            if (Num(prize["itemId"]) != WheelKey)
+                AddItem(seed, (int)Num(prize["itemId"]), Math.Max(1, Num(prize["count"])));
+            else if (Num(mine["keys"]) + 1 < KeyHoles)
+                mine["keys"] = Num(mine["keys"]) + 1;
+            else {
+                JsonNode jackpot = wheel["jackpot"];
+                AddItem(seed, (int)Num(jackpot["itemId"]), Math.Max(1, Num(jackpot["count"])));
+                answer["jackpot"] = Copy(jackpot);
+                mine["keys"] = 0;
+            }
+            answer["keys"] = Num(mine["keys"]);
+            answer["gems"] = Gems(seed);
+            return answer;
         }
 
         // ---- mines and the watchtower ----

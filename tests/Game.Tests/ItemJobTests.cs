@@ -232,7 +232,7 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void TheGambleOffersItsFreePlayAndABoxThenGivesItsPrize()
+    public void TheGambleOffersItsFreePlayAndABoxThenATokensRoundWhosePrizeTheServerKeeps()
     {
         var game = Boot();
         try {
@@ -243,6 +243,99 @@ public class ItemJobTests
             var box = (MenuMgr.instance.GetCurMenu() as GambleMenu).btnBox1.ScreenRect;
             game.Tap(box.center.x, box.center.y);
             Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+
+            // A round for the seed's token: the server takes it and keeps the prize whose name shows.
+            JsonObject before = ServerSeed(game)["items"].AsObject();
+            Assert.True(game.Click("OK"));
+            Assert.True(game.Click("Play"));
+            game.Tap(box.center.x, box.center.y);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
+            JsonObject after = ServerSeed(game)["items"].AsObject();
+            Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
+            string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
+            Assert.Contains("\"" + Datas.getArString("itemName." + won) + "\"", game.Screen());
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheGamblesShootingEventTakesItsItemAndTheChestShotGivesThePrizeTheServerKeeps()
+    {
+        var game = Boot();
+        try {
+            // The advanced gamble open to the player (title 10) with the shooting event: a round takes a gamble token.
+            game.Server.Edit(s => {
+                s["players"][Datas.instance().tvuid().ToString()]["seed"]["player"]["title"] = 10;
+                s["settings"] = new JsonObject { ["gambleEvent"] = new JsonObject { ["itemid"] = 599, ["count"] = 1, ["icon"] = new JsonArray() } };
+            });
+            Give(game, 0);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Gamble\""), 3000), game.Screen());
+            JsonObject before = ServerSeed(game)["items"].AsObject();
+            foreach (string part in new[] { "Gamble", "Advanced", "Play", "originChest(Clone)" }) {
+                Assert.True(game.Click(part), part + game.Screen());
+                game.RunUntilIdle(600, 30);
+                if (part == "Advanced") Assert.Contains("\"A round takes 1 Gamble Token.\"", game.Screen());
+            }
+            Assert.True(game.RunUntil(() => game.Screen().Contains("<lbItemName>"), 600), game.Screen());
+            JsonObject after = ServerSeed(game)["items"].AsObject();
+            Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
+            string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
+            Assert.Contains("UILabel \"" + Datas.getArString("itemName." + won) + "\" <lbItemName>", game.Screen());
+        } finally { End(game); }
+    }
+
+    // The player's part of the server's state, changed by the operator.
+    static void EditPlayer(Game game, Action<JsonNode> change) => game.Server.Edit(s => change(s["players"][Datas.instance().tvuid().ToString()]));
+
+    [Fact]
+    public void TheMemoryGamesButtonOpensItAPairTakesAFreeTurnAndItsClaimGivesTheSymbol()
+    {
+        var game = Boot();
+        try {
+            // The memory game's window in the seed, which the next sync brings.
+            long now = GameMain.unixtime();
+            EditPlayer(game, p => p["seed"]["memoryGame"] = new JsonObject { ["endTime"] = now + 3600, ["clearTime"] = now + 7200 });
+            var synced = new Done();
+            UpdateSeed.instance().update_seed_ajax(true, synced);
+            Assert.True(game.RunUntil(() => synced.Args != null, 300));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("bg=memory_game_icon"), 300), game.Screen());
+            Assert.True(game.Click("memory_game_icon"));
+            game.RunUntilIdle(600, 30);
+            // The server's board for it: one symbol, so any two cards match; no free turn comes back for an hour.
+            EditPlayer(game, p => {
+                p["memoryGame"]["board"] = new JsonArray(Enumerable.Range(0, 16).Select(_ => (JsonNode)6082).ToArray());
+                p["memoryGame"]["lastRefill"] = now + 3600;
+            });
+            foreach (string part in new[] { "okBtn", "FlipCard1", "FlipCard2", "claimBtn" }) {
+                Assert.True(game.Click(part), part + game.Screen());
+                game.RunUntilIdle(600, 30);
+            }
+            Assert.True(game.RunUntil(() => game.Screen().Contains("UILabel \"x1\" <num2>"), 600), game.Screen());
+            EditPlayer(game, p => Assert.Equal((2L, 1L), (Num(p["memoryGame"]["free"]), Num(p["seed"]["items"]["i6082"]))));
+            Assert.Equal(1, MyItems.instance().countForItem(6082));
+        } finally { End(game); }
+    }
+
+    [Fact]
+    public void TheWheelsSpinTakesItsGemsAndItsKeyPrizeOpensAKeyHole()
+    {
+        var game = Boot();
+        try {
+            // The wheel game open for an hour and a wheel of keys; 50 gems, read by the restart.
+            long now = GameMain.unixtime();
+            game.Server.Edit(s => {
+                s["players"][Datas.instance().tvuid().ToString()]["seed"]["wheelgame"] = new JsonObject { ["startTime"] = now - 60, ["endTime"] = now + 3600 };
+                s["settings"] = new JsonObject { ["wheelGame"] = new JsonObject {
+                    ["prizes"] = new JsonArray(Enumerable.Range(0, 8).Select(_ => (JsonNode)new JsonObject { ["itemId"] = 2401, ["count"] = 1 }).ToArray()) } };
+            });
+            Give(game, 50);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("bg=wheel_game_icon"), 3000), game.Screen());
+            Assert.True(game.Click("wheel_game_icon"));
+            game.RunUntilIdle(600, 30);
+            Assert.Contains("\"A spin costs 20 gems.\"", game.Screen());
+            Assert.True(game.Click("Spin"));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Wheel Key x1\""), 600), game.Screen());
+            EditPlayer(game, p => Assert.Equal((30L, 1L), (Num(p["seed"]["player"]["gems"]), Num(p["wheelGame"]["keys"]))));
+            Assert.Equal(30, Payment.instance().Gems);
         } finally { End(game); }
     }
 
