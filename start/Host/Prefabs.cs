@@ -413,7 +413,8 @@ namespace GameHost {
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
         // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign (and a level's pop-up), the city list and their rows;
         // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the wheel game and its
-        // prize; the academy's technologies and the museum's artifact kinds and artifacts.
+        // prize; the academy's technologies (and a technology's page) and the museum's artifact kinds and artifacts;
+        // the build menu's details of a building, a troop's training and the requirements' box they share.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:

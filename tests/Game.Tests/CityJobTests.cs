@@ -6,9 +6,10 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's jobs (issue 14) as the game runs them: each test boots the game through the host to the
-// seed loaded into GameMain (the race chosen, sign-up done by the server stand-in), then calls the
-// game's own classes, whose requests the server stand-in answers.
+// The city's jobs (issues 14 and 22) as the game runs them: each test boots the game through the host to
+// the city (the race chosen, sign-up done by the server stand-in), then does its job as a player does, by
+// taps on the screen (some older ones call the game's own classes), and checks what the screen or the
+// server stand-in's state shows.
 [Collection("Engine")]
 public class CityJobTests
 {
@@ -342,7 +343,7 @@ public class CityJobTests
             Tap(game, "Cancel");
             slots = ServerSeed(game)["training_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
             Assert.Equal(1L, GameServer.City.Num(Assert.Single(slots)["type"]));
-            Assert.False(game.Screen().Contains("\"Swordsman\""), game.Screen());
+            Assert.DoesNotContain("\"Swordsman\"", game.Screen());
             SameStocks(game);
         } finally { End(game); }
     }

@@ -3,8 +3,9 @@ using System.Text.Json.Nodes;
 using Xunit;
 using static CityJobTests;
 
-// The event centre (events, rankings, a glory event's prize) and the quests (issue 14), booted to the
-// city (CityJobTests.Boot) and run through the game's own classes against the server stand-in.
+// The event centre (events, rankings, a glory event's prize) and the quests (issues 14 and 22), booted to
+// the city (CityJobTests.Boot) and run through the game's own classes or its screens against the server
+// stand-in.
 [Collection("Engine")]
 public class EventQuestJobTests
 {
