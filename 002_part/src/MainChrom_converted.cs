@@ -1471,17 +1471,15 @@ public partial class MainChrom : Menu
         eventAnimation.Update();
     }
 
-    // The once-a-second work: the queues' rows (their time left; a finished one leaves), the offer
-    // timers, the chat lines and the head's figures.
+    // The once-a-second work: the offer timers, the chat lines and the head's figures.
     private void SecondUpdate()
     {
-        buidingList.UpdateData();
-        trainList.UpdateData();
-        marchList.UpdateData();
         UpdateBuffer();
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
         UpdateHead();
+        // The building queue's rows count down; those that ended leave it.
+        buidingList.UpdateData();
     }
 
     // The head: the player's name, level, might and gems, the city's name and place, and the city's

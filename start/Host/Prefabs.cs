@@ -10,6 +10,8 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using fortress.Views.Common;
+using fortress.Views.CardFlipGame;
+using fortress.ShootGame;
 using Assets.Script.fortress.Views.ChooseRace;
 using UnityEngine;
 
@@ -73,7 +75,23 @@ namespace GameHost {
                 Parts(content, pane);
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else Parts(go, go.AddComponent(type));
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's.
+            if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             return go;
+        }
+
+        // The shooting game (the gamble's event, ShootGameMenuPane's own part): its effects on its object, three
+        // places for the chests; the chest and the arrow it copies are prefabs of their own; a chest takes a tap on
+        // its button (OnChestClicked), the prize's panel's buttons play again or close the game, as its prefab wires them.
+        static void ShootGame(ShootGameMenu menu) {
+            menu.gameObject.AddComponent<ShootGameEffect>();
+            menu.transForChests = Enumerable.Range(1, 3).Select(i => Child(menu.gameObject, "chestPlace" + i).transform).ToArray();
+            menu.originChest.transform.parent = menu.bow.originArrow.transform.parent = null;
+            menu.originChest.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu.originChest, "OnChestClicked"));
+            var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+            prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
+            prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
         }
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
@@ -87,12 +105,15 @@ namespace GameHost {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+                    object part = ft == typeof(GameObject) ? (PrefabItems.TryGetValue(t.Name + "." + f.Name, out Type item) ? ItemPrefab(f.Name, item).gameObject
+                            : f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
                             ? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
+                    // A texture button takes taps while its collider is enabled (it has one in the prefab).
+                    if (part is NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                     if (part != null) f.SetValue(c, part);
                 }
         }
@@ -119,9 +140,16 @@ namespace GameHost {
         }
 
         // A pane's item prefab of a class of the game's (the shop's blue-light row): a prefab of its own
-        // holding that class with its widget parts, and the button its prefab holds (ItemButtons).
+        // holding that class with its widget parts, its engine parts (a card's collider, mesh and animators) on its
+        // object, and the button its prefab holds (ItemButtons).
         static Component ItemPrefab(string name, Type type) {
             Component item = Prefab(name, type).GetComponent(type);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (f.FieldType.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.IsDefined(typeof(SerializeField), false)) {
+                    Component part = item.gameObject.AddComponent(f.FieldType);
+                    if (part is Renderer r) r.sharedMaterial = new Material((Shader)null);
+                    f.SetValue(item, part);
+                }
             Parts(item.gameObject, item);
             if (ItemButtons.TryGetValue(type.Name, out var b))
                 ((Component)type.GetField(b.part, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item)).gameObject
@@ -242,6 +270,15 @@ namespace GameHost {
             ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
         };
 
+        // The prefabs (and particles) a pane copies that hold an item of their own with its parts: the memory game's
+        // cards, symbols' counts and counts' labels, and its particles that fly to a match's count.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabItems = new() {
+            ["CardFlipGameMainPane.flipCardPrefab"] = typeof(ItemFlipCard), ["ItemMatchInfo.flipCardPrefab"] = typeof(ItemFlipCard),
+            ["SymbolClaimRetPane.flipCardPrefab"] = typeof(ItemFlipCard), ["TutorialPane.cardPrefab"] = typeof(ItemFlipCard),
+            ["CardFlipGameMainPane.matchInfoPrefab"] = typeof(ItemMatchInfo), ["SymbolClaimRetPane.symNumProtype"] = typeof(UILabel),
+            ["CardFlipGameMainPane.matchFlyParGo1"] = typeof(ParticleSystemRenderer), ["CardFlipGameMainPane.matchFlyParGo2"] = typeof(ParticleSystemRenderer),
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         internal static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
@@ -319,11 +356,12 @@ namespace GameHost {
         }
 
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
-        // merge's lists and pop-ups; the alliance war's tabs), and the class the prefab holds for a part of an abstract type
-        // (by its class's or its object's name and the field's): the world boss's model, the merge's lists' rows.
-        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane" };
+        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game), and the class
+        // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
+        // boss's and the shooting game's models, the merge's lists' rows.
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
-            ["WorldBossController.model"] = typeof(WorldBossModelJ),
+            ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
         };
 
@@ -374,8 +412,9 @@ namespace GameHost {
         // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
         // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign (and a level's pop-up), the city list and their rows;
-        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the academy's technologies
-        // and the museum's artifact kinds and artifacts.
+        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the wheel game and its
+        // prize; the academy's technologies (and a technology's page) and the museum's artifact kinds and artifacts;
+        // the build menu's details of a building, a troop's training and the requirements' box they share.
         static void Layout(Component c) {
             switch (c) {
                 case MenuHead h:
@@ -400,9 +439,11 @@ namespace GameHost {
                 // list (a row each training) and the tip of an empty one; a troop's row: its picture, name, count and
                 // description; a training's row: its count, progress, time, speed-up and cancel buttons.
                 case BarrackMenu b:
-                    b.troopTab.rect = b.trainTab.rect = new Rect(0, 0, 640, 960);
-                    b.troopSubTab.rect = new Rect(20, 210, 600, 50);
-                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 270, 640, 560);
+                    b.trainTab.rect = new Rect(0, 0, 640, 960);
+                    // (The troops' tab 40 down: the code puts the basic list 230 down in it, under the kinds.)
+                    b.troopTab.rect = new Rect(0, 40, 640, 920);
+                    b.troopSubTab.rect = new Rect(20, 170, 600, 50);
+                    b.troopList_Normal.rect = b.troopList_Prestige.rect = b.troopList_Untrainable.rect = new Rect(0, 230, 640, 560);
                     b.trainningList.rect = new Rect(0, 210, 640, 620);
                     b.trainningList.rowDist = 140;
                     b.trainEmpty.rect = new Rect(20, 400, 600, 60);
@@ -424,20 +465,20 @@ namespace GameHost {
                     i.owned.rect = new Rect(460, 10, 170, 30);
                     i.description.rect = new Rect(150, 45, 470, 85);
                     break;
-                // The training of a troop, over the barracks' tabs: its name, description and back button, its
-                // tabs (train, dismiss), the count, its slider, the time and the train button.
+                // The training of a troop, over the barracks' tabs: its back button, name, description and picture, its
+                // kind, stars, strength, speed, load, might and upkeep (the code puts the upkeep's figure and the stars);
+                // its tabs (train, dismiss), the count, its slider (or the lock), the time and the train button; the
+                // requirements under them, the troop's sayings at the bottom.
                 case TrainTroop t:
                     t.rect = new Rect(0, 0, 640, 960);
-                    t.btnBack.rect = new Rect(10, 220, 90, 90);
-                    t.troopName.rect = new Rect(150, 220, 460, 40);
-                    t.description.rect = new Rect(150, 260, 460, 80);
-                    t.tab.rect = new Rect(20, 360, 600, 50);
-                    t.owned.rect = new Rect(40, 420, 300, 30);
-                    t.trainCnt.rect = new Rect(40, 460, 200, 60);
-                    t.slider.rect = new Rect(260, 470, 340, 40);
-                    t.unitUnlock.rect = new Rect(40, 460, 560, 60);
-                    t.trainTime.rect = new Rect(40, 540, 320, 40);
-                    t.btnTrain.rect = new Rect(380, 540, 240, 60);
+                    Place((t.btnBack, 10, 220, 90, 90), (t.icon, 530, 220, 90, 90), (t.troopName, 110, 220, 410, 40), (t.description, 110, 260, 410, 60),
+                        (t.propertyBack, 0, 320, 640, 100), (t.l_type, 420, 325, 60, 30), (t.l_ribbon, 500, 325, 120, 30), (t.level, 505, 325, 120, 30),
+                        (t.attack, 20, 325, 200, 30), (t.health, 220, 325, 200, 30), (t.speed, 20, 355, 200, 30), (t.load, 220, 355, 200, 30),
+                        (t.might, 420, 355, 200, 30), (t.upkeepTitle, 20, 385, 100, 30), (t.upkeep, 130, 385, 150, 30),
+                        (t.trainAreaBack, 0, 420, 640, 230), (t.trainAreaBorder, 0, 420, 640, 230), (t.reconBack, 0, 650, 640, 240),
+                        (t.tab, 20, 425, 600, 50), (t.owned, 40, 480, 300, 30), (t.trainCnt, 40, 515, 200, 60), (t.slider, 260, 525, 340, 40),
+                        (t.unitUnlock, 40, 515, 560, 60), (t.trainTime, 40, 590, 320, 40), (t.btnTrain, 380, 585, 240, 60),
+                        (t.reqCon, 20, 660, 600, 0), (t.lose, 20, 900, 600, 25), (t.win, 20, 930, 600, 25));
                     break;
                 // The embassy's allies' tab: its list, or the line on the player's alliance and the button to it; the
                 // watchtower's attacks' tab: its list and the tip of an empty one.
@@ -837,6 +878,29 @@ namespace GameHost {
                         (i.titleBgLeft, 0, 30, 200, 40), (i.titleBgRight, 440, 30, 200, 40), (i.titleBgEdgeUP, 0, 28, 640, 2),
                         (i.titleBgEdgeDown, 0, 70, 640, 2), (i.itemTitle, 200, 20, 240, 60));
                     break;
+                // The build menu's details of a building, over its list (Init puts the parts in con2): the picture, the
+                // description, the level and its text, the requirements (the code sets their top), the error or the
+                // instant build's tip, the time over the build button (the code moves both to the second column)
+                // beside the instant build's price and button; the tutorial's build button hidden.
+                case CreatBuilding m:
+                    Place((m.con2, 0, 150, 640, 810), (m.st2_l_bg1, 0, 0, 640, 810), (m.st2_l_bg2, 10, 0, 620, 310), (m.st2_l_img, 20, 0, 180, 180),
+                        (m.st2_l_description, 220, 0, 400, 100), (m.st2_l_level, 220, 110, 400, 35), (m.st2_l_level_des, 220, 150, 400, 150),
+                        (m.st2_requirecon, 20, 320, 600, 0), (m.st2_l_error, 20, 630, 600, 40), (m.sc_l_instanttip, 20, 630, 600, 40), (m.st2_l_time, 140, 680, 200, 40),
+                        (m.st2_btn_build, 140, 730, 200, 60), (m.st2_btn_build_fte, 140, 730, 200, 60), (m.st2_l_price, 420, 680, 200, 40),
+                        (m.crossIcon, 420, 680, 60, 40), (m.st2_btn_buildnow, 420, 730, 200, 60));
+                    m.st2_btn_build_fte.SetVisible(false);
+                    break;
+                // The requirements' box (its list's height follows its rows): the heads of its columns over the rows;
+                // a row: what is needed, how much (a building's prestige under it), what the player has, the mark.
+                case RequireContent r:
+                    Place((r.sbg_1, 0, 0, 600, 40), (r.sbg_2, 0, 40, 600, 0), (r.l_needTitle, 20, 5, 230, 35), (r.l_needNum, 260, 5, 160, 35),
+                        (r.l_have, 430, 5, 170, 35), (r.scroll, 0, 40, 600, 0));
+                    break;
+                case RequireItem i:
+                    i.rect = new Rect(0, 0, 600, 40);
+                    Place((i.title, 20, 0, 230, 40), (i.l_required, 260, 0, 160, 40), (i.l_reqPrestige, 260, 25, 160, 15), (i.l_own, 430, 0, 130, 40),
+                        (i.l_ownPrestige, 430, 25, 130, 15), (i.l_ok, 565, 5, 30, 30));
+                    break;
                 // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom.
                 case InventoryMenu m:
                     foreach (ScrollList l in new[] { m.generalList, m.speedList, m.attackList, m.productionList, m.chestList, m.castarList,
@@ -887,6 +951,15 @@ namespace GameHost {
                         (g.wonComposeObj, 40, 640, 560, 200), (g.giftName, 0, 0, 560, 40), (g.explanationForGift, 0, 40, 560, 150));
                     g.wonComposeObj.component = new UIObject[] { g.giftName, g.explanationForGift };
                     break;
+                // The wheel game: its title in the title bar, the spin button on the wheel's centre, the cost in the
+                // footer; its prize: a pop-up with its title, the prize's picture and name, and OK.
+                case WheelGameMenu w:
+                    Place((w.title, 0, 10, 640, 60), (w.btnSpin, 260, 330, 120, 120), (w.lblCost, 20, 880, 600, 60));
+                    break;
+                case WheelGameAwardPopMenu w:
+                    w.rect = new Rect(40, 230, 560, 500);
+                    Place((w.title, 20, 20, 520, 60), (w.itemIcon, 210, 110, 140, 140), (w.itemName, 20, 270, 520, 50), (w.btnOK, 170, 380, 220, 70));
+                    break;
                 // The boosts' pop-up: its title and line over the list; a boost's row: its picture, what it does, the
                 // time left (or its alert), the row's button to its details and its arrow.
                 case BuffMenu m:
@@ -909,8 +982,25 @@ namespace GameHost {
                     break;
                 // The academy's technologies (the list, a technology's page) under its tabs; a technology's and an artifact
                 // kind's row: its picture, name and description.
-                case TechnologyList or TechnologyContent:
-                    ((UIObject)c).rect = new Rect(0, 210, 640, 750);
+                case TechnologyList l:
+                    l.rect = new Rect(0, 210, 640, 750);
+                    break;
+                // A technology's page: its back button, name, picture and description; one of its four status boxes
+                // (the code shows one) over the requirements (the code sets their top): the time over the research
+                // button beside the instant research's price and button; the research under way (its line, time, cancel
+                // and speed-up buttons); the line why it cannot; the instant research's tip beside its button.
+                case TechnologyContent t:
+                    t.rect = new Rect(0, 210, 640, 750);
+                    t.status_con1.component = new UIObject[] { t.l_cm_time, t.btn_research, t.l_price, t.crossIcon, t.btn_instantResearch };
+                    t.status_con2.component = new UIObject[] { t.l_up_status, t.l_up_time, t.btn_cancel, t.btn_speedup };
+                    t.status_con3.component = new UIObject[] { t.l_bg, t.l_notmet };
+                    t.status_con4.component = new UIObject[] { t.l_instanttip, t.l_price, t.crossIcon, t.btn_instantResearch };
+                    t.status_con1.rect = t.status_con2.rect = t.status_con3.rect = t.status_con4.rect = new Rect(0, 195, 640, 85);
+                    Place((t.btn_back, 10, 0, 90, 50), (t.l_title, 110, 0, 510, 45), (t.l_icon, 20, 55, 130, 130), (t.l_description, 170, 55, 450, 130),
+                        (t.l_cm_time, 100, 0, 220, 30), (t.btn_research, 100, 30, 220, 50), (t.l_price, 360, 0, 220, 30), (t.crossIcon, 360, 0, 40, 30),
+                        (t.btn_instantResearch, 360, 30, 220, 50), (t.l_up_status, 20, 0, 300, 30), (t.l_up_time, 20, 35, 300, 30),
+                        (t.btn_cancel, 330, 30, 140, 50), (t.btn_speedup, 480, 30, 140, 50), (t.l_bg, 0, 0, 640, 85), (t.l_notmet, 20, 10, 600, 65),
+                        (t.l_instanttip, 20, 0, 330, 85), (t.clone_requirecon, 20, 285, 600, 0));
                     break;
                 case TechnologyItem i:
                     Place((i.l_img, 10, 10, 100, 100), (i.l_title, 120, 10, 420, 35), (i.l_description, 120, 50, 420, 60), (i.btn_right, 550, 35, 70, 50));
@@ -1010,18 +1100,26 @@ namespace GameHost {
                         (info, 120, 0, 350, 160), (Part(i, "btnClaim"), 480, 20, 150, 50), (Part(i, "lb_available"), 480, 80, 150, 60), (batch, 0, 160, 640, 100),
                         (i.sliderFrame, 120, 5, 260, 40), (i.slider, 130, 10, 240, 30), (i.changeCnt, 390, 5, 80, 40));
                     break;
+                // A building's details under the menu's tabs: the picture, the description, the next level's title and text
+                // (and the help button) over the status (its line and time over the two buttons, which the code moves to its columns, the instant
+                // build's price; the error's line over them), the requirements under them (the code sets their top) with the
+                // salvage and demolish buttons under those.
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
-                    b.content.rect = new Rect(0, 40, 640, 300);
-                    b.statuscon.rect = new Rect(0, 340, 640, 110);
+                    b.content.rect = new Rect(0, 56, 640, 180);
+                    b.statuscon.rect = new Rect(0, 240, 640, 120);
                     Place(b.content, "img_building", 20, 0, 170, 170);
-                    Place(b.content, "l_description", 200, 0, 420, 110);
-                    Place(b.content, "l_title2", 200, 120, 420, 30);
-                    Place(b.content, "l_content2", 200, 150, 420, 110);
+                    Place(b.content, "l_description", 200, 0, 360, 75);
+                    Place(b.content, "l_title2", 200, 80, 420, 30);
+                    Place(b.content, "l_content2", 200, 110, 420, 70);
+                    Place(b.content, "btn_destroy", 20, 0, 200, 60);
+                    Place(b.content, "btn_deconstruct", 420, 0, 200, 60);
                     Place(b.statuscon, "l_status", 20, 0, 400, 30);
                     Place(b.statuscon, "l_time", 20, 30, 500, 30);
-                    Place(b.statuscon, "btn_ac1", 40, 60, 260, 50);
-                    Place(b.statuscon, "btn_ac2", 352, 60, 260, 50);
+                    Place(b.statuscon, "l_price", 352, 30, 250, 30);
+                    Place(b.statuscon, "btn_ac1", 140, 62, 200, 50);
+                    Place(b.statuscon, "btn_ac2", 352, 62, 200, 50);
+                    Place((b.sc_l_err, 20, 240, 370, 106), (b.btnHelp, 570, 56, 50, 50));
                     break;
             }
         }

@@ -9,10 +9,10 @@ using Xunit;
 [Collection("Engine")]
 public class MenuLoadTests
 {
-    // Menus whose class the first commit lacks: the wheel game's (its spins), and two that nothing opens
-    // (the alliance buff's detail, the wheel game's prize). Their prefab holds no menu, so MenuMgr cannot load them.
+    // Menus whose class the first commit lacks: one that nothing opens (the alliance buff's detail). Its
+    // prefab holds no menu, so MenuMgr cannot load it.
     static readonly string[] Absent = {
-        "AllianceBuffDetailPop", "WheelGameAwardPopMenu", "WheelGameMenu",
+        "AllianceBuffDetailPop",
     };
 
     [Fact]
