@@ -13,9 +13,9 @@ using static SocialWorldBoot;
 public class MarchTests : IDisposable
 {
     // An exception in the game's code fails the test that caused it.
-    internal static Game Start(int troops = 0, params (string, JsonObject)[] more)
+    internal static Game Start(int troops = 0)
     {
-        var g = Boot(null, Tables.Concat(more).ToArray());
+        var g = Boot();
         UnityEngine.EngineHost.RethrowExceptions = true;
         if (troops > 0) Muster(g, troops);
         return g;
@@ -26,23 +26,6 @@ public class MarchTests : IDisposable
     internal static int Me => Datas.instance().tvuid();
     internal static int City => GameMain.instance().getCurCityId();
     internal static HashObject MySeed => GameMain.instance().getSeed();
-
-    // The game data a march reads (besides the bundled unit 2, load 20, the rally point's march size, 1000 troops,
-    // and the shipped campaign): the boost items the march's last page offers; each table the bundled one and these.
-    internal static readonly (string, JsonObject)[] Tables = {
-        Table("data", "gamedata.txt", d => {
-            foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}");
-            d["pveTierConfig"] = JsonNode.Parse(@"{""t1"":{""name"":""PVERank.Tier1"",""from"":1,""to"":100,""grade"":1}}");
-        }),
-    };
-
-    internal static (string, JsonObject) Table(string name, string bundled, Action<JsonObject> add)
-    {
-        var t = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", bundled))).AsObject();
-        t["ver"] = 2;
-        add(t["data"].AsObject());
-        return (name, t);
-    }
 
     // The player's troops of unit 2 and a rally point (type 12) and generals' quarters (type 7) at level 1.
     internal static void Muster(Game g, int troops)

@@ -8,7 +8,7 @@ using static SocialWorldBoot;
 using static MarchTests;
 
 // A march's speed-up, the campaign's elite levels and keys, the alliance boss and the rally (the
-// alliance's siege) through the game's own classes, on MarchTests' start (its tables and troops).
+// alliance's siege) through the game's own classes, on MarchTests' start (its troops).
 [Collection("Engine")]
 public class RallyBossTests : IDisposable
 {
@@ -117,7 +117,7 @@ public class RallyBossTests : IDisposable
     [Fact]
     public void ARallyTakesAMembersTroopsAndThePlayersEachInASlot()
     {
-        using var g = Boot(AllianceTests.WarState, Tables);
+        using var g = Boot(AllianceTests.WarState);
         UnityEngine.EngineHost.RethrowExceptions = true;
         Muster(g, 100);
         var war = SingletonMonoBehaviour<fortress.Controllers.AllianceWar.AllianceWarController>.Instance;

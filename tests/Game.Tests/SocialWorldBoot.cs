@@ -13,19 +13,15 @@ using Xunit;
 static class SocialWorldBoot
 {
     // serverState: the server's state as its operator left it (JSON), where the device's player
-    // (1001, on the device "koc": the mobile id the game gives a desktop) finds what the test needs;
-    // tables: the game-data tables the server serves (name, {"ver", "data"}).
-    public static Game Boot(string serverState = null, params (string name, JsonObject table)[] tables)
+    // (1001, on the device "koc": the mobile id the game gives a desktop) finds what the test needs.
+    public static Game Boot(string serverState = null)
     {
         string folder = null;
-        if (serverState != null || tables.Length > 0)
+        if (serverState != null)
         {
             folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "gds"));
-            if (serverState != null)
-                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "server-state.json"), serverState);
-            foreach (var (name, table) in tables)
-                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "gds", name + ".json"), table.ToJsonString());
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "server-state.json"), serverState);
         }
         var g = Game.Start(folder);
         g.RunUntilIdle(6000, 330);
