@@ -13,7 +13,7 @@ namespace GameServer {
         static readonly string[] StartNames = { "101", "102", "103", "104" };
 
         // A knight's energy: each post assignment spends one.
-        const int StartEnergy = 5;
+        const int StartEnergy = 5, MaxKnightLevel = 100;
 
         // Experience of the experience items (the figures the client's GetMaxLevel uses).
         static readonly (int item, long exp)[] ExpItems = { (361, 1000), (362, 10000), (363, 50000), (364, 100000), (365, 150000) };
@@ -34,6 +34,8 @@ namespace GameServer {
                 foreach (var post in Posts)
                     leaders[post.key] ??= "0";
             }
+            // The highest knight level (the client offers experience items below it): a plain figure.
+            seed["knightMaxLevel"] ??= MaxKnightLevel;
             // The souls a troop turns into (the client shows it beside the troops it can convert).
             seed["troopSoul"] ??= TroopSouls;
             // Skill slot i opens at knight level skillSlot["a<i>"]; "upper" caps skill items (none).
@@ -261,10 +263,10 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>A skill type from the player's unlocked library skills, else from the first ten types.</summary>
+        /// <summary>A skill type from the player's unlocked library skills, else from the types of the client's knight skill table (1 to 3).</summary>
         static int RandomSkill(JsonObject player) {
             int[] unlocked = SkillLib(player)["unlockSkills"].AsObject().Select(p => (int)Num(p.Value)).ToArray();
-            return unlocked.Length > 0 ? unlocked[Random.Shared.Next(unlocked.Length)] : Random.Shared.Next(1, 11);
+            return unlocked.Length > 0 ? unlocked[Random.Shared.Next(unlocked.Length)] : Random.Shared.Next(1, 4);
         }
 
         // ---- skill library ----
