@@ -209,6 +209,13 @@ namespace GameHost {
             ["PVEScore.numberPrefab"] = typeof(Label),
         };
 
+        // The pages of a tab control (its Items) where its prefab holds a class of its own on each: a
+        // knight's gear and information, an arm's level-up, strengthening and jewels.
+        static readonly System.Collections.Generic.Dictionary<string, Type[]> TabPages = new() {
+            ["GearMenu.tabControl"] = new[] { typeof(GearEquipment), typeof(GearGeneralsInfoPanel) },
+            ["ArmMenu.tabControl"] = new[] { typeof(GearArmLevelUpgrade), typeof(StrengthenTab), typeof(NGUITabContent) },
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         internal static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
@@ -230,6 +237,8 @@ namespace GameHost {
                     ((Behaviour)part).enabled = false;
                     f.SetValue(c, part);
                     if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
+                    if (part is TabControl tabs && TabPages.TryGetValue(t.Name + "." + f.Name, out Type[] pages))
+                        tabs.Items = pages.Select((p, i) => (TabContentUIObject)Child(holder, "Items" + i).AddComponent(p)).ToArray();
                     Wire(holder, part, depth + 1);
                     if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
@@ -241,6 +250,8 @@ namespace GameHost {
                 pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
             // A city row's attack warning frame fades by its tween.
             if (c is NewCitySelectItem city) city.redFrame.gameObject.AddComponent<TweenLabelAlpha>();
+            // So does a knight's hungry mount's mark.
+            if (c is KnightPanel knight) knight.mountHungryEffAni = knight.mountHungryEff.gameObject.AddComponent<fortress.UIObjectAlphaTween>();
             Layout(c);
         }
 
@@ -249,11 +260,22 @@ namespace GameHost {
         // and jewel sockets).
         static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
             Type e = f.FieldType.GetElementType();
-            if ((f.GetValue(c) as Array)?.Length > 0) return;
+            if ((f.GetValue(c) as Array)?.Length > 0) {
+                foreach (UIObject page in (f.GetValue(c) as TabContentUIObject[]) ?? new TabContentUIObject[0]) {
+                    page.enabled = false;
+                    Wire(page.gameObject, page, depth + 1);
+                }
+                return;
+            }
             int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) || PartCounts.TryGetValue(c.GetType().Name, out n) ? n : 4;
             // A list of pictures (a gear kind's icons) where the prefab gives the list's count: blank placeholders.
             if (e == typeof(Texture) && PartCounts.ContainsKey(c.GetType().Name)) {
                 f.SetValue(c, Enumerable.Range(0, count).Select(i => (Texture)new Texture2D(8, 8) { name = f.Name + i }).ToArray());
+                return;
+            }
+            // Their materials (a knight's slots' light edges): plain ones.
+            if (e == typeof(Material) && PartCounts.ContainsKey(c.GetType().Name)) {
+                f.SetValue(c, Enumerable.Range(0, count).Select(i => new Material((Shader)null)).ToArray());
                 return;
             }
             // A list of plain UIObjects (a box's components) holds what the prefab put in it, which its class does not tell: none.
@@ -317,11 +339,11 @@ namespace GameHost {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
         };
 
-        // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
+        // The blacksmith's lists and the knight's gear kinds (their icons, pictures and slots' materials): one a gear
         // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
         static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
-            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber, ["KnightPanel"] = fortress.Constant.Gear.ArmCategoryNumber,
             ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
         };
 
@@ -740,6 +762,23 @@ namespace GameHost {
                     Place((i.bgLabel, 0, 0, 640, 120), (i.icon, 10, 10, 100, 100), (i.flag, 10, 10, 30, 30), (i.title, 120, 5, 110, 28), (i.titleContent, 230, 5, 240, 28),
                         (i.description, 120, 33, 110, 28), (i.descriptionContent, 230, 33, 400, 28), (i.incumbent, 120, 61, 110, 28), (i.incumbentContent, 230, 61, 240, 28),
                         (i.salaryDes, 120, 89, 350, 28), (i.btnSelect, 480, 65, 150, 45), (i.separateLine, 0, 118, 640, 2));
+                    break;
+                // A post's choice of a knight (over the whole screen) and a knight's row there; a knight's experience items
+                // (the menu is 590 wide from Init) and an item's row: its picture, name, text, count, price and button.
+                case AssignGeneralMenu a:
+                    Place((a.title, 20, 20, 520, 60), (a.separateLine, 20, 90, 600, 4), (a.listView, 0, 100, 640, 840), (a.noGeneralLabel, 20, 300, 600, 60));
+                    break;
+                case AssignGeneralItem i:
+                    Place((i, 0, 0, 640, 120), (i.bgLabel, 0, 0, 640, 120), (i.genIcon, 10, 10, 100, 100), (i.genIcon.frame, 0, 0, 100, 100), (i.genIcon.icon, 0, 0, 100, 100),
+                        (i.title, 120, 10, 320, 35), (i.description, 120, 45, 200, 30), (i.salaryLabel, 120, 80, 320, 30), (i.btnSelect, 470, 35, 150, 50), (i.separateLine, 0, 118, 640, 2));
+                    break;
+                case GenExpBoostMenu g:
+                    Place((g.title, 20, 20, 480, 60), (g.lineLabel, 20, 85, 550, 4), (g.listView, 10, 95, 570, 550), (g.labelMaxLevl, 20, 300, 550, 60));
+                    break;
+                case GenExpBoostItem i:
+                    Place((i, 0, 0, 570, 120), (i.bgLabel, 0, 0, 570, 120), (i.icon, 10, 10, 100, 100), (i.title, 120, 5, 300, 35), (i.description, 120, 40, 300, 45),
+                        (i.cntLabel, 120, 88, 200, 28), (i.price, 430, 10, 130, 30), (i.salePrice, 430, 10, 130, 30), (i.deleteLine, 430, 25, 60, 2),
+                        (i.sale, 380, 10, 50, 30), (i.btnSelect, 430, 55, 130, 50));
                     break;
                 // The blacksmith's equipment: the gear kinds' tabs under the menu's tabs, the kinds' lists under them, the bottom bar
                 // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's).
