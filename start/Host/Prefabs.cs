@@ -801,6 +801,26 @@ namespace GameHost {
                     for (int k = 0; k < arm.skillProps.Length; k++) arm.skillProps[k].rect = new Rect(130 + 105 * k, 102, 100, 40);
                     arm.reinforceBtn.txt = fortress.Data.getArString("Gear.Enhance");
                     break;
+                // An arm's page (from its Enhance button): the arm (its picture, name, figures, owner), its skills and their
+                // figures, then the ways on (level up, strengthen, jewels) one under another from y 387 (the code's), each with
+                // its picture, title, text and button (the page's own buttons, which it puts in them).
+                case ArmJumpPage j:
+                    Place((j.attrBg, 0, 150, 640, 230), (j.mainItem, 20, 160, 100, 100), (j.mainItem.btn, 0, 0, 100, 100), (j.mainItem.icon, 0, 0, 100, 100),
+                        (j.nameBg, 130, 160, 490, 40), (j.armname, 140, 160, 480, 40), (j.attack, 140, 205, 40, 30), (j.attackText, 185, 205, 100, 30),
+                        (j.life, 290, 205, 40, 30), (j.lifeText, 335, 205, 100, 30), (j.trooplimit, 440, 205, 40, 30), (j.trooplimitText, 485, 205, 100, 30),
+                        (j.hero, 140, 240, 120, 30), (j.heroName, 265, 240, 350, 30), (j.line1, 20, 272, 600, 2), (j.desc, 20, 275, 600, 40), (j.metalLine, 0, 382, 640, 4));
+                    for (int k = 0; k < j.skills.Length; k++) Place((j.skills[k], 20 + 150 * k, 318, 140, 35), (j.incProps[k], 20 + 150 * k, 352, 140, 28));
+                    for (int k = 0; k < j.jumpItems.Length; k++) {
+                        ArmJumpItem item = j.jumpItems[k];
+                        item.curDest = (ArmJumpItem.Destination)k;
+                        Place((item, 0, 387, 640, 150), (item.iconBg, 10, 10, 130, 130), (item.icon, 10, 10, 130, 130), (item.title, 150, 10, 300, 40),
+                            (item.description, 150, 55, 300, 85), (item.line, 0, 148, 640, 2));
+                    }
+                    Place((j.btnUpgrade, 460, 50, 160, 60), (j.btnEnhance, 460, 50, 160, 60), (j.btnEmbed, 460, 50, 160, 60));
+                    j.btnUpgrade.txt = fortress.Data.getArString("Gear.Upgrade");
+                    j.btnEnhance.txt = fortress.Data.getArString("Gear.Enhance");
+                    j.btnEmbed.txt = fortress.Data.getArString("Gear.Embed");
+                    break;
                 case StandardBuildingContent b:
                     b.rect = new Rect(0, 180, 640, 700);
                     b.content.rect = new Rect(0, 40, 640, 300);
