@@ -225,6 +225,8 @@ namespace GameHost {
                     if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
                     // A material the prefab gives a part (a jewel label's) is a plain one of its own.
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
+                    // So are an animation's figures that it gives a part (the strengthening's).
+                    if (f.FieldType == typeof(ParamExtendsMono) && f.GetValue(c) == null) { f.SetValue(c, Child(go, f.Name).AddComponent<ParamExtendsMono>()); continue; }
                     if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
