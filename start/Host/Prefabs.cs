@@ -84,17 +84,40 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
+                    // An empty list of widgets (a mount's extra figures' labels) holds four, each on a child of its own.
+                    if (ft.IsArray && ft.GetElementType().Assembly == ngui && typeof(UIWidget).IsAssignableFrom(ft.GetElementType()) && (f.GetValue(c) as Array)?.Length == 0) {
+                        Array widgets = Array.CreateInstance(ft.GetElementType(), 4);
+                        for (int i = 0; i < 4; i++) widgets.SetValue(Child(go, f.Name + i).AddComponent(ft.GetElementType()), i);
+                        f.SetValue(c, widgets);
+                    }
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
-                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? Prefab(f.Name, null) : Child(go, f.Name))
+                    object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(c.GetType().Name + "." + f.Name) ?? Prefab(f.Name, null) : Child(go, f.Name))
                         : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
                     if (part != null) f.SetValue(c, part);
+                    // A picture button takes taps on its collider, as its prefab holds one.
+                    if (part is fortress.Views.Common.NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
+
+        // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
+        // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's.
+        static readonly System.Collections.Generic.Dictionary<string, Type> PrefabItems = new() {
+            ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
+            ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
+            ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget),
+        };
+
+        static GameObject ItemPrefab(string key) {
+            if (!PrefabItems.TryGetValue(key, out Type type)) return null;
+            GameObject go = EngineHost.CreatePrefab(type.Name);
+            OwnParts(go, go.AddComponent(type), 1);
+            return go;
+        }
 
         // The widget a pane's part object holds where the pane reads it from the object: the shop's rows' table.
         static readonly System.Collections.Generic.Dictionary<string, Type> PartWidgets = new() {
@@ -325,6 +348,9 @@ namespace GameHost {
                         Component part = holder.AddComponent(f.FieldType);
                         f.SetValue(c, part);
                         if (holder != go) OwnParts(holder, part, depth + 1);
+                        if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
+                            part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                                .First(p => p.FieldType == typeof(GameObject) && p.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0).SetValue(part, item);
                         // A tab button takes taps (its button), and its label says the words the prefab gives it.
                         if (part is TabViewBtnCtrl) {
                             holder.AddComponent<UIButton>();

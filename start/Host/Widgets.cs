@@ -8,9 +8,10 @@ namespace GameHost {
     public static class Widgets {
         static bool Shown(Behaviour b) => b != null && b.enabled && b.gameObject.activeInHierarchy && !(b is UIWidget w && w.alpha <= 0f);
 
-        // An object a player taps: one with a button, a toggle or an event listener.
+        // An object a player taps: one with a button (the game's picture button too), a toggle or an event listener.
         static bool Tappable(GameObject go) =>
-            go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null || go.GetComponent<UIEventListener>() != null;
+            go.GetComponent<UIButton>() != null || go.GetComponent<fortress.Views.Common.NGUITextureButton>() != null
+            || go.GetComponent<UIToggle>() != null || go.GetComponent<UIEventListener>() != null;
 
         // The text a tappable object shows: its own label or the first label below it.
         static string TextOf(GameObject go) {
