@@ -51,7 +51,8 @@ namespace GameHost {
         // "Prefabs/NGUI/ConfirmDialogCS": the pane (or widget item) of the class the last segment names
         // (NGUIMenuPaneNameMap names each pane's class), with its widget parts. A content pane that is no
         // NGUIMenuPane (KnightSkillUnlockPane) sits on a child of an NGUIPopMenuPane frame, which the panes
-        // menu opens and which is the pane's popMenuPane; null (a blank placeholder) when no class has the name.
+        // menu opens and which is the pane's popMenuPane; an item of a list (NGUIItem: a troop's row to turn into souls)
+        // holds its game's own parts too (its slider); null (a blank placeholder) when no class has the name.
         static GameObject BuildPane(string name) {
             // The tutorial's overlay: its render with the overlay camera and the collider that masks the screen.
             if (name == "NewFteNGUIRender") {
@@ -71,7 +72,8 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else Parts(go, go.AddComponent(type));
+            } else if (typeof(NGUIItem).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
+            else Parts(go, go.AddComponent(type));
             return go;
         }
 
