@@ -67,6 +67,8 @@ namespace GameHost {
             GameObject go = EngineHost.CreatePrefab(name);
             if (typeof(NGUIPaneBase).IsAssignableFrom(type) && !typeof(NGUIMenuPane).IsAssignableFrom(type)) {
                 var frame = go.AddComponent<NGUIPopMenuPane>();
+                // The frame's show and hide animation (its tweens are looks: none), which puts its hiding off to a later frame.
+                frame.animationCom = go.AddComponent<NGUIPaneAnimationCom>();
                 GameObject content = Child(go, name);
                 Component pane = content.AddComponent(type);
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
@@ -77,8 +79,8 @@ namespace GameHost {
             return go;
         }
 
-        // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
-        // Transform field a child object of its name, a field of a widget type of the NGUI stand-in a child
+        // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject field a
+        // child object of its name, a Transform field one in a group of its own (the code moves or hides its parent), a field of a widget type of the NGUI stand-in a child
         // holding that widget, a GameObject field named as a prefab (itemPrefab) an empty prefab of its own,
         // a field of the type of a component above the pane (a content pane's frame) that component.
         static void Parts(GameObject go, Component c) {
@@ -94,17 +96,23 @@ namespace GameHost {
                     }
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     object part = ft == typeof(GameObject) ? (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(c.GetType().Name + "." + f.Name) ?? Prefab(f.Name, null) : Child(go, f.Name))
-                        : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
+                        : ft == typeof(Transform) ? Widget(Child(Child(go, f.Name + "Group"), f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) : null;
                     if (part != null) f.SetValue(c, part);
-                    // A picture button takes taps on its collider, as its prefab holds one.
+                    // A picture button takes taps on its collider, as its prefab holds one; a sprite is of the icons' atlas.
                     if (part is fortress.Views.Common.NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
+                    if (part is UISprite sprite && sprite.atlas == null) sprite.atlas = IconAtlas();
+                    // A button whose label the prefab gives words.
+                    if (part is UIButton && TabWords.TryGetValue(f.Name, out string key)) Words(Child(((Component)part).gameObject, "label").AddComponent<UILabel>(), key);
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
+
+        static UIAtlas iconAtlas;
+        static UIAtlas IconAtlas() => iconAtlas != null ? iconAtlas : iconAtlas = Prefab("icons", typeof(UIAtlas)).GetComponent<UIAtlas>();
 
         // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
         // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's.
@@ -112,10 +120,12 @@ namespace GameHost {
             ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget),
+            ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon),
         };
 
+        // (A field's name alone stands for it in any class: a knight skill's picture.)
         static GameObject ItemPrefab(string key) {
-            if (!PrefabItems.TryGetValue(key, out Type type)) return null;
+            if (!PrefabItems.TryGetValue(key, out Type type) && !PrefabItems.TryGetValue(key.Substring(key.IndexOf('.') + 1), out type)) return null;
             GameObject go = EngineHost.CreatePrefab(type.Name);
             OwnParts(go, go.AddComponent(type), 1);
             return go;
@@ -356,18 +366,20 @@ namespace GameHost {
                         // A tab button takes taps (its button), and its label says the words the prefab gives it.
                         if (part is TabViewBtnCtrl) {
                             holder.AddComponent<UIButton>();
-                            if (TabWords.TryGetValue(f.Name, out string key)) {
-                                var words = holder.GetComponentInChildren<UILabel>().gameObject.AddComponent<NGUILocalize>();
-                                typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(words, key);
-                            }
+                            if (TabWords.TryGetValue(f.Name, out string key)) Words(holder.GetComponentInChildren<UILabel>(), key);
                         }
                     }
         }
 
-        // The words of the skill library's rarity tabs.
+        // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
+        // and turn into souls.
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
+            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert",
         };
+
+        static void Words(UILabel label, string key) =>
+            typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(label.gameObject.AddComponent<NGUILocalize>(), key);
 
         // The blacksmith's lists and the knight's gear kinds (their icons, pictures and slots' materials): one a gear
         // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
