@@ -344,22 +344,30 @@ namespace GameHost {
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
+        // The class a part of the type holds: the type, or for an abstract one the game's own subclass (a knight's
+        // skills' model: SkillLearningMdelGame; the jewels' models: JewelModelProviderGame, not the editor's).
+        static Type Concrete(Type t) {
+            if (!t.IsAbstract) return t;
+            var subs = game.GetTypes().Where(s => t.IsAssignableFrom(s) && !s.IsAbstract).ToList();
+            return subs.Count == 1 ? subs[0] : subs.FirstOrDefault(s => s.Name.EndsWith("Game"));
+        }
+
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
             if (depth > 4) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
-                            && !f.FieldType.IsAbstract && (UnityEngine.Object)f.GetValue(c) == null) {
+                            && Concrete(f.FieldType) is Type pt && (UnityEngine.Object)f.GetValue(c) == null) {
                         GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
-                        Component part = holder.AddComponent(f.FieldType);
+                        Component part = holder.AddComponent(pt);
                         f.SetValue(c, part);
-                        if (holder != go) OwnParts(holder, part, depth + 1);
+                        OwnParts(holder, part, depth + 1);
                         if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
                             part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                                 .First(p => p.FieldType == typeof(GameObject) && p.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0).SetValue(part, item);
