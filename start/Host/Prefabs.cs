@@ -74,7 +74,7 @@ namespace GameHost {
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
-            } else if (typeof(NGUIItem).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
+            } else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
             return go;
         }

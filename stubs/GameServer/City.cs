@@ -308,7 +308,7 @@ namespace GameServer {
         // ---- times: the client's own, from the rows of the tables that it ships ----
 
         /// <summary>The "data" of a table that the client ships (Resources/Data beside the program); null where there is none.</summary>
-        static JsonNode Rows(string name) {
+        internal static JsonNode Rows(string name) {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", name + ".txt");
             return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))["data"] : null;
         }

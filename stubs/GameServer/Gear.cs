@@ -180,15 +180,9 @@ namespace GameServer {
             return new JsonObject { ["golds"] = Sell(player, City(r, Seed(player)), IdList(r["uniqIds"]).Distinct()) };
         }
 
-        /// <summary>The row of the gear level-up table (gds/gearEnhance.json, which the client downloads as its gearLevelUp:
-        /// {"data": {"&lt;gdsId&gt;": {"&lt;level&gt;": row}}}) for raising the arm from its level; null
-        /// where the server has no such table or row.</summary>
-        static JsonObject LevelUpRow(long gdsId, long level) {
-            string file = Server.GdsFile("gearEnhance");
-            if (file == null)
-                return null;
-            return JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"]?[gdsId.ToString()]?[level.ToString()] as JsonObject;
-        }
+        /// <summary>The row of the gear level-up table (the client's gearLevelUp: {"data": {"&lt;gdsId&gt;":
+        /// {"&lt;level&gt;": row}}}) for raising the arm from its level; null where there is no such row.</summary>
+        static JsonObject LevelUpRow(long gdsId, long level) => GameServer.City.Rows("gearLevelUp")?[gdsId.ToString()]?[level.ToString()] as JsonObject;
 
         /// <summary>Raises the arm's strengthen level from fromLv. With a row of the level-up table, the
         /// try takes baseNum of baseItem and succeeds with the chance baseRate, plus the chosen hammer's
@@ -266,14 +260,10 @@ namespace GameServer {
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
         }
 
-        /// <summary>The rows of the jewel table (gds/jewel.json, the client's jgds: {"data": {"&lt;id&gt;": {itemId,
-        /// typeId, level, combine_cnt, rune_cnt, ...}}}) where the server has it.</summary>
-        static IEnumerable<JsonObject> JewelRows() {
-            string file = Server.GdsFile("jewel");
-            if (file == null || JsonNode.Parse(System.IO.File.ReadAllText(file))?["data"] is not JsonObject data)
-                return Enumerable.Empty<JsonObject>();
-            return data.Select(p => p.Value as JsonObject).Where(j => j != null);
-        }
+        /// <summary>The rows of the jewel table (the client's jgds: {"data": {"&lt;id&gt;": {itemId, typeId, level,
+        /// combine_cnt, rune_cnt, ...}}}).</summary>
+        static IEnumerable<JsonObject> JewelRows() =>
+            (GameServer.City.Rows("jgds") as JsonObject ?? new JsonObject()).Select(p => p.Value as JsonObject).Where(j => j != null);
 
         static JsonObject JewelRow(int type, int level) =>
             JewelRows().FirstOrDefault(j => Num(j["typeId"]) == type && Num(j["level"]) == level);
