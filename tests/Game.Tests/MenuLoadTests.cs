@@ -40,7 +40,7 @@ public class MenuLoadTests
     static readonly string[] DrawNothingYet = {
         "AllianceMenu", "EventCenterMenu",
         "AllianceWinMenu", "AssignGeneralMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
-        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "GenExpBoostMenu", "InGameHelp", "ItemDescDialog",
+        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "InGameHelp", "ItemDescDialog",
         "NetConnectMenu", "NoticePopup", "PVEDroplistPop", "PVELSInfo", "PVEMarchReport", "PVEPeriodRules", "SignupPop",
         "SkillInformationMenu", "StoryMenu", "StrengthenMatMenu", "SubEmailDetail", "TileTroopMenu",
     };
