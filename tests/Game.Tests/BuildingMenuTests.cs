@@ -61,65 +61,6 @@ public class BuildingMenuTests
     }
 
     [Fact]
-    public void TheKnightsHallsTabsListTheKnightsAndThePostsWhoseAssignButtonOpensTheChoiceOfAKnight()
-    {
-        var game = NewPlayer.OnTheMainScreen();
-        try {
-            EngineHost.RethrowExceptions = true;
-            CityJobTests.PutUp(game, 7, 5);
-            Assert.True(game.Click("Knights' Hall"));
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GeneralMenu, 300));
-            game.RunUntilIdle(600, 10);
-            Assert.Contains("\"Knights' Hall (Lv 1)\"", game.Screen());
-            // A row for each knight: its name and its experience button (and the first time, the gear's tip over them).
-            Assert.True(game.Click("Knights"));
-            game.RunUntilIdle(600, 10);
-            Assert.True(game.Click("OK"));
-            game.RunUntilIdle(600, 10);
-            Assert.Equal(General.instance().getGenerals().length, GUIRecorder.FindAll("+EXP", "Button").Select(r => r.Rect).Distinct().Count());
-            Assert.Contains("\"Sir Aldric\"", game.Screen());
-            Assert.True(game.Click("Posts"));
-            game.RunUntilIdle(600, 10);
-            Assert.Contains("\"Praetorian\"", game.Screen());
-            Assert.True(game.Click("Assign"));
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is AssignGeneralMenu, 300));
-            game.RunUntilIdle(600, 10);
-        } finally { CityJobTests.End(game); }
-    }
-
-    [Fact]
-    public void TheBlacksmithsGearKindsTabsStandUnderItsOwnTabsAndATapSwitchesTheKind()
-    {
-        var game = NewPlayer.OnTheMainScreen();
-        try {
-            EngineHost.RethrowExceptions = true;
-            Building.instance().openStandardBuilding(15, 40);
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BlackSmithMenu, 300));
-            game.RunUntilIdle(600, 10);
-            var smith = (BlackSmithMenu)MenuMgr.instance.GetCurMenu();
-            Assert.True(game.Click("Equipment"));
-            game.RunUntilIdle(600, 10);
-            Assert.True(game.Click("Shields"));
-            Assert.Equal((1, 1), (smith.equipTab.equipKindsToolbar.selectedIndex, smith.titleTab.selectedIndex));
-            Assert.NotNull(GUIRecorder.Find("Sell", "Button"));
-        } finally { CityJobTests.End(game); }
-    }
-
-    [Fact]
-    public void TheStablesOpenTheirOwnMenuWhereTheServerSwitchesMountsOn()
-    {
-        var game = NewPlayer.OnTheMainScreen();
-        try {
-            EngineHost.RethrowExceptions = true;
-            Building.instance().openStandardBuilding(17, 31);
-            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is StablesMenu, 300));
-            game.RunUntilIdle(600, 10);
-            Assert.Contains("\"Mounts\"", game.Screen());
-            Assert.Contains("\"Souls\"", game.Screen());
-        } finally { CityJobTests.End(game); }
-    }
-
-    [Fact]
     public void TheAcademysTechnologiesShowUnderItsTabsAndOneOpensItsPage()
     {
         var game = NewPlayer.OnTheMainScreen();

@@ -6,18 +6,20 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// A new player booted through the prelude (race choice) to the seed loaded into GameMain, with the
-// server stand-in behind it, for the knight and gear tests. The operator's part (what the player is
-// given: arms, items, mounts) goes into the server's state (Server.Edit); the client then learns it by
-// its own requests (the gear list, the jewel list, the mounts), or, for items that only the seed
-// carries, by its own item count (MyItems), as after a purchase.
+// A new player past the tutorials on the city screen, with the server stand-in behind it, for the knight
+// and gear tests. The operator's part (what the player is given) goes into the server's state
+// (Server.Edit): first the buildings of these jobs (the knights' hall, blacksmith, stables, academy), a
+// skilled sword, two swords and a shield, an experience book, four jewels, two mounts, souls and troops,
+// which the game reads again at its restart; later gifts of a test the client learns by its own requests
+// (the gear list, the jewel list, the mounts), or, for items that only the seed carries, by its own item
+// count (MyItems), as after a purchase.
 public sealed class KnightGearGame : IDisposable {
     public readonly Game Game;
 
-    // The gear kinds of the shipped gear table: a sword (category 1) with attack by star level, and a
-    // sword with two skills: AttackSkill (+10% attack at skill level 1, +15% at 2, for troops 1 and 2)
+    // The gear kinds of the shipped gear table: a sword (category 1) with attack by star level, a shield and
+    // a sword with two skills: AttackSkill (+10% attack at skill level 1, +15% at 2, for troops 1 and 2)
     // in slot 0 and LifeSkill (+5% life, every troop) in slot 1.
-    public const int Sword = 1101, SkilledSword = 1102, AttackSkill = 9101, LifeSkill = 9102;
+    public const int Sword = 1101, SkilledSword = 1102, Shield = 1401, AttackSkill = 9101, LifeSkill = 9102, ExperienceBook = 361;
     public static readonly int[] SwordAttack = { 10, 20, 30, 40 };
 
     // The shipped jewel table: kind 1 at levels 1 to 3 (three of a level make one of the next; taking
@@ -28,16 +30,32 @@ public sealed class KnightGearGame : IDisposable {
     public const int LevelUpItem = 3801;
 
     public KnightGearGame() {
+        Game = NewPlayer.OnTheMainScreen();
         // An exception in the game's code fails the test that caused it.
         EngineHost.RethrowExceptions = true;
-        Game = Game.Start();
-        Assert.True(Game.RunUntil(() => Game.Screen().Contains("DwarfBoxColliderListener")));
-        Game.RunUntilIdle(600, 60);
-        Assert.True(Game.Click("DwarfBoxColliderListener"));
-        Game.RunUntilIdle(600, 60);
-        Assert.True(Game.Click("ConfirmButton"));
-        Assert.True(Game.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null, 5000));
-        Game.RunUntilIdle(2000, 30);
+        EditPlayer(p => {
+            JsonObject seed = p["seed"].AsObject(), city = GameServer.KnightsSeed.Obj(GameServer.KnightsSeed.Obj(seed, "buildings"), "city" + CityId);
+            foreach (var (slot, type) in new[] { (8, 7), (9, 15), (10, 17), (2, 11) })
+                city["pos" + slot] = new JsonObject { ["a0"] = type.ToString(), ["a1"] = "1", ["a2"] = slot.ToString(), ["a3"] = 100 + slot };
+            foreach (int kind in new[] { SkilledSword, Sword, Sword, Shield }) GameServer.Gear.AddArm(p, kind);
+            GameServer.KnightsSeed.AddItems(seed, ExperienceBook, 1);
+            GameServer.KnightsSeed.AddItems(seed, Jewels[0], 4);
+            JsonObject mounts = GameServer.KnightsSeed.Obj(p, "mounts");
+            mounts["souls"] = 5;
+            for (int i = 0; i < 2; i++) {
+                int uid = GameServer.KnightsSeed.NextId(p, "mount");
+                GameServer.KnightsSeed.Obj(mounts, "list")[uid.ToString()] = new JsonObject {
+                    ["mountId"] = uid, ["mountTypeId"] = MountKind, ["lv"] = 1, ["exp"] = 0, ["knightId"] = 0, ["energyTime"] = new JsonObject { ["a0"] = 0 },
+                };
+            }
+            GameServer.KnightsSeed.Obj(seed, "units")["city" + CityId] = new JsonObject { ["unt2"] = 50 };
+        });
+        GameMain.instance().restartGame();
+        Assert.True(Game.RunUntil(() => MenuMgr.instance?.GetCurMenu() is GambleMenu, 3000));
+        // The gamble's free play, which the restart offers, closed.
+        Assert.True(Game.Click("button_home_normal"));
+        Assert.True(Game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom, 300));
+        Game.RunUntilIdle(3000, 30);
     }
 
     public HashObject Seed => GameMain.instance().getSeed();

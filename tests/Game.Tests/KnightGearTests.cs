@@ -7,10 +7,11 @@ using UnityEngine;
 using Xunit;
 using static GameServer.KnightsSeed;
 
-// The knight and gear jobs (issue 15), each through the game's own classes on one booted player, with
-// the server stand-in answering: knights (a post, experience, skills, the skill library), gear (equip,
-// feed, lock, sell, strengthen, reports), jewels, mounts, artifacts and troop skills. Each test uses
-// knights, arms and items of its own, so they do not depend on one another.
+// The knight and gear jobs (issues 15 and 23) on one player past the tutorials, with the server stand-in
+// answering: from the city screen by taps (a post and an experience book in the knights' hall, the skill
+// library, the stables' mounts and souls, the blacksmith's arms), and through the game's own classes
+// (refusals, skills, gear, jewels, mounts, reports, artifacts). Each test uses knights, arms and items of
+// its own, so they do not depend on one another.
 [Collection("Engine")]
 public class KnightGearTests : IClassFixture<KnightGearGame> {
     readonly KnightGearGame g;
@@ -30,19 +31,124 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     static Arm ArmOf(int uid) => GearManager.Instance().GearWeaponry.GetArm(uid);
     JsonObject ServerArm(int uid) => g.ServerPlayer()["gear"]["arms"][uid.ToString()] as JsonObject;
 
-    // ---- knights ----
+    // ---- the jobs from the city screen ----
+
+    // The button on the row of the text (a row of the list: the text's line and the 110 pixels under it).
+    static Rect RowButton(string text, string button) {
+        Rect row = GUIRecorder.Find(text).Rect;
+        return GUIRecorder.FindAll(button, "Button").First(r => r.Text == button && r.Rect.y >= row.y - 5 && r.Rect.y < row.y + 110).Rect;
+    }
+
+    void Tap(Rect r) => g.Game.Tap(r.center.x, r.center.y);
+
+    // Opens the city's building of the name and its tab.
+    void Open(string building, string tab) {
+        Assert.True(g.Game.Click(building));
+        Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom, 300));
+        g.Game.RunUntilIdle(600, 10);
+        Assert.True(g.Game.Click(tab));
+        g.Game.RunUntilIdle(600, 10);
+    }
+
+    // Back to the city screen by the menus' home button.
+    void Home() {
+        while (MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom && g.Game.Click("button_home_normal"))
+            g.Game.RunUntilIdle(600, 10);
+        Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.GetCurMenu());
+    }
 
     [Fact]
-    public void AssigningAKnightToAPostSetsTheLeaderAndSpendsAnEnergy() {
-        int kid = KnightIds[0];
-        string knt = "knt" + kid;
-        int energy = fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId][knt]["knightEnergy"]);
-        g.Await(done => General.instance().assignJob(GeneralImpl.POS_PRAETORIAN, kid, new Done(done)));
-        Assert.Equal(GeneralImpl.POS_PRAETORIAN, General.instance().getPosition(kid.ToString()));
-        Assert.Equal(energy - 1, fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId][knt]["knightEnergy"]));
-        Assert.Equal(kid.ToString(), g.ServerPlayer()["seed"]["leaders"]["city" + g.CityId]["combatKnightId"].ToString());
-        Assert.DoesNotContain(General.instance().getUnassignedGenerals().Cast<object>(), k => fortress.Global.INT32((k as HashObject)["knightId"]) == kid);
+    public void TheKnightsHallPutsAKnightInAPostAndAnExperienceBookRaisesAnothersLevel() {
+        try {
+            Open("Knights' Hall", "Posts");
+            Tap(RowButton("Praetorian", "Assign"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is AssignGeneralMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            Tap(RowButton("Sir Cedric", "Assign"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["leaders"]["city" + g.CityId]["combatKnightId"]) == KnightIds[2], 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal("Sir Cedric", GUIRecorder.FindAll("", "Label").First(r => r.Rect.y == GUIRecorder.Find("Praetorian").Rect.y + 56).Text);
+
+            Assert.True(g.Game.Click("Knights"));
+            g.Game.RunUntilIdle(600, 10);
+            g.Game.Click("OK");
+            g.Game.RunUntilIdle(600, 10);
+            Tap(RowButton("Sir Bran", "+EXP"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GenExpBoostMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Experience Book\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Use"));
+            // 1000 experience: level L takes 10*L*(L-1) in all, so level 10 (900).
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + KnightIds[1]]["knightLevel"]) == 10, 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal("10", GUIRecorder.FindAll("", "Label").First(r => r.Rect.y == GUIRecorder.Find("Sir Bran").Rect.y && r.Rect.x == 425).Text);
+        } finally { Home(); }
     }
+
+    [Fact]
+    public void TheSkillLibraryListsTheTablesSkillsAndUnlocksOneForItsPoints() {
+        try {
+            Open("Academy", "Skill Library");
+            Assert.Contains("\"Charge\"", g.Game.Screen());
+            Assert.Contains("\"Shield Wall\"", g.Game.Screen());
+            // The last skill's unlock button opens its pane, whose own button unlocks it for its 2 points.
+            Assert.True(g.Game.Click("Unlock"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UILabel \"/2\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Unlock"));
+            Assert.True(g.Game.RunUntil(() => g.ServerPlayer()["skillLibrary"]?["unlockSkills"]?.AsObject().Any(p => Num(p.Value) == 2) == true, 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UILabel \"8\" <totalPointLab>", g.Game.Screen());
+            Assert.Equal(8, Num(g.ServerPlayer()["skillLibrary"]["point"]));
+        } finally { Home(); }
+    }
+
+    [Fact]
+    public void TheStablesListTheMountsShowOnesDetailsAndTurnATypedCountOfTroopsIntoSouls() {
+        try {
+            Open("Stables", "Mounts");
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(g.Game.Screen(), "\"Brown Horse \\(Lv 1\\)\"").Count);
+            Assert.True(g.Game.Click("rightBtn"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UILabel \"Brown Horse\" <mountNameLab>", g.Game.Screen());
+
+            Assert.True(g.Game.Click("Souls"));
+            g.Game.RunUntilIdle(600, 10);
+            long souls = Num(g.ServerPlayer()["mounts"]["souls"]);
+            Assert.True(g.Game.Click("Input"));
+            g.Game.Type("20");
+            Assert.True(g.Game.Click("Convert"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 20, 600));
+            Assert.Equal(30, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Owned: " + (souls + 20) + "\"", g.Game.Screen());
+        } finally { Home(); }
+    }
+
+    [Fact]
+    public void TheBlacksmithListsTheArmsOfEachKindAndSellsTheTickedOnes() {
+        try {
+            Open("Blacksmith", "Equipment");
+            long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
+            Assert.True(g.Game.Click("Sell"));
+            g.Game.RunUntilIdle(600, 10);
+            // The two swords ticked (a row's box left of its name), then sold after the confirmation.
+            foreach (var name in GUIRecorder.FindAll("Iron Sword", "Label").Select(r => r.Rect).ToList())
+                g.Game.Tap(30, name.y + 70);
+            Assert.True(g.Game.Click("Sell"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
+            Tap(((ConfirmDialog)MenuMgr.getInstance().GetCurMenu()).btnConfirm.ScreenRect);
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) == gold + 200, 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.DoesNotContain("\"Iron Sword\"", g.Game.Screen());
+            Assert.Contains("\"Knight's Sword\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Shields"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Round Shield\"", g.Game.Screen());
+        } finally { Home(); }
+    }
+
+    // ---- knights ----
 
     [Fact]
     public void AKnightWithoutEnergyIsRefusedThePostAndKeepsItsEnergy() {
@@ -58,19 +164,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(urban, fortress.Global.INT32(g.Seed["leaders"]["city" + g.CityId]["resourcefulnessKnightId"]));
         Assert.Equal(energy, fortress.Global.INT32(knight["knightEnergy"]));
         Assert.NotEqual(kid.ToString(), g.ServerPlayer()["seed"]["leaders"]["city" + g.CityId]["resourcefulnessKnightId"].ToString());
-    }
-
-    [Fact]
-    public void AnExperienceItemRaisesTheKnightsLevel() {
-        int kid = KnightIds[1];
-        g.GiveItem(361, 1);
-        Assert.Equal(1, KnightOf(kid).Level);
-        g.Await(done => General.instance().useExpBoost(361, kid, new Done(done)));
-        // 1000 experience: level L takes 10*L*(L-1) in all, so level 10 (900).
-        Assert.Equal(10, KnightOf(kid).Level);
-        Assert.Equal(1000, fortress.Global.INT32(g.Seed["knights"]["city" + g.CityId]["knt" + kid]["experience"]));
-        Assert.Equal(0, MyItems.instance().countForItem(361));
-        Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), 361));
     }
 
     [Fact]
@@ -90,13 +183,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- knights' skills ----
 
-    sealed class LibView : fortress.Views.IKnightSkillLibView {
-        public int Infos;
-        public fortress.DataClasses.KnightSkillLib.KNSkillUnlockNetReqData Unlocked;
-        public void OnReqKnightSkillLibraryInfo() => Infos++;
-        public void OnReqUnlockKnightSkill(fortress.DataClasses.KnightSkillLib.KNSkillUnlockNetReqData data) => Unlocked = data;
-    }
-
     [Fact]
     public void ALearnedSkillIsConfirmedIntoTheKnightsSlot() {
         int kid = KnightIds[2];
@@ -115,24 +201,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         JsonObject server = g.ServerPlayer();
         Assert.Equal((int)learnt, Num(server["knightSkills"][kid.ToString()]["slot1"]));
         Assert.Null(server["pendingSkills"]?[kid.ToString()]);
-    }
-
-    [Fact]
-    public void UnlockingALibrarySkillSpendsItsPoints() {
-        var lib = new GameObject("KnightSkillLib").AddComponent<fortress.Controllers.KnightSkillLib.KnightSkillLibController>();
-        var view = new LibView();
-        lib.RegistView(view);
-        lib.ReqKnightSkillLibraryInfo();
-        Assert.True(g.Game.RunUntil(() => view.Infos > 0, 600));
-        long points = lib.GetTotalPoint();
-        lib.ReqUnlocknightSkill(7, 4);
-        Assert.True(g.Game.RunUntil(() => view.Unlocked != null, 600));
-        Assert.True(view.Unlocked.isUnlock);
-        Assert.Equal(7, view.Unlocked.skillType);
-        Assert.Equal(points - 4, lib.GetTotalPoint());
-        JsonObject server = g.ServerPlayer();
-        Assert.Contains(server["skillLibrary"]["unlockSkills"].AsObject(), p => Num(p.Value) == 7);
-        Assert.Equal(points - 4, Num(server["skillLibrary"]["point"]));
     }
 
     // ---- gear ----
@@ -232,33 +300,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.NotNull(ArmOf(uid));
         Assert.NotNull(ServerArm(uid));
         Assert.Equal(gold, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
-    }
-
-    [Fact]
-    public void TheBlacksmithListsTheArmsOfAKindAndSellsTheTickedOnesInOneOrder() {
-        int[] uids = g.GiveArms(KnightGearGame.Sword, KnightGearGame.Sword, KnightGearGame.Sword);
-        long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
-        Building.instance().openStandardBuilding(15, 40);
-        Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BlackSmithMenu, 600));
-        var smith = (BlackSmithMenu)MenuMgr.instance.GetCurMenu();
-        // The equipment tab, as the main screen's gear button opens it; swords are the first kind.
-        smith.SetTablIndex(1);
-        g.Game.Frames(3);
-        ScrollList swords = smith.equipTab.equipScrollLists[0];
-        int[] listed = Enumerable.Range(0, swords.Items.length).Select(i => ((Arm)swords.GetDataItem(i)).PlayerID).ToArray();
-        Assert.Equal(uids.OrderBy(u => u), listed.Where(uids.Contains).OrderBy(u => u));
-        smith.equipTab.btnSell.Click();
-        foreach (int uid in uids.Take(2))
-            ((BlackSmithEquipItem)swords.GetItem(Array.IndexOf(listed, uid))).sellBtn.Click();
-        smith.equipTab.btnSell.Click();
-        Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 600));
-        (MenuMgr.getInstance().GetCurMenu() as ConfirmDialog).btnConfirm.Click();
-        Assert.True(g.Game.RunUntil(() => ArmOf(uids[0]) == null && ArmOf(uids[1]) == null, 600));
-        Assert.NotNull(ArmOf(uids[2]));
-        Assert.Null(ServerArm(uids[0]));
-        Assert.Equal(gold + 200, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
-        MenuMgr.instance.PopMenu(string.Empty);
-        g.Game.Frames(5);
     }
 
     // ---- strengthening ----
