@@ -1444,6 +1444,7 @@ public partial class MainChrom : Menu
 
         if (gloryFlag)
             SetMightDisplay();
+        buffObj.Update();
         buffObj.UpdateFrame();
 
         //update gems animation
@@ -1477,6 +1478,8 @@ public partial class MainChrom : Menu
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
         UpdateHead();
+        // The building queue's rows count down; those that ended leave it.
+        buidingList.UpdateData();
     }
 
     // The head: the player's name, level, might and gems, the city's name and place, and the city's

@@ -464,6 +464,14 @@ public class UnityNet : SELSARENNet
 		Post("getHelp.php", form, okFunc, errorFunc);
 	}
 
+	/// <summary>The player's report of a bug or an issue (reportBug.php).</summary>
+	public static void reqReportBug(string message, Action<HashObject> okFunc, object errorFunc)
+	{
+		Hashtable form = new Hashtable();
+		form["message"] = message;
+		Post("reportBug.php", form, okFunc, errorFunc);
+	}
+
 	/// <summary>Redeems a promotion code (redeem.php) for its chest.</summary>
 	public static void Redeem(string action, string code, ackFun okFunc, object errorFunc)
 	{
@@ -1320,6 +1328,12 @@ public class UnityNet : SELSARENNet
 		Post("getTokens.php", CityFields(args, "iid", "count"), okFunc, errorFunc);
 	}
 
+	/// <summary>The wheel game: "info" (its prizes, key holes, jackpot and price) or "spin".</summary>
+	public static void reqWheelGame(UnityScript.Lang.Array args, object okFunc, object errorFunc)
+	{
+		Post("wheelGame.php", CityFields(args, "_ac"), okFunc, errorFunc);
+	}
+
 	// Mines and the watchtower.
 
 	public static void ReqScanTiles(int x, int y, Action<HashObject> okFunc, Action<string, string> errorFunc)
@@ -1711,6 +1725,18 @@ public class UnityNet : SELSARENNet
 	public static void ClaimAlliancePoint(object form, Action<HashObject> okFunc)
 	{
 		Post("claimAlliancePoint.php", form, okFunc, null);
+	}
+
+	// Gives the alliance resources of the city "cid" ("gold", "r1".."r4") for alliance points; the answer holds the new "ext".
+	public static void AllianceDonate(object form, Action<HashObject> okFunc)
+	{
+		Post("allianceDonate.php", form, okFunc, null);
+	}
+
+	// Gives the alliance "count" of the donation item "itemId" for alliance points; the answer holds the new "ext".
+	public static void AllianceDonateItem(object form, Action<HashObject> okFunc)
+	{
+		Post("allianceDonateItem.php", form, okFunc, null);
 	}
 
 	public static void GetAllianceInfo(int allianceId, Action<HashObject> okFunc, Action<string, string> errorFunc, bool blockUI)

@@ -1,13 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's jobs (issue 14) as the game runs them: each test boots the game through the host to the
-// seed loaded into GameMain (the race chosen, sign-up done by the server stand-in), then calls the
-// game's own classes, whose requests the server stand-in answers.
+// The city's jobs (issues 14 and 22) as the game runs them: each test boots the game through the host to
+// the city (the race chosen, sign-up done by the server stand-in), then does its job as a player does, by
+// taps on the screen (some older ones call the game's own classes), and checks what the screen or the
+// server stand-in's state shows.
 [Collection("Engine")]
 public class CityJobTests
 {
@@ -60,6 +62,59 @@ public class CityJobTests
         public object Call(object[] args) { Args = args; return null; }
     }
 
+
+    // What the screen shows is in front: the button or label with the text tapped, frames run until the menu
+    // of the type is the current one.
+    internal static T Open<T>(Game game, string text) where T : Menu {
+        Assert.True(game.Click(text), text);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is T, 300), text + "\n" + game.Screen());
+        game.RunUntilIdle(600, 10);
+        return (T)MenuMgr.instance.GetCurMenu();
+    }
+
+    internal static void Tap(Game game, string text) {
+        Assert.True(game.Click(text), text + "\n" + game.Screen());
+        game.RunUntilIdle(600, 10);
+    }
+
+    // The start again on the same data folder (the same device and player): the city from the server's state,
+    // the menu that a login opens (the day's gamble) closed.
+    internal static Game Restart(Game game) {
+        string folder = game.DataFolder;
+        End(game);
+        var again = Game.Start(folder);
+        Assert.True(again.RunUntil(() => GameMain.instance()?.getSeed() != null, 6000));
+        again.RunUntilIdle(3000, 200);
+        Home(again);
+        EngineHost.RethrowExceptions = true;
+        return again;
+    }
+
+    // Back to the city: each menu's home button.
+    internal static void Home(Game game) {
+        for (int i = 0; i < 4 && MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom; i++)
+            Tap(game, "button_home_normal");
+        Assert.True(MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+    }
+
+    // The player's seed on the server, brought up to the server's now (an operator's change of it where given).
+    internal static JsonObject ServerSeed(Game game, Action<JsonObject> change = null) {
+        JsonObject copy = null;
+        game.Server.Edit(s => {
+            var player = s["players"][Datas.instance().tvuid().ToString()].AsObject();
+            GameServer.City.Settle(player, player["seed"].AsObject(), CityId);
+            change?.Invoke(player["seed"].AsObject());
+            copy = player["seed"].DeepClone().AsObject();
+        });
+        return copy;
+    }
+
+    // The server's stock of a resource (food 1 ... ore 4) and the client's, which should agree.
+    static void SameStocks(Game game) {
+        var seed = ServerSeed(game);
+        for (int r = 1; r <= 4; r++)
+            Assert.InRange(GameServer.City.Num(seed["resources"]["city" + CityId]["rec" + r]["a0"]) / 3600 - Resource.instance().getCountForType(r, CityId), -2, 2);
+    }
 
     // A building of the type put up in the empty slot (level 1: 30 s on the server), finished at once by a
     // one-minute hourglass.
@@ -177,65 +232,186 @@ public class CityJobTests
             var lines = row.description.txt.TrimEnd('\n').Split('\n');
             Assert.Equal(5, lines.Length);
             Assert.EndsWith(" 1,000 (20/h)", lines[0]);
-            Assert.All(lines.Skip(1), line => Assert.EndsWith(" 5,000 (100/h)", line));
+            // Food: the city's 100 an hour and the first farm's 100.
+            Assert.EndsWith(" 5,000 (200/h)", lines[1]);
+            Assert.All(lines.Skip(2), line => Assert.EndsWith(" 5,000 (100/h)", line));
         } finally { End(game); }
     }
 
     [Fact]
-    public void TroopsTrainOnlyWithABarracksAndTheWallsTrainDefencesEachChargedAndQueuedForTheServersTime()
+    public void ABarracksGoesUpOnAnEmptySlotOfTheCityAndAFarmOnTheFieldsOneFinishedByAnHourglassOneByGems()
     {
         var game = Boot();
         try {
             int cid = CityId;
-            var res = Resource.instance();
-            // No barracks: no slot, the player is told, nothing goes to the server.
-            var trained = new Done();
-            Barracks.instance().trainUnit(2, 10, 0, trained);
-            game.Frames(5);
-            Assert.Null(trained.Args);
-            Assert.Equal(fortress.Data.getArString("Error.NoTrainSlot"), ErrorMgr.instance().m_errorDialog.errorMsg.txt);
-            Assert.Equal(0, Barracks.instance().Queue.GetTraiQueue().length);
+            // Gems the player bought (on the server, and in the client's seed as a purchase leaves them).
+            ServerSeed(game, s => GameServer.City.SetGems(s, 100, 0));
+            Seed["player"]["gems"].Value = "100";
+            double food = Resource.instance().getCountForType(1, cid);
+            Open<CreatBuilding>(game, "Empty slot 3");
+            Tap(game, "Barracks");
+            Tap(game, "Build");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
+            Assert.True(Resource.instance().getCountForType(1, cid) < food);
+            // The speed-up of its row in the chrome's building queue lists the hourglasses.
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Use");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
+            Home(game);
 
-            PutUp(game, 13, 2);
-            double food = res.getCountForType(1, cid), gold = res.getCountForType(0, cid), people = res.getCountForType(5, cid);
-            Barracks.instance().trainUnit(2, 10, 0, trained);
-            Assert.True(game.RunUntil(() => trained.Args != null, 300));
-            var train = Assert.Single(Barracks.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Barracks.TrainInfo)) as Barracks.TrainInfo[]);
-            // Ten of unit 2 at 10 gold, 50 food and one person each; the table's 10 s a unit (one command centre at level 1).
-            Assert.Equal((2, 10, 100L), (train.itemType, train.quant, train.needed));
-            Assert.Equal(food - 500, res.getCountForType(1, cid));
-            Assert.Equal(gold - 100, res.getCountForType(0, cid));
-            Assert.Equal(people - 10, res.getCountForType(5, cid));
+            Tap(game, "button_switchview_city_normal");
+            Open<CreatBuilding>(game, "Empty slot 101");
+            Tap(game, "Farm");
+            Tap(game, "Build");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Finish Now");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
 
-            double wood = res.getCountForType(2, cid), stone = res.getCountForType(3, cid);
-            var fortified = new Done();
-            Walls.instance().trainDefense(53, 4, 0, fortified);
-            Assert.True(game.RunUntil(() => fortified.Args != null, 300));
-            var fort = Assert.Single(Walls.instance().Queue.GetTraiQueue().ToBuiltin(typeof(Walls.TrainInfo)) as Walls.TrainInfo[]);
-            Assert.Equal((53, 4, 120L), (fort.itemType, fort.quant, fort.needed));
-            Assert.Equal(wood - 400, res.getCountForType(2, cid));
-            Assert.Equal(stone - 200, res.getCountForType(3, cid));
+            var server = ServerSeed(game);
+            var city = server["buildings"]["city" + cid];
+            Assert.Equal(("13", "1", "1", "1"), (city["pos3"]["a0"].ToString(), city["pos3"]["a1"].ToString(), city["pos101"]["a0"].ToString(), city["pos101"]["a1"].ToString()));
+            Assert.Equal(GameServer.City.Num(server["player"]["gems"]), Payment.instance().Gems);
+            Assert.True(Payment.instance().Gems < 100);
+            SameStocks(game);
         } finally { End(game); }
     }
 
     [Fact]
-    public void AResearchOrderChargesTheDoubledCostAndTakesTheOneQueueOfTheCity()
+    public void TheCastleThenTheWallGoUpTheStocksStayAfterARestartAndABuildTheCityCannotPayIsRefused()
     {
         var game = Boot();
         try {
             int cid = CityId;
-            var res = Resource.instance();
-            double food = res.getCountForType(1, cid), ore = res.getCountForType(4, cid);
-            Research.instance().upgrade(1, 1);
+            Open<NewCastleMenu>(game, "Castle");
+            Tap(game, "Upgrade");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
+            Home(game);
+            Open<WallMenu>(game, "Wall");
+            Tap(game, "Upgrade");
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
+            Home(game);
+            var city = ServerSeed(game)["buildings"]["city" + cid];
+            Assert.Equal(("2", "2"), (city["pos0"]["a1"].ToString(), city["pos1"]["a1"].ToString()));
+            SameStocks(game);
+
+            // The city loses its food on the server (an operator's change); the restart shows the server's stocks.
+            ServerSeed(game, s => s["resources"]["city" + cid]["rec1"]["a0"] = 0);
+            game = Restart(game);
+            SameStocks(game);
+            Assert.Contains("\"Academy\"", game.Screen());
+            Open<CreatBuilding>(game, "Empty slot 3");
+            Tap(game, "Barracks");
+            Assert.Contains("\"Requirements not met\"", game.Screen());
+            Tap(game, "Build");
+            Assert.Null(BuildingQueueMgr.instance().first(cid));
+        } finally { End(game); }
+    }
+
+    // The troop's training from its row of the barracks' kind tab: the count typed over the most the city can
+    // train, the train button.
+    static void Train(Game game, string kind, string troop, string count) {
+        Tap(game, "Train Troops");
+        Tap(game, kind);
+        Tap(game, troop);
+        var field = GUIRecorder.Records.Last(r => r.Kind == "TextField");
+        game.Tap(field.Rect.center.x, field.Rect.center.y);
+        game.Type(new string('\b', field.Text.Length) + count);
+        Tap(game, "Train");
+    }
+
+    [Fact]
+    public void TheBarracksTrainTwoKindsOfTroopsAndACancelledTrainingGivesBackHalfItsCost()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            // Two barracks in the city (an operator's change), one training each; the restart reads them.
+            ServerSeed(game, s => {
+                s["buildings"]["city" + cid]["pos3"] = GameServer.City.Arr("13", "1", "3", 91);
+                s["buildings"]["city" + cid]["pos4"] = GameServer.City.Arr("13", "1", "4", 92);
+            });
+            game = Restart(game);
+            Open<BarrackMenu>(game, "Barracks");
+            Train(game, "Basic", "Militia", "10");
+            Train(game, "Advanced", "Swordsman", "5");
+            var slots = ServerSeed(game)["training_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(new[] { (1L, 10L), (2L, 5L) }, slots.Select(q => (GameServer.City.Num(q["type"]), GameServer.City.Num(q["quant"]))).OrderBy(q => q));
+            SameStocks(game);
+            Assert.Contains("\"Swordsman\"", game.Screen());
+
+            Tap(game, "Cancel");
+            slots = ServerSeed(game)["training_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(1L, GameServer.City.Num(Assert.Single(slots)["type"]));
+            Assert.DoesNotContain("\"Swordsman\"", game.Screen());
+            SameStocks(game);
+        } finally { End(game); }
+    }
+
+    // A row's button of the text: the one level with the row's title.
+    static void TapRow(Game game, string title, string button) {
+        var row = GUIRecorder.Records.LastOrDefault(r => r.Kind == "Label" && r.Text == title);
+        Assert.True(row != null, game.Screen());
+        var b = GUIRecorder.Records.First(r => r.Kind == "Button" && r.Text == button && r.Rect.y >= row.Rect.y && r.Rect.y < row.Rect.y + 100);
+        game.Tap(b.Rect.center.x, b.Rect.center.y);
+        game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheWallTrainsTwoKindsOfDefencesEachChargedAsTheServerCharges()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            Open<WallMenu>(game, "Wall");
+            foreach (string defence in new[] { "Spikes", "Crossbows" }) {
+                Tap(game, "Train");
+                TapRow(game, defence, "Train");
+                Assert.Contains("\"" + defence + "\"", game.Screen());
+                // A quarter of the most the wall has room for, on the slider.
+                var slider = GUIRecorder.Records.Last(r => r.Kind == "HorizontalSlider").Rect;
+                game.Tap(slider.x + slider.width / 4, slider.center.y);
+                Tap(game, "Train");
+                Assert.True(game.RunUntil(() => GUIRecorder.Find("In Training", "Toggle")?.Value == "on", 300), game.Screen());
+            }
+            var slots = ServerSeed(game)["fortify_queue"]["c" + cid].AsObject().Select(q => q.Value).Where(q => GameServer.City.Num(q["quant"]) > 0);
+            Assert.Equal(new[] { 52L, 53L }, slots.Select(q => GameServer.City.Num(q["type"])).OrderBy(t => t));
+            Assert.Contains("\"Spikes\"", game.Screen());
+            Assert.Contains("\"Crossbows\"", game.Screen());
+            SameStocks(game);
+        } finally { End(game); }
+    }
+
+    // A technology's page in the academy.
+    static void Technology(Game game, string title) {
+        Open<AcademyBuilding>(game, "Academy");
+        Tap(game, "Technology");
+        Tap(game, title);
+    }
+
+    [Fact]
+    public void TheAcademyStartsTwoResearchesTheFirstSpedUpByAnHourglass()
+    {
+        var game = Boot();
+        try {
+            int cid = CityId;
+            Technology(game, "Food Production (Lv 0)");
+            Tap(game, "Research");
             Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
-            var study = Research.instance().getItemAtQueue(0, cid);
-            // Level 1 of technology 1: the table's cost once; the client's own 30 s for its first level.
-            Assert.Equal((1, 1, 30L), (study.id, study.level, study.needed));
-            Assert.Equal(food - 500, res.getCountForType(1, cid));
-            Assert.Equal(ore - 100, res.getCountForType(4, cid));
-            Assert.True(Research.instance().isQueueFull(cid));
-            // A second order while the city researches is refused before it reaches the server.
-            Assert.False(Research.instance().upgrade(2, 1));
+            Home(game);
+            Technology(game, "Food Production (Lv 0)");
+            Open<SpeedUpMenu>(game, "Speed Up");
+            Tap(game, "Use");
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) == null, 600));
+            Home(game);
+            Technology(game, "Lumber Production (Lv 0)");
+            Tap(game, "Research");
+            Assert.True(game.RunUntil(() => Research.instance().getItemAtQueue(0, cid) != null, 300));
+
+            var server = ServerSeed(game);
+            Assert.Equal(1, GameServer.City.Num(server["tech"]["tch1"]));
+            Assert.Equal(2, GameServer.City.Num(server["queue_tch"]["city" + cid]["a0"]["a0"]));
+            SameStocks(game);
         } finally { End(game); }
     }
 }

@@ -96,9 +96,10 @@ public class MainChromeTests
     }
 
     [Fact]
-    public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardWithThePlayersRow()
+    public void TheChromesButtonRowScrollsSidewaysToItsRankButtonWhichOpensTheLeaderboardOfThePlayersAndItsHelp()
     {
         using var game = NewPlayer.OnTheMainScreen();
+        int other = SocialWorldBoot.SignUp(game, "device-2");
         Assert.NotNull(GUIRecorder.Find("Inventory", "Button"));
         Assert.Null(GUIRecorder.Find("Rank", "Button"));
 
@@ -108,10 +109,63 @@ public class MainChromeTests
         Assert.True(game.Click("Rank"));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is LeaderboardMenu, 300));
         game.RunUntilIdle(3000, 30);
-        var board = (LeaderboardMenu)MenuMgr.instance.GetCurMenu();
-        Assert.Equal(GameMain.instance().getSeed()["player"]["name"].Value, board.mylblName.txt);
+        // Both players' rows, and the player's own row under them.
+        Assert.NotNull(GUIRecorder.Find("Player" + other, "Label"));
+        string me = GameMain.instance().getSeed()["player"]["name"].Value as string;
+        Assert.Equal(2, GUIRecorder.Records.Count(r => r.Kind == "Label" && r.Text == me && r.Rect.y > 400));
+        var help = ((LeaderboardMenu)MenuMgr.instance.GetCurMenu()).btnHelp;
+        game.Tap(help.ScreenRect.center.x, help.ScreenRect.center.y);
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InGameHelp, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.NotNull(GUIRecorder.Find("What is glory?", "Label"));
     }
 
+    // The language page's rows: a language's name and its radio button under it.
+    [Fact]
+    public void TheLanguageChosenInTheSettingsIsTheGamesWhenItHasStartedAgain()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        OpenTheProfile(game);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Language"));
+        game.RunUntilIdle(600, 10);
+        Rect french = GUIRecorder.Find("French", "Label").Rect;
+        HostInput.Click(GUIRecorder.Records.First(r => r.Kind == "Toggle" && r.Rect.y > french.y && r.Rect.y < french.y + 100));
+        game.Settle();
+        Assert.True(game.Click("OK"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance?.MainChrom != null && GameMain.instance()?.getSeed() != null, 6000));
+        Assert.Equal("fr", Datas.instance().getGameLanguageAb());
+    }
+
+    [Fact]
+    public void TheProfilesSupportButtonSendsTheReportOfABugButNotABlankOne()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        string[] Reports() {
+            string[] sent = null;
+            game.Server.Edit(s => sent = (s["clientReports"] as System.Text.Json.Nodes.JsonArray ?? new System.Text.Json.Nodes.JsonArray())
+                .Where(r => (string)r["name"] == "reportBug").Select(r => (string)r["fields"]["message"]).ToArray());
+            return sent;
+        }
+        OpenTheProfile(game);
+        Assert.True(game.Click("Support"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BugsAndIssues, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Send"));
+        game.RunUntilIdle(600, 10);
+        Assert.IsType<BugsAndIssues>(MenuMgr.instance.GetCurMenu());
+        var field = GUIRecorder.Find("", "TextField").Rect;
+        game.Tap(field.center.x, field.center.y);
+        game.Type("The castle will not upgrade");
+        Assert.True(game.Click("Send"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+        Assert.Equal(new[] { "The castle will not upgrade" }, Reports());
+    }
+
+    // The operator's packages (their product ids begin with the game's prefix) are the shop's rows; a click on a
+    // row's price buys through the store, which pays nothing.
     [Fact]
     public void TheEventIconBesideTheMuseumsOpensTheEventCentreOnceTheServerHasAnEvent()
     {
@@ -131,16 +185,16 @@ public class MainChromeTests
     public void GetMoreOpensTheShopWithTheServersPackagesAndABuyThroughTheStoreStaysUnpaid()
     {
         using var game = NewPlayer.OnTheMainScreen();
-        game.Server.Edit(state => state["settings"] = new System.Text.Json.Nodes.JsonObject { ["paymentPackages"] = new System.Text.Json.Nodes.JsonObject {
-            ["a0"] = new System.Text.Json.Nodes.JsonObject { ["itunes_productid"] = ".tier5", ["payoutid"] = 1, ["currency"] = 50, ["description"] = "50 gems" } } });
+        game.Server.Edit(state => state["settings"] = System.Text.Json.Nodes.JsonNode.Parse("{\"paymentPrefix\":\"com.example.game\",\"paymentPackages\":" +
+            "{\"a0\":{\"itunes_productid\":\"com.example.game.tier5\",\"payoutid\":1,\"currency\":50,\"description\":\"50 gems\"}}}"));
         long gems = Payment.instance().DisplayGems;
         Assert.True(game.Click("Get More"));
         Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
-        var row = Object.FindObjectsOfType<fortress.Payments.BasicItem>().Single(i => i.gameObject.activeInHierarchy);
-        row.InvokeBuyProduct();
-        Assert.True(MenuMgr.instance.netBlock);
-        game.Frames(3);
-        Assert.False(MenuMgr.instance.netBlock);
+        game.RunUntilIdle(600, 10);
+        Assert.Single(Object.FindObjectsOfType<fortress.Payments.BasicItem>(), i => i.gameObject.activeInHierarchy);
+        Assert.True(game.Click("priceLabel"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.netBlock, 60));
+        Assert.True(game.RunUntil(() => !MenuMgr.instance.netBlock, 60));
         Assert.Equal(gems, Payment.instance().DisplayGems);
     }
 }

@@ -27,14 +27,9 @@ public class MarchTests : IDisposable
     internal static int City => GameMain.instance().getCurCityId();
     internal static HashObject MySeed => GameMain.instance().getSeed();
 
-    // The game data a march reads (besides the bundled unit 2, load 20): the rally point's march size (1000 troops)
-    // and the boost items the march's last page offers; each table the bundled one and these.
+    // The game data a march reads (besides the bundled unit 2, load 20, the rally point's march size, 1000 troops,
+    // and the shipped campaign): the boost items the march's last page offers; each table the bundled one and these.
     internal static readonly (string, JsonObject)[] Tables = {
-        Table("building", "building_1.txt", d => { d["b12"] = JsonNode.Parse(@"{""l1"":{""img"":""1"",""e"":{""8"":1000}}}"); d["b7"] = JsonNode.Parse(@"{""l1"":{""img"":""1""}}"); }),
-        ("campaign", JsonNode.Parse(@"{""ver"":2,""data"":{""group_sort"":{""a0"":1},""chapters"":{""1"":{""attributes"":{""id"":1,""group"":1},
-            ""maps"":{""1001"":{""attributes"":{""id"":1001,""backgd"":""bg"",""mpath"":""path"",""abx"":0,""aby"":0,""unlock_nextlv_keys"":3},
-                ""levels"":{""1001001"":{""id"":1001001,""npc_might"":130,""icon"":""npc"",""type"":""normal"",""klv"":""1"",""energy"":1,""distance"":1,
-                    ""reward"":{""gold"":100,""food"":0,""wood"":0,""stone"":0,""ore"":0}}}}}}}}}").AsObject()),
         Table("data", "gamedata.txt", d => {
             foreach (int i in MarchBoostCon.BOOST_ITEMS) d["itemlist"]["i" + i] = JsonNode.Parse(@"{""price"":10,""category"":2}");
             d["pveTierConfig"] = JsonNode.Parse(@"{""t1"":{""name"":""PVERank.Tier1"",""from"":1,""to"":100,""grade"":1}}");
@@ -63,6 +58,73 @@ public class MarchTests : IDisposable
         MySeed["buildings"][c]["pos2"] = Arr("12", "1", "2", 9002);
         MySeed["buildings"][c]["pos3"] = Arr("7", "1", "3", 9003);
         Barracks.instance().UpadateAllTroop();
+    }
+
+    // A new player to whom the operator gave troops of unit 2, a rally point, generals' quarters and the scout's
+    // research (6) at level 1 (and what more gives) in the server's state, which the game reads at its next start.
+    internal static Game Mustered(int troops = 100, Action<JsonNode, string> more = null)
+    {
+        var g = NewPlayer.OnTheMainScreen();
+        string c = "city" + City;
+        g.Server.Edit(s => {
+            var seed = s["players"][Me.ToString()]["seed"];
+            seed["units"][c]["unt2"] = troops;
+            seed["buildings"][c]["pos2"] = GameServer.Seed.Arr("12", "1", "2", 9002);
+            seed["buildings"][c]["pos3"] = GameServer.Seed.Arr("7", "1", "3", 9003);
+            seed["tech"]["tch6"] = "1";
+            more?.Invoke(seed, c);
+        });
+        g = NewPlayer.Again(g);
+        UnityEngine.EngineHost.RethrowExceptions = true;
+        return g;
+    }
+
+    // The world map as the main screen's view switch reaches it (the city's field, then the map), around the
+    // new player's city at (1,1); a tap on a tile opens its info.
+    internal static TileInfoPopUp TileInfo(Game g, string tile)
+    {
+        for (int i = 0; i < 2 && !g.Screen().Contains("bg=button_switchview_worldmap_normal"); i++) {
+            Assert.True(g.Click("button_switchview_city_normal") || g.Click("button_switchview_field_normal"));
+            g.RunUntilIdle(3000, 60);
+        }
+        Assert.True(g.Click(tile));
+        g.RunUntilIdle(600, 30);
+        return GameMain.instance().GetTilePopupManager().GetOldTilePopUpCom();
+    }
+
+    internal static void TapOn(Game g, UIObject part) => g.Tap(part.ScreenRect.center.x, part.ScreenRect.center.y);
+
+    // The march menu's general page: the first general's row picked, Next.
+    static MarchMenu GeneralPicked(Game g)
+    {
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
+        g.RunUntilIdle(600, 10);
+        var menu = (MarchMenu)MenuMgr.instance.GetCurMenu();
+        TapOn(g, ((MarchGeneralItem)menu.scroll_general.items[0]).radioBtn);
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+        return menu;
+    }
+
+    // The troops page: the count typed into the first troop's field, Next (to the boosts' page).
+    static void TroopsTyped(Game g, MarchMenu menu, int troops)
+    {
+        TapOn(g, ((MarchResourceItem2)menu.scroll_troop.items[0]).input_number);
+        g.Type(troops.ToString());
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+    }
+
+    // The rally point's marches (back in the city).
+    static void ToTheMarches(Game g)
+    {
+        g.RunUntilIdle(600, 30);
+        if (g.Click("button_switchview_worldmap_normal"))
+            g.RunUntilIdle(3000, 60);
+        Assert.True(g.Click("Rally Point"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Troop Movement"));
+        g.RunUntilIdle(600, 30);
     }
 
     static HashObject Arr(params object[] v)
@@ -104,6 +166,76 @@ public class MarchTests : IDisposable
 
     internal static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
 
+    // The hills of level 4 at (3,2), beside the city: 80 defenders, who fall to 100 troops (40 lost). The won tile is
+    // the player's, its troops stay on it (encamped) till recalled.
+    [Fact]
+    public void AnAttackFromATilesInfoWinsTheTileItsReportIsInTheMessagesAndTheSurvivorsComeBackWhenRecalled()
+    {
+        using var g = Mustered(100);
+        TileInfo(g, "l_3_t_2");
+        Assert.True(g.Click("Attack"));
+        TroopsTyped(g, GeneralPicked(g), 100);
+        Assert.True(g.Click("Attack"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        ToTheMarches(g);
+        Assert.True(Shown("Label", "(3,2)") && Shown("Label", "Attack"));
+        Wait(g, () => Shown("Label", "Encamped"));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+
+        Assert.True(g.Click("Messages"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Reports"));
+        Wait(g, () => Shown("Label", "(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4"));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+
+        ToTheMarches(g);
+        Assert.True(g.Click("(3,2)"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Recall"));
+        Wait(g, () => Shown("Label", "No marches are under way."));
+        Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+        Assert.True(g.Click("My Troops"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Label", "60"));
+    }
+
+    // The operator gave the player the grassland at (2,3) (held by the city) and two 1-minute hourglasses.
+    [Fact]
+    public void AnAttackWithoutTroopsIsRefusedAndAReinforcementOfTheOwnTileIsSpedUpThere()
+    {
+        using var g = Mustered(100, (seed, c) => {
+            seed["wilderness"] = new JsonObject { [c] = new JsonObject { ["t1601"] = JsonNode.Parse(@"{""tileId"":1601,""xCoord"":2,""yCoord"":3,""tileType"":10,""tileLevel"":2}") } };
+            seed["items"]["i1"] = 2;
+        });
+        TileInfo(g, "l_3_t_2");
+        Assert.True(g.Click("Attack"));
+        var menu = GeneralPicked(g);
+        Assert.True(g.Click("Next"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", Datas.getArString("Error.March_NeedTroops")));
+        Assert.True(g.Click("OK"));
+        TapOn(g, menu.btnClose);
+        g.RunUntilIdle(600, 30);
+
+        TileInfo(g, "l_2_t_3");
+        Assert.True(g.Click("Reinforce"));
+        TroopsTyped(g, GeneralPicked(g), 50);
+        Assert.True(g.Click("Reinforce"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        ToTheMarches(g);
+        Assert.True(g.Click("(2,3)"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Speed Up"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is SpeedUpMenu);
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("Use"));
+        // The way there (30 seconds) ends at once: the troops are on the tile.
+        Wait(g, () => Shown("Label", "Encamped"), 300);
+        Assert.Equal(2, N(ServerMarches(g).Single().Value["marchStatus"]));
+    }
+
     [Fact]
     public void AnAttackFromTheTilesMenuTakesTheGeneralAndTheTroopsThereAndBack()
     {
@@ -144,44 +276,32 @@ public class MarchTests : IDisposable
         Assert.InRange(at["troopObj(Clone)"].y, at["l_4_t_2"].y - 48, at["l_1_t_1"].y + 48);
     }
 
-    // The chrome's campaign button opens the campaign (on its elite tab: the server opens it to a new
-    // player); its campaign tab lists the chapters under their group's title, and a chapter's row opens
-    // the chapter's map.
+    // The campaign from the chrome's button (on its elite tab: the server opens it to a new player): its campaign tab
+    // lists the chapters under their group's title; chapter 1's row opens its map, the map's level its pop-up, whose
+    // attack opens the march. Level 1 of map 1001 (130 enemies at the stand-in's count) won: its score, a key and the
+    // gold of its row, which the city keeps.
     [Fact]
-    public void TheCampaignTabListsTheChaptersAndAChaptersRowOpensItsMap()
-    {
-        using var g = Start();
-        Assert.True(g.Click("Campaign"));
-        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Campaign"));
-        g.RunUntilIdle(600, 10);
-        Assert.Contains(UnityEngine.GUIRecorder.Records, r => r.Kind == "Label" && r.Text == "Campaign");
-        var chapter = ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters.items[1] as ChapterItem;
-        g.Tap(chapter.ScreenRect.center.x, chapter.ScreenRect.center.y);
-        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
-    }
-
-    // Level 1 of map 1001 (chapter 1): 130 enemies at the stand-in's count.
-    [Fact]
-    public void ACampaignMarchWinsTheLevelItsScoreAndAKey()
+    public void ACampaignLevelOpenedFromItsChapterIsWonWithItsScoreAKeyAndItsGold()
     {
         using var g = Start(200);
-        bool loaded = false;
-        PVEManager.instance().CheckPveData(new DelegateCallable(new Action(() => loaded = true)));
-        Wait(g, () => loaded);
-        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
-        PVELevel level = map.getLevelByid(1001001);
-        // The march menu as the level's menu (PVEMarchMenu) opens it.
-        var menu = SendMarch(g, new Hash { { "levelId", 1001001L }, { "type", 10 }, { "distance", level.Distance }, { "campaignType", 0 } }, 140);
+        OpenLevel(g, () => {
+            Assert.True(g.Click("Campaign"));
+            g.RunUntilIdle(600, 10);
+            Assert.True(Shown("Label", "The North") && Shown("Label", "The Old Fort"));
+            return ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters;
+        });
+        Assert.True(Shown("Label", "Wolf Pack"));
+        long gold = Gold(g);
+        var menu = SendMarch(g, () => Assert.True(g.Click("Attack")), 140);
         Assert.Equal(fortress.Global.timeFormatStr(30), menu.l_mtile.txt);
         menu.btn_next.Click(null);
         // The battle's report, shown once the march ends.
         Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
-        Assert.Equal(1, map.curKeys);
-        Assert.Equal(1235, level.ScoreDetail.stt);
-        Assert.Equal(13, level.resultXp);
+        PVEMap map = PVEManager.instance().GetMapByID(1001, 0);
+        PVELevel level = map.getLevelByid(1001001);
+        Assert.Equal((1, 1235L, 13, 100L), (map.curKeys, level.ScoreDetail.stt, level.resultXp, level.Res[0]));
         Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
+        Assert.InRange(Gold(g), gold + 100, gold + 110);
 
         // The campaign's world board: the player above another who has not played.
         int other = SignUp(g, "device-2");
@@ -192,22 +312,51 @@ public class MarchTests : IDisposable
         Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
     }
 
-    // The world boss event 7 (the event center's type 15): its rank 1 wins two of item 1.
+    // The chrome's campaign button, a tab's list of chapters (the first row the group's title), the first chapter's
+    // row, its map's first level: the level's pop-up.
+    internal static void OpenLevel(Game g, Func<ScrollList> chapters)
+    {
+        Assert.True(g.Click("Campaign"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        var row = (ChapterItem)chapters().items[1];
+        g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("npc"));
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
+        g.RunUntilIdle(600, 10);
+    }
+
+    internal static long Gold(Game g)
+    {
+        long n = 0;
+        g.Server.Edit(s => n = N(s["players"][Me.ToString()]["seed"]["citystats"]["city" + City]["gold"]["a0"]));
+        return n;
+    }
+
+    // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
+    // button, which opens the boss's screen, whose attack button opens the march. The server counts the troops on
+    // the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1.
     [Fact]
-    public void AnAttackOnTheWorldBossRanksThePlayerByItsTroops()
+    public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
         using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
-        // Another player hits the boss with 25 troops.
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
         Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
-
-        // The world boss screen's model (its prefab's), its attack button's march.
-        var model = new UnityEngine.GameObject("WorldBoss").AddComponent<WorldBossModelJ>();
-        var menu = SendMarch(g, () => model.OpenMarchMenuForWorldBoss(7), 40);
-        menu.btn_next.Click(null);
+        bool updated = false;
+        UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(new Action(() => updated = true)));
+        Wait(g, () => updated);
+        g.RunUntilIdle(600, 10);
+        var button = MenuMgr.getInstance().MainChrom.btnWorldBoss;
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldBoss.WorldBossMenuPane);
+        g.RunUntilIdle(600, 10);
+        var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
+        SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
         Assert.Equal(16, N(ServerMarches(g).Single().Value["marchType"]));
 
@@ -307,7 +456,7 @@ public class MarchTests : IDisposable
         Assert.Equal((120, item.endTime), (N(scouting["scoutingDuration"]), N(scouting["scoutingUnixtime"])));
     }
 
-    // The operator plans the merge of the player's world into world 9 in an hour.
+    // The operator plans the merge of the player's world into world 9 in an hour: the chrome shows its button.
     [Fact]
     public void AWorldMergeShowsOnTheChromeAndTakesThePlayersChoiceOfWorld()
     {
@@ -323,7 +472,14 @@ public class MarchTests : IDisposable
         Wait(g, () => updated);
         var merge = fortress.WorldMerge.WorldMergeMan.GetInstance();
         Assert.Equal(fortress.WorldMerge.WorldMergeStatus.BeforeMerge, merge.Status);
-        Assert.True(MenuMgr.getInstance().MainChrom.btnWorldMerge.visible);
+        // The chrome's merge button opens the merge's screen: the plan's row, into world 9 in an hour.
+        var button = MenuMgr.getInstance().MainChrom.btnWorldMerge;
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldMerge.WorldMergeMainPane);
+        g.RunUntilIdle(600, 10);
+        var row = UnityEngine.Object.FindObjectsOfType<fortress.WorldMerge.MergePlanListItem>().Single(i => i.gameObject.activeInHierarchy && i.itemData != null);
+        Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
+        Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
 
         HashObject chosen = null;
         merge.UpdateSourceWorld(9, world, r => chosen = r);

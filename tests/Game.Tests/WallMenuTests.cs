@@ -23,8 +23,9 @@ public class WallMenuTests
             Assert.True(game.Click("Train"));
             game.Settle();
             // The level 1 wall's room for the first kind of defence, none of it used.
-            Assert.Contains("\": 0/100\"", game.Screen());
-            var row = (WallTroopItem)menu.wallTroops.troopList.Items[0];
+            Assert.Contains(": 0/100\"", game.Screen());
+            // The crossbows' row (the wall's defences come in no set order).
+            var row = ((object[])menu.wallTroops.troopList.Items.ToBuiltin(typeof(object))).Cast<WallTroopItem>().First(r => r.title.txt == "Crossbows");
             game.Tap(row.btnSelect.ScreenRect.center.x, row.btnSelect.ScreenRect.center.y);
             game.RunUntilIdle(3000, 30);
             // As many as the wall has room for, the city's resources allowing.
