@@ -158,6 +158,8 @@ namespace GameHost {
         static Component OwnPart(GameObject go, string name, Type type) {
             if (type.Assembly != game || type.IsAbstract || !type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0?.Assembly == ngui)) return null;
             GameObject child = Child(go, name);
+            // (A tween of a UIRect, an abstract kind, stands on a plain widget.)
+            if (type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0 == typeof(UIRect))) child.AddComponent<UIWidget>();
             Component part = child.AddComponent(type);
             Parts(child, part);
             return part;
@@ -426,6 +428,9 @@ namespace GameHost {
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
         };
 
+        // A count's tween that stands on the pane's label it counts up (the stables' souls).
+        static readonly System.Collections.Generic.Dictionary<string, string> CountedLabels = new() { ["MountSoulsTabPane.curSoulAniCom"] = "curSoulLab" };
+
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
             if (depth > 4) return;
@@ -433,7 +438,8 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
                             && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
-                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
+                        UILabel counted = CountedLabels.TryGetValue(t.Name + "." + f.Name, out string on) ? (UILabel)t.GetField(on, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c) : null;
+                        GameObject holder = counted != null ? counted.gameObject : f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
@@ -441,6 +447,7 @@ namespace GameHost {
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
+                        if (counted != null) typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted);
                         OwnParts(holder, part, depth + 1);
                         if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
                             part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)

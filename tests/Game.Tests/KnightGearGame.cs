@@ -51,11 +51,9 @@ public sealed class KnightGearGame : IDisposable {
             GameServer.KnightsSeed.Obj(seed, "units")["city" + CityId] = new JsonObject { ["unt2"] = 50 };
         });
         GameMain.instance().restartGame();
-        Assert.True(Game.RunUntil(() => MenuMgr.instance?.GetCurMenu() is GambleMenu, 3000));
-        // The gamble's free play, which the restart offers, closed.
-        Assert.True(Game.Click("button_home_normal"));
-        Assert.True(Game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom, 300));
-        Game.RunUntilIdle(3000, 30);
+        Assert.True(Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
+        Game.RunUntilIdle(3000, 200);
+        CityJobTests.Home(Game);
     }
 
     public HashObject Seed => GameMain.instance().getSeed();
