@@ -98,8 +98,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Contains("UILabel \"/2\"", g.Game.Screen());
             Assert.True(g.Game.Click("Unlock"));
             Assert.True(g.Game.RunUntil(() => g.ServerPlayer()["skillLibrary"]?["unlockSkills"]?.AsObject().Any(p => Num(p.Value) == 2) == true, 600));
-            g.Game.RunUntilIdle(600, 10);
-            Assert.Contains("UILabel \"8\" <totalPointLab>", g.Game.Screen());
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"8\" <totalPointLab>"), 600));
             Assert.Equal(8, Num(g.ServerPlayer()["skillLibrary"]["point"]));
         } finally { Home(); }
     }
