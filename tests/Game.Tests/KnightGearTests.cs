@@ -51,11 +51,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     }
 
     // Back to the city screen by the menus' home button.
-    void Home([System.Runtime.CompilerServices.CallerMemberName] string n = "") {
-        System.IO.File.WriteAllText("/tmp/gear_" + n + ".txt", g.Game.Screen());
+    void Home() {
         while (MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom && g.Game.Click("button_home_normal"))
             g.Game.RunUntilIdle(600, 10);
-        //TMP Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.GetCurMenu());
+        Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.GetCurMenu());
     }
 
     [Fact]
