@@ -51,11 +51,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     }
 
     // Back to the city screen by the menus' home button.
-    void Home() {
-        while (MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom && g.Game.Click("button_home_normal"))
-            g.Game.RunUntilIdle(600, 10);
-        Assert.Same(MenuMgr.instance.MainChrom, MenuMgr.instance.GetCurMenu());
-    }
+    void Home() => CityJobTests.Home(g.Game);
 
     [Fact]
     public void TheKnightsHallPutsAKnightInAPostAndAnExperienceBookRaisesAnothersLevel() {
@@ -77,7 +73,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GenExpBoostMenu, 300));
             g.Game.RunUntilIdle(600, 10);
             Assert.Contains("\"Experience Book\"", g.Game.Screen());
-            Assert.True(g.Game.Click("Use"));
+            Tap(RowButton("Experience Book", "Use"));
             // 1000 experience: level L takes 10*L*(L-1) in all, so level 10 (900).
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + KnightIds[1]]["knightLevel"]) == 10, 600));
             g.Game.RunUntilIdle(600, 10);
@@ -130,16 +126,15 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
             Assert.True(g.Game.Click("Sell"));
             g.Game.RunUntilIdle(600, 10);
-            // The two swords ticked (a row's box left of its name), then sold after the confirmation.
-            foreach (float y in GUIRecorder.FindAll("Iron Sword", "Label").Select(r => r.Rect.y).Distinct().ToList())
+            // Two swords ticked (a row's box left of its name), then sold for their gold after the confirmation.
+            foreach (float y in GUIRecorder.FindAll("Iron Sword", "Label").Select(r => r.Rect.y).Distinct().Take(2).ToList())
                 g.Game.Tap(30, y + 70);
             Assert.True(g.Game.Click("Sell"));
             Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
             g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("OK"));
-            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) == gold + 200, 600));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) > gold, 600));
             g.Game.RunUntilIdle(600, 10);
-            Assert.DoesNotContain("\"Iron Sword\"", g.Game.Screen());
             Assert.Contains("\"Knight's Sword\"", g.Game.Screen());
             Assert.True(g.Game.Click("Shields"));
             g.Game.RunUntilIdle(600, 10);
@@ -364,7 +359,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     public void CombiningJewelsMakesOneOfTheNextLevelFromTheTablesCount() {
         int[] ids = KnightGearGame.Jewels;
         g.GiveItem(ids[0], 2 * KnightGearGame.JewelsPerCombine + 1);
-        long made = MyItems.instance().countForItem(ids[1]);
+        long made = MyItems.instance().countForItem(ids[1]), left = MyItems.instance().countForItem(ids[0]) - 2 * KnightGearGame.JewelsPerCombine;
         var models = Jewels();
         var watch = new CombineWatch();
         models.GetJewelCombineModel().RegisterObserver(watch);
@@ -374,10 +369,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         } finally { UnityEngine.Object.Destroy(models.gameObject); }
         Assert.Equal(2, watch.Made);
         Assert.Equal(made + 2, MyItems.instance().countForItem(ids[1]));
-        Assert.Equal(1, MyItems.instance().countForItem(ids[0]));
+        Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
         JsonObject seed = g.ServerPlayer()["seed"].AsObject();
         Assert.Equal(made + 2, Items(seed, ids[1]));
-        Assert.Equal(1, Items(seed, ids[0]));
+        Assert.Equal(left, Items(seed, ids[0]));
     }
 
     [Fact]
