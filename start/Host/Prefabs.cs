@@ -53,7 +53,8 @@ namespace GameHost {
         // "Prefabs/NGUI/ConfirmDialogCS": the pane (or widget item) of the class the last segment names
         // (NGUIMenuPaneNameMap names each pane's class), with its widget parts. A content pane that is no
         // NGUIMenuPane (KnightSkillUnlockPane) sits on a child of an NGUIPopMenuPane frame, which the panes
-        // menu opens and which is the pane's popMenuPane; null (a blank placeholder) when no class has the name.
+        // menu opens and which is the pane's popMenuPane; an item of a list (NGUIItem: a troop's row to turn into souls)
+        // holds its game's own parts too (its slider); null (a blank placeholder) when no class has the name.
         static GameObject BuildPane(string name) {
             // The tutorial's overlay: its render with the overlay camera and the collider that masks the screen.
             if (name == "NewFteNGUIRender") {
@@ -68,12 +69,15 @@ namespace GameHost {
             GameObject go = EngineHost.CreatePrefab(name);
             if (typeof(NGUIPaneBase).IsAssignableFrom(type) && !typeof(NGUIMenuPane).IsAssignableFrom(type)) {
                 var frame = go.AddComponent<NGUIPopMenuPane>();
+                // The frame's show and hide animation (its tweens are looks: none), which puts its hiding off to a later frame.
+                frame.animationCom = go.AddComponent<NGUIPaneAnimationCom>();
                 GameObject content = Child(go, name);
                 Component pane = content.AddComponent(type);
                 typeof(NGUIPopMenuPane).GetField("contentPane", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(frame, pane);
                 Parts(go, frame);
                 Parts(content, pane);
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
+            else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
             // A pane with the widget menu's head (its title, gems and home button): the memory game's.
             if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
@@ -94,8 +98,8 @@ namespace GameHost {
             prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
         }
 
-        // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject or
-        // Transform field a child object of its name, a field of a widget type of the NGUI stand-in a child
+        // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject field a
+        // child object of its name, a Transform field one in a group of its own (the code moves or hides its parent), a field of a widget type of the NGUI stand-in a child
         // holding that widget, a GameObject field named as a prefab (itemPrefab) a prefab of its own (holding
         // the part PrefabFields names), a field of the type of a component above the pane (a content pane's frame) that
         // component, else a child holding a part of a game class that stands on a widget (OwnPart).
@@ -104,26 +108,58 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     Type ft = f.FieldType;
+                    // An empty list of widgets (a mount's extra figures' labels) holds four, each on a child of its own.
+                    if (ft.IsArray && ft.GetElementType().Assembly == ngui && typeof(UIWidget).IsAssignableFrom(ft.GetElementType()) && (f.GetValue(c) as Array)?.Length == 0) {
+                        Array widgets = Array.CreateInstance(ft.GetElementType(), 4);
+                        for (int i = 0; i < 4; i++) widgets.SetValue(Child(go, f.Name + i).AddComponent(ft.GetElementType()), i);
+                        f.SetValue(c, widgets);
+                    }
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || (UnityEngine.Object)f.GetValue(c) != null) continue;
                     object part = ft == typeof(GameObject) ? (PrefabItems.TryGetValue(t.Name + "." + f.Name, out Type item) ? ItemPrefab(f.Name, item).gameObject
                             : f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
-                            ? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
-                        : ft == typeof(Transform) ? Widget(Child(go, f.Name), c.GetType().Name + "." + f.Name).transform
+                            ? ItemPrefab(c.GetType().Name + "." + f.Name) ?? Prefab(f.Name, PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) ? held : null) : Child(go, f.Name))
+                        : ft == typeof(Transform) ? Widget(Child(Child(go, f.Name + "Group"), f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
                         : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
                     // A texture button takes taps while its collider is enabled (it has one in the prefab).
                     if (part is NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                     if (part != null) f.SetValue(c, part);
+                    // A sprite is of the icons' atlas.
+                    if (part is UISprite sprite && sprite.atlas == null) sprite.atlas = IconAtlas();
+                    // A button whose label the prefab gives words.
+                    if (part is UIButton && TabWords.TryGetValue(f.Name, out string key)) Words(Child(((Component)part).gameObject, "label").AddComponent<UILabel>(), key);
                 }
         }
 
         static readonly Assembly ngui = typeof(UIWidget).Assembly;
 
+        static UIAtlas iconAtlas;
+        static UIAtlas IconAtlas() => iconAtlas != null ? iconAtlas : iconAtlas = Prefab("icons", typeof(UIAtlas)).GetComponent<UIAtlas>();
+
+        // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
+        // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's.
+        static readonly System.Collections.Generic.Dictionary<string, Type> OwnItems = new() {
+            ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
+            ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
+            ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget),
+            ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon),
+        };
+
+        // (A field's name alone stands for it in any class: a knight skill's picture.)
+        static GameObject ItemPrefab(string key) {
+            if (!OwnItems.TryGetValue(key, out Type type) && !OwnItems.TryGetValue(key.Substring(key.IndexOf('.') + 1), out type)) return null;
+            GameObject go = EngineHost.CreatePrefab(type.Name);
+            OwnParts(go, go.AddComponent(type), 1);
+            return go;
+        }
+
         // A part of a game class that stands on a widget (a check box on its texture): a child holding it with its widget parts.
         static Component OwnPart(GameObject go, string name, Type type) {
             if (type.Assembly != game || type.IsAbstract || !type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0?.Assembly == ngui)) return null;
             GameObject child = Child(go, name);
+            // (A tween of a UIRect, an abstract kind, stands on a plain widget.)
+            if (type.GetCustomAttributes(typeof(RequireComponent), true).Any(r => ((RequireComponent)r).m_Type0 == typeof(UIRect))) child.AddComponent<UIWidget>();
             Component part = child.AddComponent(type);
             Parts(child, part);
             return part;
@@ -279,6 +315,13 @@ namespace GameHost {
             ["CardFlipGameMainPane.matchFlyParGo1"] = typeof(ParticleSystemRenderer), ["CardFlipGameMainPane.matchFlyParGo2"] = typeof(ParticleSystemRenderer),
         };
 
+        // The pages of a tab control (its Items) where its prefab holds a class of its own on each: a
+        // knight's gear and information, an arm's level-up, strengthening and jewels.
+        static readonly System.Collections.Generic.Dictionary<string, Type[]> TabPages = new() {
+            ["GearMenu.tabControl"] = new[] { typeof(GearEquipment), typeof(GearGeneralsInfoPanel) },
+            ["ArmMenu.tabControl"] = new[] { typeof(GearArmLevelUpgrade), typeof(StrengthenTab), typeof(NGUITabContent) },
+        };
+
         // Each empty GUI part gets its component, and that component's own parts theirs (a few levels deep).
         internal static void Wire(GameObject go, Component c, int depth) {
             if (depth > 6) return;
@@ -288,6 +331,8 @@ namespace GameHost {
                     if (f.FieldType.IsArray) { WireArray(go, c, f, depth); continue; }
                     // A material the prefab gives a part (a jewel label's) is a plain one of its own.
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
+                    // So are an animation's figures that it gives a part (the strengthening's).
+                    if (f.FieldType == typeof(ParamExtendsMono) && f.GetValue(c) == null) { f.SetValue(c, Child(go, f.Name).AddComponent<ParamExtendsMono>()); continue; }
                     if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
@@ -300,6 +345,8 @@ namespace GameHost {
                     ((Behaviour)part).enabled = false;
                     f.SetValue(c, part);
                     if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
+                    if (part is TabControl tabs && TabPages.TryGetValue(t.Name + "." + f.Name, out Type[] pages))
+                        tabs.Items = pages.Select((p, i) => (TabContentUIObject)Child(holder, "Items" + i).AddComponent(p)).ToArray();
                     Wire(holder, part, depth + 1);
                     if (own) foreach (string none in item.without) item.type.GetField(none).SetValue(part, null);
                 }
@@ -311,6 +358,8 @@ namespace GameHost {
                 pic.elements = new[] { go.AddComponent<Label>(), go.AddComponent<Label>() };
             // A city row's attack warning frame fades by its tween.
             if (c is NewCitySelectItem city) city.redFrame.gameObject.AddComponent<TweenLabelAlpha>();
+            // So does a knight's hungry mount's mark.
+            if (c is KnightPanel knight) knight.mountHungryEffAni = knight.mountHungryEff.gameObject.AddComponent<fortress.UIObjectAlphaTween>();
             Layout(c);
         }
 
@@ -319,11 +368,22 @@ namespace GameHost {
         // and jewel sockets).
         static void WireArray(GameObject go, Component c, FieldInfo f, int depth) {
             Type e = f.FieldType.GetElementType();
-            if ((f.GetValue(c) as Array)?.Length > 0) return;
+            if ((f.GetValue(c) as Array)?.Length > 0) {
+                foreach (UIObject page in (f.GetValue(c) as TabContentUIObject[]) ?? new TabContentUIObject[0]) {
+                    page.enabled = false;
+                    Wire(page.gameObject, page, depth + 1);
+                }
+                return;
+            }
             int count = PartCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int n) || PartCounts.TryGetValue(c.GetType().Name, out n) ? n : 4;
             // A list of pictures (a gear kind's icons) where the prefab gives the list's count: blank placeholders.
             if (e == typeof(Texture) && PartCounts.ContainsKey(c.GetType().Name)) {
                 f.SetValue(c, Enumerable.Range(0, count).Select(i => (Texture)new Texture2D(8, 8) { name = f.Name + i }).ToArray());
+                return;
+            }
+            // Their materials (a knight's slots' light edges): plain ones.
+            if (e == typeof(Material) && PartCounts.ContainsKey(c.GetType().Name)) {
+                f.SetValue(c, Enumerable.Range(0, count).Select(i => new Material((Shader)null)).ToArray());
                 return;
             }
             // A list of plain UIObjects (a box's components) holds what the prefab put in it, which its class does not tell: none.
@@ -358,12 +418,18 @@ namespace GameHost {
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
         // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
-        // boss's and the shooting game's models, the merge's lists' rows.
+        // boss's and the shooting game's models, the merge's lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
         static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
+            ["SkillLearningController.model"] = typeof(SkillLearningMdelGame),
+            ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
+            ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
         };
+
+        // A count's tween that stands on the pane's label it counts up (the stables' souls).
+        static readonly System.Collections.Generic.Dictionary<string, string> CountedLabels = new() { ["MountSoulsTabPane.curSoulAniCom"] = "curSoulLab" };
 
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
@@ -372,7 +438,8 @@ namespace GameHost {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
                             && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
-                        GameObject holder = f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
+                        UILabel counted = CountedLabels.TryGetValue(t.Name + "." + f.Name, out string on) ? (UILabel)t.GetField(on, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c) : null;
+                        GameObject holder = counted != null ? counted.gameObject : f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
@@ -380,28 +447,34 @@ namespace GameHost {
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
+                        if (counted != null) typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted);
                         OwnParts(holder, part, depth + 1);
+                        if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
+                            part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                                .First(p => p.FieldType == typeof(GameObject) && p.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0).SetValue(part, item);
                         // A tab button takes taps (its button), and its label says the words the prefab gives it.
                         if (part is TabViewBtnCtrl) {
                             holder.AddComponent<UIButton>();
-                            if (TabWords.TryGetValue(f.Name, out string key)) {
-                                var words = holder.GetComponentInChildren<UILabel>().gameObject.AddComponent<NGUILocalize>();
-                                typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(words, key);
-                            }
+                            if (TabWords.TryGetValue(f.Name, out string key)) Words(holder.GetComponentInChildren<UILabel>(), key);
                         }
                     }
         }
 
-        // The words of the skill library's rarity tabs.
+        // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
+        // and turn into souls.
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
+            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert",
         };
 
-        // The blacksmith's lists and the knight's gear kinds (their icons and pictures): one a gear
+        static void Words(UILabel label, string key) =>
+            typeof(NGUILocalize).GetField("stringKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(label.gameObject.AddComponent<NGUILocalize>(), key);
+
+        // The blacksmith's lists and the knight's gear kinds (their icons, pictures and slots' materials): one a gear
         // category (Constant.Gear.ArmCategoryNumber); the help's ten topics (a title and a text each).
         static readonly System.Collections.Generic.Dictionary<string, int> PartCounts = new() {
             ["BlackSmithEquipTab.equipScrollLists"] = fortress.Constant.Gear.ArmCategoryNumber,
-            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber,
+            ["KnightInformationPopMenu"] = fortress.Constant.Gear.ArmCategoryNumber, ["KnightPanel"] = fortress.Constant.Gear.ArmCategoryNumber,
             ["InGameHelp.subTitles"] = 10, ["InGameHelp.texts"] = 10,
         };
 
@@ -1061,6 +1134,23 @@ namespace GameHost {
                         (i.description, 120, 33, 110, 28), (i.descriptionContent, 230, 33, 400, 28), (i.incumbent, 120, 61, 110, 28), (i.incumbentContent, 230, 61, 240, 28),
                         (i.salaryDes, 120, 89, 350, 28), (i.btnSelect, 480, 65, 150, 45), (i.separateLine, 0, 118, 640, 2));
                     break;
+                // A post's choice of a knight (over the whole screen) and a knight's row there; a knight's experience items
+                // (the menu is 590 wide from Init) and an item's row: its picture, name, text, count, price and button.
+                case AssignGeneralMenu a:
+                    Place((a.title, 20, 20, 520, 60), (a.separateLine, 20, 90, 600, 4), (a.listView, 0, 100, 640, 840), (a.noGeneralLabel, 20, 300, 600, 60));
+                    break;
+                case AssignGeneralItem i:
+                    Place((i, 0, 0, 640, 120), (i.bgLabel, 0, 0, 640, 120), (i.genIcon, 10, 10, 100, 100), (i.genIcon.frame, 0, 0, 100, 100), (i.genIcon.icon, 0, 0, 100, 100),
+                        (i.title, 120, 10, 320, 35), (i.description, 120, 45, 200, 30), (i.salaryLabel, 120, 80, 320, 30), (i.btnSelect, 470, 35, 150, 50), (i.separateLine, 0, 118, 640, 2));
+                    break;
+                case GenExpBoostMenu g:
+                    Place((g.title, 20, 20, 480, 60), (g.lineLabel, 20, 85, 550, 4), (g.listView, 10, 95, 570, 550), (g.labelMaxLevl, 20, 300, 550, 60));
+                    break;
+                case GenExpBoostItem i:
+                    Place((i, 0, 0, 570, 120), (i.bgLabel, 0, 0, 570, 120), (i.icon, 10, 10, 100, 100), (i.title, 120, 5, 300, 35), (i.description, 120, 40, 300, 45),
+                        (i.cntLabel, 120, 88, 200, 28), (i.price, 430, 10, 130, 30), (i.salePrice, 430, 10, 130, 30), (i.deleteLine, 430, 25, 60, 2),
+                        (i.sale, 380, 10, 50, 30), (i.btnSelect, 430, 55, 130, 50));
+                    break;
                 // The blacksmith's equipment: the gear kinds' tabs under the menu's tabs, the kinds' lists under them, the bottom bar
                 // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's).
                 case BlackSmithEquipTab t:
@@ -1081,6 +1171,26 @@ namespace GameHost {
                         (arm.skillBGLabel, 130, 102, 420, 40), (arm.reinforceBtn, 440, 40, 120, 45), (arm.lockBtn, 570, 5, 60, 50), (arm.sellBtn, 5, 50, 50, 50));
                     for (int k = 0; k < arm.skillProps.Length; k++) arm.skillProps[k].rect = new Rect(130 + 105 * k, 102, 100, 40);
                     arm.reinforceBtn.txt = fortress.Data.getArString("Gear.Enhance");
+                    break;
+                // An arm's page (from its Enhance button): the arm (its picture, name, figures, owner), its skills and their
+                // figures, then the ways on (level up, strengthen, jewels) one under another from y 387 (the code's), each with
+                // its picture, title, text and button (the page's own buttons, which it puts in them).
+                case ArmJumpPage j:
+                    Place((j.attrBg, 0, 150, 640, 230), (j.mainItem, 20, 160, 100, 100), (j.mainItem.btn, 0, 0, 100, 100), (j.mainItem.icon, 0, 0, 100, 100),
+                        (j.nameBg, 130, 160, 490, 40), (j.armname, 140, 160, 480, 40), (j.attack, 140, 205, 40, 30), (j.attackText, 185, 205, 100, 30),
+                        (j.life, 290, 205, 40, 30), (j.lifeText, 335, 205, 100, 30), (j.trooplimit, 440, 205, 40, 30), (j.trooplimitText, 485, 205, 100, 30),
+                        (j.hero, 140, 240, 120, 30), (j.heroName, 265, 240, 350, 30), (j.line1, 20, 272, 600, 2), (j.desc, 20, 275, 600, 40), (j.metalLine, 0, 382, 640, 4));
+                    for (int k = 0; k < j.skills.Length; k++) Place((j.skills[k], 20 + 150 * k, 318, 140, 35), (j.incProps[k], 20 + 150 * k, 352, 140, 28));
+                    for (int k = 0; k < j.jumpItems.Length; k++) {
+                        ArmJumpItem item = j.jumpItems[k];
+                        item.curDest = (ArmJumpItem.Destination)k;
+                        Place((item, 0, 387, 640, 150), (item.iconBg, 10, 10, 130, 130), (item.icon, 10, 10, 130, 130), (item.title, 150, 10, 300, 40),
+                            (item.description, 150, 55, 300, 85), (item.line, 0, 148, 640, 2));
+                    }
+                    Place((j.btnUpgrade, 460, 50, 160, 60), (j.btnEnhance, 460, 50, 160, 60), (j.btnEmbed, 460, 50, 160, 60));
+                    j.btnUpgrade.txt = fortress.Data.getArString("Gear.Upgrade");
+                    j.btnEnhance.txt = fortress.Data.getArString("Gear.Enhance");
+                    j.btnEmbed.txt = fortress.Data.getArString("Gear.Embed");
                     break;
                 // A kind's artifacts (drawn in the museum's place): the back button and the kind's name over their list; an
                 // artifact's row: its picture, name and the pieces it needs (a box), how often it may be claimed and the

@@ -38,7 +38,7 @@ public class MenuLoadTests
     static readonly string[] DrawNothingYet = {
         "AllianceMenu", "EventCenterMenu",
         "AllianceWinMenu", "AssignGeneralMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
-        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "GenExpBoostMenu", "ItemDescDialog",
+        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "ItemDescDialog",
         "NetConnectMenu", "NoticePopup", "PVEDroplistPop", "PVELSInfo", "PVEMarchReport", "PVEPeriodRules", "SignupPop",
         "SkillInformationMenu", "StoryMenu", "StrengthenMatMenu", "SubEmailDetail", "TileTroopMenu",
     };
