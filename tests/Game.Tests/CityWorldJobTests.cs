@@ -138,7 +138,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     // The restart, and the menu it opens (the gamble's free play) closed by its back (or close) button.
     void Restart(bool start = true)
     {
-        if (start) GameMain.instance().restartGame();
+        if (start) NewPlayer.Restart(game);
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GambleMenu || !"true".Equals(Seed["hasFreePlay"]?.Value), 600));
         game.RunUntilIdle(3000, 30);
@@ -173,7 +173,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         // The wheel game open for an hour more (the operator's change), read by the restart.
         long now = GameMain.unixtime();
         ServerSeed(s => s["wheelgame"] = new JsonObject { ["startTime"] = now - 60, ["endTime"] = now + 3600 });
-        GameMain.instance().restartGame();
+        NewPlayer.Restart(game);
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["wheelgame"] != null, 3000));
         game.RunUntilIdle(3000, 30);
         var wheel = WheelGameDataProvider.GetInstance();

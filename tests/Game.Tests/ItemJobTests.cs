@@ -33,7 +33,7 @@ public class ItemJobTests
             foreach (var (id, count) in items) GameServer.City.AddItem(seed, id, count);
             seed["hasFreePlay"] = "false";
         });
-        GameMain.instance().restartGame();
+        NewPlayer.Restart(game);
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["hasFreePlay"]?.Value as string == "false", 3000));
         game.RunUntilIdle(3000, 30);
     }

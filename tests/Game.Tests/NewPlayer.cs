@@ -56,4 +56,17 @@ static class NewPlayer
         game.RunUntilIdle(3000, 30);
         return game;
     }
+
+    // The game's own restart (it reads the server's state again): its loading screen comes and goes (the game
+    // reads its tables on a thread of its own, which the frames do not wait for: they give it a moment of the clock).
+    public static void Restart(Game game)
+    {
+        GameMain.instance().restartGame();
+        game.RunUntil(() => game.Screen().Contains("<Loading>"), 300);
+        Assert.True(game.RunUntil(() => {
+            bool loaded = !game.Screen().Contains("<Loading>");
+            if (!loaded) System.Threading.Thread.Sleep(2);
+            return loaded;
+        }, 3000), game.Screen());
+    }
 }
