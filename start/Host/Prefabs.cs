@@ -336,6 +336,8 @@ namespace GameHost {
                     if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
+                    // A composed menu's head is a copy of its template (clone_menuHead) that its Init makes (the blacksmith's keeps one made before).
+                    if (f.Name == "menuHead" && t == typeof(ComposedMenu)) continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
                     // Any other part stands on a child of its name (a copy of it copies that child alone).
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
@@ -344,7 +346,7 @@ namespace GameHost {
                     // Disabled, as in the prefab: the menu updates its parts (an alliance tab before its Init has nothing to update).
                     ((Behaviour)part).enabled = false;
                     f.SetValue(c, part);
-                    if (part is NGUITabContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
+                    if (part is NGUIContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
                     if (part is TabControl tabs && TabPages.TryGetValue(t.Name + "." + f.Name, out Type[] pages))
                         tabs.Items = pages.Select((p, i) => (TabContentUIObject)Child(holder, "Items" + i).AddComponent(p)).ToArray();
                     Wire(holder, part, depth + 1);
@@ -401,17 +403,66 @@ namespace GameHost {
         }
 
         // A tab that shows a widget-UI pane (NGUITabContainer) copies its prefab: the pane's class with its
-        // widget parts. The academy's skill library and the stables' mounts and souls.
+        // widget parts. The academy's skill library, the stables' mounts and souls, the blacksmith's jewel combine (a plain NGUIContainer).
         static readonly System.Collections.Generic.Dictionary<string, string> TabPanes = new() {
             ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
+            ["jewelTab"] = "JewelCombineView",
         };
+
+        // The jewel combine pane's model, its list of the player's jewels and its state machine (JewelCombineFsm: a tap on a
+        // jewel's row or the combine button), and its slots: a group of one, two and three slots, each a widget holding its
+        // slot (JewelCombineSlotController.GetSlotsByCount).
+        static void JewelCombine(GameObject go) {
+            var provider = go.AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
+            go.AddComponent<PlayMakerFSM>();
+            var list = go.AddComponent<fortress.Controllers.Jewel.JewelItemSelectionController>();
+            list.GetType().GetField("modelProvider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list, provider);
+            OwnParts(go, list, 0);
+            GameObject item = EngineHost.CreatePrefab("itemPrefab");
+            var row = item.AddComponent<fortress.Views.Jewel.Widgets.JewelScrollViewItem>();
+            OwnParts(item, row, 1);
+            var view = list.GetType().GetField("scrollView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+            typeof(fortress.Views.Common.NGUIScrollView).GetField("itemPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, row);
+            go.AddComponent<JewelCombineFsm>();
+            foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), go.GetComponent<fortress.Views.Jewel.JewelCombineView>().GetType()
+                    .GetField("btnJewelCombine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<fortress.Views.Jewel.JewelCombineView>()) as UIButton }) {
+                button.gameObject.AddComponent<BoxCollider>();
+                button.gameObject.AddComponent<JewelCombineTap>();
+            }
+            foreach (var slots in go.GetComponents<fortress.Views.Jewel.WidgetControllers.JewelCombineSlotController>()) {
+                FieldInfo f = slots.GetType().GetField("slotsByRequriedNumber", BindingFlags.NonPublic | BindingFlags.Instance);
+                Array groups = Array.CreateInstance(f.FieldType.GetElementType(), 3);
+                for (int n = 1; n <= 3; n++) {
+                    object g = Activator.CreateInstance(f.FieldType.GetElementType(), true);
+                    g.GetType().GetField("slots").SetValue(g, Enumerable.Range(0, n).Select(i => {
+                        GameObject slot = Child(go, "slot" + n + i), jewel = Child(slot, "jewel");
+                        OwnParts(jewel, jewel.AddComponent<fortress.Views.Jewel.Widgets.JewelCombineSlot>(), 1);
+                        return slot.AddComponent<UIWidget>();
+                    }).ToArray());
+                    groups.SetValue(g, n - 1);
+                }
+                f.SetValue(slots, groups);
+            }
+        }
+
+        // The jewels' looks that a jewel's icon reads: a plain one for each jewel of the shipped table, by its kind and level.
+        static void JewelSchemes(fortress.Views.Jewel.JewelIconSchemeList list) {
+            var gds = fortress.Models.Jewel.GDS.JewelGDS.Instance();
+            FieldInfo data = typeof(fortress.Models.Jewel.GDS.JewelGDS).GetField("gdsData", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (data.GetValue(gds) == null) gds.LoadFromLocal();
+            var jewels = ((fortress.GDSData<fortress.Models.Jewel.JewelData>)data.GetValue(gds)).dictionary.Values;
+            typeof(fortress.Views.Jewel.JewelIconSchemeList).GetField("allSchemeByTypes", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list,
+                jewels.GroupBy(j => j.category).Select(k => new fortress.Views.Jewel.JewelIconSchemeList.JewelIconSchemeType {
+                    type = k.Key, list = k.Select(j => new fortress.Views.Jewel.JewelIconScheme { level = j.level }).ToArray() }).ToArray());
+        }
 
         // The game's own parts the pane names, and theirs (a few levels deep): a controller (the skill
         // library's) on the pane's object, a row's prefab (itemPrefab) a prefab of its own, others (tab
         // buttons, a mount's details) on a child of their name; each with its widget parts.
-        static void TabPane(NGUITabContainer tab, string name) {
+        static void TabPane(NGUIContainer tab, string name) {
             GameObject go = EngineHost.CreatePrefab(name);
             OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
+            if (name == "JewelCombineView") JewelCombine(go);
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 
@@ -433,6 +484,7 @@ namespace GameHost {
 
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);
+            if (c is fortress.Views.Jewel.JewelIconSchemeList schemes) JewelSchemes(schemes);
             if (depth > 4) return;
             for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

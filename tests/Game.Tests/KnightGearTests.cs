@@ -444,6 +444,47 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(0, Num(ServerArm(uid)["sockets"]["slot2"]));
     }
 
+    // Taps the row of the jewel in the blacksmith's combine list (its button).
+    void TapJewel(int id) {
+        var row = UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>().Single(r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == id);
+        Assert.True(NGUIHost.Click(row.GetComponentInChildren<UIButton>().gameObject));
+        g.Game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheBlacksmithsCombineTabCombinesThreeJewelsIntoOneOfTheNextLevel() {
+        int[] ids = KnightGearGame.Jewels;
+        g.GiveItem(ids[0], KnightGearGame.JewelsPerCombine);
+        long made = MyItems.instance().countForItem(ids[1]), left = MyItems.instance().countForItem(ids[0]) - KnightGearGame.JewelsPerCombine;
+        try {
+            Open("Blacksmith", "Combine");
+            TapJewel(ids[0]);
+            Assert.True(g.Game.Click("btnJewelCombine"));
+            Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), ids[1]) == made + 1, 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(left, Items(g.ServerPlayer()["seed"].AsObject(), ids[0]));
+            Assert.Equal(made + 1, MyItems.instance().countForItem(ids[1]));
+            Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>(), r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == ids[1]);
+        } finally { Home(); }
+    }
+
+    [Fact]
+    public void TheCombineButtonStaysOffForAJewelThePlayerHasTooFewOf() {
+        int jewel = KnightGearGame.Jewels[1];
+        // Two: one fewer than a combine takes.
+        long have = MyItems.instance().countForItem(jewel);
+        if (have < 2) g.GiveItem(jewel, 2 - (int)have);
+        try {
+            Open("Blacksmith", "Combine");
+            TapJewel(jewel);
+            Assert.False(g.Game.Click("btnJewelCombine"));
+            g.Game.Frames(3);
+            Assert.Equal(2, Items(g.ServerPlayer()["seed"].AsObject(), jewel));
+            Assert.Equal(2, MyItems.instance().countForItem(jewel));
+        } finally { Home(); }
+    }
+
     // ---- mounts ----
 
     sealed class MountWatch : fortress.Controllers.Mount.MountManager.IMountManagerListener {

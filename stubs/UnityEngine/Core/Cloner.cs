@@ -101,7 +101,8 @@ namespace UnityEngine {
 
         static bool Serializable(Type t, int depth) {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || engineData.ContainsKey(t)) return true;
-            if (depth > 0) return false;
+            // An array's or list's element may be a serializable class, not another array or list.
+            if (depth > 0) return !t.IsArray && GameData(t);
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType(), 1);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], 1);
             return GameData(t);
