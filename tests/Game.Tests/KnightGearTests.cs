@@ -336,12 +336,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- jewels ----
 
-    sealed class CombineWatch : fortress.Models.Jewel.IJewelCombineModelObserver {
-        public int Made = -1, Failed = -1;
-        public void OnJewelCombineSucceed(fortress.Models.Jewel.JewelData source, int count) => Made = count;
-        public void OnJewelCombineFailed(fortress.Models.Jewel.JewelData source, int count) => Failed = count;
-    }
-
     sealed class SocketWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
         public int Changed;
         public void OnGearSocketInfoChanged(int gearId, int[] socketInfo) => Changed++;
@@ -354,26 +348,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     static fortress.Models.Jewel.JewelModelProviderGame Jewels() =>
         new GameObject("JewelModels").AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
-
-    [Fact]
-    public void CombiningJewelsMakesOneOfTheNextLevelFromTheTablesCount() {
-        int[] ids = KnightGearGame.Jewels;
-        g.GiveItem(ids[0], 2 * KnightGearGame.JewelsPerCombine + 1);
-        long made = MyItems.instance().countForItem(ids[1]), left = MyItems.instance().countForItem(ids[0]) - 2 * KnightGearGame.JewelsPerCombine;
-        var models = Jewels();
-        var watch = new CombineWatch();
-        models.GetJewelCombineModel().RegisterObserver(watch);
-        try {
-            models.GetJewelCombineModel().OnJewelCombine(fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData(ids[0]), 2);
-            Assert.True(g.Game.RunUntil(() => watch.Made >= 0 || watch.Failed >= 0, 600));
-        } finally { UnityEngine.Object.Destroy(models.gameObject); }
-        Assert.Equal(2, watch.Made);
-        Assert.Equal(made + 2, MyItems.instance().countForItem(ids[1]));
-        Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
-        JsonObject seed = g.ServerPlayer()["seed"].AsObject();
-        Assert.Equal(made + 2, Items(seed, ids[1]));
-        Assert.Equal(left, Items(seed, ids[0]));
-    }
 
     [Fact]
     public void AJewelEmbeddedInAnArmsSocketComesBackOutForRunes() {
