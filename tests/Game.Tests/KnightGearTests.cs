@@ -336,12 +336,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- jewels ----
 
-    sealed class CombineWatch : fortress.Models.Jewel.IJewelCombineModelObserver {
-        public int Made = -1, Failed = -1;
-        public void OnJewelCombineSucceed(fortress.Models.Jewel.JewelData source, int count) => Made = count;
-        public void OnJewelCombineFailed(fortress.Models.Jewel.JewelData source, int count) => Failed = count;
-    }
-
     sealed class SocketWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
         public int Changed;
         public void OnGearSocketInfoChanged(int gearId, int[] socketInfo) => Changed++;
@@ -354,26 +348,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     static fortress.Models.Jewel.JewelModelProviderGame Jewels() =>
         new GameObject("JewelModels").AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
-
-    [Fact]
-    public void CombiningJewelsMakesOneOfTheNextLevelFromTheTablesCount() {
-        int[] ids = KnightGearGame.Jewels;
-        g.GiveItem(ids[0], 2 * KnightGearGame.JewelsPerCombine + 1);
-        long made = MyItems.instance().countForItem(ids[1]), left = MyItems.instance().countForItem(ids[0]) - 2 * KnightGearGame.JewelsPerCombine;
-        var models = Jewels();
-        var watch = new CombineWatch();
-        models.GetJewelCombineModel().RegisterObserver(watch);
-        try {
-            models.GetJewelCombineModel().OnJewelCombine(fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData(ids[0]), 2);
-            Assert.True(g.Game.RunUntil(() => watch.Made >= 0 || watch.Failed >= 0, 600));
-        } finally { UnityEngine.Object.Destroy(models.gameObject); }
-        Assert.Equal(2, watch.Made);
-        Assert.Equal(made + 2, MyItems.instance().countForItem(ids[1]));
-        Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
-        JsonObject seed = g.ServerPlayer()["seed"].AsObject();
-        Assert.Equal(made + 2, Items(seed, ids[1]));
-        Assert.Equal(left, Items(seed, ids[0]));
-    }
 
     [Fact]
     public void AJewelEmbeddedInAnArmsSocketComesBackOutForRunes() {
@@ -442,6 +416,47 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(0, sockets.GetJewelSockets(uid)[1]);
         Assert.Equal(jewels, MyItems.instance().countForItem(jewel));
         Assert.Equal(0, Num(ServerArm(uid)["sockets"]["slot2"]));
+    }
+
+    // Taps the row of the jewel in the blacksmith's combine list (its button).
+    void TapJewel(int id) {
+        var row = UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>().Single(r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == id);
+        Assert.True(NGUIHost.Click(row.GetComponentInChildren<UIButton>().gameObject));
+        g.Game.RunUntilIdle(600, 10);
+    }
+
+    [Fact]
+    public void TheBlacksmithsCombineTabCombinesThreeJewelsIntoOneOfTheNextLevel() {
+        int[] ids = KnightGearGame.Jewels;
+        g.GiveItem(ids[0], KnightGearGame.JewelsPerCombine);
+        long made = MyItems.instance().countForItem(ids[1]), left = MyItems.instance().countForItem(ids[0]) - KnightGearGame.JewelsPerCombine;
+        try {
+            Open("Blacksmith", "Combine");
+            TapJewel(ids[0]);
+            Assert.True(g.Game.Click("btnJewelCombine"));
+            Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), ids[1]) == made + 1, 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(left, Items(g.ServerPlayer()["seed"].AsObject(), ids[0]));
+            Assert.Equal(made + 1, MyItems.instance().countForItem(ids[1]));
+            Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>(), r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == ids[1]);
+        } finally { Home(); }
+    }
+
+    [Fact]
+    public void TheCombineButtonStaysOffForAJewelThePlayerHasTooFewOf() {
+        int jewel = KnightGearGame.Jewels[1];
+        // Two: one fewer than a combine takes.
+        long have = MyItems.instance().countForItem(jewel);
+        if (have < 2) g.GiveItem(jewel, 2 - (int)have);
+        try {
+            Open("Blacksmith", "Combine");
+            TapJewel(jewel);
+            Assert.False(g.Game.Click("btnJewelCombine"));
+            g.Game.Frames(3);
+            Assert.Equal(2, Items(g.ServerPlayer()["seed"].AsObject(), jewel));
+            Assert.Equal(2, MyItems.instance().countForItem(jewel));
+        } finally { Home(); }
     }
 
     // ---- mounts ----
