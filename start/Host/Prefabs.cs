@@ -79,9 +79,10 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's.
-            if (name == "CardFlipGameMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
+            if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
             return go;
         }
 
@@ -96,6 +97,23 @@ namespace GameHost {
             var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
             prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
             prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
+        }
+
+        // A knight's skills (SkillLearningMenuPane): a slot's info and upgrade buttons show with its skill, its learn
+        // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill.
+        static void SkillLearning(fortress.Views.GeneralSkill.SkillLearning.SkillLearningView view) {
+            static object F(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+            var slot = (fortress.Views.GeneralSkill.SkillLearning.SkillItem)F(F(F(F(view, "generalListView"), "itemPrefab"), "skillList"), "itemPrefab");
+            ((UIButton)F(slot, "btnInfo")).transform.parent = ((UIButton)F(slot, "btnUpgrade")).transform.parent = slot.notEmptyGo.transform;
+            ((UIButton)F(slot, "btnLearning")).transform.parent = slot.emptyGo.transform;
+            ((UIButton)F(slot, "btnUpgrade")).onClick.Add(new EventDelegate(slot, "UpgradeSkill"));
+            var upgrade = (UIButton)F(F(view, "upgradeView"), "btnUpgrade");
+            upgrade.onClick.Add(new EventDelegate(upgrade.gameObject.AddComponent<SkillUpgradeButton>(), "Upgrade"));
+            Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");
+        }
+
+        sealed class SkillUpgradeButton : MonoBehaviour {
+            void Upgrade() => NGUITools.FindInParents<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>(gameObject).ReqUpgradeSkill(0, 0, 0);
         }
 
         // Each empty serialized field of the pane's classes that names a widget part gets it: a GameObject field a
@@ -121,7 +139,7 @@ namespace GameHost {
                         : ft == typeof(Transform) ? Widget(Child(Child(go, f.Name + "Group"), f.Name), c.GetType().Name + "." + f.Name).transform
                         : (ft.Assembly == ngui || ft.BaseType?.Assembly == ngui) && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract ? Child(go, f.Name).AddComponent(ft)
                         : ft.Assembly == game && !ft.IsAbstract && ft != c.GetType() && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? ItemPrefab(f.Name, ft)
-                        : typeof(Component).IsAssignableFrom(ft) ? Above(go, ft) ?? OwnPart(go, f.Name, ft) : null;
+                        : typeof(Component).IsAssignableFrom(ft) ? (Concrete.ContainsKey(go.name + "." + f.Name) ? null : Above(go, ft)) ?? OwnPart(go, f.Name, ft) : null;
                     // A texture button takes taps while its collider is enabled (it has one in the prefab).
                     if (part is NGUITextureButton button) button.gameObject.AddComponent<BoxCollider>();
                     if (part != null) f.SetValue(c, part);
@@ -143,7 +161,7 @@ namespace GameHost {
             ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget),
-            ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon),
+            ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon), ["generalIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["ItemIconPrefab"] = typeof(ItemIconWidget),
         };
 
         // (A field's name alone stands for it in any class: a knight skill's picture.)
@@ -419,13 +437,14 @@ namespace GameHost {
         // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
         // boss's and the shooting game's models, the merge's lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
-        static readonly string[] OwnPanes = { "WorldBossMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
             ["SkillLearningController.model"] = typeof(SkillLearningMdelGame),
             ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+            ["generalListView.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.GeneralSkillItem), ["skillList.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.SkillItem),
         };
 
         // A count's tween that stands on the pane's label it counts up (the stables' souls).
@@ -439,7 +458,7 @@ namespace GameHost {
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)
                             && (!f.FieldType.IsAbstract || Concrete.ContainsKey(go.name + "." + f.Name) || Concrete.ContainsKey(t.Name + "." + f.Name)) && (UnityEngine.Object)f.GetValue(c) == null) {
                         UILabel counted = CountedLabels.TryGetValue(t.Name + "." + f.Name, out string on) ? (UILabel)t.GetField(on, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c) : null;
-                        GameObject holder = counted != null ? counted.gameObject : f.FieldType.Name.EndsWith("Controller") ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
+                        GameObject holder = counted != null ? counted.gameObject : f.FieldType.Name.EndsWith("Controller") || t.Name + "." + f.Name == "SkillLearningController.view" ? go : f.Name.EndsWith("Prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);
                         // A scroll view clips to the panel on its object.
                         if (typeof(UIScrollView).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(NGUIScrollView)) holder.AddComponent<UIPanel>();
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
@@ -448,7 +467,7 @@ namespace GameHost {
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
                         if (counted != null) typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted);
-                        OwnParts(holder, part, depth + 1);
+                        OwnParts(holder, part, f.Name.EndsWith("Prefab") ? 1 : depth + 1);
                         if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
                             part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                                 .First(p => p.FieldType == typeof(GameObject) && p.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0).SetValue(part, item);

@@ -254,13 +254,23 @@ namespace GameServer {
                     int slot = r.Int("slot");
                     if (Num(slots["slot" + slot]) <= 0)
                         throw new Refusal(NoSuchThing, "no skill in slot " + slot);
-                    // The scrolls it costs are the client's figure from its game data; the client
-                    // takes them from its own count.
+                    var scroll = SkillScroll(Num(slots["slot" + slot]), Num(slots["slot" + slot + "Level"]))
+                        ?? throw new Refusal(NotAllowed, "the skill in slot " + slot + " is at its top level");
+                    TakeItems(seed, scroll.item, scroll.count);
                     slots["slot" + slot + "Level"] = Num(slots["slot" + slot + "Level"]) + 1;
                     return new JsonObject { ["data"] = new JsonObject { ["slot"] = slot, ["level"] = Num(slots["slot" + slot + "Level"]) } };
                 }
             }
             throw new Refusal(NoSuchThing, "unknown action " + r["_ac"]);
+        }
+
+        /// <summary>The scrolls that raise a skill type from its level, from the client's knight skill table
+        /// (knightSkillCSV's scrolls: "1-2:3101:1;2-3:3101:2", from-to:item:count); null at the top level.</summary>
+        static (int item, int count)? SkillScroll(long type, long level) {
+            string[] row = System.IO.File.ReadLines(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "knightSkillCSV.csv"))
+                .Select(l => l.Split(',')).FirstOrDefault(c => c[0] == type.ToString());
+            string[] step = row?[8].Split(';').Select(s => s.Split(':')).FirstOrDefault(s => s[0] == level + "-" + (level + 1));
+            return step == null ? null : (int.Parse(step[1]), int.Parse(step[2]));
         }
 
         /// <summary>A skill type from the player's unlocked library skills, else from the types of the client's knight skill table (1 to 3).</summary>

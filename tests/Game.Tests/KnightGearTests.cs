@@ -82,7 +82,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     }
 
     [Fact]
-    public void TheSkillLibraryListsTheTablesSkillsAndUnlocksOneForItsPoints() {
+    public void TheSkillLibraryListsTheTablesSkillsUnlocksOneForItsPointsAndAKnightsLearnedSkillRisesForItsScroll() {
         try {
             Open("Academy", "Skill Library");
             Assert.Contains("\"Charge\"", g.Game.Screen());
@@ -95,6 +95,28 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => g.ServerPlayer()["skillLibrary"]?["unlockSkills"]?.AsObject().Any(p => Num(p.Value) == 2) == true, 600));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"8\" <totalPointLab>"), 600));
             Assert.Equal(8, Num(g.ServerPlayer()["skillLibrary"]["point"]));
+            Home();
+
+            // A knight's learned skill (Charge at level 1): its slot's upgrade button opens the upgrade page, whose own
+            // button raises it to level 2 for the table's scroll (1 of item 3101).
+            int kid = KnightIds[0];
+            g.EditPlayer(p => { JsonObject slots = Obj(Obj(p, "knightSkills"), kid.ToString()); slots["slot1"] = 1; slots["slot1Level"] = 1; });
+            g.GiveItem(3101, 2);
+            Open("Knights' Hall", "Knights");
+            g.Game.Click("OK");
+            g.Game.RunUntilIdle(600, 10);
+            Tap(RowButton("Sir Aldric", "Skills"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("btnUpgrade"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Level Up"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][kid.ToString()]["slot1Level"]) == 2, 600));
+            Assert.Equal(1, Items(g.ServerPlayer()["seed"].AsObject(), 3101));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"2\" <lblCurLevel>"), 600));
+            // The pane's home button closes it.
+            Assert.True(g.Game.Click("homeBtn"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Null(MenuMgrCS.getInstance().GetCurNGUIMenu());
         } finally { Home(); }
     }
 
