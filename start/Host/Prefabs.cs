@@ -336,6 +336,8 @@ namespace GameHost {
                     if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;
+                    // A composed menu's head is a copy of clone_menuHead that its Init makes (the blacksmith's once, then kept).
+                    if (c is ComposedMenu && f.Name == "menuHead") continue;
                     // A template that the menu copies (clone_menuHead, prefabEquipItem) is a prefab of its own.
                     // Any other part stands on a child of its name (a copy of it copies that child alone).
                     GameObject holder = f.Name.StartsWith("clone_") || f.Name.StartsWith("prefab") ? EngineHost.CreatePrefab(f.Name) : Child(go, f.Name);

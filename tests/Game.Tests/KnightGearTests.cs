@@ -122,19 +122,22 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     [Fact]
     public void TheBlacksmithListsTheArmsOfEachKindAndSellsTheTickedOnes() {
         try {
+            // Two swords of 3 stars, the first rows (the best first; other tests' swords have fewer).
+            int[] uids = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.Sword, KnightGearGame.Sword);
             Open("Blacksmith", "Equipment");
             long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
             Assert.True(g.Game.Click("Sell"));
             g.Game.RunUntilIdle(600, 10);
-            // Two swords ticked (a row's box left of its name), then sold for their gold after the confirmation.
+            // Ticked (a row's box left of its name), then sold for 100 a star and 100 after the confirmation.
             foreach (float y in GUIRecorder.FindAll("Iron Sword", "Label").Select(r => r.Rect.y).Distinct().Take(2).ToList())
                 g.Game.Tap(30, y + 70);
             Assert.True(g.Game.Click("Sell"));
             Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
             g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("OK"));
-            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) > gold, 600));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) == gold + 800, 600));
             g.Game.RunUntilIdle(600, 10);
+            Assert.Null(ServerArm(uids[0]) ?? ServerArm(uids[1]));
             Assert.Contains("\"Knight's Sword\"", g.Game.Screen());
             Assert.True(g.Game.Click("Shields"));
             g.Game.RunUntilIdle(600, 10);
