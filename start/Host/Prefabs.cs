@@ -300,10 +300,13 @@ namespace GameHost {
             ["LeaderboardMenu.toolBarTypes"] = "titleTab",
         };
 
-        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model.
+        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model, the strengthening's rings.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
             ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
+            ["StrengthenTab.ringParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.ringMatParticle"] = typeof(ParticleSystemRenderer),
+            ["StrengthenTab.trailMaterialStart"] = typeof(ParticleSystemRenderer), ["StrengthenTab.trailParticalPrefab"] = typeof(ParticleSystemRenderer),
+            ["StrengthenTab.hammerParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.particalPrefab"] = typeof(ParticleSystemRenderer),
         };
 
         // The prefabs (and particles) a pane copies that hold an item of their own with its parts: the memory game's
@@ -492,6 +495,10 @@ namespace GameHost {
         // the build menu's details of a building, a troop's training and the requirements' box they share.
         static void Layout(Component c) {
             switch (c) {
+                // An arm's experience bar: where each of its four skills' levels stands on it (the prefab's fractions).
+                case ArmPanel a:
+                    a.levels = new[] { 0f, 0.25f, 0.5f, 0.75f, 1f };
+                    break;
                 case MenuHead h:
                     h.rect = new Rect(0, 0, 640, 146);
                     h.btn_back.rect = new Rect(10, 28, 90, 90);
