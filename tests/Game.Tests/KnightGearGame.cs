@@ -50,7 +50,7 @@ public sealed class KnightGearGame : IDisposable {
             }
             GameServer.KnightsSeed.Obj(seed, "units")["city" + CityId] = new JsonObject { ["unt2"] = 50 };
         });
-        GameMain.instance().restartGame();
+        NewPlayer.Restart(Game);
         Assert.True(Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
         Game.RunUntilIdle(3000, 200);
         CityJobTests.Home(Game);
