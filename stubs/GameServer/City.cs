@@ -529,8 +529,9 @@ namespace GameServer {
             if (lv < 1 || TechLevel(seed, tid) != lv - 1)
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
             // As Research.upgrade: the row's requirements, its costs of kinds 0 to 4 doubled for each level after the first.
-            UnlockResearch(seed, cid, TechRow(tid)["r"], lv);
-            Charge(seed, cid, TechRow(tid)["c"], 1L << (lv - 1), 4);
+            JsonNode row = TechRow(tid);
+            UnlockResearch(seed, cid, row["r"], lv);
+            Charge(seed, cid, row["c"], 1L << (lv - 1), 4);
             long now = Now, needed = ResearchSeconds(tid, lv);
             queue["a0"] = Arr(tid, lv, now, now + needed, 0, needed, "", 0, MaxHelps);
             JsonObject answer = Times(now, needed, MaxHelps);
@@ -546,11 +547,12 @@ namespace GameServer {
                 throw new Refusal(BadValue, "technology " + tid + " is not at level " + (lv - 1));
             if (Obj(Obj(seed, "queue_tch"), "city" + cid)["a0"] is JsonObject q && Num(q["a0"]) == tid)
                 throw new Refusal(QueueBusy, "technology " + tid + " is being researched");
-            UnlockResearch(seed, cid, TechRow(tid)["r"], lv);
+            JsonNode row = TechRow(tid);
+            UnlockResearch(seed, cid, row["r"], lv);
             SpendGems(seed, r.Int("gems"));
             // Research.purchaseResearch takes the costs too: what the city lacks the gems paid.
             for (int t = 0; t <= 4; t++)
-                AddResource(seed, cid, t, -Math.Min(Num(TechRow(tid)["c"]?["a" + t]) << (lv - 1), Stock(seed, cid, t)));
+                AddResource(seed, cid, t, -Math.Min(Num(row["c"]?["a" + t]) << (lv - 1), Stock(seed, cid, t)));
             Obj(seed, "tech")["tch" + tid] = lv.ToString();
             return new JsonObject { ["updateSeed"] = UpdateSeed(seed, cid) };
         }
