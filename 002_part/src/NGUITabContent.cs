@@ -33,6 +33,21 @@ public class NGUITabContent : TabContentUIObject
 		return 0;
 	}
 
+	/// <summary>
+	/// Its menu shows and hides it (the arm menu's tabs): selected as it shows, unloaded as it hides.
+	/// </summary>
+	public override void SetVisible(bool enable)
+	{
+		if (enable != visible)
+		{
+			if (enable)
+				OnSelect();
+			else
+				OnInActive();
+		}
+		base.SetVisible(enable);
+	}
+
 	public override void OnSelect()
 	{
 		container.Init();

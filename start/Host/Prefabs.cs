@@ -367,7 +367,7 @@ namespace GameHost {
                     // Disabled, as in the prefab: the menu updates its parts (an alliance tab before its Init has nothing to update).
                     ((Behaviour)part).enabled = false;
                     f.SetValue(c, part);
-                    if (part is NGUIContainer tab && TabPanes.TryGetValue(f.Name, out string pane)) TabPane(tab, pane);
+                    if (part is NGUIContainer tab && (TabPanes.TryGetValue(t.Name + "." + f.Name, out string pane) || TabPanes.TryGetValue(f.Name, out pane))) TabPane(tab, pane);
                     if (part is TabControl tabs && TabPages.TryGetValue(t.Name + "." + f.Name, out Type[] pages))
                         tabs.Items = pages.Select((p, i) => (TabContentUIObject)Child(holder, "Items" + i).AddComponent(p)).ToArray();
                     Wire(holder, part, depth + 1);
@@ -424,26 +424,63 @@ namespace GameHost {
         }
 
         // A tab that shows a widget-UI pane (NGUITabContainer) copies its prefab: the pane's class with its
-        // widget parts. The academy's skill library, the stables' mounts and souls, the blacksmith's jewel combine (a plain NGUIContainer).
+        // widget parts. The academy's skill library, the stables' mounts and souls, the blacksmith's jewel combine and an
+        // arm's jewel embed (a plain NGUIContainer).
         static readonly System.Collections.Generic.Dictionary<string, string> TabPanes = new() {
             ["knightSkillLibTab"] = "KnightSkillLibraryTabPane", ["mountTab"] = "MountListTabPane", ["soulsTab"] = "MountSoulsTabPane",
-            ["jewelTab"] = "JewelCombineView",
+            ["jewelTab"] = "JewelCombineView", ["NGUITabContent.container"] = "JewelEmbedViewController",
         };
+
+        static FieldInfo Field(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // A jewel pane's list of the player's jewels (on the models of the provider given), its rows of the type given,
+        // and the state machine that hears the list; answers the row's prefab.
+        static GameObject JewelList(GameObject go, fortress.Models.Jewel.JewelModelProviderBase provider, Type rowType) {
+            go.AddComponent<PlayMakerFSM>();
+            var list = go.AddComponent<fortress.Controllers.Jewel.JewelItemSelectionController>();
+            Field(list, "modelProvider").SetValue(list, provider);
+            OwnParts(go, list, 0);
+            GameObject item = EngineHost.CreatePrefab("itemPrefab");
+            var row = item.AddComponent(rowType);
+            OwnParts(item, row, 1);
+            Field(Field(list, "scrollView").GetValue(list), "itemPrefab").SetValue(Field(list, "scrollView").GetValue(list), row);
+            return item;
+        }
+
+        // An arm's jewel embed pane: its list of jewels, which the sockets' controller shows the arm's sockets with (the view's),
+        // the arm's four sockets (each with its own state machine, which tells the controller of a tap), its pop-ups hidden,
+        // the remove pop-up the one for an embedded jewel (the runes owned in white, or red when too few), and its state machine (JewelEmbedFsm).
+        static void JewelEmbed(GameObject go) {
+            object pane = go.GetComponent<fortress.Controllers.Jewel.JewelEmbedViewController>(), view = Field(pane, "view").GetValue(pane);
+            var sockets = go.GetComponent<fortress.Controllers.Jewel.EmbedSocketsController>();
+            Action<GameObject> tappable = o => { o.AddComponent<BoxCollider>(); o.AddComponent<JewelEmbedTap>(); };
+            tappable(JewelList(go, (fortress.Models.Jewel.JewelModelProviderBase)Field(pane, "modelProvider").GetValue(pane),
+                typeof(fortress.Views.Jewel.Widgets.JewelEmbedScrollViewItem)).GetComponentInChildren<UIButton>().gameObject);
+            go.AddComponent<JewelEmbedFsm>();
+            Field(view, "gearSockets").SetValue(view, sockets);
+            foreach (var (name, value) in new (string, object)[] { ("fsm", go.GetComponent<PlayMakerFSM>()), ("iconClickVariableName", "SelectedSocket"),
+                    ("iconClickEventName", "OnSocketClicked"), ("operationOKEventName", "OnOK"), ("operationFailedEventName", "OnFailed"),
+                    ("sockets", Enumerable.Range(0, 4).Select(i => {
+                        GameObject socket = Child(go, "sockets" + i), widget = Child(socket, "socket" + i);
+                        socket.AddComponent<PlayMakerFSM>();
+                        OwnParts(widget, widget.AddComponent<fortress.Views.Jewel.Widgets.EmbedSocketWidget>(), 1);
+                        tappable(widget);
+                        return socket;
+                    }).ToArray()) })
+                Field(sockets, name).SetValue(sockets, value);
+            object pop = Field(sockets, "removePop").GetValue(sockets);
+            Field(pop, "state").SetValue(pop, fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Embed);
+            Field(pop, "tokenOwnedColor").SetValue(pop, Color.white);
+            Field(pop, "tokenOwnedColorInsufficient").SetValue(pop, Color.red);
+            tappable(((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject);
+            foreach (string name in new[] { "removePop", "unlockPop", "embedPop", "detailPop" }) go.transform.Find(name).gameObject.SetActive(false);
+        }
 
         // The jewel combine pane's model, its list of the player's jewels and its state machine (JewelCombineFsm: a tap on a
         // jewel's row or the combine button), and its slots: a group of one, two and three slots, each a widget holding its
         // slot (JewelCombineSlotController.GetSlotsByCount).
         static void JewelCombine(GameObject go) {
-            var provider = go.AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
-            go.AddComponent<PlayMakerFSM>();
-            var list = go.AddComponent<fortress.Controllers.Jewel.JewelItemSelectionController>();
-            list.GetType().GetField("modelProvider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list, provider);
-            OwnParts(go, list, 0);
-            GameObject item = EngineHost.CreatePrefab("itemPrefab");
-            var row = item.AddComponent<fortress.Views.Jewel.Widgets.JewelScrollViewItem>();
-            OwnParts(item, row, 1);
-            var view = list.GetType().GetField("scrollView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
-            typeof(fortress.Views.Common.NGUIScrollView).GetField("itemPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, row);
+            GameObject item = JewelList(go, go.AddComponent<fortress.Models.Jewel.JewelModelProviderGame>(), typeof(fortress.Views.Jewel.Widgets.JewelScrollViewItem));
             go.AddComponent<JewelCombineFsm>();
             foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), go.GetComponent<fortress.Views.Jewel.JewelCombineView>().GetType()
                     .GetField("btnJewelCombine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<fortress.Views.Jewel.JewelCombineView>()) as UIButton }) {
@@ -484,6 +521,7 @@ namespace GameHost {
             GameObject go = EngineHost.CreatePrefab(name);
             OwnParts(go, go.AddComponent(game.GetTypes().First(t => t.Name == name)), 0);
             if (name == "JewelCombineView") JewelCombine(go);
+            if (name == "JewelEmbedViewController") JewelEmbed(go);
             typeof(NGUIContainer).GetField("nguiPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, go);
         }
 

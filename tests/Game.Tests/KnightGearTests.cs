@@ -9,7 +9,7 @@ using static GameServer.KnightsSeed;
 
 // The knight and gear jobs (issues 15 and 23) on one player past the tutorials, with the server stand-in
 // answering: from the city screen by taps (a post and an experience book in the knights' hall, the skill
-// library, the stables' mounts and souls, the blacksmith's arms), and through the game's own classes
+// library, the stables' mounts and souls, the blacksmith's arms, an arm's jewels), and through the game's own classes
 // (refusals, skills, gear, jewels, mounts, reports, artifacts). Each test uses knights, arms and items of
 // its own, so they do not depend on one another.
 [Collection("Engine")]
@@ -43,6 +43,8 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // Opens the city's building of the name and its tab.
     void Open(string building, string tab) {
+        // (The error messages that the refusals of the tests through the game's classes left, closed first.)
+        for (int i = 0; i < 4 && GUIRecorder.Records.Any(r => r.Text == "OK"); i++) g.Game.Click("OK");
         Assert.True(g.Game.Click(building));
         Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() != MenuMgr.instance.MainChrom, 300));
         g.Game.RunUntilIdle(600, 10);
@@ -361,54 +363,36 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- jewels ----
 
-    sealed class SocketWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
-        public int Changed;
-        public void OnGearSocketInfoChanged(int gearId, int[] socketInfo) => Changed++;
-        public void OnRemoveCanceled(int sockedId) { }
-        public void OnUnlockCanceled(int sockedId) { }
-        public void OnEmbedCanceled(int sockedId) { }
-        public void OnConsumerCountUpdate(int itemId, int currentCount) { }
-        public void OnMithrilCountUpdate(long currentCount) { }
-    }
-
-    static fortress.Models.Jewel.JewelModelProviderGame Jewels() =>
-        new GameObject("JewelModels").AddComponent<fortress.Models.Jewel.JewelModelProviderGame>();
-
     [Fact]
-    public void AJewelEmbeddedInAnArmsSocketComesBackOutForRunes() {
-        int uid = g.GiveArms(KnightGearGame.Sword)[0];
-        int jewel = KnightGearGame.Jewels[2];
+    public void AJewelEmbeddedInAnArmsSocketByTapsComesBackOutForARune() {
+        // A skilled sword of the best stars (the first row): its Enhance button opens the arm's page.
+        int uid = g.GiveArms(arm => arm["starLevel"] = 4, KnightGearGame.SkilledSword)[0];
+        int jewel = KnightGearGame.Jewels[2], rune = (int)fortress.Constant.JewelTokenId.Rune;
         g.GiveItem(jewel, 1);
-        g.GiveItem((int)fortress.Constant.JewelTokenId.Rune, KnightGearGame.RunesPerRemove);
-        GearNet.Instance().requestJewelOnGearList();
-        // Each frame waits for the running requests' answers, which their callbacks take the next.
-        g.Game.Frames(3);
-        var sockets = fortress.Models.Jewel.JewelSocketsManager.Instance();
-        // A new arm: the first socket open, the others locked.
-        Assert.Equal(new[] { OpenSocket, 0, 0, 0 }, sockets.GetJewelSockets(uid));
-        var models = Jewels();
-        var watch = new SocketWatch();
-        sockets.RegisterObserver(watch);
+        g.GiveItem(rune, KnightGearGame.RunesPerRemove);
         try {
-            sockets.EmbedJewelInSocket(uid, 0, jewel);
-            Assert.True(g.Game.RunUntil(() => watch.Changed == 1, 600));
-            Assert.Equal(jewel, sockets.GetJewelSockets(uid)[0]);
+            Open("Blacksmith", "Equipment");
+            Tap(GUIRecorder.FindAll("Enhance", "Button").First().Rect);
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Jewels"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(uid, ((ArmMenu)MenuMgr.instance.GetCurMenu()).CurrentArm().PlayerID);
+            // The jewel, then the first socket (a new arm's open one).
+            TapJewel(jewel);
+            Assert.True(g.Game.Click("socket0"));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == jewel, 600));
+            g.Game.RunUntilIdle(600, 10);
             Assert.Equal(0, MyItems.instance().countForItem(jewel));
-            Assert.Equal(jewel, Num(ServerArm(uid)["sockets"]["slot1"]));
-
-            Assert.Equal(KnightGearGame.RunesPerRemove, sockets.GetRemoveConsumerExpense(uid, 0));
-            sockets.RemoveJewelFromSocket(uid, 0, false);
-            Assert.True(g.Game.RunUntil(() => watch.Changed == 2, 600));
-        } finally {
-            sockets.RemoveObserver(watch);
-            UnityEngine.Object.Destroy(models.gameObject);
-        }
-        Assert.Equal(OpenSocket, sockets.GetJewelSockets(uid)[0]);
+            // The filled socket's pop-up tells the runes it costs; its button takes the jewel out.
+            Assert.True(g.Game.Click("socket0"));
+            Assert.Contains("UILabel \"" + KnightGearGame.RunesPerRemove + "\" <tokenCost>", Widgets.Visible());
+            Assert.True(g.Game.Click("tokenButton"));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == OpenSocket, 600));
+            g.Game.RunUntilIdle(600, 10);
+        } finally { Home(); }
         Assert.Equal(1, MyItems.instance().countForItem(jewel));
-        Assert.Equal(0, MyItems.instance().countForItem((int)fortress.Constant.JewelTokenId.Rune));
-        JsonObject server = g.ServerPlayer();
-        Assert.Equal(OpenSocket, Num(server["gear"]["arms"][uid.ToString()]["sockets"]["slot1"]));
-        Assert.Equal(0, Items(server["seed"].AsObject(), (int)fortress.Constant.JewelTokenId.Rune));
+        Assert.Equal(0, MyItems.instance().countForItem(rune));
+        Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), rune));
     }
 
     sealed class EmbedWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
@@ -443,9 +427,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(0, Num(ServerArm(uid)["sockets"]["slot2"]));
     }
 
-    // Taps the row of the jewel in the blacksmith's combine list (its button).
+    // Taps the row of the jewel in the blacksmith's combine list or an arm's jewels list (its button).
     void TapJewel(int id) {
-        var row = UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>().Single(r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == id);
+        var row = UnityEngine.Object.FindObjectsOfType<fortress.Views.Common.NGUIScrollViewItem>()
+            .Single(r => r.gameObject.activeInHierarchy && (r.itemData as fortress.Views.Jewel.Models.JewelViewObject)?.jewelData.id == id);
         Assert.True(NGUIHost.Click(row.GetComponentInChildren<UIButton>().gameObject));
         g.Game.RunUntilIdle(600, 10);
     }

@@ -1,0 +1,52 @@
+// The engine's part for an arm's jewel embed pane: its state machine, which the editor would hold, built on the
+// copy's PlayMakerFSM when the copy wakes. A tap on a jewel of the list selects it; a tap on a socket asks its status
+// (JewelEmbedGetSocketStatus): an empty one takes the selected jewel, a filled one opens the remove pop-up, whose
+// token button takes the jewel out for its runes.
+using System;
+using fortress.Controllers.Jewel;
+using fortress.Views.Jewel.Widgets;
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace GameHost {
+    public class JewelEmbedFsm : MonoBehaviour {
+        void Awake() {
+            var fsm = GetComponent<PlayMakerFSM>().Fsm;
+            if (fsm.States.Count > 0) return;
+            var sockets = GetComponent<EmbedSocketsController>();
+            GameObject pop = transform.Find("removePop").gameObject;
+            FsmGameObject socket = fsm.Variables.Get<FsmGameObject>("SelectedSocket"), jewel = fsm.Variables.Get<FsmGameObject>("SelectedJewel");
+            foreach (var s in GetComponentsInChildren<EmbedSocketWidget>(true)) s.GetComponentInParent<PlayMakerFSM>().FsmVariables.Get<FsmGameObject>("EventReceiver");
+            fsm.AddState("Idle", new Call(() => { pop.SetActive(false); jewel.Value = null; })).AddTransition("OnSocketClicked", "Socket");
+            fsm.AddState("Socket", new JewelEmbedGetSocketStatus { selectedItem = socket, canEmbed = new FsmEvent("Embed"), canRemove = new FsmEvent("Remove"),
+                canRemoveFree = new FsmEvent("Remove") }).AddTransition("Embed", "Embed").AddTransition("Remove", "RemovePop").AddTransition("FINISHED", "Idle");
+            fsm.AddState("Embed", new Call(() => {
+                if (jewel.Value != null) sockets.RequestEmbedJewel(socket.Value, jewel.Value); else fsm.Event("OnFailed");
+            })).AddTransition("OnOK", "Idle").AddTransition("OnFailed", "Idle");
+            fsm.AddState("RemovePop", new Call(() => { pop.SetActive(true); sockets.InitRemoveOrUnlockPopMenu(socket.Value); }))
+                .AddTransition("OnRemove", "Remove").AddTransition("OnSocketClicked", "Socket");
+            fsm.AddState("Remove", new Call(() => sockets.RequestRemoveJewel(socket.Value, false))).AddTransition("OnOK", "Idle").AddTransition("OnFailed", "Idle");
+        }
+
+        class Call : FsmStateAction {
+            readonly Action call;
+            public Call(Action call) { this.call = call; }
+            public override void OnEnter() { call(); Finish(); }
+        }
+    }
+
+    // A tap on a socket (its own state machine tells the pane's sockets controller, its EventReceiver), on a jewel's
+    // row (its button) or on the remove pop-up's token button, which the pane's state machine hears.
+    public class JewelEmbedTap : MonoBehaviour {
+        void OnClick() {
+            var fsm = GetComponentInParent<PlayMakerFSM>();
+            if (GetComponent<EmbedSocketWidget>() is EmbedSocketWidget socket) {
+                fsm.FsmVariables.FindFsmGameObject("EventReceiver").Value.SendMessage("OnSocketIconClicked", socket);
+                return;
+            }
+            var row = GetComponentInParent<JewelEmbedScrollViewItem>();
+            if (row != null) fsm.FsmVariables.Get<FsmGameObject>("SelectedJewel").Value = row.gameObject;
+            fsm.SendEvent(row != null ? "OnItemClicked" : "OnRemove");
+        }
+    }
+}
