@@ -443,7 +443,8 @@ namespace GameHost {
             GameObject item = EngineHost.CreatePrefab("itemPrefab");
             var row = item.AddComponent(rowType);
             OwnParts(item, row, 1);
-            Field(Field(list, "scrollView").GetValue(list), "itemPrefab").SetValue(Field(list, "scrollView").GetValue(list), row);
+            object scroll = Field(list, "scrollView").GetValue(list);
+            Field(scroll, "itemPrefab").SetValue(scroll, row);
             return item;
         }
 
