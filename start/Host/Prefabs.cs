@@ -354,6 +354,8 @@ namespace GameHost {
                     if (f.FieldType == typeof(Material) && f.GetValue(c) == null) { f.SetValue(c, new Material((Shader)null)); continue; }
                     // So are an animation's figures that it gives a part (the strengthening's).
                     if (f.FieldType == typeof(ParamExtendsMono) && f.GetValue(c) == null) { f.SetValue(c, Child(go, f.Name).AddComponent<ParamExtendsMono>()); continue; }
+                    // And an arm's rarity tint, a picture: a blank placeholder.
+                    if (f.Name == "rareTex" && f.GetValue(c) == null) { f.SetValue(c, new Texture2D(8, 8) { name = f.Name }); continue; }
                     if (f.FieldType == typeof(GameObject) && PrefabFields.TryGetValue(t.Name + "." + f.Name, out Type held) && (GameObject)f.GetValue(c) == null)
                         f.SetValue(c, Prefab(f.Name, held));
                     if (!typeof(UIObject).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (UnityEngine.Object)f.GetValue(c) != null) continue;

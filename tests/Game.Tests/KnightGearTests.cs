@@ -330,22 +330,33 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     };
 
     [Fact]
-    public void AStrengthenOrderTakesTheLevelUpTablesMaterialAndRaisesTheLevel() {
-        int uid = g.GiveArms(KnightGearGame.Sword)[0];
-        Arm arm = ArmOf(uid);
-        var row = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData(arm.GDSID, arm.SkillLevel);
-        Assert.Equal(KnightGearGame.LevelUpItem, row.baseItem);
-        Assert.Equal(2, row.baseNum);
-        g.GiveItem(KnightGearGame.LevelUpItem, 5);
-        long items = Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem);
-        HashObject answer = null;
-        UnityNet.ReqGearStrengthen(StrengthenOrder(arm), r => answer = r, null);
-        Assert.True(g.Game.RunUntil(() => answer != null, 600));
-        Assert.Equal(arm.SkillLevel + 1, fortress.Global.INT32(answer["currentLevel"]));
-        Assert.Equal(row.baseItem, fortress.Global.INT32(answer["costItemId"]));
-        Assert.Equal(row.baseNum, fortress.Global.INT32(answer["costItemCnt"]));
-        Assert.Equal(arm.SkillLevel + 1, Num(ServerArm(uid)["skillLevel"]));
-        Assert.Equal(items - row.baseNum, Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem));
+    public void TheEnhanceTabTakesTheLevelUpTablesMaterialAndRaisesTheLevel() {
+        try {
+            // A skilled sword of 3 stars: the first row of the swords (the best first; other tests' have fewer).
+            int uid = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword)[0];
+            g.GiveItem(KnightGearGame.LevelUpItem, 5);
+            Open("Blacksmith", "Equipment");
+            Rect name = GUIRecorder.FindAll("Knight's Sword", "Label").First().Rect;
+            Tap(GUIRecorder.FindAll("Enhance", "Button").First(r => r.Rect.y > name.y && r.Rect.y < name.y + 110).Rect);
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmJumpPage, 300));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Enhance"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            // Level 1 takes 2 of the 5 items; level 2 then takes 3.
+            Assert.Contains("\"5/2\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Enhance"));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["skillLevel"]) == 2, 600));
+            Assert.Equal(3, Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem));
+            // The result page (the new level, the might it gives) closes at a touch once it has stood a moment.
+            g.Game.RunUntilIdle(600, 60);
+            Assert.Contains("\"+5\"", g.Game.Screen());
+            g.Game.Drag(320, 400, 320, 400);
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("\"3/3\"", g.Game.Screen());
+            var tab = (StrengthenTab)UnityEngine.Object.FindObjectOfType(typeof(StrengthenTab));
+            Assert.Equal("2", GUIRecorder.Records.Last(r => r.Rect.position == tab.rect.position + tab.curEnhanceLevel.rect.position).Text);
+        } finally { Home(); }
     }
 
     [Fact]

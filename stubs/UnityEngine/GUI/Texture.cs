@@ -35,6 +35,7 @@ namespace UnityEngine {
 
     public class RenderTexture : Texture {
         public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) { w = width; h = height; }
     }
 
     public partial class Font : Object {
