@@ -323,14 +323,8 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- strengthening ----
 
-    static System.Collections.Hashtable StrengthenOrder(Arm arm) => new System.Collections.Hashtable {
-        // What StrengthenTab sends: the arm, the hammer (none), the city and the levels.
-        { "enUniqId", arm.PlayerID }, { "itemId", 0 }, { "type", "items" }, { "cid", GameMain.instance().getCurCityId() },
-        { "fromLv", arm.SkillLevel }, { "toLv", arm.SkillLevel + 1 },
-    };
-
     [Fact]
-    public void TheEnhanceTabTakesTheLevelUpTablesMaterialAndRaisesTheLevel() {
+    public void TheEnhanceTabShowsTheServersRefusalThenTakesTheTablesMaterialAndRaisesTheLevel() {
         try {
             // A skilled sword of 3 stars: the first row of the swords (the best first; other tests' have fewer).
             int uid = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword)[0];
@@ -345,29 +339,29 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             g.Game.RunUntilIdle(600, 10);
             // Level 1 takes 2 of the 5 items; level 2 then takes 3.
             Assert.Contains("\"5/2\"", g.Game.Screen());
+            // Four of them used on another device (the server's count): the game shows the server's refusal.
+            g.EditPlayer(p => Obj(p["seed"].AsObject(), "items")["i" + KnightGearGame.LevelUpItem] = 1);
+            Assert.True(g.Game.Click("Enhance"));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"Not enough items.\""), 600));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(1, Num(ServerArm(uid)["skillLevel"]));
+            g.EditPlayer(p => Obj(p["seed"].AsObject(), "items")["i" + KnightGearGame.LevelUpItem] = 5);
+            Assert.True(g.Game.Click("OK"));
+            // The page takes input again a second after the refusal.
+            g.Game.Frames(30);
             Assert.True(g.Game.Click("Enhance"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["skillLevel"]) == 2, 600));
             Assert.Equal(3, Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem));
-            // The result page (the new level, the might it gives) closes at a touch once it has stood a moment.
+            // The result page (the new level, the might it gives) closes at a touch (the host's: a drag) once it has stood a moment.
             g.Game.RunUntilIdle(600, 60);
             Assert.Contains("\"+5\"", g.Game.Screen());
             g.Game.Drag(320, 400, 320, 400);
             g.Game.RunUntilIdle(600, 10);
             Assert.Contains("\"3/3\"", g.Game.Screen());
+            // The page's level.
             var tab = (StrengthenTab)UnityEngine.Object.FindObjectOfType(typeof(StrengthenTab));
             Assert.Equal("2", GUIRecorder.Records.Last(r => r.Rect.position == tab.rect.position + tab.curEnhanceLevel.rect.position).Text);
         } finally { Home(); }
-    }
-
-    [Fact]
-    public void AStrengthenOrderWithoutTheMaterialIsRefused() {
-        int uid = g.GiveArms(KnightGearGame.Sword)[0];
-        g.EditPlayer(p => GameServer.KnightsSeed.Obj(p["seed"].AsObject(), "items")["i" + KnightGearGame.LevelUpItem] = 1);
-        string code = null;
-        UnityNet.ReqGearStrengthen(StrengthenOrder(ArmOf(uid)), r => code = "ok", (msg, c) => code = c);
-        Assert.True(g.Game.RunUntil(() => code != null, 600));
-        Assert.Equal(NotEnoughItems.ToString(), code);
-        Assert.Equal(1, Num(ServerArm(uid)["skillLevel"]));
     }
 
     // ---- jewels ----
