@@ -325,9 +325,9 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     [Fact]
     public void TheEnhanceTabShowsTheServersRefusalThenTakesTheTablesMaterialAndRaisesTheLevel() {
+        // A skilled sword of 3 stars: the first row of the swords (the best first; other tests' have fewer).
+        int uid = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword)[0];
         try {
-            // A skilled sword of 3 stars: the first row of the swords (the best first; other tests' have fewer).
-            int uid = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword)[0];
             g.GiveItem(KnightGearGame.LevelUpItem, 5);
             Open("Blacksmith", "Equipment");
             Rect name = GUIRecorder.FindAll("Knight's Sword", "Label").First().Rect;
@@ -361,7 +361,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The page's level.
             var tab = (StrengthenTab)UnityEngine.Object.FindObjectOfType(typeof(StrengthenTab));
             Assert.Equal("2", GUIRecorder.Records.Last(r => r.Rect.position == tab.rect.position + tab.curEnhanceLevel.rect.position).Text);
-        } finally { Home(); }
+        } finally {
+            Home();
+            // The sword goes again (the operator's), so the blacksmith's first rows stay the other tests'.
+            g.EditPlayer(p => p["gear"]["arms"].AsObject().Remove(uid.ToString()));
+            GearNet.Instance().knightGearList();
+            Assert.True(g.Game.RunUntil(() => ArmOf(uid) == null, 600));
+        }
     }
 
     // ---- jewels ----
