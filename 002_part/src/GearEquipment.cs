@@ -175,8 +175,9 @@ public class GearEquipment : TabContentUIObject
 		gearTip = new GearArmTip();
 		tip.CloseFinish = new DelegateCallable(HideTip);
 		gearTip.tip = tip;
-		gearTip.Init();
+		// Before the tip's Init, which hands it to the wear button.
 		tip.PutOnGear = new DelegateCallable(EquipNow);
+		gearTip.Init();
         tipItem = null;
         cannotEquipTips.Init();
         cannotEquipTips.setInfoContent(Data.getArString("Gear.KnightsOutside"));

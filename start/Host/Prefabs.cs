@@ -1271,6 +1271,40 @@ namespace GameHost {
                     j.btnEnhance.txt = fortress.Data.getArString("Gear.Enhance");
                     j.btnEmbed.txt = fortress.Data.getArString("Gear.Embed");
                     break;
+                // A knight's gear (GearMenu's first tab, GearEquipment): the knight's panel (his picture and figures, the five
+                // slots round him, by category - 1: sword, pants, helmet, shield, armour; the arrows, the mount), the arm kinds'
+                // arc and the sort row over the list of arms along the bottom (a tile an arm: the menu's item), and an arm's tip
+                // (its name, picture, figures, skills and buttons) over the screen.
+                case GearMenu m:
+                    var ge = (GearEquipment)m.tabControl.Items[0];
+                    KnightPanel kp = ge.panel;
+                    Rect[] slots = { new(130, 140, 120, 120), new(260, 280, 120, 120), new(260, 0, 120, 120), new(390, 140, 120, 120), new(260, 140, 120, 120) };
+                    ge.KnightArmDestinations = slots;
+                    ge.TileRects = ge.OnHoldTileRects = slots.Select(s => s.size).ToArray();
+                    ge.weaponsView.horizontal = true;
+                    Label[] bgs = { kp.swordSlotBg, kp.hoodLeftBg, kp.ringSlotBg1, kp.shieldSlotBg, kp.ringSlotBg2 }, icons = { kp.swordSlotIcon, kp.hoodSlotIcon, kp.ring1SlotIcon, kp.shieldSlotIcon, kp.ring2SlotIcon };
+                    for (int n = 0; n < slots.Length; n++) bgs[n].rect = icons[n].rect = kp.lightEdges[n].rect = slots[n];
+                    Label[] figures = { kp.level, kp.leveltxt, kp.attack, kp.attacktxt, kp.life, kp.lifetxt, kp.troop, kp.troopTxt, kp.tactical, kp.tacticalTxt };
+                    for (int n = 0; n < figures.Length; n++) figures[n].rect = new Rect(n % 2 * 35 + 10, 120 + n / 2 * 35, n % 2 * 50 + 30, 30);
+                    foreach (UIObject o in new UIObject[] { kp.mountBg, kp.mountSlotIcon, kp.mountIcon, kp.mountFrame, kp.mountHungryEff, kp.mountRareLab, kp.mountIconBtn }) o.rect = new Rect(520, 0, 110, 110);
+                    for (int n = 0; n < ge.arcSelectControl.items.Length; n++) ge.arcSelectControl.items[n].rect = new Rect(n * 160, 0, 155, 45);
+                    Place((ge, 0, 210, 640, 750), (kp, 0, 210, 640, 480), (kp.photo, 10, 0, 110, 110), (kp.photo.icon, 0, 0, 110, 110), (kp.photo.frame, 0, 0, 110, 110),
+                        (kp.detail, 10, 300, 110, 45), (kp.mountBtn, 520, 115, 110, 45), (kp.leftArrow, 10, 420, 60, 55), (kp.rightArrow, 570, 420, 60, 55),
+                        (kp.knightOutsideStatus, 130, 420, 380, 40), (ge.skillButton, 520, 380, 110, 45), (ge.arcSelectControl, 0, 695, 640, 45),
+                        (ge.sequenceButton, 10, 745, 150, 40), (ge.CurrentItem, 170, 745, 150, 40), (ge.sortButton, 330, 745, 150, 40), (ge.rareTxt, 490, 745, 140, 40),
+                        (ge.scrollUpTiao, 0, 785, 640, 10), (ge.scrollBackground, 0, 790, 640, 170), (ge.flash, 0, 790, 640, 170), (ge.weaponsView, 0, 800, 640, 150),
+                        (m.item, 0, 0, 128, 128), (m.item.btn, 0, 0, 128, 128), (m.item.star, 4, 100, 120, 24), (m.star, 4, 100, 120, 24),
+                        (m.item.enhanceLvIcon, 4, 4, 40, 24), (m.item.enhanceLevel, 4, 4, 40, 24));
+                    // The tip: its place (baseRect) and its paper's (backPosXWidth: x and width), its parts in it.
+                    typeof(GearInformationTip).GetField("baseRect", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ge.tip, new Rect(20, 170, 600, 620));
+                    typeof(GearInformationTip).GetField("backPosXWidth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ge.tip, new Vector2(0, 600));
+                    foreach (var (n, x, y, w, h) in new[] { ("frameLabel", 0, 0, 600, 620), ("titleBg", 0, 0, 600, 60), ("armname", 20, 10, 480, 40), ("closeBtn", 520, 0, 80, 60),
+                        ("image", 20, 70, 120, 120), ("star", 20, 195, 120, 25), ("attack", 160, 75, 30, 30), ("attackText", 195, 75, 160, 30), ("life", 160, 110, 30, 30),
+                        ("lifeText", 195, 110, 160, 30), ("trooplimit", 160, 145, 30, 30), ("trooplimitText", 195, 145, 160, 30), ("heroText", 160, 180, 420, 30),
+                        ("require", 160, 215, 420, 30), ("description", 20, 250, 560, 30), ("scrollBg", 20, 285, 560, 250), ("scrollView", 20, 285, 560, 250),
+                        ("btnWear", 20, 550, 135, 55), ("btnUpgrade", 165, 550, 135, 55), ("btnEnhance", 310, 550, 135, 55), ("btnEnbed", 455, 550, 135, 55) })
+                        Part(ge.tip, n).rect = new Rect(x, y, w, h);
+                    break;
                 // A kind's artifacts (drawn in the museum's place): the back button and the kind's name over their list; an
                 // artifact's row: its picture, name and the pieces it needs (a box), how often it may be claimed and the
                 // claim button, the count to claim and what it costs (a box).

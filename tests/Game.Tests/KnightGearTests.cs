@@ -50,6 +50,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         g.Game.RunUntilIdle(600, 10);
     }
 
+    // Where what find finds stands once it stays there (a menu's or a tip's coming in has ended).
+    Rect Settled(Func<GUIRecord> find) {
+        Rect? at = null, was = null, before = null;
+        Assert.True(g.Game.RunUntil(() => { before = was; was = at; at = find()?.Rect; return at != null && at == was && was == before; }, 300));
+        return at.Value;
+    }
+
     // Back to the city screen by the menus' home button.
     void Home() => CityJobTests.Home(g.Game);
 
@@ -224,22 +231,27 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- gear ----
 
+    // Knights' Hall > Knights > a knight's Gear: an arm's tile in the list at the bottom opens its tip, whose Equip puts it
+    // on the knight (the panel shows his attack); the gear tab saves the knight's arms on the server as it goes.
     [Fact]
-    public void EquippingAnArmRaisesTheKnightsAttackAndTheSaveReachesTheServer() {
+    public void AnArmsTipInAKnightsGearEquipsItAndTheSaveReachesTheServer() {
         int kid = KnightIds[3];
-        int uid = g.GiveArms(KnightGearGame.Sword)[0];
-        Knight knight = KnightOf(kid);
-        int attack = GearManager.Instance().GetKnightAttack(knight, null);
-        GearManager.Instance().PutArm(ArmOf(uid), kid);
-        Assert.Equal(attack + KnightGearGame.SwordAttack[0], GearManager.Instance().GetKnightAttack(knight, null));
-        Assert.Same(ArmOf(uid), knight.GetArm(fortress.Constant.ArmType.Sword));
-        GearNet.Instance().KnightGearSave(knight);
-        Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == kid, 600));
-
-        GearManager.Instance().RemoveArm(ArmOf(uid), kid);
-        Assert.Equal(attack, GearManager.Instance().GetKnightAttack(knight, null));
-        GearNet.Instance().KnightGearSave(knight);
-        Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == 0, 600));
+        // An enhanced sword: its tile shows its level 5, which no other test's arm has.
+        int uid = g.GiveArms(arm => arm["skillLevel"] = 5, KnightGearGame.Sword)[0];
+        try {
+            Open("Knights' Hall", "Knights");
+            g.Game.Click("OK");
+            g.Game.RunUntilIdle(600, 10);
+            Tap(RowButton("Sir Dunstan", "Gear"));
+            Rect level = Settled(() => GUIRecorder.FindAll("5", "Label").LastOrDefault(r => r.Text == "5" && r.Rect.y > 790));
+            g.Game.Tap(level.x + 60, level.y + 60);
+            Tap(Settled(() => GUIRecorder.FindAll("Equip", "Button").LastOrDefault(r => r.Text == "Equip")));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"" + KnightGearGame.SwordAttack[0] + "\" bg=Pve_black"), 300));
+            // The menu's home button closes it (the knights' hall again).
+            Assert.True(g.Game.Click("button_home_normal"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GeneralMenu, 300));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == kid, 600));
+        } finally { Home(); }
     }
 
     [Fact]
