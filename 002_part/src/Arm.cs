@@ -113,7 +113,7 @@ public class Arm : IParser
 	}
 
 	/// <summary>
-	/// Experience gathered towards the next star.
+	/// All the experience fed to the arm; a star comes at each of its kind's thresholds.
 	/// </summary>
 	public virtual int Experence
 	{

@@ -565,9 +565,34 @@ namespace GameHost {
         // the build menu's details of a building, a troop's training and the requirements' box they share.
         static void Layout(Component c) {
             switch (c) {
-                // An arm's experience bar: where each of its four skills' levels stands on it (the prefab's fractions).
+                // An arm's experience bar: where each of its four skills' levels stands on it (the prefab's fractions);
+                // where its skills' and the level-up tab's highlights are drawn (four, a skill's each).
                 case ArmPanel a:
                     a.levels = new[] { 0f, 0.25f, 0.5f, 0.75f, 1f };
+                    a.flashSkillPos = new Vector2[4];
+                    break;
+                // An arm's level-up tab: its panel (the stars, the experience), the selection's slots with its Select and
+                // Level Up buttons under it, the list of the arms to feed at the bottom (a tile each, its own Select button).
+                case GearArmLevelUpgrade l:
+                    l.flashPos = new Vector2[4];
+                    l.flashSkillPos = new Vector2[4];
+                    l.armPanel.rect = new Rect(0, 210, 640, 420);
+                    Place((l.armPanel.star, 140, 40, 200, 30), (l.armPanel.experenceLabel, 140, 80, 200, 30), (l.armPanel.needExp, 340, 80, 280, 30));
+                    ArmSelectionGroup sg = l.armPanel.selectionGroup;
+                    sg.rect = new Rect(0, 290, 640, 130);
+                    sg.animAlphaSpeed = 5;
+                    (sg.btnBasePoint, sg.contentBasePos) = (new Vector2(440, 0), new Vector2(10, 0));
+                    (sg.Btn_con.rect, sg.Content_con.rect) = (new Rect(0, 0, 190, 130), new Rect(0, 0, 430, 130));
+                    sg.Btn_con.component = new UIObject[] { sg.btnSelect, sg.btnUpgrade };
+                    sg.Content_con.component = sg.selectArms.Append<UIObject>(sg.desc).ToArray();
+                    Place((sg.btnSelect, 0, 5, 190, 55), (sg.btnUpgrade, 0, 70, 190, 55), (sg.desc, 0, 105, 430, 25), (sg.selectTip, 0, 105, 430, 25));
+                    for (int i = 0; i < sg.selectArms.Length; i++) sg.selectArms[i].rect = new Rect(i * 105, 0, 100, 100);
+                    l.weaponsView.rect = l.scrollBasePos = l.scrollBackground.rect = new Rect(0, 640, 640, 200);
+                    l.weaponsView.horizontal = true;
+                    break;
+                case ArmMenu m:
+                    m.item.rect = new Rect(0, 0, 128, 200);
+                    Place((m.item.btnSelection, 4, 140, 120, 50));
                     break;
                 case MenuHead h:
                     h.rect = new Rect(0, 0, 640, 146);

@@ -114,7 +114,8 @@ namespace GameServer {
         }
 
         /// <summary>The listed arms are fed to the arm uniqId: each gives StarExp and the experience it
-        /// had; every full toExp raises a star.</summary>
+        /// had; the arm's experience is all it was ever fed, and star s takes StarExp * s more than
+        /// the star before (100 in all for the first, 300 for the second): toExp.</summary>
         [Php("knightGearUnlockSkill")]
         static JsonObject Feed(Request r) {
             JsonObject player = Players.Require(r);
@@ -128,15 +129,13 @@ namespace GameServer {
                 if (id == uid || Num(food["lock"]) != 0 || Num(food["knightId"]) != 0)
                     throw new Refusal(NotAllowed, "arm " + id + " is locked or worn");
             }
-            long exp = Num(arm["exp"]), star = Num(arm["starLevel"]), toExp = Num(arm["toExp"]);
+            long exp = Num(arm["exp"]), star = Num(arm["starLevel"]), toExp;
             foreach (int id in ids) {
                 exp += StarExp + Num(Arms(player)[id.ToString()]["exp"]);
                 Arms(player).Remove(id.ToString());
             }
-            for (; exp >= toExp; toExp = StarExp * (star + 1)) {
-                exp -= toExp;
+            while (exp >= (toExp = StarExp * (star + 1) * (star + 2) / 2))
                 star++;
-            }
             arm["exp"] = exp;
             arm["starLevel"] = star;
             arm["toExp"] = toExp;

@@ -243,18 +243,48 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     }
 
     [Fact]
-    public void FeedingArmsToAnArmRaisesItsStar() {
-        int[] uids = g.GiveArms(KnightGearGame.Sword, KnightGearGame.Sword, KnightGearGame.Sword);
-        Arm arm = ArmOf(uids[0]);
-        Assert.Equal(0, arm.StarLevel);
-        GearNet.Instance().knightGearUnlockSkill(uids[0], uids[1] + "," + uids[2]);
-        Assert.True(g.Game.RunUntil(() => arm.StarLevel > 0, 600));
-        // Each fed arm gives 100; the first star takes 100, the second 200.
-        Assert.Equal(1, arm.StarLevel);
-        Assert.Equal(100, arm.Experence);
-        Assert.Equal(200, arm.ToExperence);
-        Assert.Null(ServerArm(uids[1]));
-        Assert.Null(ServerArm(uids[2]));
+    public void TheLevelUpTabFeedsTheChosenArmsToAnArmAndItsStarRises() {
+        // Knight's Swords (the rarest: the first rows of the blacksmith's list and of the tab's): a locked one to level
+        // up (its row's lock shows it), two to feed.
+        int[] uids = g.GiveArms(arm => arm["lock"] = 1, KnightGearGame.SkilledSword).Concat(g.GiveArms(KnightGearGame.SkilledSword, KnightGearGame.SkilledSword)).ToArray();
+        try {
+            Open("Blacksmith", "Equipment");
+            // The arm's row, down the list if need be: its Enhance button opens the arm's page.
+            GUIRecord Locked() => GUIRecorder.Records.LastOrDefault(r => r.Background == "title_lock_1" && GUIRecorder.FindAll("Knight's Sword", "Label").Any(n => n.Rect.y == r.Rect.y));
+            for (int i = 0; i < 3 && Locked() == null; i++) {
+                g.Game.Drag(320, 700, 320, 400);
+                g.Game.RunUntilIdle(600, 10);
+            }
+            float y = Locked().Rect.y;
+            Tap(GUIRecorder.FindAll("Enhance", "Button").First(r => r.Rect.y >= y && r.Rect.y < y + 110).Rect);
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Level Up"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            // The tab's Select button gives each arm of the list a button of its own, which chooses it.
+            Assert.True(g.Game.Click("Select All"));
+            g.Game.RunUntilIdle(600, 10);
+            var tab = (GearArmLevelUpgrade)((ArmMenu)MenuMgr.instance.GetCurMenu()).tabControl.Items[0];
+            foreach (int uid in uids.Skip(1)) {
+                Rect tile = tab.weaponsView.Items.Cast<GearScrollViewItem>().Single(i => i.TheArm?.PlayerID == uid).GetAbsoluteRect();
+                Tap(GUIRecorder.FindAll("Select All", "Button").Last(r => tile.Contains(r.Rect.center)).Rect);
+                g.Game.RunUntilIdle(600, 10);
+            }
+            Assert.Contains("\"Chosen: 2\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Level Up"));
+            Assert.True(g.Game.RunUntil(() => ServerArm(uids[1]) == null, 600));
+            // Each fed arm gives 100: the first star (100) and its skill, and 100 of the second's 300.
+            Assert.Null(ServerArm(uids[2]));
+            Assert.Equal(1, Num(ServerArm(uids[0])["starLevel"]));
+            Assert.Equal(200, Num(ServerArm(uids[0])["exp"]));
+            Assert.True(g.Game.RunUntil(() => tab.resultPage.CouldClose, 600));
+            string screen = g.Game.Screen();
+            Assert.Contains("\"Skills awoken: 1\"", screen);
+            Assert.Contains("\"200\"", screen);
+            Assert.Contains("\"To the next star :100\"", screen);
+            Assert.True(g.Game.Click("OK"));
+            g.Game.RunUntilIdle(600, 10);
+        } finally { Home(); }
     }
 
     [Fact]
