@@ -144,14 +144,14 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     [Fact]
     public void TheBlacksmithListsTheArmsOfEachKindAndSellsTheTickedOnes() {
         try {
-            // Two swords of 3 stars, the first rows (the best first; other tests' swords have fewer).
-            int[] uids = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.Sword, KnightGearGame.Sword);
+            // Two Knight's Swords of 3 stars, the first rows (the best first: the rarest, then by stars; other tests' have fewer).
+            int[] uids = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword, KnightGearGame.SkilledSword);
             Open("Blacksmith", "Equipment");
             long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
             Assert.True(g.Game.Click("Sell"));
             g.Game.RunUntilIdle(600, 10);
             // Ticked (a row's box left of its name), then sold for 100 a star and 100 after the confirmation.
-            foreach (float y in GUIRecorder.FindAll("Iron Sword", "Label").Select(r => r.Rect.y).Distinct().Take(2).ToList())
+            foreach (float y in GUIRecorder.FindAll("Knight's Sword", "Label").Select(r => r.Rect.y).Distinct().Take(2).ToList())
                 g.Game.Tap(30, y + 70);
             Assert.True(g.Game.Click("Sell"));
             Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
