@@ -96,10 +96,14 @@ public class TabControl : UIObject
 			Items[i].OnPop();
 	}
 
+	// Each page lets go as a menu's tab pages do: OnPopOver, then OnClear (where StrengthenTab gives back its gestures).
 	public override void OnPopOver()
 	{
 		for (int i = 0; i < Items.Length; i++)
+		{
 			Items[i].OnPopOver();
+			Items[i].OnClear();
+		}
 	}
 
 	public override void Update()

@@ -245,6 +245,8 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             g.Game.Click("OK");
             g.Game.RunUntilIdle(600, 10);
             Tap(RowButton("Sir Dunstan", "Gear"));
+            // A moment as a player's: the game tells a tap a third of a second after it (a tap it still holds goes first).
+            g.Game.RunUntilIdle(600, 10);
             Rect level = Settled(() => GUIRecorder.FindAll("5", "Label").LastOrDefault(r => r.Text == "5" && r.Rect.y > 790));
             g.Game.Tap(level.x + 60, level.y + 60);
             Tap(Settled(() => GUIRecorder.FindAll("Equip", "Button").LastOrDefault(r => r.Text == "Equip")));
