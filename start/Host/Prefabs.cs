@@ -100,7 +100,8 @@ namespace GameHost {
         }
 
         // A knight's skills (SkillLearningMenuPane): a slot's info and upgrade buttons show with its skill, its learn
-        // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill.
+        // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill;
+        // the learn button opens the learn page, whose Learn button learns one the way its two radio buttons choose.
         static void SkillLearning(fortress.Views.GeneralSkill.SkillLearning.SkillLearningView view) {
             static object F(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
             var slot = (fortress.Views.GeneralSkill.SkillLearning.SkillItem)F(F(F(F(view, "generalListView"), "itemPrefab"), "skillList"), "itemPrefab");
@@ -110,6 +111,15 @@ namespace GameHost {
             var upgrade = (UIButton)F(F(view, "upgradeView"), "btnUpgrade");
             upgrade.onClick.Add(new EventDelegate(upgrade.gameObject.AddComponent<SkillUpgradeButton>(), "Upgrade"));
             Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");
+            ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
+            var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
+            var learn = (UIButton)F(enroll, "btnEnroll");
+            learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
+            Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");
+            foreach (UIToggle way in new[] { F(enroll, "ratio1"), F(enroll, "ratio2") }) {
+                way.gameObject.AddComponent<UIButton>();
+                way.onChange.Add(new EventDelegate(enroll, "OnValueChanged"));
+            }
         }
 
         sealed class SkillUpgradeButton : MonoBehaviour {

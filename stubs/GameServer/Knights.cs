@@ -38,12 +38,12 @@ namespace GameServer {
             seed["knightMaxLevel"] ??= MaxKnightLevel;
             // The souls a troop turns into (the client shows it beside the troops it can convert).
             seed["troopSoul"] ??= TroopSouls;
-            // Skill slot i opens at knight level skillSlot["a<i>"]; "upper" caps skill items (none).
+            // Skill slot i opens at knight level skillSlot["a<i-1>"] (the client counts slots from 0); "upper" caps skill items (none).
             seed["knightSkillInfo"] ??= new JsonObject {
                 ["config"] = new JsonObject {
                     ["switch"] = 1,
                     ["upper"] = new JsonObject(),
-                    ["skillSlot"] = new JsonObject { ["a1"] = 1, ["a2"] = 10, ["a3"] = 20, ["a4"] = 30, ["a5"] = 40 },
+                    ["skillSlot"] = new JsonObject { ["a0"] = 1, ["a1"] = 10, ["a2"] = 20, ["a3"] = 30, ["a4"] = 40 },
                 },
             };
         }
@@ -151,7 +151,7 @@ namespace GameServer {
             JsonObject slots = Obj(all, kid);
             JsonObject unlock = seed["knightSkillInfo"]?["config"]?["skillSlot"] as JsonObject;
             for (int i = 1; i <= SlotCount; i++) {
-                bool open = Num(knight["knightLevel"]) >= Num(unlock?["a" + i]);
+                bool open = Num(knight["knightLevel"]) >= Num(unlock?["a" + (i - 1)]);
                 if (slots["slot" + i] == null || (open && Num(slots["slot" + i]) == -1)) {
                     slots["slot" + i] = open ? 0 : -1;
                     slots["slot" + i + "Level"] = 0;

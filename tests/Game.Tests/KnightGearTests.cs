@@ -8,7 +8,7 @@ using Xunit;
 using static GameServer.KnightsSeed;
 
 // The knight and gear jobs (issues 15 and 23) on one player past the tutorials, with the server stand-in
-// answering: from the city screen by taps (a post and an experience book in the knights' hall, the skill
+// answering: from the city screen by taps (a post and an experience book in the knights' hall, a knight's skills, the skill
 // library, the stables' mounts and souls, the blacksmith's arms, an arm's jewels), and through the game's own classes
 // (refusals, skills, gear, jewels, mounts, reports, artifacts). Each test uses knights, arms and items of
 // its own, so they do not depend on one another.
@@ -211,24 +211,38 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- knights' skills ----
 
+    // Knights' Hall > Knights > a knight's Skills: his empty slot's learn button opens the learn page, whose Learn
+    // (the day's free learn, chosen) teaches him a skill, kept at once into the empty slot.
     [Fact]
-    public void ALearnedSkillIsConfirmedIntoTheKnightsSlot() {
-        int kid = KnightIds[2];
-        var model = new GameObject("SkillLearning").AddComponent<SkillLearningMdelGame>();
-        model.Initialize();
-        g.Await(done => { model.RegisterOnInitOK(done, true); model.InitWithData(kid); });
-        int freeLearns = model.GetEnrollChance().leftTime;
-        g.Await(done => { model.RegisterLearnSkillOK(done, true); model.RequestLearnSkill(kid, 1, fortress.Constant.GeneralSkillState.Empty, 0, fortress.Constant.LearnFlag.FREE); });
-        Assert.Equal(freeLearns - 1, model.GetEnrollChance().leftTime);
-        var learnt = model.GetEnrollSkill().newSkill.skillID;
-        Assert.True((int)learnt > 0);
-        g.Await(done => { model.RegisterConfirmEnrollSkillOK(done, true); model.RequesrConfirmEnrollSkill(); });
-        var slot = model.GetGeneralList().First(s => s.general.knightId == kid).skillList[0];
-        Assert.Equal(learnt, slot.skillID);
-        Assert.Equal(1, slot.skillLV);
-        JsonObject server = g.ServerPlayer();
-        Assert.Equal((int)learnt, Num(server["knightSkills"][kid.ToString()]["slot1"]));
-        Assert.Null(server["pendingSkills"]?[kid.ToString()]);
+    public void AKnightLearnsASkillIntoAnEmptySlotByItsLearnPage() {
+        int kid = KnightIds[3];
+        try {
+            Open("Knights' Hall", "Knights");
+            g.Game.Click("OK");
+            g.Game.RunUntilIdle(600, 10);
+            Tap(RowButton("Sir Dunstan", "Skills"));
+            g.Game.RunUntilIdle(600, 10);
+            // (His page is the last of the knights' pages, his slot 1 the only one open at level 1.)
+            Assert.True(g.Game.Click("btnLearning"));
+            // The learn page slides in (half a second) before its button takes a tap.
+            g.Game.RunUntilIdle(600, 60);
+            Assert.Contains("UILabel \"Free learns left: 3/3\"", g.Game.Screen());
+            int Empty() => System.Text.RegularExpressions.Regex.Matches(g.Game.Screen(), "UILabel \"Empty\" <lblName>").Count;
+            int empty = Empty();
+            Assert.True(g.Game.Click("Learn"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][kid.ToString()]["slot1"]) > 0, 600));
+            JsonObject server = g.ServerPlayer();
+            Assert.Equal(1, Num(server["knightSkills"][kid.ToString()]["slot1Level"]));
+            Assert.Null(server["pendingSkills"]?[kid.ToString()]);
+            string name = "KSkill.SkillName_" + Num(server["knightSkills"][kid.ToString()]["slot1"]);
+            Assert.True(g.Game.RunUntil(() => Empty() == empty - 1 && g.Game.Screen().Contains("UILabel \"" + Datas.getArString(name) + "\" <lblName>"), 600));
+            Assert.True(g.Game.Click("homeBtn"));
+            g.Game.RunUntilIdle(600, 10);
+        } finally {
+            // Forgotten again: the skill library's test taps the last upgrade button shown, which must be its own knight's.
+            g.EditPlayer(p => { JsonObject slots = Obj(Obj(p, "knightSkills"), kid.ToString()); slots["slot1"] = 0; slots["slot1Level"] = 0; });
+            Home();
+        }
     }
 
     // ---- gear ----
