@@ -16,18 +16,19 @@ namespace GameHost {
             var view = GetComponent<JewelCombineView>();
             FsmObject selected = fsm.Variables.Get<FsmObject>("SelectedItem");
             fsm.AddState("Idle").AddTransition("OnItemClicked", "Selected");
-            fsm.AddState("Selected", new Call(() => view.OnSelectionSet(selected.Value as JewelScrollViewItem))).AddTransition("OnItemClicked", "Selected")
+            fsm.AddState("Selected", new FsmCall(() => view.OnSelectionSet(selected.Value as JewelScrollViewItem))).AddTransition("OnItemClicked", "Selected")
                 .AddTransition("OnItemUpdatedByModel", "Selected").AddTransition("OnItemRemovedByModel", "Cleared").AddTransition("OnCombine", "Combine");
             fsm.AddState("Combine", new JewelRequestCombineAction { scrollViewItem = selected, combineCount = new FsmInt { Value = 1 } },
-                new Call(() => view.OnJewelCombine(selected.Value as JewelScrollViewItem))).AddTransition("FINISHED", "Selected");
-            fsm.AddState("Cleared", new Call(() => view.OnSelectionSet(null))).AddTransition("FINISHED", "Idle");
+                new FsmCall(() => view.OnJewelCombine(selected.Value as JewelScrollViewItem))).AddTransition("FINISHED", "Selected");
+            fsm.AddState("Cleared", new FsmCall(() => view.OnSelectionSet(null))).AddTransition("FINISHED", "Idle");
         }
+    }
 
-        class Call : FsmStateAction {
-            readonly Action call;
-            public Call(Action call) { this.call = call; }
-            public override void OnEnter() { call(); Finish(); }
-        }
+    // A state's action that calls the pane's own code and finishes (the jewel panes' state machines).
+    sealed class FsmCall : FsmStateAction {
+        readonly Action call;
+        public FsmCall(Action call) { this.call = call; }
+        public override void OnEnter() { call(); Finish(); }
     }
 
     // A tap on a jewel's row (its button) or on the combine button, which the pane's state machine hears.

@@ -2,7 +2,6 @@
 // copy's PlayMakerFSM when the copy wakes. A tap on a jewel of the list selects it; a tap on a socket asks its status
 // (JewelEmbedGetSocketStatus): an empty one takes the selected jewel, a filled one opens the remove pop-up, whose
 // token button takes the jewel out for its runes.
-using System;
 using fortress.Controllers.Jewel;
 using fortress.Views.Jewel.Widgets;
 using HutongGames.PlayMaker;
@@ -16,22 +15,17 @@ namespace GameHost {
             var sockets = GetComponent<EmbedSocketsController>();
             GameObject pop = transform.Find("removePop").gameObject;
             FsmGameObject socket = fsm.Variables.Get<FsmGameObject>("SelectedSocket"), jewel = fsm.Variables.Get<FsmGameObject>("SelectedJewel");
+            // Each socket's state machine holds the variable EventReceiver, which the sockets controller sets.
             foreach (var s in GetComponentsInChildren<EmbedSocketWidget>(true)) s.GetComponentInParent<PlayMakerFSM>().FsmVariables.Get<FsmGameObject>("EventReceiver");
-            fsm.AddState("Idle", new Call(() => { pop.SetActive(false); jewel.Value = null; })).AddTransition("OnSocketClicked", "Socket");
+            fsm.AddState("Idle", new FsmCall(() => { pop.SetActive(false); jewel.Value = null; })).AddTransition("OnSocketClicked", "Socket");
             fsm.AddState("Socket", new JewelEmbedGetSocketStatus { selectedItem = socket, canEmbed = new FsmEvent("Embed"), canRemove = new FsmEvent("Remove"),
                 canRemoveFree = new FsmEvent("Remove") }).AddTransition("Embed", "Embed").AddTransition("Remove", "RemovePop").AddTransition("FINISHED", "Idle");
-            fsm.AddState("Embed", new Call(() => {
+            fsm.AddState("Embed", new FsmCall(() => {
                 if (jewel.Value != null) sockets.RequestEmbedJewel(socket.Value, jewel.Value); else fsm.Event("OnFailed");
             })).AddTransition("OnOK", "Idle").AddTransition("OnFailed", "Idle");
-            fsm.AddState("RemovePop", new Call(() => { pop.SetActive(true); sockets.InitRemoveOrUnlockPopMenu(socket.Value); }))
+            fsm.AddState("RemovePop", new FsmCall(() => { pop.SetActive(true); sockets.InitRemoveOrUnlockPopMenu(socket.Value); }))
                 .AddTransition("OnRemove", "Remove").AddTransition("OnSocketClicked", "Socket");
-            fsm.AddState("Remove", new Call(() => sockets.RequestRemoveJewel(socket.Value, false))).AddTransition("OnOK", "Idle").AddTransition("OnFailed", "Idle");
-        }
-
-        class Call : FsmStateAction {
-            readonly Action call;
-            public Call(Action call) { this.call = call; }
-            public override void OnEnter() { call(); Finish(); }
+            fsm.AddState("Remove", new FsmCall(() => sockets.RequestRemoveJewel(socket.Value, false))).AddTransition("OnOK", "Idle").AddTransition("OnFailed", "Idle");
         }
     }
 

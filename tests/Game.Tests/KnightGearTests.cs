@@ -59,6 +59,14 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         return at.Value;
     }
 
+    // The knights' hall's knights (past the message it may show) and the button of the knight's row.
+    void OpenKnights(string knight, string button) {
+        Open("Knights' Hall", "Knights");
+        g.Game.Click("OK");
+        g.Game.RunUntilIdle(600, 10);
+        Tap(RowButton(knight, button));
+    }
+
     // Back to the city screen by the menus' home button.
     void Home() => CityJobTests.Home(g.Game);
 
@@ -111,10 +119,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             int kid = KnightIds[0];
             g.EditPlayer(p => { JsonObject slots = Obj(Obj(p, "knightSkills"), kid.ToString()); slots["slot1"] = 1; slots["slot1Level"] = 1; });
             g.GiveItem(3101, 2);
-            Open("Knights' Hall", "Knights");
-            g.Game.Click("OK");
-            g.Game.RunUntilIdle(600, 10);
-            Tap(RowButton("Sir Aldric", "Skills"));
+            OpenKnights("Sir Aldric", "Skills");
             g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("btnUpgrade"));
             g.Game.RunUntilIdle(600, 10);
@@ -217,10 +222,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     public void AKnightLearnsASkillIntoAnEmptySlotByItsLearnPage() {
         int kid = KnightIds[3];
         try {
-            Open("Knights' Hall", "Knights");
-            g.Game.Click("OK");
-            g.Game.RunUntilIdle(600, 10);
-            Tap(RowButton("Sir Dunstan", "Skills"));
+            OpenKnights("Sir Dunstan", "Skills");
             g.Game.RunUntilIdle(600, 10);
             // (His page is the last of the knights' pages, his slot 1 the only one open at level 1.)
             Assert.True(g.Game.Click("btnLearning"));
@@ -255,10 +257,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         // An enhanced sword: its tile shows its level 5, which no other test's arm has.
         int uid = g.GiveArms(arm => arm["skillLevel"] = 5, KnightGearGame.Sword)[0];
         try {
-            Open("Knights' Hall", "Knights");
-            g.Game.Click("OK");
-            g.Game.RunUntilIdle(600, 10);
-            Tap(RowButton("Sir Dunstan", "Gear"));
+            OpenKnights("Sir Dunstan", "Gear");
             // A moment as a player's: the game tells a tap a third of a second after it (a tap it still holds goes first).
             g.Game.RunUntilIdle(600, 10);
             Rect level = Settled(() => GUIRecorder.FindAll("5", "Label").LastOrDefault(r => r.Text == "5" && r.Rect.y > 790));
