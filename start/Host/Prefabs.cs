@@ -786,7 +786,8 @@ namespace GameHost {
                     Place((p.btnPrev, 20, 0, 120, 50), (p.l_page, 260, 0, 120, 50), (p.btnNext, 500, 0, 120, 50));
                     break;
                 // A mail read over the list: its head (the envelope, from or to whom, the subject, the date) over its body
-                // in its scroll view; a report: its head (where, the date and its number) over its scene and outcome.
+                // in its scroll view; a report: its head (where, the date and its number) over its scene and outcome, and a
+                // battle's two sides (each side's name and its troops fought / survived).
                 case InboxObj o:
                     o.scrollView.component = new UIObject[] { o.titleComponent, o.messageComponent };
                     o.titleComponent.component = new UIObject[] { o.iconEnvelope, o.messageToOrFrom, o.userName, o.messageSubject, o.labelDate, o.divideline1 };
@@ -796,9 +797,14 @@ namespace GameHost {
                 case ReportObj r:
                     r.componentHeader.component = new UIObject[] { r.headerTitle, r.titleLocationBtn, r.titleLocationBtn1, r.titleConquer, r.headerDate, r.headerNo };
                     r.componentScene.component = new UIObject[] { r.labelPic, r.labelTitle };
+                    r.componentReport.component = new UIObject[] { r.attackerRace, r.reportAttacker, r.reportAttackerDes, r.attackerLocationBtn, r.reportWin, r.reprotAttackerFought,
+                        r.reprotAttackerSurvive, r.defenderRace, r.reportDefender, r.reportDefenderDes, r.reprotDefenderFought, r.reprotDefenderSurvive };
                     Place((r, 0, 0, 640, 380), (r.scrollDisplay, 0, 0, 640, 380), (r.componentHeader, 0, 0, 640, 90), (r.headerTitle, 20, 5, 0, 35), (r.titleLocationBtn, 20, 5, 0, 35), (r.titleLocationBtn1, 20, 5, 0, 35),
                         (r.titleConquer, 20, 5, 300, 35), (r.headerDate, 20, 45, 300, 35), (r.headerNo, 340, 45, 280, 35), (r.componentScene, 0, 0, 640, 200),
-                        (r.labelPic, 0, 0, 640, 200), (r.labelTitle, 20, 150, 600, 40));
+                        (r.labelPic, 0, 0, 640, 200), (r.labelTitle, 20, 150, 600, 40), (r.componentReport, 0, 0, 640, 150), (r.attackerRace, 20, 10, 40, 40),
+                        (r.reportAttacker, 70, 5, 120, 30), (r.reportAttackerDes, 190, 5, 0, 30), (r.attackerLocationBtn, 190, 5, 0, 30), (r.reportWin, 190, 5, 150, 30),
+                        (r.reprotAttackerFought, 70, 40, 200, 30), (r.reprotAttackerSurvive, 270, 40, 150, 30), (r.defenderRace, 20, 80, 40, 40), (r.reportDefender, 70, 75, 120, 30),
+                        (r.reportDefenderDes, 190, 75, 430, 30), (r.reprotDefenderFought, 70, 110, 200, 30), (r.reprotDefenderSurvive, 270, 110, 150, 30));
                     break;
                 // The chat (a menu of the scene): its tabs and the settings button beside them, the notice's row, the
                 // line and tips of a player without an alliance, the private tab's edit button, and the input bar at

@@ -82,7 +82,7 @@ namespace GameServer {
         }
 
         /// <summary>An attack that arrives on a tile no player holds (wild land, a barbarian camp): its
-        /// defenders (DefendersPerLevel a level) against the troops, each side losing half the smaller
+        /// defenders (DefendersPerLevel of unit 1 a level) against the troops, each side losing half the smaller
         /// count. Won, a wild tile joins the city's wilderness and the troops stay on it (till recalled);
         /// else they turn home. Either way the survivors, and the player's report.</summary>
         static void Fight(JsonObject state, JsonObject player, int cid, JsonObject march) {
@@ -95,10 +95,11 @@ namespace GameServer {
             foreach (var f in march.Where(f => f.Key.StartsWith("unit") && f.Key.EndsWith("Count")).ToList()) {
                 string unit = f.Key.Substring(4, f.Key.Length - 9);
                 march["unit" + unit + "Return"] = sent == 0 ? 0 : Num(f.Value) * left / sent;
-                survivors["u" + unit] = new JsonObject { ["a1"] = Num(march["unit" + unit + "Return"]) };
+                survivors["u" + unit] = new JsonObject { ["a0"] = Num(f.Value), ["a1"] = Num(march["unit" + unit + "Return"]) };
             }
             JsonObject news = News(player, cid, march);
-            news["fght"] = new JsonObject { ["s1"] = new JsonObject { ["r" + Num(player["race"])] = survivors } };
+            news["fght"] = new JsonObject { ["s0"] = new JsonObject { ["r0"] = new JsonObject { ["u1"] = new JsonObject { ["a0"] = defenders, ["a1"] = defenders - Math.Min(sent, defenders) / 2 } } },
+                ["s1"] = new JsonObject { ["r" + Num(player["race"])] = survivors } };
             bool won = sent > defenders;
             if (won && Num(tile["tileType"]) != WorldMap.CityType) {
                 Obj(Obj(seed, "wilderness"), "city" + cid)["t" + Num(tile["tileId"])] = new JsonObject {
@@ -115,7 +116,7 @@ namespace GameServer {
                 ["marchType"] = 4, ["marchTypeState"] = 1, ["side0PlayerId"] = 0, ["side1PlayerId"] = Num(player["tvuid"]),
                 ["side0CityId"] = 0, ["side1CityId"] = cid, ["side0AllianceId"] = 0, ["side1AllianceId"] = Num(seed["player"]?["allianceId"]),
                 ["side0XCoord"] = x, ["side0YCoord"] = y, ["side1XCoord"] = cx, ["side1YCoord"] = cy,
-                ["side0TileType"] = Num(tile["tileType"]), ["side0TileLevel"] = level, ["boxContent"] = new JsonObject { ["winner"] = won ? 1 : 0 },
+                ["side0TileType"] = Num(tile["tileType"]), ["side0TileLevel"] = level, ["boxContent"] = new JsonObject { ["winner"] = won ? 1 : 0, ["fght"] = news["fght"].DeepClone() },
             });
         }
 

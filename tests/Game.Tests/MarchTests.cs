@@ -169,7 +169,13 @@ public class MarchTests : IDisposable
         Assert.True(g.Click("Messages"));
         g.RunUntilIdle(600, 30);
         Assert.True(g.Click("Reports"));
-        Wait(g, () => Shown("Label", "(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4"));
+        string report = "(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4";
+        Wait(g, () => Shown("Label", report));
+        Assert.True(g.Click(report));
+        g.RunUntilIdle(600, 30);
+        g.Drag(320, 560, 320, 230);
+        g.Drag(320, 560, 320, 230);
+        Assert.True(Shown("Label", "Fought:100") && Shown("Label", " / 60") && Shown("Label", "Fought:80") && Shown("Label", " / 40"));
         Assert.True(g.Click("button_home_normal"));
         g.RunUntilIdle(600, 30);
 
