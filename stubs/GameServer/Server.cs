@@ -53,6 +53,9 @@ namespace GameServer {
         public static long Now => Clock();
         public static DateTime UtcNow => DateTimeOffset.FromUnixTimeSeconds(Now).UtcDateTime;
 
+        /// <summary>The server's time at its last answer, kept in the state (0: none yet).</summary>
+        public long LastTime => (long?)state["clock"] ?? 0;
+
         /// <summary>The port of the socket listener, where one runs (0: none).</summary>
         public static int SocketPort;
 
@@ -125,6 +128,7 @@ namespace GameServer {
                         throw r;
                     }
                     answer["ok"] = true;
+                    state["clock"] = Now;
                     File.WriteAllText(stateFile, state.ToJsonString());
                     return answer;
                 } catch (Refusal r) {
