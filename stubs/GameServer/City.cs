@@ -855,7 +855,7 @@ namespace GameServer {
             if (Num(special?["a2"]) > 0) player["title"] = Num(special["a2"]);
         }
 
-        /// <summary>A new city on the map tile (MapData's numbering: tile = (x-1) + 800*(y-1)).</summary>
+        /// <summary>A new city on a plain (type 50) of the player's wilderness, which it leaves (MapData's numbering: tile = (x-1) + 800*(y-1)).</summary>
         [Php("buildCity")]
         static JsonObject BuildCity(Request r) {
             JsonObject seed = SeedOf(r);
@@ -868,6 +868,8 @@ namespace GameServer {
             if (Num(seed["player"]?["title"]) < Num(seed["cityRequireLevel"]?["city" + order]))
                 throw new Refusal(NotYet, "city " + order + " asks for level " + Num(seed["cityRequireLevel"]?["city" + order]));
             int tile = r.Int("tid");
+            JsonObject wilds = Obj(seed, "wilderness").Select(w => w.Value as JsonObject).FirstOrDefault(w => Num(w?["t" + tile]?["tileType"]) == 50);
+            if (wilds?.Remove("t" + tile) != true) throw new Refusal(BadValue, "the player holds no plain " + tile);
             int cid = CityIds(seed).DefaultIfEmpty(0).Max() + 1;
             cities["a" + cities.Count] = Arr(cid, name, tile % 800 + 1, tile / 800 + 1, 0, "", order);
             FillCity(seed, cid);

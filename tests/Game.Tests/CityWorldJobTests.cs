@@ -94,7 +94,7 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
 
     // The player, at level 10, holds the plain at (2,1) beside the city (the operator's change, read by the restart):
     // the city list's first new city lists the plain, which opens the naming of the city; its build asks for a
-    // restart, after which the city list switches to the new city and back.
+    // restart, after which the world map shows the city on that tile and the city list switches to the new city and back.
     [Fact]
     public void ANewCityIsBuiltOnThePlainReadByTheRestartAndTheGameSwitchesToIt()
     {
@@ -125,6 +125,15 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         Assert.True(game.Click("Restart"));
         Assert.True(game.RunUntil(() => GameMain.instance()?.getSeed()?["cities"]?["a1"] != null, 3000));
         Restart(false);
+        // The world map shows the city on the plain's tile (the plain, with its new-city button, is gone).
+        Assert.True(game.Click("button_switchview_city_normal"));
+        game.RunUntilIdle(600, 30);
+        Assert.True(game.Click("button_switchview_field_normal"));
+        game.RunUntilIdle(3000, 60);
+        var shown = MapMemCache.instance().getTileInfoData("l_2_t_1");
+        Assert.Equal((51, "Avalon"), (fortress.Global.INT32(shown["tileType"]), shown["cityName"].Value));
+        Assert.True(game.Click("button_switchview_worldmap_normal"));
+        game.RunUntilIdle(3000, 60);
         try {
             SwitchTo("Avalon");
             Assert.Equal((cid, cid), (City, Datas.instance().getCityId()));
