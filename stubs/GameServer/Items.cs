@@ -462,7 +462,7 @@ namespace GameServer {
             if (item.id == 0 || count <= 0) throw new Refusal(NotSold, "the shop does not sell item " + iid);
             SpendGems(seed, (long)item.price * count);
             AddItem(seed, iid, count);
-            return new JsonObject { ["itemId"] = iid, ["count"] = count, ["gems"] = Gems(seed) };
+            return new JsonObject { ["itemId"] = iid, ["count"] = count, ["gems"] = (long)item.price * count };
         }
 
         [Php("buyCastarInventory")]
