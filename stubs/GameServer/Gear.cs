@@ -19,8 +19,8 @@ namespace GameServer {
     public static class Gear {
         // Plain figures (the client's own come from its game data): the rarity from which a sale
         // asks for a typed code, the experience of the first star, the gold of a sold arm per
-        // star, the jewel sockets of an arm, the jewels one of the next level takes, the box.
-        const int RareNotice = 4, StarExp = 100, SellGoldPerStar = 100, Sockets = 4, JewelsPerCombine = 3;
+        // step of its rarity's triangle, the jewel sockets of an arm, the jewels one of the next level takes, the box.
+        const int RareNotice = 4, StarExp = 100, SellGoldPerRare = 100, Sockets = 4, JewelsPerCombine = 3;
         // Feeding an arm of this many stars or more, or of this total rarity (its own and its
         // skills'), asks the player first.
         const int LevelTip = 3, RareTotal = 12;
@@ -159,13 +159,18 @@ namespace GameServer {
                 JsonObject arm = Arm(player, id);
                 if (Num(arm["lock"]) != 0 || Num(arm["knightId"]) != 0)
                     throw new Refusal(NotAllowed, "arm " + id + " is locked or worn");
-                gold += SellGoldPerStar * (Num(arm["starLevel"]) + 1);
+                long rare = Math.Min(Rare(Num(arm["gdsId"])), 10);
+                gold += SellGoldPerRare * rare * (rare + 1) / 2;
             }
             foreach (int id in list)
                 Arms(player).Remove(id.ToString());
             AddGold(Seed(player), cityId, gold);
             return gold;
         }
+
+        /// <summary>The rarity of the kind gdsId in the client's gear table (gear.csv's "rare"); 0 where it has none.</summary>
+        static long Rare(long gdsId) => long.Parse(System.IO.File.ReadLines(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "gear.csv"))
+            .Select(l => l.Split(',')).FirstOrDefault(c => c[0] == gdsId.ToString())?[2] ?? "0");
 
         [Php("gearSell")]
         static JsonObject SellOne(Request r) {
