@@ -98,7 +98,7 @@ public class ItemJobTests
     {
         var game = Boot();
         try {
-            Give(game, 5);
+            Give(game, 6);
             MyItemsOf(game, "Misc");
             Assert.True(game.Click("Sell"));
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is SellItemPopup, 300));
@@ -121,8 +121,8 @@ public class ItemJobTests
             Assert.True(game.Click("buyButton"));
             Assert.True(game.RunUntil(() => MyItems.instance().countForItem(599) == 1, 300));
             seed = ServerSeed(game);
-            Assert.Equal((1L, 0L), (Num(seed["items"]["i599"]), Num(seed["player"]["totalGems"])));
-            Assert.Equal(0, Payment.instance().Gems);
+            // The gems shown are the server's.
+            Assert.Equal((1L, 1L, 1L), (Num(seed["items"]["i599"]), Num(seed["player"]["totalGems"]), Payment.instance().Gems));
 
             TapRowButton(game, "Gamble Token");
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
@@ -169,7 +169,7 @@ public class ItemJobTests
             Assert.Equal(5, Shop.instance.getPriceOfItem(2, false));
 
             // No gems: the purchase stops at the gems, no item comes.
-            Assert.Equal(0, Payment.instance().Gems);
+            Assert.Equal(Num(ServerSeed(game)["player"]["totalGems"]), Payment.instance().Gems);
             Shop.instance.BuyInventory(new Hashtable { { "iid", 2 }, { "price", 5 } });
             game.RunUntilIdle(600, 10);
             Assert.Equal(2, MyItems.instance().countForItem(2));
@@ -181,7 +181,7 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => paid != null, 300));
             AmazonPayment.getInstance().VerifyPayment("amazon-user", paid);
             game.RunUntilIdle(600, 10);
-            Assert.Equal(0, Payment.instance().Gems);
+            Assert.Equal((0L, 0L), (Num(ServerSeed(game)["player"]["totalGems"]), Payment.instance().Gems));
             Assert.Single(AmazonPaymentRecorder.getInstance().getRecords());
         } finally {
             AmazonIAPManager.purchaseSuccessfulEvent -= Paid;

@@ -164,14 +164,15 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
             Assert.True(g.Game.Click("Sell"));
             g.Game.RunUntilIdle(600, 10);
-            // Ticked (a row's box left of its name), then sold for 100 a star and 100 after the confirmation.
+            // Ticked (a row's box left of its name), then sold after the confirmation for the gold it quotes: 600 an arm of rarity 3.
             foreach (float y in GUIRecorder.FindAll("Knight's Sword", "Label").Select(r => r.Rect.y).Distinct().Take(2).ToList())
                 g.Game.Tap(30, y + 70);
             Assert.True(g.Game.Click("Sell"));
             Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
             g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Sell for 1200 gold?\"", g.Game.Screen());
             Assert.True(g.Game.Click("OK"));
-            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) == gold + 800, 600));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]) == gold + 1200, 600));
             g.Game.RunUntilIdle(600, 10);
             Assert.Null(ServerArm(uids[0]) ?? ServerArm(uids[1]));
             Assert.Contains("\"Knight's Sword\"", g.Game.Screen());
@@ -351,17 +352,19 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     [Fact]
     public void SellingAnArmAfterTheConfirmationGivesItsGold() {
-        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        int uid = g.GiveArms(KnightGearGame.Shield)[0];
         long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
         var row = EquipRow(ArmOf(uid));
         row.sellBtn.Click();
         g.Game.Frames(5);
         var dialog = MenuMgr.getInstance().GetCurMenu() as ConfirmDialog;
         Assert.NotNull(dialog);
+        // The quote of a shield of rarity 2.
+        Assert.Contains("\"Sell for 300 gold?\"", g.Game.Screen());
         dialog.btnConfirm.Click();
         Assert.True(g.Game.RunUntil(() => ArmOf(uid) == null, 600));
         Assert.Null(ServerArm(uid));
-        Assert.Equal(gold + 100, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
+        Assert.Equal(gold + 300, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
     }
 
     [Fact]
