@@ -313,14 +313,15 @@ namespace GameServer {
 
         /// <summary>
         /// What the client merges into its seed (updateSeed.php): the server time, each city's stocks
-        /// and people ("updateSeed"), the xp, the gems ("private_update"), the marches' news
-        /// ("updateMarch"), and the parts of the seed that the client takes whole from the answer.
+        /// and people ("updateSeed"), the xp, the gems ("private_update"), the troops ("updateCityUnits"), the
+        /// marches' news ("updateMarch"), and the parts of the seed that the client takes whole from the answer.
         /// </summary>
         [Php("updateSeed")]
         static JsonObject UpdateSeed(Request r) {
             Settle(Players.Require(r), r.State);
             JsonObject seed = SeedOf(Players.Require(r));
             var cities = new JsonObject();
+            var units = new JsonObject();
             foreach (var city in seed["cities"] as JsonObject ?? new JsonObject()) {
                 string cid = Num(city.Value?["a0"]).ToString();
                 JsonNode stats = seed["citystats"]?["city" + cid];
@@ -346,6 +347,7 @@ namespace GameServer {
                     production["resource" + j + "Upkeep"] = Num(rec.Value?["a3"]);
                 }
                 cities[cid] = new JsonObject { ["production"] = production };
+                units["c" + cid] = City.UnitCount(seed["units"]?["city" + cid] as JsonObject ?? new JsonObject());
             }
             var answer = new JsonObject {
                 ["resmicrotime"] = Now,
@@ -353,10 +355,11 @@ namespace GameServer {
                 ["shopUpgraded"] = false,
                 ["updateSeed"] = new JsonObject { ["city"] = cities, ["xp"] = Copy(seed["xp"]) },
                 ["private_update"] = new JsonObject { ["gems"] = Num(seed["player"]?["gems"]), ["worldGems"] = Num(seed["player"]?["worldGems"]) },
+                ["updateCityUnits"] = units,
             };
             if (Marches.TakeNews(Players.Require(r)) is JsonNode news)
                 answer["updateMarch"] = news;
-            foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge" })
+            foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge", "fortifications" })
                 if (seed[key] != null)
                     answer[key] = Copy(seed[key]);
             Events.SetGeEvent(r.State, Players.Require(r), answer);

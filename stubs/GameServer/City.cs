@@ -305,6 +305,15 @@ namespace GameServer {
                     100 + 100 * Buildings(seed, cid).Where(f => Num(f.Value?["a0"]) == t).Sum(f => Num(f.Value["a1"]));
         }
 
+        /// <summary>The city's troops as the client reads them (city_unit_count, updateCityUnits): u&lt;unit&gt; = count.</summary>
+        public static JsonObject UnitCount(JsonObject units) {
+            var count = new JsonObject();
+            foreach (var u in units)
+                if (u.Key.StartsWith("unt"))
+                    count["u" + u.Key.Substring(3)] = Num(u.Value);
+            return count;
+        }
+
         static void LandTroops(JsonObject slots, JsonObject owned, string prefix, long now) {
             foreach (var s in slots) {
                 if (s.Value is not JsonObject slot || Num(slot["quant"]) <= 0 || Num(slot["eta"]) > now) continue;
@@ -463,6 +472,7 @@ namespace GameServer {
             long bid = NewOrExisting(seed, cid, pos, lv, type);
             SpendGems(seed, gems);
             Buildings(seed, cid)["pos" + pos]["a1"] = lv.ToString();
+            FieldRates(seed, cid);
             return new JsonObject { ["buildingId"] = bid, ["updateSeed"] = UpdateSeed(seed, cid) };
         }
 

@@ -447,11 +447,7 @@ namespace GameServer {
                 units["unt" + s.unit] = Num(units["unt" + s.unit]) - s.count;
                 m["souls"] = Num(m["souls"]) + s.count * TroopSouls;
             }
-            var count = new JsonObject();
-            foreach (var u in units)
-                if (u.Key.StartsWith("unt"))
-                    count["u" + u.Key.Substring(3)] = Num(u.Value);
-            return new JsonObject { ["souls"] = Num(m["souls"]), ["errCode"] = 0, ["city_unit_count"] = new JsonObject { ["c" + cid] = count } };
+            return new JsonObject { ["souls"] = Num(m["souls"]), ["errCode"] = 0, ["city_unit_count"] = new JsonObject { ["c" + cid] = GameServer.City.UnitCount(units) } };
         }
     }
 }

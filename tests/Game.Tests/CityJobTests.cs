@@ -345,6 +345,11 @@ public class CityJobTests
             Assert.Equal(1L, GameServer.City.Num(Assert.Single(slots)["type"]));
             Assert.DoesNotContain("\"Swordsman\"", game.Screen());
             SameStocks(game);
+
+            // The owned count shows once the training ends, without a restart.
+            Tap(game, "Train Troops");
+            Tap(game, "Basic");
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Owned: 10\""), 1800), game.Screen());
         } finally { End(game); }
     }
 
@@ -379,6 +384,14 @@ public class CityJobTests
             Assert.Contains("\"Spikes\"", game.Screen());
             Assert.Contains("\"Crossbows\"", game.Screen());
             SameStocks(game);
+
+            // The owned count shows once the training ends, without a restart.
+            long spikes = GameServer.City.Num(slots.First(q => GameServer.City.Num(q["type"]) == 52)["quant"]);
+            Assert.True(game.RunUntil(() => fortress.Global.INT64(Seed["fortifications"]["city" + cid]["fort52"]) == spikes, 15000));
+            Home(game);
+            Open<WallMenu>(game, "Wall");
+            Tap(game, "Train");
+            Assert.Contains("\"Owned: " + spikes + "\"", game.Screen());
         } finally { End(game); }
     }
 
