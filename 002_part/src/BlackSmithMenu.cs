@@ -133,9 +133,7 @@ public class BlackSmithMenu : ComposedMenu
             else
             {
                 titleTab.selectedIndex = (int)table["index"];
-                // Any nonzero index shows the equipment tab without calling OnMenuTabChanged, so
-                // the jewel tab is not made visible here.
-                ShowEquipmentTab(true);
+                OnMenuTabChanged(titleTab.selectedIndex);
             }
         }
         else
