@@ -460,7 +460,7 @@ namespace GameHost {
             return item;
         }
 
-        // An arm's jewel embed pane: its list of jewels, which the sockets' controller shows the arm's sockets with (the view's),
+        // An arm's jewel embed pane: its list of jewels, the view's own four sockets (the arm's brief, apart from the controller's),
         // the arm's four sockets (each with its own state machine, which tells the controller of a tap), its pop-ups hidden,
         // the remove pop-up the one for an embedded jewel (the runes owned in white, or red when too few), and its state machine (JewelEmbedFsm).
         static void JewelEmbed(GameObject go) {
@@ -470,7 +470,12 @@ namespace GameHost {
             tappable(JewelList(go, (fortress.Models.Jewel.JewelModelProviderBase)Field(pane, "modelProvider").GetValue(pane),
                 typeof(fortress.Views.Jewel.Widgets.JewelEmbedScrollViewItem)).GetComponentInChildren<UIButton>().gameObject);
             go.AddComponent<JewelEmbedFsm>();
-            Field(view, "gearSockets").SetValue(view, sockets);
+            var shown = (Component)Field(view, "gearSockets").GetValue(view);
+            Field(shown, "sockets").SetValue(shown, Enumerable.Range(0, 4).Select(i => {
+                GameObject socket = Child(shown.gameObject, "gearSockets" + i);
+                OwnParts(socket, socket.AddComponent<fortress.Views.Jewel.Widgets.JewelSocketWidget>(), 1);
+                return socket;
+            }).ToArray());
             foreach (var (name, value) in new (string, object)[] { ("fsm", go.GetComponent<PlayMakerFSM>()), ("iconClickVariableName", "SelectedSocket"),
                     ("iconClickEventName", "OnSocketClicked"), ("operationOKEventName", "OnOK"), ("operationFailedEventName", "OnFailed"),
                     ("sockets", Enumerable.Range(0, 4).Select(i => {
@@ -489,11 +494,15 @@ namespace GameHost {
             foreach (string name in new[] { "removePop", "unlockPop", "embedPop", "detailPop" }) go.transform.Find(name).gameObject.SetActive(false);
         }
 
-        // The jewel combine pane's model, its list of the player's jewels and its state machine (JewelCombineFsm: a tap on a
+        // The jewel combine pane's model, its list of the player's jewels (a row's count in white, red when too few to combine,
+        // yellow at the top level) and its state machine (JewelCombineFsm: a tap on a
         // jewel's row or the combine button), and its slots: a group of one, two and three slots, each a widget holding its
         // slot (JewelCombineSlotController.GetSlotsByCount).
         static void JewelCombine(GameObject go) {
             GameObject item = JewelList(go, go.AddComponent<fortress.Models.Jewel.JewelModelProviderGame>(), typeof(fortress.Views.Jewel.Widgets.JewelScrollViewItem));
+            var row = item.GetComponent<fortress.Views.Jewel.Widgets.JewelScrollViewItem>();
+            foreach (var (name, colour) in new[] { ("textColorAvailable", Color.white), ("textColorUnavailable", Color.red), ("textColorMaxLevel", Color.yellow) })
+                Field(row, name).SetValue(row, colour);
             go.AddComponent<JewelCombineFsm>();
             foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), go.GetComponent<fortress.Views.Jewel.JewelCombineView>().GetType()
                     .GetField("btnJewelCombine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<fortress.Views.Jewel.JewelCombineView>()) as UIButton }) {
