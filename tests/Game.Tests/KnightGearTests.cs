@@ -451,6 +451,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == jewel, 600));
             g.Game.RunUntilIdle(600, 10);
             Assert.Equal(0, MyItems.instance().countForItem(jewel));
+            // Back in the blacksmith, which lists the arms again; then the tab once more.
+            Assert.True(g.Game.Click("button_home_normal"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BlackSmithMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            var rows = GUIRecorder.FindAll("Enhance", "Button");
+            Assert.NotEmpty(rows);
+            Tap(rows.First().Rect);
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Jewels"));
+            g.Game.RunUntilIdle(600, 10);
             // The filled socket's pop-up tells the runes it costs; its button takes the jewel out.
             Assert.True(g.Game.Click("socket0"));
             Assert.Contains("UILabel \"" + KnightGearGame.RunesPerRemove + "\" <tokenCost>", Widgets.Visible());
@@ -518,6 +528,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Equal(made + 1, MyItems.instance().countForItem(ids[1]));
             Assert.Equal(left, MyItems.instance().countForItem(ids[0]));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<fortress.Views.Jewel.Widgets.JewelScrollViewItem>(), r => r.gameObject.activeInHierarchy && r.viewObject?.jewelData.id == ids[1]);
+            Assert.Contains("UILabel \"" + (made + 1) + "\" <count>", Widgets.Visible());
         } finally { Home(); }
     }
 
