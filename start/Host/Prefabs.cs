@@ -79,8 +79,8 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills.
-            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
             return go;
@@ -989,6 +989,18 @@ namespace GameHost {
                     break;
                 case Input2Page p:
                     Place((p.btnPrev, 20, 0, 100, 40), (p.inputPage, 200, 0, 100, 40), (p.l_total, 300, 0, 80, 40), (p.btnGo, 390, 0, 100, 40), (p.btnNext, 520, 0, 100, 40));
+                    break;
+                // An event's prize page: a pop-up over the mask, its frame around the paper (the code places the title's strip
+                // and the paper), the title, the congratulations and the line over the prizes' list, the OK button under it; a
+                // prize's row: its picture, name and count.
+                case EventAwardMenu a:
+                    Place((a.mask, 0, 0, 640, 960), (a.labelFrame, 20, 115, 600, 700), (a.bg_Flower, 40, 215, 560, 90), (a.titleText, 100, 145, 440, 55),
+                        (a.lCongrats, 60, 225, 520, 70), (a.bg_Line, 50, 305, 540, 4), (a.prizeList, 50, 315, 540, 390), (a.btn_OK, 220, 720, 200, 70));
+                    break;
+                case NewSubItem i:
+                    i.rect = new Rect(0, 0, 540, 110);
+                    Place((i.backLabel, 0, 0, 540, 110), (i.icon, 15, 10, 90, 90), (i.pic, 15, 10, 90, 90), (i.frame, 15, 10, 90, 90),
+                        (i.gearItemColor, 15, 10, 90, 90), (i.title, 125, 15, 400, 40), (i.description, 125, 60, 400, 35));
                     break;
                 // A chat line (the code sets its heights and the message's place): the rules' row (its picture, text
                 // and line), a player's line with its picture, name, time, message and help button.

@@ -37,12 +37,18 @@ public class EventQuestJobTests
             Assert.True(game.RunUntil(() => done.Args != null, 300));
             Assert.Equal(new[] { "901", me, "902" }, Ids(center.getCurEventCurPageList(), "tvuid"));
 
-            var prize = new Done();
-            center.reqGetPrize("7", prize);
-            Assert.True(game.RunUntil(() => prize.Args != null, 300));
-            var got = (object[])(prize.Args[0] as UnityScript.Lang.Array).ToBuiltin(typeof(object));
+            // The event's Claim opens its prize page: the prizes in its rows, under its words; its OK closes it.
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Glory"));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Button", "Claim"), 300));
+            var page = Open<EventAwardMenu>(game, "Claim");
+            var got = (object[])page.prizeList.Datas.ToBuiltin(typeof(object));
             Assert.Equal((2, 3), ((got[0] as InventoryInfo).id, (got[0] as InventoryInfo).quant));
             Assert.Equal(40, (got[1] as GloryEventReward).gloryCount);
+            UnityEngine.Rect first = UnityEngine.GUIRecorder.Find("15-Minute Speed Up", "Label").Rect, second = UnityEngine.GUIRecorder.Find("40", "Label").Rect;
+            Assert.True(first.y > page.lCongrats.rect.yMax && second.y > first.y, game.Screen());
+            Tap(game, "OK");
+            Assert.True(MenuMgr.instance.GetCurMenu() is EventCenterMenu);
             Assert.Equal(5, MyItems.instance().countForItem(2));
             Assert.Equal("2", center.getOneEventData("7")["prize"].Value.ToString());
             // Claimed: the server refuses a second claim, no item comes.

@@ -326,7 +326,7 @@ public class MarchTests : IDisposable
 
     // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
     // button, which opens the boss's screen, whose attack button opens the march. The server counts the troops on
-    // the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1.
+    // the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1. Its head's home button closes it.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
@@ -359,6 +359,8 @@ public class MarchTests : IDisposable
         Assert.Equal(2, first["reward"]["a0"]["num"].INT32());
         Assert.Equal(25, second["score"].INT32());
         Assert.Equal("2", second["rank"].Value);
+        Assert.True(g.Click("homeBtn"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
     }
 
     // The might board of the world: the players by might, a name searched.
