@@ -64,6 +64,9 @@ namespace GameServer {
                             units["unt" + unit] = Num(units["unt" + unit]) + Num(f.Value);
                         }
                     SetKnightStatus(seed, cid, (int)Num(march["knightId"]), 1);
+                    // A campaign or world boss march ends on the client when it hears status 0 (its troops back).
+                    if (Num(march["marchType"]) is 10 or 16 or 17)
+                        News(player, cid, march)["marchStatus"] = 0;
                     marches.Remove(m.Key);
                 }
             }
