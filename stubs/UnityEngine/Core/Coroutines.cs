@@ -122,12 +122,12 @@ namespace UnityEngine {
         public static bool HasTimer(MonoBehaviour owner, string method) =>
             timers.Exists(t => !t.cancelled && t.owner == (object)owner && t.method == method);
 
-        // Due timers fire once per frame; a repeating one moves on by its rate.
+        // Due timers fire once per frame, as the engine's do on inactive objects and prefabs too; a repeating one moves on by its rate.
         internal static void RunTimers() {
             foreach (var t in timers.ToArray()) {
                 if (t.cancelled) continue;
                 if (t.owner.destroyed) { t.cancelled = true; continue; }
-                if (Time.time < t.at || !CanRun(t.owner)) continue;
+                if (Time.time < t.at) continue;
                 if (t.repeat >= 0) t.at += t.repeat; else t.cancelled = true;
                 var m = Messages.Find(t.owner.GetType(), t.method, null, false);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
