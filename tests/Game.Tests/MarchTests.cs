@@ -285,6 +285,15 @@ public class MarchTests : IDisposable
         Assert.Equal((1, 1235L, 13, 100L), (map.curKeys, level.ScoreDetail.stt, level.resultXp, level.Res[0]));
         Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
         Assert.InRange(Gold(g), gold + 100, gold + 110);
+        // Fought again once its march is back (its 75 survivors join the 60 left in the city).
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 135);
+        Assert.True(g.Click("npc"));
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
+        g.RunUntilIdle(600, 10);
+        SendMarch(g, () => Assert.True(g.Click("Attack")), 135).btn_next.Click(null);
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
 
         // The campaign's world board: the player above another who has not played.
         int other = SignUp(g, "device-2");
