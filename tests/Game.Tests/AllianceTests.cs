@@ -124,6 +124,13 @@ public class AllianceTests
         Wait(g, () => ServerAlliance(g)["members"][other.ToString()] != null);
         Assert.True(g.Click("Members"));
         Wait(g, () => Shown("Button", "Player" + other) && Shown("Button", "Player" + Me));
+        // Closed and opened again, the menu shows its Info and Members tabs.
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        OpenAlliance(g, "Ash");
+        Assert.True(Shown("Label", "Chancellor:"));
+        Assert.True(g.Click("Members"));
+        Wait(g, () => Shown("Button", "Player" + other) && Shown("Button", "Player" + Me));
     }
 
     [Fact]

@@ -177,9 +177,10 @@ namespace UnityEngine {
             behaviours.RemoveAll(b => b.destroyed);
         }
 
-        // OnDisable and OnDestroy run, then the object counts as null.
+        // OnDisable and OnDestroy run, then the object counts as null. A loaded asset is refused, as the engine does.
         internal static void DestroyNow(Object obj) {
             if (obj.destroyed) return;
+            if (Resources.Holds(obj)) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
             switch (obj) {
                 case GameObject go:
                     var tree = go.Tree().ToList();

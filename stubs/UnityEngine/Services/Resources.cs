@@ -93,6 +93,12 @@ namespace UnityEngine {
         public static Object Load(string path) => store.Load(path, null);
         public static Object Load(string path, Type systemTypeInstance) => store.Load(path, systemTypeInstance);
         public static T Load<T>(string path) where T : Object => store.Load(path, typeof(T)) as T;
+        // A loaded asset, or a part of a loaded prefab.
+        internal static bool Holds(Object o) {
+            var go = o as GameObject ?? (o as Component)?.gameObject;
+            Object root = ReferenceEquals(go, null) ? o : go.transform.root.gameObject;
+            return store.All.Any(a => ReferenceEquals(a, o) || ReferenceEquals((a as Component)?.gameObject ?? a, root));
+        }
 
         // The asset leaves the loaded set (the next load makes a new one); references to it stay usable.
         public static void UnloadAsset(Object assetToUnload) {
