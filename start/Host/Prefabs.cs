@@ -79,8 +79,9 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills.
-            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the battle's replay.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "AllianceReplayMenuPaneImpl") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
             return go;
@@ -97,6 +98,21 @@ namespace GameHost {
             var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
             prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
             prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
+        }
+
+        // The battle's replay that the replay pane copies (its model): its view with the sides' places, the wall's and the
+        // vehicle's figures, a troop's figure to copy and the log's label, and the state machine that plays it (ReplayFsm).
+        static void Replay(GameObject replay) {
+            var view = replay.AddComponent<fortress.Views.AllianceWar.Replay.ReplayView>();
+            Parts(replay, view);
+            object F(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+            foreach (string figure in new[] { "citywallGameobject", "vehicleGameobject" })
+                Child((GameObject)F(view, figure), "figure").AddComponent<fortress.Views.AllianceWar.Replay.EntityWidget>();
+            // A troop's figure shows its name to a dozen letters.
+            F(view, "troopPrefab").GetType().GetField("nameLength", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(F(view, "troopPrefab"), 12);
+            ((UITextList)F(view, "textList")).gameObject.AddComponent<UILabel>();
+            replay.AddComponent<PlayMakerFSM>();
+            replay.AddComponent<ReplayFsm>();
         }
 
         // A knight's skills (SkillLearningMenuPane): a slot's info and upgrade buttons show with its skill, its learn

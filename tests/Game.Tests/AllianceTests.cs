@@ -553,6 +553,13 @@ public class AllianceTests
             .Select(o => o.GetComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>()).FirstOrDefault(m => m != null)) != null);
         Assert.Equal(new[] { "Oak", "Keep" }, shown.GetReplayData().entityInfoData.Select(e => e.name));
         Assert.Equal(2, shown.GetReplayData().GetRoundCount());
+        // It is drawn (the attackers' troop by its name, the rounds in the log); its home button closes it, then the mail's.
+        Wait(g, () => g.Screen().Contains("UILabel \"Oak\" <attackNameLabel>") && g.Screen().Contains("Round 2"));
+        Assert.True(g.Click("homeBtn"));
+        Wait(g, () => MenuMgr.getInstance().Top() is EmailMenu);
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("button_home_normal"));
+        Wait(g, () => MenuMgr.getInstance().Top() is not EmailMenu);
     }
 
     [Fact]
