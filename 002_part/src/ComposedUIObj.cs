@@ -97,7 +97,7 @@ public class ComposedUIObj : UIObject
 	}
 
 	/// <summary>
-	/// Places the visible added parts one below the other from the top.
+	/// Places the visible added parts one below the other from the top; the group is as tall as they are.
 	/// </summary>
 	public virtual void AutoLayout()
 	{
@@ -112,6 +112,7 @@ public class ComposedUIObj : UIObject
 			obj.rect.y = y;
 			y += obj.rect.height;
 		}
+		rect.height = y;
 	}
 
 	protected System.Collections.Generic.IEnumerable<UIObject> AllParts()

@@ -611,8 +611,8 @@ namespace GameHost {
         // condition, its submit and cancel buttons; the scout's title, place,
         // time and its two buttons; the wall's tabs, their rows and its training; the rally point's, the
         // barracks', the embassy's and the watchtower's tabs; the march menu, the bookmarks, the campaign (and a level's pop-up), the city list and their rows;
-        // the items' screens (the inventory, a sale, the gamble, the boosts, a speed-up) and their rows; the wheel game and its
-        // prize; the academy's technologies (and a technology's page) and the museum's artifact kinds and artifacts;
+        // the items' screens (the inventory, a sale, the gamble, the boosts and a boost's page, a speed-up) and their rows; the wheel game and its
+        // prize; the academy's technologies (and a technology's page) and the museum's artifact kinds, artifacts and an artifact's claim;
         // the build menu's details of a building, a troop's training and the requirements' box they share.
         static void Layout(Component c) {
             switch (c) {
@@ -1203,6 +1203,23 @@ namespace GameHost {
                     Place((i.itemIcon, 20, 15, 90, 90), (i.itemIconMask, 20, 15, 90, 90), (i.itemDescription, 125, 10, 370, 60), (i.leftTimeIcon, 125, 75, 30, 30),
                         (i.leftTime, 160, 75, 330, 30), (i.alert, 125, 75, 370, 30), (i.btnGoto, 0, 0, 640, 120), (i.labelGoto, 560, 35, 50, 50), (i.divideline, 15, 116, 610, 4));
                     break;
+                // A boost's page in the list's place: its back button over its scroll view, which stacks the summary (the boost's
+                // picture, what it does, the clock and the time left), its groups (a title over the boosts, each a picture, its
+                // figure and its time, which the code places), the combat boosts' line and text, and the items' rows with a
+                // spacer between them; an item's row: its picture, name and description, the price (and the sale's) over its
+                // use (buy and use) button and the count owned under it (the code sets the tops and heights it sets).
+                case BuffSubMenu s:
+                    s.rect = new Rect(0, 100, 640, 840);
+                    Place((s.btnBack, 10, 5, 90, 50), (s.scrollView, 0, 60, 640, 780), (s.summaryCom, 0, 0, 640, 130), (s.icon, 20, 10, 100, 100),
+                        (s.description, 130, 10, 490, 60), (s.clockIcon, 130, 80, 30, 30), (s.timer, 165, 80, 300, 30), (s.buffGroup, 0, 0, 640, 140),
+                        (s.buffGroup.header, 0, 0, 640, 40), (s.buffGroup.title, 20, 0, 600, 40), (s.buffGroup.back, 0, 40, 640, 100), (s.buffGroup.icon, 0, 0, 60, 60),
+                        (s.buffGroup.tip, 0, 0, 100, 30), (s.buffGroup.timer, 0, 0, 170, 30), (s.line2, 20, 0, 600, 4), (s.description2, 20, 0, 600, 60), (s.blankErea, 0, 0, 640, 10));
+                    break;
+                case BuffSubMenuItem i:
+                    Place((i.sub_bg, 0, 0, 640, 160), (i.sub_icon, 20, 30, 100, 100), (i.sub_name, 130, 5, 320, 35), (i.sub_des, 130, 40, 320, 100),
+                        (i.sub_btn, 460, 40, 160, 60), (i.sub_own, 460, 125, 160, 30), (i.sub_diomand, 460, 8, 30, 30), (i.sub_gem, 495, 15, 60, 25),
+                        (i.sub_deleteLine, 495, 20, 0, 2), (i.sub_salePrice, 560, 15, 60, 25), (i.sub_saleIcon, 410, 10, 45, 25));
+                    break;
                 // A speed-up: its title, the time left and its bar, the instant finish and the gems, the items' list; an
                 // item's row: its picture, name, description, count (or price) and the use (buy and use) button.
                 case SpeedUpMenu m:
@@ -1404,6 +1421,20 @@ namespace GameHost {
                     Place((Part(i, "lbl_icon"), 10, 10, 100, 100), (Part(i, "btnPic"), 10, 10, 100, 100), (i.texLabel, 10, 115, 100, 30), (Part(i, "lbl_x"), 80, 80, 30, 30),
                         (info, 120, 0, 350, 160), (Part(i, "btnClaim"), 480, 20, 150, 50), (Part(i, "lb_available"), 480, 80, 150, 60), (batch, 0, 160, 640, 100),
                         (i.sliderFrame, 120, 5, 260, 40), (i.slider, 130, 10, 240, 30), (i.changeCnt, 390, 5, 80, 40));
+                    break;
+                // An artifact's claim (a pop-up whose top and height are the code's): the artifact's name, picture and description,
+                // its mark, the line, the requirement and the pieces' box with their rows, and the claim button (the code stacks
+                // them under the picture); a piece's row: its picture and mark, name (a gear's), description (a gear's rarity),
+                // the count owned (and a gear's Select) and its separator.
+                case ArtifactPopup p:
+                    p.rect = new Rect(20, 0, 600, 960);
+                    ArtifactItemDetail ad = p.artifact;
+                    PieceItemDetail pr = ad.gearPiecePrefab;
+                    ad.rect = new Rect(0, 70, 600, 0);
+                    Place((ad.lblBg, 140, 0, 440, 40), (ad.lbl_icon, 20, 0, 100, 100), (ad.lblDes, 140, 45, 440, 55), (ad.lbl_x, 0, 0, 30, 30), (ad.line, 20, 0, 560, 4),
+                        (ad.requireLabel, 20, 0, 560, 30), (ad.piecesBg, 10, 0, 580, 0), (ad.pieceList, 10, 0, 580, 0), (ad.btnClaim, 200, 0, 200, 60),
+                        (pr.lblIcon, 10, 15, 90, 90), (pr.iconState, 75, 80, 30, 30), (pr.lblName, 115, 10, 300, 35), (pr.labelArmName, 115, 10, 300, 35),
+                        (pr.lblDes, 115, 45, 300, 65), (pr.texLabel, 115, 45, 300, 30), (pr.lblOwn, 420, 10, 150, 35), (pr.btnSelect, 420, 55, 150, 50), (pr.labelSeparator, 10, 116, 560, 4));
                     break;
                 // A building's details under the menu's tabs: the picture, the description, the next level's title and text
                 // (and the help button) over the status (its line and time over the two buttons, which the code moves to its columns, the instant

@@ -87,8 +87,11 @@ public class BuildingMenuTests
         var game = NewPlayer.OnTheMainScreen();
         try {
             EngineHost.RethrowExceptions = true;
-            game.Server.Edit(s => s["museum"] = System.Text.Json.Nodes.JsonNode.Parse("{\"t20\":{\"artifacts\":[{\"id\":701,\"category\":4401," +
-                "\"pieces\":{\"4301\":3},\"reward\":{\"4401\":1},\"limitQuantity\":2}],\"categoryOrder\":{\"c4401\":0}}}"));
+            game.Server.Edit(s => {
+                s["museum"] = System.Text.Json.Nodes.JsonNode.Parse("{\"t20\":{\"artifacts\":[{\"id\":701,\"category\":4401," +
+                    "\"pieces\":{\"4301\":3},\"reward\":{\"4401\":1},\"limitQuantity\":2}],\"categoryOrder\":{\"c4401\":0}}}");
+                GameServer.City.AddItem(s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject(), 4301, 3);
+            });
             Building.instance().openStandardBuilding(20, 32);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is MuseumBuilding, 300));
             game.RunUntilIdle(600, 10);
@@ -100,12 +103,22 @@ public class BuildingMenuTests
             Assert.True(row.yMin > 200 && row.yMax < 960, row.ToString());
             game.Tap(row.center.x, row.center.y);
             Assert.IsType<ArtifactDetailScrollView>(((NavigatorController)museum.getmyNavigator()).topUI);
-            // The kind's artifact: what it gives, the pieces it needs (none of the 3 owned), the claims left and its claim button.
+            // The kind's artifact: what it gives, the pieces it needs (the 3 owned), the claims left and its claim button.
             game.RunUntilIdle(600, 10);
-            foreach (string shown in new[] { "X 1\"", " 0/3\"", "\"Claims left: 2\"" })
+            foreach (string shown in new[] { "X 1\"", " 3/3\"", "\"Claims left: 2\"" })
                 Assert.Contains(shown, game.Screen());
             Rect claim = GUIRecorder.Find("Claim", "Button").Rect;
             Assert.True(claim.yMin > 210 && claim.yMax < 960, claim.ToString());
+            // A tap on the row (under its claims left) opens its claim: the piece's row and the claim button, which makes it.
+            game.Tap(claim.center.x, GUIRecorder.Find("Claims left: 2").Rect.yMax + 30);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArtifactPopup, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Owned:3/3\"", game.Screen());
+            Assert.True(GUIRecorder.Find("Claim", "Button").Rect.yMin > GUIRecorder.Find("Owned:3/3").Rect.yMax);
+            Assert.True(game.Click("Claim"));
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(4401) == 1, 300));
+            Assert.Equal(0, MyItems.instance().countForItem(4301));
+            game.Server.Edit(s => Assert.Equal(1L, (long)s["players"][Datas.instance().tvuid().ToString()]["seed"]["items"]["i4401"]));
         } finally { CityJobTests.End(game); }
     }
 }

@@ -365,6 +365,11 @@ public class ItemJobTests
             Assert.Contains("\"Beginner protection\"", game.Screen());
             Assert.True(game.Click("Food production boost"));
             Assert.IsType<BuffSubMenu>(((NavigatorController)(MenuMgr.instance.GetCurMenu() as BuffMenu).getmyNavigator()).topUI);
+            // Its page at once: the time left under what it does, and the food boosts' rows, one under another on the screen.
+            game.RunUntilIdle(600, 10);
+            Assert.True(GUIRecorder.Find("23:5").Rect.y > GUIRecorder.Find("Food production boost").Rect.y);
+            Rect[] rows = GUIRecorder.FindAll("Food Boost (", "Label").Select(r => r.Rect).ToArray();
+            Assert.True(rows.Length == 2 && rows[0].y > 200 && rows[1].y >= rows[0].y + 160 && rows[1].yMax < 960, string.Join(" ", rows));
         } finally { End(game); }
     }
 }
