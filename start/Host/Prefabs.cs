@@ -1430,7 +1430,7 @@ namespace GameHost {
                     p.rect = new Rect(20, 0, 600, 960);
                     ArtifactItemDetail ad = p.artifact;
                     PieceItemDetail pr = ad.gearPiecePrefab;
-                    ad.rect = new Rect(0, 70, 600, 0);
+                    ad.rect = new Rect(0, 70, 600, 400);
                     Place((ad.lblBg, 140, 0, 440, 40), (ad.lbl_icon, 20, 0, 100, 100), (ad.lblDes, 140, 45, 440, 55), (ad.lbl_x, 0, 0, 30, 30), (ad.line, 20, 0, 560, 4),
                         (ad.requireLabel, 20, 0, 560, 30), (ad.piecesBg, 10, 0, 580, 0), (ad.pieceList, 10, 0, 580, 0), (ad.btnClaim, 200, 0, 200, 60),
                         (pr.lblIcon, 10, 15, 90, 90), (pr.iconState, 75, 80, 30, 30), (pr.lblName, 115, 10, 300, 35), (pr.labelArmName, 115, 10, 300, 35),
