@@ -1478,8 +1478,9 @@ public partial class MainChrom : Menu
         UpdateMiniGameBtns(GameMain.unixtime());
         UpdateChatText();
         UpdateHead();
-        // The building queue's rows count down; those that ended leave it.
+        // The building and march queues' rows count down; those that ended leave them.
         buidingList.UpdateData();
+        marchList.UpdateData();
     }
 
     // The head: the player's name, level, might and gems, the city's name and place, and the city's

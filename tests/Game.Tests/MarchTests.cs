@@ -263,6 +263,13 @@ public class MarchTests : IDisposable
         // Within half a tile (48 of the screen) of the way (the marker sits a little off its tiles).
         Assert.InRange(at["troopObj(Clone)"].x, at["l_1_t_1"].x - 48, at["l_4_t_2"].x + 48);
         Assert.InRange(at["troopObj(Clone)"].y, at["l_4_t_2"].y - 48, at["l_1_t_1"].y + 48);
+        // The chrome's line of the march counts down its way there and back, and leaves when the troops are home.
+        static string Line() => UnityEngine.GUIRecorder.Records.Select(r => r.Text).FirstOrDefault(t => t != null && (t.StartsWith("Attacking (4,2) ") || t.StartsWith("Returning ")));
+        string first = Line();
+        Assert.NotNull(first);
+        Wait(g, () => Line() != null && Line() != first);
+        Wait(g, () => Line()?.StartsWith("Returning ") == true);
+        Wait(g, () => Line() == null);
     }
 
     // The campaign from the chrome's button (on its elite tab: the server opens it to a new player): its campaign tab
