@@ -806,6 +806,12 @@ namespace GameHost {
                         (r.reprotAttackerFought, 70, 40, 200, 30), (r.reprotAttackerSurvive, 270, 40, 150, 30), (r.defenderRace, 20, 80, 40, 40), (r.reportDefender, 70, 75, 120, 30),
                         (r.reportDefenderDes, 190, 75, 430, 30), (r.reprotDefenderFought, 70, 110, 200, 30), (r.reprotDefenderSurvive, 270, 110, 150, 30));
                     break;
+                // A mail's (or a report's) page: its back button reads Back, its previous and next buttons are pictures
+                // (blank placeholders named after the buttons, as the tile pop-up's).
+                case BaseSubEmail s:
+                    s.btnBack.txt = fortress.Data.getArString("Common.Back");
+                    foreach (Button b in new[] { s.btnPre, s.btnNext }) b.mystyle.normal.background = new Texture2D(50, 50) { name = b.name };
+                    break;
                 // The chat (a menu of the scene): its tabs and the settings button beside them, the notice's row, the
                 // line and tips of a player without an alliance, the private tab's edit button, and the input bar at
                 // the bottom, whose box holds the field, the send and request buttons and the private tab's counts

@@ -56,6 +56,14 @@ public class MailTests
         Message.getInstance().ViewInbox(fortress.Global.INT32(row["messageId"]), new DelegateCallable(new Action<HashObject>(b => body = b)), false);
         Assert.Equal("Gold for you", (body as HashObject)["messageBody"].Value);
         Assert.Equal("1", Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, 0)["messageRead"].Value);
+
+        // Opened from its row, the mail is left by its back button.
+        Assert.True(g.Click("Tribute"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Label", "Gold for you"));
+        Assert.True(g.Click("Back"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(!Shown("Label", "Gold for you") && Shown("Button", "Compose"));
     }
 
     [Fact]
