@@ -65,16 +65,19 @@ public class DownloadGds
 
 	/// <summary>
 	/// The player's race strings always; the other race's (race 1 or 2) and the third string file
-	/// (slot 3) when the server gives them a version.
+	/// (slot 3) when the server gives them a version. The race's file, whose save lets the start go
+	/// on (SaveGdsToLocal.loadCompleteStr), is asked for once the shared file 3 is queued to be saved.
 	/// </summary>
 	public static void DownloadStrGds(int strGdsVersion, int raceId, int otherStrVersion, int thirdStrVersion)
 	{
 		int otherRaceId = raceId == 1 ? 2 : 1;
-		Download("string", strGdsVersion, null, raceId, delegate(byte[] bytes) { Save(SaveGdsToLocal.STR_GDS, strGdsVersion, raceId, bytes); });
+		Action raceStrings = delegate() { Download("string", strGdsVersion, null, raceId, delegate(byte[] bytes) { Save(SaveGdsToLocal.STR_GDS, strGdsVersion, raceId, bytes); }); };
 		if (otherStrVersion != CheckGds.UNUSED_DOWNLOAD)
 			Download("otherString", otherStrVersion, null, otherRaceId, delegate(byte[] bytes) { Save(SaveGdsToLocal.STR_GDS, otherStrVersion, otherRaceId, bytes); });
 		if (thirdStrVersion != CheckGds.UNUSED_DOWNLOAD)
-			Download("thirdString", thirdStrVersion, null, 3, delegate(byte[] bytes) { Save(SaveGdsToLocal.STR_GDS, thirdStrVersion, 3, bytes); });
+			Download("thirdString", thirdStrVersion, null, 3, delegate(byte[] bytes) { Save(SaveGdsToLocal.STR_GDS, thirdStrVersion, 3, bytes); raceStrings(); });
+		else
+			raceStrings();
 	}
 
 	public static void DownloadGdsTxt(int gdsVersion)

@@ -137,6 +137,10 @@ public class MainChromeTests
         Assert.True(game.Click("OK"));
         Assert.True(game.RunUntil(() => MenuMgr.instance?.MainChrom != null && GameMain.instance()?.getSeed() != null, 6000));
         Assert.Equal("fr", Datas.instance().getGameLanguageAb());
+        // The next start's main screen (its gamble greets the player) has the words of the chrome's buttons.
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GambleMenu, 3000));
+        Assert.Contains("\"Inventory\"", game.Screen());
+        Assert.Contains("\"Building\"", game.Screen());
     }
 
     [Fact]
