@@ -282,7 +282,10 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 			Hashtable helpData = new Hashtable();
 			helpData.Add("dlv", speedUpData.level);
 			helpData.Add("dName", speedUpData.itemName);
-			ChatData.getInstance().helpInviterItem(helpData);
+			if (fortress.Data.bChatSocket)
+				SocketConnect.getInstance().helpInviterItem(helpData);
+			else
+				ChatData.getInstance().helpInviterItem(helpData);
 		}
 	}
 

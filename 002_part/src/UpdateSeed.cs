@@ -957,8 +957,10 @@ public class UpdateSeed
 	}
 
 	public virtual void update_help_research(object updateResearch){
+		Alliance.getInstance().updateAllianceHelpData(updateResearch as HashObject);
 	}
 	public virtual void update_help_construct(object updateConstruct){
+		Alliance.getInstance().updateAllianceHelpData(updateConstruct as HashObject);
 	}
 
 	public virtual void update_players(HashObject players){

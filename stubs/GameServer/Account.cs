@@ -356,11 +356,31 @@ namespace GameServer {
             };
             if (Marches.TakeNews(Players.Require(r)) is JsonNode news)
                 answer["updateMarch"] = news;
+            // The help that members gave on the player's buildings and research since it last heard:
+            // with the chat on the socket (the client polls no chat, whose helpObj brings it), here.
+            if (Server.SocketPort > 0 && Players.Require(r)["helpReceived"] is JsonObject help) {
+                answer["updateHelpConstruct"] = Helps(help, "b_");
+                answer["updateHelpResearch"] = Helps(help, "t_");
+                Players.Require(r).Remove("helpReceived");
+            }
             foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge" })
                 if (seed[key] != null)
                     answer[key] = Copy(seed[key]);
             Events.SetGeEvent(r.State, Players.Require(r), answer);
             return answer;
+        }
+
+        /// <summary>The helps of one kind ("b_" buildings, "t_" research) by city, as helpObj holds them.</summary>
+        static JsonObject Helps(JsonObject help, string kind) {
+            var helps = new JsonObject();
+            foreach (var city in help) {
+                var items = new JsonObject();
+                foreach (var item in (JsonObject)city.Value)
+                    if (item.Key.StartsWith(kind))
+                        items[item.Key] = item.Value.DeepClone();
+                helps[city.Key] = items;
+            }
+            return helps;
         }
 
         /// <summary>The asset bundles the server offers (checkAssetBundles.php): where they are and their versions.</summary>

@@ -532,7 +532,7 @@ namespace GameServer {
             entry["a7"] = cur + 1;
             entry["a8"] = max;
             helpers.Add(Id(helper));
-            // The member hears of it with the next chat poll (helpObj).
+            // The member hears of it with the next chat poll (helpObj), or seed refresh while its chat is on the socket.
             JsonObject received = Obj(Obj(inviter, "helpReceived"), "city" + cityId);
             string itemKey = (building ? "b_" : "t_") + dataId;
             JsonArray list = received[itemKey] as JsonArray ?? (JsonArray)(received[itemKey] = new JsonArray());

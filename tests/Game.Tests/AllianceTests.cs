@@ -196,6 +196,8 @@ public class AllianceTests
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("Post"));
         Wait(g, () => Shown("Label", "Your alliance was asked for help."));
+        // The ask's line in the alliance chat, which is on the socket.
+        Assert.Contains(SocketConnect.getInstance().getAllianceItem().ToBuiltin(typeof(object)).Cast<System.Collections.Hashtable>(), i => Equals(i["type"], "fInitiate"));
         var ask = Assert.Single(ServerAlliance(g)["helpAsks"].AsArray());
         Assert.Equal((Me, build.id), ((int)ask["inviterId"], (int)ask["dataId"]));
 
@@ -204,6 +206,9 @@ public class AllianceTests
         JsonNode entry = null;
         g.Server.Edit(s => entry = ((JsonObject)s["players"][Me.ToString()]["seed"]["queue_con"]["city" + City]).First().Value.DeepClone());
         Assert.Equal((1, Math.Max(end - 60, GameServer.Server.Now)), ((int)entry["a7"], (long)entry["a4"]));
+        // The player's game hears of it with its seed's refresh: the build ends with the server's time.
+        Wait(g, () => build.help_cur == 1);
+        Assert.Equal((long)entry["a4"], build.endTime);
     }
 
     [Fact]
@@ -448,7 +453,7 @@ public class AllianceTests
     }
 
     [Fact]
-    public void AMembersHelpShortensTheBuildWhenTheChatPollBringsIt()
+    public void AMembersHelpShortensTheBuildWhenTheSeedRefreshBringsIt()
     {
         using var g = Boot();
         Create(g, "Larch");
@@ -466,9 +471,7 @@ public class AllianceTests
         var help = Post(g, "giveHelp", "device-2", other, ("inviterId", Me), ("type", 1), ("cityId", City), ("dataId", build.id), ("dataLv", build.level));
         Assert.True((bool)help["ok"], help.ToJsonString());
         long given = GameServer.Server.Now;
-        // The player's chat poll (over HTTP, as the game polls with the chat socket off).
-        ChatData.getInstance().Init();
-        ChatData.getInstance().getChat();
+        // The player's seed refresh (every 30 seconds; the chat is on the socket, so no chat poll).
         Wait(g, () => build.help_cur == 1);
         Assert.Equal(10, build.help_max);
         // A minute off the time left, not past the time of the help.
