@@ -113,6 +113,8 @@ namespace GameHost {
             Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
             var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
+            // The learn page's view is on the page that slides in and out (hidden on the way back to the skills).
+            enroll.transform.parent = ((Component)F(view, "learnSkillRect")).transform;
             var learn = (UIButton)F(enroll, "btnEnroll");
             learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");

@@ -239,6 +239,11 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Null(server["pendingSkills"]?[kid.ToString()]);
             string name = "KSkill.SkillName_" + Num(server["knightSkills"][kid.ToString()]["slot1"]);
             Assert.True(g.Game.RunUntil(() => Empty() == empty - 1 && g.Game.Screen().Contains("UILabel \"" + Datas.getArString(name) + "\" <lblName>"), 600));
+            // The learn page left with the learn; once more (another knight's empty slot): one free learn fewer.
+            Assert.DoesNotContain("Free learns left", g.Game.Screen());
+            Assert.True(g.Game.Click("btnLearning"));
+            g.Game.RunUntilIdle(600, 60);
+            Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
             Assert.True(g.Game.Click("homeBtn"));
             g.Game.RunUntilIdle(600, 10);
         } finally {
