@@ -1116,6 +1116,18 @@ namespace GameHost {
                         (m.tie, 0, 0, 100, 50), (m.ore, 0, 0, 100, 50), (m.xp, 0, 0, 100, 50), (m.Action_con, 0, 730, 640, 230), (m.labelStamina, 0, 100, 300, 40),
                         (m.attackBtn, 0, 0, 0, 60), (m.resetBtn, 0, 0, 0, 60), (m.detailsBtn, 0, 0, 0, 60));
                     break;
+                // A campaign map, a page of its chapter's list; a locked one's lock page over it: its lock, and under it its
+                // words, the keys it takes and its Unlock button.
+                case PVEMapItem m:
+                    m.rect = new Rect(0, 0, 640, 442);
+                    break;
+                case PVEUnlock u:
+                    u.rect = u.Con_Txt.rect = u.Con_LockIcons.rect = new Rect(0, 0, 640, 442);
+                    u.Con_LockIcons.component = new UIObject[] { u.lockUp, u.lockDown };
+                    u.Con_Txt.component = new UIObject[] { u.lockDesc, u.LockkeyIcon, u.LockkeyDesc, u.btnUnlock };
+                    Place((u.lockUp, 270, 40, 100, 80), (u.lockDown, 270, 120, 100, 80), (u.lockDesc, 20, 220, 600, 60), (u.LockkeyDesc, 80, 290, 540, 50),
+                        (u.btnUnlock, 220, 360, 200, 60));
+                    break;
                 // A chapter's row: the button of the whole row, its name, marks and decoration; a group's title row.
                 case ChapterItem i:
                     i.rect = i.btnDefault.rect = i.decoration.rect = new Rect(0, 0, 640, 100);

@@ -102,7 +102,8 @@ namespace GameServer {
                 Obj(chapters, cid.ToString())[map.Key] = map.Value.DeepClone();
             }
             var chain = new JsonObject();
-            foreach (var chapter in chapters) {
+            // Every chapter of the client's table, the locked ones too (a chapter's first map follows the last of the one before).
+            foreach (var chapter in City.Rows(r.Int("campaignType") == 1 ? "elitecampaign" : "campaign")?["chapters"] as JsonObject ?? chapters) {
                 int cid = int.Parse(chapter.Key);
                 chain[chapter.Key] = new JsonObject { ["prev"] = cid - 1, ["next"] = cid + 1 };
             }
@@ -224,11 +225,14 @@ namespace GameServer {
             if (r.Int("isPeriod") == 0 && Num(map["collected_keys"]) < KeysPerMap)
                 throw new Refusal(4004, "the map's keys are not all collected");
             map["map_unlocked"] = 1;
-            string next = (mapId + 1).ToString();
+            // The next map of the client's table: the chapter's next one, else the next chapter's first.
+            string next = (LevelRow((mapId + 1) * 1000L + 1, r.Int("campaignType")) != null ? mapId + 1 : (mapId / 1000 + 1) * 1000 + 1).ToString();
             if (pve["maps"][next] is not JsonObject nextMap)
                 pve["maps"][next] = nextMap = NewMap();
             nextMap["unlocked_me"] = 1;
-            return new JsonObject { ["mapId"] = mapId + 1, ["map"] = nextMap.DeepClone() };
+            // Its first level's record: the client takes a map it has no levels' history of for a locked one.
+            LevelRecord(pve, long.Parse(next) * 1000 + 1, r.Int("campaignType"));
+            return new JsonObject { ["mapId"] = int.Parse(next), ["map"] = nextMap.DeepClone() };
         }
 
         /// <summary>Keys for a map: a master key fills them, a fragment adds one, gems buy them all.

@@ -294,6 +294,11 @@ namespace GameServer {
             map["collected_keys"] = Num(map["collected_keys"]) + keyDropped;
             if (keyDropped > 0)
                 map["activated"] = 1;
+            // The last level of the chapter's last map won (the client's table): the next chapter opens, its first map
+            // locked till this map's keys open it.
+            long nextChapter = ((chapterId + 1) * 1000 + 1) * 1000L + 1;
+            if (won && Campaign.LevelRow(lid + 1, type) == null && Campaign.LevelRow((mapId + 1) * 1000L + 1, type) == null && Campaign.LevelRow(nextChapter, type) != null)
+                pve["maps"][(nextChapter / 1000).ToString()] ??= new JsonObject { ["collected_keys"] = 0, ["unlocked_me"] = 0, ["activated"] = 0, ["map_unlocked"] = 0 };
             // A win's reward (the level's row): gold and resources to the city, in the report as the client reads it.
             var reward = new JsonObject();
             if (won && Campaign.LevelRow(lid, type)?["reward"] is JsonObject row) {

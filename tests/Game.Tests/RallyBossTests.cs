@@ -59,7 +59,8 @@ public class RallyBossTests : IDisposable
         Assert.Equal((had, had), (MyItems.instance().countForItem(1), ServerItems(g, 1)));
     }
 
-    // The elite campaign, the tab the campaign opens on: level 1001001 holds 260 enemies.
+    // The elite campaign, the tab the campaign opens on: level 1001001 holds 260 enemies. Its map's keys open chapter 2's map,
+    // the last one a key fragment used from My Items.
     [Fact]
     public void AnEliteMarchFacesTwiceTheEnemyAndAKeyFragmentAddsAKey()
     {
@@ -72,11 +73,47 @@ public class RallyBossTests : IDisposable
         // Won with 130 lost: ten points an enemy less the losses.
         Assert.Equal((1, 2470L), (map.curKeys, level.ScoreDetail.stt));
         Assert.Equal(17, N(ServerMarches(g).Single().Value["marchType"]));
+        // The map's other level won once the march is back (its key, the second): chapter 2 opens, its map locked till
+        // map 1001 holds three.
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => MySeed["units"]["city" + MarchTests.City]["unt2"].INT32() == 170);
+        Muster(g, 300);
+        SendMarch(g, new Hash { { "levelId", 1001002L }, { "type", 17 }, { "distance", 1 }, { "campaignType", 1 } }, 280).btn_next.Click(null);
+        Wait(g, () => map.curKeys == 2 && MenuMgr.getInstance().Top() is PVEMarchReport);
 
+        // The key fragment in My Items (Misc): its Use there adds the third key.
         long keys = Give(g, 383);
-        MyItems.instance().Use(383);
-        Wait(g, () => map.curKeys == 2);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        // The map's back button, once the map takes touches again (the next chapter's opening plays).
+        var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
+        Wait(g, () => !sub.disabled);
+        g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
+        CityJobTests.Home(g);
+        Assert.True(g.Click("Inventory"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is InventoryMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("My Items") && g.Click("Misc"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Elite Key Fragment"));
+        g.Tap(555, UnityEngine.GUIRecorder.Find("Elite Key Fragment", "Label").Rect.y + 105);
+        Wait(g, () => map.curKeys == 3);
         Assert.Equal((keys, keys), (MyItems.instance().countForItem(383), ServerItems(g, 383)));
+        // Chapter 2's locked map: its Unlock opens it.
+        CityJobTests.Home(g);
+        Assert.True(g.Click("Campaign"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        var row = (ChapterItem)((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).eliteUI_scrollListChapter.items[2];
+        g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Unlock"));
+        Wait(g, () => !PVEManager.instance().GetMapByID(2001, 1).Locked);
+        long open = 0;
+        g.Server.Edit(s => open = N(s["players"][Me.ToString()]["pve"]["t1"]["maps"]["2001"]["unlocked_me"]));
+        Assert.Equal(1, open);
     }
 
     // The alliance's boss on map 1001: the table's boss 1 (level 3, 150 troops of unit 2), 100 life left.
