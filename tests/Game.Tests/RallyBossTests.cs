@@ -86,8 +86,9 @@ public class RallyBossTests : IDisposable
         long keys = Give(g, 383);
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("btnClose"));
-        // The map's back button, once the map takes touches again (the next chapter's opening plays).
+        // The map's back button, once the map takes touches again (its refresh half a second after the report, then the next chapter's opening plays).
         var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
+        g.RunUntilIdle(600, 30);
         Wait(g, () => !sub.disabled);
         g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
         CityJobTests.Home(g);
