@@ -331,6 +331,10 @@ namespace GameServer {
             return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))["data"] : null;
         }
 
+        /// <summary>The columns of the row of id in a CSV table that the client ships (Resources/Data/name.csv); null where there is none.</summary>
+        internal static string[] CsvRow(string name, long id) =>
+            File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", name + ".csv")).Select(l => l.Split(',')).FirstOrDefault(c => c[0] == id.ToString());
+
         static string Race(Request r) => "_" + Num(r.Player?["race"]);
 
         // The times as the client works them out for a player without research, knights, alliance or god

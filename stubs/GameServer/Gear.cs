@@ -169,8 +169,7 @@ namespace GameServer {
         }
 
         /// <summary>The rarity of the kind gdsId in the client's gear table (gear.csv's "rare"); 0 where it has none.</summary>
-        static long Rare(long gdsId) => long.Parse(System.IO.File.ReadLines(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "gear.csv"))
-            .Select(l => l.Split(',')).FirstOrDefault(c => c[0] == gdsId.ToString())?[2] ?? "0");
+        static long Rare(long gdsId) => long.Parse(City.CsvRow("gear", gdsId)?[2] ?? "0");
 
         [Php("gearSell")]
         static JsonObject SellOne(Request r) {

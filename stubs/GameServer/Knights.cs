@@ -267,8 +267,7 @@ namespace GameServer {
         /// <summary>The scrolls that raise a skill type from its level, from the client's knight skill table
         /// (knightSkillCSV's scrolls: "1-2:3101:1;2-3:3101:2", from-to:item:count); null at the top level.</summary>
         static (int item, int count)? SkillScroll(long type, long level) {
-            string[] row = System.IO.File.ReadLines(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "knightSkillCSV.csv"))
-                .Select(l => l.Split(',')).FirstOrDefault(c => c[0] == type.ToString());
+            string[] row = GameServer.City.CsvRow("knightSkillCSV", type);
             string[] step = row?[8].Split(';').Select(s => s.Split(':')).FirstOrDefault(s => s[0] == level + "-" + (level + 1));
             return step == null ? null : (int.Parse(step[1]), int.Parse(step[2]));
         }
