@@ -105,11 +105,10 @@ namespace GameHost {
         static void Replay(GameObject replay) {
             var view = replay.AddComponent<fortress.Views.AllianceWar.Replay.ReplayView>();
             Parts(replay, view);
-            object F(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
             foreach (string figure in new[] { "citywallGameobject", "vehicleGameobject" })
                 Child((GameObject)F(view, figure), "figure").AddComponent<fortress.Views.AllianceWar.Replay.EntityWidget>();
             // A troop's figure shows its name to a dozen letters.
-            F(view, "troopPrefab").GetType().GetField("nameLength", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(F(view, "troopPrefab"), 12);
+            Field(F(view, "troopPrefab"), "nameLength").SetValue(F(view, "troopPrefab"), 12);
             ((UITextList)F(view, "textList")).gameObject.AddComponent<UILabel>();
             replay.AddComponent<PlayMakerFSM>();
             replay.AddComponent<ReplayFsm>();
@@ -119,7 +118,6 @@ namespace GameHost {
         // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill;
         // the learn button opens the learn page, whose Learn button learns one the way its two radio buttons choose.
         static void SkillLearning(fortress.Views.GeneralSkill.SkillLearning.SkillLearningView view) {
-            static object F(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
             var slot = (fortress.Views.GeneralSkill.SkillLearning.SkillItem)F(F(F(F(view, "generalListView"), "itemPrefab"), "skillList"), "itemPrefab");
             ((UIButton)F(slot, "btnInfo")).transform.parent = ((UIButton)F(slot, "btnUpgrade")).transform.parent = slot.notEmptyGo.transform;
             ((UIButton)F(slot, "btnLearning")).transform.parent = slot.emptyGo.transform;
@@ -462,6 +460,8 @@ namespace GameHost {
         };
 
         static FieldInfo Field(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+        // A field's value, public or not.
+        static object F(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
         // A jewel pane's list of the player's jewels (on the models of the provider given), its rows of the type given,
         // and the state machine that hears the list; answers the row's prefab.
