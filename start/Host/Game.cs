@@ -188,11 +188,12 @@ namespace GameHost {
         }
 
         // The game lets go of what it kept (its own restart: the network, its managers, its data), the
-        // engine drops its objects, the server stops.
+        // engine drops its objects, the server keeps the game's time (the next start goes on from it) and stops.
         public void Dispose() {
             try {
                 if (GameMain.instance() != null) GameMain.instance().restartGame();
             } finally {
+                server.Edit(s => s["clock"] = GameServer.Server.Now);
                 EngineHost.Reset();
                 server.Stop();
                 socket.Stop();

@@ -53,7 +53,7 @@ namespace GameServer {
         public static long Now => Clock();
         public static DateTime UtcNow => DateTimeOffset.FromUnixTimeSeconds(Now).UtcDateTime;
 
-        /// <summary>The server's time at its last answer, kept in the state (0: none yet).</summary>
+        /// <summary>The server's time at its last answer or the host's quit, kept in the state (0: none yet).</summary>
         public long LastTime => (long?)state["clock"] ?? 0;
 
         /// <summary>The port of the socket listener, where one runs (0: none).</summary>

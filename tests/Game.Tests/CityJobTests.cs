@@ -285,8 +285,14 @@ public class CityJobTests
             int cid = CityId;
             Open<NewCastleMenu>(game, "Castle");
             Tap(game, "Upgrade");
-            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
             Home(game);
+            // A restart right after the quit goes on from the game's time at the quit (its time since the last
+            // request counts): the castle's time left is what it was, less the new start's.
+            game.Frames(300);
+            long left = BuildingQueueMgr.instance().first(cid).endTime - GameMain.unixtime();
+            game = Restart(game);
+            Assert.InRange(BuildingQueueMgr.instance().first(cid).endTime - GameMain.unixtime() + (long)Time.time, left - 1, left + 1);
+            Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
             Open<WallMenu>(game, "Wall");
             Tap(game, "Upgrade");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 3000));
