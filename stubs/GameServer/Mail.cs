@@ -100,7 +100,7 @@ namespace GameServer {
         static bool Involves(JsonObject report, int tvuid) =>
             Alliances.Int(report["side0PlayerId"]) == tvuid || Alliances.Int(report["side1PlayerId"]) == tvuid;
 
-        // A march report (a fight of Marches): its id and time.
+        // A march report (a fight or a scout of Marches): its id and time.
         internal static void Report(JsonObject state, JsonObject report) {
             report["marchReportId"] = Alliances.NextId(Alliances.Obj(state, "reports"));
             report["reportUnixTime"] = Alliances.Now;

@@ -37,7 +37,7 @@ namespace GameServer {
 
         /// <summary>Ends the marches whose return time has passed: troops back to the city, the
         /// knight free again. A march that arrives to stay, or an attack that fights on arrival
-        /// (Fight), leaves the news for the client's next seed update (News).</summary>
+        /// (Fight), leaves the news for the client's next seed update (News). A scout at its place reports (Scouted).</summary>
         public static void Settle(JsonObject player, JsonObject state) {
             JsonObject seed = Seed(player);
             long now = Now();
@@ -70,6 +70,9 @@ namespace GameServer {
                     marches.Remove(m.Key);
                 }
             }
+            foreach (var s in Obj(seed, "scouting").ToList())
+                if (s.Value is JsonObject scout && Num(scout["scoutingUnixtime"]) > 0 && Num(scout["scoutingUnixtime"]) <= now)
+                    Scouted(state, player, int.Parse(s.Key.Substring(4)), scout);
         }
 
         /// <summary>What the client is told of the march at its next seed update ("updateMarch": {"c&lt;cid&gt;":
@@ -114,13 +117,30 @@ namespace GameServer {
                 march["marchStatus"] = 8;
                 news["marchStatus"] = 8;
             }
+            Report(state, player, cid, 4, tile, new JsonObject { ["winner"] = won ? 1 : 0, ["fght"] = news["fght"].DeepClone() });
+        }
+
+        /// <summary>The report of the city's march (or scout) of a type to a tile, its holder the other side.</summary>
+        static void Report(JsonObject state, JsonObject player, int cid, int type, JsonObject tile, JsonObject box) {
+            JsonObject seed = Seed(player);
             var (cx, cy) = CityPosition(seed, cid);
             Mail.Report(state, new JsonObject {
-                ["marchType"] = 4, ["marchTypeState"] = 1, ["side0PlayerId"] = 0, ["side1PlayerId"] = Num(player["tvuid"]),
-                ["side0CityId"] = 0, ["side1CityId"] = cid, ["side0AllianceId"] = 0, ["side1AllianceId"] = Num(seed["player"]?["allianceId"]),
-                ["side0XCoord"] = x, ["side0YCoord"] = y, ["side1XCoord"] = cx, ["side1YCoord"] = cy,
-                ["side0TileType"] = Num(tile["tileType"]), ["side0TileLevel"] = level, ["boxContent"] = new JsonObject { ["winner"] = won ? 1 : 0, ["fght"] = news["fght"].DeepClone() },
+                ["marchType"] = type, ["marchTypeState"] = 1, ["side0PlayerId"] = Num(tile["tileUserId"]), ["side1PlayerId"] = Num(player["tvuid"]),
+                ["side0CityId"] = Num(tile["tileCityId"]), ["side1CityId"] = cid, ["side0AllianceId"] = Num(tile["tileAllianceId"]), ["side1AllianceId"] = Num(seed["player"]?["allianceId"]),
+                ["side0XCoord"] = Num(tile["xCoord"]), ["side0YCoord"] = Num(tile["yCoord"]), ["side1XCoord"] = cx, ["side1YCoord"] = cy,
+                ["side0TileType"] = Num(tile["tileType"]), ["side0TileLevel"] = Num(tile["tileLevel"]), ["boxContent"] = box,
             });
+        }
+
+        /// <summary>A scout at its place: the report of what it saw (a tile no player holds, its defenders as
+        /// Fight reads them; its score the scouting research's level), and the city's scouting done.</summary>
+        static void Scouted(JsonObject state, JsonObject player, int cid, JsonObject scout) {
+            JsonObject seed = Seed(player), tile = WorldMap.TileAt(state, Num(scout["xCoord"]), Num(scout["yCoord"]));
+            var seen = new JsonObject { ["success"] = 1, ["score"] = Num(seed["tech"]?["tch6"]) };
+            if (Num(tile["tileUserId"]) == 0)
+                seen["unts"] = new JsonObject { ["r0"] = new JsonObject { ["u1"] = DefendersPerLevel * Num(tile["tileLevel"]) } };
+            Report(state, player, cid, 3, tile, seen);
+            Obj(seed, "scouting")["city" + cid] = new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
         }
 
         static void SetKnightStatus(JsonObject seed, int cid, int kid, int status) {

@@ -1,10 +1,12 @@
 using GameHost;
 using UnityEngine;
 using Xunit;
+using static SocialWorldBoot;
 
 // The scout of a place of the map, from its tile's info on the world map (the player's scouting research, which
 // the operator gave, opens it): it shows the place and the scout's time from the city; its scout button sends the
-// scout, which the city's scout queue (and the chrome's march progress) then holds, and closes it.
+// scout, which the city's scout queue (and the chrome's march progress) then holds, and closes it; back, the scout's
+// report is in Messages > Reports.
 [Collection("Engine")]
 public class ScoutTests
 {
@@ -27,6 +29,21 @@ public class ScoutTests
             Scout.ScoutItem scout = Scout.instance().getScout();
             Assert.Equal(("2", "3"), (scout.x, scout.y));
             Assert.Equal(30, scout.endTime - scout.startTime);
+
+            // Once it is back, its report is listed in Messages > Reports and opens: the level 2 tile's defenders.
+            Wait(game, () => GameMain.unixtime() > scout.endTime + 3, 6000);
+            game.RunUntilIdle(600, 30);
+            Assert.True(game.Click("Messages"));
+            game.RunUntilIdle(600, 30);
+            Assert.True(game.Click("Reports"));
+            string subject = "(" + GameMain.instance().getSeed()["players"]["u" + Datas.instance().tvuid()]["n"].Value + ") Scouted (2,3)";
+            Wait(game, () => Shown("Label", subject));
+            Assert.True(game.Click(subject));
+            Wait(game, () => Shown("Label", "SCOUTING SUCCESSFUL"));
+            game.RunUntilIdle(600, 10);
+            game.Drag(320, 550, 320, 250);
+            game.RunUntilIdle(600, 30);
+            Assert.True(Shown("Label", "Troops") && Shown("Label", "Militia:40\n"), game.Screen());
         } finally {
             EngineHost.RethrowExceptions = false;
         }
