@@ -105,7 +105,8 @@ namespace GameServer {
             long have = ItemCount(seed, itemId);
             if (count <= 0 || have < count)
                 throw new Refusal(NotEnoughItems, "not enough of item " + itemId);
-            Obj(seed, "items")["i" + itemId] = have - count;
+            if (have == count) Obj(seed, "items").Remove("i" + itemId);
+            else Obj(seed, "items")["i" + itemId] = have - count;
         }
 
         public static long Gems(JsonObject seed) => Num(seed["player"]?["gems"]) + Num(seed["player"]?["worldGems"]);

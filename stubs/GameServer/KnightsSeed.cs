@@ -61,8 +61,10 @@ namespace GameServer {
 
         public static long Items(JsonObject seed, int itemId) => Num(Obj(seed, "items")["i" + itemId]);
 
-        public static void AddItems(JsonObject seed, int itemId, long count) =>
-            Obj(seed, "items")["i" + itemId] = Items(seed, itemId) + count;
+        public static void AddItems(JsonObject seed, int itemId, long count) {
+            if (Items(seed, itemId) + count == 0) Obj(seed, "items").Remove("i" + itemId);
+            else Obj(seed, "items")["i" + itemId] = Items(seed, itemId) + count;
+        }
 
         /// <summary>Takes count of the item, refusing where the player has fewer.</summary>
         public static void TakeItems(JsonObject seed, int itemId, long count) {

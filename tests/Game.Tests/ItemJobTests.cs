@@ -88,6 +88,10 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MyItems.instance().countForItem(912) == 0, 300));
             var city = ServerSeed(game)["cities"]["a0"];
             Assert.Equal((321L, 654L), (Num(city["a2"]), Num(city["a3"])));
+            // Used up, it leaves My Items for good: the next start lists no Teleport.
+            game = Restart(game);
+            MyItemsOf(game, "Misc");
+            Assert.DoesNotContain("\"Teleport\"", game.Screen());
         } finally { End(game); }
     }
 
