@@ -152,8 +152,6 @@ namespace GameServer {
         /// <summary>Sells arms that are neither locked nor worn; the gold goes to the city.</summary>
         static long Sell(JsonObject player, int cityId, IEnumerable<int> ids) {
             List<int> list = ids.ToList();
-            if (list.Count == 0)
-                throw new Refusal(NoSuchThing, "no arms to sell");
             long gold = 0;
             foreach (int id in list) {
                 JsonObject arm = Arm(player, id);

@@ -179,6 +179,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("Shields"));
             g.Game.RunUntilIdle(600, 10);
             Assert.Contains("\"Round Shield\"", g.Game.Screen());
+            // Sell with nothing ticked sells nothing, for 0 gold.
+            Assert.True(g.Game.Click("Sell"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Sell"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
+            Assert.True(g.Game.Click("OK"));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"Sold for 0 gold\""), 300));
         } finally { Home(); }
     }
 
