@@ -80,7 +80,7 @@ namespace GameServer {
             foreach (var arm in Arms(player))
                 jewels[arm.Key] = arm.Value["sockets"].DeepClone();
             return new JsonObject {
-                ["fte"] = Arms(player).Count > 0 ? 1 : 0,
+                ["fte"] = player["fte"]?["branches"]?["1"] != null ? 1 : 0,
                 ["rareNotice"] = RareNotice,
                 ["levelTip"] = LevelTip,
                 ["rareTotal"] = RareTotal,

@@ -95,6 +95,15 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + KnightIds[1]]["knightLevel"]) == 10, 600));
             g.Game.RunUntilIdle(600, 10);
             Assert.Equal("10", GUIRecorder.FindAll("", "Label").First(r => r.Rect.y == GUIRecorder.Find("Sir Bran").Rect.y && r.Rect.x == 425).Text);
+            // The gear pop-up, confirmed on the first Knights tab, stays finished after a restart.
+            Assert.NotNull(g.ServerPlayer()["fte"]["branches"]["1"]);
+            Home();
+            NewPlayer.Restart(g.Game);
+            Assert.True(g.Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
+            g.Game.RunUntilIdle(3000, 200);
+            Home();
+            Open("Knights' Hall", "Knights");
+            Assert.DoesNotContain("Your knights can now wear gear.", g.Game.Screen());
         } finally { Home(); }
     }
 
