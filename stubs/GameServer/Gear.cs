@@ -80,7 +80,7 @@ namespace GameServer {
             foreach (var arm in Arms(player))
                 jewels[arm.Key] = arm.Value["sockets"].DeepClone();
             return new JsonObject {
-                ["fte"] = Arms(player).Count > 0 ? 1 : 0,
+                ["fte"] = player["fte"]?["branches"]?["1"] != null ? 1 : 0,
                 ["rareNotice"] = RareNotice,
                 ["levelTip"] = LevelTip,
                 ["rareTotal"] = RareTotal,
@@ -152,8 +152,6 @@ namespace GameServer {
         /// <summary>Sells arms that are neither locked nor worn; the gold goes to the city.</summary>
         static long Sell(JsonObject player, int cityId, IEnumerable<int> ids) {
             List<int> list = ids.ToList();
-            if (list.Count == 0)
-                throw new Refusal(NoSuchThing, "no arms to sell");
             long gold = 0;
             foreach (int id in list) {
                 JsonObject arm = Arm(player, id);

@@ -95,6 +95,15 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + KnightIds[1]]["knightLevel"]) == 10, 600));
             g.Game.RunUntilIdle(600, 10);
             Assert.Equal("10", GUIRecorder.FindAll("", "Label").First(r => r.Rect.y == GUIRecorder.Find("Sir Bran").Rect.y && r.Rect.x == 425).Text);
+            // The gear pop-up, confirmed on the first Knights tab, stays finished after a restart.
+            Assert.NotNull(g.ServerPlayer()["fte"]["branches"]["1"]);
+            Home();
+            NewPlayer.Restart(g.Game);
+            Assert.True(g.Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
+            g.Game.RunUntilIdle(3000, 200);
+            Home();
+            Open("Knights' Hall", "Knights");
+            Assert.DoesNotContain("Your knights can now wear gear.", g.Game.Screen());
         } finally { Home(); }
     }
 
@@ -179,6 +188,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("Shields"));
             g.Game.RunUntilIdle(600, 10);
             Assert.Contains("\"Round Shield\"", g.Game.Screen());
+            // Sell with nothing ticked sells nothing, for 0 gold.
+            Assert.True(g.Game.Click("Sell"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Sell"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.getInstance().GetCurMenu() is ConfirmDialog, 300));
+            Assert.True(g.Game.Click("OK"));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"Sold for 0 gold\""), 300));
         } finally { Home(); }
     }
 
