@@ -600,7 +600,8 @@ namespace GameHost {
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
-                        if (counted != null) typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted);
+                        // Disabled, as in the prefab: the pane plays it when souls come (Begin).
+                        if (counted != null) { typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted); ((Behaviour)part).enabled = false; }
                         OwnParts(holder, part, f.Name.EndsWith("Prefab") ? 1 : depth + 1);
                         if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)
                             part.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)

@@ -155,6 +155,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("Souls"));
             g.Game.RunUntilIdle(600, 10);
             long souls = Num(g.ServerPlayer()["mounts"]["souls"]);
+            Assert.Contains("UILabel \"Owned: " + souls + "\" <curSoulLab>", g.Game.Screen());
             Assert.True(g.Game.Click("Input"));
             g.Game.Type("20");
             Assert.True(g.Game.Click("Convert"));
