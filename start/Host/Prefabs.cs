@@ -84,6 +84,11 @@ namespace GameHost {
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
+            // A confirmation's OK and Cancel buttons answer it, as its prefab wires them.
+            if (go.GetComponent<ConfirmDialogCS>() is ConfirmDialogCS confirm) {
+                ((UIButton)F(confirm, "okBtn")).onClick.Add(new EventDelegate(confirm, "ClickOK"));
+                ((UIButton)F(confirm, "cancelBtn")).onClick.Add(new EventDelegate(confirm, "ClickCancel"));
+            }
             return go;
         }
 

@@ -162,6 +162,17 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 20, 600));
             Assert.Equal(30, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"Owned: " + (souls + 20) + "\""), 300));
+            // 20 of the 30 left, more than half, asks first: Cancel keeps them, OK turns them into souls.
+            Assert.True(g.Game.Click("Input"));
+            g.Game.Type("20");
+            Assert.True(g.Game.Click("Convert"));
+            Assert.True(g.Game.Click("cancelBtn"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(30, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
+            Assert.True(g.Game.Click("Convert"));
+            Assert.True(g.Game.Click("okBtn"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 40, 600));
+            Assert.Equal(10, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
         } finally { Home(); }
     }
 
