@@ -48,6 +48,13 @@ public class ItemJobTests
         game.RunUntilIdle(600, 10);
     }
 
+    // A prize the server keeps, in My Items under its kind.
+    static void InMyItems(Game game, string item) {
+        game.RunUntilIdle(600, 10);
+        MyItemsOf(game, new[] { "", "Misc", "Speed Up", "Combat", "Resources", "Chest" }[MyItems.GetItemCategory(int.Parse(item.TrimStart('i')))]);
+        Assert.Contains("\"" + Datas.getArString("itemName." + item) + "\"", game.Screen());
+    }
+
     // A tap on the button of the item's row (Use, Buy: at the right, under the item's name).
     static void TapRowButton(Game game, string item) {
         game.Tap(555, GUIRecorder.Find(item, "Label").Rect.y + 105);
@@ -254,6 +261,9 @@ public class ItemJobTests
             Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
             string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
             Assert.Contains("\"" + Datas.getArString("itemName." + won) + "\"", game.Screen());
+            Assert.True(game.Click("OK"));
+            Assert.True(game.Click("button_home_normal"));
+            InMyItems(game, won);
         } finally { End(game); }
     }
 
@@ -280,6 +290,11 @@ public class ItemJobTests
             Assert.Equal((1L, 0L), (Num(before["i599"]), Num(after["i599"])));
             string won = after.Single(i => Num(i.Value) > Num(before[i.Key])).Key;
             Assert.Contains("UILabel \"" + Datas.getArString("itemName." + won) + "\" <lbItemName>", game.Screen());
+            foreach (string part in new[] { "btnCannotPlay", "button_home_normal" }) {
+                Assert.True(game.Click(part));
+                game.RunUntilIdle(600, 10);
+            }
+            InMyItems(game, won);
         } finally { End(game); }
     }
 
@@ -312,6 +327,9 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => game.Screen().Contains("UILabel \"x1\" <num2>"), 600), game.Screen());
             EditPlayer(game, p => Assert.Equal((2L, 1L), (Num(p["memoryGame"]["free"]), Num(p["seed"]["items"]["i6082"]))));
             Assert.Equal(1, MyItems.instance().countForItem(6082));
+            Assert.True(game.Click("okButton"));
+            Assert.True(game.Click("homeBtn"));
+            InMyItems(game, "i6082");
         } finally { End(game); }
     }
 
@@ -346,6 +364,7 @@ public class ItemJobTests
     {
         var game = Boot();
         try {
+            Give(game, 50);
             int cid = CityId;
             // The city's 100 an hour and the tutorial's farm's 100.
             Assert.Equal(200, Resource.instance().getFinalResourceProductivity(cid, 1));
@@ -370,6 +389,11 @@ public class ItemJobTests
             Assert.True(GUIRecorder.Find("23:5").Rect.y > GUIRecorder.Find("Food production boost").Rect.y);
             Rect[] rows = GUIRecorder.FindAll("Food Boost (", "Label").Select(r => r.Rect).ToArray();
             Assert.True(rows.Length == 2 && rows[0].y > 200 && rows[1].y >= rows[0].y + 160 && rows[1].yMax < 960, string.Join(" ", rows));
+            // The week's boost bought for its 50 gems and used at once: the server's expiry a week on.
+            long day = Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]);
+            Assert.True(game.Click("Buy and Use"));
+            Assert.True(game.RunUntil(() => Payment.instance().Gems == 0, 300));
+            Assert.Equal((day + 7 * 86400, 0L), (Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]), Num(ServerSeed(game)["items"]["i112"])));
         } finally { End(game); }
     }
 }

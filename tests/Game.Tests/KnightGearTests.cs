@@ -90,7 +90,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GenExpBoostMenu, 300));
             g.Game.RunUntilIdle(600, 10);
             Assert.Contains("\"Experience Book\"", g.Game.Screen());
-            Tap(RowButton("Experience Book", "Use"));
+            Tap(RowButton("1,000 experience", "Use"));
             // 1000 experience: level L takes 10*L*(L-1) in all, so level 10 (900).
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["seed"]["knights"]["city" + g.CityId]["knt" + KnightIds[1]]["knightLevel"]) == 10, 600));
             g.Game.RunUntilIdle(600, 10);
