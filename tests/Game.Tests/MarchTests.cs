@@ -275,7 +275,7 @@ public class MarchTests : IDisposable
     // The campaign from the chrome's button (on its elite tab: the server opens it to a new player): its campaign tab
     // lists the chapters under their group's title; chapter 1's row opens its map, the map's level its pop-up, whose
     // attack opens the march. Level 1 of map 1001 (130 enemies at the stand-in's count) won: its score, a key and the
-    // gold of its row, which the city keeps.
+    // gold of its row, which the city keeps. Level 2, the map's last, won: chapter 2's map opens.
     [Fact]
     public void ACampaignLevelOpenedFromItsChapterIsWonWithItsScoreAKeyAndItsGold()
     {
@@ -302,7 +302,7 @@ public class MarchTests : IDisposable
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("btnClose"));
         Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 135);
-        Assert.True(g.Click("npc"));
+        TapLevel(g, 0);
         Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
         g.RunUntilIdle(600, 10);
         SendMarch(g, () => Assert.True(g.Click("Attack")), 135).btn_next.Click(null);
@@ -315,6 +315,33 @@ public class MarchTests : IDisposable
             board = rows.ToBuiltin(typeof(RankItem)) as RankItem[])), PVELeaderBoard.Type.World, "0", "", 1, 10, 0, false);
         Wait(g, () => board != null);
         Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
+
+        // Level 2, the map's last, tapped where the table places it and won (140 enemies): its key, and chapter 2's
+        // map opens, its lock page counting map 1001's keys.
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 70);
+        Muster(g, 200);
+        TapLevel(g, 1);
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Bandits"));
+        SendMarch(g, () => Assert.True(g.Click("Attack")), 140).btn_next.Click(null);
+        Wait(g, () => PVEManager.instance().GetMapByID(1001, 0).curKeys == 2 && MenuMgr.getInstance().Top() is PVEMarchReport);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        // The map's back button once the map takes touches again (the next chapter's opening plays), then chapter 2's row.
+        var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
+        g.RunUntilIdle(600, 30);
+        Wait(g, () => !sub.disabled);
+        g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        var row = (ChapterItem)((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters.items[2];
+        g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "The Old Fort (1/1)") && Shown("Label", "Keys collected        (2/3)"));
     }
 
     // The chrome's campaign button, a tab's list of chapters (the first row the group's title), the first chapter's
@@ -328,9 +355,17 @@ public class MarchTests : IDisposable
         g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
         g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("npc"));
+        TapLevel(g, 0);
         Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
         g.RunUntilIdle(600, 10);
+    }
+
+    // A tap on the shown map's level (0 its first), where its button stands.
+    internal static void TapLevel(Game g, int level)
+    {
+        var scroll = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub.scroll;
+        var at = ((PVELevelItem)((PVEMapItem)scroll.items[scroll.GetCurentPage()]).levels[level]).btn.ScreenRect;
+        g.Tap(at.center.x, at.center.y);
     }
 
     internal static long Gold(Game g)
