@@ -511,7 +511,11 @@ public class March:BaseQueueMgr
 	}
 	public virtual void executeWorldBossMarch(object reqVAR,ICallable okFunc)
 	{
-		UnityNet.RequestAttackWorldBoss(reqVAR,okFunc,null);
+		UnityNet.RequestAttackWorldBoss(reqVAR,new Action<HashObject>(delegate(HashObject result)
+		{
+			okFunc.Call(new object[]{result});
+			((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).OpenScoreMenu(Global.INT64(result["score"]));
+		}),null);
 	}
 	public virtual void executePVEMarch(object reqVAR,ICallable okFunc)
 	{

@@ -568,11 +568,12 @@ namespace GameHost {
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
         // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
-        // boss's and the shooting game's models, the merge's and a knight's skills' lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
+        // boss's and the shooting game's models, the world boss's ranking's rows, the merge's and a knight's skills' lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
         // (A list's row is a prefab of its own, its parts as deep as a pane's; a knight's skills' view stands on their controller's object.)
         static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
+            ["WorldBossLeaderBoard.originRankItem_normal"] = typeof(fortress.WorldBoss.WorldBossRankItem_Normal), ["WorldBossLeaderBoard.originRankItem_crossWorld"] = typeof(fortress.WorldBoss.WorldBossRankItem_CrossWorld),
             ["SkillLearningController.model"] = typeof(SkillLearningMdelGame),
             ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),

@@ -398,7 +398,7 @@ namespace GameServer {
         }
 
         /// <summary>A march on the world boss of the event: a free attack of the day or a bought one;
-        /// the troops' count is the damage, added to the event's board in the server's state.</summary>
+        /// the troops' count is the damage (the answer's "score"), added to the event's board in the server's state.</summary>
         [Php("worldBossMarch")]
         static JsonObject WorldBossMarch(Request r) {
             JsonObject player = Players.Require(r);
@@ -417,7 +417,9 @@ namespace GameServer {
             // The event center ranks the event by the same damage.
             if (r.State["events"]?[eventId.ToString()] is JsonObject ev)
                 Obj(ev, "scores")[uid] = Num(damage[uid]);
-            return Answer(march);
+            JsonObject answer = Answer(march);
+            answer["score"] = Troops(march);
+            return answer;
         }
 
         /// <summary>A cheer for the event: paid (gems), or with the event's cheer items (its config's

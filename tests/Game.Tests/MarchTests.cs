@@ -341,8 +341,9 @@ public class MarchTests : IDisposable
     }
 
     // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
-    // button, which opens the boss's screen, whose attack button opens the march. The server counts the troops on
-    // the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1. Its head's home button closes it.
+    // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
+    // counts the troops on the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1. Its head's
+    // home button closes it.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
@@ -360,10 +361,14 @@ public class MarchTests : IDisposable
         g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
         Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldBoss.WorldBossMenuPane);
         g.RunUntilIdle(600, 10);
+        Assert.Contains("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
         var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
         SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
         Assert.Equal(16, N(ServerMarches(g).Single().Value["marchType"]));
+        // The attack's score shows, then the attacks left and the ranking (the score's and the player's row's 40).
+        Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurChallenges>"));
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(g.Screen(), "UILabel \"40\" <lbScore>").Count);
 
         HashObject ranking = null;
         model.OnRefreshRankingData += r => ranking = r;

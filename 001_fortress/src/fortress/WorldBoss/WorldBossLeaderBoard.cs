@@ -61,6 +61,9 @@ namespace fortress.WorldBoss
 			currentPage = page;
 			this.totalPage = totalPage;
 			inputPage.value = page.ToString ();
+			// A page still waiting for the frame's end gives way to this one (an attack's score asks for the
+			// event's data and the ranking at once, and both answers may come in one frame).
+			StopAllCoroutines ();
 			StartCoroutine (RefreshCurrentPage ());
 			// The "hh" pattern is a 12-hour clock with no AM/PM marker.
 			lbLastRefesh.text = DateTime.Now.ToString ("yyyy-MM-dd hh:mm:ss");
