@@ -79,11 +79,18 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay.
-            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay, the world merge's.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl" || name == "WorldMergeMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
+            // The world merge's confirmation of a source world: its OK button, as its prefab joins it.
+            if (name == "WorldMergeMainPane") {
+                var confirm = (Component)F(go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>(), "selectWorldConfirmPopup");
+                var ok = Child(confirm.gameObject, "btnOk").AddComponent<UIButton>();
+                ok.onClick.Add(new EventDelegate((MonoBehaviour)confirm, "OnOk"));
+                Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
+            }
             return go;
         }
 
@@ -598,8 +605,13 @@ namespace GameHost {
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
+                        // A world's row is its own toggle, which switches before the row reads it.
+                        UIToggle toggle = go.name + "." + f.Name == "listWorld.itemPrefab" ? holder.AddComponent<UIToggle>() : null;
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
+                        // A merge's rows take taps on their own object (their collider; a plan's select button is a look).
+                        if (part is fortress.WorldMerge.MergePlanListItem || toggle != null) holder.AddComponent<BoxCollider>();
+                        if (toggle != null) Field(part, "toggle").SetValue(part, toggle);
                         if (counted != null) typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted);
                         OwnParts(holder, part, f.Name.EndsWith("Prefab") ? 1 : depth + 1);
                         if (ItemPrefab(t.Name + "." + f.Name) is GameObject item)

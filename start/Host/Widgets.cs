@@ -40,6 +40,8 @@ namespace GameHost {
         public static bool Click(string text) {
             var tappable = EngineHost.Objects.Where(g => g.activeInHierarchy && Tappable(g)).ToList();
             var go = tappable.LastOrDefault(g => TextOf(g) == text) ?? tappable.LastOrDefault(g => g.name == text);
+            // The plug-in sends the click to the collider's object: a part with none (a merge plan's select button) sends it to the one above.
+            if (go != null && go.GetComponent<Collider>() == null && go.GetComponentInParent<Collider>() is Collider hit) go = hit.gameObject;
             return go != null && NGUIHost.Click(go);
         }
 

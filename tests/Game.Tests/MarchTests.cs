@@ -488,10 +488,15 @@ public class MarchTests : IDisposable
         Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
         Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
 
-        HashObject chosen = null;
-        merge.UpdateSourceWorld(9, world, r => chosen = r);
-        Wait(g, () => chosen != null);
+        // The plan's select button lists the player's worlds; the world's row and the confirmation's OK choose it; home closes the screen.
+        Assert.True(g.Click("buttonSelect"));
+        Assert.True(g.Click("itemPrefab(Clone)"));
+        Assert.True(g.Click("OK"));
+        g.RunUntilIdle(600, 10);
         JsonObject plan = Post(g, "worldMergeData", "koc", Me)["mergeplan"]["a0"].AsObject();
         Assert.Equal((world, 9L), (N(plan["choice"]), N(plan["targetServer"]["serverId"])));
+        Assert.Contains("\"World " + world + "\" <labelSourceWorldName>", g.Screen());
+        Assert.True(g.Click("homeBtn"));
+        Assert.DoesNotContain("<buttonSelect>", g.Screen());
     }
 }
