@@ -84,6 +84,12 @@ namespace GameHost {
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
+            // A mystery offer's chest is bought by its row's buy button, and the offer closed by its close button, as its prefab joins them.
+            if (go.GetComponent<fortress.OfferTool.MysteryOffer>() is fortress.OfferTool.MysteryOffer offer) {
+                var chest = (MonoBehaviour)F(F(offer, "list"), "itemPrefab");
+                ((UIButton)F(chest, "buy")).onClick.Add(new EventDelegate(chest, "BuyItem"));
+                Child(go, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(offer, "CloseWindow"));
+            }
             // The world merge's confirmation of a source world: its OK button, as its prefab joins it.
             if (name == "WorldMergeMainPane") {
                 var confirm = (Component)F(go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>(), "selectWorldConfirmPopup");
@@ -573,17 +579,18 @@ namespace GameHost {
         }
 
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
-        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills), and the class
+        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills, a mystery offer's chests), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
-        // boss's and the shooting game's models, the merge's and a knight's skills' lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
+        // boss's and the shooting game's models, the merge's, a knight's skills' and a mystery offer's lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
         // (A list's row is a prefab of its own, its parts as deep as a pane's; a knight's skills' view stands on their controller's object.)
-        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane", "MysteryOffer" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
             ["SkillLearningController.model"] = typeof(SkillLearningMdelGame),
             ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+            ["list.itemPrefab"] = typeof(fortress.OfferTool.MysteryOfferItem),
             ["generalListView.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.GeneralSkillItem), ["skillList.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.SkillItem),
         };
 

@@ -214,6 +214,16 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => GameMain.unixtime() > now + 2, 300));
             sale.Update();
             Assert.False(sale.isShowSale);
+
+            // The operator runs a mystery offer of two chests: at the next start its pane lists the chest, whose buy button buys one for its gems.
+            game.Server.Edit(s => s["players"][Datas.instance().tvuid().ToString()]["seed"]["activity"]["t3"] = JsonNode.Parse(@"{""isRunning"":1,""offerType"":2,""isPop"":1,""isTop"":0,""endTime"":"
+                + (GameMain.unixtime() + 86400) + @",""offer"":{""offerId"":""offer1"",""bg"":"""",""stringId"":""1"",""box"":{""a0"":{""chestId"":10003,""price"":50,""limit"":2,""boxBg"":"""",""chestContain"":{}}}}}"));
+            Give(game, 100);
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Builder's Chest\" <chestName>"), 600));
+            Assert.True(game.Click("buy"));
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(10003) == 1, 300));
+            Assert.Contains("\"1\" <limitTime>", game.Screen());
+            Assert.Equal(50, Num(ServerSeed(game)["player"]["gems"]));
         } finally { End(game); }
     }
 
