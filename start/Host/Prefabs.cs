@@ -79,8 +79,8 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay.
-            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay, the world merge's.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl" || name == "WorldMergeMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
@@ -88,6 +88,19 @@ namespace GameHost {
             if (go.GetComponent<ConfirmDialogCS>() is ConfirmDialogCS confirm) {
                 ((UIButton)F(confirm, "okBtn")).onClick.Add(new EventDelegate(confirm, "ClickOK"));
                 ((UIButton)F(confirm, "cancelBtn")).onClick.Add(new EventDelegate(confirm, "ClickCancel"));
+            }
+            // A mystery offer's chest is bought by its row's buy button, and the offer closed by its close button, as its prefab joins them.
+            if (go.GetComponent<fortress.OfferTool.MysteryOffer>() is fortress.OfferTool.MysteryOffer offer) {
+                var chest = (MonoBehaviour)F(F(offer, "list"), "itemPrefab");
+                ((UIButton)F(chest, "buy")).onClick.Add(new EventDelegate(chest, "BuyItem"));
+                Child(go, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(offer, "CloseWindow"));
+            }
+            // The world merge's confirmation of a source world: its OK button, as its prefab joins it.
+            if (name == "WorldMergeMainPane") {
+                var worldConfirm = (Component)F(go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>(), "selectWorldConfirmPopup");
+                var ok = Child(worldConfirm.gameObject, "btnOk").AddComponent<UIButton>();
+                ok.onClick.Add(new EventDelegate((MonoBehaviour)worldConfirm, "OnOk"));
+                Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
             }
             return go;
         }
@@ -571,11 +584,11 @@ namespace GameHost {
         }
 
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
-        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills), and the class
+        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills, a mystery offer's chests), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
-        // boss's and the shooting game's models, the world boss's ranking's rows, the merge's and a knight's skills' lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
+        // boss's and the shooting game's models, the world boss's ranking's rows, the merge's, a knight's skills' and a mystery offer's lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
         // (A list's row is a prefab of its own, its parts as deep as a pane's; a knight's skills' view stands on their controller's object.)
-        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane", "MysteryOffer" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
             ["WorldBossLeaderBoard.originRankItem_normal"] = typeof(fortress.WorldBoss.WorldBossRankItem_Normal), ["WorldBossLeaderBoard.originRankItem_crossWorld"] = typeof(fortress.WorldBoss.WorldBossRankItem_CrossWorld),
@@ -583,6 +596,7 @@ namespace GameHost {
             ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+            ["list.itemPrefab"] = typeof(fortress.OfferTool.MysteryOfferItem),
             ["generalListView.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.GeneralSkillItem), ["skillList.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.SkillItem),
         };
 
@@ -604,8 +618,13 @@ namespace GameHost {
                         // A part that needs a widget of an abstract kind (a tween of a UIRect) stands on a plain widget.
                         foreach (RequireComponent req in f.FieldType.GetCustomAttributes(typeof(RequireComponent), true))
                             if (req.m_Type0 == typeof(UIRect)) holder.AddComponent<UIWidget>();
+                        // A world's row is its own toggle, which switches before the row reads it.
+                        UIToggle toggle = go.name + "." + f.Name == "listWorld.itemPrefab" ? holder.AddComponent<UIToggle>() : null;
                         Component part = holder.AddComponent(Concrete.TryGetValue(go.name + "." + f.Name, out Type k) || Concrete.TryGetValue(t.Name + "." + f.Name, out k) ? k : f.FieldType);
                         f.SetValue(c, part);
+                        // A merge's rows take taps on their own object (their collider; a plan's select button is a look).
+                        if (part is fortress.WorldMerge.MergePlanListItem || toggle != null) holder.AddComponent<BoxCollider>();
+                        if (toggle != null) Field(part, "toggle").SetValue(part, toggle);
                         // Disabled, as in the prefab: the pane plays it when souls come (Begin).
                         if (counted != null) { typeof(TweenNGUILabelNum).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, counted); ((Behaviour)part).enabled = false; }
                         OwnParts(holder, part, f.Name.EndsWith("Prefab") ? 1 : depth + 1);
