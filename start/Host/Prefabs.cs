@@ -101,12 +101,16 @@ namespace GameHost {
         }
 
         // The battle's replay that the replay pane copies (its model): its view with the sides' places, the wall's and the
-        // vehicle's figures, a troop's figure to copy and the log's label, and the state machine that plays it (ReplayFsm).
+        // vehicle's figures, a troop's figure to copy and the log's label, and the state machine that plays it (ReplayFsm);
+        // each figure has its own, which logs its fall (ReplayFigureFsm).
         static void Replay(GameObject replay) {
             var view = replay.AddComponent<fortress.Views.AllianceWar.Replay.ReplayView>();
             Parts(replay, view);
-            foreach (string figure in new[] { "citywallGameobject", "vehicleGameobject" })
-                Child((GameObject)F(view, figure), "figure").AddComponent<fortress.Views.AllianceWar.Replay.EntityWidget>();
+            foreach (var figure in new[] { "citywallGameobject", "vehicleGameobject" }.Select(f => Child((GameObject)F(view, f), "figure")
+                .AddComponent<fortress.Views.AllianceWar.Replay.EntityWidget>()).Append((fortress.Views.AllianceWar.Replay.EntityWidget)F(view, "troopPrefab"))) {
+                figure.gameObject.AddComponent<PlayMakerFSM>();
+                figure.gameObject.AddComponent<ReplayFigureFsm>();
+            }
             // A troop's figure shows its name to a dozen letters.
             Field(F(view, "troopPrefab"), "nameLength").SetValue(F(view, "troopPrefab"), 12);
             ((UITextList)F(view, "textList")).gameObject.AddComponent<UILabel>();
@@ -814,7 +818,7 @@ namespace GameHost {
                     break;
                 // A mail read over the list: its head (the envelope, from or to whom, the subject, the date) over its body
                 // in its scroll view; a report: its head (where, the date and its number) over its scene and outcome, and a
-                // battle's two sides (each side's name and its troops fought / survived).
+                // battle's two sides (each side's name and its troops fought / survived), and a siege's alliance-war points.
                 case InboxObj o:
                     o.scrollView.component = new UIObject[] { o.titleComponent, o.messageComponent };
                     o.titleComponent.component = new UIObject[] { o.iconEnvelope, o.messageToOrFrom, o.userName, o.messageSubject, o.labelDate, o.divideline1 };
@@ -826,12 +830,14 @@ namespace GameHost {
                     r.componentScene.component = new UIObject[] { r.labelPic, r.labelTitle };
                     r.componentReport.component = new UIObject[] { r.attackerRace, r.reportAttacker, r.reportAttackerDes, r.attackerLocationBtn, r.reportWin, r.reprotAttackerFought,
                         r.reprotAttackerSurvive, r.defenderRace, r.reportDefender, r.reportDefenderDes, r.reprotDefenderFought, r.reprotDefenderSurvive };
+                    r.componentAlWarGain.component = new UIObject[] { r.allianceWarGainBg, r.allianceWarGain };
                     Place((r, 0, 0, 640, 380), (r.scrollDisplay, 0, 0, 640, 380), (r.componentHeader, 0, 0, 640, 90), (r.headerTitle, 20, 5, 0, 35), (r.titleLocationBtn, 20, 5, 0, 35), (r.titleLocationBtn1, 20, 5, 0, 35),
                         (r.titleConquer, 20, 5, 300, 35), (r.headerDate, 20, 45, 300, 35), (r.headerNo, 340, 45, 280, 35), (r.componentScene, 0, 0, 640, 200),
                         (r.labelPic, 0, 0, 640, 200), (r.labelTitle, 20, 150, 600, 40), (r.componentReport, 0, 0, 640, 150), (r.attackerRace, 20, 10, 40, 40),
                         (r.reportAttacker, 70, 5, 120, 30), (r.reportAttackerDes, 190, 5, 0, 30), (r.attackerLocationBtn, 190, 5, 0, 30), (r.reportWin, 190, 5, 150, 30),
                         (r.reprotAttackerFought, 70, 40, 200, 30), (r.reprotAttackerSurvive, 270, 40, 150, 30), (r.defenderRace, 20, 80, 40, 40), (r.reportDefender, 70, 75, 120, 30),
-                        (r.reportDefenderDes, 190, 75, 430, 30), (r.reprotDefenderFought, 70, 110, 200, 30), (r.reprotDefenderSurvive, 270, 110, 150, 30));
+                        (r.reportDefenderDes, 190, 75, 430, 30), (r.reprotDefenderFought, 70, 110, 200, 30), (r.reprotDefenderSurvive, 270, 110, 150, 30),
+                        (r.componentAlWarGain, 0, 0, 640, 200), (r.allianceWarGainBg, 0, 0, 640, 200), (r.allianceWarGain, 20, 10, 600, 180));
                     break;
                 // A mail's (or a report's) page: its back button reads Back, its previous and next buttons are pictures
                 // (blank placeholders named after the buttons, as the tile pop-up's).

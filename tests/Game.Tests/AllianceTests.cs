@@ -523,14 +523,19 @@ public class AllianceTests
         Assert.False(started.Value);
     }
 
-    // WarState with the player's siege report of the other alliance's castle, whose battle is the replay 77.
+    // WarState with the player's siege report of the other alliance's castle, whose battle is the replay 77 (with a
+    // defending troop; the troop and the wall fall in round 2).
     static string SiegeReportState()
     {
         JsonObject state = JsonNode.Parse(WarState).AsObject();
         state["reports"] = JsonNode.Parse(@"{""nextId"":6,""list"":[{""marchReportId"":6,""reportUnixTime"":1700000000,""marchType"":13,""marchTypeState"":1,
             ""side0PlayerId"":1002,""side1PlayerId"":1001,""side0AllianceId"":2,""side1AllianceId"":1,""side0XCoord"":200,""side0YCoord"":220,
             ""side1XCoord"":100,""side1YCoord"":120,""side0TileType"":0,""side0TileLevel"":1,""s0AlcName"":""Stone"",
-            ""boxContent"":{""awar"":{""side0_acname"":""Stone"",""p_point_dc"":5,""p_point_km"":3,""a_point"":8},""anima_id"":""77""}}]}");
+            ""boxContent"":{""winner"":1,""fght"":{""s0"":{""r1"":{""u1"":{""a0"":800,""a1"":0}}},""s1"":{""r1"":{""u1"":{""a0"":1000,""a1"":700}}}},
+                ""awar"":{""side0_acname"":""Stone"",""wall_hp"":[5000,0],""p_point_dc"":5,""p_point_km"":3,""a_point"":8},""anima_id"":""77""}}]}");
+        state["replays"]["77"]["infolist"].AsArray().Add(JsonNode.Parse(@"{""id"":""t"",""side"":false,""type"":1,""name"":""Stone"",""maxhp"":800}"));
+        state["replays"]["77"]["roundsdata"] = JsonNode.Parse(@"[[{""id"":""a"",""hp"":900},{""id"":""d"",""hp"":4000},{""id"":""t"",""hp"":300}],
+            [{""id"":""a"",""hp"":700},{""id"":""d"",""hp"":0},{""id"":""t"",""hp"":0}]]");
         return state.ToJsonString();
     }
 
@@ -548,16 +553,21 @@ public class AllianceTests
         g.Tap(row.Center.x, row.Center.y);
         Wait(g, () => Shown("Button", "Replay"));
         g.RunUntilIdle(600, 30);
+        // The report, drawn up, shows its alliance-war points.
+        g.Drag(320, 560, 320, 220);
+        Assert.True(Shown("Label", "Honor from the city wall:5 \r\n\r\nHonor from the might killed:3\r\n\r\nAlliance honor:8"), g.Screen());
         Assert.True(g.Click("Replay"));
         Wait(g, () => (MenuMgr.getInstance().Top() as Menu)?.menuName == "AllianceWarReplayMenu");
         // The replay menu's pane shows the battle that the server keeps once it has it.
         fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel shown = null;
         Wait(g, () => (shown = UnityEngine.EngineHost.Objects.Where(o => o.activeInHierarchy)
             .Select(o => o.GetComponent<fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel>()).FirstOrDefault(m => m != null)) != null);
-        Assert.Equal(new[] { "Oak", "Keep" }, shown.GetReplayData().entityInfoData.Select(e => e.name));
+        Assert.Equal(new[] { "Oak", "Keep", "Stone" }, shown.GetReplayData().entityInfoData.Select(e => e.name));
         Assert.Equal(2, shown.GetReplayData().GetRoundCount());
-        // It is drawn (the attackers' troop by its name, the rounds in the log); its home button closes it, then the mail's.
+        // It is drawn (the attackers' troop by its name, the rounds in the log, the fallen wall and troop once their hp
+        // has dropped); its home button closes it, then the mail's.
         Wait(g, () => g.Screen().Contains("UILabel \"Oak\" <attackNameLabel>") && g.Screen().Contains("Round 2"));
+        Wait(g, () => g.Screen().Contains("The city wall is broken.") && g.Screen().Contains("Stone is defeated."));
         Assert.True(g.Click("homeBtn"));
         Wait(g, () => MenuMgr.getInstance().Top() is EmailMenu);
         g.RunUntilIdle(600, 30);
