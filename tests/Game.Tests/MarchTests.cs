@@ -397,6 +397,7 @@ public class MarchTests : IDisposable
         Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldBoss.WorldBossMenuPane);
         g.RunUntilIdle(600, 10);
         Assert.Contains("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
+        Assert.Contains("UILabel \"World Boss\" <titleLab>", g.Screen());
         var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
         SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);

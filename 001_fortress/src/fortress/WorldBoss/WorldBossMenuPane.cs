@@ -13,7 +13,7 @@ namespace fortress.WorldBoss
         public override void Init()
         {
             base.Init();
-            InitMenuHeadInfo(NGUIMediator.GetLocalizedString(Data.getArString("WorldBoss.PageTitle")));
+            InitMenuHeadInfo(Data.getArString("WorldBoss.PageTitle"));
             // The menu head is passed on only when a controller is assigned and the pane has a
             // head.
             if (myController != null && haveMenuHead)
