@@ -120,6 +120,9 @@ public class WallMenu : ComposedMenu
 			else
 				UpdateData(Building.instance().buildingInfo(buildingInfo.slotId, buildingInfo.typeId));
 			break;
+		case "WallUnitsCntUp":
+			wallTroops.UpdateData();
+			break;
 		// Training and its cancel change the defences' room and what they need.
 		case "Train":
 		case "cancel_trian":

@@ -37,6 +37,12 @@ public class WallMenuTests
             var training = (Walls.TrainInfo)Walls.instance().Queue.GetTraiQueue()[0];
             Assert.Equal((53, 50), (training.itemType, training.quant));
             Assert.Contains("\"Train:50\"", game.Screen());
+
+            // The training's end (25 minutes) counts the crossbows in the Train list, without a reopening.
+            Assert.True(game.Click("Train"));
+            Assert.True(game.RunUntil(() => Walls.instance().getUnitCountForType(53) == 50, 50000));
+            game.Settle();
+            Assert.Contains("\"Owned: 50\"", game.Screen());
         } finally {
             EngineHost.RethrowExceptions = false;
         }
