@@ -84,6 +84,8 @@ namespace GameHost {
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
+            // The buy pop-up's button buys, as its prefab joins it.
+            if (go.GetComponent<fortress.Views.Common.BuyItemPop>() is fortress.Views.Common.BuyItemPop pop) ((UIButton)F(pop, "btnBuy")).onClick.Add(new EventDelegate(pop, "BuyItem"));
             return go;
         }
 
@@ -115,8 +117,9 @@ namespace GameHost {
         }
 
         // A knight's skills (SkillLearningMenuPane): a slot's info and upgrade buttons show with its skill, its learn
-        // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill;
-        // the learn button opens the learn page, whose Learn button learns one the way its two radio buttons choose.
+        // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill
+        // (its buy button, with too few scrolls, buys them); the learn button opens the learn page, whose Learn button
+        // learns one the way its two radio buttons choose.
         static void SkillLearning(fortress.Views.GeneralSkill.SkillLearning.SkillLearningView view) {
             var slot = (fortress.Views.GeneralSkill.SkillLearning.SkillItem)F(F(F(F(view, "generalListView"), "itemPrefab"), "skillList"), "itemPrefab");
             ((UIButton)F(slot, "btnInfo")).transform.parent = ((UIButton)F(slot, "btnUpgrade")).transform.parent = slot.notEmptyGo.transform;
@@ -125,6 +128,9 @@ namespace GameHost {
             var upgrade = (UIButton)F(F(view, "upgradeView"), "btnUpgrade");
             upgrade.onClick.Add(new EventDelegate(upgrade.gameObject.AddComponent<SkillUpgradeButton>(), "Upgrade"));
             Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");
+            ((UIButton)F(F(view, "upgradeView"), "btnBuy")).onClick.Add(new EventDelegate((MonoBehaviour)F(view, "upgradeView"), "BuyItem"));
+            // The view's pane is the one it stands on (whose head the view updates after a buy).
+            Field(view, "parentMenu").SetValue(view, view.GetComponent<NGUIMenuPane>());
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
             var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
             // The learn page's view is on the page that slides in and out (hidden on the way back to the skills).
@@ -182,11 +188,12 @@ namespace GameHost {
         static UIAtlas IconAtlas() => iconAtlas != null ? iconAtlas : iconAtlas = Prefab("icons", typeof(UIAtlas)).GetComponent<UIAtlas>();
 
         // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
-        // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's.
+        // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's; the
+        // buy pop-up's item.
         static readonly System.Collections.Generic.Dictionary<string, Type> OwnItems = new() {
             ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
-            ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget),
+            ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["BuyItemPop.itemIconPrefab"] = typeof(ItemIconWidget),
             ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon), ["generalIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["ItemIconPrefab"] = typeof(ItemIconWidget),
         };
 
@@ -566,11 +573,11 @@ namespace GameHost {
         }
 
         // The panes that hold the game's own parts too (the world boss screen's controller, its view and model; the world
-        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills), and the class
+        // merge's lists and pop-ups; the alliance war's tabs; the memory game's controller, the shooting game, a knight's skills, the buy pop-up's slider), and the class
         // the prefab holds for a part of an abstract type (by its class's or its object's name and the field's): the world
         // boss's and the shooting game's models, the merge's and a knight's skills' lists' rows, a knight's skills' model and the jewels' models (the game's, not the editor's).
         // (A list's row is a prefab of its own, its parts as deep as a pane's; a knight's skills' view stands on their controller's object.)
-        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane" };
+        static readonly string[] OwnPanes = { "WorldBossMenuPane", "SkillLearningMenuPane", "WorldMergeMainPane", "AllianceWarInfoPane", "CardFlipGameMainPane", "ShootGameMenuPane", "BuyItemPop" };
         static readonly System.Collections.Generic.Dictionary<string, Type> Concrete = new() {
             ["WorldBossController.model"] = typeof(WorldBossModelJ), ["ShootGameMenu.model"] = typeof(GambleModelJ),
             ["SkillLearningController.model"] = typeof(SkillLearningMdelGame),
@@ -614,10 +621,10 @@ namespace GameHost {
         }
 
         // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
-        // and turn into souls.
+        // and turn into souls, a buy (a skill's scrolls and the buy pop-up's).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
-            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert",
+            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
         };
 
         static void Words(UILabel label, string key) =>

@@ -332,9 +332,12 @@ namespace GameServer {
             return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))["data"] : null;
         }
 
-        /// <summary>The columns of the row of id in a CSV table that the client ships (Resources/Data/name.csv); null where there is none.</summary>
-        internal static string[] CsvRow(string name, long id) =>
-            File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", name + ".csv")).Select(l => l.Split(',')).FirstOrDefault(c => c[0] == id.ToString());
+        /// <summary>The rows of a CSV table that the client ships (Resources/Data/name.csv), each its columns, the header first.</summary>
+        internal static IEnumerable<string[]> CsvRows(string name) =>
+            File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", name + ".csv")).Select(l => l.Split(','));
+
+        /// <summary>The columns of the row of id in a CSV table that the client ships; null where there is none.</summary>
+        internal static string[] CsvRow(string name, long id) => CsvRows(name).FirstOrDefault(c => c[0] == id.ToString());
 
         static string Race(Request r) => "_" + Num(r.Player?["race"]);
 

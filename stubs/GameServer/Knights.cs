@@ -15,6 +15,9 @@ namespace GameServer {
         // A knight's energy: each post assignment spends one.
         const int StartEnergy = 5, MaxKnightLevel = 100;
 
+        // The most of a skill's upgrade scroll a player may hold (the client's "upper"): a plain figure.
+        const int MaxScrolls = 99;
+
         // Experience of the experience items (the figures the client's GetMaxLevel uses).
         static readonly (int item, long exp)[] ExpItems = { (361, 1000), (362, 10000), (363, 50000), (364, 100000), (365, 150000) };
 
@@ -38,11 +41,12 @@ namespace GameServer {
             seed["knightMaxLevel"] ??= MaxKnightLevel;
             // The souls a troop turns into (the client shows it beside the troops it can convert).
             seed["troopSoul"] ??= TroopSouls;
-            // Skill slot i opens at knight level skillSlot["a<i-1>"] (the client counts slots from 0); "upper" caps skill items (none).
+            // Skill slot i opens at knight level skillSlot["a<i-1>"] (the client counts slots from 0); "upper" caps skill items:
+            // the upgrade scrolls of the client's knight skill table (its scrolls column, from-to:item:count;...).
             seed["knightSkillInfo"] ??= new JsonObject {
                 ["config"] = new JsonObject {
                     ["switch"] = 1,
-                    ["upper"] = new JsonObject(),
+                    ["upper"] = new JsonObject(GameServer.City.CsvRows("knightSkillCSV").Skip(1).SelectMany(c => c[8].Split(';')).Select(s => s.Split(':')[1]).Distinct().ToDictionary(i => i, i => (JsonNode)MaxScrolls)),
                     ["skillSlot"] = new JsonObject { ["a0"] = 1, ["a1"] = 10, ["a2"] = 20, ["a3"] = 30, ["a4"] = 40 },
                 },
             };

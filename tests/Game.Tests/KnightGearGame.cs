@@ -9,7 +9,7 @@ using Xunit;
 // A new player past the tutorials on the city screen, with the server stand-in behind it, for the knight
 // and gear tests. The operator's part (what the player is given) goes into the server's state
 // (Server.Edit): first the buildings of these jobs (the knights' hall, blacksmith, stables, academy), a
-// skilled sword, two swords and a shield, an experience book, four jewels, two mounts, souls and troops,
+// skilled sword, two swords and a shield, an experience book, four jewels, two mounts, souls, troops and gems,
 // which the game reads again at its restart; later gifts of a test the client learns by its own requests
 // (the gear list, the jewel list, the mounts), or, for items that only the seed carries, by its own item
 // count (MyItems), as after a purchase.
@@ -49,6 +49,7 @@ public sealed class KnightGearGame : IDisposable {
                 };
             }
             GameServer.KnightsSeed.Obj(seed, "units")["city" + CityId] = new JsonObject { ["unt2"] = 50 };
+            GameServer.City.SetGems(seed, 100, 0);
         });
         NewPlayer.Restart(Game);
         Assert.True(Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));

@@ -136,7 +136,18 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][kid.ToString()]["slot1Level"]) == 2, 600));
             Assert.Equal(1, Items(g.ServerPlayer()["seed"].AsObject(), 3101));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"2\" <lblCurLevel>"), 600));
-            // The pane's home button closes it.
+            // Level 3 takes 2 scrolls: the page's Buy opens the buy pop-up, whose Buy buys one for the shop's 20 gems.
+            Assert.True(g.Game.Click("Buy"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Buy"));
+            Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), 3101) == 2, 600));
+            Assert.Equal("80", g.ServerPlayer()["seed"]["player"]["gems"].ToString());
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UIButton \"Level Up\" <btnUpgrade>"), 600));
+            Assert.True(g.Game.Click("Level Up"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][kid.ToString()]["slot1Level"]) == 3, 600));
+            // The pane's home button goes back to the skills, then closes it.
+            Assert.True(g.Game.Click("homeBtn"));
+            g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("homeBtn"));
             g.Game.RunUntilIdle(600, 10);
             Assert.Null(MenuMgrCS.getInstance().GetCurNGUIMenu());
@@ -260,6 +271,9 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("btnLearning"));
             g.Game.RunUntilIdle(600, 60);
             Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
+            // The home button goes back to the skills, then closes the pane.
+            Assert.True(g.Game.Click("homeBtn"));
+            g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("homeBtn"));
             g.Game.RunUntilIdle(600, 10);
         } finally {
