@@ -406,8 +406,8 @@ public class ItemJobTests
             // The week's boost bought for its 50 gems and used at once: the server's expiry a week on.
             long day = Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]);
             Assert.True(game.Click("Buy and Use"));
-            Assert.True(game.RunUntil(() => Payment.instance().Gems == 0, 300));
-            Assert.Equal((day + 7 * 86400, 0L), (Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]), Num(ServerSeed(game)["items"]["i112"])));
+            Assert.True(game.RunUntil(() => Num(ServerSeed(game)["bonus"]["bC1100"]["bT1101"]) == day + 7 * 86400, 300));
+            Assert.Equal((0, 0L), (Payment.instance().Gems, Num(ServerSeed(game)["items"]["i112"])));
         } finally { End(game); }
     }
 }
