@@ -141,6 +141,19 @@ public class MainChromeTests
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GambleMenu, 3000));
         Assert.Contains("\"Inventory\"", game.Screen());
         Assert.Contains("\"Building\"", game.Screen());
+        // Settings, opened again, shows each of its rows once, and so does a drag on them.
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("button_home_normal"));
+        game.RunUntilIdle(600, 10);
+        game.Drag(600, 900, 100, 900);
+        game.RunUntilIdle(3000, 30);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
+        Assert.Equal(new[] { 1, 1 }, new[] { "Account", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
+        game.Drag(320, 600, 320, 300);
+        game.RunUntilIdle(600, 10);
+        Assert.Equal(new[] { 1, 1 }, new[] { "Account", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
     }
 
     [Fact]

@@ -165,6 +165,23 @@ namespace UnityEngine {
             return active.SelectMany(g => g.components.ToArray()).Where(c => !c.destroyed && type.IsInstanceOfType(c));
         }
 
+        // A garbage collection in which the objects outside the scene (prefabs) stay only if something else
+        // holds them: the engine's lists let go of them meanwhile and take the held ones back in their place.
+        internal static void Collect() {
+            var objs = Loosen(objects, g => g.transform.root.gameObject.asset);
+            var behs = Loosen(behaviours, b => b.go.transform.root.gameObject.asset);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            objects.AddRange(objs.Select(h => h is WeakReference w ? w.Target as GameObject : (GameObject)h).Where(g => g != null));
+            behaviours.AddRange(behs.Select(h => h is WeakReference w ? w.Target as MonoBehaviour : (MonoBehaviour)h).Where(b => b != null));
+        }
+        static List<object> Loosen<T>(List<T> list, Func<T, bool> outside) where T : class {
+            var held = list.Select(x => outside(x) ? new WeakReference(x) : (object)x).ToList();
+            list.Clear();
+            return held;
+        }
+
         internal static void QueueDestroy(Object obj, float delay) => destroyQueue.Add((obj, Time.time + delay));
         static void DestroyQueued() {
             var due = destroyQueue.Where(d => d.at <= Time.time).ToList();

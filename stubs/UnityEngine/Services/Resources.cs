@@ -27,7 +27,7 @@ namespace UnityEngine {
         }
     }
 
-    // Loaded assets are kept by path and type, so a second load gives the same object, as the engine does.
+    // Loaded assets are kept by path and type, so a second load gives the same object (until it is unloaded), as the engine does.
     internal sealed class AssetStore {
         readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
         readonly bool files;
@@ -48,6 +48,14 @@ namespace UnityEngine {
             foreach (var k in loaded.Where(kv => ReferenceEquals(kv.Value, asset)).Select(kv => kv.Key).ToList()) loaded.Remove(k);
         }
         internal void Clear() => loaded.Clear();
+        // The assets that nothing but the store holds any more (no scene object, script or stack refers to
+        // them, as the engine's collection finds) leave it; the others stay.
+        internal void Sweep() {
+            var held = loaded.ToDictionary(kv => kv.Key, kv => new WeakReference(kv.Value));
+            loaded.Clear();
+            EngineHost.Collect();
+            foreach (var kv in held) if (kv.Value.Target is Object o) loaded[kv.Key] = o;
+        }
 
         static readonly string[] textFiles = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".htm", ".yaml" };
         static string FindFile(string path) {
@@ -108,8 +116,9 @@ namespace UnityEngine {
             }
             if (!ReferenceEquals(assetToUnload, null)) store.Forget(assetToUnload);
         }
+        // The loaded assets that nothing holds any more are let go: the next load makes them anew.
         public static AsyncOperation UnloadUnusedAssets() {
-            GC.Collect();
+            store.Sweep();
             return new AsyncOperation { isDone = true, progress = 1f };
         }
     }
