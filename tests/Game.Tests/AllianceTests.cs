@@ -416,7 +416,7 @@ public class AllianceTests
 
         shop.handleItemAction("alliance_buy_item", rename);
         g.Frames(5);
-        Assert.Equal(Data.getArString("Alliance.InsufficientAP_ToBuyAllianceShopItem"), MenuMgr.getInstance().getConfirmDialog().m_msg.txt);
+        Assert.Equal(Data.getArString("Alliance.InsufficientAP_ToBuyAllianceShopItem"), (MenuMgr.getInstance().GetCurMenu() as ConfirmDialog).m_msg.txt);
         Assert.Equal(30, AllianceExtInfo.instance().MyExpendPoint);
     }
 
