@@ -271,12 +271,12 @@ public class Data : MonoBehaviour {
 
     /// <summary>
     /// The text of key with each token that format makes of an index ("D.{0}" gives "D.0", "D.1"...)
-    /// replaced by the value of that index.
+    /// replaced by the value of that index (int[] or float[]).
     /// </summary>
-    public static string getArString(string key, string format, int[] values) {
+    public static string getArString(string key, string format, Array values) {
         string text = getArString(key);
         for (int i = 0; i < values.Length; i++) {
-            text = text.Replace(string.Format(format, i), values[i].ToString());
+            text = text.Replace(string.Format(format, i), values.GetValue(i).ToString());
         }
         return text;
     }
