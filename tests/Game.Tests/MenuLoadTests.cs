@@ -32,15 +32,13 @@ public class MenuLoadTests
 
     // Menus that draw nothing but their head and close button when pushed with no parameter: the ones whose
     // words and rows all come from their parameter or from data a new player has not (the alliance of a player
-    // with no embassy, the events when none runs, a notice, an item, a mail, a tile's troops, an event's rules
-    // and prizes, a level's drops and report, a story, a skill, a general's boosts, a new city, a
-    // win, the sign-up's reward, the loading's turning picture).
+    // with no embassy, the events when none runs, a mail, a tile's troops, an event's goals, a level's report,
+    // a story, a skill, a gear, a general's boosts, a new city, the sign-up's reward).
     static readonly string[] DrawNothingYet = {
         "AllianceMenu", "EventCenterMenu",
-        "AllianceWinMenu", "AssignGeneralMenu", "BoostResource", "CreatNewCity", "EventGoalMenu",
-        "EventRankAwardPreviewMenu", "EventRulesMenu", "GearPreviewMenu", "ItemDescDialog",
-        "NetConnectMenu", "NoticePopup", "PVEDroplistPop", "PVELSInfo", "PVEMarchReport", "PVEPeriodRules", "SignupPop",
-        "SkillInformationMenu", "StoryMenu", "StrengthenMatMenu", "SubEmailDetail", "TileTroopMenu",
+        "AssignGeneralMenu", "CreatNewCity", "EventGoalMenu", "GearPreviewMenu",
+        "PVELSInfo", "PVEMarchReport", "SignupPop",
+        "SkillInformationMenu", "StoryMenu", "SubEmailDetail", "TileTroopMenu",
     };
 
     // Each menu that loads, made as a push with no parameter makes it (shown, enabled, its OnPush; one that
