@@ -41,6 +41,8 @@ public class EventQuestJobTests
             game.RunUntilIdle(600, 10);
             Assert.True(game.Click("Glory"));
             Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Button", "Claim"), 300));
+            // The page slides in: Claim is tapped where it stops.
+            game.RunUntilIdle(600, 10);
             var page = Open<EventAwardMenu>(game, "Claim");
             var got = (object[])page.prizeList.Datas.ToBuiltin(typeof(object));
             Assert.Equal((2, 3), ((got[0] as InventoryInfo).id, (got[0] as InventoryInfo).quant));
