@@ -177,6 +177,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("Input"));
             g.Game.Type("20");
             Assert.True(g.Game.Click("Convert"));
+            Assert.Contains("more than half of your troops", g.Game.Screen());
             Assert.True(g.Game.Click("cancelBtn"));
             g.Game.RunUntilIdle(600, 10);
             Assert.Equal(30, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));

@@ -29,6 +29,7 @@ public class ScoutTests
             Scout.ScoutItem scout = Scout.instance().getScout();
             Assert.Equal(("2", "3"), (scout.x, scout.y));
             Assert.Equal(30, scout.endTime - scout.startTime);
+            Assert.Contains("Scouting (2,3)", game.Screen());
 
             // Once it is back, its report is listed in Messages > Reports and opens: the level 2 tile's defenders.
             Wait(game, () => GameMain.unixtime() > scout.endTime + 3, 6000);
