@@ -79,8 +79,9 @@ namespace GameHost {
             } else if (OwnPanes.Contains(name)) OwnParts(go, go.AddComponent(type), 0);
             else if (typeof(NGUIItem).IsAssignableFrom(type) && !typeof(NGUIPaneBase).IsAssignableFrom(type)) OwnParts(go, go.AddComponent(type), 1);
             else Parts(go, go.AddComponent(type));
-            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay, the world merge's.
-            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl" || name == "WorldMergeMainPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
+            // A pane with the widget menu's head (its title, gems and home button): the memory game's, a knight's skills, the world boss's, the battle's replay,
+            // the world merge's and its rules'.
+            if (name == "CardFlipGameMainPane" || name == "SkillLearningMenuPane" || name == "WorldBossMenuPane" || name == "AllianceReplayMenuPaneImpl" || name == "WorldMergeMainPane" || name == "WorldMergeInfoPane") go.GetComponent<NGUIMenuPane>().haveMenuHead = true;
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
@@ -199,8 +200,8 @@ namespace GameHost {
                     if (part != null) f.SetValue(c, part);
                     // A sprite is of the icons' atlas.
                     if (part is UISprite sprite && sprite.atlas == null) sprite.atlas = IconAtlas();
-                    // A button whose label the prefab gives words.
-                    if (part is UIButton && TabWords.TryGetValue(f.Name, out string key)) Words(Child(((Component)part).gameObject, "label").AddComponent<UILabel>(), key);
+                    // A button or a label that the prefab gives words.
+                    if ((part is UIButtonColor || part is UILabel) && (TabWords.TryGetValue(t.Name + "." + f.Name, out string key) || TabWords.TryGetValue(f.Name, out key))) Words(part as UILabel ?? Child(((Component)part).gameObject, "label").AddComponent<UILabel>(), key);
                 }
         }
 
@@ -651,10 +652,17 @@ namespace GameHost {
         }
 
         // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
-        // and turn into souls, a buy (a skill's scrolls and the buy pop-up's).
+        // and turn into souls, a buy (a skill's scrolls and the buy pop-up's); the world boss's attack, cheers, rules, ranking pages,
+        // rewards and more attacks; a menu head's home and gems; the world merge's text, rules and a plan's choice, and its row's
+        // captions (a class's part by its class and name).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
             ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
+            ["btnAttackBoss"] = "Common.Attack", ["btnPayEncourage"] = "WorldBoss.Cheer", ["btnFreeEncourage"] = "WorldBoss.Cheer", ["btnBossInfo"] = "Common.Info",
+            ["btnGotoFirstPages"] = "Common.First", ["btnPreviousPage"] = "Common.Previous", ["btnNextPage"] = "Common.Next_Button", ["btnGotoLastPage"] = "Common.Last",
+            ["btnViewAward"] = "EventCenter.CheckRewards", ["btnMoreChallenges"] = "Common.Buy", ["btnBuyChance"] = "Common.Buy", ["homeBtn"] = "Common.Home", ["buyMiyinBtn"] = "Common.GetMore",
+            ["labelEventDesc"] = "WorldMerge.Desc", ["btnReadMe"] = "Common.Info", ["buttonSelect"] = "WorldMerge.Choose", ["MergePlanListItem.labelStartsIn"] = "EventCenter.StartsIn",
+            ["MergePlanListItem.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergePlanListItem.labelSourceWorld"] = "WorldMerge.SourceWorld",
         };
 
         static void Words(UILabel label, string key) =>

@@ -416,7 +416,8 @@ public class MarchTests : IDisposable
         Assert.Equal(2, first["reward"]["a0"]["num"].INT32());
         Assert.Equal(25, second["score"].INT32());
         Assert.Equal("2", second["rank"].Value);
-        Assert.True(g.Click("homeBtn"));
+        Assert.Contains("UIButton \"Cheer\" <btnPayEncourage>", g.Screen());
+        Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
     }
 
@@ -525,6 +526,7 @@ public class MarchTests : IDisposable
         g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
         Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldMerge.WorldMergeMainPane);
         g.RunUntilIdle(600, 10);
+        Assert.Contains("UILabel \"World Merge\" <titleLab>", g.Screen());
         var row = UnityEngine.Object.FindObjectsOfType<fortress.WorldMerge.MergePlanListItem>().Single(i => i.gameObject.activeInHierarchy && i.itemData != null);
         Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
         Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
