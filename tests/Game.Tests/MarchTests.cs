@@ -328,13 +328,8 @@ public class MarchTests : IDisposable
         Assert.True(Shown("Label", "Bandits"));
         SendMarch(g, () => Assert.True(g.Click("Attack")), 140).btn_next.Click(null);
         Wait(g, () => PVEManager.instance().GetMapByID(1001, 0).curKeys == 2 && MenuMgr.getInstance().Top() is PVEMarchReport);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("btnClose"));
-        // The map's back button once the map takes touches again (the next chapter's opening plays), then chapter 2's row.
-        var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
-        g.RunUntilIdle(600, 30);
-        Wait(g, () => !sub.disabled);
-        g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
+        // The report closed, the map's back button (the next chapter's opening plays), then chapter 2's row.
+        BackFromTheMap(g);
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
         g.RunUntilIdle(600, 10);
         var row = (ChapterItem)((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).scrolllistChapters.items[2];
@@ -358,6 +353,18 @@ public class MarchTests : IDisposable
         TapLevel(g, 0);
         Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
         g.RunUntilIdle(600, 10);
+    }
+
+    // The level's report closed, the map's back button, once the map takes touches again (its refresh half a second
+    // after the report, then the next chapter's opening plays).
+    internal static void BackFromTheMap(Game g)
+    {
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
+        g.RunUntilIdle(600, 30);
+        Wait(g, () => !sub.disabled);
+        g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
     }
 
     // A tap on the shown map's level (0 its first), where its button stands.

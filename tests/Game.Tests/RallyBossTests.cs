@@ -84,13 +84,7 @@ public class RallyBossTests : IDisposable
 
         // The key fragment in My Items (Misc): its Use there adds the third key.
         long keys = Give(g, 383);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("btnClose"));
-        // The map's back button, once the map takes touches again (its refresh half a second after the report, then the next chapter's opening plays).
-        var sub = ((PVEMapMenu)MenuMgr.getInstance().GetCurMenu()).chapterSub;
-        g.RunUntilIdle(600, 30);
-        Wait(g, () => !sub.disabled);
-        g.Tap(sub.btnBack.ScreenRect.center.x, sub.btnBack.ScreenRect.center.y);
+        BackFromTheMap(g);
         CityJobTests.Home(g);
         Assert.True(g.Click("Inventory"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() is InventoryMenu);
