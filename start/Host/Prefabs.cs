@@ -148,10 +148,11 @@ namespace GameHost {
             ((UIButton)F(slot, "btnInfo")).transform.parent = ((UIButton)F(slot, "btnUpgrade")).transform.parent = slot.notEmptyGo.transform;
             ((UIButton)F(slot, "btnLearning")).transform.parent = slot.emptyGo.transform;
             ((UIButton)F(slot, "btnUpgrade")).onClick.Add(new EventDelegate(slot, "UpgradeSkill"));
-            var upgrade = (UIButton)F(F(view, "upgradeView"), "btnUpgrade");
+            var upgradeView = (MonoBehaviour)F(view, "upgradeView");
+            var upgrade = (UIButton)F(upgradeView, "btnUpgrade");
             upgrade.onClick.Add(new EventDelegate(upgrade.gameObject.AddComponent<SkillUpgradeButton>(), "Upgrade"));
             Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");
-            ((UIButton)F(F(view, "upgradeView"), "btnBuy")).onClick.Add(new EventDelegate((MonoBehaviour)F(view, "upgradeView"), "BuyItem"));
+            ((UIButton)F(upgradeView, "btnBuy")).onClick.Add(new EventDelegate(upgradeView, "BuyItem"));
             // The view's pane is the one it stands on (whose head the view updates after a buy).
             Field(view, "parentMenu").SetValue(view, view.GetComponent<NGUIMenuPane>());
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));

@@ -105,8 +105,7 @@ namespace GameServer {
             long have = ItemCount(seed, itemId);
             if (count <= 0 || have < count)
                 throw new Refusal(NotEnoughItems, "not enough of item " + itemId);
-            if (have == count) Obj(seed, "items").Remove("i" + itemId);
-            else Obj(seed, "items")["i" + itemId] = have - count;
+            KnightsSeed.AddItems(seed, itemId, -count);
         }
 
         public static long Gems(JsonObject seed) => Num(seed["player"]?["gems"]) + Num(seed["player"]?["worldGems"]);
@@ -243,7 +242,7 @@ namespace GameServer {
             Obj(seed, "antiscouting")[c] = 0;
             // No march, no scouting, no knight and no posts held yet (the client reads them for each city).
             Obj(Obj(seed, "outgoing_marches"), "c" + cid);
-            Obj(seed, "scouting")[c] = new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
+            Obj(seed, "scouting")[c] = Marches.NoScouting();
             Obj(Obj(seed, "knights"), c);
             Obj(seed, "leaders")[c] = new JsonObject { ["resourcefulnessKnightId"] = "0", ["politicsKnightId"] = "0", ["combatKnightId"] = "0", ["intelligenceKnightId"] = "0" };
             Events.FillCity(seed, cid);

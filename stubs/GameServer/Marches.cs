@@ -31,7 +31,7 @@ namespace GameServer {
             Obj(seed, "queue_atkinc");
             foreach (int cid in CityIds(seed)) {
                 Obj(Obj(seed, "outgoing_marches"), "c" + cid);
-                Obj(seed, "scouting")["city" + cid] ??= new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
+                Obj(seed, "scouting")["city" + cid] ??= NoScouting();
             }
         }
 
@@ -140,8 +140,11 @@ namespace GameServer {
             if (Num(tile["tileUserId"]) == 0)
                 seen["unts"] = new JsonObject { ["r0"] = new JsonObject { ["u1"] = DefendersPerLevel * Num(tile["tileLevel"]) } };
             Report(state, player, cid, 3, tile, seen);
-            Obj(seed, "scouting")["city" + cid] = new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
+            Obj(seed, "scouting")["city" + cid] = NoScouting();
         }
+
+        /// <summary>A city's scouting when no scout is out.</summary>
+        internal static JsonObject NoScouting() => new JsonObject { ["scoutingUnixtime"] = 0, ["scoutingDuration"] = 0, ["xCoord"] = "0", ["yCoord"] = "0" };
 
         static void SetKnightStatus(JsonObject seed, int cid, int kid, int status) {
             if (kid > 0 && CityKnights(seed, cid)["knt" + kid] is JsonObject k)
