@@ -149,6 +149,9 @@ namespace GameHost {
             ((UIButton)F(slot, "btnLearning")).transform.parent = slot.emptyGo.transform;
             ((UIButton)F(slot, "btnUpgrade")).onClick.Add(new EventDelegate(slot, "UpgradeSkill"));
             var upgradeView = (MonoBehaviour)F(view, "upgradeView");
+            // The next level's labels stand in its group, the upgrade's cost's in its own (both hidden at the top level).
+            ((UILabel)F(upgradeView, "lblNextLevel")).transform.parent = ((UILabel)F(upgradeView, "lblNextDesc")).transform.parent = ((GameObject)F(upgradeView, "nextLevlDesc")).transform;
+            foreach (string label in new[] { "lblItemName", "lblItemDesc", "lblMaxItemNum", "lblCurItemNum", "lblItemCostNum" }) ((UILabel)F(upgradeView, label)).transform.parent = ((GameObject)F(upgradeView, "upgradeNedded")).transform;
             var upgrade = (UIButton)F(upgradeView, "btnUpgrade");
             upgrade.onClick.Add(new EventDelegate(upgrade.gameObject.AddComponent<SkillUpgradeButton>(), "Upgrade"));
             Words(Child(upgrade.gameObject, "label").AddComponent<UILabel>(), "Gear.Upgrade");

@@ -143,8 +143,14 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), 3101) == 2, 600));
             Assert.Equal("80", g.ServerPlayer()["seed"]["player"]["gems"].ToString());
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UIButton \"Level Up\" <btnUpgrade>"), 600));
+            Assert.Contains("UILabel \"3\" <lblNextLevel>", g.Game.Screen());
+            Assert.Contains("UILabel \"Cost:2\" <lblItemCostNum>", g.Game.Screen());
             Assert.True(g.Game.Click("Level Up"));
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][kid.ToString()]["slot1Level"]) == 3, 600));
+            // Level 3 is the top: the page shows no next level and no cost.
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"3\" <lblCurLevel>"), 600));
+            Assert.DoesNotContain("<lblNextLevel>", g.Game.Screen());
+            Assert.DoesNotContain("<lblItemCostNum>", g.Game.Screen());
             // The pane's home button goes back to the skills, then closes it.
             Assert.True(g.Game.Click("homeBtn"));
             g.Game.RunUntilIdle(600, 10);
