@@ -23,7 +23,7 @@ public static class NGUIMenuPaneNameMap
         { NGUIMenuPaneName.BuyItemPop, "BuyItemPop" },
         { NGUIMenuPaneName.CardGameSymbolPopPane, "CardGameSymbolPopPane" },
         { NGUIMenuPaneName.CardGameTutorial, "TutorialPane" },
-        { NGUIMenuPaneName.CommonOffer, "CommonOffer" },
+        { NGUIMenuPaneName.CommonOffer, "MysteryOffer" },
         { NGUIMenuPaneName.ComposeOffer, "ComposeOffer" },
         { NGUIMenuPaneName.ConfirmDialog, "ConfirmDialogCS" },
         { NGUIMenuPaneName.ConfirmDialogWithTex, "ConfirmDialogWithTex" },

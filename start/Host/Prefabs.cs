@@ -90,12 +90,14 @@ namespace GameHost {
                 ((UIButton)F(confirm, "okBtn")).onClick.Add(new EventDelegate(confirm, "ClickOK"));
                 ((UIButton)F(confirm, "cancelBtn")).onClick.Add(new EventDelegate(confirm, "ClickCancel"));
             }
-            // A mystery offer's chest is bought by its row's buy button, and the offer closed by its close button, as its prefab joins them.
+            // A mystery offer's chest is bought by its row's buy button, as its prefab joins it.
             if (go.GetComponent<fortress.OfferTool.MysteryOffer>() is fortress.OfferTool.MysteryOffer offer) {
                 var chest = (MonoBehaviour)F(F(offer, "list"), "itemPrefab");
                 ((UIButton)F(chest, "buy")).onClick.Add(new EventDelegate(chest, "BuyItem"));
-                Child(go, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(offer, "CloseWindow"));
             }
+            // A mystery offer and the gem shop are closed by their close button, as their prefabs join it.
+            if ((go.GetComponent<fortress.OfferTool.MysteryOffer>() ?? (MonoBehaviour)go.GetComponent<fortress.Payments.PaymentMenuCS>()) is MonoBehaviour closes)
+                Child(go, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(closes, "CloseWindow"));
             // The world merge's confirmation of a source world: its OK button, as its prefab joins it.
             if (name == "WorldMergeMainPane") {
                 var worldConfirm = (Component)F(go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>(), "selectWorldConfirmPopup");

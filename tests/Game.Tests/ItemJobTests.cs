@@ -231,6 +231,13 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MyItems.instance().countForItem(10003) == 1, 300));
             Assert.Contains("\"1\" <limitTime>", game.Screen());
             Assert.Equal(50, Num(ServerSeed(game)["player"]["gems"]));
+            // Its close button closes it; the chrome's offer button opens it again, and it closes.
+            Assert.True(game.Click("btnClose"));
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
+            game.Tap(585, 200);
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.OfferTool.MysteryOffer, 300));
+            Assert.True(game.Click("btnClose"));
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
         } finally { End(game); }
     }
 

@@ -213,5 +213,10 @@ public class MainChromeTests
         Assert.True(game.RunUntil(() => MenuMgr.instance.netBlock, 60));
         Assert.True(game.RunUntil(() => !MenuMgr.instance.netBlock, 60));
         Assert.Equal(gems, Payment.instance().DisplayGems);
+        // Its close button closes it, and the chrome's buttons answer again.
+        Assert.True(game.Click("btnClose"));
+        Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
+        Assert.True(game.Click("Inventory"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300));
     }
 }
