@@ -103,6 +103,16 @@ namespace GameHost {
                 ok.onClick.Add(new EventDelegate((MonoBehaviour)worldConfirm, "OnOk"));
                 Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
             }
+            // The world boss's ranking pages by its First, Previous, Next and Last buttons, as its prefab joins them; its score
+            // and buy-an-attack windows start hidden (their openers show them).
+            if (name == "WorldBossMenuPane") {
+                var view = go.GetComponent<fortress.WorldBoss.WorldBossMenuPane>().myController.view;
+                var board = view.leaderBoard;
+                foreach (var (button, method) in new[] { (board.btnGotoFirstPages, "GotoFirstPage"), (board.btnPreviousPage, "GotoPreviousPage"), (board.btnNextPage, "GotoNextPage"), (board.btnGotoLastPage, "GoToLastPage") })
+                    button.onClick.Add(new EventDelegate(board, method));
+                view.combatScore.gameObject.SetActive(false);
+                view.confirmWindow_payChance.gameObject.SetActive(false);
+            }
             // The buy pop-up's button buys, as its prefab joins it.
             if (go.GetComponent<fortress.Views.Common.BuyItemPop>() is fortress.Views.Common.BuyItemPop pop) ((UIButton)F(pop, "btnBuy")).onClick.Add(new EventDelegate(pop, "BuyItem"));
             return go;

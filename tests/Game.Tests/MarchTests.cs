@@ -384,14 +384,16 @@ public class MarchTests : IDisposable
 
     // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
-    // counts the troops on the boss's board, the player above another who hit it with 25; rank 1 wins two of item 1. Its head's
-    // home button closes it.
+    // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
+    // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
+    // ranks a page). Its head's home button closes it; with no attacks left, Attack opens nothing, and Buy opens the buy window.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
         using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
+        g.Server.Edit(s => s["worldBossEvents"] = JsonNode.Parse(@"{""7"":{""damage"":{""1"":1,""2"":2,""3"":3,""4"":4,""5"":5}}}"));
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
         Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
@@ -405,6 +407,8 @@ public class MarchTests : IDisposable
         g.RunUntilIdle(600, 10);
         Assert.Contains("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
         Assert.Contains("UILabel \"World Boss\" <titleLab>", g.Screen());
+        Assert.DoesNotContain("<btnBuyChance>", g.Screen());
+        Assert.DoesNotContain("UILabel \"0\" <lbScore>", g.Screen());
         var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
         SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
@@ -424,8 +428,20 @@ public class MarchTests : IDisposable
         Assert.Equal(25, second["score"].INT32());
         Assert.Equal("2", second["rank"].Value);
         Assert.Contains("UIButton \"Cheer\" <btnPayEncourage>", g.Screen());
+        Assert.True(g.Click("Next"));
+        Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
         Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
+
+        g.Server.Edit(s => s["players"][Me.ToString()]["worldBoss"]["7"]["attacks"] = 3);
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => g.Screen().Contains("UILabel \"0\" <lbCurChallenges>"));
+        g.RunUntilIdle(600, 10);
+        Assert.False(g.Click("btnAttackBoss"));
+        g.RunUntilIdle(600, 10);
+        Assert.IsNotType<MarchMenu>(MenuMgr.getInstance().Top());
+        Assert.True(g.Click("btnMoreChallenges"));
+        Assert.Contains("UIButton \"Buy\" <btnBuyChance>", g.Screen());
     }
 
     // The might board of the world: the players by might, a name searched.

@@ -9,6 +9,8 @@ public static class NGUIHost {
         if (!NGUITools.GetActive(go)) return false;
         var col = go.GetComponent<Collider>();
         if (col != null && !col.enabled) return false;
+        // A disabled button with no collider (UIButtonColor.isEnabled turned its component off) takes none either.
+        if (go.GetComponent<UIButtonColor>() is UIButtonColor button && !button.enabled) return false;
         var cam = go.transform.root.GetComponentInChildren<UICamera>();
         return cam == null || cam.takesInput;
     }
