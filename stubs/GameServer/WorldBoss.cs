@@ -15,7 +15,7 @@ using static GameServer.KnightsSeed;
 namespace GameServer {
     public static class WorldBossEvents {
         public const int EventType = 15;
-        const int PageSize = 10;
+        const int PageSize = 100; // the client's board pages what it gets itself, five a page, up to 100 ranks
 
         public static bool Is(JsonObject e) => Num(e["eventType"]) == EventType;
 

@@ -430,6 +430,8 @@ public class MarchTests : IDisposable
         Assert.Contains("UIButton \"Cheer\" <btnPayEncourage>", g.Screen());
         Assert.True(g.Click("Next"));
         Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
+        Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
+        Assert.DoesNotContain("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
         Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
 

@@ -237,8 +237,8 @@ namespace fortress.WorldBoss
 		}
 
 		/// <summary>
-		/// An empty list or a missing template resets the label to page 1. Every record gets a row,
-		/// whatever the current page is.
+		/// An empty list or a missing template resets the label to page 1. The current page's records
+		/// get a row each.
 		/// </summary>
 		private void CreateItemsByPage ()
 		{
@@ -248,7 +248,7 @@ namespace fortress.WorldBoss
 				lbCurrentPage.text = "1";
 				return;
 			}
-			foreach (RankInfoData data in allRankDatas) {
+			foreach (RankInfoData data in allRankDatas.GetRange ((currentPage - 1) * maxItemCountInPage, Mathf.Min (maxItemCountInPage, allRankDatas.Count - (currentPage - 1) * maxItemCountInPage))) {
 				WorldBossRankItem item = UnityEngine.Object.Instantiate (itemOrigin) as WorldBossRankItem;
 				UIEventListener.Get (item.GetButtonObject ()).onClick = InvokeClickItem;	
 				item.transform.parent = grid.transform;
