@@ -511,7 +511,8 @@ namespace GameHost {
 
         // An arm's jewel embed pane: its list of jewels, the view's own four sockets (the arm's brief, apart from the controller's),
         // the arm's four sockets (each with its own state machine, which tells the controller of a tap), its pop-ups hidden,
-        // the remove pop-up the one for an embedded jewel (the runes owned in white, or red when too few), and its state machine (JewelEmbedFsm).
+        // the remove pop-up the one for an embedded jewel and the unlock pop-up for a locked socket (the runes or drills owned in white, or red
+        // when too few), and its state machine (JewelEmbedFsm).
         static void JewelEmbed(GameObject go) {
             object pane = go.GetComponent<fortress.Controllers.Jewel.JewelEmbedViewController>(), view = Field(pane, "view").GetValue(pane);
             var sockets = go.GetComponent<fortress.Controllers.Jewel.EmbedSocketsController>();
@@ -535,11 +536,14 @@ namespace GameHost {
                         return socket;
                     }).ToArray()) })
                 Field(sockets, name).SetValue(sockets, value);
-            object pop = Field(sockets, "removePop").GetValue(sockets);
-            Field(pop, "state").SetValue(pop, fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Embed);
-            Field(pop, "tokenOwnedColor").SetValue(pop, Color.white);
-            Field(pop, "tokenOwnedColorInsufficient").SetValue(pop, Color.red);
-            tappable(((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject);
+            foreach (var (name, state) in new[] { ("removePop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Embed),
+                    ("unlockPop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Locked) }) {
+                object pop = Field(sockets, name).GetValue(sockets);
+                Field(pop, "state").SetValue(pop, state);
+                Field(pop, "tokenOwnedColor").SetValue(pop, Color.white);
+                Field(pop, "tokenOwnedColorInsufficient").SetValue(pop, Color.red);
+                tappable(((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject);
+            }
             foreach (string name in new[] { "removePop", "unlockPop", "embedPop", "detailPop" }) go.transform.Find(name).gameObject.SetActive(false);
         }
 

@@ -280,6 +280,10 @@ namespace GameServer {
         static long RemoveRunes(long jewelId) =>
             JewelRows().FirstOrDefault(j => Num(j["itemId"]) == jewelId) is JsonObject row && Num(row["rune_cnt"]) > 0 ? Num(row["rune_cnt"]) : 1;
 
+        /// <summary>The drills opening socket slot (1 to 4) costs (the client's gearSysUnlock: unlockdrills, one a socket, "0-1-2-3"; else one).</summary>
+        static int UnlockDrills(int slot) =>
+            GameServer.City.Rows("gearSysUnlock")?["unlockdrills"]?.GetValue<string>().Split('-') is string[] d && d.Length >= slot ? int.Parse(d[slot - 1]) : 1;
+
         /// <summary>Jewels: "combine" num jewels of level lv+1 from JewelsPerCombine of level lv each,
         /// "mosaic" a jewel into an open socket, "unmosaic" it back out (for a rune, or gems), "drill"
         /// a locked socket open (for a drill, or gems), "list" the sockets of every arm.</summary>
@@ -332,7 +336,7 @@ namespace GameServer {
                     string slot = "slot" + r.Int("slot");
                     if (sockets[slot] == null || Num(sockets[slot]) != SocketLocked)
                         throw new Refusal(NotAllowed, slot + " is open already");
-                    int gems = r.Int("gem"), drills = gems > 0 ? 0 : 1;
+                    int gems = r.Int("gem"), drills = gems > 0 ? 0 : UnlockDrills(r.Int("slot"));
                     if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Drill, drills);
                     sockets[slot] = SocketEmpty;
                     return new JsonObject { ["data"] = new JsonObject { ["drill_consume"] = drills, ["gem"] = gems } };

@@ -486,7 +486,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     public void AJewelEmbeddedInAnArmsSocketByTapsComesBackOutForARune() {
         // A skilled sword of the best stars (the first row): its Enhance button opens the arm's page.
         int uid = g.GiveArms(arm => arm["starLevel"] = 4, KnightGearGame.SkilledSword)[0];
-        int jewel = KnightGearGame.Jewels[2], rune = (int)fortress.Constant.JewelTokenId.Rune;
+        int jewel = KnightGearGame.Jewels[2], rune = (int)fortress.Constant.JewelTokenId.Rune, drill = (int)fortress.Constant.JewelTokenId.Drill;
         g.GiveItem(jewel, 1);
         g.GiveItem(rune, KnightGearGame.RunesPerRemove);
         try {
@@ -518,10 +518,26 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("tokenButton"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == OpenSocket, 600));
             g.Game.RunUntilIdle(600, 10);
+            Assert.Equal(1, MyItems.instance().countForItem(jewel));
+            // The locked second socket's pop-up tells the drills it costs (the shipped gearSysUnlock: one); its button
+            // opens it, and it takes the jewel.
+            g.GiveItem(drill, 1);
+            TapJewel(jewel);
+            Assert.True(g.Game.Click("socket1"));
+            Assert.Contains("UILabel \"1\" <tokenCost>", Widgets.Visible());
+            Assert.True(g.Game.Click("tokenButton"));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot2"]) == OpenSocket, 600));
+            g.Game.RunUntilIdle(600, 10);
+            TapJewel(jewel);
+            Assert.True(g.Game.Click("socket1"));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot2"]) == jewel, 600));
+            g.Game.RunUntilIdle(600, 10);
         } finally { Home(); }
-        Assert.Equal(1, MyItems.instance().countForItem(jewel));
+        Assert.Equal(0, MyItems.instance().countForItem(jewel));
         Assert.Equal(0, MyItems.instance().countForItem(rune));
         Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), rune));
+        Assert.Equal(0, MyItems.instance().countForItem(drill));
+        Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), drill));
     }
 
     sealed class EmbedWatch : fortress.Models.Jewel.IJewelSocketModelObserver {
