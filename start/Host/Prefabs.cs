@@ -96,12 +96,24 @@ namespace GameHost {
                 ((UIButton)F(chest, "buy")).onClick.Add(new EventDelegate(chest, "BuyItem"));
                 Child(go, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(offer, "CloseWindow"));
             }
-            // The world merge's confirmation of a source world: its OK button, as its prefab joins it.
+            // The world merge, as its prefab: its source world's confirmation hidden till a world is chosen, and its OK button; the pane
+            // hiding at once (its rules button pops it and pushes the rules in one go); the rules button.
             if (name == "WorldMergeMainPane") {
-                var worldConfirm = (Component)F(go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>(), "selectWorldConfirmPopup");
+                var mergePane = go.GetComponent<fortress.WorldMerge.WorldMergeMainPane>();
+                var worldConfirm = (Component)F(mergePane, "selectWorldConfirmPopup");
+                worldConfirm.gameObject.SetActive(false);
+                mergePane.animationCom = null;
+                ((Component)F(mergePane, "btnReadMe")).gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(mergePane, "OnClickReadMe"));
                 var ok = Child(worldConfirm.gameObject, "btnOk").AddComponent<UIButton>();
                 ok.onClick.Add(new EventDelegate((MonoBehaviour)worldConfirm, "OnOk"));
                 Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
+            }
+            // The world merge's rules: its tab view shows the rules' page, its text as its prefab's.
+            if (go.GetComponent<fortress.WorldMerge.WorldMergeInfoPane>() is fortress.WorldMerge.WorldMergeInfoPane info) {
+                var tabs = Child(go, "tabView").AddComponent<TabViewController>();
+                Field(info, "tabView").SetValue(info, tabs);
+                tabs.contentPanes = new NGUIPaneBase[] { Child(tabs.gameObject, "rules").AddComponent<fortress.WorldMerge.WorldMergeInstructionPane>() };
+                Words(Child(tabs.contentPanes[0].gameObject, "labelRules").AddComponent<UILabel>(), "WorldMerge.Rules");
             }
             // The buy pop-up's button buys, as its prefab joins it.
             if (go.GetComponent<fortress.Views.Common.BuyItemPop>() is fortress.Views.Common.BuyItemPop pop) ((UIButton)F(pop, "btnBuy")).onClick.Add(new EventDelegate(pop, "BuyItem"));

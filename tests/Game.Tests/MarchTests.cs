@@ -534,6 +534,7 @@ public class MarchTests : IDisposable
         Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldMerge.WorldMergeMainPane);
         g.RunUntilIdle(600, 10);
         Assert.Contains("UILabel \"World Merge\" <titleLab>", g.Screen());
+        Assert.DoesNotContain("<btnOk>", g.Screen());
         var row = UnityEngine.Object.FindObjectsOfType<fortress.WorldMerge.MergePlanListItem>().Single(i => i.gameObject.activeInHierarchy && i.itemData != null);
         Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
         Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
@@ -541,11 +542,19 @@ public class MarchTests : IDisposable
         // The plan's select button lists the player's worlds; the world's row and the confirmation's OK choose it; home closes the screen.
         Assert.True(g.Click("buttonSelect"));
         Assert.True(g.Click("itemPrefab(Clone)"));
+        g.RunUntilIdle(600, 10);
         Assert.True(g.Click("OK"));
         g.RunUntilIdle(600, 10);
         JsonObject plan = Post(g, "worldMergeData", "koc", Me)["mergeplan"]["a0"].AsObject();
         Assert.Equal((world, 9L), (N(plan["choice"]), N(plan["targetServer"]["serverId"])));
         Assert.Contains("\"World " + world + "\" <labelSourceWorldName>", g.Screen());
+        // The rules button opens the rules; home closes them, and the chrome's merge button answers again.
+        Assert.True(g.Click("Info"));
+        Assert.Contains("<labelRules>", g.Screen());
+        Assert.True(g.Click("homeBtn"));
+        Assert.DoesNotContain("<labelRules>", g.Screen());
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.WorldMerge.WorldMergeMainPane);
         Assert.True(g.Click("homeBtn"));
         Assert.DoesNotContain("<buttonSelect>", g.Screen());
     }
