@@ -1198,6 +1198,27 @@ namespace GameHost {
                         (m.tie, 0, 0, 100, 50), (m.ore, 0, 0, 100, 50), (m.xp, 0, 0, 100, 50), (m.Action_con, 0, 730, 640, 230), (m.labelStamina, 0, 100, 300, 40),
                         (m.attackBtn, 0, 0, 0, 60), (m.resetBtn, 0, 0, 0, 60), (m.detailsBtn, 0, 0, 0, 60));
                     break;
+                // A campaign fight's report: the flag and the win or loss title at the top, the score, its boxes' parts (the
+                // prefab's): the resources won (drawn side by side), the chance reward (its picture, name and text, the key's
+                // background and line) or a time-limited chapter's two rewards, the glory row; the key's picture; the code sets
+                // the boxes' tops and some parts' (Init) and the texts' widths.
+                case PVEMarchReport r:
+                    r.ResourseReward_con.component = new UIObject[] { r.gold, r.food, r.wood, r.tie, r.ore, r.xp };
+                    r.ChanceReward_con.component = new UIObject[] { r.CR_BG, r.CR_title, r.CR_IconBG, r.CR_Icon, r.CR_Icon_describle, r.CR_describle, r.CR_KeyBG, r.keyDesc };
+                    r.PeriodReward_con.component = new UIObject[] { r.PR_Icon_Left, r.PR_Name_Left, r.PR_Count_Left, r.PR_Icon_Right, r.PR_Name_Right, r.PR_Count_Right };
+                    r.glory_con.component = new UIObject[] { r.gloryBg, r.gloryIcon, r.gloryName, r.gloryValue, r.gloryTimesTips };
+                    r.keyIcon.mystyle.normal.background = new Texture2D(60, 60) { name = "keyIcon" };
+                    Place((r.lightBGtoRight, 220, 0, 200, 130), (r.lightBGtoLeft, 220, 0, 200, 130), (r.flagBG, 280, 5, 80, 80), (r.flagIcon, 285, 10, 70, 70),
+                        (r.paper, 40, 85, 560, 60), (r.Title, 40, 90, 560, 50), (r.ImageTitle, 130, 90, 0, 50), (r.scoreBg, 120, 145, 400, 50), (r.scoreDesc, 100, 150, 140, 40),
+                        (r.HighScore, 0, 157, 0, 26), (r.RR_decorateBG, 20, 200, 600, 50), (r.ResourseReward_con, 20, 200, 600, 50), (r.gold, 0, 0, 100, 50),
+                        (r.food, 0, 0, 100, 50), (r.wood, 0, 0, 100, 50), (r.tie, 0, 0, 100, 50), (r.ore, 0, 0, 100, 50), (r.xp, 0, 0, 100, 50),
+                        (r.ChanceReward_con, 0, 184, 640, 320), (r.CR_title, 20, 95, 600, 40), (r.CR_BG, 10, 140, 620, 170), (r.CR_IconBG, 20, 148, 100, 100),
+                        (r.CR_Icon, 30, 159, 80, 80), (r.CR_Icon_describle, 130, 152, 324, 50), (r.CR_describle, 130, 210, 324, 50), (r.CR_KeyBG, 470, 144, 150, 150),
+                        (r.keyDesc, 130, 260, 480, 40), (r.keyIcon, 515, 348, 60, 60), (r.PeriodReward_con, 0, 102, 640, 320), (r.PR_Icon_Left, 20, 198, 80, 80),
+                        (r.PR_Name_Left, 110, 191, 200, 30), (r.PR_Count_Left, 110, 219, 200, 30), (r.PR_Icon_Right, 330, 198, 80, 80), (r.PR_Name_Right, 420, 191, 200, 30),
+                        (r.PR_Count_Right, 420, 219, 200, 30), (r.glory_con, 0, 205, 640, 100), (r.gloryBg, 20, 0, 600, 100), (r.gloryIcon, 30, 10, 60, 60),
+                        (r.gloryName, 100, 5, 200, 40), (r.gloryValue, 300, 5, 300, 40), (r.gloryTimesTips, 100, 55, 500, 40));
+                    break;
                 // A campaign map, a page of its chapter's list; a locked one's lock page over it: its lock, and under it its
                 // words, the keys it takes and its Unlock button.
                 case PVEMapItem m:

@@ -298,8 +298,10 @@ public class MarchTests : IDisposable
         Assert.Equal((1, 1235L, 13, 100L), (map.curKeys, level.ScoreDetail.stt, level.resultXp, level.Res[0]));
         Assert.Equal(60, MySeed["units"]["city" + City]["unt2"].INT32());
         Assert.InRange(Gold(g), gold + 100, gold + 110);
-        // Fought again once its march is back (its 75 survivors join the 60 left in the city).
+        // The report shows the row's gold beside the resources, the rewards' line (no item this time) and the key's picture.
         g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "100") && Shown("Label", "Rewards") && Shown("Label", "No item found.") && Key());
+        // Fought again once its march is back (its 75 survivors join the 60 left in the city).
         Assert.True(g.Click("btnClose"));
         Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 135);
         TapLevel(g, 0);
@@ -316,9 +318,10 @@ public class MarchTests : IDisposable
         Wait(g, () => board != null);
         Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
 
-        // Level 2, the map's last, tapped where the table places it and won (140 enemies): its key, and chapter 2's
-        // map opens, its lock page counting map 1001's keys.
+        // The second win's report: its gold, no key. Level 2, the map's last, tapped where the table places it and won
+        // (140 enemies): its key, and chapter 2's map opens, its lock page counting map 1001's keys.
         g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "100") && !Key());
         Assert.True(g.Click("btnClose"));
         Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 70);
         Muster(g, 200);
@@ -374,6 +377,8 @@ public class MarchTests : IDisposable
         var at = ((PVELevelItem)((PVEMapItem)scroll.items[scroll.GetCurentPage()]).levels[level]).btn.ScreenRect;
         g.Tap(at.center.x, at.center.y);
     }
+
+    static bool Key() => UnityEngine.GUIRecorder.Records.Any(r => r.Background == "keyIcon");
 
     internal static long Gold(Game g)
     {
