@@ -1078,6 +1078,10 @@ namespace GameHost {
                     Place((a.mask, 0, 0, 640, 960), (a.labelFrame, 20, 115, 600, 700), (a.bg_Flower, 40, 215, 560, 90), (a.titleText, 100, 145, 440, 55),
                         (a.lCongrats, 60, 225, 520, 70), (a.bg_Line, 50, 305, 540, 4), (a.prizeList, 50, 315, 540, 390), (a.btn_OK, 220, 720, 200, 70));
                     break;
+                // An event's rules: over the mask, on the paper, the title and its line over the rules' text.
+                case EventRulesMenu r:
+                    Place((r.mask, 0, 0, 640, 960), (r.title, 40, 20, 500, 60), (r.bgLine, 40, 90, 560, 4), (r.rulesContent, 40, 110, 560, 800));
+                    break;
                 case NewSubItem i:
                     i.rect = new Rect(0, 0, 540, 110);
                     Place((i.backLabel, 0, 0, 540, 110), (i.icon, 15, 10, 90, 90), (i.pic, 15, 10, 90, 90), (i.frame, 15, 10, 90, 90),

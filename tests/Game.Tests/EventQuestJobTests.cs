@@ -87,7 +87,7 @@ public class EventQuestJobTests
             // Neither gives its type or picture: the stand-in sends a plain event's.
             game.Server.Edit(s => s["events"] = JsonNode.Parse("{\"8\":{\"eventId\":8,\"name\":\"Builders\",\"priority\":1,\"status\":1," +
                 $"\"startTime\":{now - 60},\"endTime\":{now + 3600},\"rewardEndTime\":{now + 7200}}}," +
-                "\"7\":{\"eventId\":7,\"name\":\"Glory\",\"priority\":1,\"status\":1," +
+                "\"7\":{\"eventId\":7,\"name\":\"Glory\",\"priority\":1,\"status\":1,\"desc2\":\"The most glory wins.\"," +
                 $"\"startTime\":{now - 7200},\"endTime\":{now - 60},\"rewardEndTime\":{now + 3600},\"scores\":{{\"{me}\":500,\"{other}\":800}}}}}}"));
             var icon = MenuMgr.instance.MainChrom.btnEventCenter;
             Assert.True(game.RunUntil(() => icon.isVisible(), 1500));
@@ -98,6 +98,20 @@ public class EventQuestJobTests
             Assert.True(game.Click("Glory"));
             Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Player" + other) && SocialWorldBoot.Shown("Label", "800"), 300));
             Assert.True(SocialWorldBoot.Shown("Label", "Player" + me) && SocialWorldBoot.Shown("Label", "500") && SocialWorldBoot.Shown("Label", "Rank"));
+            // The rules button, right of the event's name, opens its rules: their title over their text, both on the paper, the
+            // text in a box of half the paper; the close button closes them.
+            game.RunUntilIdle(600, 10);
+            UnityEngine.Rect name = UnityEngine.GUIRecorder.Find("Glory", "Label").Rect;
+            UnityEngine.Rect help = UnityEngine.GUIRecorder.Records.Last(r => r.Kind == "Button" && r.Rect.y == name.y && r.Rect.x >= name.xMax).Rect;
+            game.Tap(help.center.x, help.center.y);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EventRulesMenu, 300));
+            game.RunUntilIdle(600, 10);
+            var rules = (EventRulesMenu)MenuMgr.instance.GetCurMenu();
+            UnityEngine.Rect paper = rules.backRect, title = UnityEngine.GUIRecorder.Find("Rules", "Label").Rect, text = UnityEngine.GUIRecorder.Find("The most glory wins.", "Label").Rect;
+            paper.position += rules.rect.position;
+            Assert.True(paper.Contains(title.min) && paper.Contains(title.max) && title.yMax <= text.y && paper.Contains(text.max - UnityEngine.Vector2.one) && text.width * text.height > paper.width * paper.height / 2, game.Screen());
+            Tap(game, "btnClose");
+            Assert.True(MenuMgr.instance.GetCurMenu() is EventCenterMenu);
         } finally { End(game); }
     }
 
