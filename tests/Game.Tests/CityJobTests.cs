@@ -253,6 +253,11 @@ public class CityJobTests
             Tap(game, "Build");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
             Assert.True(Resource.instance().getCountForType(1, cid) < food);
+            // During the build an empty slot near it opens the build list, the barracks its own menu.
+            Open<CreatBuilding>(game, "Empty slot 9");
+            Home(game);
+            Open<BarrackMenu>(game, "Barracks");
+            Home(game);
             // The speed-up of its row in the chrome's building queue lists the hourglasses.
             Open<SpeedUpMenu>(game, "Speed Up");
             Tap(game, "Use");
