@@ -32,12 +32,14 @@ public class TrainWallTroop : SubMenu
 
 	/// <summary>
 	/// param is the defence's Walls.TroopInfo; the slider starts at the most the city can train.
+	/// Later, the chosen count stays, within the new most.
 	/// </summary>
 	public override void OnPush(object param)
 	{
 		troopInfo = param as Walls.TroopInfo;
 		troopName.txt = troopInfo.troopName;
 		description.txt = troopInfo.description;
+		trainNum = long.MaxValue;
 		UpdateData();
 	}
 
@@ -46,7 +48,7 @@ public class TrainWallTroop : SubMenu
 		owned.txt = fortress.Data.getArString("Common.youOwn") + " " + Walls.instance().getUnitCountForType(troopInfo.typeId);
 		long max = (long)Walls.instance().trainMax(troopInfo.typeId);
 		slider.Init(max);
-		slider.SetCurValue(max);
+		slider.SetCurValue(Math.Min(trainNum, max));
 		trainNum = -1;
 		Update();
 	}

@@ -120,8 +120,9 @@ public class WallMenu : ComposedMenu
 			else
 				UpdateData(Building.instance().buildingInfo(buildingInfo.slotId, buildingInfo.typeId));
 			break;
+		// The seed's counts: the list's and an open Train page's.
 		case "WallUnitsCntUp":
-			wallTroops.UpdateData();
+			UpdateData();
 			break;
 		// Training and its cancel change the defences' room and what they need.
 		case "Train":
