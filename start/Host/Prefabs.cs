@@ -563,18 +563,24 @@ namespace GameHost {
                         return socket;
                     }).ToArray()) })
                 Field(sockets, name).SetValue(sockets, value);
-            foreach (var (name, state) in new[] { ("removePop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Embed),
-                    ("unlockPop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Locked) }) {
+            foreach (var (name, state, button, message) in new[] { ("removePop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Embed, "Common.Remove", "jewelry.removedesc"),
+                    ("unlockPop", fortress.Views.Jewel.Widgets.JewelSocketWidget.SocketState.Locked, "KSkill.Unlock", "jewelry.unlockdesc") }) {
                 object pop = Field(sockets, name).GetValue(sockets);
                 Field(pop, "state").SetValue(pop, state);
                 Field(pop, "tokenOwnedColor").SetValue(pop, Color.white);
                 Field(pop, "tokenOwnedColorInsufficient").SetValue(pop, Color.red);
-                tappable(((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject);
+                GameObject token = ((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject;
+                tappable(token);
+                // The words its prefab's labels hold: its button's, the token's name and description (the pop-up adds the token's id
+                // to their keys) and its message (on the first of its widgets, which the pop-up gives the message's figures).
+                Words(Child(token, "label").AddComponent<UILabel>(), button);
+                foreach (var (label, key) in new[] { ("tokenName", "itemName.i"), ("tokenDesc", "itemDesc.i") }) Words((UILabel)Field(pop, label).GetValue(pop), key);
+                Words(Child(((NGUIWidgetArray)Field(pop, "parameterLabelList").GetValue(pop)).allElements[0].gameObject, "message").AddComponent<UILabel>(), message);
             }
             foreach (string name in new[] { "removePop", "unlockPop", "embedPop", "detailPop" }) go.transform.Find(name).gameObject.SetActive(false);
         }
 
-        // The jewel combine pane's model, its list of the player's jewels (a row's count in white, red when too few to combine,
+        // The jewel combine pane's model, its combine button's words, its list of the player's jewels (a row's count in white, red when too few to combine,
         // yellow at the top level) and its state machine (JewelCombineFsm: a tap on a
         // jewel's row or the combine button), and its slots: a group of one, two and three slots, each a widget holding its
         // slot (JewelCombineSlotController.GetSlotsByCount).
@@ -584,6 +590,7 @@ namespace GameHost {
             foreach (var (name, colour) in new[] { ("textColorAvailable", Color.white), ("textColorUnavailable", Color.red), ("textColorMaxLevel", Color.yellow) })
                 Field(row, name).SetValue(row, colour);
             go.AddComponent<JewelCombineFsm>();
+            Words(Child(((UIButton)F(go.GetComponent<fortress.Views.Jewel.JewelCombineView>(), "btnJewelCombine")).gameObject, "label").AddComponent<UILabel>(), "Common.CombineTab");
             foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), go.GetComponent<fortress.Views.Jewel.JewelCombineView>().GetType()
                     .GetField("btnJewelCombine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<fortress.Views.Jewel.JewelCombineView>()) as UIButton }) {
                 button.gameObject.AddComponent<BoxCollider>();

@@ -521,6 +521,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The filled socket's pop-up tells the runes it costs; its button takes the jewel out.
             Assert.True(g.Game.Click("socket0"));
             Assert.Contains("UILabel \"" + KnightGearGame.RunesPerRemove + "\" <tokenCost>", Widgets.Visible());
+            // Its words: its button's, the rune's name and the message with the jewel's and the arm's names.
+            Assert.Contains("UIButton \"Remove\" <tokenButton>", Widgets.Visible());
+            Assert.Contains("UILabel \"" + Datas.getArString("itemName.i" + rune) + "\" <tokenName>", Widgets.Visible());
+            Assert.Contains("UILabel \"Take the Ruby III out of the Knight's Sword?\" <message>", Widgets.Visible());
             Assert.True(g.Game.Click("tokenButton"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == OpenSocket, 600));
             g.Game.RunUntilIdle(600, 10);
@@ -531,6 +535,9 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             TapJewel(jewel);
             Assert.True(g.Game.Click("socket1"));
             Assert.Contains("UILabel \"1\" <tokenCost>", Widgets.Visible());
+            Assert.Contains("UIButton \"Unlock\" <tokenButton>", Widgets.Visible());
+            Assert.Contains("UILabel \"Drill\" <tokenName>", Widgets.Visible());
+            Assert.Contains("UILabel \"Drills to open this socket: 1. You own 1.\" <message>", Widgets.Visible());
             Assert.True(g.Game.Click("tokenButton"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot2"]) == OpenSocket, 600));
             g.Game.RunUntilIdle(600, 10);
@@ -594,6 +601,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         try {
             Open("Blacksmith", "Combine");
             TapJewel(ids[0]);
+            Assert.Contains("UIButton \"Combine\" <btnJewelCombine>", Widgets.Visible());
             Assert.True(g.Game.Click("btnJewelCombine"));
             Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), ids[1]) == made + 1, 600));
             g.Game.RunUntilIdle(600, 10);
