@@ -279,7 +279,7 @@ namespace GameServer {
 
         static readonly string[] ResourceKeys = { "gold", "r1", "r2", "r3", "r4" };
         const long ResourcePerPoint = 1000;    // a resource's amount for one point
-        const int DonationItem = 4101;         // the item made for donating
+        const int DonationItem = 4002;         // the item made for donating
         const long PointsPerItem = 10, DailyItems = 20;
 
         // What the player gave today: points by resource key and items by "i<id>" (a new day starts anew).

@@ -138,8 +138,8 @@ public class AllianceTests
     {
         using var g = WithEmbassy();
         Found(g);
-        g.Server.Edit(s => GameServer.City.AddItem(s["players"][Me.ToString()]["seed"].AsObject(), 4101, 3));
-        MyItems.instance().AddItem(4101, 3);
+        g.Server.Edit(s => GameServer.City.AddItem(s["players"][Me.ToString()]["seed"].AsObject(), 4002, 3));
+        MyItems.instance().AddItem(4002, 3);
         double food = Resource.instance().getCountForType(1, City);
         OpenAlliance(g, "Ash");
         Assert.True(g.Click("Donate"));
@@ -157,17 +157,18 @@ public class AllianceTests
 
         Assert.True(g.Click("Donate Items"));
         Wait(g, () => Shown("Label", "Given today: 0/20"));
+        Assert.True(Shown("Label", "Alliance Token"));
         g.RunUntilIdle(600, 10);
         g.Tap(170, 450);
         g.Type("2");
         Wait(g, () => Shown("Label", "You get 20 alliance points."));
         Assert.True(g.Click("Donate Items"));
         Wait(g, () => Shown("Label", "Given today: 2/20"));
-        Assert.Equal(1, MyItems.instance().countForItem(4101));
+        Assert.Equal(1, MyItems.instance().countForItem(4002));
         JsonNode a = ServerAlliance(g);
         Assert.Equal((23L, 23L), ((long)a["acp"], (long)a["aep"]));
         long n = 0, pep = 0;
-        g.Server.Edit(s => { n = GameServer.City.ItemCount(s["players"][Me.ToString()]["seed"].AsObject(), 4101); pep = (long)s["players"][Me.ToString()]["alliancePoints"]["pep"]; });
+        g.Server.Edit(s => { n = GameServer.City.ItemCount(s["players"][Me.ToString()]["seed"].AsObject(), 4002); pep = (long)s["players"][Me.ToString()]["alliancePoints"]["pep"]; });
         Assert.Equal((1L, 23L), (n, pep));
     }
 

@@ -521,9 +521,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The filled socket's pop-up tells the runes it costs; its button takes the jewel out.
             Assert.True(g.Game.Click("socket0"));
             Assert.Contains("UILabel \"" + KnightGearGame.RunesPerRemove + "\" <tokenCost>", Widgets.Visible());
-            // Its words: its button's, the rune's name and the message with the jewel's and the arm's names.
+            // Its words: its button's, the rune's name and words and the message with the jewel's and the arm's names.
             Assert.Contains("UIButton \"Remove\" <tokenButton>", Widgets.Visible());
-            Assert.Contains("UILabel \"" + Datas.getArString("itemName.i" + rune) + "\" <tokenName>", Widgets.Visible());
+            Assert.Contains("UILabel \"Rune\" <tokenName>", Widgets.Visible());
+            Assert.Contains("UILabel \"Takes a jewel out of an arm's socket.\" <tokenDesc>", Widgets.Visible());
             Assert.Contains("UILabel \"Take the Ruby III out of the Knight's Sword?\" <message>", Widgets.Visible());
             Assert.True(g.Game.Click("tokenButton"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == OpenSocket, 600));
