@@ -618,8 +618,9 @@ namespace GameHost {
             ["generalListView.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.GeneralSkillItem), ["skillList.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.SkillItem),
         };
 
-        // A count's tween that stands on the pane's label it counts up (the stables' souls).
-        static readonly System.Collections.Generic.Dictionary<string, string> CountedLabels = new() { ["MountSoulsTabPane.curSoulAniCom"] = "curSoulLab" };
+        // A count's tween that stands on the pane's label it counts up (the stables' souls, a mount's experience).
+        static readonly System.Collections.Generic.Dictionary<string, string> CountedLabels = new() { ["MountSoulsTabPane.curSoulAniCom"] = "curSoulLab",
+            ["MountListTabPane.curSoulAniCom"] = "curSoulLab", ["MountDetailInfo.expValAniCom"] = "expRateLab" };
 
         static void OwnParts(GameObject go, Component c, int depth) {
             Parts(go, c);

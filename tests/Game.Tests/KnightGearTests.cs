@@ -191,6 +191,14 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("okBtn"));
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 40, 600));
             Assert.Equal(10, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
+            // Feeding the hungry mounts counts the souls down on the Mounts tab's label and the mount's experience on the details' one, no label of their own.
+            Assert.True(g.Game.Click("Mounts"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("feedAllBtn"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) < souls + 40, 600));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: " + Num(g.ServerPlayer()["mounts"]["souls"]) + "\" <curSoulLab>"), 300));
+            Assert.Contains("UILabel \"0/100\" <expRateLab>", g.Game.Screen());
+            Assert.DoesNotContain("<label>", g.Game.Screen());
         } finally { Home(); }
     }
 
