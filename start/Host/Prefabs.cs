@@ -402,13 +402,15 @@ namespace GameHost {
             ["LeaderboardMenu.toolBarTypes"] = "titleTab",
         };
 
-        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model, the strengthening's rings.
+        // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model, the strengthening's rings,
+        // a campaign level's sparks when it first shows.
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
             ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
             ["StrengthenTab.ringParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.ringMatParticle"] = typeof(ParticleSystemRenderer),
             ["StrengthenTab.trailMaterialStart"] = typeof(ParticleSystemRenderer), ["StrengthenTab.trailParticalPrefab"] = typeof(ParticleSystemRenderer),
             ["StrengthenTab.hammerParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.particalPrefab"] = typeof(ParticleSystemRenderer),
+            ["PVELevelItem.particalPrefab"] = typeof(ParticleSystemRenderer),
         };
 
         // The prefabs (and particles) a pane copies that hold an item of their own with its parts: the memory game's

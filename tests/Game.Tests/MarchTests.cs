@@ -275,7 +275,8 @@ public class MarchTests : IDisposable
     // The campaign from the chrome's button (on its elite tab: the server opens it to a new player): its campaign tab
     // lists the chapters under their group's title; chapter 1's row opens its map, the map's level its pop-up, whose
     // attack opens the march. Level 1 of map 1001 (130 enemies at the stand-in's count) won: its score, a key and the
-    // gold of its row, which the city keeps. Level 2, the map's last, won: chapter 2's map opens.
+    // gold of its row, which the city keeps. Level 2 won, then the boss level, the map's last: its report's key line, the
+    // map's third key, and chapter 2's map opens.
     [Fact]
     public void ACampaignLevelOpenedFromItsChapterIsWonWithItsScoreAKeyAndItsGold()
     {
@@ -318,19 +319,24 @@ public class MarchTests : IDisposable
         Wait(g, () => board != null);
         Assert.Equal(new[] { (1, Me, 1235L), (2, other, 0L) }, board.Select(r => (r.Rank, r.UserId, r.Score)));
 
-        // The second win's report: its gold, no key. Level 2, the map's last, tapped where the table places it and won
-        // (140 enemies): its key, and chapter 2's map opens, its lock page counting map 1001's keys.
+        // The second win's report: its gold, no key. Level 2, tapped where the table places it and won (140 enemies): its
+        // key; then the boss level it opens (150): its key, the third, on its report's key line, and chapter 2's map
+        // opens, its lock page counting map 1001's keys.
         g.RunUntilIdle(600, 10);
         Assert.True(Shown("Label", "100") && !Key());
-        Assert.True(g.Click("btnClose"));
-        Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == 70);
-        Muster(g, 200);
-        TapLevel(g, 1);
-        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
-        g.RunUntilIdle(600, 10);
-        Assert.True(Shown("Label", "Bandits"));
-        SendMarch(g, () => Assert.True(g.Click("Attack")), 140).btn_next.Click(null);
-        Wait(g, () => PVEManager.instance().GetMapByID(1001, 0).curKeys == 2 && MenuMgr.getInstance().Top() is PVEMarchReport);
+        foreach (var (lv, back, troops, enemy) in new[] { (1, 70, 140, "Bandits"), (2, 130, 150, "Bandit Chief") }) {
+            Assert.True(g.Click("btnClose"));
+            Wait(g, () => MySeed["units"]["city" + City]["unt2"].INT32() == back);
+            Muster(g, 200);
+            TapLevel(g, lv);
+            Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchMenu);
+            g.RunUntilIdle(600, 10);
+            Assert.True(Shown("Label", enemy));
+            SendMarch(g, () => Assert.True(g.Click("Attack")), troops).btn_next.Click(null);
+            Wait(g, () => PVEManager.instance().GetMapByID(1001, 0).curKeys == lv + 1 && MenuMgr.getInstance().Top() is PVEMarchReport);
+            g.RunUntilIdle(600, 10);
+        }
+        Assert.True(Shown("Label", "You found a key!") && Key());
         // The report closed, the map's back button (the next chapter's opening plays), then chapter 2's row.
         BackFromTheMap(g);
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
@@ -339,7 +345,7 @@ public class MarchTests : IDisposable
         g.Tap(row.ScreenRect.center.x, row.ScreenRect.center.y);
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() is PVEMapMenu);
         g.RunUntilIdle(600, 10);
-        Assert.True(Shown("Label", "The Old Fort (1/1)") && Shown("Label", "Keys collected        (2/3)"));
+        Assert.True(Shown("Label", "The Old Fort (1/1)") && Shown("Label", "Keys collected        (3/3)"));
     }
 
     // The chrome's campaign button, a tab's list of chapters (the first row the group's title), the first chapter's

@@ -73,8 +73,7 @@ public class RallyBossTests : IDisposable
         // Won with 130 lost: ten points an enemy less the losses.
         Assert.Equal((1, 2470L), (map.curKeys, level.ScoreDetail.stt));
         Assert.Equal(17, N(ServerMarches(g).Single().Value["marchType"]));
-        // The map's other level won once the march is back (its key, the second): chapter 2 opens, its map locked till
-        // map 1001 holds three.
+        // Level 2 won once the march is back (its key, the second).
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("btnClose"));
         Wait(g, () => MySeed["units"]["city" + MarchTests.City]["unt2"].INT32() == 170);
@@ -95,6 +94,13 @@ public class RallyBossTests : IDisposable
         g.Tap(555, UnityEngine.GUIRecorder.Find("Elite Key Fragment", "Label").Rect.y + 105);
         Wait(g, () => map.curKeys == 3);
         Assert.Equal((keys, keys), (MyItems.instance().countForItem(383), ServerItems(g, 383)));
+        // The boss level, the map's last, won (300 enemies, no key left to find: its report says so): chapter 2 opens.
+        Wait(g, () => MySeed["units"]["city" + MarchTests.City]["unt2"].INT32() == 160);
+        Muster(g, 300);
+        SendMarch(g, new Hash { { "levelId", 1001003L }, { "type", 17 }, { "distance", 1 }, { "campaignType", 1 } }, 300).btn_next.Click(null);
+        Wait(g, () => MenuMgr.getInstance().Top() is PVEMarchReport);
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "No key this time.") && g.Click("btnClose"));
         // Chapter 2's locked map: its Unlock opens it.
         CityJobTests.Home(g);
         Assert.True(g.Click("Campaign"));
