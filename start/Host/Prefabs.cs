@@ -592,9 +592,9 @@ namespace GameHost {
             foreach (var (name, colour) in new[] { ("textColorAvailable", Color.white), ("textColorUnavailable", Color.red), ("textColorMaxLevel", Color.yellow) })
                 Field(row, name).SetValue(row, colour);
             go.AddComponent<JewelCombineFsm>();
-            Words(Child(((UIButton)F(go.GetComponent<fortress.Views.Jewel.JewelCombineView>(), "btnJewelCombine")).gameObject, "label").AddComponent<UILabel>(), "Common.CombineTab");
-            foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), go.GetComponent<fortress.Views.Jewel.JewelCombineView>().GetType()
-                    .GetField("btnJewelCombine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<fortress.Views.Jewel.JewelCombineView>()) as UIButton }) {
+            var combine = (UIButton)F(go.GetComponent<fortress.Views.Jewel.JewelCombineView>(), "btnJewelCombine");
+            Words(Child(combine.gameObject, "label").AddComponent<UILabel>(), "Common.CombineTab");
+            foreach (var button in new[] { item.GetComponentInChildren<UIButton>(), combine }) {
                 button.gameObject.AddComponent<BoxCollider>();
                 button.gameObject.AddComponent<JewelCombineTap>();
             }

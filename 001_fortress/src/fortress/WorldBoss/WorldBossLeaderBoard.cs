@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using fortress.WorldBoss;
 using fortress.WorldBoss.VO;
 using System;
@@ -248,7 +249,7 @@ namespace fortress.WorldBoss
 				lbCurrentPage.text = "1";
 				return;
 			}
-			foreach (RankInfoData data in allRankDatas.GetRange ((currentPage - 1) * maxItemCountInPage, Mathf.Min (maxItemCountInPage, allRankDatas.Count - (currentPage - 1) * maxItemCountInPage))) {
+			foreach (RankInfoData data in allRankDatas.Skip ((currentPage - 1) * maxItemCountInPage).Take (maxItemCountInPage)) {
 				WorldBossRankItem item = UnityEngine.Object.Instantiate (itemOrigin) as WorldBossRankItem;
 				UIEventListener.Get (item.GetButtonObject ()).onClick = InvokeClickItem;	
 				item.transform.parent = grid.transform;
