@@ -120,12 +120,25 @@ namespace GameHost {
                 view.combatScore.gameObject.SetActive(false);
                 view.confirmWindow_payChance.gameObject.SetActive(false);
             }
-            // The world merge's rules: its tab view shows the rules' page, its text as its prefab's.
+            // The world merge's rules: its tab view's two tabs, the rules' page (its text as its prefab's) and the plans' schedule (its
+            // list's rows on its table), which shows first (it lays its rows out while shown).
             if (go.GetComponent<fortress.WorldMerge.WorldMergeInfoPane>() is fortress.WorldMerge.WorldMergeInfoPane info) {
                 var tabs = Child(go, "tabView").AddComponent<TabViewController>();
                 Field(info, "tabView").SetValue(info, tabs);
-                tabs.contentPanes = new NGUIPaneBase[] { Child(tabs.gameObject, "rules").AddComponent<fortress.WorldMerge.WorldMergeInstructionPane>() };
+                var schedule = Child(tabs.gameObject, "schedule").AddComponent<fortress.WorldMerge.WorldMergeSchedulePane>();
+                OwnParts(schedule.gameObject, schedule, 0);
+                var list = (Component)F(schedule, "listMergeSchedule");
+                Field(list, "widgetContainer").SetValue(list, F(schedule, "table"));
+                ((Component)F(schedule, "table")).transform.parent = list.transform;
+                tabs.contentPanes = new NGUIPaneBase[] { Child(tabs.gameObject, "rules").AddComponent<fortress.WorldMerge.WorldMergeInstructionPane>(), schedule };
                 Words(Child(tabs.contentPanes[0].gameObject, "labelRules").AddComponent<UILabel>(), "WorldMerge.Rules");
+                tabs.tabButtons = new[] { ("tabRules", "EventCenter.Rules"), ("tabSchedule", "WorldMerge.Schedule") }.Select(tab => {
+                    GameObject button = Child(tabs.gameObject, tab.Item1);
+                    button.AddComponent<UIButton>();
+                    Words(Child(button, "label").AddComponent<UILabel>(), tab.Item2);
+                    return button.AddComponent<TabViewBtnCtrl>();
+                }).ToArray();
+                tabs.defaultTabIndex = 1;
             }
             // The buy pop-up's button buys, as its prefab joins it.
             if (go.GetComponent<fortress.Views.Common.BuyItemPop>() is fortress.Views.Common.BuyItemPop pop) ((UIButton)F(pop, "btnBuy")).onClick.Add(new EventDelegate(pop, "BuyItem"));
@@ -403,14 +416,14 @@ namespace GameHost {
         };
 
         // The prefabs a part copies (a GameObject field) and the part each holds: the score's digits, the replay's model, the strengthening's rings,
-        // a campaign level's sparks when it first shows.
+        // a campaign level's sparks when it first shows, a merge schedule's world (its name).
         static readonly System.Collections.Generic.Dictionary<string, Type> PrefabFields = new() {
             ["PVEScore.numberPrefab"] = typeof(Label),
             ["AllianceReplayMenuPane.prefabObject"] = typeof(fortress.Models.AllianceWar.BattleReplay.ReplayBaseModel),
             ["StrengthenTab.ringParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.ringMatParticle"] = typeof(ParticleSystemRenderer),
             ["StrengthenTab.trailMaterialStart"] = typeof(ParticleSystemRenderer), ["StrengthenTab.trailParticalPrefab"] = typeof(ParticleSystemRenderer),
             ["StrengthenTab.hammerParticle"] = typeof(ParticleSystemRenderer), ["StrengthenTab.particalPrefab"] = typeof(ParticleSystemRenderer),
-            ["PVELevelItem.particalPrefab"] = typeof(ParticleSystemRenderer),
+            ["PVELevelItem.particalPrefab"] = typeof(ParticleSystemRenderer), ["MergeScheduleListItem.sourceWorldPrefab"] = typeof(UILabel),
         };
 
         // The prefabs (and particles) a pane copies that hold an item of their own with its parts: the memory game's
@@ -649,6 +662,7 @@ namespace GameHost {
             ["JewelItemSelectionController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame), ["CombineListenerForPlaymaker.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["JewelEmbedViewController.modelProvider"] = typeof(fortress.Models.Jewel.JewelModelProviderGame),
             ["listMergePlan.itemPrefab"] = typeof(fortress.WorldMerge.MergePlanListItem), ["listWorld.itemPrefab"] = typeof(fortress.WorldMerge.SelectWorldListItem),
+            ["listMergeSchedule.itemPrefab"] = typeof(fortress.WorldMerge.MergeScheduleListItem),
             ["list.itemPrefab"] = typeof(fortress.OfferTool.MysteryOfferItem),
             ["generalListView.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.GeneralSkillItem), ["skillList.itemPrefab"] = typeof(fortress.Views.GeneralSkill.SkillLearning.SkillItem),
         };
@@ -696,7 +710,7 @@ namespace GameHost {
         // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
         // and turn into souls, a buy (a skill's scrolls and the buy pop-up's); the world boss's attack, cheers, rules, ranking pages,
         // rewards and more attacks; a menu head's home and gems; the world merge's text, rules and a plan's choice, and its row's
-        // captions (a class's part by its class and name).
+        // captions, its confirmation's target and a schedule row's start (a class's part by its class and name).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
             ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
@@ -705,6 +719,7 @@ namespace GameHost {
             ["btnViewAward"] = "EventCenter.CheckRewards", ["btnMoreChallenges"] = "Common.Buy", ["btnBuyChance"] = "Common.Buy", ["homeBtn"] = "Common.Home", ["buyMiyinBtn"] = "Common.GetMore",
             ["labelEventDesc"] = "WorldMerge.Desc", ["btnReadMe"] = "Common.Info", ["buttonSelect"] = "WorldMerge.Choose", ["MergePlanListItem.labelStartsIn"] = "EventCenter.StartsIn",
             ["MergePlanListItem.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergePlanListItem.labelSourceWorld"] = "WorldMerge.SourceWorld",
+            ["SelectWorldConfirmPopup.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergeScheduleListItem.labelStartTime"] = "WorldMerge.StartTime",
         };
 
         static void Words(UILabel label, string key) =>

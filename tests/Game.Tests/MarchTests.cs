@@ -568,17 +568,22 @@ public class MarchTests : IDisposable
         Assert.Equal(9, ((fortress.WorldMerge.MergeWorldGroup)row.itemData).targetWorld.worldId);
         Assert.Matches(@"^(01:00:00|00:59:\d\d|59:\d\d)$", row.GetComponentsInChildren<UILabel>().Single(l => l.name == "labelStartTime").text);
 
-        // The plan's select button lists the player's worlds; the world's row and the confirmation's OK choose it; home closes the screen.
+        // The plan's select button lists the player's worlds; the world's row and the confirmation's OK choose it (the confirmation names the target world); home closes the screen.
         Assert.True(g.Click("buttonSelect"));
         Assert.True(g.Click("itemPrefab(Clone)"));
         g.RunUntilIdle(600, 10);
+        Assert.Contains("\"Merges into [00FF00]World 9[-]\" <labelTargetWorld>", g.Screen());
         Assert.True(g.Click("OK"));
         g.RunUntilIdle(600, 10);
         JsonObject plan = Post(g, "worldMergeData", "koc", Me)["mergeplan"]["a0"].AsObject();
         Assert.Equal((world, 9L), (N(plan["choice"]), N(plan["targetServer"]["serverId"])));
         Assert.Contains("\"World " + world + "\" <labelSourceWorldName>", g.Screen());
-        // The rules button opens the rules; home closes them, and the chrome's merge button answers again.
+        // The rules button opens the schedule, the plan's row (its target, its worlds, its start), and the rules on their tab; home closes them, and the chrome's merge button answers again.
         Assert.True(g.Click("Info"));
+        Assert.Contains("\"World 9\" <labelTargetWorldName>", g.Screen());
+        Assert.Contains("\"World " + world + "\" <sourceWorldPrefab(Clone)>", g.Screen());
+        Assert.Contains("\"Starts " + fortress.Global.DateTime(start) + "\" <labelStartTime>", g.Screen());
+        Assert.True(g.Click("Rules"));
         Assert.Contains("<labelRules>", g.Screen());
         Assert.True(g.Click("homeBtn"));
         Assert.DoesNotContain("<labelRules>", g.Screen());
