@@ -377,6 +377,7 @@ public class SubEmailCompose : SubMenu
     public override void  Init()
     {
         composeObject.Init();
+        composeObject.setSeccessFunc(new CallableAction(sendMailSuccess));
         ((SimpleUIObj)(btnBack)).Init();
         ((UIObject)(btnBack)).OnClick = new System.Action(handleBackBtn);
     }
@@ -448,6 +449,7 @@ public class SubEmailCompose : SubMenu
     
     private void  sendMailSuccess()
     {
+        Message.getInstance().DownLoadOutboxs(new CallableAction(EmailMenu.getInstance().resetPageInfor));
     }
     
     private void handleBackBtn()

@@ -159,6 +159,10 @@ public class MailTests
         Wait(g, () => !Shown("Label", "Subject"));
         Assert.Equal("Meet me at the gate", (string)Assert.Single(Inbox(g, "device-2", other)).Value["boxContent"]["messageBody"]);
 
+        // The sent box lists it at once.
+        Assert.True(g.Click("Sent"));
+        Wait(g, () => Shown("Label", "Hello"));
+
         // Opened again, the mail downloads the sent box.
         Assert.True(g.Click("button_home_normal"));
         g.RunUntilIdle(600, 10);
