@@ -381,6 +381,7 @@ namespace GameHost {
             ["BarrackMenu.troopItem"] = (typeof(TroopItem), new string[0]),
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
+            ["EmbassyMenu.troopItem"] = (typeof(AllianceTroopItem), new string[0]),
             ["ChatMenu.tempItem"] = (typeof(MessageItem), new string[0]),
             ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
             ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
@@ -822,12 +823,16 @@ namespace GameHost {
                         (t.unitUnlock, 40, 515, 560, 60), (t.trainTime, 40, 590, 320, 40), (t.btnTrain, 380, 585, 240, 60),
                         (t.reqCon, 20, 660, 600, 0), (t.lose, 20, 900, 600, 25), (t.win, 20, 930, 600, 25));
                     break;
-                // The embassy's allies' tab: its list, or the line on the player's alliance and the button to it; the
+                // The embassy's allies' tab: its list and its rows (an ally's race, name, upkeep, origin and Message button), or the line on the player's alliance and the button to it; the
                 // watchtower's attacks' tab: its list and the tip of an empty one.
                 case EmbassyMenu e:
                     e.troopList.rect = new Rect(0, 220, 640, 600);
                     e.allianceStatusLabel.rect = new Rect(20, 300, 600, 60);
                     e.viewAllianceBtn.rect = new Rect(190, 380, 260, 60);
+                    e.troopItem.rect = new Rect(0, 0, 640, 130);
+                    if (e.troopItem is AllianceTroopItem ally)
+                        Place((ally.bgLabel, 0, 0, 640, 130), (ally.raceLabel, 20, 25, 80, 80), (ally.nameLabel, 120, 10, 330, 35),
+                            (ally.title, 120, 50, 330, 30), (ally.description, 120, 85, 330, 30), (ally.btnSelect, 470, 40, 150, 50));
                     break;
                 case WatchTowerMenu w:
                     w.attackList.rect = new Rect(0, 220, 640, 600);

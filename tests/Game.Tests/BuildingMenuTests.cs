@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -40,7 +41,7 @@ public class BuildingMenuTests
     }
 
     [Fact]
-    public void TheEmbassyOfAPlayerWithoutAnAllianceSaysSoAndGivesWayToTheAllianceMenu()
+    public void TheEmbassyOfAPlayerWithoutAnAllianceSaysSoAndGivesWayToTheAllianceMenuAndInOneListsAnEncampedAlly()
     {
         var game = NewPlayer.OnTheMainScreen();
         try {
@@ -57,6 +58,29 @@ public class BuildingMenuTests
             MenuMgr.instance.PopMenu(string.Empty);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom, 300));
             game.RunUntilIdle(600, 10);
+            // In an alliance, with another player's troops encamped in the city (the operator puts the ally's march, status 2,
+            // in the seed's incoming marches): the allies' tab lists the ally's name, upkeep (100 of unit 2, which its table gives
+            // an upkeep of 2) and origin; Message writes to the ally.
+            int cid = CityJobTests.CityId, ally = SocialWorldBoot.SignUp(game, "device-2");
+            Assert.True((bool)SocialWorldBoot.Post(game, "allianceCreate", "koc", Datas.instance().tvuid(), ("name", "Ash"), ("description", ""), ("cityId", cid))["ok"]);
+            var from = SocialWorldBoot.Post(game, "getSeed", "device-2", ally)["seed"]["cities"]["a0"];
+            CityJobTests.ServerSeed(game, seed => {
+                seed["players"]["u" + ally] = new JsonObject { ["n"] = "Player" + ally };
+                seed["queue_atkinc"]["m1"] = new JsonObject { ["marchId"] = "1", ["marchType"] = 2, ["marchStatus"] = 2, ["fromPlayerId"] = ally, ["fromCityId"] = (int)from["a0"],
+                    ["fromXCoord"] = from["a2"].ToString(), ["fromYCoord"] = from["a3"].ToString(), ["fromRace"] = 1, ["toCityId"] = cid, ["unit2Count"] = 100 };
+            });
+            NewPlayer.Restart(game);
+            CityJobTests.Home(game);
+            Building.instance().openStandardBuilding(8, 30);
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Encamped Allies"));
+            game.RunUntilIdle(600, 10);
+            foreach (string shown in new[] { "Player" + ally, "Upkeep: 200 Food", "Sent from: (" + from["a2"] + ", " + from["a3"] + ")" })
+                Assert.Contains("\"" + shown + "\"", game.Screen());
+            Assert.True(game.Click("Message"));
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EmailMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("TextField [140,270 480x50] \"Player" + ally + "\"", game.Screen());
         } finally { CityJobTests.End(game); }
     }
 
