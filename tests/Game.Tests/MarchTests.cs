@@ -397,7 +397,8 @@ public class MarchTests : IDisposable
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
     // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
-    // ranks a page). Its head's home button closes it; with no attacks left, Attack opens nothing, and Buy opens the buy window.
+    // ranks a page). Attack follows the attacks left while the screen is open. Its head's home button closes it; with no attacks
+    // left, Attack opens nothing, and Buy opens the buy window.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
@@ -443,6 +444,14 @@ public class MarchTests : IDisposable
         Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
         Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
         Assert.DoesNotContain("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
+        // The two attacks left, the pane still open: after the last one Attack is off.
+        for (int left = 1; left >= 0; left--)
+        {
+            SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 30).btn_next.Click(null);
+            Wait(g, () => g.Screen().Contains("UILabel \"" + left + "\" <lbCurChallenges>"));
+        }
+        g.RunUntilIdle(600, 10);
+        Assert.False(g.Click("btnAttackBoss"));
         Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
 
@@ -455,6 +464,13 @@ public class MarchTests : IDisposable
         Assert.IsNotType<MarchMenu>(MenuMgr.getInstance().Top());
         Assert.True(g.Click("btnMoreChallenges"));
         Assert.Contains("UIButton \"Buy\" <btnBuyChance>", g.Screen());
+        // An attack bought (the operator gave the gems) turns Attack on, the pane still open.
+        g.Server.Edit(s => s["players"][Me.ToString()]["seed"]["player"]["gems"] = "50");
+        Assert.True(g.Click("Buy"));
+        Wait(g, () => g.Screen().Contains("UILabel \"1\" <lbCurChallenges>"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnAttackBoss"));
+        Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
     }
 
     // The might board of the world: the players by might, a name searched.

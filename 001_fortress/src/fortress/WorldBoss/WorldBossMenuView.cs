@@ -57,7 +57,6 @@ namespace fortress.WorldBoss
         {
             if (data != null)
             {
-                myData = data;
                 roulette.rouletteDatas = data.rouletteDatas;
                 roulette.CreateSectors();
                 // A negative lastSectorIndex means no buff is active, so the wheel keeps its
@@ -84,6 +83,7 @@ namespace fortress.WorldBoss
         /// </summary>
         internal void RefreshByData(WorldBossEventData data)
         {
+            myData = data;
             #region Challenege
             UpdateView_Challenge(data);
             #endregion
