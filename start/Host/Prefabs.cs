@@ -541,7 +541,7 @@ namespace GameHost {
         // An arm's jewel embed pane: its list of jewels, the view's own four sockets (the arm's brief, apart from the controller's),
         // the arm's four sockets (each with its own state machine, which tells the controller of a tap), its pop-ups hidden,
         // the remove pop-up the one for an embedded jewel and the unlock pop-up for a locked socket (the runes or drills owned in white, or red
-        // when too few), and its state machine (JewelEmbedFsm).
+        // when too few; a token and a gem button), and its state machine (JewelEmbedFsm).
         static void JewelEmbed(GameObject go) {
             object pane = go.GetComponent<fortress.Controllers.Jewel.JewelEmbedViewController>(), view = Field(pane, "view").GetValue(pane);
             var sockets = go.GetComponent<fortress.Controllers.Jewel.EmbedSocketsController>();
@@ -571,8 +571,12 @@ namespace GameHost {
                 Field(pop, "state").SetValue(pop, state);
                 Field(pop, "tokenOwnedColor").SetValue(pop, Color.white);
                 Field(pop, "tokenOwnedColorInsufficient").SetValue(pop, Color.red);
-                GameObject token = ((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject;
+                GameObject token = ((UIButton)Field(pop, "tokenButton").GetValue(pop)).gameObject, gems = Child(((Component)pop).gameObject, "gemButton");
                 tappable(token);
+                // Its gem button, which shows the gems it costs (its label).
+                gems.AddComponent<UIButton>();
+                tappable(gems);
+                ((UILabel)Field(pop, "mithrilCost").GetValue(pop)).transform.parent = gems.transform;
                 // The words its prefab's labels hold: its button's, the token's name and description (the pop-up adds the token's id
                 // to their keys) and its message (on the first of its widgets, which the pop-up gives the message's figures).
                 Words(Child(token, "label").AddComponent<UILabel>(), button);

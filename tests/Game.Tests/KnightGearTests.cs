@@ -534,9 +534,12 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Contains("UILabel \"Rune\" <tokenName>", Widgets.Visible());
             Assert.Contains("UILabel \"Takes a jewel out of an arm's socket.\" <tokenDesc>", Widgets.Visible());
             Assert.Contains("UILabel \"Take the Ruby III out of the Knight's Sword?\" <message>", Widgets.Visible());
+            // The socket shows the jewel's value (Ruby III: 15) until it is taken out, then shows empty at once.
+            Assert.Contains("UILabel \"15\" <valueLabel>", Widgets.Visible());
             Assert.True(g.Game.Click("tokenButton"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot1"]) == OpenSocket, 600));
             g.Game.RunUntilIdle(600, 10);
+            Assert.DoesNotContain("UILabel \"15\" <valueLabel>", Widgets.Visible());
             Assert.Equal(1, MyItems.instance().countForItem(jewel));
             // The locked second socket's pop-up tells the drills it costs (the shipped gearSysUnlock: one); its button
             // opens it, and it takes the jewel.
@@ -554,8 +557,24 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("socket1"));
             Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"]["slot2"]) == jewel, 600));
             g.Game.RunUntilIdle(600, 10);
+            // With gems (the operator's, all spent here) and no drill or rune: the pop-ups' gem buttons open the third
+            // socket for the gems its pop-up shows (the shipped gearSysUnlock: 100) and take the jewel out for the gems
+            // its pop-up shows (the jewel table: 10), and the socket shows empty at once.
+            g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), Gems(p["seed"].AsObject()) + 110, 0));
+            Payment.instance().AddGems(110);
+            long gems = Payment.instance().Gems;
+            foreach (var (socket, slot, cost) in new[] { ("socket2", "slot3", 100), ("socket1", "slot2", 10) }) {
+                Assert.True(g.Game.Click(socket));
+                Assert.Contains("UIButton \"" + cost + "\" <gemButton>", Widgets.Visible());
+                Assert.True(g.Game.Click("gemButton"));
+                Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"][slot]) == OpenSocket, 600));
+                g.Game.RunUntilIdle(600, 10);
+                gems -= cost;
+                Assert.Equal((gems, gems), (Payment.instance().Gems, Gems(g.ServerPlayer()["seed"].AsObject())));
+            }
+            Assert.DoesNotContain("UILabel \"15\" <valueLabel>", Widgets.Visible());
         } finally { Home(); }
-        Assert.Equal(0, MyItems.instance().countForItem(jewel));
+        Assert.Equal(1, MyItems.instance().countForItem(jewel));
         Assert.Equal(0, MyItems.instance().countForItem(rune));
         Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), rune));
         Assert.Equal(0, MyItems.instance().countForItem(drill));
