@@ -139,8 +139,13 @@ namespace GameHost {
         // Clicks the topmost GUI button (or field, toggle) with the text, else the middle of a label or
         // picture with that text or texture, or of a button with that background (what covers the
         // point takes the click), else a visible widget with it, else a building of the city by that
-        // name; false when nothing shows it.
+        // name; false when nothing shows it. Over the widget panes' menu (the menus below it only
+        // draw) a widget with the text comes first.
         public bool Click(string text) {
+            if (MenuMgr.instance?.Top() is NGUIMenuPanesMenu && Widgets.Click(text)) {
+                Settle();
+                return true;
+            }
             var r = GUIRecorder.Records.LastOrDefault(x => x.Text == text && x.Kind != "Label")
                 ?? GUIRecorder.Records.LastOrDefault(x => x.Text == text || x.TextureName == text || x.Kind == "Button" && x.Background == text)
                 ?? GUIRecorder.Records.LastOrDefault(x => x.Kind != "Label" && (x.Text ?? "").Contains(text));

@@ -244,9 +244,6 @@ public class CityJobTests
         var game = Boot();
         try {
             int cid = CityId;
-            // Gems the player bought (on the server, and in the client's seed as a purchase leaves them).
-            ServerSeed(game, s => GameServer.City.SetGems(s, 100, 0));
-            Seed["player"]["gems"].Value = "100";
             double food = Resource.instance().getCountForType(1, cid);
             Open<CreatBuilding>(game, "Empty slot 3");
             Tap(game, "Barracks");
@@ -270,6 +267,12 @@ public class CityJobTests
             Tap(game, "Build");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) != null, 300));
             Open<SpeedUpMenu>(game, "Speed Up");
+            // With no gems Finish Now opens the gem shop (a widget pane over the speed-up), whose close goes back to the speed-up.
+            Open<NGUIMenuPanesMenu>(game, "Finish Now");
+            Open<SpeedUpMenu>(game, "btnClose");
+            // Gems the player bought (on the server, and in the client's seed as a purchase leaves them).
+            ServerSeed(game, s => GameServer.City.SetGems(s, 100, 0));
+            Resource.instance().updateHardCurrency(100);
             Tap(game, "Finish Now");
             Assert.True(game.RunUntil(() => BuildingQueueMgr.instance().first(cid) == null, 300));
 
