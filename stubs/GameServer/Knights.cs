@@ -317,9 +317,9 @@ namespace GameServer {
 
         // ---- mounts ----
 
-        // Plain figures: the souls a feed costs, how long a fed mount stays full, the experience of
+        // Plain figures: how long a fed mount stays full, the experience of
         // a mount experience item, a level's experience, the souls a sold mount or a troop gives.
-        const int FeedSouls = 10, FullSeconds = 86400, ItemExp = 100, LevelExp = 100, SellSouls = 50, TroopSouls = 1;
+        const int FullSeconds = 86400, ItemExp = 100, LevelExp = 100, SellSouls = 50, TroopSouls = 1;
 
         static JsonObject Mounts(JsonObject player) {
             JsonObject m = Obj(player, "mounts");
@@ -374,11 +374,34 @@ namespace GameServer {
             return new JsonObject { ["mount"] = mount.DeepClone() };
         }
 
-        /// <summary>Feeding costs souls and keeps the mount full for a day from now.</summary>
+        /// <summary>The mount's row of the client's mount table (MountGDSCSV: its type's, at its level).</summary>
+        static string[] MountRow(JsonObject mount) =>
+            GameServer.City.CsvRows("MountGDSCSV").First(c => c[0] == Num(mount["mountTypeId"]).ToString() && c[7] == Num(mount["lv"]).ToString());
+
+        /// <summary>The souls a feed costs, as the client shows it (MountItem.GetFullDegree, MountManager.GetFeedMountCost):
+        /// the hunger (100 less the fullness from the mount's end times and its row's downtime and stages' rates) times the row's feed, rounded up.</summary>
+        static int FeedCost(JsonObject mount) {
+            string[] row = MountRow(mount);
+            long now = Now();
+            var ends = (mount["energyTime"] as JsonObject ?? new JsonObject()).Select(p => Num(p.Value)).OrderBy(t => t).ToList();
+            while (ends.Count < 3)
+                ends.Insert(0, 0);
+            // The stages' floors are the client's MountContants (80, 50); the rows' rates are their columns 19 to 21.
+            int stage = ends.FindIndex(t => now <= t && t > 0), full = 0;
+            if (stage >= 0 && stage < 3)
+                full = new[] { 80, 50, 0 }[stage] + (int)MathF.Ceiling((ends[stage] - now) / float.Parse(row[18]) * float.Parse(row[19 + stage]));
+            return (int)MathF.Ceiling((100 - Math.Clamp(full, 0, 100)) / 100f * int.Parse(row[17]));
+        }
+
+        /// <summary>Feeding costs what the client shows, gives as much experience while the level has a threshold
+        /// (the row's exp), and keeps the mount full for a day from now.</summary>
         static void Feed(JsonObject m, JsonObject mount) {
-            if (Num(m["souls"]) < FeedSouls)
+            int cost = FeedCost(mount);
+            if (Num(m["souls"]) < cost)
                 throw new Refusal(NotEnoughItems, "not enough souls");
-            m["souls"] = Num(m["souls"]) - FeedSouls;
+            m["souls"] = Num(m["souls"]) - cost;
+            if (int.Parse(MountRow(mount)[16]) > 0)
+                AddExp(mount, cost);
             mount["energyTime"] = new JsonObject { ["a0"] = Now() + FullSeconds };
         }
 
@@ -395,11 +418,11 @@ namespace GameServer {
         static JsonObject MountFeedAll(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject m = Mounts(player);
-            var hungry = m["list"].AsObject().Select(p => p.Value.AsObject()).Where(x => Num(x["energyTime"]?["a0"]) < Now() + FullSeconds / 2).ToList();
+            var hungry = m["list"].AsObject().Select(p => p.Value.AsObject()).Where(x => FeedCost(x) > 0).ToList();
             if (hungry.Count == 0)
                 throw new Refusal(NotAllowed, "no mount is hungry");
             foreach (JsonObject mount in hungry)
-                if (Num(m["souls"]) >= FeedSouls)
+                if (Num(m["souls"]) >= FeedCost(mount))
                     Feed(m, mount);
             return new JsonObject { ["souls"] = Num(m["souls"]), ["mountList"] = m["list"].DeepClone() };
         }
@@ -417,18 +440,23 @@ namespace GameServer {
             return new JsonObject { ["souls"] = Num(m["souls"]) };
         }
 
-        /// <summary>An experience item on a mount; each LevelExp raises its level.</summary>
+        /// <summary>An experience item on a mount.</summary>
         [Php("mountUpgrade")]
         static JsonObject MountUpgrade(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject mount = Mount(player, r.Int("mountUniqueId"));
             TakeItems(Seed(player), r.Int("itemId"), 1);
-            long exp = Num(mount["exp"]) + ItemExp, lv = Num(mount["lv"]);
+            AddExp(mount, ItemExp);
+            return new JsonObject { ["mount"] = mount.DeepClone() };
+        }
+
+        /// <summary>Experience on a mount; each LevelExp times its level raises its level.</summary>
+        static void AddExp(JsonObject mount, long add) {
+            long exp = Num(mount["exp"]) + add, lv = Num(mount["lv"]);
             for (; exp >= LevelExp * lv; lv++)
                 exp -= LevelExp * lv;
             mount["exp"] = exp;
             mount["lv"] = lv;
-            return new JsonObject { ["mount"] = mount.DeepClone() };
         }
 
         /// <summary>Troops of the city (u&lt;unit&gt; = count) turned into souls.</summary>

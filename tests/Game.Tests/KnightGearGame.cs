@@ -9,7 +9,7 @@ using Xunit;
 // A new player past the tutorials on the city screen, with the server stand-in behind it, for the knight
 // and gear tests. The operator's part (what the player is given) goes into the server's state
 // (Server.Edit): first the buildings of these jobs (the knights' hall, blacksmith, stables, academy), a
-// skilled sword, two swords and a shield, an experience book, four jewels, two mounts, souls, troops and gems,
+// skilled sword, two swords and a shield, an experience book, four jewels, two mounts and a war horse, souls, troops and gems,
 // which the game reads again at its restart; later gifts of a test the client learns by its own requests
 // (the gear list, the jewel list, the mounts), or, for items that only the seed carries, by its own item
 // count (MyItems), as after a purchase.
@@ -42,10 +42,10 @@ public sealed class KnightGearGame : IDisposable {
             GameServer.KnightsSeed.AddItems(seed, Jewels[0], 4);
             JsonObject mounts = GameServer.KnightsSeed.Obj(p, "mounts");
             mounts["souls"] = 5;
-            for (int i = 0; i < 2; i++) {
+            for (int i = 0; i < 3; i++) {
                 int uid = GameServer.KnightsSeed.NextId(p, "mount");
                 GameServer.KnightsSeed.Obj(mounts, "list")[uid.ToString()] = new JsonObject {
-                    ["mountId"] = uid, ["mountTypeId"] = MountKind, ["lv"] = 1, ["exp"] = 0, ["knightId"] = 0, ["energyTime"] = new JsonObject { ["a0"] = 0 },
+                    ["mountId"] = uid, ["mountTypeId"] = i < 2 ? MountKind : WarHorse, ["lv"] = 1, ["exp"] = 0, ["knightId"] = 0, ["energyTime"] = new JsonObject { ["a0"] = 0 },
                 };
             }
             GameServer.KnightsSeed.Obj(seed, "units")["city" + CityId] = new JsonObject { ["unt2"] = 50 };
@@ -107,8 +107,8 @@ public sealed class KnightGearGame : IDisposable {
     }
 
     // A mount kind of the shipped mount table: level 1 costs 10 souls to feed from hungry, and each of
-    // its three hunger stages (100 to 80, 80 to 50, 50 to 0) lasts 8 hours.
-    public const int MountKind = 4401;
+    // its three hunger stages (100 to 80, 80 to 50, 50 to 0) lasts 8 hours. The war horse (a rare one) costs 15.
+    public const int MountKind = 4401, WarHorse = 4402;
 
     public void Dispose() {
         EngineHost.RethrowExceptions = false;

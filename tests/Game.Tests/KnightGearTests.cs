@@ -165,9 +165,6 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         try {
             Open("Stables", "Mounts");
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(g.Game.Screen(), "\"Brown Horse \\(Lv 1\\)\"").Count);
-            Assert.True(g.Game.Click("rightBtn"));
-            g.Game.RunUntilIdle(600, 10);
-            Assert.Contains("UILabel \"Brown Horse\" <mountNameLab>", g.Game.Screen());
 
             Assert.True(g.Game.Click("Souls"));
             g.Game.RunUntilIdle(600, 10);
@@ -191,13 +188,27 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("okBtn"));
             Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 40, 600));
             Assert.Equal(10, Num(g.ServerPlayer()["seed"]["units"]["city" + g.CityId]["unt2"]));
-            // Feeding the hungry mounts counts the souls down on the Mounts tab's label and the mount's experience on the details' one, no label of their own.
+            // The war horse's details (its rarity's tab) say what its feed costs and gives (its table's feed, 15), and the feed takes and gives that.
             Assert.True(g.Game.Click("Mounts"));
             g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("Rare"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.True(g.Game.Click("rightBtn"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UILabel \"War Horse\" <mountNameLab>", g.Game.Screen());
+            Assert.Contains("UILabel \"Feeding costs 15 souls and gives 15 experience.\" <feedCostLab>", g.Game.Screen());
+            // The details' feed button (the row's, made while the souls were fewer, stays off).
+            Assert.True(NGUIHost.Click(EngineHost.Objects.Single(o => o.name == "feedBtn" && o.transform.parent.name == "mountDetailCom")));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 25, 600));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"15/100\" <expRateLab>"), 300));
+            Assert.Equal(15, Num(g.ServerPlayer()["mounts"]["list"].AsObject().Select(p => p.Value).Single(m => Num(m["mountTypeId"]) == KnightGearGame.WarHorse)["exp"]));
+            // Feeding the hungry mounts costs what the Mounts tab's label says and counts the souls down on it and the mount's experience on the details' one, no label of their own.
+            var all = System.Text.RegularExpressions.Regex.Match(g.Game.Screen(), "\"Feed \\d+ hungry mounts for (\\d+) souls.\" <feedAllCostLab>");
+            Assert.True(all.Success);
             Assert.True(g.Game.Click("feedAllBtn"));
-            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) < souls + 40, 600));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["mounts"]["souls"]) == souls + 25 - long.Parse(all.Groups[1].Value), 600));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: " + Num(g.ServerPlayer()["mounts"]["souls"]) + "\" <curSoulLab>"), 300));
-            Assert.Contains("UILabel \"0/100\" <expRateLab>", g.Game.Screen());
+            Assert.Contains("UILabel \"15/100\" <expRateLab>", g.Game.Screen());
             Assert.DoesNotContain("<label>", g.Game.Screen());
         } finally { Home(); }
     }
