@@ -85,11 +85,12 @@ namespace GameHost {
             if (go.GetComponent<AllianceReplayMenuPaneImpl>() is AllianceReplayMenuPaneImpl replay) Replay(replay.prefabObject);
             if (go.GetComponent<ShootGameMenuPane>() != null) ShootGame(go.GetComponentInChildren<ShootGameMenu>());
             if (name == "SkillLearningMenuPane") SkillLearning(go.GetComponentInChildren<fortress.Views.GeneralSkill.SkillLearning.SkillLearningView>());
-            // A confirmation's OK and Cancel buttons answer it, as its prefab wires them.
+            // A confirmation's OK and Cancel buttons answer it, an error pop-up's OK closes it, as their prefabs wire them.
             if (go.GetComponent<ConfirmDialogCS>() is ConfirmDialogCS confirm) {
                 ((UIButton)F(confirm, "okBtn")).onClick.Add(new EventDelegate(confirm, "ClickOK"));
                 ((UIButton)F(confirm, "cancelBtn")).onClick.Add(new EventDelegate(confirm, "ClickCancel"));
             }
+            if (go.GetComponent<ErrorPopCS>() is ErrorPopCS error) ((UIButton)F(error, "okBtn")).onClick.Add(new EventDelegate(error, "ClickOK"));
             // A mystery offer's chest is bought by its row's buy button, as its prefab joins it.
             if (go.GetComponent<fortress.OfferTool.MysteryOffer>() is fortress.OfferTool.MysteryOffer offer) {
                 var chest = (MonoBehaviour)F(F(offer, "list"), "itemPrefab");
@@ -134,7 +135,7 @@ namespace GameHost {
 
         // The shooting game (the gamble's event, ShootGameMenuPane's own part): its effects on its object, three
         // places for the chests; the chest and the arrow it copies are prefabs of their own; a chest takes a tap on
-        // its button (OnChestClicked), the prize's panel's buttons play again or close the game, as its prefab wires them.
+        // its button (OnChestClicked), the prize's panel's buttons play again or close the game, and so does its close button, as its prefab wires them.
         static void ShootGame(ShootGameMenu menu) {
             menu.gameObject.AddComponent<ShootGameEffect>();
             menu.transForChests = Enumerable.Range(1, 3).Select(i => Child(menu.gameObject, "chestPlace" + i).transform).ToArray();
@@ -143,6 +144,7 @@ namespace GameHost {
             var prize = (ShootGameRewardMenu)typeof(ShootGameMenu).GetField("rewardInfoMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
             prize.btnContinuePlay.onClick.Add(new EventDelegate(menu, "CloseRewardInfoMenu"));
             prize.btnCannotPlay.onClick.Add(new EventDelegate(menu, "CloseSelf"));
+            Child(menu.gameObject, "btnClose").AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "CloseSelf"));
         }
 
         // The battle's replay that the replay pane copies (its model): its view with the sides' places, the wall's and the
@@ -166,7 +168,7 @@ namespace GameHost {
         // A knight's skills (SkillLearningMenuPane): a slot's info and upgrade buttons show with its skill, its learn
         // button with its empty place; the upgrade button opens the upgrade page, whose own button upgrades the skill
         // (its buy button, with too few scrolls, buys them); the learn button opens the learn page, whose Learn button
-        // learns one the way its two radio buttons choose.
+        // learns one the way its two radio buttons (one group: choosing one turns the other off) choose.
         static void SkillLearning(fortress.Views.GeneralSkill.SkillLearning.SkillLearningView view) {
             var slot = (fortress.Views.GeneralSkill.SkillLearning.SkillItem)F(F(F(F(view, "generalListView"), "itemPrefab"), "skillList"), "itemPrefab");
             ((UIButton)F(slot, "btnInfo")).transform.parent = ((UIButton)F(slot, "btnUpgrade")).transform.parent = slot.notEmptyGo.transform;
@@ -191,6 +193,7 @@ namespace GameHost {
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");
             foreach (UIToggle way in new[] { F(enroll, "ratio1"), F(enroll, "ratio2") }) {
                 way.gameObject.AddComponent<UIButton>();
+                way.group = 1;
                 way.onChange.Add(new EventDelegate(enroll, "OnValueChanged"));
             }
         }

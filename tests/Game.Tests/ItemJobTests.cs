@@ -231,6 +231,14 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MyItems.instance().countForItem(10003) == 1, 300));
             Assert.Contains("\"1\" <limitTime>", game.Screen());
             Assert.Equal(50, Num(ServerSeed(game)["player"]["gems"]));
+            // The second is the last: a third buy shows the error pop-up, whose OK closes it.
+            Assert.True(game.Click("buy"));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"0\" <limitTime>"), 300));
+            Assert.True(game.Click("buy"));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"You have bought as many as you can.\""), 300));
+            Assert.True(game.Click("okBtn"));
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.OfferTool.MysteryOffer, 300));
+            Assert.Equal((2, 0L), (MyItems.instance().countForItem(10003), Num(ServerSeed(game)["player"]["gems"])));
             // Its close button closes it; the chrome's offer button opens it again, and it closes.
             Assert.True(game.Click("btnClose"));
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
@@ -316,6 +324,16 @@ public class ItemJobTests
                 game.RunUntilIdle(600, 10);
             }
             InMyItems(game, won);
+            // With a token left, the game's close button leaves it, back to the gamble's Advanced page.
+            Give(game, 0, (599, 1));
+            Assert.True(game.RunUntil(() => game.Screen().Contains("\"Gamble\""), 3000), game.Screen());
+            foreach (string part in new[] { "Gamble", "Advanced", "Play", "btnClose" }) {
+                Assert.True(game.Click(part), part + game.Screen());
+                game.RunUntilIdle(600, 30);
+            }
+            Assert.Null(MenuMgrCS.getInstance().GetCurNGUIMenu());
+            Assert.Contains("\"A round takes 1 Gamble Token.\"", game.Screen());
+            Assert.Equal(1, Num(ServerSeed(game)["items"]["i599"]));
         } finally { End(game); }
     }
 

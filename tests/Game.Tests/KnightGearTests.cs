@@ -272,10 +272,12 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     // ---- knights' skills ----
 
     // Knights' Hall > Knights > a knight's Skills: his empty slot's learn button opens the learn page, whose Learn
-    // (the day's free learn, chosen) teaches him a skill, kept at once into the empty slot.
+    // (the day's free learn, chosen) teaches him a skill, kept at once into the empty slot; the Skill Scroll's way
+    // teaches another knight for the scroll.
     [Fact]
     public void AKnightLearnsASkillIntoAnEmptySlotByItsLearnPage() {
         int kid = KnightIds[3];
+        g.GiveItem(3001, 1);
         try {
             OpenKnights("Sir Dunstan", "Skills");
             g.Game.RunUntilIdle(600, 10);
@@ -298,6 +300,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("btnLearning"));
             g.Game.RunUntilIdle(600, 60);
             Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
+            // The Skill Scroll's way (choosing it turns the free one off) spends the scroll and no free learn.
+            Assert.True(g.Game.Click("ratio2"));
+            Assert.True(g.Game.Click("Learn"));
+            Assert.True(g.Game.RunUntil(() => Num(g.ServerPlayer()["knightSkills"][KnightIds[2].ToString()]["slot1"]) > 0, 600));
+            Assert.Equal((0L, 1L), (Items(g.ServerPlayer()["seed"].AsObject(), 3001), Num(g.ServerPlayer()["skillFreeLearn"]["learned"])));
+            Assert.True(g.Game.RunUntil(() => !g.Game.Screen().Contains("Free learns left"), 600));
+            Assert.True(g.Game.Click("btnLearning"));
+            g.Game.RunUntilIdle(600, 60);
+            Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
+            Assert.Contains("UILabel \"Owned: 0\"", g.Game.Screen());
             // The home button goes back to the skills, then closes the pane.
             Assert.True(g.Game.Click("homeBtn"));
             g.Game.RunUntilIdle(600, 10);
@@ -305,7 +317,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             g.Game.RunUntilIdle(600, 10);
         } finally {
             // Forgotten again: the skill library's test taps the last upgrade button shown, which must be its own knight's.
-            g.EditPlayer(p => { JsonObject slots = Obj(Obj(p, "knightSkills"), kid.ToString()); slots["slot1"] = 0; slots["slot1Level"] = 0; });
+            g.EditPlayer(p => { foreach (int k in new[] { kid, KnightIds[2] }) { JsonObject slots = Obj(Obj(p, "knightSkills"), k.ToString()); slots["slot1"] = 0; slots["slot1Level"] = 0; } });
             Home();
         }
     }
