@@ -37,7 +37,6 @@ public class MapView
 		{
 			TileTypeNames[type.Key + string.Empty] = Datas.getArString(type.Value);
 		}
-		TileTypeNames["51"] = Datas.getArString("Common.City");
 		TileTypeNames["60"] = Datas.getArString("TileConquest.CommonGoblinsCavern");
 	}
 

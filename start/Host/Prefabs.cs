@@ -843,7 +843,7 @@ namespace GameHost {
                         (t.reqCon, 20, 660, 600, 0), (t.lose, 20, 900, 600, 25), (t.win, 20, 930, 600, 25));
                     break;
                 // The embassy's allies' tab: its list and its rows (an ally's race, name, upkeep, origin and Message button), or the line on the player's alliance and the button to it; the
-                // watchtower's attacks' tab: its list and the tip of an empty one.
+                // watchtower's attacks' tab: its list and its rows (the target and the arrival over the row's button), or the tip of an empty one.
                 case EmbassyMenu e:
                     e.troopList.rect = new Rect(0, 220, 640, 600);
                     e.allianceStatusLabel.rect = new Rect(20, 300, 600, 60);
@@ -856,6 +856,9 @@ namespace GameHost {
                 case WatchTowerMenu w:
                     w.attackList.rect = new Rect(0, 220, 640, 600);
                     w.blankTip.rect = new Rect(20, 400, 600, 60);
+                    w.attackItem.rect = new Rect(0, 0, 640, 100);
+                    Place((w.attackItem.l_bg, 0, 0, 640, 100), (w.attackItem.btnSelect, 0, 0, 640, 96), (w.attackItem.title, 20, 10, 600, 35),
+                        (w.attackItem.leftTime, 20, 55, 600, 30), (w.attackItem.seperateLine, 0, 96, 640, 4));
                     break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
                 // one, the march button at the bottom; a march's details over the marches' list (the menu puts it

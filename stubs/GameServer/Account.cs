@@ -366,7 +366,7 @@ namespace GameServer {
                 answer["updateHelpResearch"] = Helps(help, "t_");
                 Players.Require(r).Remove("helpReceived");
             }
-            foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge", "fortifications" })
+            foreach (string key in new[] { "activity", "blueLight", "memoryGame", "cityBuff", "gloryValue", "servermerge", "fortifications", "queue_atkinc", "players" })
                 if (seed[key] != null)
                     answer[key] = Copy(seed[key]);
             Events.SetGeEvent(r.State, Players.Require(r), answer);

@@ -390,7 +390,7 @@ namespace GameServer {
                 AddResource(seed, cid, t, Num(costs?["a" + t]) * mul / 2);
         }
 
-        static long MaxLevel(JsonObject seed, int cid, int type) =>
+        internal static long MaxLevel(JsonObject seed, int cid, int type) =>
             Buildings(seed, cid).Where(b => Num(b.Value?["a0"]) == type).Select(b => Num(b.Value["a1"])).DefaultIfEmpty(0).Max();
 
         /// <summary>Refuses what a building's or a troop's requirements (r) lock: r11 the player's level, r1_X the

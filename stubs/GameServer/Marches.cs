@@ -37,10 +37,14 @@ namespace GameServer {
 
         /// <summary>Ends the marches whose return time has passed: troops back to the city, the
         /// knight free again. A march that arrives to stay, or an attack that fights on arrival
-        /// (Fight), leaves the news for the client's next seed update (News). A scout at its place reports (Scouted).</summary>
-        public static void Settle(JsonObject player, JsonObject state) {
+        /// (Fight), leaves the news for the client's next seed update (News). A scout at its place reports (Scouted).
+        /// First the senders of the marches that come at the player's cities and are due settle theirs (not those coming at them).</summary>
+        public static void Settle(JsonObject player, JsonObject state, bool senders = true) {
             JsonObject seed = Seed(player);
             long now = Now();
+            foreach (var m in Obj(seed, "queue_atkinc").ToList())
+                if (senders && Num(m.Value?["marchStatus"]) == 1 && Num(m.Value["arrivalTime"]) <= now && Players.All(state)[Num(m.Value["fromPlayerId"]).ToString()] is JsonObject from)
+                    Settle(from, state, false);
             foreach (var city in Obj(seed, "outgoing_marches").ToList()) {
                 if (city.Value is not JsonObject marches) continue;
                 int cid = int.Parse(city.Key.Substring(1));
@@ -52,9 +56,13 @@ namespace GameServer {
                     if (stays && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now) {
                         march["marchStatus"] = 2;
                         News(player, cid, march)["marchStatus"] = 2;
+                        if (Incoming(state, march) is JsonObject incoming)
+                            incoming["marchStatus"] = 2;
                     }
-                    if (Num(march["marchType"]) == 4 && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now)
+                    if (Num(march["marchType"]) == 4 && Num(march["marchStatus"]) == 1 && Num(march["destinationUnixTime"]) <= now) {
+                        Leave(state, march);
                         Fight(state, player, cid, march);
+                    }
                     if (Num(march["marchStatus"]) == 2) continue;
                     if ((stays && Num(march["marchStatus"]) == 1) || back == 0 || back > now) continue;
                     JsonObject units = Obj(Obj(seed, "units"), "city" + cid);
@@ -79,6 +87,42 @@ namespace GameServer {
         /// {"m&lt;mid&gt;": ...}}), kept under the player till then.</summary>
         static JsonObject News(JsonObject player, int cid, JsonObject march) =>
             Obj(Obj(Obj(player, "marchNews"), "c" + cid), "m" + Num(march["marchId"]));
+
+        /// <summary>An attack or a reinforcement sent at a player's city stands in that player's incoming marches
+        /// ("queue_atkinc": {"m&lt;marchId&gt;": ...}, as the watchtower, the embassy and the alliance war read them; an
+        /// attack's "score" is the city's watchtower level, which shows more of it) till it fights or is recalled
+        /// (Leave); the seed's "players" names the sender.</summary>
+        static void Coming(JsonObject state, JsonObject player, int cid, JsonObject march, JsonObject tile) {
+            if (Num(march["marchType"]) is not (2 or 4) || Num(tile["tileType"]) != WorldMap.CityType || Num(tile["tileUserId"]) == 0) return;
+            JsonObject seed = Seed(player), to = Seed(Players.All(state)[Num(tile["tileUserId"]).ToString()].AsObject());
+            JsonObject knight = CityKnights(seed, cid)["knt" + Num(march["knightId"])] as JsonObject;
+            var (x, y) = CityPosition(seed, cid);
+            long uid = Num(player["tvuid"]), toCid = Num(tile["tileCityId"]);
+            var entry = new JsonObject {
+                ["marchId"] = Num(march["marchId"]), ["marchType"] = Num(march["marchType"]), ["marchStatus"] = 1, ["fromPlayerId"] = uid, ["pid"] = uid,
+                ["fromCityId"] = cid, ["fromXCoord"] = x.ToString(), ["fromYCoord"] = y.ToString(), ["fromCityOrder"] = CityOrder(seed, cid),
+                ["fromRace"] = Num(player["race"]), ["race"] = Num(player["race"]), ["aid"] = Num(seed["player"]?["allianceId"]),
+                ["toCityId"] = toCid, ["toTileX"] = Num(tile["xCoord"]), ["toTileY"] = Num(tile["yCoord"]), ["toTileType"] = WorldMap.CityType,
+                ["arrivalTime"] = Num(march["destinationUnixTime"]), ["cnt"] = Troops(march), ["unts"] = new JsonObject(),
+                ["knightName"] = knight?["knightName"]?.ToString() ?? "", ["knightStar"] = Num(knight?["star"]), ["knightLevel"] = Num(knight?["knightLevel"]),
+            };
+            foreach (var f in march.Where(f => f.Key.StartsWith("unit") && f.Key.EndsWith("Count")).ToList()) {
+                entry[f.Key] = Num(f.Value);
+                entry["unts"]["u" + f.Key.Substring(4, f.Key.Length - 9)] = Num(f.Value).ToString();
+            }
+            if (Num(march["marchType"]) == 4)
+                entry["score"] = City.MaxLevel(to, (int)toCid, 14);
+            Obj(to, "queue_atkinc")["m" + Num(march["marchId"])] = entry;
+            Obj(to, "players")["u" + uid] = seed["players"]?["u" + uid]?.DeepClone();
+        }
+
+        /// <summary>The march as its target's incoming marches hold it (Coming), or null.</summary>
+        static JsonObject Incoming(JsonObject state, JsonObject march) =>
+            Players.All(state).Select(p => p.Value?["seed"]?["queue_atkinc"]?["m" + Num(march["marchId"])]).OfType<JsonObject>().FirstOrDefault();
+
+        /// <summary>The march leaves its target's incoming marches.</summary>
+        static void Leave(JsonObject state, JsonObject march) =>
+            (Incoming(state, march)?.Parent as JsonObject)?.Remove("m" + Num(march["marchId"]));
 
         /// <summary>The news of the marches since the last seed update, taken.</summary>
         public static JsonNode TakeNews(JsonObject player) {
@@ -205,7 +249,8 @@ namespace GameServer {
                 }
             SetKnightStatus(seed, cid, kid, 10);
             long now = Now();
-            int mid = NextId(player, "march");
+            // March ids are the server's, one series for all players (a city's incoming marches are keyed by them).
+            int mid = NextId(r.State, "march");
             var march = new JsonObject {
                 ["marchId"] = mid, ["marchType"] = type, ["marchStatus"] = 1, ["knightId"] = kid, ["fromCityId"] = cid,
                 ["toXCoord"] = toX, ["toYCoord"] = toY, ["marchUnixTime"] = now, ["destinationUnixTime"] = now + travel,
@@ -240,6 +285,7 @@ namespace GameServer {
             march["toTileId"] = Num(tile["tileId"]);
             march["toTileType"] = Num(tile["tileType"]);
             march["toTileLevel"] = Num(tile["tileLevel"]);
+            Coming(r.State, player, City(r, seed), march, tile);
             return march;
         }
 
@@ -523,6 +569,7 @@ namespace GameServer {
             JsonObject seed = Seed(player);
             JsonObject march = Obj(Obj(seed, "outgoing_marches"), "c" + r.Int("cid"))["m" + r.Int("mid")] as JsonObject
                 ?? throw new Refusal(NoSuchThing, "no march " + r.Int("mid"));
+            Leave(r.State, march);
             return new JsonObject { ["updateMarch"] = Recall(r.Int("cid"), march) };
         }
 

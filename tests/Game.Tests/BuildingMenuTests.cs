@@ -41,7 +41,7 @@ public class BuildingMenuTests
     }
 
     [Fact]
-    public void TheEmbassyOfAPlayerWithoutAnAllianceSaysSoAndGivesWayToTheAllianceMenuAndInOneListsAnEncampedAlly()
+    public void TheEmbassyOfAPlayerWithoutAnAllianceSaysSoAndGivesWayToTheAllianceMenuAndInOneListsAnEncampedAllyTillRecalled()
     {
         var game = NewPlayer.OnTheMainScreen();
         try {
@@ -58,19 +58,19 @@ public class BuildingMenuTests
             MenuMgr.instance.PopMenu(string.Empty);
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom, 300));
             game.RunUntilIdle(600, 10);
-            // In an alliance, with another player's troops encamped in the city (the operator puts the ally's march, status 2,
-            // in the seed's incoming marches): the allies' tab lists the ally's name, upkeep (100 of unit 2, which its table gives
-            // an upkeep of 2) and origin; Message writes to the ally.
+            // In an alliance, an ally (to whom the operator gave 100 of unit 2, which its table gives an upkeep of 2) sends them to
+            // the city; once they are there (the seed's next update brings them), the allies' tab lists the ally's name, upkeep
+            // and origin; Message writes to the ally.
             int cid = CityJobTests.CityId, ally = SocialWorldBoot.SignUp(game, "device-2");
             Assert.True((bool)SocialWorldBoot.Post(game, "allianceCreate", "koc", Datas.instance().tvuid(), ("name", "Ash"), ("description", ""), ("cityId", cid))["ok"]);
             var from = SocialWorldBoot.Post(game, "getSeed", "device-2", ally)["seed"]["cities"]["a0"];
-            CityJobTests.ServerSeed(game, seed => {
-                seed["players"]["u" + ally] = new JsonObject { ["n"] = "Player" + ally };
-                seed["queue_atkinc"]["m1"] = new JsonObject { ["marchId"] = "1", ["marchType"] = 2, ["marchStatus"] = 2, ["fromPlayerId"] = ally, ["fromCityId"] = (int)from["a0"],
-                    ["fromXCoord"] = from["a2"].ToString(), ["fromYCoord"] = from["a3"].ToString(), ["fromRace"] = 1, ["toCityId"] = cid, ["unit2Count"] = 100 };
-            });
+            game.Server.Edit(s => s["players"][ally.ToString()]["seed"]["units"]["city" + from["a0"]]["unt2"] = 100);
             NewPlayer.Restart(game);
             CityJobTests.Home(game);
+            HashObject city = GameMain.instance().getSeed()["cities"]["a0"];
+            var sent = SocialWorldBoot.Post(game, "allianceReinforce", "device-2", ally, ("cid", from["a0"]), ("xcoord", city["a2"].Value), ("ycoord", city["a3"].Value), ("u2", 100));
+            string mid = "m" + sent["marchId"];
+            Assert.True(game.RunUntil(() => fortress.Global.INT32(GameMain.instance().getSeed()["queue_atkinc"][mid]?["marchStatus"]) == 2, 8000));
             Building.instance().openStandardBuilding(8, 30);
             game.RunUntilIdle(600, 10);
             Assert.True(game.Click("Encamped Allies"));
@@ -81,6 +81,15 @@ public class BuildingMenuTests
             Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is EmailMenu, 300));
             game.RunUntilIdle(600, 10);
             Assert.Contains("TextField [140,270 480x50] \"Player" + ally + "\"", game.Screen());
+            // The ally recalls them: from the seed's next update the tab lists no ally.
+            Assert.True((bool)SocialWorldBoot.Post(game, "undefend", "device-2", ally, ("cid", from["a0"]), ("mid", sent["marchId"]))["ok"]);
+            Assert.True(game.RunUntil(() => GameMain.instance().getSeed()["queue_atkinc"][mid] == null, 1200));
+            CityJobTests.Home(game);
+            Building.instance().openStandardBuilding(8, 30);
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Encamped Allies"));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"No allies are encamped.\"", game.Screen());
         } finally { CityJobTests.End(game); }
     }
 

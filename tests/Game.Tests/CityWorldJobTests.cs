@@ -195,8 +195,10 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         Await(() => label.txt != first && label.txt == wheel.TimeLeftStr(false));
     }
 
+    // Another player's attack on the city, while it comes: the watchtower, put up, lists it under its incoming attacks with
+    // its target (the city, its tile's kind and place) from the next seed update; recalled, it leaves the list.
     [Fact]
-    public void TheWatchtowerHidesTheCityForADayForFiveGems()
+    public void TheWatchtowerHidesTheCityForADayForFiveGemsAndListsAnAttackComing()
     {
         int cid = City;
         ServerSeed(s => GameServer.City.SetGems(s, 10, 0));
@@ -208,6 +210,21 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         var server = ServerSeed();
         Assert.Equal(5, Num(server["player"]["gems"]));
         Assert.True(Num(server["antiscouting"]["city" + cid]) > GameMain.unixtime());
+
+        int other = SocialWorldBoot.SignUp(game, "device-2"), from = other * 10 + 1;
+        game.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + from]["unt2"] = 10);
+        HashObject city = Seed["cities"]["a0"];
+        var sent = SocialWorldBoot.Post(game, "march", "device-2", other, ("cid", from), ("type", 4), ("xcoord", city["a2"].Value), ("ycoord", city["a3"].Value), ("u2", 10));
+        CityJobTests.PutUp(game, 14, 6);
+        Assert.True(game.RunUntil(() => Seed["queue_atkinc"]["m" + sent["marchId"]] != null, 1200));
+        CityJobTests.Open<WatchTowerMenu>(game, "Watchtower");
+        CityJobTests.Tap(game, "Incoming Attacks");
+        string target = "\"Target: " + city["a1"].Value + "-City (" + city["a2"].Value + "," + city["a3"].Value + ")\"";
+        Assert.Contains(target, game.Screen());
+        Assert.True((bool)SocialWorldBoot.Post(game, "undefend", "device-2", other, ("cid", from), ("mid", sent["marchId"]))["ok"]);
+        Assert.True(game.RunUntil(() => !game.Screen().Contains(target), 1200));
+        Assert.Contains("\"No attacks are coming.\"", game.Screen());
+        CityJobTests.Home(game);
     }
 
     static readonly int[] Prizes = { 1, 2, 3, 5, 7, 102, 351, 901, 922, 10003, 10011 };

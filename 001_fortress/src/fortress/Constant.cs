@@ -45,7 +45,7 @@ namespace fortress
 
         /// <summary>
         /// String keys of the map tile types: 0 bog, 10 grassland, 11 lake, 20 woods, 30 hills,
-        /// 40 mountain, 50 plain.
+        /// 40 mountain, 50 plain, 51 city.
         /// </summary>
         public static readonly Dictionary<int, string> tileTypeMap = new Dictionary<int, string> {
             {0, "Common.Bog"},
@@ -55,6 +55,7 @@ namespace fortress
             {30, "Common.Hills"},
             {40, "Common.Mountain"},
             {50, "Common.Plain"},
+            {51, "Common.City"},
         };
 
         /// <summary>
