@@ -14,14 +14,14 @@ namespace GameServer {
         static readonly Random Dice = new Random();
 
         // The shop: item and gem price, as the client's tutorial shop lists them (FTELocalServer, showShop.php), and a
-        // knight skill's upgrade scroll (3101, a plain price).
+        // knight skill's learn and upgrade scrolls (3001 and 3101, plain prices).
         static readonly (int id, int price)[] Shop = {
             (599, 5), (401, 100), (911, 30), (912, 90), (351, 50), (355, 100), (922, 90), (923, 10), (9, 9),
             (1, 1), (2, 5), (3, 10), (4, 20), (5, 50), (6, 80), (7, 120), (361, 8), (362, 30), (363, 100),
             (262, 60), (261, 10), (272, 60), (901, 30), (1025, 10), (1035, 10), (1015, 10), (1045, 10), (1005, 10),
             (1026, 55), (1036, 55), (1016, 55), (1046, 55), (1006, 55), (1027, 95), (1037, 95), (1017, 95), (1047, 95), (1007, 95),
             (121, 8), (122, 50), (131, 8), (132, 50), (111, 8), (112, 50), (141, 8), (142, 50), (101, 45), (102, 280),
-            (10003, 350), (10004, 225), (10011, 450), (10009, 400), (10008, 120), (10010, 270), (10001, 305), (10002, 325), (3101, 20),
+            (10003, 350), (10004, 225), (10011, 450), (10009, 400), (10008, 120), (10010, 270), (10001, 305), (10002, 325), (3001, 50), (3101, 20),
         };
         // What a chest holds: the items the tutorial's chest gives (FTELocalServer, itemChest.php).
         static readonly (int id, int count)[] ChestContents = { (1, 2), (2, 1), (111, 1), (121, 1), (131, 1), (141, 1), (922, 1), (923, 1) };

@@ -72,7 +72,7 @@ public class EventQuestJobTests
             game.RunUntilIdle(600, 10);
             Assert.True(SocialWorldBoot.Shown("Toggle", "Quests") && SocialWorldBoot.Shown("Toggle", "Campaign"));
             Assert.True(game.Click("Study a Technology"));
-            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Research a technology at the Academy."), 300));
+            Assert.True(game.RunUntil(() => SocialWorldBoot.Shown("Label", "Research Food Production.") && SocialWorldBoot.Shown("Label", "Research Food Production at the Academy."), 300));
         } finally { End(game); }
     }
 

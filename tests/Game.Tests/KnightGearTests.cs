@@ -284,6 +284,8 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The learn page slides in (half a second) before its button takes a tap.
             g.Game.RunUntilIdle(600, 60);
             Assert.Contains("UILabel \"Free learns left: 3/3\"", g.Game.Screen());
+            // The Skill Scroll's price, as the shop's.
+            Assert.Contains("UILabel \"50\" <lblItemCost>", g.Game.Screen());
             int Empty() => System.Text.RegularExpressions.Regex.Matches(g.Game.Screen(), "UILabel \"Empty\" <lblName>").Count;
             int empty = Empty();
             Assert.True(g.Game.Click("Learn"));
