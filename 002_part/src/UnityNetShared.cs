@@ -364,7 +364,10 @@ public class Bookmark
 			}
 			if (okCallback != null)
 				okCallback.Call(new object[0]);
-		}), null);
+		}), new BookmarkCallback(delegate(string errorMsg, string errorCode)
+		{
+			ErrorMgr.instance().PushError(string.Empty, UnityNet.localError(errorCode, errorMsg));
+		}));
 	}
 	
 	public void reqServerBookmarks(ICallable okCallback)

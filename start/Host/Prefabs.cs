@@ -1147,6 +1147,10 @@ namespace GameHost {
                 case EventRulesMenu r:
                     Place((r.mask, 0, 0, 640, 960), (r.title, 40, 20, 500, 60), (r.bgLine, 40, 90, 560, 4), (r.rulesContent, 40, 110, 560, 800));
                     break;
+                // A rank's prizes (a tapped ranking row): on the paper, the title, the rank's words and the line over the prizes' list.
+                case EventRankAwardPreviewMenu p:
+                    Place((p.title, 40, 20, 500, 60), (p.description, 40, 90, 560, 40), (p.bg_Line, 40, 140, 560, 4), (p.prizeList, 50, 150, 540, 760));
+                    break;
                 case NewSubItem i:
                     i.rect = new Rect(0, 0, 540, 110);
                     Place((i.backLabel, 0, 0, 540, 110), (i.icon, 15, 10, 90, 90), (i.pic, 15, 10, 90, 90), (i.frame, 15, 10, 90, 90),

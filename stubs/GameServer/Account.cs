@@ -304,6 +304,7 @@ namespace GameServer {
             Settle(Players.Require(r), r.State);
             Marches.TakeNews(Players.Require(r));
             AllianceClass.Sync(r.State, Players.Require(r));
+            (Players.Require(r)["bookmarks"] as JsonObject)?.Remove("listed"); // a new start holds no bookmark list yet
             JsonObject seed = (JsonObject)Copy(SeedOf(Players.Require(r)));
             Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)

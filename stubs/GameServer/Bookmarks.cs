@@ -1,7 +1,7 @@
 // Part of the stand-in for the game's server (not the real server): the player's bookmarks of map
 // tiles, player["bookmarks"] = { "nextId", "list": { "<bookmarkId>": { "bookmarkId", "name",
 // "tileId", "xCoord", "yCoord", "isFavorite", "isFriendly", "isHostile" } } }, values as text as
-// the client reads them.
+// the client reads them; "listed" while the client holds the list it was sent since its seed.
 //
 // The map is 800 by 800 tiles (x and y from 1, as the map view draws it); a tile's id is the one
 // the map's tiles carry (WorldMap.TileId): tileId = (x - 1) + 800 * (y - 1).
@@ -12,18 +12,22 @@ using System.Text.Json.Nodes;
 namespace GameServer {
     public static class Bookmarks {
         public const int MapSize = 800;
-        const int NoSuchBookmark = 9118;
+        const int NoSuchBookmark = 9118, AlreadyBookmarked = 405;
 
         public static (int x, int y) Coords(long tileId) => ((int)(tileId % MapSize) + 1, (int)(tileId / MapSize) + 1);
 
         static JsonObject List(JsonObject player) => Alliances.Obj(Alliances.Obj(player, "bookmarks"), "list");
 
         [Php("bookmarkInfo")]
-        static JsonObject BookmarkInfo(Request r) =>
-            new JsonObject { ["bookmarkInfo"] = new JsonArray(List(Players.Require(r)).Select(b => b.Value.DeepClone()).ToArray()) };
+        static JsonObject BookmarkInfo(Request r) {
+            Alliances.Obj(Players.Require(r), "bookmarks")["listed"] = true;
+            return new JsonObject { ["bookmarkInfo"] = new JsonArray(List(Players.Require(r)).Select(b => b.Value.DeepClone()).ToArray()) };
+        }
 
         // "tileIds", "names" and "types" (favorite, friendly, hostile for each tile), joined by
-        // commas: a tile already bookmarked takes the new name and flags, another one is added.
+        // commas: a tile already bookmarked takes the new name and flags (the list's edit, which
+        // only a client holding the list makes), another one is added. A client without the list
+        // makes new bookmarks only: one on a bookmarked tile is refused.
         // "bid" is the id of the last bookmark added or changed.
         [Php("setBookmarkLocation")]
         static JsonObject SetBookmarkLocation(Request r) {
@@ -39,6 +43,8 @@ namespace GameServer {
                 if (!long.TryParse(tiles[i], out long tileId) || tileId < 0 || tileId >= (long)MapSize * MapSize)
                     throw new Refusal(Alliances.Unknown, "no such tile");
                 JsonObject mark = list.Select(b => b.Value as JsonObject).FirstOrDefault(b => Alliances.Str(b?["tileId"]) == tileId.ToString());
+                if (mark != null && Alliances.Obj(player, "bookmarks")["listed"] == null)
+                    throw new Refusal(AlreadyBookmarked, "tile already bookmarked");
                 if (mark == null) {
                     int id = Alliances.NextId(Alliances.Obj(player, "bookmarks"));
                     var (x, y) = Coords(tileId);

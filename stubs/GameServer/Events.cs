@@ -72,11 +72,22 @@ namespace GameServer {
             if (Num(e["prizes"]?[me]) == 1) return 2;
             long now = Now;
             bool rewarding = now > Num(e["endTime"]) && now <= Num(e["rewardEndTime"]);
-            return rewarding && rank > 0 && e["rewards"]?[rank.ToString()] is JsonObject ? 1 : 0;
+            return rewarding && Prize(e, rank).items != null ? 1 : 0;
+        }
+
+        /// <summary>A rank's prize, which the claim gives: its items ({ "<itemId>": count }; null where the rank has none) and its glory.</summary>
+        static (JsonObject items, long glory) Prize(JsonObject e, int rank) =>
+            (rank > 0 ? e["rewards"]?[rank.ToString()] as JsonObject : null, Num(e["glory"]?[rank.ToString()]));
+
+        /// <summary>A ranking row's prize as the rank award preview reads it: "reward" [{id, num}] and "glory".</summary>
+        public static void RowPrize(JsonObject row, JsonObject e, int rank) {
+            var (items, glory) = Prize(e, rank);
+            row["reward"] = Arr((items ?? new JsonObject()).Select(it => (JsonNode)new JsonObject { ["id"] = int.Parse(it.Key.TrimStart('i')), ["num"] = Num(it.Value) }).ToArray());
+            row["glory"] = glory;
         }
 
         /// <summary>
-        /// The page of the event's ranking (rows of rank, as text, tvuid, score, name), with the
+        /// The page of the event's ranking (rows of rank, as text, tvuid, score, name and the rank's prize), with the
         /// player's own row ("myScore") and when the ranking was made ("lastUpdateTime": now).
         /// </summary>
         static JsonObject RankingPage(JsonObject state, JsonObject e, JsonObject player, int page) {
@@ -84,8 +95,11 @@ namespace GameServer {
             int pages = Math.Max(1, (ranks.Count + PageSize - 1) / PageSize);
             page = Math.Clamp(page, 1, pages);
             JsonObject players = Players.All(state);
-            var rows = ranks.Skip((page - 1) * PageSize).Take(PageSize).Select((sc, i) => (JsonNode)new JsonObject {
-                ["rank"] = ((page - 1) * PageSize + i + 1).ToString(), ["tvuid"] = sc.Key, ["score"] = sc.Value, ["name"] = PlayerName(players[sc.Key] as JsonObject),
+            var rows = ranks.Skip((page - 1) * PageSize).Take(PageSize).Select((sc, i) => {
+                int n = (page - 1) * PageSize + i + 1;
+                var row = new JsonObject { ["rank"] = n.ToString(), ["tvuid"] = sc.Key, ["score"] = sc.Value, ["name"] = PlayerName(players[sc.Key] as JsonObject) };
+                RowPrize(row, e, n);
+                return (JsonNode)row;
             });
             string me = Num(player["tvuid"]).ToString();
             int rank = ranks.FindIndex(sc => sc.Key == me) + 1;
@@ -162,12 +176,11 @@ namespace GameServer {
             if (now <= Num(e["endTime"]) || now > Num(e["rewardEndTime"])) throw new Refusal(NotYet, "no prizes now");
             if (Num(e["prizes"]?[me]) == 1) throw new Refusal(AlreadyClaimed, "prize already claimed");
             int rank = Ranks(e).FindIndex(s => s.Key == me) + 1;
-            JsonObject items = rank > 0 ? e["rewards"]?[rank.ToString()] as JsonObject : null;
+            var (items, glory) = Prize(e, rank);
             if (items == null) throw new Refusal(NoSuchEvent, "no prize for the player");
             Obj(e, "prizes")[me] = 1;
             var answer = new JsonObject { ["eventId"] = Text(e["eventId"]), ["prize"] = 2, ["reward"] = Grant(seed, items, 1) };
             // A glory event's rank also gives glory ("glory": { "<rank>": n }), added to the player's might.
-            long glory = Num(e["glory"]?[rank.ToString()]);
             if (glory > 0) {
                 Obj(seed, "player")["might"] = Num(seed["player"]?["might"]) + glory;
                 answer["glory"] = glory;

@@ -51,12 +51,9 @@ namespace GameServer {
             page = Math.Clamp(page, 1, pages);
             var rows = board.Skip((page - 1) * PageSize).Take(PageSize).Select((d, i) => {
                 int rank = (page - 1) * PageSize + i + 1;
-                var reward = (e["rewards"]?[rank.ToString()] as JsonObject ?? new JsonObject())
-                    .Select(it => (JsonNode)new JsonObject { ["id"] = int.Parse(it.Key.TrimStart('i')), ["num"] = Num(it.Value) }).ToArray();
-                return (JsonNode)new JsonObject {
-                    ["rank"] = rank.ToString(), ["name"] = NameOf(state, d.Key), ["score"] = d.Value,
-                    ["serverName"] = "", ["reward"] = Seed.Arr(reward), ["glory"] = 0,
-                };
+                var row = new JsonObject { ["rank"] = rank.ToString(), ["name"] = NameOf(state, d.Key), ["score"] = d.Value, ["serverName"] = "" };
+                Events.RowPrize(row, e, rank);
+                return (JsonNode)row;
             });
             return new JsonObject { ["page"] = page, ["total"] = pages, ["ranks"] = Seed.Arr(rows.ToArray()) };
         }

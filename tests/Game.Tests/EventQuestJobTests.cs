@@ -53,6 +53,13 @@ public class EventQuestJobTests
             Assert.True(MenuMgr.instance.GetCurMenu() is EventCenterMenu);
             Assert.Equal(5, MyItems.instance().countForItem(2));
             Assert.Equal("2", center.getOneEventData("7")["prize"].Value.ToString());
+            // A tapped rank row shows its rank's prize, as the claim gave it.
+            var preview = Open<EventRankAwardPreviewMenu>(game, "Player" + me);
+            got = (object[])preview.prizeList.Datas.ToBuiltin(typeof(object));
+            Assert.Equal((2, 3, 40), ((got[0] as InventoryInfo).id, (got[0] as InventoryInfo).quant, (got[1] as GloryEventReward).gloryCount));
+            Assert.True(SocialWorldBoot.Shown("Label", "Prizes for rank 2") && SocialWorldBoot.Shown("Label", "15-Minute Speed Up"), game.Screen());
+            Tap(game, "btnClose");
+            Assert.True(MenuMgr.instance.GetCurMenu() is EventCenterMenu);
             // Claimed: the server refuses a second claim, no item comes.
             var again = new Done();
             center.reqGetPrize("7", again);

@@ -131,12 +131,13 @@ public class MapTests : IDisposable
         Assert.True(Shown("Label", GameMain.instance().GetCityInfo(GameMain.instance().getCurCityId())[fortress.Global.ap + 1].Value + ""));
     }
 
-    // Two tiles' infos bookmarked under the names typed; the march's target page lists them, and one picked is the target.
+    // Two tiles' infos bookmarked under the names typed (a third on the hill's tile, before the list was opened, is
+    // refused); the march's target page lists them, a name edited there is kept, and one picked is the target.
     [Fact]
     public void TwoBookmarksMadeFromTilesInfosAreListedWhereAMarchTakesItsTarget()
     {
         using var g = MarchTests.Mustered();
-        foreach (var (tile, name) in new[] { ("l_3_t_2", "hill"), ("l_2_t_3", "grass") }) {
+        foreach (var (tile, name) in new[] { ("l_3_t_2", "hill"), ("l_2_t_3", "grass"), ("l_3_t_2", "again") }) {
             TileInfoPopUp info = MarchTests.TileInfo(g, tile);
             Assert.True(g.Click("bookmarkBtn"));
             g.RunUntilIdle(600, 30);
@@ -146,6 +147,8 @@ public class MapTests : IDisposable
             Assert.True(g.Click("Save"));
             g.RunUntilIdle(600, 30);
         }
+        Assert.True(Shown("Label", "This tile is already bookmarked."), g.Screen());
+        Assert.True(g.Click("OK"));
         Assert.True(g.Click("button_switchview_worldmap_normal"));
         g.RunUntilIdle(3000, 60);
         Assert.True(g.Click("Rally Point"));
@@ -155,10 +158,18 @@ public class MapTests : IDisposable
         Assert.True(g.Click("Bookmarks"));
         Wait(g, () => Shown("Label", "hill") && Shown("Label", "grass") && Shown("Label", "(2,3)"));
         g.RunUntilIdle(600, 30);
-        Assert.True(g.Click("hill"));
+        Assert.True(g.Click("Edit"));
+        g.RunUntilIdle(600, 30);
+        MarchTests.TapOn(g, ((BookmarkMenu)MenuMgr.instance.GetCurMenu()).scrollList.items.ToBuiltin(typeof(object)).Cast<BookmarkItem>().Single(i => i.title.txt == "hill").btnEdit);
+        g.Type("top");
+        UnityEngine.HostInput.Key(UnityEngine.KeyCode.Return);
+        Assert.True(g.Click("Done"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("hilltop"));
         Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
         var type = ((MarchMenu)MenuMgr.instance.GetCurMenu()).mc_type;
         Assert.Equal(("3", "2"), (type.p_it_x.txt, type.p_it_y.txt));
+        Wait(g, () => Post(g, "bookmarkInfo", "koc", Datas.instance().tvuid())["bookmarkInfo"].AsArray().Select(b => b["name"].ToString()).OrderBy(n => n).SequenceEqual(new[] { "grass", "hilltop" }));
     }
 
     [Fact]
