@@ -87,16 +87,26 @@ namespace GameServer {
             return news;
         }
 
-        /// <summary>An attack that arrives on a tile no player holds (wild land, a barbarian camp): its
-        /// defenders (DefendersPerLevel of unit 1 a level) against the troops, each side losing half the smaller
-        /// count. Won, a wild tile joins the city's wilderness and the troops stay on it (till recalled);
-        /// else they turn home. Either way the survivors, and the player's report.</summary>
+        /// <summary>An attack that arrives on a tile no player holds (wild land, a barbarian camp) or on a
+        /// player's city: its defenders (DefendersPerLevel of unit 1 a level, or the city's troops, whose losses
+        /// come off the city) against the troops, each side losing half the smaller count, spread over its units.
+        /// Won, a wild tile joins the city's wilderness and the troops stay on it (till recalled);
+        /// else they turn home. Either way the survivors, and the report of both players.</summary>
         static void Fight(JsonObject state, JsonObject player, int cid, JsonObject march) {
             long x = Num(march["toXCoord"]), y = Num(march["toYCoord"]);
             JsonObject tile = WorldMap.TileAt(state, x, y), seed = Seed(player);
-            if (Num(tile["tileUserId"]) != 0) return;
-            long level = Num(tile["tileLevel"]), sent = Troops(march), defenders = DefendersPerLevel * level;
-            long left = sent - Math.Min(sent, defenders) / 2;
+            JsonObject holder = Alliances.Player(state, (int)Num(tile["tileUserId"]));
+            if (holder != null && Num(tile["tileType"]) != WorldMap.CityType) return;
+            long level = Num(tile["tileLevel"]), sent = Troops(march);
+            JsonObject guard = holder == null ? new JsonObject { ["unt1"] = DefendersPerLevel * level } : Obj(Obj(Seed(holder), "units"), "city" + Num(tile["tileCityId"]));
+            long defenders = guard.Where(u => u.Key.StartsWith("unt")).Sum(u => Num(u.Value));
+            long left = sent - Math.Min(sent, defenders) / 2, stand = defenders - Math.Min(sent, defenders) / 2;
+            var fallen = new JsonObject();
+            foreach (var u in guard.Where(u => u.Key.StartsWith("unt")).ToList()) {
+                long after = Num(u.Value) * stand / Math.Max(1, defenders);
+                fallen["u" + u.Key.Substring(3)] = new JsonObject { ["a0"] = Num(u.Value), ["a1"] = after };
+                guard[u.Key] = after;
+            }
             var survivors = new JsonObject();
             foreach (var f in march.Where(f => f.Key.StartsWith("unit") && f.Key.EndsWith("Count")).ToList()) {
                 string unit = f.Key.Substring(4, f.Key.Length - 9);
@@ -104,7 +114,7 @@ namespace GameServer {
                 survivors["u" + unit] = new JsonObject { ["a0"] = Num(f.Value), ["a1"] = Num(march["unit" + unit + "Return"]) };
             }
             JsonObject news = News(player, cid, march);
-            news["fght"] = new JsonObject { ["s0"] = new JsonObject { ["r0"] = new JsonObject { ["u1"] = new JsonObject { ["a0"] = defenders, ["a1"] = defenders - Math.Min(sent, defenders) / 2 } } },
+            news["fght"] = new JsonObject { ["s0"] = new JsonObject { ["r" + Num(holder?["race"])] = fallen },
                 ["s1"] = new JsonObject { ["r" + Num(player["race"])] = survivors } };
             bool won = sent > defenders;
             if (won && Num(tile["tileType"]) != WorldMap.CityType) {

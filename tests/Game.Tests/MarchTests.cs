@@ -63,14 +63,20 @@ public class MarchTests : IDisposable
     }
 
     // The world map as the main screen's view switch reaches it (the city's field, then the map), around the
-    // new player's city at (1,1); a tap on a tile opens its info.
-    internal static TileInfoPopUp TileInfo(Game g, string tile)
+    // new player's city at (1,1) (or east of it, after the drags); a tap on a tile (below its middle, where the info's
+    // buttons are not) opens its info.
+    internal static TileInfoPopUp TileInfo(Game g, string tile, int drags = 0)
     {
         for (int i = 0; i < 2 && !g.Screen().Contains("bg=button_switchview_worldmap_normal"); i++) {
             Assert.True(g.Click("button_switchview_city_normal") || g.Click("button_switchview_field_normal"));
             g.RunUntilIdle(3000, 60);
         }
-        Assert.True(g.Click(tile));
+        for (int i = 0; i < drags; i++) {
+            g.Drag(600, 700, 100, 700);
+            g.RunUntilIdle(600, 30);
+        }
+        var at = Scenes.Clickables().Single(c => c.Name == tile).At;
+        g.Tap(at.x, at.y + 35);
         g.RunUntilIdle(600, 30);
         return GameMain.instance().GetTilePopupManager().GetOldTilePopUpCom();
     }
@@ -166,18 +172,22 @@ public class MarchTests : IDisposable
         Assert.True(g.Click("button_home_normal"));
         g.RunUntilIdle(600, 30);
 
-        Assert.True(g.Click("Messages"));
-        g.RunUntilIdle(600, 30);
-        Assert.True(g.Click("Reports"));
-        string report = "(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4";
-        Wait(g, () => Shown("Label", report));
-        Assert.True(g.Click(report));
-        g.RunUntilIdle(600, 30);
-        g.Drag(320, 560, 320, 230);
-        g.Drag(320, 560, 320, 230);
-        Assert.True(Shown("Label", "Fought:100") && Shown("Label", " / 60") && Shown("Label", "Fought:80") && Shown("Label", " / 40"));
-        Assert.True(g.Click("button_home_normal"));
-        g.RunUntilIdle(600, 30);
+        // The report in the messages, opened: each side's fought and survivors.
+        void Report(string report, params string[] lines)
+        {
+            Assert.True(g.Click("Messages"));
+            g.RunUntilIdle(600, 30);
+            Assert.True(g.Click("Reports"));
+            Wait(g, () => Shown("Label", report));
+            Assert.True(g.Click(report));
+            g.RunUntilIdle(600, 30);
+            g.Drag(320, 560, 320, 230);
+            g.Drag(320, 560, 320, 230);
+            Assert.All(lines, line => Assert.True(Shown("Label", line), line));
+            Assert.True(g.Click("button_home_normal"));
+            g.RunUntilIdle(600, 30);
+        }
+        Report("(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4", "Fought:100", " / 60", "Fought:80", " / 40");
 
         ToTheMarches(g);
         Assert.True(g.Click("(3,2)"));
@@ -188,6 +198,36 @@ public class MarchTests : IDisposable
         Assert.True(g.Click("My Troops"));
         g.RunUntilIdle(600, 30);
         Assert.True(Shown("Label", "60"));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+
+        // The second player's city at (21,1), three drags east, its 40 troops out of beginner protection (the operator's):
+        // the 60 attack it, 20 fall on each side. Both players have the report, the 40 left come home, the other city keeps
+        // 20, and the rally point takes the next march.
+        int other = SignUp(g, "device-2");
+        g.Server.Edit(s => {
+            var seed = s["players"][other.ToString()]["seed"];
+            seed["units"]["city" + (other * 10 + 1)]["unt2"] = 40;
+            seed["player"]["warStatus"] = 1;
+        });
+        TileInfo(g, "l_21_t_1", 3);
+        Assert.True(g.Click("Attack"));
+        TroopsTyped(g, GeneralPicked(g), 60);
+        Assert.True(g.Click("Attack"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+        ToTheMarches(g);
+        Assert.True(Shown("Label", "(21,1)"));
+        Wait(g, () => Shown("Label", "No marches are under way."), 15000);
+        Assert.Equal(40, MySeed["units"]["city" + City]["unt2"].INT32());
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 30);
+        Report("(" + MySeed["player"]["name"].Value + ") Attacked (21,1)", "Fought:60", " / 40", "Fought:40", " / 20");
+        JsonObject theirs = Post(g, "newShowMarchReportsList", "device-2", other, ("maxId", 0))["arReports"].AsObject();
+        Assert.Equal(((long)Me, 4L), (N(theirs.Single().Value["side1PlayerId"]), N(theirs.Single().Value["marchType"])));
+        g.Server.Edit(s => Assert.Equal(20, N(s["players"][other.ToString()]["seed"]["units"]["city" + (other * 10 + 1)]["unt2"])));
+        TileInfo(g, "l_21_t_1");
+        Assert.True(g.Click("Attack"));
+        Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
     }
 
     // The operator gave the player the grassland at (2,3) (held by the city) and two 1-minute hourglasses.
