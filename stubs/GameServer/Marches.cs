@@ -300,8 +300,8 @@ namespace GameServer {
         }
 
         /// <summary>A march on the map (transport, reinforce, attack, reassign...): it goes and comes
-        /// back with its troops; an attack fights wild land on arrival (Fight), a player's tile's
-        /// fight belongs to its owner.</summary>
+        /// back with its troops; an attack fights wild land or a player's city on arrival (Fight),
+        /// a player's wild tile's fight belongs to its owner.</summary>
         [Php("march")]
         static JsonObject March(Request r) => Answer(MapMarch(r, r.Int("type")));
 
