@@ -43,7 +43,7 @@ namespace GameServer {
             JsonObject seed = Seed(player);
             long now = Now();
             foreach (var m in Obj(seed, "queue_atkinc").ToList())
-                if (senders && Num(m.Value?["marchStatus"]) == 1 && Num(m.Value["arrivalTime"]) <= now && Players.All(state)[Num(m.Value["fromPlayerId"]).ToString()] is JsonObject from)
+                if (senders && Num(m.Value?["marchStatus"]) == 1 && Num(m.Value["arrivalTime"]) <= now && Alliances.Player(state, (int)Num(m.Value["fromPlayerId"])) is JsonObject from)
                     Settle(from, state, false);
             foreach (var city in Obj(seed, "outgoing_marches").ToList()) {
                 if (city.Value is not JsonObject marches) continue;
@@ -94,7 +94,7 @@ namespace GameServer {
         /// (Leave); the seed's "players" names the sender.</summary>
         static void Coming(JsonObject state, JsonObject player, int cid, JsonObject march, JsonObject tile) {
             if (Num(march["marchType"]) is not (2 or 4) || Num(tile["tileType"]) != WorldMap.CityType || Num(tile["tileUserId"]) == 0) return;
-            JsonObject seed = Seed(player), to = Seed(Players.All(state)[Num(tile["tileUserId"]).ToString()].AsObject());
+            JsonObject seed = Seed(player), to = Seed(Alliances.Player(state, (int)Num(tile["tileUserId"])));
             JsonObject knight = CityKnights(seed, cid)["knt" + Num(march["knightId"])] as JsonObject;
             var (x, y) = CityPosition(seed, cid);
             long uid = Num(player["tvuid"]), toCid = Num(tile["tileCityId"]);
