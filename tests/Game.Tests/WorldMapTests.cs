@@ -6,7 +6,7 @@ using Xunit;
 // The world map as the player reaches it: the main screen's view switch goes from the city to its field,
 // then to the world map (the 2D map level), whose tiles around the city come from the server through
 // MapView and MapMemCache; a tap on a tile opens its tile info (the city's, a wild one's); a drag moves the map; a wild tile's info
-// opens its bookmark page; the switch goes back to the city.
+// opens its bookmark page; coordinates typed into the map's bar move the map there; the switch goes back to the city.
 [Collection("Engine")]
 public class WorldMapTests
 {
@@ -52,6 +52,19 @@ public class WorldMapTests
         Assert.True(game.Click("bookmarkBtn"));
         game.RunUntilIdle(600, 30);
         Assert.True(info.rect.Contains(GUIRecorder.Records.Last(r => r.Kind == "TextField" && r.Text == info.inputTextBookmarkName.txt).Center));
+
+        // The bar over the map holds the city's coordinates: typed over with others, Go centres the map on them.
+        CoordinateBar bar = MenuMgr.instance.MainChrom.coordinateBar;
+        game.Tap(bar.rect.x + bar.xFieldRect.center.x, bar.rect.y + bar.xFieldRect.center.y);
+        game.Type("\b\b\b250");
+        game.Tap(bar.rect.x + bar.yFieldRect.center.x, bar.rect.y + bar.yFieldRect.center.y);
+        game.Type("\b\b\b300");
+        Assert.True(game.Click("Go"));
+        game.RunUntilIdle(600, 30);
+        Assert.True(Vector2.Distance(new Vector2(320, 480), Scenes.Clickables().First(c => c.Name == "l_250_t_300").At) < 1);
+        for (int x = 249; x <= 251; x++)
+            for (int y = 299; y <= 301; y++)
+                Assert.Contains("\"l_" + x + "_t_" + y + "\"", game.Screen());
 
         Assert.True(game.Click("button_switchview_worldmap_normal"));
         game.RunUntilIdle(3000, 60);
