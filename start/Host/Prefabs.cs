@@ -974,9 +974,17 @@ namespace GameHost {
                 // The alliance tab of a player without an alliance, under the head: its title and picture, the rows
                 // to join and to create one (Init sets the create row's height), the tips; its screens over the tab
                 // (their parts stand in them from Init): the back button and title they share, the list of
-                // alliances with its search, heads and pages, an alliance's details, and the new alliance's fields.
+                // alliances with its search, heads and pages, an alliance's details (the code sets their panel's place and
+                // height: its papers, rows, join requirements and description start under the title), and the new alliance's fields.
                 case AllianceInfo1 a:
                     a.infoCon.rect = a.allianceListCon.rect = a.allianceDetailCon.rect = a.allianceCreatCon.rect = new Rect(0, 0, 640, 960);
+                    AllianceDetail ald = a.ald_detail;
+                    ald.component = new UIObject[] { ald.l_bg2, ald.l_bg1, ald.ald_l_name, ald.ld_name, ald.ald_l_leader, ald.ld_leader, ald.ald_l_members, ald.ld_members, ald.ald_l_level, ald.ld_level,
+                        ald.ald_l_ranking, ald.glory_icons, ald.ld_ranking, ald.ald_l_might, ald.ld_might, ald.l_ToJoin, ald.l_ToJoin_Might, ald.l_ToJoin_Level, ald.ald_l_desc, ald.ld_desc };
+                    Place((ald.l_bg2, 0, 100, 590, 640), (ald.l_bg1, 5, 105, 580, 630), (ald.ald_l_name, 20, 110, 160, 35), (ald.ld_name, 180, 110, 390, 35), (ald.ald_l_leader, 20, 150, 160, 35),
+                        (ald.ld_leader, 180, 150, 390, 35), (ald.ald_l_members, 20, 190, 160, 35), (ald.ld_members, 180, 190, 390, 35), (ald.ald_l_level, 20, 230, 160, 35), (ald.ld_level, 180, 230, 390, 35),
+                        (ald.ald_l_ranking, 20, 270, 160, 35), (ald.glory_icons, 180, 270, 40, 35), (ald.ld_ranking, 180, 270, 390, 35), (ald.ald_l_might, 20, 310, 160, 35), (ald.ld_might, 180, 310, 390, 35),
+                        (ald.l_ToJoin, 20, 355, 550, 35), (ald.l_ToJoin_Might, 40, 395, 530, 35), (ald.l_ToJoin_Level, 40, 435, 530, 35), (ald.ald_l_desc, 20, 480, 550, 35), (ald.ld_desc, 20, 520, 550, 60));
                     Place((a.info_title, 20, 160, 600, 40), (a.info_pic, 20, 205, 600, 150), (a.info_l_joinTitle, 20, 372, 420, 35), (a.info_l_joinContent, 20, 410, 420, 45),
                         (a.info_btn_join, 450, 382, 170, 60), (a.info_tb_join, 0, 370, 640, 90), (a.info_l_creatTitle, 20, 0, 420, 35), (a.info_l_creatContent, 20, 0, 420, 45),
                         (a.info_btn_creat, 450, 0, 170, 60), (a.info_tb_creat, 0, 465, 640, 90), (a.info_l_errorTip, 20, 470, 600, 60), (a.info_alliancejoinObj, 10, 575, 620, 375),

@@ -41,6 +41,8 @@ public class AllianceTests
     {
         using var g = Boot();
         CityJobTests.PutUp(g, 8, 30);
+        int other = SignUp(g, "device-2");
+        CreateOther(g, "device-2", other, "Oak");
         Assert.True(g.Click("Alliance"));
         Wait(g, () => Shown("Label", "Start Your Own"));
         g.RunUntilIdle(600, 10);
@@ -54,6 +56,16 @@ public class AllianceTests
         Assert.True(g.Click("Join an Alliance"));
         Wait(g, () => Shown("Button", "Search"));
         Assert.True(Shown("Label", "Browse Alliances"));
+        // Another player's alliance, browsed: its info shows its name, leader and members.
+        Wait(g, () => Shown("Label", "Oak"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Oak"));
+        Wait(g, () => Shown("Label", "Alliance Info"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Name:") && Shown("Label", "Oak") && Shown("Label", "Chancellor:") && Shown("Label", "Player" + other));
+        var members = UnityEngine.GUIRecorder.Records.Single(r => r.Text == "Members:");
+        Assert.True(UnityEngine.GUIRecorder.Records.Any(r => r.Kind == "Label" && r.Text == "1" && r.Rect.y == members.Rect.y && r.Rect.x > members.Rect.x), g.Screen());
+        Assert.True(Shown("Button", "Ask to Join"));
     }
 
     // The alliance of the server's state where the player is a member (null for none).
