@@ -1535,12 +1535,13 @@ namespace GameHost {
                         (i.sale, 380, 10, 50, 30), (i.btnSelect, 430, 55, 130, 50));
                     break;
                 // The blacksmith's equipment: the gear kinds' tabs under the menu's tabs, the kinds' lists under them, the bottom bar
-                // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's).
+                // with the storage count and the sell and cancel buttons (drawn in the menu's space, the buttons in the tab's), an arm's tip over them.
                 case BlackSmithEquipTab t:
                     Place((t, 0, 0, 640, 960), (t.equipKindsToolbar, 20, 210, 600, 56), (t.lblMaskScrollist, 0, 270, 640, 560), (t.lockedPrompt, 20, 500, 600, 40),
                         (t.toastText, 20, 780, 600, 40), (t.bottomBg, 0, 840, 640, 90), (t.storageCnt, 20, 855, 220, 60), (t.cntAddBg, 245, 865, 40, 40),
                         (t.storageCntAddBtn, 245, 865, 40, 40), (t.btnSell, 420, 855, 200, 60), (t.btnCancel, 210, 855, 200, 60));
                     foreach (ScrollList l in t.equipScrollLists) l.rect = new Rect(0, 270, 640, 560);
+                    PlaceTip(t.tip);
                     break;
                 // An arm's row there: its check box (when selling: the arm moves right by xOffset), its lock, and the arm (its
                 // picture, name, owner, figures, skills and the button to strengthen it).
@@ -1599,15 +1600,7 @@ namespace GameHost {
                         (ge.scrollUpTiao, 0, 785, 640, 10), (ge.scrollBackground, 0, 790, 640, 170), (ge.flash, 0, 790, 640, 170), (ge.weaponsView, 0, 800, 640, 150),
                         (m.item, 0, 0, 128, 128), (m.item.btn, 0, 0, 128, 128), (m.item.star, 4, 100, 120, 24), (m.star, 4, 100, 120, 24),
                         (m.item.enhanceLvIcon, 4, 4, 40, 24), (m.item.enhanceLevel, 4, 4, 40, 24));
-                    // The tip: its place (baseRect) and its paper's (backPosXWidth: x and width), its parts in it.
-                    typeof(GearInformationTip).GetField("baseRect", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ge.tip, new Rect(20, 170, 600, 620));
-                    typeof(GearInformationTip).GetField("backPosXWidth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ge.tip, new Vector2(0, 600));
-                    foreach (var (n, x, y, w, h) in new[] { ("frameLabel", 0, 0, 600, 620), ("titleBg", 0, 0, 600, 60), ("armname", 20, 10, 480, 40), ("closeBtn", 520, 0, 80, 60),
-                        ("image", 20, 70, 120, 120), ("star", 20, 195, 120, 25), ("attack", 160, 75, 30, 30), ("attackText", 195, 75, 160, 30), ("life", 160, 110, 30, 30),
-                        ("lifeText", 195, 110, 160, 30), ("trooplimit", 160, 145, 30, 30), ("trooplimitText", 195, 145, 160, 30), ("heroText", 160, 180, 420, 30),
-                        ("require", 160, 215, 420, 30), ("description", 20, 250, 560, 30), ("scrollBg", 20, 285, 560, 250), ("scrollView", 20, 285, 560, 250),
-                        ("btnWear", 20, 550, 135, 55), ("btnUpgrade", 165, 550, 135, 55), ("btnEnhance", 310, 550, 135, 55), ("btnEnbed", 455, 550, 135, 55) })
-                        Part(ge.tip, n).rect = new Rect(x, y, w, h);
+                    PlaceTip(ge.tip);
                     break;
                 // A kind's artifacts (drawn in the museum's place): the back button and the kind's name over their list; an
                 // artifact's row: its picture, name and the pieces it needs (a box), how often it may be claimed and the
@@ -1663,6 +1656,19 @@ namespace GameHost {
                     Place((b.sc_l_err, 20, 240, 370, 106), (b.btnHelp, 570, 56, 50, 50));
                     break;
             }
+        }
+
+        // An arm's tip (the knight's gear page's, the blacksmith's): its place (baseRect) and its paper's (backPosXWidth: x and
+        // width), its parts in it.
+        static void PlaceTip(GearInformationTip tip) {
+            typeof(GearInformationTip).GetField("baseRect", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tip, new Rect(20, 170, 600, 620));
+            typeof(GearInformationTip).GetField("backPosXWidth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tip, new Vector2(0, 600));
+            foreach (var (n, x, y, w, h) in new[] { ("frameLabel", 0, 0, 600, 620), ("titleBg", 0, 0, 600, 60), ("armname", 20, 10, 480, 40), ("closeBtn", 520, 0, 80, 60),
+                ("image", 20, 70, 120, 120), ("star", 20, 195, 120, 25), ("attack", 160, 75, 30, 30), ("attackText", 195, 75, 160, 30), ("life", 160, 110, 30, 30),
+                ("lifeText", 195, 110, 160, 30), ("trooplimit", 160, 145, 30, 30), ("trooplimitText", 195, 145, 160, 30), ("heroText", 160, 180, 420, 30),
+                ("require", 160, 215, 420, 30), ("description", 20, 250, 560, 30), ("scrollBg", 20, 285, 560, 250), ("scrollView", 20, 285, 560, 250),
+                ("btnWear", 20, 550, 135, 55), ("btnUpgrade", 165, 550, 135, 55), ("btnEnhance", 310, 550, 135, 55), ("btnEnbed", 455, 550, 135, 55) })
+                Part(tip, n).rect = new Rect(x, y, w, h);
         }
 
         // A part the class keeps to itself ([SerializeField] private).

@@ -219,6 +219,12 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // Two Knight's Swords of 3 stars, the first rows (the best first: the rarest, then by stars; other tests' have fewer).
             int[] uids = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword, KnightGearGame.SkilledSword);
             Open("Blacksmith", "Equipment");
+            // The first row's picture opens the arm's tip (its Level Up); the tip's close button (its top right corner) closes it
+            // back to the list, whose buttons take clicks again.
+            g.Game.Tap(60, GUIRecorder.Find("Knight's Sword", "Label").Rect.y + 55);
+            Settled(() => GUIRecorder.FindAll("Level Up", "Button").LastOrDefault());
+            g.Game.Tap(580, 200);
+            Assert.True(g.Game.RunUntil(() => GUIRecorder.Find("Level Up", "Button") == null, 300));
             long gold = Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]);
             Assert.True(g.Game.Click("Sell"));
             g.Game.RunUntilIdle(600, 10);
