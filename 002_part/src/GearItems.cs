@@ -86,11 +86,13 @@ public class GearItems
 	}
 
 	/// <summary>
-	/// An arm worn by the knight.
+	/// An arm worn by the knight: it takes taps and drags, as the list's arms do.
 	/// </summary>
 	public virtual GearScrollViewItem CreateKnightArmItem(Arm arm)
 	{
-		return CreateArmItem(arm, GearScrollViewItem.ItemType.Knight);
+		GearScrollViewItem armItem = CreateArmItem(arm, GearScrollViewItem.ItemType.Knight);
+		GestureManager.Instance().RegistTouchable(armItem);
+		return armItem;
 	}
 
 	/// <summary>

@@ -344,9 +344,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     // ---- gear ----
 
     // Knights' Hall > Knights > a knight's Gear: an arm's tile in the list at the bottom opens its tip, whose Equip puts it
-    // on the knight (the panel shows his attack); the gear tab saves the knight's arms on the server as it goes.
+    // on the knight (the panel shows his attack); the worn arm's tile on the panel opens its tip, whose Take Off takes it
+    // off again; the gear tab saves the knight's arms on the server as it goes.
     [Fact]
-    public void AnArmsTipInAKnightsGearEquipsItAndTheSaveReachesTheServer() {
+    public void AnArmsTipInAKnightsGearEquipsItTheWornArmsTipTakesItOffAndTheSavesReachTheServer() {
         int kid = KnightIds[3];
         // An enhanced sword: its tile shows its level 5, which no other test's arm has.
         int uid = g.GiveArms(arm => arm["skillLevel"] = 5, KnightGearGame.Sword)[0];
@@ -357,11 +358,18 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Rect level = Settled(() => GUIRecorder.FindAll("5", "Label").LastOrDefault(r => r.Text == "5" && r.Rect.y > 790));
             g.Game.Tap(level.x + 60, level.y + 60);
             Tap(Settled(() => GUIRecorder.FindAll("Equip", "Button").LastOrDefault(r => r.Text == "Equip")));
-            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("\"" + KnightGearGame.SwordAttack[0] + "\" bg=Pve_black"), 300));
+            string attack = "\"" + KnightGearGame.SwordAttack[0] + "\" bg=Pve_black";
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains(attack), 300));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == kid, 600));
+            // The worn sword's tile (on the panel, over the list), once the list's tip has gone.
+            g.Game.RunUntilIdle(600, 10);
+            Tap(Settled(() => GUIRecorder.Records.LastOrDefault(r => r.Kind == "Button" && r.Background?.StartsWith("gear_frame") == true && r.Rect.y < 790)));
+            Tap(Settled(() => GUIRecorder.FindAll("Take Off", "Button").LastOrDefault(r => r.Text == "Take Off")));
+            Assert.True(g.Game.RunUntil(() => !g.Game.Screen().Contains(attack), 300));
+            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == 0, 600));
             // The menu's home button closes it (the knights' hall again).
             Assert.True(g.Game.Click("button_home_normal"));
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is GeneralMenu, 300));
-            Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["knightId"]) == kid, 600));
         } finally { Home(); }
     }
 
