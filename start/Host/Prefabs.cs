@@ -256,11 +256,12 @@ namespace GameHost {
 
         // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
         // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's; the
-        // buy pop-up's item.
+        // buy pop-up's item; the buy-and-use pop-up's row (a mount's experience items).
         static readonly System.Collections.Generic.Dictionary<string, Type> OwnItems = new() {
             ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["BuyItemPop.itemIconPrefab"] = typeof(ItemIconWidget),
+            ["ItemBuyAndUseDialog.itemPrefab"] = typeof(fortress.Views.Common.ItemBuyAndUse),
             ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon), ["generalIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["ItemIconPrefab"] = typeof(ItemIconWidget),
         };
 
@@ -718,7 +719,7 @@ namespace GameHost {
         // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
         // and turn into souls, a buy (a skill's scrolls and the buy pop-up's); the world boss's attack, cheers, rules, ranking pages,
         // rewards and more attacks; a menu head's home and gems; the world merge's text, rules and a plan's choice, and its row's
-        // captions, its confirmation's target and a schedule row's start (a class's part by its class and name).
+        // captions, its confirmation's target and a schedule row's start; the buy-and-use pop-up's row's use and buy (a class's part by its class and name).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
             ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
@@ -728,6 +729,7 @@ namespace GameHost {
             ["labelEventDesc"] = "WorldMerge.Desc", ["btnReadMe"] = "Common.Info", ["buttonSelect"] = "WorldMerge.Choose", ["MergePlanListItem.labelStartsIn"] = "EventCenter.StartsIn",
             ["MergePlanListItem.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergePlanListItem.labelSourceWorld"] = "WorldMerge.SourceWorld",
             ["SelectWorldConfirmPopup.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergeScheduleListItem.labelStartTime"] = "WorldMerge.StartTime",
+            ["ItemBuyAndUse.useBtn"] = "Common.Use_button", ["ItemBuyAndUse.buyBtn"] = "Common.Buy",
         };
 
         static void Words(UILabel label, string key) =>

@@ -210,6 +210,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: " + Num(g.ServerPlayer()["mounts"]["souls"]) + "\" <curSoulLab>"), 300));
             Assert.Contains("UILabel \"15/100\" <expRateLab>", g.Game.Screen());
             Assert.DoesNotContain("<label>", g.Game.Screen());
+            // The details' experience button lists the mount experience item owned; its Use gives the war horse the item's 100, a level.
+            g.GiveItem(ItemIds.MountExpBoost[0], 1);
+            Assert.True(g.Game.Click("boostExpBtn"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UILabel \"Mount Treat\" <nameLab>", g.Game.Screen());
+            Assert.True(g.Game.Click("Use"));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"15/200\" <expRateLab>"), 600));
+            JsonNode horse = g.ServerPlayer()["mounts"]["list"].AsObject().Select(p => p.Value).Single(m => Num(m["mountTypeId"]) == KnightGearGame.WarHorse);
+            Assert.Equal((2L, 15L), (Num(horse["lv"]), Num(horse["exp"])));
+            Assert.Equal(0, Num(g.ServerPlayer()["seed"]["items"]["i" + ItemIds.MountExpBoost[0]]));
         } finally { Home(); }
     }
 
