@@ -1342,12 +1342,16 @@ namespace GameHost {
                     Place((i.title, 20, 0, 230, 40), (i.l_required, 260, 0, 160, 40), (i.l_reqPrestige, 260, 25, 160, 15), (i.l_own, 430, 0, 130, 40),
                         (i.l_ownPrestige, 430, 25, 130, 15), (i.l_ok, 565, 5, 30, 30));
                     break;
-                // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom.
+                // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom; the
+                // castar shop's bar in its place: the castar and its protection, the help, the refresh button (its gems'
+                // icon on its left) and the time to the free one under it.
                 case InventoryMenu m:
                     foreach (ScrollList l in new[] { m.generalList, m.speedList, m.attackList, m.productionList, m.chestList, m.castarList,
                             m.generalShopList, m.speedShopList, m.attackShopList, m.productShopList, m.chestShopList })
                         l.rect = new Rect(0, 270, 640, 590);
-                    Place((m.emptyBack, 20, 300, 600, 100), (m.empty, 40, 320, 560, 60), (m.sellBg, 0, 865, 640, 95), (m.sellButton, 420, 880, 200, 60));
+                    Place((m.emptyBack, 20, 300, 600, 100), (m.empty, 40, 320, 560, 60), (m.sellBg, 0, 865, 640, 95), (m.sellButton, 420, 880, 200, 60),
+                        (m.castarShopBg, 10, 870, 350, 85), (m.castarValue, 20, 872, 330, 40), (m.castarProTime, 20, 912, 330, 40), (m.btnHelp, 370, 890, 40, 40),
+                        (m.castarBtn, 420, 870, 200, 60), (m.gemsIcon, 430, 885, 30, 30), (m.castarRefresh, 420, 932, 200, 25));
                     break;
                 // The inventory's rows (the shop's, the player's items', the castar shop's): the item's picture, name,
                 // description and count, the amount's slider and field, the price and the buy (use) button.

@@ -19,11 +19,13 @@ public class ItemJobTests
 
     static long Num(JsonNode n) => GameServer.KnightsSeed.Num(n);
 
-    static JsonObject ServerSeed(Game game) {
+    static JsonObject ServerPlayer(Game game) {
         JsonObject copy = null;
-        game.Server.Edit(s => copy = s["players"][Datas.instance().tvuid().ToString()]["seed"].DeepClone().AsObject());
+        game.Server.Edit(s => copy = s["players"][Datas.instance().tvuid().ToString()].DeepClone().AsObject());
         return copy;
     }
+
+    static JsonObject ServerSeed(Game game) => ServerPlayer(game)["seed"].AsObject();
 
     // The operator gives the player gems and items (the day's free gamble played); the game's restart reads them.
     static void Give(Game game, long gems, params (int id, int count)[] items) {
@@ -125,6 +127,17 @@ public class ItemJobTests
             var seed = ServerSeed(game);
             Assert.Equal((0L, 5L), (Num(seed["items"]["i599"]), Num(seed["castar"]["castarValue"])));
             game.RunUntilIdle(600, 10);
+            // The castar shop's Free Refresh (below its rows) brings the server's new rows, costs no gems and starts the time to the next.
+            Assert.True(game.Click("Castar Shop"));
+            game.RunUntilIdle(600, 10);
+            string rows = ServerPlayer(game)["castarShop"].ToJsonString();
+            Assert.True(game.Click("Free Refresh"));
+            Assert.True(game.RunUntil(() => ServerPlayer(game)["castarShop"].ToJsonString() != rows, 300));
+            game.RunUntilIdle(600, 10);
+            var first = ServerPlayer(game)["castarShop"]["a0"];
+            Assert.Contains("Label [120,275 300x30] \"" + Datas.getArString("itemName.i" + Num(first["itemId"])) + "\"", game.Screen());
+            Assert.Contains("\"Free refresh in ", game.Screen());
+            Assert.Equal(6L, Num(ServerSeed(game)["player"]["totalGems"]));
             Assert.True(game.Click("Shop"));
             game.RunUntilIdle(600, 10);
             TapRowButton(game, "Gamble Token");
