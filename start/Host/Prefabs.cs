@@ -256,11 +256,12 @@ namespace GameHost {
 
         // The class the item prefab of a pane's part holds, with its parts (a prefab field of the class, or the
         // prefab field of a scroll view the class names): a mount's row in the stables' lists, its picture, its rider's; the
-        // buy pop-up's item.
+        // buy pop-up's item; the buy-and-use pop-up's row (a mount's experience items).
         static readonly System.Collections.Generic.Dictionary<string, Type> OwnItems = new() {
             ["MountListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountList), ["ItemMountList.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountIconListCtrl.scrollListProtype"] = typeof(fortress.Views.Mount.ItemMountListLittle), ["ItemMountListLittle.mountIconPrefab"] = typeof(fortress.Views.Mount.IconMount),
             ["MountDetailInfo.knightIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["BuyItemPop.itemIconPrefab"] = typeof(ItemIconWidget),
+            ["ItemBuyAndUseDialog.itemPrefab"] = typeof(fortress.Views.Common.ItemBuyAndUse),
             ["skillIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.SkillIcon), ["generalIconPrefab"] = typeof(fortress.Views.GameCommonWidgets.GeneralIconWidget), ["ItemIconPrefab"] = typeof(ItemIconWidget),
         };
 
@@ -718,7 +719,7 @@ namespace GameHost {
         // The words of the skill library's rarity tabs, and of buttons: a library skill's unlock, the stables' feed, sell
         // and turn into souls, a buy (a skill's scrolls and the buy pop-up's); the world boss's attack, cheers, rules, ranking pages,
         // rewards and more attacks; a menu head's home and gems; the world merge's text, rules and a plan's choice, and its row's
-        // captions, its confirmation's target and a schedule row's start (a class's part by its class and name).
+        // captions, its confirmation's target and a schedule row's start; the buy-and-use pop-up's row's use and buy (a class's part by its class and name).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
             ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
@@ -728,6 +729,7 @@ namespace GameHost {
             ["labelEventDesc"] = "WorldMerge.Desc", ["btnReadMe"] = "Common.Info", ["buttonSelect"] = "WorldMerge.Choose", ["MergePlanListItem.labelStartsIn"] = "EventCenter.StartsIn",
             ["MergePlanListItem.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergePlanListItem.labelSourceWorld"] = "WorldMerge.SourceWorld",
             ["SelectWorldConfirmPopup.labelTargetWorld"] = "WorldMerge.TargetWorld", ["MergeScheduleListItem.labelStartTime"] = "WorldMerge.StartTime",
+            ["ItemBuyAndUse.useBtn"] = "Common.Use_button", ["ItemBuyAndUse.buyBtn"] = "Common.Buy",
         };
 
         static void Words(UILabel label, string key) =>
@@ -1348,12 +1350,16 @@ namespace GameHost {
                     Place((i.title, 20, 0, 230, 40), (i.l_required, 260, 0, 160, 40), (i.l_reqPrestige, 260, 25, 160, 15), (i.l_own, 430, 0, 130, 40),
                         (i.l_ownPrestige, 430, 25, 130, 15), (i.l_ok, 565, 5, 30, 30));
                     break;
-                // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom.
+                // The inventory: its lists under the two bars, the line of an empty one, the sell button at the bottom; the
+                // castar shop's bar in its place: the castar and its protection, the help, the refresh button (its gems'
+                // icon on its left) and the time to the free one under it.
                 case InventoryMenu m:
                     foreach (ScrollList l in new[] { m.generalList, m.speedList, m.attackList, m.productionList, m.chestList, m.castarList,
                             m.generalShopList, m.speedShopList, m.attackShopList, m.productShopList, m.chestShopList })
                         l.rect = new Rect(0, 270, 640, 590);
-                    Place((m.emptyBack, 20, 300, 600, 100), (m.empty, 40, 320, 560, 60), (m.sellBg, 0, 865, 640, 95), (m.sellButton, 420, 880, 200, 60));
+                    Place((m.emptyBack, 20, 300, 600, 100), (m.empty, 40, 320, 560, 60), (m.sellBg, 0, 865, 640, 95), (m.sellButton, 420, 880, 200, 60),
+                        (m.castarShopBg, 10, 870, 350, 85), (m.castarValue, 20, 872, 330, 40), (m.castarProTime, 20, 912, 330, 40), (m.btnHelp, 370, 890, 40, 40),
+                        (m.castarBtn, 420, 870, 200, 60), (m.gemsIcon, 430, 885, 30, 30), (m.castarRefresh, 420, 932, 200, 25));
                     break;
                 // The inventory's rows (the shop's, the player's items', the castar shop's): the item's picture, name,
                 // description and count, the amount's slider and field, the price and the buy (use) button.
