@@ -112,9 +112,27 @@ namespace GameHost {
                 Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
             }
             // The world boss's ranking pages by its First, Previous, Next and Last buttons, as its prefab joins them; its score
-            // and buy-an-attack windows start hidden (their openers show them).
+            // and buy-an-attack windows start hidden (their openers show them), and so does the confirmation of a cheer that replaces
+            // the bonus in force, with its words and its OK and Cancel buttons. Its wheel's eight places of sectors, each turned to its
+            // slice, and the sector it copies into them, a prefab of its own, with its bonus kinds' colours; its top speed a turn of 30
+            // degrees a frame, its slowing's step (at the class's 100 the stop, measured a frame late, overshoots the sector).
             if (name == "WorldBossMenuPane") {
-                var view = go.GetComponent<fortress.WorldBoss.WorldBossMenuPane>().myController.view;
+                var controller = go.GetComponent<fortress.WorldBoss.WorldBossMenuPane>().myController;
+                var view = controller.view;
+                view.roulette.transForSectors = Enumerable.Range(0, 8).Select(i => Child(view.roulette.wheelObj, "sector" + i).transform).ToArray();
+                for (int i = 0; i < 8; i++) view.roulette.transForSectors[i].localRotation = Quaternion.Euler(0, 0, -22.5f - 45 * i);
+                view.roulette.maxSpeed = 30;
+                var sector = view.roulette.originSector;
+                sector.transform.parent = null;
+                (sector.color_attack, sector.color_life, sector.color_deAttack, sector.color_deLife) = (Color.red, Color.green, Color.yellow, Color.cyan);
+                GameObject replace = view.confirmWindow_replaceBuff.gameObject;
+                replace.SetActive(false);
+                Words(Child(replace, "lbDescription").AddComponent<UILabel>(), "WorldBoss.ReplaceBuffDesc");
+                foreach (var (button, method, key) in new[] { ("btnOK", "ConfirmReplaceBuff", "Common.OK_Button"), ("btnCancel", "CancelReplaceBuff", "Common.Cancel") }) {
+                    var b = Child(replace, button).AddComponent<UIButton>();
+                    b.onClick.Add(new EventDelegate(controller, method));
+                    Words(Child(b.gameObject, "label").AddComponent<UILabel>(), key);
+                }
                 var board = view.leaderBoard;
                 foreach (var (button, method) in new[] { (board.btnGotoFirstPages, "GotoFirstPage"), (board.btnPreviousPage, "GotoPreviousPage"), (board.btnNextPage, "GotoNextPage"), (board.btnGotoLastPage, "GoToLastPage") })
                     button.onClick.Add(new EventDelegate(board, method));

@@ -437,14 +437,17 @@ public class MarchTests : IDisposable
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
     // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
-    // ranks a page). Attack follows the attacks left while the screen is open. Its head's home button closes it; with no attacks
-    // left, Attack opens nothing, and Buy opens the buy window.
+    // ranks a page). Attack follows the attacks left while the screen is open. A paid cheer and one with the event's cheer item
+    // (item 2, which the player owns) each turn the wheel to the sector the server chose, which shows its bonus (the second over
+    // the first's, confirmed). Its head's home button closes it; it opens again with the bonus in force and its rows, and closes
+    // again; with no attacks left, Attack opens nothing, and Buy opens the buy window.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
         using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
-            @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}}}"));
+            @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}},
+            ""config"":{""itemidcount"":""2:1"",""buff"":{""1"":[1,5],""2"":[2,10],""3"":[3,15],""4"":[4,20],""5"":[1,25],""6"":[2,30],""7"":[3,35],""8"":[4,40]}}}"));
         g.Server.Edit(s => s["worldBossEvents"] = JsonNode.Parse(@"{""7"":{""damage"":{""1"":1,""2"":2,""3"":3,""4"":4,""5"":5}}}"));
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
@@ -492,6 +495,35 @@ public class MarchTests : IDisposable
         }
         g.RunUntilIdle(600, 10);
         Assert.False(g.Click("btnAttackBoss"));
+        fortress.WorldBoss.Roulette Wheel() => ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().view.roulette;
+        // The wheel stands on the sector of the server's bonus in force (slot n: 5n%), which shows it (after a cheer, blinking a
+        // moment before the turn ends).
+        void OnBonus()
+        {
+            g.RunUntilIdle();
+            int slot = 0;
+            g.Server.Edit(s => slot = (int)N(s["players"][Me.ToString()]["worldBoss"]["7"]["activatedbuff"]));
+            var sector = Wheel().wheelObj.GetComponentsInChildren<fortress.WorldBoss.RouletteSector>().Single(r => r.data.sectorIndex == slot);
+            Assert.InRange(Wheel().wheelObj.transform.localEulerAngles.z, sector.data.range.x, sector.data.range.y);
+            Assert.Equal("+" + 5 * slot + "%", sector.lbBonusValue.text);
+            Assert.Contains("UILabel \"+" + 5 * slot + "%\" <lbBonusValue>", g.Screen());
+        }
+        g.Server.Edit(s => s["players"][Me.ToString()]["seed"]["player"]["gems"] = "20");
+        Assert.True(g.Click("btnPayEncourage"));
+        Wait(g, () => Wheel().hasDestResult && Wheel().speed == 0);
+        OnBonus();
+        g.Server.Edit(s => Assert.Equal(0, N(s["players"][Me.ToString()]["seed"]["player"]["gems"])));
+        Assert.True(g.Click("btnFreeEncourage"));
+        Assert.True(g.Click("OK"));
+        Wait(g, () => Wheel().hasDestResult && Wheel().speed == 0);
+        OnBonus();
+        g.Server.Edit(s => Assert.Equal(1, N(s["players"][Me.ToString()]["seed"]["items"]["i2"])));
+        Assert.Contains("UILabel \"1\" <lbCurrentItemCount>", g.Screen());
+        Assert.True(g.Click("Home"));
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
+        g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
+        Wait(g, () => g.Screen().Contains("UILabel \"Player" + other + "\" <lbPlayerName>"));
+        OnBonus();
         Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
 

@@ -134,9 +134,8 @@ namespace fortress.WorldBoss
 
 		internal void SetBeginningSector (int sectorId)
 		{
-			// The id is checked against the array length but looked up by sectorIndex, so ids
-			// should match positions.
-			if(sectorId>=0&&sectorId<rouletteDatas.Length)
+			// Sector ids run from 1 to the sectors' count (WorldBossEventData).
+			if(sectorId>0&&sectorId<=rouletteDatas.Length)
 			{
 				RouletteSector sector = GetSectorByIndex (sectorId);
 				// Centre of the sector's range, allowing for ranges that wrap past 360; e.g. range
