@@ -204,6 +204,7 @@ namespace GameHost {
             var learn = (UIButton)F(enroll, "btnEnroll");
             learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");
+            ((UIButton)F(enroll, "btnBuyItem")).onClick.Add(new EventDelegate(enroll, "OpenBuyItem"));
             foreach (UIToggle way in new[] { F(enroll, "ratio1"), F(enroll, "ratio2") }) {
                 way.gameObject.AddComponent<UIButton>();
                 way.group = 1;
@@ -269,6 +270,9 @@ namespace GameHost {
             if (!OwnItems.TryGetValue(key, out Type type) && !OwnItems.TryGetValue(key.Substring(key.IndexOf('.') + 1), out type)) return null;
             GameObject go = EngineHost.CreatePrefab(type.Name);
             OwnParts(go, go.AddComponent(type), 1);
+            // A skill's picture: its level label stands on its badge, which hides without a level (the skill library's).
+            if (go.GetComponent<fortress.Views.GameCommonWidgets.SkillIcon>() is fortress.Views.GameCommonWidgets.SkillIcon skill)
+                ((UILabel)F(skill, "level")).transform.parent = Child(go, "levelBadge").transform;
             return go;
         }
 
@@ -721,7 +725,7 @@ namespace GameHost {
         // captions, its confirmation's target and a schedule row's start (a class's part by its class and name).
         static readonly System.Collections.Generic.Dictionary<string, string> TabWords = new() {
             ["showCommonBtn"] = "KSkill.Common", ["showAdvanceBtn"] = "KSkill.Advance", ["showRareBtn"] = "KSkill.Rare", ["showEpicBtn"] = "KSkill.Epic",
-            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy",
+            ["unlockBtn"] = "KSkill.Unlock", ["feedBtn"] = "Mount.Feed", ["sellBtn"] = "Common.Sell", ["convertBtn"] = "Mount.Convert", ["btnBuy"] = "Common.Buy", ["btnBuyItem"] = "Common.Buy",
             ["btnAttackBoss"] = "Common.Attack", ["btnPayEncourage"] = "WorldBoss.Cheer", ["btnFreeEncourage"] = "WorldBoss.Cheer", ["btnBossInfo"] = "Common.Info",
             ["btnGotoFirstPages"] = "Common.First", ["btnPreviousPage"] = "Common.Previous", ["btnNextPage"] = "Common.Next_Button", ["btnGotoLastPage"] = "Common.Last",
             ["btnViewAward"] = "EventCenter.CheckRewards", ["btnMoreChallenges"] = "Common.Buy", ["btnBuyChance"] = "Common.Buy", ["homeBtn"] = "Common.Home", ["buyMiyinBtn"] = "Common.GetMore",

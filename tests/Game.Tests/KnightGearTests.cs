@@ -122,6 +122,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"8\" <totalPointLab>"), 600));
             Assert.Equal(8, Num(g.ServerPlayer()["skillLibrary"]["point"]));
             Home();
+            // With fewer points than a skill costs (3, Battle Cry at 4), the Advanced tab shows it greyed.
+            g.EditPlayer(p => p["skillLibrary"]["point"] = 3);
+            Open("Academy", "Skill Library");
+            Assert.True(g.Game.Click("Advanced"));
+            g.Game.RunUntilIdle(600, 10);
+            Assert.Contains("UIButton \"Battle Cry\" <ItemKnightSkillLib(Clone)>", g.Game.Screen());
+            Assert.Contains("UILabel \"Not enough points\" <cantUnlockReasonLab>", g.Game.Screen());
+            var icon = EngineHost.Objects.Single(o => o.activeInHierarchy && o.GetComponent<fortress.Views.GameCommonWidgets.SkillIcon>() != null);
+            Assert.Contains(icon.GetComponentsInChildren<UISprite>(), s => s.atlas.spriteMaterial.shader.name == "Custom/GrayShader");
+            Home();
 
             // A knight's learned skill (Charge at level 1): its slot's upgrade button opens the upgrade page, whose own
             // button raises it to level 2 for the table's scroll (1 of item 3101).
@@ -284,11 +294,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // Knights' Hall > Knights > a knight's Skills: his empty slot's learn button opens the learn page, whose Learn
     // (the day's free learn, chosen) teaches him a skill, kept at once into the empty slot; the Skill Scroll's way
-    // teaches another knight for the scroll.
+    // teaches another knight for the scroll that the page's Buy buys.
     [Fact]
     public void AKnightLearnsASkillIntoAnEmptySlotByItsLearnPage() {
         int kid = KnightIds[3];
-        g.GiveItem(3001, 1);
+        // The operator's gems, the Skill Scroll's price.
+        g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), Gems(p["seed"].AsObject()) + 50, 0));
+        Payment.instance().AddGems(50);
         try {
             OpenKnights("Sir Dunstan", "Skills");
             g.Game.RunUntilIdle(600, 10);
@@ -313,6 +325,13 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.Click("btnLearning"));
             g.Game.RunUntilIdle(600, 60);
             Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
+            // The page's Buy buys a Skill Scroll for its 50 gems.
+            Assert.Contains("UILabel \"Owned: 0\"", g.Game.Screen());
+            long gems = Gems(g.ServerPlayer()["seed"].AsObject());
+            Assert.True(g.Game.Click("btnBuyItem"));
+            Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), 3001) == 1, 600));
+            Assert.Equal(gems - 50, Gems(g.ServerPlayer()["seed"].AsObject()));
+            Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: 1\""), 300));
             // The Skill Scroll's way (choosing it turns the free one off) spends the scroll and no free learn.
             Assert.True(g.Game.Click("ratio2"));
             Assert.True(g.Game.Click("Learn"));
