@@ -82,13 +82,18 @@ public class InputBox : InputText
 	}
 
 	/// <summary>
-	/// A menu is pushed or popped: the box being written in, if any, is done.
+	/// A menu is pushed or popped: the box being written in, if any, is done; another field, whose
+	/// keyboard the menu's move hid, gives it up at once (its menu may be gone and draw it no more).
 	/// </summary>
 	public static void OutInputBox_OnPop()
 	{
 		InputBox box = activeTarget as InputBox;
 		if (box == null)
+		{
+			if (activeTarget != null)
+				activeTarget.finishInput(DT_HIDE);
 			return;
+		}
 		box.Done();
 		if (OnOutInputBox != null)
 			OnOutInputBox();

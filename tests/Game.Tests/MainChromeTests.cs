@@ -129,6 +129,22 @@ public class MainChromeTests
         Assert.True(game.Click("Settings"));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
         game.RunUntilIdle(600, 10);
+        // An account made first: its form closes the settings, which open again for the language.
+        Assert.True(game.Click("Account"));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Create an account"));
+        game.RunUntilIdle(600, 10);
+        foreach (var (field, text) in GUIRecorder.FindAll("", "TextField").TakeLast(3).Zip(new[] { "a@b.com", "secret1", "secret1" })) {
+            game.Tap(field.Rect.center.x, field.Rect.center.y);
+            game.Type(text);
+        }
+        Assert.True(game.Click("Create"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+        Assert.Equal("a@b.com", Datas.instance().getEmail());
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Settings"));
+        Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
+        game.RunUntilIdle(600, 10);
         Assert.True(game.Click("Language"));
         game.RunUntilIdle(600, 10);
         Rect french = GUIRecorder.Find("French", "Label").Rect;
@@ -150,10 +166,10 @@ public class MainChromeTests
         Assert.True(game.Click("Settings"));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerSetting, 300));
         game.RunUntilIdle(600, 10);
-        Assert.Equal(new[] { 1, 1 }, new[] { "Account", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "Account", "Display", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
         game.Drag(320, 600, 320, 300);
         game.RunUntilIdle(600, 10);
-        Assert.Equal(new[] { 1, 1 }, new[] { "Account", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "Account", "Display", "Sound" }.Select(t => GUIRecorder.FindAll(t, "Label").Count()));
     }
 
     [Fact]
