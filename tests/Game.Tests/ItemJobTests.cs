@@ -324,12 +324,14 @@ public class ItemJobTests
                 game.RunUntilIdle(600, 10);
             }
             InMyItems(game, won);
-            // With a token left, the game's close button leaves it, back to the gamble's Advanced page.
-            Give(game, 0, (599, 1));
+            // With a token left after a shot, Continue hides the prize for new chests; the game's close button leaves it, back to the gamble's Advanced page.
+            Give(game, 0, (599, 2));
             Assert.True(game.RunUntil(() => game.Screen().Contains("\"Gamble\""), 3000), game.Screen());
-            foreach (string part in new[] { "Gamble", "Advanced", "Play", "btnClose" }) {
+            foreach (string part in new[] { "Gamble", "Advanced", "Play", "originChest(Clone)", "btnContinuePlay", "btnClose" }) {
+                if (part == "btnContinuePlay") Assert.True(game.RunUntil(() => game.Screen().Contains("<lbItemName>"), 600), game.Screen());
                 Assert.True(game.Click(part), part + game.Screen());
                 game.RunUntilIdle(600, 30);
+                if (part == "btnContinuePlay") Assert.DoesNotContain("<lbItemName>", game.Screen());
             }
             Assert.Null(MenuMgrCS.getInstance().GetCurNGUIMenu());
             Assert.Contains("\"A round takes 1 Gamble Token.\"", game.Screen());

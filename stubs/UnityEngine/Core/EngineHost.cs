@@ -58,6 +58,8 @@ namespace UnityEngine {
 
         public static void Frame() {
             mainThread = Environment.CurrentManagedThreadId;
+            // What the host's input destroyed between frames takes no update of this frame.
+            DestroyQueued();
             LoadQueuedLevels();
             Time.Advance(FrameTime);
             foreach (var b in behaviours.ToArray())
