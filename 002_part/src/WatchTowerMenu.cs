@@ -23,6 +23,7 @@ public class WatchTowerMenu : ComposedMenu
 		detailContent.Init();
 		attackList.Init(attackItem);
 		attackDetail.Init(this);
+		attackDetail.Init();
 		titleTab.toolbarStrings = new string[] { fortress.Data.getArString("Common.Details"), fortress.Data.getArString("WatchTower.IncomingAttacks") };
 		tabArray = new UIObject[] { detailContent, attackList };
 	}

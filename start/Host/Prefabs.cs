@@ -398,6 +398,7 @@ namespace GameHost {
             ["BarrackMenu.trainArray"] = (typeof(TrainItem), new string[0]),
             ["WallTroops.troopItem"] = (typeof(WallTroopItem), new string[0]),
             ["EmbassyMenu.troopItem"] = (typeof(AllianceTroopItem), new string[0]),
+            ["ComingAttackDetail.techItem"] = (typeof(ListItem), new[] { "btnSelect" }), ["ComingAttackDetail.troopItem"] = (typeof(ListItem), new[] { "btnSelect" }),
             ["ChatMenu.tempItem"] = (typeof(MessageItem), new string[0]),
             ["ChatMenu.tempPrivateItem"] = (typeof(PrivateItem), new string[0]),
             ["AllianceInfo1.alc_sv_sitem"] = (typeof(AllianceInfoItem), new string[0]),
@@ -846,7 +847,9 @@ namespace GameHost {
                         (t.reqCon, 20, 660, 600, 0), (t.lose, 20, 900, 600, 25), (t.win, 20, 930, 600, 25));
                     break;
                 // The embassy's allies' tab: its list and its rows (an ally's race, name, upkeep, origin and Message button), or the line on the player's alliance and the button to it; the
-                // watchtower's attacks' tab: its list and its rows (the target and the arrival over the row's button), or the tip of an empty one.
+                // watchtower's attacks' tab: its list and its rows (the target and the arrival over the row's button), or the tip of an empty one; an attack's
+                // page in the list's place: its back button and title over its scroll view, which holds the target, arrival, attacker, alliance, army and
+                // knight's lines, the enemy's research and troops, each a list of rows (a picture, a name, a figure) or the tip to upgrade (the code sets the tops under the first line).
                 case EmbassyMenu e:
                     e.troopList.rect = new Rect(0, 220, 640, 600);
                     e.allianceStatusLabel.rect = new Rect(20, 300, 600, 60);
@@ -862,6 +865,20 @@ namespace GameHost {
                     w.attackItem.rect = new Rect(0, 0, 640, 100);
                     Place((w.attackItem.l_bg, 0, 0, 640, 100), (w.attackItem.btnSelect, 0, 0, 640, 96), (w.attackItem.title, 20, 10, 600, 35),
                         (w.attackItem.leftTime, 20, 55, 600, 30), (w.attackItem.seperateLine, 0, 96, 640, 4));
+                    ComingAttackDetail detailPage = w.attackDetail;
+                    detailPage.rect = new Rect(0, 210, 640, 620);
+                    Place((detailPage.btnBack, 10, 5, 90, 50), (detailPage.title, 110, 5, 510, 50), (detailPage.scrollView, 0, 65, 640, 555), (detailPage.detail, 0, 0, 640, 0), (detailPage.post, 0, 0, 640, 255),
+                        (detailPage.l_bg, 0, 0, 640, 255), (detailPage.target, 20, 10, 200, 35), (detailPage.targetContent, 230, 10, 390, 35), (detailPage.arrivalTime, 20, 50, 200, 35),
+                        (detailPage.arrivalTimeContent, 230, 50, 390, 35), (detailPage.attacker, 20, 90, 200, 35), (detailPage.attackerRace, 230, 90, 35, 35), (detailPage.attackerContent, 275, 90, 345, 35),
+                        (detailPage.alliance, 20, 130, 200, 35), (detailPage.allianceContent, 230, 130, 390, 35), (detailPage.armySize, 20, 170, 200, 35), (detailPage.armySizeContent, 230, 170, 390, 35),
+                        (detailPage.generalLevel, 20, 210, 200, 35), (detailPage.generalLevelContent, 230, 210, 390, 35), (detailPage.line1, 0, 260, 640, 4), (detailPage.enemyResearch, 20, 274, 600, 35),
+                        (detailPage.techBg, 10, 315, 620, 50), (detailPage.techList, 0, 320, 640, 0), (detailPage.noTech, 20, 320, 600, 40), (detailPage.line2, 0, 365, 640, 4), (detailPage.enemyTroop, 20, 374, 600, 35),
+                        (detailPage.troopBg1, 10, 414, 620, 200), (detailPage.troopBg2, 10, 614, 620, 200), (detailPage.troopBg3, 10, 814, 620, 200), (detailPage.troopBg4, 10, 1014, 620, 200),
+                        (detailPage.troopList, 0, 419, 640, 0), (detailPage.noTroop, 20, 424, 600, 40));
+                    foreach (ListItem line in new[] { detailPage.techItem, detailPage.troopItem }) {
+                        line.rect = new Rect(0, 0, 640, 40);
+                        Place((line.icon, 30, 2, 36, 36), (line.title, 80, 5, 330, 30), (line.description, 420, 5, 200, 30));
+                    }
                     break;
                 // The rally point's tabs: the troops' and the marches' lists under the tabs, the tip of an empty
                 // one, the march button at the bottom; a march's details over the marches' list (the menu puts it

@@ -196,7 +196,8 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
     }
 
     // Another player's attack on the city, while it comes: the watchtower, put up, lists it under its incoming attacks with
-    // its target (the city, its tile's kind and place) from the next seed update; recalled, it leaves the list.
+    // its target (the city, its tile's kind and place) from the next seed update, and its row opens its page with the attacker and the
+    // arrival; recalled, it leaves the list.
     [Fact]
     public void TheWatchtowerHidesTheCityForADayForFiveGemsAndListsAnAttackComing()
     {
@@ -220,6 +221,13 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         CityJobTests.Open<WatchTowerMenu>(game, "Watchtower");
         CityJobTests.Tap(game, "Incoming Attacks");
         string target = "\"Target: " + city["a1"].Value + "-City (" + city["a2"].Value + "," + city["a3"].Value + ")\"";
+        Assert.Contains(target, game.Screen());
+        // Its row opens its page: the attacker (a player without a name of his own) and the time to its arrival; Back returns to the list.
+        CityJobTests.Tap(game, target.Trim('"'));
+        Assert.Contains("\"Player" + other + "\"", game.Screen());
+        Assert.Matches(@"""Arrival"" .*\n  Label \S+ \S+ ""00:0\d:\d\d""", game.Screen());
+        game.Tap(55, 240);
+        game.RunUntilIdle(600, 10);
         Assert.Contains(target, game.Screen());
         Assert.True((bool)SocialWorldBoot.Post(game, "undefend", "device-2", other, ("cid", from), ("mid", sent["marchId"]))["ok"]);
         Assert.True(game.RunUntil(() => !game.Screen().Contains(target), 1200));
