@@ -53,8 +53,7 @@ public class PrivetorLogin :SubMenu{
 		lblAnd.txt = Data.getArString("Settings.CreatAccount_And");
 		lbldisclaimer.txt = Data.getArString("Settings.CreatAccount_Disclaimer");
 		
-		// Both links read their address from the seed when clicked, so a missing "staticUrl" entry
-		// only fails at that moment.
+		// Both links read their address from the seed's "staticUrl" when clicked.
 		btnPrivacy.OnClick = new Action<object>(delegate(object param){
 			string strUrl = GameMain.instance().getSeed()["staticUrl"]["privacyPolicy"].Value as string;
 			Application.OpenURL(strUrl);

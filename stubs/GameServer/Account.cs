@@ -297,7 +297,14 @@ namespace GameServer {
                 City.Settle(player, SeedOf(player), (int)Num(city.Value?["a0"]));
         }
 
-        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id.
+        /// <summary>The plain pages of the seed's links ("staticUrl"), by their path under the server's address.</summary>
+        public static readonly Dictionary<string, string> Pages = new Dictionary<string, string> {
+            ["privacy"] = "Privacy Policy\n\nThis stand-in server keeps each player's state in its state file and sends it nowhere.\n",
+            ["terms"] = "Terms of Service\n\nThis stand-in server is for trying the game's client; nothing in it is paid for.\n",
+        };
+
+        /// <summary>The player's seed and the server time (getSeed.php); "broadcast" is the newest broadcast's id,
+        /// "staticUrl" the links of the privacy policy and the terms of service, pages at the server's address.
         /// Its alliance part follows the alliances as the state holds them (an operator may have put the player in one).</summary>
         [Php("getSeed")]
         static JsonObject GetSeed(Request r) {
@@ -309,6 +316,7 @@ namespace GameServer {
             Events.SetGeEvent(r.State, Players.Require(r), seed);
             if (Settings(r)["broadcasts"] is JsonObject broadcasts && broadcasts.Count > 0)
                 seed["broadcast"] = broadcasts.Max(b => KeyNum(b.Key));
+            seed["staticUrl"] = new JsonObject { ["privacyPolicy"] = r.Root + "privacy", ["servicTerms"] = r.Root + "terms" };
             return new JsonObject { ["restime"] = Now, ["seed"] = seed };
         }
 

@@ -27,6 +27,8 @@ namespace GameServer {
         public Dictionary<string, string> Form;
         public JsonObject State;
         public JsonObject Player;
+        /// <summary>The server's address as the client reached it (the folder of the posted .php).</summary>
+        public string Root;
 
         public string this[string field] => Form.TryGetValue(field, out string v) ? v : null;
         public int Int(string field) => int.TryParse(this[field], out int v) ? v : 0;
@@ -97,10 +99,12 @@ namespace GameServer {
             while (listener.IsListening) {
                 HttpListenerContext context;
                 try { context = listener.GetContext(); } catch (Exception) { return; }
-                byte[] body = Encoding.UTF8.GetBytes(Answer(context.Request).ToJsonString());
+                // A plain page of the stand-in (Account.Pages) is text; every other path is a post answered in JSON.
+                Account.Pages.TryGetValue(Path.GetFileName(context.Request.Url.AbsolutePath), out string page);
+                byte[] body = Encoding.UTF8.GetBytes(page ?? Answer(context.Request).ToJsonString());
                 // A server stopped while it answers (Stop) drops the answer.
                 try {
-                    context.Response.ContentType = "application/json";
+                    context.Response.ContentType = page == null ? "application/json" : "text/plain; charset=utf-8";
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 } catch (ObjectDisposedException) { return; } catch (HttpListenerException) { return; }
@@ -120,7 +124,7 @@ namespace GameServer {
                 try {
                     if (!handlers.TryGetValue(name, out MethodInfo handler))
                         throw new Refusal(404, "unknown request " + name);
-                    var request = new Request { Name = name, Form = form, State = state, Player = Players.Find(state, form) };
+                    var request = new Request { Name = name, Form = form, State = state, Player = Players.Find(state, form), Root = new Uri(http.Url, ".").ToString() };
                     JsonObject answer;
                     try {
                         answer = (JsonObject)handler.Invoke(null, new object[] { request });

@@ -143,6 +143,14 @@ public class AllianceTests
         Assert.True(Shown("Label", "Chancellor:"));
         Assert.True(g.Click("Members"));
         Wait(g, () => Shown("Button", "Player" + other) && Shown("Button", "Player" + Me));
+        // The member's info names its rank, and after a promotion the next one.
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Player" + other));
+        Wait(g, () => Shown("Label", "Position: Member"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Promote"));
+        Wait(g, () => Shown("Label", "Position: Deputy Defense Minister"));
+        Assert.Equal(5, (int)ServerAlliance(g)["members"][other.ToString()]["officerType"]);
     }
 
     [Fact]

@@ -77,7 +77,7 @@ public class MainChromeTests
     }
 
     [Fact]
-    public void TheProfilesSettingsOpenTheSettingsListFromItsTopAndTheSoundPagesSwitchTurnsTheMusicOff()
+    public void TheProfilesSettingsOpenTheSettingsListFromItsTopAboutsLinksTheServersPagesAndTheSoundPagesSwitchTurnsTheMusicOff()
     {
         using var game = NewPlayer.OnTheMainScreen();
         OpenTheProfile(game);
@@ -86,6 +86,15 @@ public class MainChromeTests
         game.RunUntilIdle(600, 10);
         // The tutorial's opening of the settings left no second copy of the items under the first: the account's row shows.
         Assert.NotNull(GUIRecorder.Find("Account", "Label"));
+        // About's two links open the seed's addresses, pages at the server's address; its back button returns to the list.
+        Assert.True(game.Click("About"));
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Privacy Policy"));
+        Assert.True(game.Click("Terms of Service"));
+        string server = "http://127.0.0.1:" + game.Port + "/";
+        Assert.Equal(new[] { server + "privacy", server + "terms" }, EngineHost.OpenedUrls);
+        game.Tap(50, 40);
+        game.RunUntilIdle(600, 10);
         Assert.True(game.Click("Sound"));
         game.RunUntilIdle(600, 10);
         Assert.NotNull(GUIRecorder.Find("Music", "Label"));
