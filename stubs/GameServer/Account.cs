@@ -29,7 +29,7 @@ namespace GameServer {
         // Refusals of these requests (the client shows "Error.err_<code>" or the message).
         public const int NoSeed = 6001, WrongLogin = 6002, EmailTaken = 6003, HasAccount = 6004, BadValue = 6005,
             NoSuchPlayer = 6006, NoSuchWorld = 6007, NoSuchCode = 6008, CodeUsed = 6009, NoSuchTable = 6010,
-            NotVerified = 6011, NoSuchOffer = 6012, NotEnoughGems = 6013, NoCalendar = 6014, AlreadySigned = 6015,
+            NotVerified = 6011, NoSuchOffer = 6012, NoCalendar = 6014, AlreadySigned = 6015,
             CannotClaim = 6016, NoSuchPlan = 6017, NoSuchMessage = 6018, NoSuchReplay = 6019;
 
         const int FirstWorld = 1, LeaderboardPageSize = 20, ReportsKept = 200;
@@ -117,20 +117,6 @@ namespace GameServer {
             player["totalGems"] = gems + Num(player["worldGems"]);
             GiveItems(seed, rewards["items"] as JsonObject);
             GiveItems(seed, rewards["chests"] as JsonObject);
-        }
-
-        /// <summary>Spends gems the way the client counts them (world gems first), or refuses where the player has fewer.</summary>
-        static void SpendGems(JsonObject seed, long cost) {
-            JsonObject player = Obj(seed, "player");
-            long world = Num(player["worldGems"]), gems = Num(player["gems"]);
-            if (cost > world + gems)
-                throw new Refusal(NotEnoughGems, "not enough gems");
-            long fromWorld = Math.Min(world, cost);
-            world -= fromWorld;
-            gems -= cost - fromWorld;
-            player["worldGems"] = world.ToString();
-            player["gems"] = gems.ToString();
-            player["totalGems"] = world + gems;
         }
 
         // ---- worlds ----
@@ -939,7 +925,7 @@ namespace GameServer {
                 .FirstOrDefault(b => b != null && Text(b["chestId"]) == r["chestId"]) ?? throw new Refusal(NoSuchOffer, "no chest " + r["chestId"] + " in the offer");
             if (box["limit"] != null && Num(box["limit"]) <= 0)
                 throw new Refusal(NoSuchOffer, "the chest is sold out");
-            SpendGems(seed, Num(box["price"]));
+            City.SpendGems(seed, Num(box["price"]));
             if (box["limit"] != null)
                 box["limit"] = Num(box["limit"]) - 1;
             AddItem(seed, r.Int("chestId"), 1);

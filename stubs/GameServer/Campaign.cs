@@ -257,7 +257,7 @@ namespace GameServer {
                 TakeItems(seed, itemId, 1);
                 keys++;
             } else if (itemId == -1 && gems > 0) {
-                TakeGems(seed, Math.Max(gems, KeyPriceGems));
+                City.SpendGems(seed, Math.Max(gems, KeyPriceGems));
                 keys = KeysPerMap;
             } else {
                 throw new Refusal(13, "item " + itemId + " is no key");
@@ -383,7 +383,7 @@ namespace GameServer {
                     string t = r["_ac"] == "resetCD" ? "t0" : "t1";
                     if (Num(cooldown[t]) <= Now())
                         throw new Refusal(NotAllowed, "no cooldown to clear");
-                    TakeGems(seed, Num(seed[t == "t0" ? "apResetCdGem" : "apEliteResetCdGem"]));
+                    City.SpendGems(seed, Num(seed[t == "t0" ? "apResetCdGem" : "apEliteResetCdGem"]));
                     cooldown[t] = 0;
                     return new JsonObject();
                 }

@@ -253,7 +253,7 @@ namespace GameServer {
                 case "upgrade":
                     if (Num(gear["boxLevel"]) >= BoxMaxLevel)
                         throw new Refusal(NotAllowed, "the gear box is at its largest");
-                    TakeGems(Seed(player), BoxLevelGems);
+                    City.SpendGems(Seed(player), BoxLevelGems);
                     gear["boxLevel"] = Num(gear["boxLevel"]) + 1;
                     Seed(player)["gearStorage"] = Storage(gear);
                     return new JsonObject { ["level"] = Num(gear["boxLevel"]), ["slots"] = BoxSlots(gear) };
@@ -326,7 +326,7 @@ namespace GameServer {
                         throw new Refusal(NoSuchThing, slot + " holds no jewel");
                     int gems = r.Int("gem");
                     long runes = gems > 0 ? 0 : RemoveRunes(jewel);
-                    if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Rune, runes);
+                    if (gems > 0) City.SpendGems(seed, gems); else TakeItems(seed, Rune, runes);
                     sockets[slot] = SocketEmpty;
                     AddItems(seed, (int)jewel, 1);
                     return new JsonObject { ["data"] = new JsonObject { ["itemId"] = jewel, ["rune_consume"] = runes, ["gem"] = gems } };
@@ -337,7 +337,7 @@ namespace GameServer {
                     if (sockets[slot] == null || Num(sockets[slot]) != SocketLocked)
                         throw new Refusal(NotAllowed, slot + " is open already");
                     int gems = r.Int("gem"), drills = gems > 0 ? 0 : UnlockDrills(r.Int("slot"));
-                    if (gems > 0) TakeGems(seed, gems); else TakeItems(seed, Drill, drills);
+                    if (gems > 0) City.SpendGems(seed, gems); else TakeItems(seed, Drill, drills);
                     sockets[slot] = SocketEmpty;
                     return new JsonObject { ["data"] = new JsonObject { ["drill_consume"] = drills, ["gem"] = gems } };
                 }

@@ -12,7 +12,7 @@ using System.Text.Json.Nodes;
 namespace GameServer {
     public static class KnightsSeed {
         // Refusal codes of these handlers.
-        public const int NoSuchThing = 2, NotEnoughGems = 4, NotEnoughItems = 5, NotAllowed = 6, NoEnergy = 7;
+        public const int NoSuchThing = 2, NotEnoughItems = 5, NotAllowed = 6, NoEnergy = 7;
 
         public static long Now() => Server.Now;
 
@@ -73,16 +73,6 @@ namespace GameServer {
             AddItems(seed, itemId, -count);
         }
 
-        public static long Gems(JsonObject seed) => Num(Obj(seed, "player")["gems"]);
-
-        /// <summary>Takes gems, refusing where the player has fewer.</summary>
-        public static void TakeGems(JsonObject seed, long gems) {
-            if (gems <= 0) return;
-            if (Gems(seed) < gems)
-                throw new Refusal(NotEnoughGems, "not enough gems");
-            Obj(seed, "player")["gems"] = Gems(seed) - gems;
-        }
-
         /// <summary>Uses one of the item where the player has it, else buys it for the gems the client
         /// read from the item list (the server keeps no prices). Returns the gems spent.</summary>
         public static long UseItemOrGems(JsonObject seed, int itemId, long gems) {
@@ -92,7 +82,7 @@ namespace GameServer {
             }
             if (gems <= 0)
                 throw new Refusal(NotEnoughItems, "no item " + itemId);
-            TakeGems(seed, gems);
+            GameServer.City.SpendGems(seed, gems);
             return gems;
         }
 

@@ -490,7 +490,7 @@ namespace GameServer {
             JsonObject wb = WorldBoss(player, r.Int("eventId"));
             var (itemId, itemCount) = WorldBossEvents.CheerItem(r.State, r.Int("eventId"));
             if (r.Int("paid") == 1)
-                TakeGems(Seed(player), CheerGems);
+                City.SpendGems(Seed(player), CheerGems);
             else if (itemCount > 0)
                 TakeItems(Seed(player), itemId, itemCount);
             else if (Num(wb["freeCheers"]) >= 1)
@@ -509,7 +509,7 @@ namespace GameServer {
         static JsonObject BuyChance(Request r) {
             JsonObject player = Players.Require(r);
             JsonObject wb = WorldBoss(player, r.Int("eventId"));
-            TakeGems(Seed(player), ChanceGems);
+            City.SpendGems(Seed(player), ChanceGems);
             wb["bought"] = Num(wb["bought"]) + 1;
             return new JsonObject { ["bought"] = Num(wb["bought"]) };
         }
@@ -593,7 +593,7 @@ namespace GameServer {
             bool instant = r["instant"] == "true";
             long duration = TravelTime(seed, cid, x, y, ScoutSecondsPerTile, MinScout);
             if (instant)
-                TakeGems(seed, r.Int("gems"));
+                City.SpendGems(seed, r.Int("gems"));
             long end = instant ? Now() : Now() + duration;
             Obj(seed, "scouting")["city" + cid] = new JsonObject { ["scoutingUnixtime"] = end, ["scoutingDuration"] = duration, ["xCoord"] = x.ToString(), ["yCoord"] = y.ToString() };
             return new JsonObject {

@@ -585,7 +585,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // With gems (the operator's, all spent here) and no drill or rune: the pop-ups' gem buttons open the third
             // socket for the gems its pop-up shows (the shipped gearSysUnlock: 100) and take the jewel out for the gems
             // its pop-up shows (the jewel table: 10), and the socket shows empty at once.
-            g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), Gems(p["seed"].AsObject()) + 110, 0));
+            g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), GameServer.City.Gems(p["seed"].AsObject()) + 110, 0));
             Payment.instance().AddGems(110);
             long gems = Payment.instance().Gems;
             foreach (var (socket, slot, cost) in new[] { ("socket2", "slot3", 100), ("socket1", "slot2", 10) }) {
@@ -595,10 +595,17 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
                 Assert.True(g.Game.RunUntil(() => Num(ServerArm(uid)["sockets"][slot]) == OpenSocket, 600));
                 g.Game.RunUntilIdle(600, 10);
                 gems -= cost;
-                Assert.Equal((gems, gems), (Payment.instance().Gems, Gems(g.ServerPlayer()["seed"].AsObject())));
+                Assert.Equal((gems, gems), (Payment.instance().Gems, GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject())));
             }
             Assert.DoesNotContain("UILabel \"15\" <valueLabel>", Widgets.Visible());
         } finally { Home(); }
+        // After a restart the head shows the gems the server holds: the spent ones stay spent.
+        long held = GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject());
+        NewPlayer.Restart(g.Game);
+        Assert.True(g.Game.RunUntil(() => GameMain.instance()?.getSeed() != null, 3000));
+        g.Game.RunUntilIdle(3000, 200);
+        Home();
+        Assert.Equal(held.ToString(), MenuMgr.instance.MainChrom.money.txt);
         Assert.Equal(1, MyItems.instance().countForItem(jewel));
         Assert.Equal(0, MyItems.instance().countForItem(rune));
         Assert.Equal(0, Items(g.ServerPlayer()["seed"].AsObject(), rune));
