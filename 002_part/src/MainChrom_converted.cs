@@ -1489,7 +1489,7 @@ public partial class MainChrom : Menu
     {
         HashObject seed = GameMain.instance().getSeed();
         int cityId = GameMain.instance().getCurCityId();
-        userName.txt = Fortress.Global.GetString(seed["player"]["name"]);
+        userName.txt = Fortress.Global.GetString(seed["players"]["u" + Datas.instance().tvuid()]["n"]);
         level.txt = GameMain.instance().getPlayerLevel().ToString();
         might.txt = Fortress.Global.NumFormat(Fortress.Global.INT64(seed["player"]["might"]));
         money.txt = Payment.instance().DisplayGems.ToString();

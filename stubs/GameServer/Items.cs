@@ -344,7 +344,7 @@ namespace GameServer {
             return new JsonObject { ["name"] = name };
         }
 
-        /// <summary>The player's name, where the seed's "players" table shows it ("u&lt;tvuid&gt;"."n").</summary>
+        /// <summary>The player's name, in the seed's "player" and where its "players" table shows it ("u&lt;tvuid&gt;"."n").</summary>
         [Php("changeName")]
         static JsonObject ChangeName(Request r) {
             JsonObject seed = SeedOf(r);
@@ -353,6 +353,7 @@ namespace GameServer {
             if (Text(me["n"]) == name) throw new Refusal(SameName, "the player has that name");
             TakeItem(seed, r.Int("iid"), 1);
             me["n"] = name;
+            Player(seed)["name"] = name;
             r.Player["name"] = name;
             return new JsonObject { ["name"] = name };
         }

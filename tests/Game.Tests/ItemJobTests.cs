@@ -95,8 +95,25 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MyItems.instance().countForItem(912) == 0, 300));
             var city = ServerSeed(game)["cities"]["a0"];
             Assert.Equal((321L, 654L), (Num(city["a2"]), Num(city["a3"])));
-            // Used up, it leaves My Items for good: the next start lists no Teleport.
+            // Change Name (a new player's one) opens the Profile: the name typed into its field and its Use rename
+            // the player, whose name the head shows at once.
+            Home(game);
+            game.RunUntilIdle(600, 10);
+            MyItemsOf(game, "Misc");
+            TapRowButton(game, "Change Name");
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is PlayerInfo, 300));
+            game.RunUntilIdle(600, 10);
+            Rect field = GUIRecorder.Find("", "TextField").Rect;
+            game.Tap(field.center.x, field.center.y);
+            game.Type("Brandon");
+            Assert.True(game.Click("Use"));
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(922) == 0, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.Contains("\"Your name is changed.\"", game.Screen());
+            Assert.True(game.RunUntil(() => MenuMgr.instance.MainChrom.userName.txt == "Brandon", 300));
+            // Used up, it leaves My Items for good: the next start lists no Teleport; the head keeps the new name.
             game = Restart(game);
+            Assert.Equal(("Brandon", "Brandon"), (MenuMgr.instance.MainChrom.userName.txt, GameMain.instance().getSeed()["player"]["name"].Value));
             MyItemsOf(game, "Misc");
             Assert.DoesNotContain("\"Teleport\"", game.Screen());
         } finally { End(game); }
