@@ -24,7 +24,6 @@ namespace GameServer {
         const int HasCastle = 9121;
         const int NoSuchTile = 9122;
         const int SiegeRunning = 9123;
-        const int NotEnoughGems = 9124;
         const int VehiclesFull = 9125;
         const int NoSiege = 9126;
         const int SiegeFull = 9127;
@@ -266,10 +265,7 @@ namespace GameServer {
                     vehicle["base"] ??= VehicleBase;
                     if (I(vehicle["num"]) >= I(vehicle["base"]))
                         throw new Refusal(VehiclesFull, "no room for another vehicle");
-                    JsonObject seedPlayer = Alliances.Obj(Alliances.Seed(player), "player");
-                    if (L(seedPlayer["gems"]) < VehicleCost)
-                        throw new Refusal(NotEnoughGems, "not enough gems");
-                    seedPlayer["gems"] = L(seedPlayer["gems"]) - VehicleCost;
+                    City.SpendGems(Alliances.Seed(player), VehicleCost);
                     vehicle["num"] = I(vehicle["num"]) + 1;
                     return new JsonObject { ["pVehicleInfo"] = new JsonObject { ["num"] = I(vehicle["num"]), ["base"] = I(vehicle["base"]), ["nextUT"] = 0 } };
                 }
