@@ -23,8 +23,9 @@ namespace GameServer {
             (121, 8), (122, 50), (131, 8), (132, 50), (111, 8), (112, 50), (141, 8), (142, 50), (101, 45), (102, 280),
             (10003, 350), (10004, 225), (10011, 450), (10009, 400), (10008, 120), (10010, 270), (10001, 305), (10002, 325), (3001, 50), (3101, 20),
         };
-        // What a chest holds: the items the tutorial's chest gives (FTELocalServer, itemChest.php).
-        static readonly (int id, int count)[] ChestContents = { (1, 2), (2, 1), (111, 1), (121, 1), (131, 1), (141, 1), (922, 1), (923, 1) };
+        // What a chest holds: the items the tutorial's chest gives (FTELocalServer, itemChest.php), and a forge stone
+        // (3801, the arms' enhance material), which the client's gearItemChestList finds in the shop's chests.
+        static readonly (int id, int count)[] ChestContents = { (1, 2), (2, 1), (111, 1), (121, 1), (131, 1), (141, 1), (922, 1), (923, 1), (3801, 1) };
         // What a random chest (501-503) may hold: speed-ups and the smallest resource items.
         static readonly int[] RandomChestItems = { 1, 2, 3, 4, 1005, 1015, 1025, 1035, 1045 };
         // The second item of each boost pair (ItemIds) lasts a week, the others a day.

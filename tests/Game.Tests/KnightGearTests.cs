@@ -496,18 +496,37 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
 
     // ---- strengthening ----
 
+    // A chest of the shop, which holds the enhance item.
+    const int SmallChest = 10008;
+
     [Fact]
     public void TheEnhanceTabShowsTheServersRefusalThenTakesTheTablesMaterialAndRaisesTheLevel() {
         // A skilled sword of 3 stars: the first row of the swords (the best first; other tests' have fewer).
         int uid = g.GiveArms(arm => arm["starLevel"] = 3, KnightGearGame.SkilledSword)[0];
         try {
-            g.GiveItem(KnightGearGame.LevelUpItem, 5);
+            g.GiveItem(SmallChest, 1);
             Open("Blacksmith", "Equipment");
             Rect name = GUIRecorder.FindAll("Knight's Sword", "Label").First().Rect;
             Tap(GUIRecorder.FindAll("Enhance", "Button").First(r => r.Rect.y > name.y && r.Rect.y < name.y + 110).Rect);
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmJumpPage, 300));
             g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("Enhance"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            // No item yet: its Buy lists the shop's chests that hold it; the given chest's row opens it, which gives one.
+            Assert.True(g.Game.Click("Buy"));
+            Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is StrengthenMatMenu, 300));
+            g.Game.RunUntilIdle(600, 10);
+            foreach (string chest in new[] { "Iron Chest", "Silver Chest", "Builder's Chest", "Supply Chest", "Small Chest", "Golden Chest" })
+                Assert.Contains("\"" + chest + "\"", g.Game.Screen());
+            Assert.True(g.Game.Click("Use"));
+            Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), KnightGearGame.LevelUpItem) == 1, 600));
+            g.GiveItem(KnightGearGame.LevelUpItem, 4);
+            // The chest's contents, then the list, closed.
+            for (int i = 0; i < 2; i++) {
+                g.Game.RunUntilIdle(600, 10);
+                Assert.True(g.Game.Click("btnClose"));
+            }
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmMenu, 300));
             g.Game.RunUntilIdle(600, 10);
             // Level 1 takes 2 of the 5 items; level 2 then takes 3.
