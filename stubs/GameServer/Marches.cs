@@ -482,8 +482,8 @@ namespace GameServer {
         }
 
         /// <summary>A cheer for the event: paid (gems), or with the event's cheer items (its config's
-        /// "itemidcount"), or, for an event without one, the free one of the day; the wheel stops on
-        /// a slot, whose boost the player keeps.</summary>
+        /// "itemidcount", else the stand-in's), or, where they count 0, the free one of the day; the
+        /// wheel stops on a slot, whose boost the player keeps.</summary>
         [Php("worldBossEncourage")]
         static JsonObject Encourage(Request r) {
             JsonObject player = Players.Require(r);

@@ -4,7 +4,8 @@
 // "price", the player's attacks "freeattack" as "left:free a day", the cheer's items
 // "itemidcount" as "itemId:count", the wheel's bonuses "buff" {"1": [type, percent]...} and the
 // one in force "activatedbuff", -1 for none) and "ranking" (ranks by damage with each rank's rewards, the
-// player's own). The event's own "config" may set itemidcount and buff; the rest is the player's
+// player's own). The event's own "config" may set itemidcount (else the stand-in's: one of DefaultCheerItem)
+// and buff; the rest is the player's
 // (Marches.WorldBoss) and the damage board (state["worldBossEvents"]).
 using System;
 using System.Collections.Generic;
@@ -16,15 +17,16 @@ namespace GameServer {
     public static class WorldBossEvents {
         public const int EventType = 15;
         const int PageSize = 100; // the client's board pages what it gets itself, five a page, up to 100 ranks
+        const int DefaultCheerItem = 599; // the gamble token of the shipped item list, which the shop sells
 
         public static bool Is(JsonObject e) => Num(e["eventType"]) == EventType;
 
         static JsonObject Event(JsonObject state, int eventId) => state["events"]?[eventId.ToString()] as JsonObject;
 
-        /// <summary>The item and count a cheer without gems takes (none: count 0).</summary>
+        /// <summary>The item and count a cheer without gems takes: the event's, else one DefaultCheerItem.</summary>
         public static (int itemId, int count) CheerItem(JsonObject state, int eventId) {
             string[] parts = (Event(state, eventId)?["config"]?["itemidcount"]?.ToString() ?? "").Split(':');
-            return parts.Length == 2 && int.TryParse(parts[0], out int id) && int.TryParse(parts[1], out int n) ? (id, n) : (0, 0);
+            return parts.Length == 2 && int.TryParse(parts[0], out int id) && int.TryParse(parts[1], out int n) ? (id, n) : (DefaultCheerItem, 1);
         }
 
         /// <summary>The wheel's bonuses: the event's own, or the stand-in's (types 1-4 in turn, 5% to 20%).</summary>

@@ -438,7 +438,7 @@ public class MarchTests : IDisposable
     // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
     // ranks a page). Attack follows the attacks left while the screen is open. Its head's home button closes it; with no attacks
-    // left, Attack opens nothing, and Buy opens the buy window.
+    // left, Attack opens nothing, and Buy opens the buy window. The free Cheer takes the server's cheer item.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
     {
@@ -511,6 +511,16 @@ public class MarchTests : IDisposable
         g.RunUntilIdle(600, 10);
         Assert.True(g.Click("btnAttackBoss"));
         Wait(g, () => MenuMgr.getInstance().Top() is MarchMenu);
+
+        // The march closed: the event names no cheer item, so the free Cheer takes the server's, the new player's gamble
+        // token (the test ends before the wheel stops on the answer's slot).
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        Wait(g, () => MenuMgr.getInstance().Top() is NGUIMenuPanesMenu);
+        Assert.Contains("UILabel \"Gamble Token\" <lbRequiredItemName>", g.Screen());
+        Assert.True(g.Click("btnFreeEncourage"));
+        Wait(g, () => g.Screen().Contains("UILabel \"0\" <lbCurrentItemCount>"));
+        g.Server.Edit(s => Assert.Equal(0, N(s["players"][Me.ToString()]["seed"]["items"]["i599"])));
     }
 
     // The might board of the world: the players by might, a name searched.
