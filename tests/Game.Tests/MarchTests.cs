@@ -437,9 +437,9 @@ public class MarchTests : IDisposable
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
     // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
-    // ranks a page). Attack follows the attacks left while the screen is open. A paid cheer and one with the event's cheer item
-    // (item 2, which the player owns) each turn the wheel to the sector the server chose, which shows its bonus (the second over
-    // the first's, confirmed). Its head's home button closes it; it opens again with the bonus in force and its rows, and closes
+    // ranks a page). Attack follows the attacks left while the screen is open. A paid cheer and a free one (the event names no
+    // cheer item: the server's, the gamble token a new player owns) each turn the wheel to the sector the server chose, which
+    // shows its bonus (the second over the first's, confirmed). Its head's home button closes it; it opens again with the bonus in force and its rows, and closes
     // again; with no attacks left, Attack opens nothing, and Buy opens the buy window.
     [Fact]
     public void TheWorldBossScreenOfARunningEventSendsAnAttackThatRanksThePlayerByItsTroops()
@@ -447,7 +447,7 @@ public class MarchTests : IDisposable
         using var g = Start(100);
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}},
-            ""config"":{""itemidcount"":""2:1"",""buff"":{""1"":[1,5],""2"":[2,10],""3"":[3,15],""4"":[4,20],""5"":[1,25],""6"":[2,30],""7"":[3,35],""8"":[4,40]}}}"));
+            ""config"":{""buff"":{""1"":[1,5],""2"":[2,10],""3"":[3,15],""4"":[4,20],""5"":[1,25],""6"":[2,30],""7"":[3,35],""8"":[4,40]}}}"));
         g.Server.Edit(s => s["worldBossEvents"] = JsonNode.Parse(@"{""7"":{""damage"":{""1"":1,""2"":2,""3"":3,""4"":4,""5"":5}}}"));
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
@@ -513,12 +513,13 @@ public class MarchTests : IDisposable
         Wait(g, () => Wheel().hasDestResult && Wheel().speed == 0);
         OnBonus();
         g.Server.Edit(s => Assert.Equal(0, N(s["players"][Me.ToString()]["seed"]["player"]["gems"])));
+        Assert.Contains("UILabel \"Gamble Token\" <lbRequiredItemName>", g.Screen());
         Assert.True(g.Click("btnFreeEncourage"));
         Assert.True(g.Click("OK"));
         Wait(g, () => Wheel().hasDestResult && Wheel().speed == 0);
         OnBonus();
-        g.Server.Edit(s => Assert.Equal(1, N(s["players"][Me.ToString()]["seed"]["items"]["i2"])));
-        Assert.Contains("UILabel \"1\" <lbCurrentItemCount>", g.Screen());
+        g.Server.Edit(s => Assert.Equal(0, N(s["players"][Me.ToString()]["seed"]["items"]["i599"])));
+        Assert.Contains("UILabel \"0\" <lbCurrentItemCount>", g.Screen());
         Assert.True(g.Click("Home"));
         Wait(g, () => MenuMgr.getInstance().GetCurMenu() == MenuMgr.getInstance().MainChrom);
         g.Tap(button.ScreenRect.center.x, button.ScreenRect.center.y);
