@@ -315,7 +315,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
     public void AKnightLearnsASkillIntoAnEmptySlotByItsLearnPage() {
         int kid = KnightIds[3];
         // The operator's gems, the Skill Scroll's price.
-        g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), Gems(p["seed"].AsObject()) + 50, 0));
+        g.EditPlayer(p => GameServer.City.SetGems(p["seed"].AsObject(), GameServer.City.Gems(p["seed"].AsObject()) + 50, 0));
         Payment.instance().AddGems(50);
         try {
             OpenKnights("Sir Dunstan", "Skills");
@@ -343,10 +343,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.Contains("UILabel \"Free learns left: 2/3\"", g.Game.Screen());
             // The page's Buy buys a Skill Scroll for its 50 gems.
             Assert.Contains("UILabel \"Owned: 0\"", g.Game.Screen());
-            long gems = Gems(g.ServerPlayer()["seed"].AsObject());
+            long gems = GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject());
             Assert.True(g.Game.Click("btnBuyItem"));
             Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), 3001) == 1, 600));
-            Assert.Equal(gems - 50, Gems(g.ServerPlayer()["seed"].AsObject()));
+            Assert.Equal(gems - 50, GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject()));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: 1\""), 300));
             // The Skill Scroll's way (choosing it turns the free one off) spends the scroll and no free learn.
             Assert.True(g.Game.Click("ratio2"));
