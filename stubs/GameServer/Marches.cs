@@ -142,7 +142,7 @@ namespace GameServer {
             JsonObject holder = Alliances.Player(state, (int)Num(tile["tileUserId"]));
             if (holder != null && Num(tile["tileType"]) != WorldMap.CityType) return;
             long level = Num(tile["tileLevel"]), sent = Troops(march);
-            JsonObject guard = holder == null ? new JsonObject { ["unt1"] = DefendersPerLevel * level } : Obj(Obj(Seed(holder), "units"), "city" + Num(tile["tileCityId"]));
+            JsonObject guard = Guard(holder, tile);
             long defenders = guard.Where(u => u.Key.StartsWith("unt")).Sum(u => Num(u.Value));
             long left = sent - Math.Min(sent, defenders) / 2, stand = defenders - Math.Min(sent, defenders) / 2;
             var fallen = new JsonObject();
@@ -174,6 +174,10 @@ namespace GameServer {
             Report(state, player, cid, 4, tile, new JsonObject { ["winner"] = won ? 1 : 0, ["fght"] = news["fght"].DeepClone() });
         }
 
+        /// <summary>A tile's defenders: DefendersPerLevel of unit 1 a level where no player holds it, else its holder's city's troops.</summary>
+        static JsonObject Guard(JsonObject holder, JsonObject tile) => holder == null ? new JsonObject { ["unt1"] = DefendersPerLevel * Num(tile["tileLevel"]) }
+            : Obj(Obj(Seed(holder), "units"), "city" + Num(tile["tileCityId"]));
+
         /// <summary>The report of the city's march (or scout) of a type to a tile, its holder the other side.</summary>
         static void Report(JsonObject state, JsonObject player, int cid, int type, JsonObject tile, JsonObject box) {
             JsonObject seed = Seed(player);
@@ -186,13 +190,15 @@ namespace GameServer {
             });
         }
 
-        /// <summary>A scout at its place: the report of what it saw (a tile no player holds, its defenders as
-        /// Fight reads them; its score the scouting research's level), and the city's scouting done.</summary>
+        /// <summary>A scout at its place: the report of what it saw (a tile no player holds or a player's city, its
+        /// defenders as Fight reads them, under their holder's race; its score the scouting research's level), and the city's scouting done.</summary>
         static void Scouted(JsonObject state, JsonObject player, int cid, JsonObject scout) {
             JsonObject seed = Seed(player), tile = WorldMap.TileAt(state, Num(scout["xCoord"]), Num(scout["yCoord"]));
+            JsonObject holder = Alliances.Player(state, (int)Num(tile["tileUserId"]));
             var seen = new JsonObject { ["success"] = 1, ["score"] = Num(seed["tech"]?["tch6"]) };
-            if (Num(tile["tileUserId"]) == 0)
-                seen["unts"] = new JsonObject { ["r0"] = new JsonObject { ["u1"] = DefendersPerLevel * Num(tile["tileLevel"]) } };
+            if (holder == null || Num(tile["tileType"]) == WorldMap.CityType)
+                seen["unts"] = new JsonObject { ["r" + Num(holder?["race"])] = new JsonObject(Guard(holder, tile).Where(u => u.Key.StartsWith("unt"))
+                    .Select(u => KeyValuePair.Create("u" + u.Key.Substring(3), (JsonNode)Num(u.Value)))) };
             Report(state, player, cid, 3, tile, seen);
             Obj(seed, "scouting")["city" + cid] = NoScouting();
         }
