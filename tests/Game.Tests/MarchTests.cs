@@ -156,7 +156,7 @@ public class MarchTests : IDisposable
     internal static UIObject Page(MarchMenu menu) => ((NavigatorController)menu.getmyNavigator()).topUI;
 
     // The hills of level 4 at (3,2), beside the city: 80 defenders, who fall to 100 troops (40 lost). The won tile is
-    // the player's, its troops stay on it (encamped) till recalled.
+    // the player's, its troops stay on it (encamped) till recalled. Then another player's city and a barbarian camp.
     [Fact]
     public void AnAttackFromATilesInfoWinsTheTileItsReportIsInTheMessagesAndTheSurvivorsComeBackWhenRecalled()
     {
@@ -187,6 +187,20 @@ public class MarchTests : IDisposable
             Assert.True(g.Click("button_home_normal"));
             g.RunUntilIdle(600, 30);
         }
+        // The tile info's attack with the troops, in the rally point's marches till it is home with the city's troops left.
+        void AttackFromTheInfo(string place, int troops, int left)
+        {
+            Assert.True(g.Click("Attack"));
+            TroopsTyped(g, GeneralPicked(g), troops);
+            Assert.True(g.Click("Attack"));
+            Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
+            ToTheMarches(g);
+            Assert.True(Shown("Label", place));
+            Wait(g, () => Shown("Label", "No marches are under way."), 15000);
+            Assert.Equal(left, MySeed["units"]["city" + City]["unt2"].INT32());
+            Assert.True(g.Click("button_home_normal"));
+            g.RunUntilIdle(600, 30);
+        }
         Report("(" + MySeed["player"]["name"].Value + ") Attacked (3,2) - Hills Lv 4", "Fought:100", " / 60", "Fought:80", " / 40");
 
         ToTheMarches(g);
@@ -211,16 +225,7 @@ public class MarchTests : IDisposable
             seed["player"]["warStatus"] = 1;
         });
         TileInfo(g, "l_21_t_1", 3);
-        Assert.True(g.Click("Attack"));
-        TroopsTyped(g, GeneralPicked(g), 60);
-        Assert.True(g.Click("Attack"));
-        Wait(g, () => MenuMgr.instance.GetCurMenu() == MenuMgr.instance.MainChrom);
-        ToTheMarches(g);
-        Assert.True(Shown("Label", "(21,1)"));
-        Wait(g, () => Shown("Label", "No marches are under way."), 15000);
-        Assert.Equal(40, MySeed["units"]["city" + City]["unt2"].INT32());
-        Assert.True(g.Click("button_home_normal"));
-        g.RunUntilIdle(600, 30);
+        AttackFromTheInfo("(21,1)", 60, 40);
         Report("(" + MySeed["player"]["name"].Value + ") Attacked (21,1)", "Fought:60", " / 40", "Fought:40", " / 20");
         JsonObject theirs = Post(g, "newShowMarchReportsList", "device-2", other, ("maxId", 0))["arReports"].AsObject();
         Assert.Equal(((long)Me, 4L), (N(theirs.Single().Value["side1PlayerId"]), N(theirs.Single().Value["marchType"])));
@@ -228,6 +233,18 @@ public class MarchTests : IDisposable
         TileInfo(g, "l_21_t_1");
         Assert.True(g.Click("Attack"));
         Wait(g, () => MenuMgr.instance.GetCurMenu() is MarchMenu);
+
+        // The barbarian camp of level 7 at (21,4) (the server's wild land), the map drawn up to it: its info shows its
+        // might; its 140 defenders beat the 40, 20 fall on each side, and the camp's report is in the messages.
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("btnClose"));
+        g.RunUntilIdle(600, 30);
+        g.Drag(320, 700, 320, 400);
+        g.RunUntilIdle(600, 30);
+        TileInfo(g, "l_21_t_4");
+        Assert.True(Shown("Label", "Barbarian Camp(Lv 7)") && Shown("Label", "Might: 49,000"), g.Screen());
+        AttackFromTheInfo("(21,4)", 40, 20);
+        Report("(" + MySeed["player"]["name"].Value + ") Attacked (21,4) - Barbarian Camp Lv 7", "Fought:40", " / 20", "Fought:140", " / 120");
     }
 
     // The operator gave the player the grassland at (2,3) (held by the city) and two 1-minute hourglasses.
