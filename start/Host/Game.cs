@@ -23,15 +23,15 @@ namespace GameHost {
             DataFolder = dataFolder;
             Directory.CreateDirectory(dataFolder);
             Port = FreePort();
-            SocketPort = FreePort();
             server = new GameServer.Server(Port, Path.Combine(dataFolder, "server-state.json"));
             // The server's clock runs with the game's time (the frames'), from the clock's time at the start or
             // the state's last time where that is later (the game's time runs ahead of the clock).
             long start = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeSeconds(), server.LastTime);
             GameServer.Server.Clock = () => start + (long)Time.time;
             server.Start();
-            socket = new GameServer.SocketServer(SocketPort);
+            socket = new GameServer.SocketServer(0);
             socket.Start();
+            SocketPort = socket.Port;
             GameServer.Server.SocketPort = SocketPort;
         }
 

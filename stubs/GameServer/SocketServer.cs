@@ -40,6 +40,9 @@ namespace GameServer {
             listener = new TcpListener(IPAddress.Loopback, port);
         }
 
+        /// <summary>The port it listens on (the one the system gave, where it was made with port 0).</summary>
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
         /// <summary>Listens on 127.0.0.1:port; connections are accepted and served on background threads.</summary>
         public void Start() {
             listener.Start();
