@@ -217,8 +217,9 @@ namespace GameHost {
             Field(view, "parentMenu").SetValue(view, view.GetComponent<NGUIMenuPane>());
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
             var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
-            // The learn page's view is on the page that slides in and out (hidden on the way back to the skills).
+            // Each page's view is on the page that slides in and out (hidden on the way back to the skills or to the other page).
             enroll.transform.parent = ((Component)F(view, "learnSkillRect")).transform;
+            upgradeView.transform.parent = ((Component)F(view, "upgradeSkillRect")).transform;
             var learn = (UIButton)F(enroll, "btnEnroll");
             learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");

@@ -344,7 +344,7 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The page's Buy buys a Skill Scroll for its 50 gems.
             Assert.Contains("UILabel \"Owned: 0\"", g.Game.Screen());
             long gems = GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject());
-            Assert.True(g.Game.Click("btnBuyItem"));
+            Assert.True(g.Game.Click("Buy"));
             Assert.True(g.Game.RunUntil(() => Items(g.ServerPlayer()["seed"].AsObject(), 3001) == 1, 600));
             Assert.Equal(gems - 50, GameServer.City.Gems(g.ServerPlayer()["seed"].AsObject()));
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"Owned: 1\""), 300));
