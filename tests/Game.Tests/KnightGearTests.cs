@@ -140,6 +140,12 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             g.GiveItem(3101, 2);
             OpenKnights("Sir Aldric", "Skills");
             g.Game.RunUntilIdle(600, 10);
+            // Another knight's learn page opened and left first (its home button hides it, its Buy with it): the upgrade page's Buy below is its own.
+            Assert.True(g.Game.Click("btnLearning"));
+            g.Game.RunUntilIdle(600, 60);
+            Assert.True(g.Game.Click("homeBtn"));
+            g.Game.RunUntilIdle(600, 60);
+            Assert.DoesNotContain("<btnBuyItem>", g.Game.Screen());
             Assert.True(g.Game.Click("btnUpgrade"));
             g.Game.RunUntilIdle(600, 10);
             Assert.True(g.Game.Click("Level Up"));
