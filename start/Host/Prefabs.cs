@@ -136,6 +136,9 @@ namespace GameHost {
                 var board = view.leaderBoard;
                 foreach (var (button, method) in new[] { (board.btnGotoFirstPages, "GotoFirstPage"), (board.btnPreviousPage, "GotoPreviousPage"), (board.btnNextPage, "GotoNextPage"), (board.btnGotoLastPage, "GoToLastPage") })
                     button.onClick.Add(new EventDelegate(board, method));
+                // and by the page typed into its field, which takes a tap (the focus).
+                UIEventListener.Get(board.inputPage.gameObject);
+                board.inputPage.onSubmit.Add(new EventDelegate(board, "OnGotoPageButtonClick"));
                 view.combatScore.gameObject.SetActive(false);
                 view.confirmWindow_payChance.gameObject.SetActive(false);
             }

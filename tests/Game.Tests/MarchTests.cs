@@ -504,6 +504,15 @@ public class MarchTests : IDisposable
         Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
         Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
         Assert.DoesNotContain("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
+        // A page typed into the page field shows; one past the last shows the last.
+        Assert.True(g.Click("inputPage"));
+        g.Type("1");
+        Wait(g, () => g.Screen().Contains("UILabel \"1\" <lbCurrentPage>"));
+        Assert.Contains("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
+        g.Type("99");
+        Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
+        Assert.Contains("UIInput \"2\" (focused) <inputPage>", g.Screen());
+        Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
         // The two attacks left, the pane still open: after the last one Attack is off.
         for (int left = 1; left >= 0; left--)
         {
