@@ -138,6 +138,7 @@ namespace GameHost {
                     button.onClick.Add(new EventDelegate(board, method));
                 view.combatScore.gameObject.SetActive(false);
                 view.confirmWindow_payChance.gameObject.SetActive(false);
+                view.bossMessage.textList.gameObject.AddComponent<UILabel>();
             }
             // The world merge's rules: its tab view's two tabs, the rules' page (its text as its prefab's) and the plans' schedule (its
             // list's rows on its table), which shows first (it lays its rows out while shown).

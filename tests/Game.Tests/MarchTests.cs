@@ -469,6 +469,9 @@ public class MarchTests : IDisposable
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
         Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
+        // The other's two attacks' lines on the server's board, as its game posts them.
+        for (int i = 0; i < 2; i++)
+            Assert.True((bool)Post(g, "worldBossSendMessage", "device-2", other, ("eventId", 7), ("ctype", 1), ("comment", "Player" + other + " attacked the world boss."))["ok"]);
         bool updated = false;
         UpdateSeed.instance().update_seed_ajax(true, new DelegateCallable(new Action(() => updated = true)));
         Wait(g, () => updated);
@@ -481,6 +484,10 @@ public class MarchTests : IDisposable
         Assert.Contains("UILabel \"World Boss\" <titleLab>", g.Screen());
         Assert.DoesNotContain("<btnBuyChance>", g.Screen());
         Assert.DoesNotContain("UILabel \"0\" <lbScore>", g.Screen());
+        // The board's lines show one after another: the first 30 seconds after the page opens, the next 10 seconds later.
+        int Lines() => System.Text.RegularExpressions.Regex.Matches(g.Screen(), "Player" + other + " attacked the world boss.").Count;
+        Wait(g, () => Lines() == 1);
+        Wait(g, () => Lines() == 2, 310);
         var model = ((fortress.WorldBoss.WorldBossMenuPane)MenuMgrCS.getInstance().GetCurNGUIMenu()).GetController().model;
         SendMarch(g, () => Assert.True(g.Click("btnAttackBoss")), 40).btn_next.Click(null);
         Wait(g, () => ServerMarches(g).Count == 1);
