@@ -111,7 +111,8 @@ namespace GameHost {
                 ok.onClick.Add(new EventDelegate((MonoBehaviour)worldConfirm, "OnOk"));
                 Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
             }
-            // The world boss's ranking pages by its First, Previous, Next and Last buttons, as its prefab joins them; its score
+            // The world boss's ranking pages by its First, Previous, Next and Last buttons, as its prefab joins them, and by the page
+            // typed into its field (which takes a tap); its message lines' list has its label; its score
             // and buy-an-attack windows start hidden (their openers show them), and so does the confirmation of a cheer that replaces
             // the bonus in force, with its words and its OK and Cancel buttons. Its wheel's eight places of sectors, each turned to its
             // slice, and the sector it copies into them, a prefab of its own, with its bonus kinds' colours; its top speed a turn of 30
@@ -136,7 +137,6 @@ namespace GameHost {
                 var board = view.leaderBoard;
                 foreach (var (button, method) in new[] { (board.btnGotoFirstPages, "GotoFirstPage"), (board.btnPreviousPage, "GotoPreviousPage"), (board.btnNextPage, "GotoNextPage"), (board.btnGotoLastPage, "GoToLastPage") })
                     button.onClick.Add(new EventDelegate(board, method));
-                // and by the page typed into its field, which takes a tap (the focus).
                 UIEventListener.Get(board.inputPage.gameObject);
                 board.inputPage.onSubmit.Add(new EventDelegate(board, "OnGotoPageButtonClick"));
                 view.combatScore.gameObject.SetActive(false);
@@ -221,11 +221,9 @@ namespace GameHost {
             Field(view, "parentMenu").SetValue(view, view.GetComponent<NGUIMenuPane>());
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
             var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
-            // Each page's view is on the page that slides in and out (hidden until it is opened, and on the way back to the skills or to the other page).
+            // Each page's view is on the page that slides in and out (hidden on the way back to the skills or to the other page).
             enroll.transform.parent = ((Component)F(view, "learnSkillRect")).transform;
             upgradeView.transform.parent = ((Component)F(view, "upgradeSkillRect")).transform;
-            enroll.transform.parent.gameObject.SetActive(false);
-            upgradeView.transform.parent.gameObject.SetActive(false);
             var learn = (UIButton)F(enroll, "btnEnroll");
             learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");

@@ -452,9 +452,9 @@ public class MarchTests : IDisposable
 
     // The world boss event 7 (the event center's type 15), running: the seed's update shows the chrome's world boss
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
-    // counts the troops on the boss's board, the player above another who hit it with 25 and five who hit it less; rank 1 wins
+    // counts the troops on the boss's board, the player above another who hit it with 25 and fourteen who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
-    // ranks a page). Attack follows the attacks left while the screen is open. A paid cheer and a free one (the event names no
+    // ranks a page) and to a typed one. Attack follows the attacks left while the screen is open. A paid cheer and a free one (the event names no
     // cheer item: the server's, the gamble token a new player owns) each turn the wheel to the sector the server chose, which
     // shows its bonus (the second over the first's, confirmed). Its head's home button closes it; it opens again with the bonus in force and its rows, and closes
     // again; with no attacks left, Attack opens nothing, and Buy opens the buy window.
@@ -465,7 +465,7 @@ public class MarchTests : IDisposable
         g.Server.Edit(s => GameServer.KnightsSeed.Obj(s, "events")["7"] = JsonNode.Parse(
             @"{""eventId"":7,""eventType"":15,""isCrossWorld"":0,""startTime"":0,""endTime"":4000000000,""rewards"":{""1"":{""i1"":2}},
             ""config"":{""buff"":{""1"":[1,5],""2"":[2,10],""3"":[3,15],""4"":[4,20],""5"":[1,25],""6"":[2,30],""7"":[3,35],""8"":[4,40]}}}"));
-        g.Server.Edit(s => s["worldBossEvents"] = JsonNode.Parse(@"{""7"":{""damage"":{""1"":1,""2"":2,""3"":3,""4"":4,""5"":5}}}"));
+        g.Server.Edit(s => s["worldBossEvents"] = JsonNode.Parse(@"{""7"":{""damage"":{" + string.Join(",", Enumerable.Range(1, 14).Select(i => $"\"{i}\":{i}")) + "}}}"));
         int other = SignUp(g, "device-2"), otherCity = other * 10 + 1;
         g.Server.Edit(s => s["players"][other.ToString()]["seed"]["units"]["city" + otherCity]["unt2"] = 25);
         Assert.True((bool)Post(g, "worldBossMarch", "device-2", other, ("cid", otherCity), ("u2", 25), ("eventId", 7))["ok"]);
@@ -511,15 +511,15 @@ public class MarchTests : IDisposable
         Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
         Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
         Assert.DoesNotContain("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
-        // A page typed into the page field shows; one past the last shows the last.
+        // A page typed into the page field shows; one past the last shows the last (16 ranks, four pages).
         Assert.True(g.Click("inputPage"));
-        g.Type("1");
-        Wait(g, () => g.Screen().Contains("UILabel \"1\" <lbCurrentPage>"));
-        Assert.Contains("UILabel \"Player" + other + "\" <lbPlayerName>", g.Screen());
+        g.Type("3");
+        Wait(g, () => g.Screen().Contains("UILabel \"3\" <lbCurrentPage>"));
+        Assert.Contains("UILabel \"11\" <lbRank>", g.Screen());
         g.Type("99");
-        Wait(g, () => g.Screen().Contains("UILabel \"2\" <lbCurrentPage>"));
-        Assert.Contains("UIInput \"2\" (focused) <inputPage>", g.Screen());
-        Assert.Contains("UILabel \"7\" <lbRank>", g.Screen());
+        Wait(g, () => g.Screen().Contains("UILabel \"4\" <lbCurrentPage>"));
+        Assert.Contains("UIInput \"4\" (focused) <inputPage>", g.Screen());
+        Assert.Contains("UILabel \"16\" <lbRank>", g.Screen());
         // The two attacks left, the pane still open: after the last one Attack is off.
         for (int left = 1; left >= 0; left--)
         {
