@@ -221,9 +221,11 @@ namespace GameHost {
             Field(view, "parentMenu").SetValue(view, view.GetComponent<NGUIMenuPane>());
             ((UIButton)F(slot, "btnLearning")).onClick.Add(new EventDelegate(slot, "OpenLearnSkill"));
             var enroll = (fortress.Views.GeneralSkill.SkillLearning.EnrollView)F(view, "enrollView");
-            // Each page's view is on the page that slides in and out (hidden on the way back to the skills or to the other page).
+            // Each page's view is on the page that slides in and out (hidden until it is opened, and on the way back to the skills or to the other page).
             enroll.transform.parent = ((Component)F(view, "learnSkillRect")).transform;
             upgradeView.transform.parent = ((Component)F(view, "upgradeSkillRect")).transform;
+            enroll.transform.parent.gameObject.SetActive(false);
+            upgradeView.transform.parent.gameObject.SetActive(false);
             var learn = (UIButton)F(enroll, "btnEnroll");
             learn.onClick.Add(new EventDelegate(view, "ReqLearnSkill"));
             Words(Child(learn.gameObject, "label").AddComponent<UILabel>(), "KSkill.Learn");
