@@ -25,7 +25,8 @@ public class UIToggle : UIWidgetContainer {
         if (mStarted) return;
         mIsActive = !startsActive;
         mStarted = true;
-        Set(startsActive, false);
+        // The starting state is applied as a change: onChange hears it.
+        Set(startsActive, true);
     }
 
     void OnClick() {
