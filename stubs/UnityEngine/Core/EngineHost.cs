@@ -62,22 +62,29 @@ namespace UnityEngine {
             DestroyQueued();
             LoadQueuedLevels();
             Time.Advance(FrameTime);
-            foreach (var b in behaviours.ToArray())
-                if (Runs(b) && !b.started) {
-                    b.started = true;
-                    if (Messages.Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
-                }
+            Starts();
             FixedUpdates();
             Call("Update");
             Scheduler.RunTimers();
             Scheduler.Run(false);
             Call("LateUpdate");
+            // What the frame's updates, Invokes and coroutines activated starts before the frame ends (the engine's delayed
+            // Start calls run after LateUpdate, before it renders), not only at the next frame.
+            Starts();
             // What the frame destroyed goes before the GUI draws (the engine's destroys are done
             // before it renders), and what the GUI and the frame's end destroyed after it.
             DestroyQueued();
             GUIHost.Frame();
             Scheduler.Run(true);
             DestroyQueued();
+        }
+
+        static void Starts() {
+            foreach (var b in behaviours.ToArray())
+                if (Runs(b) && !b.started) {
+                    b.started = true;
+                    if (Messages.Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+                }
         }
 
         internal static bool Runs(MonoBehaviour b) => !b.destroyed && b.live;
