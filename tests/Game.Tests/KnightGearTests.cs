@@ -140,6 +140,10 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             g.GiveItem(3101, 2);
             OpenKnights("Sir Aldric", "Skills");
             g.Game.RunUntilIdle(600, 10);
+            // The bare list shows neither slide page (nor their buttons) before one is opened.
+            Assert.DoesNotContain("<btnBuy", g.Game.Screen());
+            Assert.DoesNotContain("<btnEnroll>", g.Game.Screen());
+            Assert.False(g.Game.Click("Buy"));
             // Another knight's learn page opened and left first (its home button hides it, its Buy with it): the upgrade page's Buy below is its own.
             Assert.True(g.Game.Click("btnLearning"));
             g.Game.RunUntilIdle(600, 60);
