@@ -112,7 +112,7 @@ namespace GameHost {
                 Words(Child(ok.gameObject, "label").AddComponent<UILabel>(), "Common.OK_Button");
             }
             // The world boss's ranking pages by its First, Previous, Next and Last buttons, as its prefab joins them, and by the page
-            // typed into its field (which takes a tap); its message lines' list has its label; its score
+            // typed into its field (which takes a tap and digits only); its message lines' list has its label; its score
             // and buy-an-attack windows start hidden (their openers show them), and so does the confirmation of a cheer that replaces
             // the bonus in force, with its words and its OK and Cancel buttons. Its wheel's eight places of sectors, each turned to its
             // slice, and the sector it copies into them, a prefab of its own, with its bonus kinds' colours; its top speed a turn of 30
@@ -138,6 +138,7 @@ namespace GameHost {
                 foreach (var (button, method) in new[] { (board.btnGotoFirstPages, "GotoFirstPage"), (board.btnPreviousPage, "GotoPreviousPage"), (board.btnNextPage, "GotoNextPage"), (board.btnGotoLastPage, "GoToLastPage") })
                     button.onClick.Add(new EventDelegate(board, method));
                 UIEventListener.Get(board.inputPage.gameObject);
+                board.inputPage.validation = UIInput.Validation.Integer;
                 board.inputPage.onSubmit.Add(new EventDelegate(board, "OnGotoPageButtonClick"));
                 view.combatScore.gameObject.SetActive(false);
                 view.confirmWindow_payChance.gameObject.SetActive(false);

@@ -454,7 +454,7 @@ public class MarchTests : IDisposable
     // button, which opens the boss's screen with its ranking, whose attack button opens the march, whose score shows. The server
     // counts the troops on the boss's board, the player above another who hit it with 25 and fourteen who hit it less; rank 1 wins
     // two of item 1. Its score and buy-an-attack windows show only when opened; the ranking pages to its second page (five
-    // ranks a page) and to a typed one. Attack follows the attacks left while the screen is open. A paid cheer and a free one (the event names no
+    // ranks a page) and to a typed one (letters typed keep the page). Attack follows the attacks left while the screen is open. A paid cheer and a free one (the event names no
     // cheer item: the server's, the gamble token a new player owns) each turn the wheel to the sector the server chose, which
     // shows its bonus (the second over the first's, confirmed). Its head's home button closes it; it opens again with the bonus in force and its rows, and closes
     // again; with no attacks left, Attack opens nothing, and Buy opens the buy window.
@@ -519,6 +519,11 @@ public class MarchTests : IDisposable
         g.Type("99");
         Wait(g, () => g.Screen().Contains("UILabel \"4\" <lbCurrentPage>"));
         Assert.Contains("UIInput \"4\" (focused) <inputPage>", g.Screen());
+        Assert.Contains("UILabel \"16\" <lbRank>", g.Screen());
+        // Letters typed there are refused: the field is left empty and the page shown stays.
+        g.Type("abc");
+        Assert.Contains("UIInput \"\" (focused) <inputPage>", g.Screen());
+        Assert.Contains("UILabel \"4\" <lbCurrentPage>", g.Screen());
         Assert.Contains("UILabel \"16\" <lbRank>", g.Screen());
         // The two attacks left, the pane still open: after the last one Attack is off.
         for (int left = 1; left >= 0; left--)

@@ -51,13 +51,14 @@ public static class NGUIHost {
         return true;
     }
 
-    // Types text into the input on the object (selects it, sets its value) and submits it.
+    // Types text into the input on the object (selects it, sets its value) and submits it; an exception of what the submit
+    // calls is reported as the engine does for a handler (see EngineHost.Report), and the program goes on.
     public static bool Type(GameObject go, string text) {
         var input = go != null ? go.GetComponent<UIInput>() : null;
         if (input == null || !CanReceive(go)) return false;
         UICamera.selectedObject = go;
         input.value = text;
-        input.Submit();
+        try { input.Submit(); } catch (System.Exception e) { EngineHost.Report(e); }
         return true;
     }
 

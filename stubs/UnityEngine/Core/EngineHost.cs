@@ -132,7 +132,7 @@ namespace UnityEngine {
             Resources.Reset();
         }
 
-        internal static void Report(Exception e) {
+        public static void Report(Exception e) {
             Debug.LogException(e);
             if (RethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
         }
