@@ -16,7 +16,7 @@ public class UIToggle : UIWidgetContainer {
         get => mStarted ? mIsActive : startsActive;
         set {
             if (!mStarted) startsActive = value;
-            else if (group == 0 || value || optionCanBeNone) Set(value, true);
+            else if (group == 0 || value || optionCanBeNone) Set(value);
         }
     }
     public bool isChecked { get => value; set => this.value = value; }
@@ -26,20 +26,20 @@ public class UIToggle : UIWidgetContainer {
         mIsActive = !startsActive;
         mStarted = true;
         // The starting state is applied as a change: onChange hears it.
-        Set(startsActive, true);
+        Set(startsActive);
     }
 
     void OnClick() {
         if (enabled) value = !value;
     }
 
-    void Set(bool state, bool notify) {
+    void Set(bool state) {
         if (mIsActive == state) return;
         if (state && group != 0)
             foreach (var other in FindObjectsOfType<UIToggle>())
-                if (other != this && other.group == group && other.mStarted && other.mIsActive) other.Set(false, true);
+                if (other != this && other.group == group && other.mStarted && other.mIsActive) other.Set(false);
         mIsActive = state;
         if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
-        if (notify) EventDelegate.Execute(onChange);
+        EventDelegate.Execute(onChange);
     }
 }
