@@ -74,7 +74,7 @@ namespace  Assets.Script.Common {
             try
             {
                 // Passing false overwrites any existing file. A serialization failure is
-                // swallowed, which can leave the file truncated.
+                // rethrown after the writer is closed, and the file may be left truncated.
                 writer = new StreamWriter(path, false);
                 XmlSerializer xmlSer = new XmlSerializer(typeof(T));
                 xmlSer.Serialize(writer, data);
@@ -84,6 +84,7 @@ namespace  Assets.Script.Common {
             {
                 if (writer != null)
                     writer.Close();
+                throw;
             }
         }
 
