@@ -103,6 +103,7 @@ namespace Assets.Script.fortress.Views.ChooseRace
 		public void InitTouchData()
 		{
 			this._startX = Input.mousePosition.x;
+			this._currentX = this._startX;
 			this._startTransformX = RaceAreaGameObject.transform.position.x;
 		}
 
