@@ -74,11 +74,12 @@ public class GUIParRender : SingletonMonoBehaviour<GUIParRender> {
     }
 
     /// <summary>
-    /// Removing an id does not destroy its GameObject; removing the last one destroys this whole
+    /// Removing an id destroys its GameObject; removing the last one destroys this whole
     /// renderer.
     /// </summary>
     public void DeletePar(int parId) {
         if (mId2ParGo.ContainsKey(parId)) {
+            GameObject.Destroy(mId2ParGo[parId]);
             mId2ParGo.Remove(parId);
         }
 
