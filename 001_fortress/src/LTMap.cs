@@ -63,7 +63,13 @@ public class LTMap : MonoBehaviour
 		{
 			if (this.spriteCollectionInstList == null)
 			{
+				List<int> savedKeyList = this.spriteCollectionKeyList;
 				this.RebuildSpriteCollectionInstList();
+				if (savedKeyList != null && this.spriteCollectionInstList != null &&
+				    savedKeyList.Count >= this.spriteCollectionInstList.Count)
+				{
+					this.spriteCollectionKeyList = savedKeyList;
+				}
 			}
 			return this.spriteCollectionInstList;
 		}
@@ -322,8 +328,8 @@ public class LTMap : MonoBehaviour
 	
 	public int CalcChunkIndexByColRow(int col, int row)
 	{
-		// The row stride is numberOfRow: with numberOfRow 3, column 1 of row 2 is index 7.
-		return this.numberOfRow * row + col;	
+		// The row stride is numberOfCol: with numberOfCol 3, column 1 of row 2 is index 7.
+		return this.numberOfCol * row + col;	
 	}
 	
 
