@@ -147,7 +147,7 @@ public static class LTMapBuilder {
 					// An empty layer clears game data for every chunk, whatever the chunk itself
 					// reports.
 					bool deleteChunk = layer.IsEmpty || (chunk.IsEmpty == true);
-					if (editMode) {
+					if (editMode && layer.gameObject != null) {
 						deleteChunk = false; // no deletion during edit mode
 					}
 
@@ -201,6 +201,9 @@ public static class LTMapBuilder {
 
 	public static int ChangeTileIdFromRawTile(int rawTile, int newTileId) {
 		// newTileId must fit in the low 24 bits, or its high bits would merge into the flags.
+		if (rawTile == -1) {
+			return newTileId;
+		}
 		int flags = rawTile & ~tileMask;
 		return flags | newTileId;
 	}
@@ -279,6 +282,14 @@ public static class LTMapBuilder {
 					continue;
 				}
 				SpawnPrefabsForChunk(tileMap, chunk, layerId, chunkId, layerInfo.tilePileOrder, newPrefabInstanceList);
+			}
+		}
+
+		if (tileMap.prefabInstanceList != null) {
+			foreach (LTMap.LTPrefabInstance oldInst in tileMap.prefabInstanceList) {
+				if (oldInst.instance != null && !newPrefabInstanceList.Exists(p => p.instance == oldInst.instance)) {
+					tk2dUtil.DestroyImmediate(oldInst.instance);
+				}
 			}
 		}
 
