@@ -17,7 +17,7 @@ public static class LogStack {
     public static string Logstring {
         get {
             StringBuilder sb = new StringBuilder();
-            foreach(string s in Logs) {
+            foreach(string s in Logs ?? new Queue<string>()) {
                 sb.AppendLine(s);
                 // A blank line separates entries in the joined text.
                 sb.AppendLine();
