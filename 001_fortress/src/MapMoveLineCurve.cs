@@ -494,7 +494,7 @@ public class MapMoveLineCurve : MonoBehaviour
 
         uint curSize = 0;
         // Interior points share the middle 0.6 of the texture. With m_beierSize 10, length is
-        // 0.075 and k 4 maps to u 0.5. The first and last segments are pinned to 0–0.2 and 0.8–1,
+        // 0.075 and k 4 maps to u 0.425. The first and last segments are pinned to 0–0.2 and 0.8–1,
         // so the outer fifth of the texture always covers exactly one segment at each end.
         float length = (1.0f - (0.2f + 0.2f)) / ((float)m_beierSize - 2);
         float start = 0.2f;
@@ -546,7 +546,7 @@ public class MapMoveLineCurve : MonoBehaviour
                 }
                 else
                 {
-                    m_lineUv[curSize] = new Vector2(start + k * length, j * sizeHeight);
+                    m_lineUv[curSize] = new Vector2(start + (k - 1) * length, j * sizeHeight);
                     curSize +=1;
                 }
             }
@@ -600,7 +600,7 @@ public class MapMoveLineCurve : MonoBehaviour
                 }
                 else
                 {
-                    m_shadowUv[curSize] = new Vector2(start + k * length, j * sizeHeight);
+                    m_shadowUv[curSize] = new Vector2(start + (k - 1) * length, j * sizeHeight);
                     curSize += 1;
                 }
             }
