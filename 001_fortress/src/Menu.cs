@@ -134,6 +134,8 @@ public class Menu:UIObject ,IMenu{
 		
 		
 		GUI.EndGroup();
+		GUI.matrix = saveMatrix;
+		GUI.color = temp;
 		return -1;
 	}
 	
@@ -179,6 +181,8 @@ public class Menu:UIObject ,IMenu{
 				DrawItem();
 				
 				GUI.EndGroup();
+				GUI.matrix = tempMatrix;
+				GUI.color = tempColor;
 				return -1;
 			}
 			
