@@ -190,8 +190,12 @@ public sealed class NGUIMenuPanesMenu : Menu
             {
                 this.PopMenuPane();
             };
-            menuPane.RegistHideEndEvt(this.OnPaneHideEnd);
 
+        }
+        fortress.Views.Common.NGUIPaneBase paneBase = obj.GetComponent<fortress.Views.Common.NGUIPaneBase>();
+        if (paneBase != null)
+        {
+            paneBase.RegistHideEndEvt(this.OnPaneHideEnd);
         }
     }
 
