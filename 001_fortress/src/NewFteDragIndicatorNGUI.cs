@@ -82,7 +82,7 @@ public class NewFteDragIndicatorNGUI : NewFteWidgetBase
     {
         if (mFteDisplayData.traceObjGo != null)
         {
-            Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(this.transform, dragColliderArea.transform);
+            Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(this.transform, mFteDisplayData.traceObjGo.transform);
             dragColliderArea.transform.localPosition = bounds.center;
             dragColliderArea.SetDimensions((int)bounds.size.x + 32, (int)bounds.size.y + 32);
             dragColliderArea.transform.localPosition = bounds.center;
