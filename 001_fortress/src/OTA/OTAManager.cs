@@ -316,6 +316,8 @@ namespace OTA
                     }
                 }
             }
+            if (!HaveBundleLoaded(name))
+                loadHandles.Remove(name);
         }
 
         void OnBundleLoaded(string name, int version)
@@ -366,6 +368,7 @@ namespace OTA
                 SetBundleLatestVersion(name, -1);
                 SetBundleVersion(name, -1);
             }
+            loadHandles.Remove(name);
         }
 
         public void CheckAndUpdateBundle(string name, int version)
