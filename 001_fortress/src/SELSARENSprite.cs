@@ -355,7 +355,7 @@ public class SELSARENSprite {
         // cached entries, and missing names are never cached.
         if (cachedModuleUV[moduleName] == null)
         {
-            Rect rect = GetAbsolutiveSourceRect(moduleName);
+            Rect rect = GetModuleRect(moduleName);
             // Missing modules return an all-zero rect, which also covers a sprite placed at 0,0
             // with zero size.
             if (rect.x == 0 && rect.y == 0 && rect.width == 0 && rect.height == 0)
@@ -363,8 +363,8 @@ public class SELSARENSprite {
 
             float x = rect.x / width + 1f *edge / width;
             // V is flipped because texture UV origin is bottom-left while atlas rects count from
-            // the top. edge is the same value as border, so the trim is applied again here after
-            // GetAbsolutiveSourceRect.
+            // the top. edge is the same value as border, so the trim is applied here to the
+            // untrimmed rect from GetModuleRect.
             float y = (height - rect.y - rect.height) / height + 1f*edge / height;
             float w = rect.width / width - 2f*edge/width;
             float h = rect.height / height - 2f*edge/height;
