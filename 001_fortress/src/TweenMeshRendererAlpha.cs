@@ -53,6 +53,7 @@ public class TweenMeshRendererAlpha : MonoBehaviour
 			}
 			yield return 0;
 		}
+		yield return 0;
 		StartCoroutine ( Co_AlphaAnimation ());
 	}
 }
