@@ -64,10 +64,13 @@ public class TweenNGUILabelNum : DebugAbleNGUITweener
 			tween = label.gameObject.AddComponent<TweenNGUILabelNum>();
 		}
 		tween.label = label;
-		// A zero or negative duration jumps straight to the end. Only the label is set on that
-		// path, so the stored from, to and format are used, not the arguments.
+		// A zero or negative duration jumps straight to the end, using the given from, to and
+		// format.
 		if (duration <= 0f)
 		{
+			tween.fromVal = from;
+			tween.toVal = to;
+			tween.stringFormat = stringFormat;
 			tween.Sample(1f, true);
 			tween.enabled = false;
 		}
