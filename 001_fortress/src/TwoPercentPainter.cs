@@ -24,10 +24,10 @@ public class TwoPercentPainter
             }
             _percent = value;
 
-            // Values above 1 are clamped to 1, and negatives are kept as they are. Only a positive
-            // value sets the update flag.
+            // Values above 1 are clamped to 1, and negatives are kept as they are. Any accepted
+            // change sets the update flag.
             if (_percent > 1) _percent = 1;
-            if (_percent > 0) _needUpdate = true;
+            _needUpdate = true;
         }
     }
 
