@@ -341,9 +341,11 @@ namespace fortress.Controllers.AllianceWar.Replay.PlayMaker
 
         /// <summary>
         /// Static cache shared by every instance: the round map is rebuilt only when the round
-        /// changes, so many entities in one round rebuild it once.
+        /// or the replay changes, so many entities in one round rebuild it once.
         /// </summary>
         private static int cachedRound = -1;
+        
+        private static ReplayData cachedData;
         
         private static IDictionary<string, int> roundResultMap = new Dictionary<string, int>();
 
@@ -362,9 +364,8 @@ namespace fortress.Controllers.AllianceWar.Replay.PlayMaker
             if(data != null)
             {
                 int currentRound = data.GetRoundCount() - roundLeft.Value;
-                // A different replay with the same round number reuses the stale map, since only
-                // the round is compared.
-                if(cachedRound != currentRound)
+                // Both the round and the replay are compared, so a different replay rebuilds the map.
+                if(cachedRound != currentRound || cachedData != data)
                 {
                     RebuildRoundResultMap(currentRound, data);
                 }
@@ -390,6 +391,7 @@ namespace fortress.Controllers.AllianceWar.Replay.PlayMaker
             Debug.Log("Rebuild for round " + round);
             roundResultMap.Clear();
             cachedRound = round;
+            cachedData = replayData;
             if(replayData != null)
             {
                 IList<EntityRoundData> roundData = replayData.GetRoundData(round);
