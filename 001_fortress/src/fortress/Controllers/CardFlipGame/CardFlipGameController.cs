@@ -67,6 +67,12 @@ namespace fortress.Controllers.CardFlipGame {
             UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
         }
 
+        void OnEnable()
+        {
+            UnRegistGameTimeUp();
+            RegistGameTimeUp();
+        }
+
         void OnDisable()
         {
             UnRegistGameTimeUp();
@@ -445,6 +451,7 @@ namespace fortress.Controllers.CardFlipGame {
         void OnReqOpenNewGame(bool isOk)
         {
             if (this == null) { return; }
+            if (!isOk) { return; }
 
             ClearGameData();
             IsInGame = true;
