@@ -218,14 +218,14 @@ namespace fortress.Controllers.CardFlipGame
                     // A first card already recorded by the reveal-only branch is not added twice.
                     // Here the second card is appended before it, so pair order within the list is
                     // reversed.
-                    if (!mFaceUpPoses.Contains(firstFlipPos))
+                    if (firstFlipPos != 0 && !mFaceUpPoses.Contains(firstFlipPos))
                     {
                         mFaceUpPoses.Add(firstFlipPos);
                     }
                 }
                 else
                 {
-                    if (mFaceUpPoses.Contains(firstFlipPos))
+                    if (firstFlipPos == 0 || mFaceUpPoses.Contains(firstFlipPos))
                     {
                         // On a miss this removes the last entry, which is assumed to be the
                         // pending first card, so both cards end up face down.
