@@ -26,8 +26,8 @@ namespace fortress.Controllers.Jewel {
         #region implemented abstract members of FsmStateAction
 
         public override void OnEnter() {
-            if ( selectedItem != null ) {
-                // Reads selectedItem.Value without a null check, so an empty variable throws here.
+            if ( selectedItem != null && selectedItem.Value != null ) {
+                // An empty variable sends no event and falls through to Finish below.
                 EmbedSocketWidget embedSocketItem = selectedItem.Value.GetComponent< EmbedSocketWidget >();
                 if ( embedSocketItem != null ) {
                     switch ( embedSocketItem.socketState ) {
