@@ -74,7 +74,7 @@ namespace fortress.DataClasses.Mount
 
 		/// <summary>
 		/// Missing mounts sort last. Otherwise order is higher level first, then higher exp, then
-		/// lower uid. Equal uids return 1.
+		/// lower uid. Equal uids return 0.
 		/// </summary>
 		public static int MountItemSortFunc(int mountUid1, int mountUid2)
 		{
@@ -82,7 +82,7 @@ namespace fortress.DataClasses.Mount
 			var mountByUniqueId2 = SingletonMonoBehaviour<MountManager>.Instance.GetMountByUniqueId(mountUid2);
 			if (mountByUniqueId == null)
 			{
-				return 1;
+				return mountByUniqueId2 == null ? 0 : 1;
 			}
 			if (mountByUniqueId2 == null)
 			{
@@ -108,7 +108,7 @@ namespace fortress.DataClasses.Mount
 			{
 				return -1;
 			}
-			return 1;
+			return mountUid1 == mountUid2 ? 0 : 1;
 		}
 	}
 }
