@@ -102,7 +102,13 @@ public class GDS {
     // 从Json载入GDS
     protected GDSData<T> ParseDataFromJson<T>(string content) {
         if (content != null) {
-            GDSData<T> res = JsonFx.Json.JsonReader.Deserialize(content, typeof(GDSData<T>)) as GDSData<T>;
+            GDSData<T> res = null;
+            try {
+                res = JsonFx.Json.JsonReader.Deserialize(content, typeof(GDSData<T>)) as GDSData<T>;
+            }
+            catch (Exception) {
+                return null;
+            }
             // A payload with ok false, no data or an empty table counts as a failure, so an empty
             // download never replaces the bundled data.
             if (res != null && res.ok && res.dictionary != null && res.dictionary.Count > 0) {
@@ -172,11 +178,12 @@ public class GDS {
                 gdsList = JSONParse.Instance().Parse(gdsStr);
             }
             catch (Exception ex) {
-                // A downloaded file that fails to parse is deleted, so the next load goes back to
-                // the bundled copy.
+                // A downloaded file that fails to parse is deleted, and the bundled copy is read
+                // instead.
                 if (finfo.Exists) {
                     File.Delete(FileName);
                 }
+                packageStr = TextureMgrCS.instance().LoadText(fileName, TexturePath.DATA).text;
                 gdsList = JSONParse.Instance().Parse(packageStr);
             }
         }
