@@ -128,6 +128,11 @@ namespace fortress
             {
                 //文件不存在，从Resources目录下加载
                 TextAsset textAsset = Resources.Load(ResourceFilePath()) as TextAsset;
+                if (null == textAsset)
+                {
+                    Debug.Log("Load protoBuf GDS resource failed! " + ResourceFilePath());
+                    return;
+                }
                 ParseGDSData(textAsset.bytes);
             }
             else
