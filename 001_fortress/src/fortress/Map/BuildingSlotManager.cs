@@ -274,6 +274,9 @@ namespace fortress.Map {
             if (slotBuilding == null) {
                 slotBuilding = this.InitSlotBuilding(slotId);
             }
+            if (slotBuilding == null) {
+                return null;
+            }
             // GetBuildingInfo returns -1 for a slot with no config. Such a slot gets the wall type
             // 19 on the wall slot and the empty placeholder 999 everywhere else.
             if (buildingTypeId == -1) {
