@@ -366,6 +366,7 @@ namespace fortress.Map
             else if (Input.touchCount == 2) {
                 if (gestureState != GESTURE_STATE_SCALE && gestureState != GESTURE_STATE_SCALE_NONE) {
                     // Called once on entering a pinch from any other state.
+                    lastTouchPos = Vector2.zero;
                     onScaleBegin(Input.GetTouch(0), Input.GetTouch(1));
                 }
                 if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved) {
