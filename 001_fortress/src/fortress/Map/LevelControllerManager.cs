@@ -162,12 +162,20 @@ namespace fortress.Map{
                 return false;
             }
 
-            if (orig.Equals(target)){
+            if (orig.Equals(target) || SameLevelConfig(orig, target)){
                 return false;
             }
 
             return true;
 		}
+
+        // 比较两个关卡配置的内容是否相同
+        private static bool SameLevelConfig(LevelConfig a, LevelConfig b){
+            return a.sceneId == b.sceneId
+                && a.resourceOtaBundleName == b.resourceOtaBundleName
+                && a.BgmFileName == b.BgmFileName
+                && a.BgmOtaBundleName == b.BgmOtaBundleName;
+        }
 		
 		// 异步载入相应场景
         private void LoadLevelControllerAsync(LevelConfig config){
