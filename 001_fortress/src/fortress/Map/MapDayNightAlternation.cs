@@ -414,9 +414,9 @@ namespace fortress.Map
 			UpdateBrightness();
 			
 			// Materials are only rewritten when brightness has drifted past the threshold since
-			// the last write, or on a forced or editor refresh. With 0.1, a fade writes about ten
-			// times rather than every frame.
-			if( Mathf.Abs( brightness - lastUpdatedBrightness ) > brightnessThreshold || forceUpdate || alwaysUpdateForEditor )
+			// the last write, has reached an end value (0 or 1) not yet written, or on a forced or
+			// editor refresh. With 0.1, a fade writes about ten times rather than every frame.
+			if( Mathf.Abs( brightness - lastUpdatedBrightness ) > brightnessThreshold || ( ( brightness == 0f || brightness == 1f ) && brightness != lastUpdatedBrightness ) || forceUpdate || alwaysUpdateForEditor )
 			{
 				foreach( ColorAlterableObject coa in cachedList )
 				{
