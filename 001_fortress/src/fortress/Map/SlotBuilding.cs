@@ -341,6 +341,8 @@ namespace fortress.Map
 			// Cleared before the children are destroyed so no caller keeps a reference to an
 			// object scheduled for destruction.
 			building = null;
+			starEffect = null;
+			lockObject = null;
 			
 			// Walks children from the last index down because Destroy is deferred and the loop
 			// reads by index; named overlays (decoration, build lock, gate effect, time counter)
