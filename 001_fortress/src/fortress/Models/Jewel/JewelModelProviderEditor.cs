@@ -81,6 +81,10 @@ namespace fortress.Models.Jewel
 			{
 				gearModel.UnRegisterSocketModel(GetJewelSocketModel());
 			}
+			if (socketModel != null)
+			{
+				socketModel.UnRegisterContainerModel(GetJewelContainerModel());
+			}
 		}
 	}
 }
