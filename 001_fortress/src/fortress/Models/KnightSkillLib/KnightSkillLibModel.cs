@@ -178,9 +178,14 @@ namespace fortress.Models.KnightSkillLib
                             { 
                                 condition.isSatisfy = totalPoint >= condition.reqValue[0] ? true : false;
                             }
-                            // This result is not stored, so isCanUnlock keeps its old value.
+                            // The combined result updates isCanUnlock and the main reason below.
                             isConditionSatisfy = isConditionSatisfy && condition.isSatisfy;
                         }
+                        sKillItem.Value.isCanUnlock = isConditionSatisfy;
+                        if (isConditionSatisfy)
+                            sKillItem.Value.cantUnlockMainReason = UnlockConditionType.total;
+                        else if (sKillItem.Value.cantUnlockMainReason == UnlockConditionType.total)
+                            sKillItem.Value.cantUnlockMainReason = UnlockConditionType.skillPoint;
                     }
                     break;
             }
@@ -274,12 +279,15 @@ namespace fortress.Models.KnightSkillLib
                                 }
                                 else
                                 {
-                                    // A tech the player lacks altogether is left unsatisfied but
-                                    // does not set mainReason.
+                                    // A tech the player lacks altogether is handled after the loop.
                                     mainReason = UnlockConditionType.Technology;
                                 }
                                 break;
                             }
+                        }
+                        if (!needTech.isSatisfy)
+                        {
+                            mainReason = UnlockConditionType.Technology;
                         }
                         conditions.Add(needTech);
                     }
