@@ -142,6 +142,7 @@ namespace fortress
 					result = list[level - 1];
 					if (result.level != level)
 					{
+						result = null;
 						for (var i = level - 1; i >= 0; i--)
 						{
 							if (list[i].level == level)
