@@ -85,6 +85,15 @@ namespace fortress.OfferTool
         {
             // Reset before the boxes are read, so a reused pane starts with no boxes opened.
             openBoxCount = 0;
+            clickOneButton = false;
+            clickTwoButton = false;
+            clickThreeButton = false;
+            btnOne.isEnabled = true;
+            btnTwo.isEnabled = true;
+            btnThree.isEnabled = true;
+            btnOneBuy.isEnabled = true;
+            btnTwoBuy.isEnabled = true;
+            btnThreeBuy.isEnabled = true;
             Hashtable dataHashTable = param as Hashtable;
 
             endTimeValue = Global.INT64(dataHashTable["endTime"]);  
@@ -110,7 +119,12 @@ namespace fortress.OfferTool
             // that is shown and named.
             InitBoxs(sorucesTable);
             // Keys are Global.ap plus a zero-based index, so Count - 1 is the last box; an offer
-            // with no box left with a limit leaves lastBox null.
+            // with no box left with a limit hides the buttons and shows no chest.
+            if (boxs.Count == 0)
+            {
+                InactiveButton();
+                return;
+            }
             HashObject lastBox = boxs[Global.ap + (boxs.Count - 1)] as HashObject;
             showChestId = Global.INT32(lastBox["chestId"]);
 
