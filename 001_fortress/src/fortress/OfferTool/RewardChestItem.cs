@@ -36,6 +36,9 @@ namespace fortress.OfferTool
 						iconStr = "i" + item.id;
 					}
 				}
+				NGUITools.SetActive(icon.gameObject, true);
+				NGUITools.SetActive(name.gameObject, true);
+				NGUITools.SetActive(num.gameObject, true);
 				SingletonMonoBehaviour<IconSpriteManager>.Instance.SetChestIcon(icon, iconStr);
 				name.text = NGUIMediator.GetLocalizedString("itemName.i"+item.id);
 				num.text = "X" + item.num;
