@@ -105,7 +105,7 @@ namespace fortress.ShootGame
         {
             if (clonedArrow != null)
             {
-                GameObject.Destroy(clonedArrow);
+                GameObject.Destroy(clonedArrow.gameObject);
                 clonedArrow = null;
             }
             targetForShooting = null;
