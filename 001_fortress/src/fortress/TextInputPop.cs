@@ -138,13 +138,13 @@ namespace fortress
 
         /// <summary>
         /// Each frame copies the keyboard text, truncated to the limit, back into the popup. Once
-        /// the keyboard is inactive or gone, the popup finishes as if the input were done.
+        /// the keyboard is inactive or gone, the popup finishes as done, or reverts if it was cancelled.
         /// </summary>
         void Update()
         {
             UpdateKeyBoard();
             // When the keyboard closes through done or cancel it is no longer active, so closing
-            // normally takes the else branch.
+            // normally takes the branches below.
             if (keyboard != null && mIsKBActive)
             {
                 if (mIsKBActive)
@@ -163,6 +163,10 @@ namespace fortress
                 {
                     OnInputCancel();
                 }
+            }
+            else if (mIsKBCancel)
+            {
+                OnInputCancel();
             }
             else
             {
