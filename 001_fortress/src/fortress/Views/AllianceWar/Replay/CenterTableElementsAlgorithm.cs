@@ -53,7 +53,8 @@ namespace fortress.Views.AllianceWar.Replay {
             }
 
             for (int i = 0; i < columns; ++i) {
-                for (int j = 0; j < rows; ++j) {
+                for (int k = 0; k < rows; ++k) {
+                    var j = upwards ? k : rows - 1 - k;
                     if (isCellEmpty (j, i)) {
                         // With upwards set, a gap takes the nearest item below it; otherwise the
                         // nearest item above it.
