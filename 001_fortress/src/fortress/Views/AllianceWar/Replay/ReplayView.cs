@@ -50,14 +50,13 @@ namespace fortress.Views.AllianceWar.Replay {
 
         public void InitEntities (IEnumerable<EntityInfoData> allInfo) {
             Init ();
-            // Declared outside the loop, so an entity of an unhandled type reuses the previous
-            // entry's widget and overwrites its data under the new id.
+            // Reset for every entry, so an entity of an unhandled type is skipped.
             EntityWidget widget = null;
             foreach (var info in allInfo) {
+                widget = null;
                 switch (info.type) {
                 case EntityType.Troop:
-                    // Can be null when the prefab has no TroopWidget; that entry is then skipped
-                    // or falls back to the previous widget.
+                    // Can be null when the prefab has no TroopWidget; that entry is then skipped.
                     widget = CreateTroopWidget (info.attack);
                     break;
                 case EntityType.Wall:
