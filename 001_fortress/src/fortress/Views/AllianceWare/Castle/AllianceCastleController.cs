@@ -174,9 +174,12 @@ namespace fortress.Views.AllianceWare.Castle
         }        
         public void OnDonateCastleOK()
         {
-            // Reuses the existing view object and refreshes only the castle info and item count; a
-            // donate does not rebuild the rest.
+            // Reuses the existing view object and refreshes only the castle info, level info, upgrade
+            // requirements and item count; a donate does not rebuild the rest.
             BuildCastleInfoData(viewObject, model.GetCastleInfoData());
+            viewObject.currentCastleInfo = BuildLevelInfo(model.GetCurrentLevelInfo());
+            viewObject.nextCastleInfo = BuildLevelInfo(model.GetNextLevelInfo());
+            viewObject.upgradeRequire = Controllers.Common.ModelDataToViewObject.BuildRequireViewObject(model.GetUpgradeRequire());
             viewObject.donateItemCount = model.GetDonateItemCount();
             RefreshView(viewObject);
             // Input is turned back on after both donate success and failure.
