@@ -113,9 +113,8 @@ namespace fortress.Views.CardFlipGame {
                 SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(this.symbolSp, TextureType.MEMGAME_ICON, this.mSymbol);
                 // 为牌设置底色,当找不到图标时，用牌的颜色作为图标颜色
                 if (this.symbolSp.spriteName == "icon_default") {
-                    // Guarded by "< Length", so only orders 1 to Length - 1 get a table colour and
-                    // the last entry is never used. An order of 0 would index -1 and throw.
-                    this.symbolSp.color = this.ShowOrder < CardFlipGameDataClass.CARD_BG_COLOR.Length ? CardFlipGameDataClass.CARD_BG_COLOR[this.ShowOrder - 1] : Color.white;
+                    // Orders above Length fall back to white. An order of 0 would index -1 and throw.
+                    this.symbolSp.color = this.ShowOrder <= CardFlipGameDataClass.CARD_BG_COLOR.Length ? CardFlipGameDataClass.CARD_BG_COLOR[this.ShowOrder - 1] : Color.white;
                 } else {
                     this.symbolSp.color = UnityEngine.Color.white;
                 }
@@ -169,8 +168,8 @@ namespace fortress.Views.CardFlipGame {
             this.matchedTex.enabled = isMatched;
 
             this.IsMatched = isMatched;
-            // Same bounds rule as the Symbol setter: orders from Length upward fall back to white.
-            this.bgTex.color = showOrder < CardFlipGameDataClass.CARD_BG_COLOR.Length ? CardFlipGameDataClass.CARD_BG_COLOR[showOrder - 1] : Color.white;
+            // Orders above Length fall back to white.
+            this.bgTex.color = showOrder <= CardFlipGameDataClass.CARD_BG_COLOR.Length ? CardFlipGameDataClass.CARD_BG_COLOR[showOrder - 1] : Color.white;
         }
 
         /// <summary>   
