@@ -67,11 +67,12 @@ namespace fortress.Views.Common
             mItemID = itemID;
             mItemCost = itemCost;
             
-            // A limit of -1 hides the limit label, but the later comparisons still use -1, so
-            // owned >= itemLimit holds for any owned count of zero or more.
+            // A limit of -1 hides the limit label and is treated as no limit by the
+            // comparisons below.
             if (itemLimit == -1)
             {
                 lblItemLimit.enabled = false;
+                itemLimit = int.MaxValue;
             }
 			lblItemName.text = NGUIMediator.GetLocalizedString("itemName.i" + itemID);
 			lblItemDesc.text = NGUIMediator.GetLocalizedString("itemDesc.i" + itemID);
