@@ -209,9 +209,9 @@ namespace fortress.Views.Common{
 			
 			// A new tail child is appended only when the last shown child was the previous last
 			// data index (count - 2 after the increment). Otherwise the new entry lies outside the
-			// shown range, and WrapContent spawns it when scrolled to. mChildren must not be empty
-			// here.
-			if(mChildren.Last.Value.GetDataIndex() == (mDataSourceCnt -2))
+			// shown range, and WrapContent spawns it when scrolled to. An empty mChildren also
+			// gets the new child.
+			if(mChildren.Last == null || mChildren.Last.Value.GetDataIndex() == (mDataSourceCnt -2))
 			{
 				ItemNGUIEndLessScroll newItem = SpawnItemFromPool(mDataSourceCnt-1);
 				mItemInitAction(this,newItem , (mDataSourceCnt-1));
