@@ -36,19 +36,22 @@ namespace fortress.Views.Common
 							emptyItem = script;
 						}
 					}
-					// Only a surplus of exactly one slot is expected here, and that one is
-					// destroyed; a larger surplus throws.
+					// Any surplus of empty slots is destroyed.
 					if (emptyNumber > delta) {
-						if (emptyNumber != (delta + 1)) {
-							throw new Exception();
+						int surplus = emptyNumber - delta;
+						for (int i = items.Count - 1; i >= 0 && surplus > 0; i--) {
+							emptyItem = items[i].GetComponent<EmptyScrollViewItem>();
+							if (emptyItem != null) {
+								GameObject.Destroy(emptyItem.gameObject);
+								surplus--;
+							}
 						}
-						GameObject.Destroy(emptyItem.gameObject);
 					} else if (emptyNumber < delta) {
 						for (int i = 0; i < delta - emptyNumber; ++i) {
 							GameObject emptyItemGo = NGUITools.AddChild(widgetContainer.gameObject, emptyPrefab.gameObject);
 						}
 					}
-				} else if (delta == 0){
+				} else if (delta <= 0){
 					EmptyScrollViewItem emptyItem = null;
 					List<Transform> items = GetChildList();
 					for (int i = items.Count - 1; i >= 0; i--) {
