@@ -73,6 +73,7 @@ namespace fortress.Views.Common
 			if (value != _value)
 			{
 				value = _value;
+				toggles[value].value = true;
 				
 				if(EventDelegate.IsValid(onChange))
 				{
