@@ -141,6 +141,9 @@ namespace fortress.Views.Common
 			// and onFinish is not called on this path.
 			if(duration <= 0)
 			{
+				ret.mOnValueChange = onValueChange;
+				ret.fromVal = from;
+				ret.toVal = to;
 				ret.Sample(1, true);
 				ret.enabled = false;
 			}
