@@ -54,13 +54,10 @@ namespace fortress.Views.Gear.Views
                 {
                     gearIcon.spriteName = gearViewObject.iconName;
                 }
-                // Only turns the legendary frame and star on. A widget reused for a non-legendary
-                // gear keeps them visible.
-                if (gearViewObject.isLegend)
-                {
-                    frame.gameObject.SetActive(true);
-                    legendaryStar.gameObject.SetActive(true);
-                }
+                // Shows the legendary frame and star for legendary gear and hides them otherwise,
+                // so a reused widget matches the current gear.
+                frame.gameObject.SetActive(gearViewObject.isLegend);
+                legendaryStar.gameObject.SetActive(gearViewObject.isLegend);
                 if(heroName != null)
                 {
                     heroName.text = gearViewObject.ownerHeroName;
