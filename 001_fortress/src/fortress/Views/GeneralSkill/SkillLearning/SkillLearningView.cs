@@ -63,8 +63,7 @@ namespace fortress.Views.GeneralSkill.SkillLearning
         }
 
         /// <summary>
-        /// The list is rebuilt from scratch on every call. m_knightNum still counts the items added
-        /// by earlier calls.
+        /// The list is rebuilt from scratch on every call, and m_knightNum is recounted with it.
         /// </summary>
         public void InitWithViewObject(GeneralViewObject _viewObject)
         {
@@ -76,6 +75,7 @@ namespace fortress.Views.GeneralSkill.SkillLearning
             if (generalListView != null && vo != null)
             {
                 generalListView.Clear();
+                m_knightNum = 0;
                 foreach (SingleGeneralViewObject item in vo.generalObjList)
                 {
                     GameObject itemObj = generalListView.AddItemImmediate(item);
@@ -191,7 +191,7 @@ namespace fortress.Views.GeneralSkill.SkillLearning
             var destPos = pos;
             destPos.x = -640 * index;
 
-			generalView.MoveRelative (destPos);
+			generalView.MoveRelative (new Vector3(destPos.x - trans.localPosition.x, 0f, 0f));
         }
 
         /// <summary>
