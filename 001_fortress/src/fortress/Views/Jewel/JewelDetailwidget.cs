@@ -100,9 +100,9 @@ namespace fortress.Views.Jewel
 						UILabel label = attributes.allElements[i] as UILabel;
 						// Effect 0 is skipped: label i shows effect i+1, so n effects fill n-1
 						// labels.
-						if(label != null && i < jewelEffectArray.Length - 1)
+						if(label != null)
 						{
-							label.text = JewelCommonLogic.GetEffectString(jewelEffectArray[i + 1]);
+							label.text = i < jewelEffectArray.Length - 1 ? JewelCommonLogic.GetEffectString(jewelEffectArray[i + 1]) : string.Empty;
 						}
 					}
 				}

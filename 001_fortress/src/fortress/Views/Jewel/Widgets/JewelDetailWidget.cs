@@ -74,11 +74,11 @@ namespace fortress.Views.Jewel.Widgets
 				if(attributes!=null){
 					JewelEffect[] effects = viewObject.effects;
 					// Attribute labels show effects from index 1 on, skipping effects[0]; with 4
-					// effects only the first 3 labels are filled.
+					// effects the first 3 labels are filled and the rest cleared.
 					for (int i = 0; i < attributes.allElements.Length; i++) {
 						var label = attributes.allElements[i] as UILabel;
-						if(label != null && i < (effects.Length-1)){
-							label.text = JewelCommonLogic.GetEffectString(effects[i + 1]);
+						if(label != null){
+							label.text = i < (effects.Length-1) ? JewelCommonLogic.GetEffectString(effects[i + 1]) : string.Empty;
 						}
 					}
 				}
