@@ -96,11 +96,16 @@ namespace fortress.Views.Jewel
 				localize.mapKey = status.ToString();
 			}
 			
-			// Only MaxLevel changes the button. Other statuses never re-enable a button that was
-			// disabled earlier.
+			// MaxLevel disables the button. Other statuses enable it again, since entries are
+			// reused.
 			if(status == ButtonStatus.MaxLevel)
 			{
 				button.isEnabled = false;
+				NGUITools.UpdateWidgetCollider(button.gameObject);
+			}
+			else
+			{
+				button.isEnabled = true;
 				NGUITools.UpdateWidgetCollider(button.gameObject);
 			}
 		}

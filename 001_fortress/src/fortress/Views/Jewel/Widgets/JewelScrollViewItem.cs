@@ -82,7 +82,7 @@ namespace fortress.Views.Jewel.Widgets
 
         /// <summary>
         /// The status name doubles as the localization key. MaxLevel disables the button and
-        /// rebuilds its collider to match; other statuses never re-enable it.
+        /// rebuilds its collider to match; other statuses enable it again, since entries are reused.
         /// </summary>
         public void SetButtonStatus(ButtonStatus status)
         {
@@ -95,6 +95,11 @@ namespace fortress.Views.Jewel.Widgets
             if (status == JewelScrollViewItem.ButtonStatus.MaxLevel)
             {
                 button.isEnabled = false;
+                NGUITools.UpdateWidgetCollider(button.gameObject);
+            }
+            else
+            {
+                button.isEnabled = true;
                 NGUITools.UpdateWidgetCollider(button.gameObject);
             }
         }
