@@ -69,7 +69,12 @@ namespace fortress.Views.Mount
         public void NotifySellMount(bool isSuccess, int uniqueId, int rareLv, int indexInRareList, long curSouls)
         {
             // Only a sale of the mount being shown moves the selection elsewhere.
-            if (isSuccess && mountDetailCom.GetMountUID() == uniqueId)
+            if (isSuccess && mountDetailCom.GetMountUID() != uniqueId)
+            {
+                mountListCom.DeleteMountItem(rareLv, indexInRareList);
+                mountListCom.RefreshScrollListsData();
+            }
+            else if (isSuccess)
             {
                 mountListCom.DeleteMountItem(rareLv, indexInRareList);
 
