@@ -12,6 +12,8 @@ namespace fortress.WorldMerge
 /// </summary>
 public class RealWorldMergeData : WorldMergeData
 {
+    private bool checkingStartTime;
+
     public RealWorldMergeData() : base()
     {
     }
@@ -89,8 +91,11 @@ public class RealWorldMergeData : WorldMergeData
         if (OnLoad != null)
             OnLoad();
 
-        if (!WorldMergeMan.GetInstance().ForceRedirect)
+        if (!WorldMergeMan.GetInstance().ForceRedirect && !checkingStartTime)
+        {
+            checkingStartTime = true;
             CoHelper.Instance.StartCo(CheckMergePlanStartTime());
+        }
     }
 
     public override void UpdateSourceWorld(int planId, int targetWorldId, int sourceWorldId)
