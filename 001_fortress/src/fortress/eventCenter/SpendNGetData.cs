@@ -91,6 +91,7 @@ namespace fortress.eventCenter
             this.MaxGems = Global.INT32(obj["maxGems"]);
             this.repeatable = (Global.INT32(obj["repeatable"]) == 1);
             this.spendType = (SpendType) Global.INT32(obj["spendType"]);
+            this.rewards.Clear();
             HashObject rewardsHash = obj["rewards"];
             foreach (string key in rewardsHash.Keys)
             {
