@@ -175,7 +175,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		{
 			this.nc.DrawItems();
 		}
-		else if (num == 2)
+		else if (num == 2 && this.IsMoonTabShow())
 		{
 			this.moonRuneContent.DrawItems();
 		}
@@ -223,7 +223,7 @@ public class AcademyBuilding : Menu, IEventHandler
 	private void indexChange(int selectIndex)
 	{
 		// OnEnter runs once per push; bEnterMoon is reset in OnPush.
-		if (this.toolBar.selectedIndex == 2 && !this.bEnterMoon)
+		if (this.toolBar.selectedIndex == 2 && this.IsMoonTabShow() && !this.bEnterMoon)
 		{
 			this.moonRuneContent.OnEnter();
 			this.moonRuneContent.parentMenu = this;
