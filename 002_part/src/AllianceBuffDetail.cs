@@ -88,7 +88,7 @@ public class AllianceBuffDetail : UIObject
 		
 		// Each call replaces these arrays, so a second call does not leave stale widgets behind.
 		defaultUIs = new SimpleUIObj[]{title, icon, level, des, timer, btnBack};
-		detailCon.component = new SimpleUIObj[]{mask, nextlvl, nextlvlDes, nextlvlUnderLine, 
+		detailCon.component = new SimpleUIObj[]{mask, upgradeCostIcon, nextlvl, nextlvlDes, nextlvlUnderLine, 
 												 reqTip, req1, req2, req3, upgradeCost, 
 												 btnUpgrade, upgradeAuth};
 		detailCon.SetVisible(true);
@@ -98,7 +98,7 @@ public class AllianceBuffDetail : UIObject
 		activeAuth.SetVisible(true);
 		upgradeAuth.SetVisible(true);
 		
-		activeUIs = new SimpleUIObj[]{activeCost, btnActive, activeAuth};
+		activeUIs = new SimpleUIObj[]{activeCost, activeIcon, btnActive, activeAuth};
 
 		level.txt = string.Format("{0}/{1}", allianceBuff.Lvl, allianceBuff.FullLvl);
 		maxLevelTip.txt = fortress.Data.getArString("AllianceBuff.ReachedMaxLevel");
@@ -201,6 +201,7 @@ public class AllianceBuffDetail : UIObject
 			btnUpgrade.changeToGrey();
 			upgradeAuth.SetVisible(true);
 			upgradeCost.SetVisible(false);
+			upgradeCostIcon.SetVisible(false);
 			upgradeAuth.txt = fortress.Data.getArString("AllianceBuff.CantUpgradeWhenActivated");
 		}
 		// Greying does not stop the click. An upgrade with unmet requirements still reaches the
