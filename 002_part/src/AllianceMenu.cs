@@ -251,11 +251,14 @@ public class AllianceMenu : Menu {
 			bgStartY = 90;
 			toolBar.SetVisible (false);
 			tabUI [0] = info1;
+			tabIndex = 0;
+			toolBar.SelectTab (0);
 			info1.initData ();
 			info1.SetVisible (true);
 			gloryIcon.SetVisible (false);
 		}
-		// Keeps the tab that was selected before the reload.
+		// A member keeps the tab that was selected before the reload; without an alliance it is
+		// the first.
 		curUI = tabUI [tabIndex] as BaseAllianceTab;
 	}
 
