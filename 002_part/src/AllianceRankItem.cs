@@ -25,6 +25,7 @@ public class AllianceRankItem : ListItem
         l_line.Draw();
         l_pos.Draw();
         l_rank1.Draw ();
+        l_rank2.Draw ();
         l_frame.Draw ();
         GUI.EndGroup();
         return 0;
