@@ -119,7 +119,7 @@ public class AllianceUserProfile : PopMenu {
 		    (avo.isVC() && gvo.officerType == 3) ) 
 			)
 		{
-			btn_promote.OnClick = delegate() {
+			btn_promote.OnClick = delegate(object param) {
 			};
 			btn_promote.changeToGrey();
 		}
