@@ -57,9 +57,8 @@ public class AllianceWinMenu: PopMenu, IEventHandler
 	
 	private void loadOTACallback()
 	{
-		// Reloads by the level item's icon, not iconName; _CurLevelItem is never assigned in this
-		// class.
-		iconTex = TextureMgr.instance().LoadTextureByOTA (_CurLevelItem.kicon.ToLower (), "pve_Default", null);
+		// Reloads by iconName, the boss icon stored in OnPush.
+		iconTex = TextureMgr.instance().LoadTextureByOTA (iconName, "pve_Default", null);
 		bossIcon.mystyle.normal.background = iconTex;
 	}
 	
@@ -100,13 +99,17 @@ public class AllianceWinMenu: PopMenu, IEventHandler
 		bossDescribtion.txt=String.Format(Data.getArString("AllianceBoss.BossKilled"),boss.level,bossName);
 		
 		_CurRewardId = Global.INT32(boss.goodRewards);
-		// A reward id of zero means no item reward, so the reward icon and texts are left as they
-		// were.
+		// A reward id of zero means no item reward, so the reward icon is hidden and its texts
+		// cleared.
 		if(_CurRewardId!=0){
 			CR_Icon.SetVisible(true);
 			CR_Icon.SetId(_CurRewardId);
 			CR_Icon_describle.txt = Data.getArString("itemName.i"+_CurRewardId);
 			CR_describle.txt = Data.getArString("itemDesc.i"+_CurRewardId);
+		}else{
+			CR_Icon.SetVisible(false);
+			CR_Icon_describle.txt = "";
+			CR_describle.txt = "";
 		}
 		WoL.SetVisible(true);
 		WoL.Init("you   win");
