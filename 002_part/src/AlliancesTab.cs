@@ -167,7 +167,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         searchStr = (asbar.it_search.txt = string.Empty);
         ChangePageUI();
         AllianceInfoItem allianceInfoItem = alc_sv_sitem as AllianceInfoItem;
-        // Rows are flagged for glory data here, and nothing in this class sets the flag back when
+        // Rows are flagged for glory data here, and showAllianceList sets the flag back when
         // returning to the plain list.
         allianceInfoItem.isGloryDataFlag = true;
         requestAlliancesGlory(1);
@@ -177,6 +177,8 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     {
         gloryDisplayFlag = false;
         ChangePageUI();
+        AllianceInfoItem allianceInfoItem = alc_sv_sitem as AllianceInfoItem;
+        allianceInfoItem.isGloryDataFlag = false;
         searchStr = (asbar.it_search.txt = string.Empty);
         alc_gotoPage(1);
     }
