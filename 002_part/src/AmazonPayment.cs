@@ -214,6 +214,10 @@ public class AmazonPayment
 		{
 			for (int i = 0; i < items.Length; i++)
 			{
+				if (items[i] == null)
+				{
+					continue;
+				}
 				for (int j = obs.length - 1; j >= 0; j--)
 				{
 					os = obs[j] as HashObject;
@@ -253,6 +257,10 @@ public class AmazonPayment
 		{
 			for (int i = 0; i < items.Length; i++)
 			{
+				if (items[i] == null)
+				{
+					continue;
+				}
 				this.VerifyToServer(items[i] as AmazonPaymentRecorderItem);
 			}
 		}
