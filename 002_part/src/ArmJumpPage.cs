@@ -139,8 +139,9 @@ public class ArmJumpPage : Menu
 			}
 		}
 		// Expects at least two type-1 conditions. Each one adds a pair (required level, building
-		// name), so array[0..3] hold two pairs; with fewer matches these indexes run past the end
-		// of the array.
+		// name), so array[0..3] hold two pairs; with fewer matches the missing entries are empty.
+		while (array.length < 4)
+			array.Push(string.Empty);
 		string content = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), array[0], array[1], array[2], array[3]);
 		GearSysHelpUtils.PopupDefaultDialog(string.Empty, content, false, true);
 	}

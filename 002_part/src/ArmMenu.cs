@@ -396,9 +396,11 @@ public class ArmMenu : Menu
 			}
 			// OnTabLocked expects exactly two building conditions, each pushed as required level
 			// then building name, so four format arguments; with fewer than four entries the
-			// list[2] and list[3] lookups below run regardless of the logged mismatch.
+			// missing arguments are filled with empty strings after the logged mismatch.
 			if (list.Count != 4)
 				fortress.Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+			while (list.Count < 4)
+				list.Push(string.Empty);
 			string prompt = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), list[0], list[1], list[2], list[3]);
 			lockedPrompt.txt = prompt;
 		}
