@@ -436,9 +436,9 @@ public class ArmPanel : UIObject
 				skillBgs[i].SetVisible(true);
 				connectors[i].SetVisible(true);
 				exps[i].SetVisible(true);
-				exps[i].txt = LevelExperence[i+1].ToString();
 				if(LevelExperence.Length > i + 1)
 				{
+					exps[i].txt = LevelExperence[i+1].ToString();
 					// A skill counts as active once experience reaches the threshold of the level
 					// after its index.
 					if(experence >= LevelExperence[i + 1])
@@ -896,10 +896,11 @@ public class ArmPanel : UIObject
 		{
 			if (System.Object.ReferenceEquals(value, null)) return;
 						
-			// OnCurrentArmChanged runs while the arm field still holds the previous arm.
+			// The arm field is assigned before OnCurrentArmChanged so it reads the new arm.
 			// UpdateExpPercent runs after the assignment so the labels read the new arm.
-			OnCurrentArmChanged(arm, value);
+			Arm oldArm = arm;
 			this.arm = value;
+			OnCurrentArmChanged(oldArm, value);
 			UpdateExpPercent();
 			selectionGroup.TheArm = value;
 		}
