@@ -108,8 +108,8 @@ public class BarrackMenu:ComposedMenu
 	public virtual void InitAfterChangeCity()
 	{
 		// The next OnPush calls SetTroopSubTab and CheckTroopReq, and both read troopData.length.
-		// troopData stays null until something assigns it again.
-		troopData = null;
+		// The troop arrays are rebuilt here for the new city.
+		getTrainableTrooplist();
 		trainBack.SetVisible(false);
         trainEmpty.SetVisible(false);
 	}
