@@ -177,6 +177,8 @@ public class Barracks{
             return (int)(b - a);
         });
         foreach (TroopInfo info in result)
+            info.selectNum = 0;
+        foreach (TroopInfo info in result)
         {
             // A troop type is taken whole only while the remaining load strictly exceeds its total
             // capacity; an exact match falls to the rounding branch and stops there.
@@ -850,7 +852,7 @@ public class Barracks{
 				
 				double eta = Global.parseTime(slot["eta"]);
 				
-				if (eta >= soon || eta <= GameMain.unixtime()) continue;
+				if ((result != null && eta >= soon) || eta <= GameMain.unixtime()) continue;
 				soon = Global.parseTime(slot["eta"]);
 				result  = slot;
 			}
@@ -894,7 +896,7 @@ public class Barracks{
 			// before the change.
 			double diff = Global.parseTime(slot["eta"]) - Global.parseTime(slot["ticker"]);
 			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["ticker"].Value = GameMain.unixtime();
-			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = Global.INT32(slot["eta"]) + diff;
+			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = GameMain.unixtime() + diff;
 		}
 		
 		public virtual void stopSlotId (int slotId, int cityId)
