@@ -279,7 +279,10 @@ public class BeginnerOffer : Menu
 	
 		if(running && seed["activity"] != null && seed["activity"][("t" + noticeType)] != null)
 		{
-			timeEnd = Global.INT64(seed ["activity"][("t"+noticeType)]["endTime"]);
+			if(seed["activity"][("t"+noticeType)]["hasTime"] != null)
+				timeEnd = MenuMgr.instance.MainChrom.mainStartTime + Global.INT64(seed["activity"][("t"+noticeType)]["hasTime"]);
+			else
+				timeEnd = Global.INT64(seed ["activity"][("t"+noticeType)]["endTime"]);
 			long timeLeft = timeEnd - GameMain.unixtime();
 			// Three days or more left (259200 s) counts as unlimited: a generic text replaces the
 			// countdown and the tip hides.
