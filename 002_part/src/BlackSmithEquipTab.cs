@@ -594,14 +594,17 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 
     private void UpdateScrollList(int index, int kind)
     {
-        // Lists are rebuilt only when marked. If the kind has no arms, the flag stays set, so the
-        // rebuild is tried again next time and the old list contents stay.
+        // Lists are rebuilt only when marked. If the kind has no arms, the list is emptied and the
+        // flag stays set, so the rebuild is tried again next time.
         if (!needRebuildEquips[index]) return;
 
         Weaponry weaponry = GearManager.Instance().GearWeaponry;
         List<Arm> arms = weaponry.GetSortArmsByType(kind);
         if (arms.Count == 0)
+        {
+            equipScrollLists[index].Clear();
             return;
+        }
 
         foreach (Arm arm in arms)
         {
