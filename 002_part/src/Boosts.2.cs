@@ -558,11 +558,15 @@ public class PrivateChatDetail : SubMenu
 			{
 				HashObject chatData = result["data"];
 				
-				// Each key is a chat id; lastChatID ends as whichever key is enumerated last, and
-				// Hashtable order is not guaranteed, so it may not be the highest id.
-				foreach(DictionaryEntry item in chatData.Table) //この声明を繰り返す。
+				// Each key is a chat id; the ids are sorted first, so messages are queued in id order
+				// and lastChatID ends as the highest id.
+				ArrayList chatIds = new ArrayList();
+				foreach(DictionaryEntry entry in chatData.Table)
+					chatIds.Add(Global.INT32(entry.Key));
+				chatIds.Sort();
+				foreach(int chatId in chatIds) //この声明を繰り返す。
 				{
-					lastChatID   = Global.INT32(item.Key);
+					lastChatID   = chatId;
 					
 					HashObject messageItem = null;
 					string messageStr =null;
