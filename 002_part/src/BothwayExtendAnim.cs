@@ -58,6 +58,8 @@ public class BothwayExtendAnim : IAnimation
 
     public override void PlayAnim(BothwayExtendAnim.ExtendStyle style, float duration, Boo.Lang.ICallable endDel)
     {
+        if (!isFinish && null != (UnityEngine.Object)uiObject) uiObject.rect = origRect;
+
         base.PlayAnim(true, endDel);
 
         this.style = style;
