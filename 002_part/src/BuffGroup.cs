@@ -16,12 +16,12 @@ public class BuffGroup : UIObject
     public Label header;
     public Label back;
 
-    private List<UIObject[]> UIS;
+    private System.Collections.Generic.List<UIObject[]> UIS;
     private IList<BuffInfo> buffs;
 
     public override void Init()
     {
-        UIS = new List<UIObject[]>();
+        UIS = new System.Collections.Generic.List<UIObject[]>();
     }
     public virtual void SetTitle(String tip)
     {
