@@ -257,7 +257,7 @@ public class BuildingQueueMgr
 		{
 			// An entry with no remaining build time is always added, even when the queue is full,
 			// so it can finish on the next update.
-			if (full() && element.needed > 0L)
+			if (full() && element.timeRemaining > 0L)
 			{
 				//cannot add new elements when full
 				return false;
