@@ -108,6 +108,8 @@ public class ChestDetail : PopMenu
         // Layout is reset to the default state before the drawer runs, because the same window is
         // reused across pushes and drawers only change what they need.
         itemList.ClearData();
+        itemList.SetVisible(true);
+        dropGearItems = null;
 
         btnClaim.SetVisible(false);
 
