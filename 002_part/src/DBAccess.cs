@@ -116,9 +116,9 @@ public class DBAccess {
 	}
 	
 	public virtual int ExecuteScalar(string cmdText, SqliteParameter[] @params)
-	{ 	ExecuteScalar(null, cmdText, @params);
-		// Always returns 0. The scalar value is only returned by the transaction overload.
-		return 0; 
+	{ 	int val = ExecuteScalar(null, cmdText, @params);
+		// Returns the scalar value from the transaction overload.
+		return val; 
 	}
 	public virtual int ExecuteScalar(IDbTransaction trans, string cmdText, SqliteParameter[] @params)
 	{
