@@ -15,8 +15,7 @@ public class ElementFactory  {
         SimpleUIElement simpleEl = null;
         string type = elvo.type;
         
-        // An unknown type returns null, and so does ET_BlueNext, because its button is never
-        // assigned to el. Callers must handle null.
+        // An unknown type returns null. Callers must handle null.
         if (type == FTEConstant.ElementType.ET_Label) {
 	      simpleEl = new SimpleLabel();
 	      simpleEl.Sys_Constructor();
@@ -115,6 +114,7 @@ public class ElementFactory  {
 	      else
 		btn.txt = fortress.Data.getArString("Common.Next_Button");
 	      elvo.initDefaultGroup("next");
+	      el = btn;
         } else if (type == FTEConstant.ElementType.ET_END) {
 	      FTEEndView aView = new FTEEndView();
 	      aView.Sys_Constructor();
