@@ -80,9 +80,11 @@ public class ErrorDialog : PopMenu
 				}
 				else
 				{
-					// After the end time passes this fires on every later Update, because oldTime
-					// is no longer advanced. _callBack must be set before a timed lock is started.
-					this._callBack.Call(new object[0]);
+					// After the end time passes the timer display is turned off, so this fires once.
+					// A timed lock without an action simply stops counting.
+					this.isDisplayTimer = false;
+					if (System.Object.ReferenceEquals(_callBack, null) == false)
+						this._callBack.Call(new object[0]);
 				}
 			}	
 		}
@@ -122,6 +124,7 @@ public class ErrorDialog : PopMenu
 			this.endTime = time;
 			this.curTime = GameMain.unixtime();
 			// Counts locally from one read of the clock instead of calling unixtime every frame.
+			CancelInvoke("subSecondUpdate");
 			InvokeRepeating("subSecondUpdate", 1, 1); 
 		}		
 		this.btnClose.SetVisible(false);
