@@ -73,9 +73,9 @@ public class ErrorMgr : MonoBehaviour
 	
 	public virtual void PushError(String title, String errorMsg, bool closeAble)
 	{
-		// Only proceeds when a dialog is already showing and the queue is empty. In that state
-		// PushErrorDialog returns early unless the dialog is fading out.
-		if(m_bShow && errorQueue.length == 0)
+		// Only proceeds when no dialog is showing and the queue is empty. Otherwise the
+		// request is dropped.
+		if(!m_bShow && errorQueue.length == 0)
 			PushErrorDialog(title, errorMsg, closeAble);
 	}
 	
