@@ -37,7 +37,7 @@ public class EventDetailCriteria : ComposedUIObj, IEventDataUpdateDelegate {
 		
 		// The cross-world note is appended even with no other criteria, and then the title is set
 		// so the note is not left without a heading.
-		if ( eventData.crossWorldIneligible ) {
+		if ( null != eventData && eventData.crossWorldIneligible ) {
 			if ( criteriaStr.Equals( string.Empty ) )
 				criteriaTitle.txt = Data.getArString( "EventCenter.CriteriaDesc" );
 			criteriaStr += "\n" +  Data.getArString( "CrossWorld.event_5" );
