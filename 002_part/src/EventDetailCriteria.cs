@@ -18,7 +18,7 @@ public class EventDetailCriteria : ComposedUIObj, IEventDataUpdateDelegate {
 	
 	public virtual void onDataUpdatedDelegate( int eventId )
 	{
-		if ( eventData.eventId == eventId)
+		if ( eventData == null || eventData.eventId == eventId)
 			OnDataUpdate();
 	}
 	

@@ -38,11 +38,11 @@ public class EventDetailEventTitle : ComposedUIObj, IEventDataUpdateDelegate {
 	}
 
 	/// <summary>
-	/// Updates for other events are ignored; eventData is the one cached by the last OnDataUpdate.
+	/// Updates for other events are ignored, unless the last OnDataUpdate cached no eventData.
 	/// </summary>
 	public virtual void onDataUpdatedDelegate( int eventId )
 	{
-		if ( eventData.eventId == eventId )
+		if ( eventData == null || eventData.eventId == eventId )
 			OnDataUpdate();
 	}
 

@@ -71,12 +71,12 @@ public class EventDetailRank : ComposedUIObj, IEventDataUpdateDelegate
 	}
 
 	/// <summary>
-	/// Only updates for the event this panel shows cause a refresh; eventData is null until
-	/// OnDataUpdate has run.
+	/// Only updates for the event this panel shows cause a refresh, or any update while eventData
+	/// is null (no current event was found yet).
 	/// </summary>
 	public virtual void onDataUpdatedDelegate(int eventId)
 	{
-		if (eventData.eventId == eventId)
+		if (eventData == null || eventData.eventId == eventId)
 		{
 			OnDataUpdate();
 		}

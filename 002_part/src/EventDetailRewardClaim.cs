@@ -38,7 +38,7 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 
 	public virtual void onDataUpdatedDelegate(int eventId)
 	{
-		if (eventData.eventId == eventId)
+		if (eventData == null || eventData.eventId == eventId)
 		{
 			OnDataUpdate();
 		}

@@ -28,7 +28,7 @@ public class EventDetailSeriesTitle : ComposedUIObj, IEventDataUpdateDelegate
 
 	public virtual void onDataUpdatedDelegate(int eventId)
 	{
-		if (eventData.eventId == eventId)
+		if (eventData == null || eventData.eventId == eventId)
 		{
 			OnDataUpdate();
 		}

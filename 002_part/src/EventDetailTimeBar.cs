@@ -26,7 +26,7 @@ public class EventDetailTimeBar : UIObject, IEventDataUpdateDelegate
 
 	public virtual void onDataUpdatedDelegate(int eventId)
 	{
-		if (eventData.eventId == eventId)
+		if (eventData == null || eventData.eventId == eventId)
 		{
 			OnDataUpdate();
 		}

@@ -124,7 +124,7 @@ public class SpendNGetCtrl : ComposedUIObj, IEventHandler, IEventDataUpdateDeleg
 	/// </summary>
 	public virtual void onDataUpdatedDelegate(int eventId)
 	{
-		if(eventData.eventId == eventId)
+		if(eventData != null && eventData.eventId == eventId)
 			UpdateRewardList(eventData.spendNGet);
 	}
 
