@@ -50,6 +50,10 @@ public class EventDetailRewardClaim : UIObject, IEventDataUpdateDelegate
 		btn_Prize.visible = false;
 		description.visible = false;
 		eventData = EventCenter.getInstance().GetCurrentEventCenterData();
+		if (eventData == null)
+		{
+			return;
+		}
 		Constant.EventCenter.EventRewardStage eventCenterRewardStage = (Constant.EventCenter.EventRewardStage)EventCenterUiHelper.GetEventCenterRewardStage(eventData);
 		Constant.EventCenter.EventRewardStage eventRewardStage = eventCenterRewardStage;
 		if (eventRewardStage == Constant.EventCenter.EventRewardStage.Processing)
