@@ -145,6 +145,7 @@ public class EventPieceItem : UIObject {
     public virtual void resetDisplay (object param) {
         EventEntity.EventPiece piece = param as EventEntity.EventPiece;
         if (piece.ownNum != this.ownNum) {
+            this.ownNum = piece.ownNum;
             this.numOwn.txt = piece.ownNum + string.Empty;
             UnityEngine.Vector2 size = this.numOwn.mystyle.CalcSize(new UnityEngine.GUIContent(this.numOwn.txt));
             this.numOwn.rect.width = size.x;
