@@ -198,9 +198,9 @@ public  class FTELocalServer
             switch (mid)
             {
                 case FTEConstant.Module.TASK_2:
-                    // Writes to slot index 2 of the farm entry, while the level change in
-                    // fillSeedByStep writes to index 1. The farm entry must already exist here.
-                    seed["buildings"]["city" + cityId]["pos" + FTEConstant.Data.Slot_Farm][Global.ap + 2].Value = "2";
+                    // Writes the level to index 1 of the farm entry, as the level change in
+                    // fillSeedByStep does. The farm entry must already exist here.
+                    seed["buildings"]["city" + cityId]["pos" + FTEConstant.Data.Slot_Farm][Global.ap + 1].Value = "2";
                     break;
                 case FTEConstant.Module.BUILD_ACADEMY:
                     break;
@@ -398,7 +398,7 @@ orderArr = new Hash[] {
                 lvl = Global.INT32(entry.Value as HashObject);
                 // Every position in the result must already have a building entry in the seed, or
                 // the indexer chain fails.
-                seed["buildings"]["city" + cityId]["pos" + id][Global.ap + 3].Value = lvl;
+                seed["buildings"]["city" + cityId]["pos" + id][Global.ap + 1].Value = lvl;
             }
             seed["cities"][Global.ap + 0][Global.ap + 2] = Data.getValue((result  is HashObject ? (HashObject) result : (HashObject) Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(HashObject))),"map.xCoord") as HashObject;
             seed["cities"][Global.ap + 0][Global.ap + 3] = Data.getValue((result  is HashObject ? (HashObject) result : (HashObject) Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(HashObject))),"map.yCoord") as HashObject;
