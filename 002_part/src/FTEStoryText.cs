@@ -50,7 +50,7 @@ public class FTEStoryText : SimpleLabel
     /// <summary>
     /// Moves curIdx to the first key time at or after dtime, then steps back one so the segment is
     /// [curIdx, curIdx+1]. Past the last key the effect ends. If dtime is still at or before the
-    /// first key, curIdx becomes -1 and the timeArr lookup fails.
+    /// first key, curIdx stays 0 and alpha keeps its current value.
     /// </summary>
     protected virtual void  calcStep()
     {
@@ -69,7 +69,7 @@ public class FTEStoryText : SimpleLabel
                 endEffect();
             }
         }
-        if (flag == 1)
+        if (flag == 1 && curIdx > 0)
         {
             curIdx--;
             this.doStepEffect(curIdx, (float)(dtime - timeArr[curIdx]));
