@@ -1141,6 +1141,10 @@ using fortress;
 	void handleHelp()
 	{
 		// Needs the advanced settings loaded. The help button is drawn only on the advanced tab.
+		if (this.advanceGambleInfor == null)
+		{
+			return;
+		}
 		MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.HelpController, this.advanceGambleInfor.prizeList);
 	}
 	
@@ -1274,7 +1278,7 @@ using fortress;
 		int tokenCount = GetRequiedTokens();
 		
 		// The reward is credited and tokens are deducted locally only when the server replies ok.
-		// A failed reply is only logged, so no state changes.
+		// A failed reply is logged and the boxes are made choosable again.
 		ICallable callback = new CallableDelegate(new System.Action<HashObject>(delegate(HashObject result) {
 			if (System.Convert.ToBoolean(result["ok"].Value))
 			{
@@ -1343,6 +1347,13 @@ using fortress;
 			else
 			{
 				Global.Log("chooseMmbCard is error");
+				if (this.g_curMenuState == GambleMenu.MENU_PLAY)
+				{
+					this.resetBoxesPositionToNormal();
+					this.addAllBoxAndGift();
+					this.g_hasChooseBox = false;
+					this.setBoxesDisabled(false);
+				}
 			}
 		}));
 		GambleController.GetResultForSelectChest(isAdvanced, tokenCount, callback);
