@@ -1187,7 +1187,7 @@ public class GameMain : fortress.GameMainCS
 				{"offer",offer},
 				{"offerType","1"},
 				{"endTime",seed["activity"][tag]["endTime"].Value},
-				{"offerId",offer["offerId"].Value},
+				{"offerId",(offer != null && offer["offerId"] != null) ? offer["offerId"].Value : null},
 			};
         	// Unix seconds are converted to ticks. A gap of exactly one day or less still
         	// suppresses the popup.
@@ -1214,7 +1214,7 @@ public class GameMain : fortress.GameMainCS
 				{"offer",offer},
 				{"offerType",seed["activity"]["t3"]["offerType"].Value},
 				{"endTime",seed["activity"]["t3"]["endTime"].Value},
-				{"offerId",offer["offerId"].Value},
+				{"offerId",(offer != null && offer["offerId"] != null) ? offer["offerId"].Value : null},
 			};
 			if (Global.ToBool(seed["activity"]["t3"]["isPop"]))
 			{
@@ -1977,7 +1977,7 @@ public class GameMain : fortress.GameMainCS
 		deltaTime = Time.realtimeSinceStartup;
 		seed = result["seed"];
 		// New users always start with castarSwitch off, whatever the server sent.
-		if (isNewUser)
+		if (isNewUser && seed["castar"] != null && seed["castar"]["castarSwitch"] != null)
 			seed["castar"]["castarSwitch"].Value = 0;
 		Data.BeginnerProtectDays = Global.INT32(seed["serverSetting"]["beginner_protection_days"]);
 		Data.FreeTeleportLimitLv = Global.INT32(seed["freeTeleportLv"]);

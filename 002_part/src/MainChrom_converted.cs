@@ -649,7 +649,7 @@ public partial class MainChrom : Menu
                     {"offer",offerInfo},
 						{"offerType",seed["activity"]["t3"]["offerType"].Value},
 						{"endTime" , seed["activity"]["t3"]["endTime" ].Value},
-						{"offerId",offerInfo["offerId"].Value},
+						{"offerId",(offerInfo != null && offerInfo["offerId"] != null) ? offerInfo["offerId"].Value : null},
 					}; ;
             }
 
