@@ -333,7 +333,7 @@ public class GearData
         get
         {
             int index = armIndex + 1;
-            if (index < 0 || index >= armSequence.Length)
+            if (armSequence == null || index < 0 || index >= armSequence.Length)
                 return null;
             return armSequence[index];
         }
@@ -344,7 +344,7 @@ public class GearData
         get
         {
             int index = armIndex - 1;
-            if (index < 0 || index >= armSequence.Length)
+            if (armSequence == null || index < 0 || index >= armSequence.Length)
                 return null;
             return armSequence[index];
         }
