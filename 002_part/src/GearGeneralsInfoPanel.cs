@@ -23,6 +23,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 	// Transition
 	private KnightTransition transition;
 	private bool canShowPanel;
+	private bool reversingFinish;
 	// ==============================
 	// Input
 	private Rect mAbsoluteRect;
@@ -300,8 +301,14 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 				if (!GearData.Instance().ShiftPreviousKnight())
 				{
 					knight = GearData.Instance().CurrentKnight;
-					if (knight.IsLocked())
+					if (knight.IsLocked() && !reversingFinish)
+					{
+						reversingFinish = true;
 						OnFinish(1);
+						reversingFinish = false;
+					}
+					else
+						canShowPanel = true;
 					return;
 				}
 				knight = GearData.Instance().CurrentKnight;
@@ -318,8 +325,14 @@ public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureRece
 				if (!GearData.Instance().ShiftNextKnight())
 				{
 					knight = GearData.Instance().CurrentKnight;
-					if (knight.IsLocked())
+					if (knight.IsLocked() && !reversingFinish)
+					{
+						reversingFinish = true;
 						OnFinish(-1);
+						reversingFinish = false;
+					}
+					else
+						canShowPanel = true;
 					return;
 				}
 				knight = GearData.Instance().CurrentKnight;
