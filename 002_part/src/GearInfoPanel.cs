@@ -57,10 +57,15 @@ public class GearInfoPanel : UIObject
 
     /// <summary>
     /// Fills one gem label per socket; a locked socket shows the lock image even if it is also
-    /// empty. If there are no sockets the labels stay as Init left them.
+    /// empty. Labels are first returned to the state Init leaves them in, so labels without a socket show that state.
     /// </summary>
     private void SetJewel(int armID)
     {
+        for (int i = 0; i < MAX_JEWEL_NUM; ++i)
+        {
+            this.lblGem[i].Init(0);
+            this.lblGem[i].visible = true;
+        }
         jewelList = (System.Array)fortress.Models.Jewel.JewelSocketsManager.Instance().GetJewelSockets(armID);
         if (jewelList == null)
         {
@@ -165,10 +170,10 @@ public class GearInfoPanel : UIObject
         this.star.Init (GearManager.Instance ().GetSkillCount (arm));
         this.star.Level = arm.StarLevel;
 
-        // Made only the first time; later calls keep the frame made for the first arm's GDSID and
-        // image rect.
-        if (!legendaryFrame)
-            legendaryFrame = LegendaryLevel.CreateInstance(arm.GDSID, this.image.rect);
+        // Made again for each arm, so the frame follows the current arm's GDSID and image rect.
+        if (legendaryFrame)
+            legendaryFrame.OnPopOver();
+        legendaryFrame = LegendaryLevel.CreateInstance(arm.GDSID, this.image.rect);
         
         int reqLevel = GearManager.Instance().GetArmReqLevel(arm);
         this.require.txt = Data.getArString("Gear.EquipmentRequireLevel") + "    " + reqLevel;
