@@ -318,7 +318,7 @@ public class GearInformationTip : TipBar, IEventHandler
 		UnityScript.Lang.Array tempText = new UnityScript.Lang.Array();
 		// Only conditions of type 1 add text, pushed as a level and then a building name, in that
 		// order, for the format arguments.
-		foreach(SystemCfgCondition condition in resultDatas)
+		foreach(SystemCfgCondition condition in resultDatas ?? new UnityScript.Lang.Array())
 		{
 			int type = fortress.Global.INT32(condition.type);
 			
@@ -331,6 +331,8 @@ public class GearInformationTip : TipBar, IEventHandler
 				tempText.Push(strKey);
 			}
 		}
+		while(tempText.length < 4)
+			tempText.Push(string.Empty);
 		// The format takes two level/name pairs from tempText.
 		string Text = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), tempText[0], tempText[1],tempText[2],tempText[3]);
 		GearSysHelpUtils.PopupDefaultDialog(string.Empty,Text,false,true);
@@ -354,6 +356,11 @@ public class GearInformationTip : TipBar, IEventHandler
 	}
 	
 	void SetJewel(int armID){
+		for(int i=0;i<MAX_JEWEL_NUM;i++){
+			lblJewl[i].visible = false;
+			lblJewlEffectIcon[i].visible = false;
+			lblJewlEffect[i].visible = false;
+		}
 		jewelList=fortress.Models.Jewel.JewelSocketsManager.Instance().GetJewelSockets(armID);
 		if(jewelList==null)
 			return;
