@@ -337,9 +337,13 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     private void SetEquipItems(Knight info)
     {
         GearKnightInfoMenu self = this;
-        // With an empty Arms array the slots are not assigned, so they keep whatever Data they
-        // held before.
+        // With an empty Arms array every slot is cleared to null.
         if (info.Arms.Length == 0) {
+            prefabEquipItem.Data = null;
+            prefabEquipItem1.Data = null;
+            prefabEquipItem2.Data = null;
+            prefabEquipItem3.Data = null;
+            prefabEquipItem4.Data = null;
             return;
         }
         prefabEquipItem.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(0)))));
