@@ -112,6 +112,10 @@ public class GearKnightReport : UIObject
 			return;
 		if(!enemy.IsIDValid())
 			return;
+		for(int i = 0;i<myArms.Length;i++)
+			myArms[i].Data = null;
+		for(int i = 0;i<enemyArms.Length;i++)
+			enemyArms[i].Data = null;
 		Arm[] myGear = me.Arms;
 		int length = myGear.Length;
 		
