@@ -359,6 +359,8 @@ public class GearScrollViewItem : ListItem, ITouchable
 			else
 				iconRect = new Rect(8, 8, 104, 104);
 			lblIcon.rect = iconRect;
+			armPicWidth = (int)iconRect.width;
+			armPicHeight = (int)iconRect.height;
 			// use to init the area of flash
 			if (flashEdge != null)
 				flashEdge.rect = iconRect;
@@ -385,7 +387,7 @@ public class GearScrollViewItem : ListItem, ITouchable
         double rw = r.width;
         double rh = r.height;
 		
-		// armPicWidth is never assigned here, so a zero width makes the ratio infinite or NaN.
+		// armPicWidth is set in CalculateDrawRect; a zero width would make the ratio infinite or NaN.
 		double ratio = (double)height / width;       
 		double flip = (double)rh / rw; // if ratio > flip means to clip    
 		
@@ -524,7 +526,7 @@ public class GearScrollViewItem : ListItem, ITouchable
 	[Boo.Lang.DuckTyped()]
 	public override object GetTag()
 	{
-		return typeof(Tag);
+		return tagItem;
 	}
 	
 	public virtual int SetZOrder()
