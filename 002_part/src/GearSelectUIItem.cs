@@ -113,12 +113,15 @@ public class GearSelectUIItem : GearInfoPanel
             hash.Add("lock", 0);
         }
         // The local flag changes only when the server replies; locking also clears the selection,
-        // though setting selected here calls no toggleCallback.
+        // and the menu is told through toggleCallback since setting selected does not call it.
         UnityNet.ReqGearLockEquip(hash, delegate(HashObject result) {
             arm.Locked = !arm.Locked;
 		    if (arm.Locked)
 		    {
+                bool wasSelected = this.toggleSelect.selected;
                 this.toggleSelect.selected = false;
+                if (wasSelected && toggleCallback != null)
+                    this.toggleCallback.Call(new object[] { arm, false });
 		    }
             UpdateLockButton();
         }, null);
