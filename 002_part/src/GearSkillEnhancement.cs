@@ -633,8 +633,8 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	}
 	
 	/// <summary>
-	/// On release over the list the stone returns only when the pressed item is a list item.
-	/// Otherwise the drag copy is discarded without restoring inventory.
+	/// On release over the list the stone returns to inventory, whatever item is under the release.
+	/// The drag copy is then discarded.
 	/// </summary>
 	private void OnLongRelease(StoneItem item)
 	{
@@ -650,6 +650,8 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 			ServiceLocator.GetNewFteMgr().OnTraceDragDropDone(mDragedItem, StoneItem.ItemType.Scroll);
 			self_.Add(mDragedItem.Id, 1);
 				
+		} else {
+			self_.Add(mDragedItem.Id, 1);
 		}
 		self_.DestroyDragedItem();
 	}
