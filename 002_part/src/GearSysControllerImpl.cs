@@ -253,9 +253,8 @@ public class GearSysControllerImpl : GearSysController
 			return true;
 		}
 		
-		// Uses the key "enchantRequire", while CheckIsStrengthenUnlocked uses "upgradeRequire", so
-		// the two can disagree.
-		HashObject conditionHash = GearSysUnlockGDS.instance().GetConditions("enchantRequire");
+		// Uses the key "upgradeRequire", the same key as CheckIsStrengthenUnlocked.
+		HashObject conditionHash = GearSysUnlockGDS.instance().GetConditions("upgradeRequire");
 		if (null == conditionHash ) 
 		{
 			return true;
