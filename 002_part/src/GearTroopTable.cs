@@ -209,6 +209,7 @@ public class GearTroopTable : UIObject
 			{
 				items[i].OnPopOver();
 			}
+			items.Clear();
 		}
 		
 		if(view != null)
