@@ -332,14 +332,24 @@ public class GeneralImpl : General
 			// Total exp already held: exp to reach curLevel plus progress inside it; curLevel 3
 			// with 15 exp gives 2*3*10 + 15 = 75.
 			long curExpCount = ((curLevel - 1) * curLevel) * 10 + curExp;
-			// Exp left over after filling up to the cap; positive means the item would waste that
-			// much. With exp 1000, curExpCount 75 and curExg 300, odd is 775.
-			odd = (int)(exp + curExpCount - curExg);
-			// The flag is raised when the waste is at least a fifth of the item's value; 775 >=
-			// 200 here.
-			if(odd >= exp * 0.2f)
-				exg = 1;
-			result = new int[]{maxLevel, odd, exg};
+			int availLevel = maxLevel;
+			if(exp + curExpCount < curExg)
+			{
+				availLevel = curLevel;
+				while((long)(availLevel + 1) * availLevel * 10 <= exp + curExpCount)
+					availLevel++;
+			}
+			else
+			{
+				// Exp left over after filling up to the cap; positive means the item would waste that
+				// much. With exp 1000, curExpCount 75 and curExg 300, odd is 775.
+				odd = (int)(exp + curExpCount - curExg);
+				// The flag is raised when the waste is at least a fifth of the item's value; 775 >=
+				// 200 here.
+				if(odd >= exp * 0.2f)
+					exg = 1;
+			}
+			result = new int[]{availLevel, odd, exg};
 		}
 		return result;
 	}
@@ -715,8 +725,16 @@ public class GeneralImpl : General
 		ar[3] = Global.INT32(leaders["resourcefulnessKnightId"]);
 		
 		int sum = 0;
+		Array knights = (object[])Global.GetObjectValues(seed["knights"]["city"+cityId]);
 		for(int n = 0; n < ar.length; ++n) {
-			sum += getLeadersalary((int)ar[n]);
+			int gid = (int)ar[n];
+			if(gid == 0) continue;
+			foreach(HashObject k in knights) {
+				if(Global.INT32(k["knightId"]) == gid) {
+					sum += Global.INT32(k["knightLevel"]) * salaryRate;
+					break;
+				}
+			}
 		}
 		return sum;
 	}
