@@ -70,7 +70,7 @@ public class GeneralItem : ListItem
         Knight knightByID = GearManager.Instance().GearKnights.GetKnight(_Global.INT32((obj4 as HashObject)["knightId"]));
         this.flag.tile.spt = TextureMgr.instance().ElseIconSpt();
         // Status 1 shows the post flag when the general holds a post, status 10 shows the marching
-        // flag; any other status leaves the flag as the previous row set it.
+        // flag; any other status clears the flag.
         int generalStatus = General.instance().getGeneralStatus(knightByID.CityID, knightByID.KnightID);
         if (generalStatus == 1)
         {
@@ -91,6 +91,11 @@ public class GeneralItem : ListItem
         {
             this.flag.tile.name = "knight_marching";
             this.flag.useTile = true;
+        }
+        else
+        {
+            this.flag.image = null;
+            this.flag.useTile = false;
         }
         // Entries 0 and 2 are the current and needed experience, used both as text and as the
         // bar's fill.
@@ -192,11 +197,15 @@ public class GeneralItem : ListItem
                             resultDatas.Push(bdName);
                         }
                     }
-                    // Fewer than four entries are only logged; the Format call below still reads
-                    // indices 0 to 3.
+                    // A mismatch is logged; with fewer than four entries no dialog is shown, since
+                    // the Format call below reads indices 0 to 3.
                     if (resultDatas.Count != 4)
                     {
                         _Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+                        if (resultDatas.Count < 4)
+                        {
+                            return null;
+                        }
                     }
                     string contentStr = string.Format(Data.getArString("Gear.BlacksmithUnlockDesc"), resultDatas[0], resultDatas[1], resultDatas[2], resultDatas[3]);
                     GearSysHelpUtils.PopupDefaultDialog(string.Empty, contentStr, false, true);
