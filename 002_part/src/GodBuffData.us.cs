@@ -148,7 +148,7 @@ public class GodBuffData
                     break;
                 }
             }
-            return strClass.bufferLevel.ToString();
+            return ((((object)(strClass)) != null) && ((int)(strClass.bufferType)) == ((int)(bufferTyep))) ? strClass.bufferLevel.ToString() : string.Empty;
         }
     }
 
@@ -179,7 +179,7 @@ public class GodBuffData
                     break;
                 }
             }
-            return strClass.bufferPer.ToString();
+            return ((((object)(strClass)) != null) && ((int)(strClass.bufferType)) == ((int)(bufferTyep))) ? strClass.bufferPer.ToString() : string.Empty;
         }
     }
 
