@@ -192,7 +192,8 @@ public class GuideDragDropped : GUIStepAction
 		{
 			GearScrollViewItem gsvi_dragging = draggingObj as GearScrollViewItem;
 			GearScrollViewItem gsvi_over = dragObj as GearScrollViewItem;
-			if(null == gsvi_dragging.TheArm
+			if(null == gsvi_dragging
+				|| null == gsvi_dragging.TheArm
 				|| null == gsvi_over.TheArm)
 			{
 				return true;
@@ -233,8 +234,11 @@ public class GuideDragDropped : GUIStepAction
 		{
 			StrengthenItem dragging = draggingObj as StrengthenItem;
 			StrengthenItem over = dragObj as StrengthenItem;
-			// Both objects are read as StrengthenItem, so the dragging object is assumed to be the
-			// same kind as the dropped one.
+			// If the dragging object is not a StrengthenItem, the drop is still accepted.
+			if(null == dragging)
+			{
+				return true;
+			}
 			int itemIdDragging = dragging.GetHammerId();
 			int itemIdOver = over.GetHammerId();
 			if(itemIdDragging == itemIdOver)
