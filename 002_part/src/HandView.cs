@@ -59,7 +59,7 @@ public class HandView : UIElement
         if (hand != null)
         {
             // Centres the hand on the axis it does not move along.
-            if (pos == 0 || pos == 1)
+            if (pos == 0 || pos == 2)
             {
                 hy = (Int32)((rect.height - hand.height) / 2);
             }
