@@ -386,6 +386,7 @@ public class InventoryObj:ListItem
 				
 				var curTimeStamp = GameMain.unixtime();
 				
+				lqsRemainingCount = 0;
 				// Sale state is fixed here; Update only turns it off later, never on.
 				if(_ItemData.IsOnSaleNow(curTimeStamp))
 				{
