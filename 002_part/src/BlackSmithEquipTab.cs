@@ -541,8 +541,9 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                 }
 
                 // The unlock text takes exactly four arguments, that is, two type-1 conditions.
-                // With fewer than four entries, the indexing that follows fails.
+                // With fewer than four entries, the missing ones are empty strings.
                 if (unlockBuildKinds.Count != 4) Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+                while (unlockBuildKinds.Count < 4) unlockBuildKinds.Push("");
                 string lockPromptText = string.Format(Data.getArString("Gear.BlacksmithUnlockDesc"), unlockBuildKinds[0], unlockBuildKinds[1], unlockBuildKinds[2], unlockBuildKinds[3]);
                 lockedPrompt.txt = lockPromptText;
             }

@@ -37,11 +37,12 @@ public class JewelCombineTab : NGUIContainer, IEventHandler
                             }
                         }
 
-                        // Fewer than four entries still reaches the Format below, which indexes
-                        // infos[0] through infos[3].
+                        // Fewer than four entries are filled with empty strings, since the Format
+                        // below indexes infos[0] through infos[3].
                         if (infos.Count != 4)
                         {
                             fortress.Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+                            while (infos.Count < 4) infos.Push("");
                         }
 
                         var desc = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), infos[0], infos[1], infos[2], infos[3]);
