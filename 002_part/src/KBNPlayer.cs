@@ -29,9 +29,9 @@ public class KBNPlayer
 
 	public static void Clear()
 	{
-		// After this, Instance() returns null until something assigns the instance again, so
-		// callers must not hold on to or call through it.
-		KBNPlayer.mInstance = null;
+		// After this, Instance() returns a fresh player with no seed, so callers must not hold on
+		// to the previous instance.
+		KBNPlayer.mInstance = new KBNPlayer();
 	}
 
 	public virtual string getName()
