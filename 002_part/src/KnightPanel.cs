@@ -409,13 +409,13 @@ public class KnightPanel : UIObject
 		set{
 			// The stats are refreshed with the incoming knight before it is compared, so the
 			// display updates even when the same knight is set again.
-			DisplayChanged(value);
+			if(value != null) DisplayChanged(value);
 			// Only a different knight clears the old gear items and reloads the mount. Setting the
 			// same knight keeps the existing items.
 			if(OnKnightChanged(knight, value) == true) {
 			    knight = value;
-			    // A null knight here would throw, since GetEquipMountUid is called on it.
-			    this.InitMount(knight.GetEquipMountUid());
+			    // A null knight loads no mount, so InitMount receives 0 and clears it.
+			    this.InitMount(knight != null ? knight.GetEquipMountUid() : 0);
 			}
 		}
     }
@@ -624,8 +624,8 @@ public class KnightPanel : UIObject
     private void UpdateMount() {
     	// The mount is reloaded when one is equipped but none is held, or when the held mount's
     	// uid differs from the knight's. InitMount(0) clears the mount when none is equipped.
-    	if(mEquipMount == null && knight.IsEquipMount() || 
-    		mEquipMount!=null && mEquipMount.uniqueId != knight.GetEquipMountUid()) {
+    	if(knight != null && (mEquipMount == null && knight.IsEquipMount() || 
+    		mEquipMount!=null && mEquipMount.uniqueId != knight.GetEquipMountUid())) {
     		if (knight.IsEquipMount()) {
     			InitMount(knight.GetEquipMountUid());
     		}else {
@@ -742,8 +742,6 @@ public class KnightPanel : UIObject
    				Graphics.DrawTexture(testTexCloneRect,testTexColone,CloneHilightBgMat1);
    			}
    	    }
-   	    leftArrow.Draw();
-   	    rightArrow.Draw();
         DrawSlotBgs();
         DrawNullTransitItems();        
         DrawLightEdges();
