@@ -805,6 +805,8 @@ public class LeagueBoardMenu : ComposedMenu {
 					{
 						this.bUpdateAnim = true;
 						bUpdateAnim = true;
+						bMoveAnim = true;
+						oldItem = PVELeaderBoard.oldRank;
 						bMoveEnd = false;
 						bVertMoveEnd = false;
 					}
@@ -837,6 +839,7 @@ public class LeagueBoardMenu : ComposedMenu {
 			{
 				if(listBar.selectedIndex == 0 && this.btnLeague.selected == true)
 				{
+					bFirstPVE = true;
 					self.ChangeGotoBar();
 				}else
 					self.ResetListPos(Type.NoGotoBar);
