@@ -51,12 +51,14 @@ public class LeverScreenplay : IScreenplay
     {
         base.SetValue(name, o);
         if(name == "a")
+        {
             mA = Convert.ToDouble(o);
 
-        // Runs for any name. a = 5 gives mA 50, mT ≈ 2.32, mV ≈ 116; a below 4.5 makes mT NaN.
-        mA = mA * 100 - 450;
-        mT = Math.Sqrt(268 / mA);
-        mV = mA * mT;
+            // Runs only when "a" is set. a = 5 gives mA 50, mT ≈ 2.32, mV ≈ 116; a below 4.5 makes mT NaN.
+            mA = mA * 100 - 450;
+            mT = Math.Sqrt(268 / mA);
+            mV = mA * mT;
+        }
     }
 
     protected override bool IsValid()
