@@ -1762,7 +1762,7 @@ public partial class MainChrom : Menu
             labelOfferTimer.SetVisible(false);
         }
 
-        isShowBluelight = Fortress.Global.INT32(seed["activity"]["payingStatus"]) == 2 ? Payment.instance().blueLightData.showIcon : false;
+        isShowBluelight = seed["activity"] != null && Fortress.Global.INT32(seed["activity"]["payingStatus"]) == 2 ? Payment.instance().blueLightData.showIcon : false;
 
         // The group is rebuilt only while folded at rest, so it is not cleared while it animates.
         // The blue light entry adds a label slot only, with a null label.
@@ -2816,8 +2816,8 @@ public partial class MainChrom : Menu
     }
 
     /// <summary>
-    /// When a new alliance boss exists, the dot is shown even if PVE is locked. That call does not
-    /// check stateNew for null.
+    /// When a new alliance boss exists, the dot is shown even if PVE is locked. That call also
+    /// checks stateNew for null.
     /// </summary>
     public virtual void UpdatePVEIcon()
     {
@@ -2830,7 +2830,7 @@ public partial class MainChrom : Menu
         var flagDotBoss = Fortress.Data.NewAllianceBoss();
         if (chromBtnPVE.stateNew != null)
             chromBtnPVE.stateNew.SetVisible((flagDotPVE && showPVE));
-        if (flagDotBoss > 0)
+        if (flagDotBoss > 0 && chromBtnPVE.stateNew != null)
             chromBtnPVE.stateNew.SetVisible(true);
     }
 
