@@ -188,7 +188,7 @@ public class MarchResourceItem2 : ListItem
 			
 			updateName(v);
 			// Shows what remains after this choice, e.g. 1000 owned with 300 selected shows 700.
-			if(residue != null) residue.txt = Global.NumSimlify((data as ResourceVO).owned - v);
+			if(residue != null && data is ResourceVO) residue.txt = Global.NumSimlify((data as ResourceVO).owned - v);
 		}
 		
 		if(handlerDelegate != null)
