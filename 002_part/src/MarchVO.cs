@@ -212,8 +212,10 @@ public class MarchVO:QueueItem
 			// Only nonzero counts enter the hashes, so a missing key means zero units of that
 			// type.
 			if ( tmpI > 0) unitReturnHash[ Global.ap+k] = tmpI ;
+			else unitReturnHash.Remove( Global.ap+k );
 			tmpI = Global.INT32( src["unit"+k +"Count"] );
 			if ( tmpI > 0) 	UnitCountHash[ Global.ap+k] = tmpI ;
+			else UnitCountHash.Remove( Global.ap+k );
 
 			unitSum += Global.INT32( src["unit"+k +"Count"] ); // march count
 			returnSum += Global.INT32( src["unit"+k +"Return"] ); // return count
