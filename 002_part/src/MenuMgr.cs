@@ -717,6 +717,9 @@ public class MenuMgr : MenuMgrCS
                 popMenu = (Menu)PopMenu();
             }
 
+            if (menuStack.Count <= 1)
+                yield break;
+
             popMenu = (Menu)PopMenu();
             curMenu = (Menu)Top();
             
