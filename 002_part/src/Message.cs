@@ -1031,6 +1031,7 @@ public class Message
 			}finally{
 				downloadMessageDoing = false;
 			}
+			if(callback != null)	callback.Call(new object[0]);
 
 		});
 
