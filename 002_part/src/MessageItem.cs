@@ -688,6 +688,9 @@ public partial class MessageItem : ListItem
     // Matches "x,y" or "x，y" (ASCII or full-width comma) only when bounded by spaces or the string
     // ends, so "12,34" inside a longer word is not treated as a coordinate.
     string COORD_FORMAT = @"((?<= )|^)\d+(,|，)\d+((?= )|$)";
+    foreach (Button oldCoorBtn in coorInMsgBtns.Keys)
+      GameObject.Destroy(oldCoorBtn.gameObject);
+    coorInMsgBtns.Clear();
     if (message.isVisible())
     {
       messageTxt = SplitCoorInMsg(messageTxt);
@@ -725,9 +728,8 @@ public partial class MessageItem : ListItem
                                 mystyle.CalcSize(new GUIContent(strPiecesTexturePos[i].text)).x + coorInMsgBtn.mystyle.padding.left + coorInMsgBtn.mystyle.padding.right,
                                 30+coorInMsgBtn.mystyle.padding.bottom+coorInMsgBtn.mystyle.padding.top
                                 );//原本寫死的按鈕高度為30。
-        // Dictionary keys are fresh clones, so a duplicate key cannot occur here, but entries from
-        // earlier calls are never removed in this method, so buttons from previous rows accumulate
-        // and are all drawn.
+        // Dictionary keys are fresh clones, so a duplicate key cannot occur here; entries from
+        // earlier calls are destroyed and removed at the start of this method.
         coorInMsgBtns.Add(coorBtn,new Vector2(coordX,coordY) );
         // The closing tag goes in first, at endPos + 1, so the opening tag inserted at startPos
         // afterwards does not shift it; doing these two in the other order would misplace
@@ -737,9 +739,8 @@ public partial class MessageItem : ListItem
       }
 
       message.txt = messageTxt;
-      // Handlers are attached after the loop to every entry in the dictionary, including any left
-      // over from earlier rows; each closure copies its own Vector2 so clicks do not share one
-      // coordinate.
+      // Handlers are attached after the loop to every entry in the dictionary; each closure copies
+      // its own Vector2 so clicks do not share one coordinate.
       foreach (var coorBtnValuePair in coorInMsgBtns)
       {
         Vector2 coorBtnValue = coorBtnValuePair.Value;
