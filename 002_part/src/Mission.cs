@@ -761,6 +761,7 @@ using Array = UnityScript.Lang.Array;
 			if( currentGroupID != id) {
 				chpt = new PVEChapter(null,0);
 				chpt.bGroupSep = true;
+				chpt.groupID = id;
 				g_chapterList.push(chpt);
 				currentGroupID =id;
 			}
