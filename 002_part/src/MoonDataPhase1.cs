@@ -240,9 +240,9 @@ public class MoonDataPhase1
 		// lastUnixTime marks the sync second, so CalcRemainingTime recalculates only once the
 		// clock moves past it.
 		this.lastUnixTime = GameMain.unixtime();
-		// timeRemainingMS is seeded with the current time rather than a remaining span; until the
+		// timeRemainingMS is seeded with the span left until the end time; until the
 		// next second passes, GetCompleteProcess works from this value.
-		this.timeRemainingMS = (double)GameMain.unixtime();
+		this.timeRemainingMS = (double)(fortress.Global.INT64(_data["eTS"]) - GameMain.unixtime());
 		this.type = fortress.Global.INT32(_data["type"]);
 		this.cTier = fortress.Global.INT32(_data["cTier"]);
 		this.fTiers = fortress.Global.INT32(_data["fTiers"]);
