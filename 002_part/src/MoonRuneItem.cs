@@ -40,7 +40,7 @@ public class MoonRuneItem:InventoryInfo
 	{
 		int posst = _date.IndexOf("-");
 		int posend = _date.LastIndexOf(":");
-		if (posst != -1 && posst < _date.Length - 1)
+		if (posst != -1 && posst < _date.Length - 1 && posend > posst)
 			return _date.Substring(posst + 1, posend - posst - 1);
 		return string.Empty;
 	}
@@ -76,7 +76,7 @@ public class MoonRuneItem:InventoryInfo
 		points = new int[count+1];
 		for(int i=0;i<count; ++i)
 			points[i] = Global.INT32(paths[Global.INT32(length[i]) - 1].ToString());
-		points[count] = Global.INT32(paths[Global.INT32(length[count - 1]) + 1].ToString());
+		points[count] = Global.INT32(paths[count > 0 ? Global.INT32(length[count - 1]) + 1 : 0].ToString());
     }
 
     public virtual void CalculateTime()
