@@ -261,7 +261,7 @@ public class MuseumImpl : Museum
 		bool flag = true;
 		// A differing server batch count replaces the event's batch and suppresses the success
 		// message. The subtraction below then uses the new batch.
-		if ((object)result["batchCount"] != null && Global.INT32(result["batchCount"]) != eventEntity.batch)
+		if ((object)result["batchCount"] != null && (object)eventEntity != null && Global.INT32(result["batchCount"]) != eventEntity.batch)
 		{
 			eventEntity.batch = Global.INT32(result["batchCount"]);
 			ErrorMgr.instance().PushError(string.Empty, string.Format(Data.getArString("SageTower.BulkExchange_Error"), eventEntity.batch));
@@ -271,6 +271,7 @@ public class MuseumImpl : Museum
 		{
 			AddLocalItem(result);
 			HashObject hashObject = result["consumeGear"];
+			if ((object)eventEntity != null)
 			{
 				// When "consumeGear" is present, gear pieces are removed by the gear ids listed
 				// under the piece id. Every other piece, including gear when that table is absent,
