@@ -2013,7 +2013,7 @@ public class MyItems
 				this.subtractItem(942);
 				// The fountain pack adds five of item 941 to the seed count only. The category
 				// lists are not updated here.
-				this.seed["items"]["i941"].Value = countForItem(941)+5;
+				this.seed["items"]["i941"] = new HashObject((int)(countForItem(941)+5));
 			}
 		};
 		UnityNet.UseItemChest(942, 0, onOK, null);
