@@ -403,9 +403,9 @@ public class NewDetailObj : UIObject
         this.scrollView.addUIObject(this.defenderUnderLine);
         this.scrollView.addUIObject(this.componentDefender);
 
-        // The help button is added only when none of the town hall, defender-win or alliance-boss
-        // flags were set.
-        if (bTownHall == no && bDefenderWin == no && bAllianceBoss == no)
+        // The help button is added only when the report has a location id and none of the town
+        // hall, defender-win or alliance-boss flags were set.
+        if (g_data["lid"] != null && bTownHall == no && bDefenderWin == no && bAllianceBoss == no)
             this.scrollView.addUIObject(this.btnHelp);
 
         this.scrollView.AutoLayout();
