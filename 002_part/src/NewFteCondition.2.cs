@@ -35,7 +35,7 @@ public class NewFteConditionBuilding : NewFteCondition
                 return true;
         }
 
-        return true;
+        return false;
     }
 }
 
