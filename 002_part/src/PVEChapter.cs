@@ -468,7 +468,7 @@ public class PVEChapter
 				}
 
 				// If the highest played id is not in this chapter, index is -1 and the branch
-				// below picks mapIds[0].
+				// below picks mapIds[0], which keeps its lock.
 				int index = Array.IndexOf(mapIds, mid);
 
 				if (!passedAll)
@@ -490,12 +490,12 @@ public class PVEChapter
 							int lastMid2 = mapIds[index + 1];
 							_CurMap = Maps[(lastMid2)] as PVEMap;
 								
-							if (curMap.unlock_nextMap)
+							if (null != curMap && curMap.unlock_nextMap)
 							{
 								_CurMap.Locked = false;
 								_CurMap.setToDefaultState();
 							}
-							else
+							else if (null != curMap)
 								_CurMap.Locked = true;
 								
 						}
