@@ -254,8 +254,10 @@ public static class PVELeaderBoard {
 			}
 		}
 		
-		// A value above every tier's scoreTo leaves index equal to the length, and this lookup
-		// goes past the end.
+		// A value above every tier's scoreTo falls back to the last tier, or to an empty config
+		// when there are no tiers.
+		if (index >= pveConfigs.length)
+			return pveConfigs.length > 0 ? (RankConfig)pveConfigs[pveConfigs.length - 1] : new RankConfig();
 		return (RankConfig)pveConfigs[index];
 	}
 
