@@ -290,7 +290,7 @@ public class PVELevel
 				{
 					int i = 0;
 					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(arr);
-					while (enumerator.MoveNext())
+					while (i < this.PrizeIdArray.Length && enumerator.MoveNext())
 					{
 						object obj = enumerator.Current;
 						HashObject temp = data["showDropItem"][(string)obj];
