@@ -280,7 +280,7 @@ public class PVELevelItem : SimpleUIObj
 		if(curState == PVELevel.renderState.h2normal){
 			btn.mystyle.normal.background = btn.mystyle.active.background;
 			rgbRateH2N = 1f;
-			if ((parentMap != null && parentMap.GetdropState()!=-1) || (parentMap.GetdropState()==-1 && parentMap.drop.rect.width < 30)) {
+			if (parentMap != null && (parentMap.GetdropState()!=-1 || (parentMap.GetdropState()==-1 && parentMap.drop.rect.width < 30))) {
 					parentMap.SetdropState(-1);
 					parentMap.SetdropAlpha(1.0f);
 			}
@@ -427,7 +427,7 @@ public class PVELevelItem : SimpleUIObj
 										parentMap.showDrop ();
 										parentMap.UpdateUI ();
 								}
-								if ((parentMap != null && parentMap.GetdropState () != 1) || (parentMap.GetdropState () == 1 && parentMap.drop.rect.width > 100)) {
+								if (parentMap != null && (parentMap.GetdropState () != 1 || (parentMap.GetdropState () == 1 && parentMap.drop.rect.width > 100))) {
 										parentMap.SetdropState (1);
 										parentMap.SetdropAlpha (0);
 								}
