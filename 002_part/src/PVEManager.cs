@@ -535,10 +535,9 @@ public class PVEManager : fortress.pve.PVEManager
             else
             {
                 // A map id that is not in the current chapter is looked for in the previous
-                // chapter. This lookup assumes the current chapter has a previous chapter in the
-                // table.
+                // chapter, when the current chapter has one in the table.
                 chapter = getPreChapter(curChapterId, currentCampaignType);
-                map = chapter.getMapbyId(mapID);
+                map = (chapter != null) ? chapter.getMapbyId(mapID) : null;
                 if (map != null)
                 {
                     map.curKeys = keyNum;
@@ -918,11 +917,9 @@ public class PVEManager : fortress.pve.PVEManager
 	}
     public virtual UnityScript.Lang.Array getAllianceBoss()
     {
-        // The died and fled lists are appended to the stored list. The caller receives a copy of
-        // it.
-        g_AllianceBossList = g_AllianceBossList.concat(g_DiedBoss);
-        g_AllianceBossList = g_AllianceBossList.concat(g_FleeBoss);
-        return g_AllianceBossList.slice(0);
+        // The died and fled lists are appended to a copy of the stored list. The caller receives
+        // that copy.
+        return g_AllianceBossList.concat(g_DiedBoss).concat(g_FleeBoss);
     }
     public virtual HashObject getCurAllianceBoss(long mapID)
     {
@@ -957,10 +954,10 @@ public class PVEManager : fortress.pve.PVEManager
             }
         }
         if (curBoss != null) g_AllianceBossList.unshift(curBoss);
-        g_AllianceBossList = g_AllianceBossList.concat(g_DiedBoss);
-        g_AllianceBossList = g_AllianceBossList.concat(g_FleeBoss);
+        UnityScript.Lang.Array ret = g_AllianceBossList.concat(g_DiedBoss);
+        ret = ret.concat(g_FleeBoss);
 
-        return g_AllianceBossList.slice(0);
+        return ret.slice(0);
     }
     public virtual void RefreshAllianceBoss(HashObject data)
     {
