@@ -165,11 +165,11 @@ public class PVEMapItem : ListItem
     {
         bossLoaded = false;
         map = data as PVEMap;
-        map.playKeyAnim = false;
 
         // Everything below reads map, so a row with no map stops here.
         if (RuntimeServices.EqualityOperator(map, null))
             return;
+        map.playKeyAnim = false;
 
         lockPage.parentMap = this;
         lockPage.Init();
@@ -470,6 +470,12 @@ public class PVEMapItem : ListItem
 
         if (map.openAllianceBoss && map.allianceBossLoded)
         {
+            if (bossLoaded && allianceBossLevel != null)
+            {
+                allianceBossLevel.Clear();
+                UIObject.TryDestroy(allianceBossLevel);
+            }
+
             allianceBossLevel = Instantiate(level) as PVELevelItem;
             allianceBossLevel.Init();
             allianceBossLevel.parentMap = this;
