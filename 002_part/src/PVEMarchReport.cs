@@ -259,6 +259,7 @@ public class PVEMarchReport : PopMenu, IEventHandler {
             // first entry of the arrays.
             _CurRewardId = _CurLevelItem.PrizeResultIdArray[0];
             _CurRewardCount = _CurLevelItem.PrizeResultCountArray[0];
+            CR_describle.rect.y = gloryFlag ? 242 : 210;
             if(_CurRewardId != 0) {
                 CR_Icon.SetVisible(true);
                 CR_Icon_describle.SetVisible(true);
@@ -266,8 +267,8 @@ public class PVEMarchReport : PopMenu, IEventHandler {
                 CR_Icon_describle.txt = Data.getArString("itemName.i" + _CurRewardId) + " x " + _CurRewardCount;
                 CR_describle.txt = Data.getArString("itemDesc.i" + _CurRewardId);
                 // If the name wraps past about 40 pixels, which is two lines, the description
-                // moves down 26. The shift adds to the current y, and only the layout methods
-                // reset it, so repeated pushes keep moving it lower.
+                // moves down 26. The shift adds to the base y, which is restored above on each
+                // push.
                 if(CR_Icon_describle.mystyle.CalcHeight(new GUIContent(CR_Icon_describle.txt), CR_Icon_describle.rect.width) > 40)
                     CR_describle.rect.y = CR_describle.rect.y + 26;
             } else {
