@@ -175,6 +175,7 @@ public class PaymentNewItem : UIObject
         
         btnDefault.Draw();
         toggle_button.Draw();
+        l_img.Draw();
         
         numCurrency.Draw();
         l_gem.Draw();
