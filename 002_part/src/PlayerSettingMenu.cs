@@ -672,6 +672,7 @@ public class PushSubMenu : SubMenu
 		{
 			item1.Draw();
 			item2.Draw();
+			item3.Draw();
 			l_bg.Draw();
 		}
 		else
@@ -679,6 +680,7 @@ public class PushSubMenu : SubMenu
 			l_bg.Draw();
 			item1.Draw();
 			item2.Draw();
+			item3.Draw();
 		}
 
 		l_tip.Draw();
