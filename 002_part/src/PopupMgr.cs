@@ -244,7 +244,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
         }
 
         HashObject t_hash = null;
-        if (seed[POINT_BANUSER] != null || seed[MAINTENCE] != null)
+        if (seed[POINT_BANUSER] != null || seed[POINT_MAINTENCE] != null)
         {
             // Opens without waiting for the gate, on an emptied queue, so nothing else can show
             // over it.
