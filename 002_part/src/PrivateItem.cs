@@ -168,6 +168,8 @@ public class PrivateItem : ListItem {
 		this.opSelectCheckBox.Draw();
 		this.message.Draw();
 		this.gotoDetailChatBtn.Draw();
+		// Drawn after the other controls, so the checkbox and the arrow take their own taps first.
+		this.btnBackground.Draw();
 		this.line.Draw();
 		GUI.EndGroup();
 		return 0;
