@@ -131,8 +131,7 @@ public class PushNotification {
                 }
             }
             // building queue
-            if (Global.INT32(seed["push"]["city_set"]) == 0) return;
-            if (BuildingQueueMgr.instance().first(j) != null) {
+            if (Global.INT32(seed["push"]["city_set"]) != 0 && BuildingQueueMgr.instance().first(j) != null) {
                 QueueItem queueItem = BuildingQueueMgr.instance().first(j);
                 notTime = queueItem.endTime - now;
                 // Only the first queue item counts. An item ending exactly now is still scheduled.
