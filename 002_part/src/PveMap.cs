@@ -280,7 +280,7 @@ public class PVEMap
 	}
 
 	/// <summary>
-	/// Reactivating with the same bossTrueID only refreshes the open flag and id. The boss stage is
+	/// Reactivating with the same bossTrueID after its stage is built only refreshes the open flag and id. The boss stage is
 	/// built only when the boss data set has finished loading.
 	/// </summary>
 	public virtual void ActiveBoss(int bossID , int bossTrueID, long lastTime, int campaignType)
@@ -290,7 +290,7 @@ public class PVEMap
 
 		openAllianceBoss = true;
 		allianceBossID = bossID;
-		if (allianceBossTrueID == bossTrueID)
+		if (allianceBossTrueID == bossTrueID && allianceBossLoded)
 			return;
 		allianceBossTrueID = bossTrueID;
 		bossShowFirst = true;
