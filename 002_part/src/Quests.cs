@@ -236,7 +236,7 @@ public class Quests
             }
             
             // If the claimed quest has no entry in the seed's quest table, the table is rebuilt
-            // rather than edited. Every existing key is copied with the value "1", then the
+            // rather than edited. Every existing key is copied with its current value, then the
             // claimed quest is added, and the new object replaces the old one.
             if (this.context.seed["quests"]["q" + this.context.questId] == null)
             {
@@ -247,9 +247,9 @@ public class Quests
                 while (questIterator.MoveNext())
                 {
                     questEntry = ((System.Collections.DictionaryEntry)(questIterator.Current));
-                    // Existing entries are rewritten as "1" whatever their old value. Appending
+                    // Existing entries keep their old value. Appending
                     // empty text turns the key into a string for the indexer.
-                    quest[questEntry.Key + string.Empty] = new HashObject("1");
+                    quest[questEntry.Key + string.Empty] = this.context.seed["quests"][questEntry.Key + string.Empty];
                     UnityScript.Lang.UnityRuntimeServices.Update(questIterator, questEntry);
                 }
                 quest["q" + this.context.questId] = new HashObject("1");
