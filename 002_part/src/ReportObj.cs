@@ -332,9 +332,8 @@ public class ReportObj : UIObject
     {
         this.g_header = (param as HashObject);
         this.g_marchType = fortress.Global.INT32(this.g_header["marchtype"]);
-        // When the header has no "reportType", g_marchStatus keeps the value from the previous
-        // report, or 0 from Init.
-        if (!RuntimeServices.EqualityOperator(this.g_header["reportType"], null)) this.g_marchStatus = fortress.Global.INT32(this.g_header["reportType"]);
+        // When the header has no "reportType", g_marchStatus is reset to 0.
+        if (!RuntimeServices.EqualityOperator(this.g_header["reportType"], null)) this.g_marchStatus = fortress.Global.INT32(this.g_header["reportType"]); else this.g_marchStatus = 0;
         this.g_isDraw = false;
         this.g_isDisplayDetail = false;
         this.g_mapObject = MapView.instance();
@@ -653,8 +652,8 @@ public class ReportObj : UIObject
             else if (this.g_marchType == 11)
                 this.titleLocationBtn.txt = "(" + fortress.Data.getArString("ModalTitle.AllianceBoss") + ")";
             
-            // The button's handler stays as locatePve until Init runs again, because the
-            // report-title code here changes only its text and click data.
+            // The button's handler is set to locatePve here; the report-title code sets it back
+            // to locatePos for other reports.
             this.titleLocationBtn.OnClick = new Action<object>(this.locatePve);
             this.titleLocationBtn.clickParam = new Hashtable { 
                 { "lid", fortress.Global.INT64(this.g_data["lid"].Value) }
@@ -900,7 +899,7 @@ public class ReportObj : UIObject
                         }
                         if (!ServiceLocator.GetMuseum().isItemExist(itemid))
                         {
-                            if (g_marchType != 10 || g_marchType != 11) return false;
+                            if (g_marchType != 10 && g_marchType != 11) return false;
                         }
                         // init display
                         this.dropItemName.txt = fortress.Data.getArString("Common.ArtifactsGained") + " " + fortress.Data.getArString("itemName.i" + itemid);
@@ -974,6 +973,7 @@ public class ReportObj : UIObject
     private void renderTitleForReassign(string subString)
     {
         this.titleLocationBtn.SetVisible(true);
+        this.titleLocationBtn.OnClick = new Action<object>(this.locatePos);
         this.titleLocationBtn1.SetVisible(true);
         this.titleConquer.SetVisible(true);
 
@@ -1225,11 +1225,11 @@ public class ReportObj : UIObject
                     int maxCastar = 0;
                     bool isCastarPro = false;
                     // The castar values default to 0 and false when their keys are missing.
-                    if (this.g_data["castarResult"]["scoutCastar"] != null)
+                    if (this.g_data["castarResult"] != null && this.g_data["castarResult"]["scoutCastar"] != null)
                         castar = fortress.Global.INT32(this.g_data["castarResult"]["scoutCastar"]);
-                    if (this.g_data["castarResult"]["scoutMaxCastar"] != null)
+                    if (this.g_data["castarResult"] != null && this.g_data["castarResult"]["scoutMaxCastar"] != null)
                         maxCastar = fortress.Global.INT32(this.g_data["castarResult"]["scoutMaxCastar"]);
-                    if (this.g_data["castarResult"]["isCastarPro"] != null)
+                    if (this.g_data["castarResult"] != null && this.g_data["castarResult"]["isCastarPro"] != null)
                         isCastarPro = fortress.Global.ToBool(this.g_data["castarResult"]["isCastarPro"]);
                     param = new HashObject(new Hashtable { 
 					           { "resources",new Hashtable{
@@ -1305,6 +1305,7 @@ public class ReportObj : UIObject
 
         this.titleLocationBtn1.SetVisible(false);
         this.titleLocationBtn.SetVisible(true);
+        this.titleLocationBtn.OnClick = new Action<object>(this.locatePos);
         // The coordinate button uses the header's target coordinates; the x and y from the header
         // are passed to locatePos.
         this.titleLocationBtn.txt = " (" + this.g_header["xcoord"].Value + string.Empty + "," + this.g_header["ycoord"].Value + string.Empty + ")";
