@@ -116,7 +116,7 @@ public class RequireContent : UIObject
         bool flag2 = true;
         Utility.Requirement item = null;
         int num2;
-        requireMentItems = requirements;
+        requireMentItems = requirements ?? new UnityScript.Lang.Array();
         scroll.Clear();
         scroll.Init(this.requireItem);
         if (requirements != null)
