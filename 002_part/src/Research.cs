@@ -73,12 +73,13 @@ public class Research : BaseQueueMgr
         // While _inited is false, queueItemAdded skips menu updates and notifications, so loading
         // the seed queues does not look like new research starting.
         _inited = false;
-        // The tech list is filled on a background thread while the queues load. Menus that read
-        // cacheTList before the thread finishes can see a partial list.
+        // The tech list is filled on a background thread, and init waits for it to finish before
+        // loading the queues, so readers never see a partial list.
         System.Threading.Thread initThread = new System.Threading.Thread(delegate () {
            InitResearchList();
         });
         initThread.Start();
+        initThread.Join();
         // Seed keys have the form "city<id>", and the prefix is stripped to get the numeric city
         // id.
         foreach (DictionaryEntry pair in queue_tch_table) {
