@@ -17,12 +17,12 @@ public class SaveGdsToLocal :CallBackBase
 	private Hashtable gdsHashTable ;
 	
 	/// <summary>
-	/// Set to true either by QuitThread or once every tracked table has loaded; while it is true
+	/// Set to true by QuitThread; while it is true
 	/// the writer thread leaves its loop.
 	/// </summary>
 	private static bool isLoop = false;
 	/// <summary>
-	/// Stays true after the first save starts a thread, so later SaveGds calls only enqueue and
+	/// True while a writer thread is running, so later SaveGds calls only enqueue and
 	/// never start a second writer.
 	/// </summary>
 	private static bool isWrite = false;
@@ -117,10 +117,13 @@ public class SaveGdsToLocal :CallBackBase
 	/// </summary>
 	public override void SaveGds(GdsInfo gdsInfo)
 	{
-		gdsQueue.Enqueue(gdsInfo);
-		if (!isWrite)
+		lock(gdsQueue)
 		{
-			WriteGds();
+			gdsQueue.Enqueue(gdsInfo);
+			if (!isWrite)
+			{
+				WriteGds();
+			}
 		}
 	}
 
@@ -144,12 +147,23 @@ public class SaveGdsToLocal :CallBackBase
 		Thread m_Thread = new Thread(delegate(){
 			while(!isLoop)
 			{
-				// Checked before dequeuing, so the item handled in this pass is still saved even
-				// when this check ends the loop.
-				isLoop = IsLoopWrite();
-				if(gdsQueue!= null && gdsQueue.Count > 0)
+				// Ends only once every tracked table has loaded and the queue is empty; a later
+				// SaveGds then starts a new writer.
+				GdsInfo gdsInfo = null;
+				lock(gdsQueue)
 				{
-					GdsInfo gdsInfo = gdsQueue.Dequeue();
+					if(gdsQueue.Count > 0)
+					{
+						gdsInfo = gdsQueue.Dequeue();
+					}
+					else if(IsLoopWrite())
+					{
+						isWrite = false;
+						break;
+					}
+				}
+				if(gdsInfo != null)
+				{
 					SaveGdsFiles(gdsInfo);
 				}
 				// Polls every 100 ms, so a queued table waits up to that long before it is
@@ -294,11 +308,11 @@ public class SaveGdsToLocal :CallBackBase
             }
 
 
-			// Only the type and server version are copied into a fresh GdsInfo; RaceId is not
-			// copied, so version setters that take a race id get its default.
+			// Only the type, server version and race id are copied into a fresh GdsInfo.
 			SaveGdsVersion saveGdsVersion = new SaveGdsVersion();
 			GdsInfo newGdsInfo = new GdsInfo();
 			newGdsInfo.GdsType = gdsInfo.GdsType;
+			newGdsInfo.RaceId = gdsInfo.RaceId;
 			newGdsInfo.ServerGdsVersion = gdsInfo.ServerGdsVersion;
 			saveGdsVersion.CallbackParams = newGdsInfo;
 			// Version setters run on the UI thread through the callback queue, not on this worker
