@@ -152,9 +152,10 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		// When the result lifetime from keptRsTS has run out, the shared result array is replaced
 		// and the list emptied; with no results the countdown text is simply cleared.
 		if(keptrsTs > 0 && keptrsTs <= GameMain.unixtime() && mineArr != null && mineArr.length > 0){
-			// This swaps the array held by Watchtower but leaves this page's own mineArr reference
-			// in place, so UpdateList still pages over the old data until the next OnPush or scan.
+			// This swaps the array held by Watchtower and points this page's own mineArr at the
+			// new one, so UpdateList pages over the emptied data.
 			Watchtower.instance().MineArr = new UnityScript.Lang.Array();
+			mineArr = Watchtower.instance().MineArr;
 			curPage = 0;
 			this.UpdateList();
 			resultList.MoveToTop();
@@ -247,7 +248,7 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 		
 		
 		if(str.Equals("Next"))
-			curPage = Mathf.Min(pageCount - 1, curPage + 1);
+			curPage = Mathf.Max(0, Mathf.Min(pageCount - 1, curPage + 1));
 		else
 			curPage = Mathf.Max(0,curPage - 1);
 		
