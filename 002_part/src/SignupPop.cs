@@ -231,9 +231,9 @@ public class SignupPop : PopMenu {
 		
 		// make line
 		var lineCount = start + dayCount;
-		// start + dayCount is the number of cells the month fills. More than 34 needs a sixth row.
+		// start + dayCount is the number of cells the month fills. More than 35 needs a sixth row.
 		// For example, start=5 with 31 days gives 36.
-		if (lineCount > 34) {
+		if (lineCount > 35) {
 			// 6week
 			innerLinesH = new Label[5];
 			lineL.rect.height = 4 * 108;
@@ -492,7 +492,7 @@ public class SignupPop : PopMenu {
 		for (var i = 0; i < chests.length; ++i) {
 			var chest = chests[i] as SignUpChest;
 			
-			if(!chest.CanClaim){
+			if(!chest.CanClaim && !chest.Claimed){
 				var restday = chest.ChestId - signDays;
 				if (dayCount - today + btnLightCnt >= restday) {
 					tipText.txt = string.Format(Data.getArString("LogInCalendar.LogInXDays"), restday);
@@ -596,7 +596,7 @@ public class SignupPop : PopMenu {
 			var keys = _Global.GetObjectKeys(item.Items);
 			// A reward with several items shows the theme's special chest icon instead of any
 			// single item.
-			if(keys.length > 1) itemId = Global.INT32(currentThemeData.specialChestIcon.ToString().Substring(1));
+			if(keys.length > 1) { if(currentThemeData != null) itemId = Global.INT32(currentThemeData.specialChestIcon.ToString().Substring(1)); }
 			else if(keys.length == 1)  { 
 				var iId = Global.INT32(keys[0].ToString().Substring(1));
 				itemId = iId;
