@@ -93,6 +93,7 @@ public class SkillLearningMdelGame : SkillLearningModel
 					// Each key is a knight ID; slots are read as slot1..slot5 and stored at
 					// indices 0..4.
 					UnityScript.Lang.Array keyArray = UnityScript.Lang.Array.op_Implicit(dataHash.Keys);
+					generalList.Clear();
 					for(int i=0;i< keyArray.length ;i++)
 					{
 						GeneralSkillInfo gs = new GeneralSkillInfo();
@@ -107,8 +108,8 @@ public class SkillLearningMdelGame : SkillLearningModel
 						gs.skillList[3].skillLV = Global.INT32(dataHash[keyArray[i].ToString()]["slot4Level"]);
 						gs.skillList[4].skillID = (Constant.GeneralSkillState)Global.INT32(dataHash[keyArray[i].ToString()]["slot5"]);
 						gs.skillList[4].skillLV = Global.INT32(dataHash[keyArray[i].ToString()]["slot5Level"]);
-						// Entries are appended without clearing, so a second successful request
-						// adds duplicate knights to the list.
+						// The list is cleared before the loop, so each successful request leaves
+						// one entry per knight.
 						generalList.Add(gs);
 					}
 				}
