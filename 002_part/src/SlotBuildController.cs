@@ -268,6 +268,9 @@ public class SlotBuildController : GestureController, IBuildingController, FadeI
         else if (normalBuildingPrestigeTransAni_2 != null)
             transAni = (GameObject)Instantiate(normalBuildingPrestigeTransAni_2, posTransform.position, normalBuildingPrestigeTransAni_2.transform.localRotation);
 
+        if (transAni == null)
+            return null;
+
         transAni.SetActiveRecursively(gameObject.active);
         // The effect is dropped one world unit below the slot position.
         transAni.transform.position = new Vector3(transAni.transform.position.x, transAni.transform.position.y - 1, transAni.transform.position.z);
