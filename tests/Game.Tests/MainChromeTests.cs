@@ -102,6 +102,14 @@ public class MainChromeTests
         game.Settle();
         Assert.Equal(0, PlayerPrefs.GetInt("GAME_MUSIC", 1));
         Assert.NotNull(GUIRecorder.Find("Off", "Label"));
+        // The notifications page shows its three switches: the city's, the marches' and the mail's.
+        game.Tap(50, 40);
+        game.RunUntilIdle(600, 10);
+        Assert.True(game.Click("Notifications"));
+        game.RunUntilIdle(600, 10);
+        Assert.NotNull(GUIRecorder.Find("City", "Label"));
+        Assert.NotNull(GUIRecorder.Find("Marches", "Label"));
+        Assert.NotNull(GUIRecorder.Find("Mail", "Label"));
     }
 
     [Fact]
