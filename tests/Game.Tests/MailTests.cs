@@ -200,5 +200,25 @@ public class MailTests
         Wait(g, () => Shown("Label", "SCOUTING SUCCESSFUL"));
         g.RunUntilIdle(600, 10);
         Assert.True(Shown("Label", "Report No.: 5") && Shown("Button", " (10,12)"));
+
+        // The scout of (11,12), which saw the place's resources (its report has no steal figures): they show.
+        g.Server.Edit(s => s["reports"]["list"].AsArray().Add(JsonNode.Parse(@"{""marchReportId"":6,""reportUnixTime"":1700000100,
+            ""marchType"":3,""marchTypeState"":1,""side0PlayerId"":0,""side1PlayerId"":1001,""side0XCoord"":11,""side0YCoord"":12,
+            ""side1XCoord"":50,""side1YCoord"":60,""side0TileType"":10,""side0TileLevel"":3,
+            ""boxContent"":{""success"":1,""score"":1,""rsc"":{""r1"":""100""}}}")));
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 6);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Reports"));
+        subject = "(" + MyName + ") Scouted (11,12)";
+        Wait(g, () => Shown("Label", subject));
+        Assert.True(g.Click(subject));
+        Wait(g, () => Shown("Label", "SCOUTING SUCCESSFUL"));
+        g.RunUntilIdle(600, 10);
+        g.Drag(320, 550, 320, 250);
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Label", "Resources"), g.Screen());
     }
 }
