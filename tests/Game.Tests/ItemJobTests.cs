@@ -276,6 +276,13 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.OfferTool.MysteryOffer, 300));
             Assert.True(game.Click("btnClose"));
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
+            // The operator ends the offers, leaving the seed no activity section: the next start's chrome runs on
+            // without its offer button.
+            game.Server.Edit(s => s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject().Remove("activity"));
+            NewPlayer.Restart(game);
+            game.RunUntilIdle(3000, 30);
+            Assert.Null(GameMain.instance().getSeed()["activity"]);
+            Assert.False(MenuMgr.instance.MainChrom.btnUniversalOffer.isVisible());
         } finally { End(game); }
     }
 
