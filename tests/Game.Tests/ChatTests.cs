@@ -150,6 +150,15 @@ public class ChatTests
         var shown = detail.g_detailItem.ToBuiltin(typeof(object)).Cast<Hashtable>().Single();
         Assert.Equal("Player" + other, shown["username"]);
         Assert.Equal("whisper", shown["type"]);
+
+        // Four more lines come with the next fetch, listed in the order they were sent.
+        string[] lines = { "one", "two", "three", "four" };
+        foreach (string line in lines)
+            Post(g, "sendChat", "device-2", other, ("chatType", 3), ("message", line), ("to", MyName));
+        detail.GetPrivateDetail(other, detail.lastChatID);
+        string[] Listed() => detail.chatView.getUIObject().ToBuiltin(typeof(object)).Cast<MessageItem>().Select(i => i.message.txt).Where(lines.Contains).ToArray();
+        Wait(g, () => Listed().Length == lines.Length);
+        Assert.Equal(lines, Listed());
     }
 
     // The device's player (1001), put by the operator in the alliance Oak.
