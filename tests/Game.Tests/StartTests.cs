@@ -27,6 +27,22 @@ public class StartTests
         return game;
     }
 
+    // The player picks the wizards, taps the screen once more without a drag and confirms: the
+    // wizards stay the choice.
+    [Fact]
+    public void APickOfTheWizardsStaysAfterATapWithoutADrag()
+    {
+        using var game = Game.Start();
+        game.RunUntilIdle(6000, 330);
+        Assert.True(game.Click("WizardBoxColliderListener"));
+        game.RunUntilIdle(6000, 60);
+        game.Tap(500, 480);
+        game.RunUntilIdle(6000, 60);
+        Assert.True(game.Click("ConfirmButton"));
+        Assert.True(game.RunUntil(() => GameMain.instance() != null && GameMain.instance().getSeed() != null));
+        Assert.Equal(2, Datas.instance().getRaceId());
+    }
+
     [Fact]
     public void ANewPlayerReachesTheCityWithTheMainChromeAndTheCastle()
     {
