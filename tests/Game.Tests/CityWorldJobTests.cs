@@ -293,6 +293,13 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         cards.TryGetBoardCache(1, out int first);
         cards.TryGetBoardCache(2, out int second);
         Assert.All(new[] { first, second }, s => Assert.Contains(s, new[] { 6081, 6082, 6083 }));
+        // A new game asked for while this one runs: the server refuses it, and the board stays.
+        bool answered = false;
+        UnityNet.RegistNetCallbackListener("memoryGame.php", (ok, result) => answered = true);
+        cards.ReqOpenNewGame();
+        Await(() => answered);
+        Assert.True(cards.TryGetBoardCache(1, out int kept));
+        Assert.Equal(first, kept);
         UnityEngine.Object.Destroy(cards.gameObject);
     }
 }
