@@ -345,6 +345,9 @@ public class CityJobTests
                 s["buildings"]["city" + cid]["pos3"] = GameServer.City.Arr("13", "1", "3", 91);
                 s["buildings"]["city" + cid]["pos4"] = GameServer.City.Arr("13", "1", "4", 92);
             });
+            // The device's downloaded troop and jewel tables were left cut short: the restart reads the shipped ones.
+            File.WriteAllText(GDS_Troop.instance().getFullFilePath(), "{\"ver\":5,\"data\":{\"unit\":");
+            File.WriteAllText(fortress.Models.Jewel.GDS.JewelGDS.Instance().getFullFilePath(), "{\"ok\":true,\"ver\":5,\"data\":{");
             game = Restart(game);
             Open<BarrackMenu>(game, "Barracks");
             Train(game, "Basic", "Militia", "10");
