@@ -276,6 +276,18 @@ public class ItemJobTests
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.OfferTool.MysteryOffer, 300));
             Assert.True(game.Click("btnClose"));
             Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
+
+            // The operator's freebie offer whose boxes are all taken pops up at the next start with no box to open.
+            game.Server.Edit(s => s["players"][Datas.instance().tvuid().ToString()]["seed"]["activity"]["t3"] = JsonNode.Parse(@"{""isRunning"":1,""offerType"":3,""isPop"":1,""isTop"":0,""endTime"":"
+                + (GameMain.unixtime() + 86400) + @",""offer"":{""offerId"":""offer2"",""bg"":"""",""stringId"":""1"",""box"":{""a0"":{""chestId"":10003,""price"":0,""limit"":0,""boxBg"":"""",""chestContain"":{}}}}}"));
+            Give(game, 0);
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.OfferTool.FreebieOffer, 300));
+            game.RunUntilIdle(600, 10);
+            var freebie = (fortress.OfferTool.FreebieOffer)MenuMgrCS.getInstance().GetCurNGUIMenu();
+            Assert.False(freebie.btnOne.gameObject.activeInHierarchy || freebie.btnOneBuy.gameObject.activeInHierarchy);
+            // Nothing is left to take, so its close asks nothing.
+            freebie.CloseWindow();
+            Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() == null, 300));
             // The operator ends the offers, leaving the seed no activity section: the next start's chrome runs on
             // without its offer button.
             game.Server.Edit(s => s["players"][Datas.instance().tvuid().ToString()]["seed"].AsObject().Remove("activity"));
