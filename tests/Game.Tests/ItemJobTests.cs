@@ -333,6 +333,14 @@ public class ItemJobTests
             JsonObject before = ServerSeed(game)["items"].AsObject();
             Assert.True(game.Click("OK"));
             Assert.True(game.Click("Play"));
+            // A round the server refuses (the token that the game still counts was spent on another device) leaves
+            // the boxes to choose again: once the token is back, a box plays the round.
+            string player = Datas.instance().tvuid().ToString();
+            game.Server.Edit(s => GameServer.KnightsSeed.TakeItems(s["players"][player]["seed"].AsObject(), 599, 1));
+            game.Tap(box.center.x, box.center.y);
+            game.RunUntilIdle(600, 10);
+            Assert.DoesNotContain("\"OK\"", game.Screen());
+            game.Server.Edit(s => GameServer.City.AddItem(s["players"][player]["seed"].AsObject(), 599, 1));
             game.Tap(box.center.x, box.center.y);
             Assert.True(game.RunUntil(() => game.Screen().Contains("\"OK\""), 600), game.Screen());
             JsonObject after = ServerSeed(game)["items"].AsObject();
