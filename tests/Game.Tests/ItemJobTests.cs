@@ -189,6 +189,12 @@ public class ItemJobTests
             Assert.Equal(7, MyItems.instance().countForItem(1));
             Assert.Equal(3, MyItems.instance().countForItem(2));
             Assert.Equal(2, MyItems.instance().countForItem(121));
+
+            // A fountain pack, with no fountain water held yet, opens into the server's five.
+            Give(game, 0, (942, 1));
+            MyItems.instance().Use(942);
+            Assert.True(game.RunUntil(() => MyItems.instance().countForItem(941) == 5, 300));
+            Assert.Equal((0L, 5L), (MyItems.instance().countForItem(942), Num(ServerSeed(game)["items"]["i941"])));
         } finally { End(game); }
     }
 
