@@ -141,6 +141,8 @@ public class RallyBossTests : IDisposable
         Assert.Equal(11, N(ServerMarches(g).Single().Value["marchType"]));
         Call(g, PVEManager.instance().CheckAllianceBoss);
         Assert.Equal(0, fortress.Global.INT32(((HashObject)PVEManager.instance().getAllianceBoss()[0])["status"]));
+        // Asked again, the list holds the dead boss once.
+        Assert.Equal(1, PVEManager.instance().getAllianceBoss().length);
         Assert.InRange(PVEManager.instance().GetAllianceBossCoolDownTime(0), 3590, 3600);
 
         Call(g, PVEManager.instance().CheckAllianceReward);
