@@ -122,6 +122,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             Assert.True(g.Game.RunUntil(() => g.Game.Screen().Contains("UILabel \"8\" <totalPointLab>"), 600));
             Assert.Equal(8, Num(g.ServerPlayer()["skillLibrary"]["point"]));
             Home();
+            // With the moon runes switched off (the server's setting), the library is the third tab, and the moon runes' list
+            // is not drawn with it.
+            bool locked = MoonDataPhase1.instance().SystemLock;
+            MoonDataPhase1.instance().SystemLock = true;
+            try {
+                Open("Academy", "Skill Library");
+                Assert.Contains("\"Charge\"", g.Game.Screen());
+                Assert.DoesNotContain("\"Daily Moon\"", g.Game.Screen());
+            } finally { MoonDataPhase1.instance().SystemLock = locked; }
+            Home();
             // With fewer points than a skill costs (3, Battle Cry at 4), the Advanced tab shows it greyed.
             g.EditPlayer(p => p["skillLibrary"]["point"] = 3);
             Open("Academy", "Skill Library");
