@@ -701,9 +701,13 @@ public class GeneralImpl : General
 	
 	public override int getLeadersalary(int generalId)
 	{
+		return getLeadersalary(generalId, GameMain.instance().getCurCityId());
+	}
+	
+	public virtual int getLeadersalary(int generalId, int cityId)
+	{
 		// Id 0 marks an empty post and costs nothing.
 		if(generalId == 0) return 0;
-		int cityId = GameMain.instance().getCurCityId();
 		Array arr = (object[])Global.GetObjectValues(seed["knights"]["city"+cityId]);
 		foreach(HashObject k in arr) {
 			if(Global.INT32(k["knightId"]) == generalId) {
@@ -725,16 +729,8 @@ public class GeneralImpl : General
 		ar[3] = Global.INT32(leaders["resourcefulnessKnightId"]);
 		
 		int sum = 0;
-		Array knights = (object[])Global.GetObjectValues(seed["knights"]["city"+cityId]);
 		for(int n = 0; n < ar.length; ++n) {
-			int gid = (int)ar[n];
-			if(gid == 0) continue;
-			foreach(HashObject k in knights) {
-				if(Global.INT32(k["knightId"]) == gid) {
-					sum += Global.INT32(k["knightLevel"]) * salaryRate;
-					break;
-				}
-			}
+			sum += getLeadersalary((int)ar[n], cityId);
 		}
 		return sum;
 	}

@@ -954,10 +954,7 @@ public class PVEManager : fortress.pve.PVEManager
             }
         }
         if (curBoss != null) g_AllianceBossList.unshift(curBoss);
-        UnityScript.Lang.Array ret = g_AllianceBossList.concat(g_DiedBoss);
-        ret = ret.concat(g_FleeBoss);
-
-        return ret.slice(0);
+        return getAllianceBoss();
     }
     public virtual void RefreshAllianceBoss(HashObject data)
     {
