@@ -452,18 +452,17 @@ public class SocketConnect
 		for (int i=0; i<g_itemsAll.length; i++) {
 			item = g_itemsAll[i] as Hashtable;
 			messageType = item["type"] + string.Empty;
-			// "rule", "noUser" and officer lines for non-officers are removed with shift(), which
-			// always drops index 0, not index i. The i-- keeps the loop at the same index after
-			// the array shrinks.
+			// "rule", "noUser" and officer lines for non-officers are removed at index i. The i--
+			// keeps the loop at the same index after the array shrinks.
 			if (messageType == "rule" || messageType == "noUser")
 			{
-				g_itemsAll.shift();
+				g_itemsAll.RemoveAt(i);
 				i--;
 				continue;
 			}
 			if (messageType == "officer" && !IsOfficer())
 			{
-				g_itemsAll.shift();
+				g_itemsAll.RemoveAt(i);
 				i--;
 				continue;
 			}
