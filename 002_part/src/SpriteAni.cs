@@ -81,12 +81,12 @@ public class SpriteAni
 			// With time 0.35 s at 10 fps, frame is 3.
 			int frame = (int)(time / msPerFrame);
 			
-			// A non-looping animation stops once frame passes totalFrames. It keeps the last frame
-			// it set, and since the modulo is still applied up to that point, the view may wrap to
-			// frame 0 first.
-			if ((frame > totalFrames) && (!isLooping))
+			// A non-looping animation stops once frame reaches totalFrames. It then holds the last
+			// frame of the sequence.
+			if ((frame >= totalFrames) && (!isLooping))
 			{
 				isPlaying = false;
+				currentFrame = totalFrames - 1;
 			}
 			else
 			{
