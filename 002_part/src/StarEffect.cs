@@ -45,7 +45,8 @@ public class StarEffect : MonoBehaviour
                 active = false;
                 break;
         }
-        this.gameObject.active = active;
+        foreach (Renderer markerRenderer in this.GetComponentsInChildren<Renderer>(true))
+            markerRenderer.enabled = active;
     }
 
     public virtual void Update()
