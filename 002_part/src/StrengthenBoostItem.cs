@@ -53,8 +53,8 @@ public class StrengthenBoostItem : ListItem
 	}
 
 	/// <summary>
-	/// Owning one or more hides the price and the sale tag. Owning none leaves them as SetRowData
-	/// set them.
+	/// Owning one or more hides the price and the sale tag. Owning none shows the price, and the
+	/// sale tag when there is a sale.
 	/// </summary>
 	private void setButtonState(int ownedNum)
 	{
@@ -71,6 +71,8 @@ public class StrengthenBoostItem : ListItem
 		}
 		else
 		{
+			saleComponent.SetVisible(true);
+			sale.SetVisible(saleComponent.isShowSale);
 			btnSelect.txt = fortress.Data.getArString("Common.BuyAndUse_button");
 			btnSelect.mystyle.normal.background = TextureMgr.instance().LoadTexture(@"button_60_green_normal", TexturePath.BUTTON);
 			btnSelect.mystyle.active.background = TextureMgr.instance().LoadTexture(@"button_60_green_down", TexturePath.BUTTON);
