@@ -1396,10 +1396,10 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			if ( null == this.data )
 				return;
 			// Back navigation is blocked while the upgrade is in progress, except on iPhone.
-			// OnResponseServer re-enables it.
+			// OnResponseServer, or a failed gem check, re-enables it.
+			var curMenu = MenuMgr.getInstance().GetCurMenu() as ArmMenu;
 			if( RuntimePlatform.IPhonePlayer != Application.platform )
 			{
-				var curMenu = MenuMgr.getInstance().GetCurMenu() as ArmMenu;
 				if( null != curMenu )
 					curMenu.isBack = false;
 			}
@@ -1433,6 +1433,9 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 
 				UnityNetReqStrengthen( strengthenItemUniqId, hammerItemId, hammerCnt, costItemId, costCnt, costGems );
 			}
+			// The failed check may have pushed a dialog over the menu, so the menu taken above is unblocked.
+			else if( RuntimePlatform.IPhonePlayer != Application.platform && null != curMenu )
+				curMenu.isBack = true;
 		}
 		
 		private void OnLongPressed(StrengthenItem uiObj)
@@ -2367,7 +2370,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	{
 		ArmMenu curMenu = MenuMgr.getInstance().GetCurMenu() as ArmMenu;
 		if ( null == curMenu )		return;
-		if (protocolState == protocolStateResponseOk)
+		if (protocolState == protocolStateResponseOk && protocolResult != null)
 		{
 			// The rune is consumed locally only when one was selected. The value -1 marks an empty
 			// selection slot.
