@@ -571,6 +571,10 @@ public class SubEmailInbox : BaseSubEmail
     protected override void  preEmail()
     {
         base.preEmail();
+        if (Message.getInstance().getHeadersCount(g_type) == 0)
+        {
+            return;
+        }
         setInboxViewData();
     }
     
@@ -872,6 +876,9 @@ public class SubEmailReport : BaseSubEmail
     /// </summary>
     private void  Parse(HashObject hash)
     {
+        btnReplay.SetVisible(false);
+        lblFrame.SetVisible(false);
+        btnCompose.SetVisible(true);
         if (hash != null)
         {
             if (hash["boxContent"] != null && hash["side"] != null)
@@ -920,6 +927,10 @@ public class SubEmailReport : BaseSubEmail
     protected override void  preEmail()
     {
         base.preEmail();
+        if (Message.getInstance().getHeadersCount(g_type) == 0)
+        {
+            return;
+        }
         g_header = Message.getInstance().getMessageHeader(g_type, g_index);
         Parse(g_header);
         reportObject.setData(g_header);
