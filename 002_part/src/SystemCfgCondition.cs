@@ -35,7 +35,7 @@ public class SystemCfgCondition
     }
 
     /// <summary>
-    /// Only type 1 has a message here, built from a building name and a level.
+    /// Types 1 to 3 have a message here, built from a building name and a level.
     /// </summary>
     public virtual string ToNotReachedString()
     {
@@ -43,6 +43,8 @@ public class SystemCfgCondition
         switch (type)
         {
             case 1:
+            case 2:
+            case 3:
                 return this.BuildingNotReachedString();
             default:
                 return "xxxxx";
