@@ -39,13 +39,14 @@ public class TileCharacs : UIObject
 				tiles = new UnityScript.Lang.Array();
 			}
 			PosArray = new Rect[str.Length];
+			int count = 0;
 			for (int i = 0; i < str.Length; i++)
 			{
 				Tile tile = new Tile();
 				Rect value = default(Rect);
-				if (i > 0 && !RuntimeServices.EqualityOperator(PosArray[i - 1], null))
+				if (count > 0)
 				{
-					value.x = PosArray[i - 1].x + PosArray[i - 1].width;
+					value.x = PosArray[count - 1].x + PosArray[count - 1].width;
 				}
 				tile.spt = TextureMgr.instance().ElseIconSpt();
 				float width = default(float);
@@ -88,7 +89,7 @@ public class TileCharacs : UIObject
 				value.height = height;
 				// Tiles align on a bottom line at y 18, so a 13-high letter is placed at y 5.
 				value.y = 18f - height;
-				PosArray[i] = value;
+				PosArray[count++] = value;
 				tiles.Add(tile);
 			}
 		}
