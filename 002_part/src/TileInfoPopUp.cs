@@ -1218,6 +1218,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         inputTextBookmarkName.inputDoneFunc = new CompilerGenerated.aey(inputDoneFunc);
         inputTextBookmarkName.hidInput = false;
         labelPlayName.txt = fortress.Data.getArString("Common.PlayerInfo_Title") + ":" + detailInfo.userName;
+        tempBottomBtn1Flag = bottomBtn1.visible;
         bottomBtn1.visible = false;
         bottomBtn2.visible = false;
         bottomBtn3.visible = true;
@@ -1245,7 +1246,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         bMarkBackBtn.visible = false;
         inviteBtn.visible = tempInviteBtnFlag;
         title.txt = titleBeforeBMark;
-        bottomBtn1.visible = true;
+        bottomBtn1.visible = tempBottomBtn1Flag;
         bottomBtn2.visible = true;
         bottomBtn3.visible = false;
     }
@@ -1615,6 +1616,7 @@ public class TileInfoPopUp : ITileInfoPopUp
     private UnityScript.Lang.Array bookMarkTags;
     private bool tempInviteBtnFlag;
     private string titleBeforeBMark;
+    private bool tempBottomBtn1Flag;
 
     private City waitingBuildCity;
 
