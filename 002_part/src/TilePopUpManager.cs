@@ -97,7 +97,7 @@ public class TilePopUpManager : MonoBehaviour, ITileInfoPopUp.TileInfoPopUpListe
 
     public virtual void Display(HashObject slotInfo)
     {
-        int tileID = Global.INT32(slotInfo["tileId"]);
+        tileID = Global.INT32(slotInfo["tileId"]);
 
         mCurShowPopup = oldTilePopUp;
 
