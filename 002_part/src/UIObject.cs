@@ -129,7 +129,9 @@ using fortress;
 		}
 
 		public override void Draw() {
-			lblJewel.Draw();
+			if (lblJewel != null) {
+				lblJewel.Draw();
+			}
 		}
 		
 		public override void Draw(Rect des, Texture texture, Rect textureRect)
