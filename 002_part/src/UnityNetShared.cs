@@ -345,9 +345,9 @@ public class Bookmark
 		
 		UnityNet.reqSetBookmarkLocation(reqParam, new BookmarkCallback(delegate(HashObject result) 
 		                                {
-			// The new entry is only added locally if the list was already loaded; otherwise the
-			// next load brings it from the server.
-			if (infoArray != null)
+			// The new entry is only added locally to a loaded list; a null one, or the empty one
+			// that moveCityTo or changeCityName leave, is loaded again with it from the server.
+			if (infoArray != null && infoArray.length > 0)
 			{
 				BookmarkItemInfo info = new BookmarkItemInfo();
 				info.id = Global.INT32(result["bid"]);
@@ -444,9 +444,9 @@ public class Bookmark
 	                    }
 	                }
 				}
-				if (okFunction != null)
-					okFunction.Call(new object[0]);
 			}
+			if (okFunction != null)
+				okFunction.Call(new object[0]);
 		}), null);
 	}
 
