@@ -556,6 +556,7 @@ handlerDelegate.handleItemAction("SelectGearsToExchange", data);}
         if (RuntimeServices.ToBool(param)) {
             this.visible = true;
             this.data = ((Piece)(param as Piece));
+            this.arm = null;
             if (GearGDSCS.IsGear(data.id)) {
                 this.arm = GearDataFactory.CreateArm(data.id);
                 this.labelArmName.txt = GearManager.Instance().GetArmName(arm).ToString();
