@@ -542,7 +542,7 @@ public class UpdateSeed
 
 				// The new timestamp is not written back into the seed here, so this comparison is
 				// made against whatever global_update_time the seed already held.
-				if(oldUptime < newUptime)
+				if(oldUptime < newUptime && Shop.instance != null)
 					Shop.instance.updateShop = true;
 			}
 
