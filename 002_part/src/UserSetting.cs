@@ -108,6 +108,7 @@ public class UserSetting
 	{
 		if ( isGetBlockUserList )
 		{
+			if ( resultFunc != null )
 			resultFunc.Call(new object[] { blockUserList });
 			return;
 		}
