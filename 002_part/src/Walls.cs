@@ -301,7 +301,6 @@ public class Walls
                     totalWorkers = (long)Mathf.Min((float)totalWorkers, Mathf.Floor(1f * fortress.Global.INT64(city[i]) / fortress.Global.INT64(array[i])));
                 }
             }
-            totalWorkers = (long)Mathf.Floor((float)totalWorkers);
             var result2 = default(long);
             var result3 = default(long);
             // Free space is the capacity for the unit's level bucket minus the space already used,
