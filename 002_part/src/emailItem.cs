@@ -245,10 +245,21 @@ public class EmailItem : ListItem
 		bgUnread.useTile		= true;
 		bgUnread.tile.spt		= TextureMgr.instance().BackgroundSpt();
 		bgUnread.tile.name 		= "Mail_Unread-messages";
+		float slideOffset = count * moveSpeed;
+		if (messageType != EmailMenu.REPORT_TYPE)
+		{
+			userName.rect.x		-= slideOffset;
+			subject.rect.x		-= slideOffset;
+		}
+		else
+		{
+			reportSub.rect.x	-= slideOffset;
+		}
+		envelopeIcon.rect.x	-= slideOffset;
 		messageType	= _type;
 		index		= _index;
-		// The count goes back to 0 here, but the label rects keep any offset left over from an
-		// earlier slide.
+		// The count goes back to 0 here, and the label rects are moved back by any offset left
+		// over from an earlier slide.
 		count		= 0;
 		
 		g_isClicked	= false;
