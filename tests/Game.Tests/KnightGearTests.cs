@@ -564,6 +564,8 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
             // The chest's contents, then the list, closed.
             for (int i = 0; i < 2; i++) {
                 g.Game.RunUntilIdle(600, 10);
+                // The list: the chest used was the last, so its row offers it again for its price (120 gems).
+                if (i == 1) Assert.Contains(GUIRecorder.FindAll("120", "Label"), r => r.Rect.y == GUIRecorder.Find("Small Chest").Rect.y);
                 Assert.True(g.Game.Click("btnClose"));
             }
             Assert.True(g.Game.RunUntil(() => MenuMgr.instance.GetCurMenu() is ArmMenu, 300));
