@@ -220,5 +220,27 @@ public class MailTests
         g.Drag(320, 550, 320, 250);
         g.RunUntilIdle(600, 30);
         Assert.True(Shown("Label", "Resources"), g.Screen());
+
+        // An alliance war's report (12,12) shows its replay in place of compose; next, to the scout of (11,12), shows compose again.
+        g.Server.Edit(s => {
+            s["alliances"] = JsonNode.Parse(@"{""9"":{""allianceId"":9,""name"":""Oak""}}");
+            s["reports"]["list"].AsArray().Add(JsonNode.Parse(@"{""marchReportId"":7,""reportUnixTime"":1700000200,
+                ""marchType"":13,""marchTypeState"":1,""side0PlayerId"":0,""side1PlayerId"":1001,""side0AllianceId"":9,""side0XCoord"":12,""side0YCoord"":12,
+                ""side1XCoord"":50,""side1YCoord"":60,""boxContent"":{""success"":1,""awar"":{""wall_hp"":{""a0"":100,""a1"":50}},""anima_id"":42,""fght"":{""s0"":{},""s1"":{}}}}"));
+        });
+        Assert.True(g.Click("button_home_normal"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 7);
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Reports"));
+        subject = "(" + MyName + ") Attacked (12,12)";
+        Wait(g, () => Shown("Label", subject));
+        Assert.True(g.Click(subject));
+        Wait(g, () => Shown("Button", "Replay"));
+        Assert.False(Shown("Button", "Compose"));
+        Assert.True(g.Click("btnNext"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("Label", "Report No.: 6") && !Shown("Button", "Replay") && Shown("Button", "Compose"), g.Screen());
     }
 }
