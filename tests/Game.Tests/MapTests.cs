@@ -68,6 +68,11 @@ public class MapTests : IDisposable
         bool done = false;
         var ok = new DelegateCallable(new Action(() => done = true));
         var marks = Bookmark.instance();
+        // A bookmark deleted before the list was loaded: the deletion answers all the same.
+        int old = (int)Post(g, "setBookmarkLocation", "koc", Datas.instance().tvuid(), ("tileIds", 0), ("names", "old"), ("types", "0,0,0"))["bid"];
+        marks.deleteBookmark(new UnityScript.Lang.Array(new object[] { old }), ok);
+        Wait(g, () => done);
+        done = false;
         marks.reqServerBookmarks(ok);
         Wait(g, () => done);
         done = false;
@@ -87,6 +92,16 @@ public class MapTests : IDisposable
         Wait(g, () => done);
         Assert.DoesNotContain(marks.getBookmarks(true).ToBuiltin(typeof(object)).Cast<Bookmark.BookmarkItemInfo>(), b => b.permitDel);
         Assert.Empty(Post(g, "bookmarkInfo", "koc", Datas.instance().tvuid())["bookmarkInfo"].AsArray());
+
+        // One added after a move is listed with the player's city, loaded again.
+        marks.moveCityTo(1, 1);
+        done = false;
+        marks.setLocation(tile["tileId"].Value.ToString(), "again", x + "", y + "", new UnityScript.Lang.Array(new object[] { 0, 0, 1 }), ok);
+        Wait(g, () => done);
+        done = false;
+        marks.reqServerBookmarks(ok);
+        Wait(g, () => done);
+        Assert.Equal(new[] { "", "again" }, marks.getBookmarks(true).ToBuiltin(typeof(object)).Cast<Bookmark.BookmarkItemInfo>().Select(b => b.permitDel ? b.name : "").OrderBy(n => n));
     }
 
     // The device's player (1001) holds two teleports (item 912, or 911 to a province), given by the server's operator.
@@ -137,6 +152,13 @@ public class MapTests : IDisposable
     public void TwoBookmarksMadeFromTilesInfosAreListedWhereAMarchTakesItsTarget()
     {
         using var g = MarchTests.Mustered();
+        // An ally (a member of the alliance the player founds) holds the grassland at (3,3).
+        AllianceTests.Create(g, "Ash");
+        int ally = SignUp(g, "device-2");
+        Post(g, "allianceJoin", "device-2", ally, ("allianceId", Alliance.getInstance().MyAllianceId));
+        Post(g, "alliancePendingAction", "koc", Datas.instance().tvuid(), ("userIds", ally), ("action", "approve"));
+        g.Server.Edit(s => s["players"][ally.ToString()]["seed"]["wilderness"]["city" + (ally * 10 + 1)]["t1602"] =
+            new JsonObject { ["tileId"] = 1602, ["xCoord"] = 3, ["yCoord"] = 3, ["tileType"] = 10, ["tileLevel"] = 1 });
         foreach (var (tile, name) in new[] { ("l_3_t_2", "hill"), ("l_2_t_3", "grass"), ("l_3_t_2", "again") }) {
             TileInfoPopUp info = MarchTests.TileInfo(g, tile);
             Assert.True(g.Click("bookmarkBtn"));
@@ -149,6 +171,14 @@ public class MapTests : IDisposable
         }
         Assert.True(Shown("Label", "This tile is already bookmarked."), g.Screen());
         Assert.True(g.Click("OK"));
+        // The ally's tile offers a reinforcement only (no scout as the hill's); leaving its bookmark page keeps it so.
+        g.RunUntilIdle(600, 30);
+        MarchTests.TileInfo(g, "l_3_t_3");
+        Assert.True(g.Click("bookmarkBtn"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("bMarkBackBtn"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Button", "Reinforce") && !Shown("Button", "Scout"), g.Screen());
         Assert.True(g.Click("button_switchview_worldmap_normal"));
         g.RunUntilIdle(3000, 60);
         Assert.True(g.Click("Rally Point"));
