@@ -145,10 +145,10 @@ public class GodBuffData
                 strClass = (CityBufferStr)current;
                 if (((int)(strClass.bufferType)) == ((int)(bufferTyep)))
                 {
-                    break;
+                    return strClass.bufferLevel.ToString();
                 }
             }
-            return ((((object)(strClass)) != null) && ((int)(strClass.bufferType)) == ((int)(bufferTyep))) ? strClass.bufferLevel.ToString() : string.Empty;
+            return string.Empty;
         }
     }
 
@@ -176,10 +176,10 @@ public class GodBuffData
                 strClass = (CityBufferStr)current;
                 if (((int)(strClass.bufferType)) == ((int)(bufferTyep)))
                 {
-                    break;
+                    return strClass.bufferPer.ToString();
                 }
             }
-            return ((((object)(strClass)) != null) && ((int)(strClass.bufferType)) == ((int)(bufferTyep))) ? strClass.bufferPer.ToString() : string.Empty;
+            return string.Empty;
         }
     }
 

@@ -332,8 +332,8 @@ public class ReportObj : UIObject
     {
         this.g_header = (param as HashObject);
         this.g_marchType = fortress.Global.INT32(this.g_header["marchtype"]);
-        // When the header has no "reportType", g_marchStatus is reset to 0.
-        if (!RuntimeServices.EqualityOperator(this.g_header["reportType"], null)) this.g_marchStatus = fortress.Global.INT32(this.g_header["reportType"]); else this.g_marchStatus = 0;
+        // When the header has no "reportType", INT32 gives 0.
+        this.g_marchStatus = fortress.Global.INT32(this.g_header["reportType"]);
         this.g_isDraw = false;
         this.g_isDisplayDetail = false;
         this.g_mapObject = MapView.instance();

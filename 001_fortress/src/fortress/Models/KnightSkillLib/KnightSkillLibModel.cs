@@ -277,14 +277,10 @@ namespace fortress.Models.KnightSkillLib
                                 {
                                     needTech.isSatisfy = true;
                                 }
-                                else
-                                {
-                                    // A tech the player lacks altogether is handled after the loop.
-                                    mainReason = UnlockConditionType.Technology;
-                                }
                                 break;
                             }
                         }
+                        // A tech held below its level, or not held at all, is the main reason.
                         if (!needTech.isSatisfy)
                         {
                             mainReason = UnlockConditionType.Technology;

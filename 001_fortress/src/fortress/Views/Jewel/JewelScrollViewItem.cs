@@ -98,16 +98,8 @@ namespace fortress.Views.Jewel
 			
 			// MaxLevel disables the button. Other statuses enable it again, since entries are
 			// reused.
-			if(status == ButtonStatus.MaxLevel)
-			{
-				button.isEnabled = false;
-				NGUITools.UpdateWidgetCollider(button.gameObject);
-			}
-			else
-			{
-				button.isEnabled = true;
-				NGUITools.UpdateWidgetCollider(button.gameObject);
-			}
+			button.isEnabled = status != ButtonStatus.MaxLevel;
+			NGUITools.UpdateWidgetCollider(button.gameObject);
 		}
 		
 		public override void RefreshView()

@@ -92,16 +92,8 @@ namespace fortress.Views.Jewel.Widgets
                 label.mapKey = status.ToString();
             }
 
-            if (status == JewelScrollViewItem.ButtonStatus.MaxLevel)
-            {
-                button.isEnabled = false;
-                NGUITools.UpdateWidgetCollider(button.gameObject);
-            }
-            else
-            {
-                button.isEnabled = true;
-                NGUITools.UpdateWidgetCollider(button.gameObject);
-            }
+            button.isEnabled = status != JewelScrollViewItem.ButtonStatus.MaxLevel;
+            NGUITools.UpdateWidgetCollider(button.gameObject);
         }
 
         public override void RefreshView()
