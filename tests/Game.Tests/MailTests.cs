@@ -190,13 +190,16 @@ public class MailTests
     public void AMarchReportIsListedInTheReportsTabAndReadWithItsPlaceAndOutcome()
     {
         using var g = Boot(ReportState);
-        Assert.True(g.Click("Messages"));
-        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 5);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Reports"));
-        string subject = "(" + MyName + ") Scouted (10,12)";
-        Wait(g, () => Shown("Label", subject));
-        Assert.True(g.Click(subject));
+        // Opens the Reports tab once the server's report number lastId has come, and reads the one with that subject.
+        void OpenReport(int lastId, string subject) {
+            Assert.True(g.Click("Messages"));
+            Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == lastId);
+            g.RunUntilIdle(600, 10);
+            Assert.True(g.Click("Reports"));
+            Wait(g, () => Shown("Label", subject));
+            Assert.True(g.Click(subject));
+        }
+        OpenReport(5, "(" + MyName + ") Scouted (10,12)");
         Wait(g, () => Shown("Label", "SCOUTING SUCCESSFUL"));
         g.RunUntilIdle(600, 10);
         Assert.True(Shown("Label", "Report No.: 5") && Shown("Button", " (10,12)"));
@@ -208,13 +211,7 @@ public class MailTests
             ""boxContent"":{""success"":1,""score"":1,""rsc"":{""r1"":""100""}}}")));
         Assert.True(g.Click("button_home_normal"));
         g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Messages"));
-        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 6);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Reports"));
-        subject = "(" + MyName + ") Scouted (11,12)";
-        Wait(g, () => Shown("Label", subject));
-        Assert.True(g.Click(subject));
+        OpenReport(6, "(" + MyName + ") Scouted (11,12)");
         Wait(g, () => Shown("Label", "SCOUTING SUCCESSFUL"));
         g.RunUntilIdle(600, 10);
         g.Drag(320, 550, 320, 250);
@@ -230,13 +227,7 @@ public class MailTests
         });
         Assert.True(g.Click("button_home_normal"));
         g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Messages"));
-        Wait(g, () => Message.getInstance().MessageStatistics.ReportMaxId == 7);
-        g.RunUntilIdle(600, 10);
-        Assert.True(g.Click("Reports"));
-        subject = "(" + MyName + ") Attacked (12,12)";
-        Wait(g, () => Shown("Label", subject));
-        Assert.True(g.Click(subject));
+        OpenReport(7, "(" + MyName + ") Attacked (12,12)");
         Wait(g, () => Shown("Button", "Replay"));
         Assert.False(Shown("Button", "Compose"));
         Assert.True(g.Click("btnNext"));
