@@ -38,7 +38,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				}
 			}
 			((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqCastleInfo(castleData);
-		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		}), (ICallable)new CompilerGenerated.ErrorCallable(delegate(string errMsg, string errCode)
 		{
 			// Error code 132 is handled as "player has no alliance": the controller still gets
 			// castle data, with both flags false, instead of an error popup.
@@ -200,7 +200,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			}
 			// The march menu is closed on success, on server refusal and on request error alike.
 			MenuMgr.instance.PopMenu("MarchMenu");
-		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		}), (ICallable)new CompilerGenerated.ErrorCallable(delegate(string errMsg, string errCode)
 		{
 			string text = fortress.Data.getArString("Error.err_" + errCode);
 			if (text != null)
@@ -520,7 +520,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqPersonalHonor(personalHonorData);
 				}
 			}
-		}), (ICallable)new CompilerGenerated.acj(delegate(string errMsg, string errCode)
+		}), (ICallable)new CompilerGenerated.ErrorCallable(delegate(string errMsg, string errCode)
 		{
 			// Same code 132 as in the castle request; the controller receives an empty honor
 			// record so its view still updates.

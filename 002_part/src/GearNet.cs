@@ -115,7 +115,7 @@ public class GearNet
 
 	public virtual void KnightGearSave(Knight knight)
 	{
-		UnityNet.KnightGearSave(knight, new ack(gearKnightSave), new acj(gearKnightUnSave));
+		UnityNet.KnightGearSave(knight, new ack(gearKnightSave), new CompilerGenerated.ErrorCallable(gearKnightUnSave));
 	}
 
 	private void gearKnightSave(HashObject seed)
@@ -157,7 +157,7 @@ public class GearNet
 
 	private void knightGearMount(int uniqId, int[] ids)
 	{
-		UnityNet.knightGearMount(uniqId, ids, new ack(MountOK), new acj(MountError));
+		UnityNet.knightGearMount(uniqId, ids, new ack(MountOK), new CompilerGenerated.ErrorCallable(MountError));
 	}
 
 	private void MountOK(HashObject seed)
