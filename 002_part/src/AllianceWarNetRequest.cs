@@ -20,7 +20,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		string url = "allianceCastle.php";
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"castleInfo");
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// Defaults assume the player is in an alliance without a castle; a failed "ok" or an
 			// empty currentInfo reaches the controller with these defaults.
@@ -66,7 +66,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		string url = "allianceSiege.php";
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"getSiege");
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// With no error callback and a false "ok", the controller is never notified, so the
 			// siege view keeps its previous state.
@@ -147,7 +147,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"start");
 		((Hashtable)@params).Add((object)"toAllianceId", (object)allianceId);
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -185,7 +185,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			hashtable[(object)("u" + troop[i])] = (object)(string.Empty + troop[i + 1]);
 			troopData.troopAmount += troop[i + 1];
 		}
-		UnityNet.reqWWW("allianceSiege.php", (object)hashtable, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW("allianceSiege.php", (object)hashtable, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -217,7 +217,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"recall");
 		((Hashtable)@params).Add((object)"knightId", (object)troopData.knightId);
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -235,7 +235,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		((Hashtable)@params).Add((object)"_ac", (object)"getReinforceList");
 		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
 		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -267,7 +267,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		string url = "allianceWar.php";
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"buyVehicle");
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// The callback gets true only when the purchase succeeded and the server returned
 			// non-empty vehicle info; otherwise false.
@@ -298,7 +298,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		((Hashtable)@params).Add((object)"_ac", (object)"getIncomingAttack");
 		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
 		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -471,7 +471,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"type", (object)"ranking");
 		((Hashtable)@params).Add((object)"eventId", (object)5);
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -505,7 +505,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		string url = "allianceHonor.php";
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"_ac", (object)"privateStat");
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -545,7 +545,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"type", (object)"playerReward");
 		((Hashtable)@params).Add((object)"eventId", (object)5);
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -592,7 +592,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		Hash @params = new Hash();
 		((Hashtable)@params).Add((object)"type", (object)"claim");
 		((Hashtable)@params).Add((object)"eventId", (object)5);
-		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{

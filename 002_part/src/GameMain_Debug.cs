@@ -138,13 +138,13 @@ public class GameMain_Debug : GameMain
 		// The seed is requested only when the debug main is the active singleton, which Awake
 		// arranges.
 		if(GameMain.instance() is GameMain_Debug)
-			UnityNet.signup(-1, new CompilerGenerated.ack(this.reqSeed), null);
+			UnityNet.signup(-1, new CompilerGenerated.HashObjectCallable(this.reqSeed), null);
 	}
 	
 	public override void  Signup()
 	{
 		UnityNet.initGameNumber(fortress.GameMainCS.gameTime);
-		UnityNet.signup(-1, new CompilerGenerated.ack(this.signupOk), null);
+		UnityNet.signup(-1, new CompilerGenerated.HashObjectCallable(this.signupOk), null);
 	}
 	
 	public override HashObject getSeed()
@@ -160,7 +160,7 @@ public class GameMain_Debug : GameMain
 	
 	public virtual void  reqSeed(HashObject result)
 	{
-		UnityNet.getSeed(fortress.Global.INT32(result["tvuid"]), new CompilerGenerated.ack(this.getSeedOk), null);
+		UnityNet.getSeed(fortress.Global.INT32(result["tvuid"]), new CompilerGenerated.HashObjectCallable(this.getSeedOk), null);
 	}
 	
 	void  SetDebugSeed()

@@ -87,7 +87,7 @@ public class GearNet
 
 	public virtual void knightGearList()
 	{
-		UnityNet.knightGearList(new ack(getArmsListOK));
+		UnityNet.knightGearList(new CompilerGenerated.HashObjectCallable(getArmsListOK));
 	}
 
 	private void getArmsListOK(HashObject seed)
@@ -115,7 +115,7 @@ public class GearNet
 
 	public virtual void KnightGearSave(Knight knight)
 	{
-		UnityNet.KnightGearSave(knight, new ack(gearKnightSave), new CompilerGenerated.ErrorCallable(gearKnightUnSave));
+		UnityNet.KnightGearSave(knight, new CompilerGenerated.HashObjectCallable(gearKnightSave), new CompilerGenerated.ErrorCallable(gearKnightUnSave));
 	}
 
 	private void gearKnightSave(HashObject seed)
@@ -157,7 +157,7 @@ public class GearNet
 
 	private void knightGearMount(int uniqId, int[] ids)
 	{
-		UnityNet.knightGearMount(uniqId, ids, new ack(MountOK), new CompilerGenerated.ErrorCallable(MountError));
+		UnityNet.knightGearMount(uniqId, ids, new CompilerGenerated.HashObjectCallable(MountOK), new CompilerGenerated.ErrorCallable(MountError));
 	}
 
 	private void MountOK(HashObject seed)
@@ -177,7 +177,7 @@ public class GearNet
 
 	public virtual void knightGearUnlockSkill(int uniqId, string ids)
 	{
-		UnityNet.knightGearUnlockSkill(uniqId, ids, GameMain.instance().getCurCityId(), new ack(UnlockOK), OnUnLockNotOK);
+		UnityNet.knightGearUnlockSkill(uniqId, ids, GameMain.instance().getCurCityId(), new CompilerGenerated.HashObjectCallable(UnlockOK), OnUnLockNotOK);
 	}
 
 	private void UnlockOK(HashObject seed)

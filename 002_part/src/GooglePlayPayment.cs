@@ -335,7 +335,7 @@ public class GooglePlayPayment : System.Object
 				}
 				_Global.Log("VerifyPayment in unity. cents=" + num2);
 				_Global.Log("VerifyPayment in unity. currency=" + text7);
-				UnityNet.GooglePlayBuyProduct(text3, text2, text4, text5, num2, text7, new CompilerGenerated.ack(GooglePlayPayment.VerifyMultiOKFunction), null);
+				UnityNet.GooglePlayBuyProduct(text3, text2, text4, text5, num2, text7, new CompilerGenerated.HashObjectCallable(GooglePlayPayment.VerifyMultiOKFunction), null);
 			}
 		}
 	}

@@ -92,7 +92,7 @@ public static class Leaderboard
 		array.Add(keyword);
 		array.Add(type);
 		array.Add(date);
-		UnityNet.reqLeaderboardInfo(array, new CompilerGenerated.ack(delegate(HashObject result)
+		UnityNet.reqLeaderboardInfo(array, new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// A reply without ok never calls okCallback.
 			if (RuntimeServices.ToBool(result["ok"].Value))

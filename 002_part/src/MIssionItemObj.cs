@@ -78,7 +78,7 @@ public class MIssionItemObj : UIObject
     //获取奖励
     public virtual void handleGetReward()
     {
-        Quests.instance().getReward(g_curQuestID, new CompilerGenerated.ack(getRewardSuccess));
+        Quests.instance().getReward(g_curQuestID, new CompilerGenerated.HashObjectCallable(getRewardSuccess));
     }
     
     /// <summary>

@@ -427,7 +427,7 @@ public class Quests
         reqParams.Add(context.questId);
         // The context captures the seed now, so the callback edits the seed object that was
         // current when the request was made.
-        Boo.Lang.ICallable requestSuccessCallback = new CompilerGenerated.ack(new Quests.RewardCallback(this, context).Invoke);
+        Boo.Lang.ICallable requestSuccessCallback = new CompilerGenerated.HashObjectCallable(new Quests.RewardCallback(this, context).Invoke);
         // No failure callback is passed, so on failure nothing local changes and the quest stays
         // unlocked.
         UnityNet.reqQuestRewards(reqParams, requestSuccessCallback, null);
