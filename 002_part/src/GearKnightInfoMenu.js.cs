@@ -88,11 +88,11 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         prefabEquipItem3.SetIndexInList(((int)(3)));
         prefabEquipItem4.SetIndexInList(((int)(4)));
         // All five slots share one click handler, which receives the tapped icon as its parameter.
-        prefabEquipItem.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
-        prefabEquipItem1.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
-        prefabEquipItem2.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
-        prefabEquipItem3.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
-        prefabEquipItem4.SetClickItemIcon((ICallable)new CompilerGenerated.acl(OnClickEquipItem));
+        prefabEquipItem.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
+        prefabEquipItem1.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
+        prefabEquipItem2.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
+        prefabEquipItem3.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
+        prefabEquipItem4.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
     }
 
     public virtual void OnSelect()

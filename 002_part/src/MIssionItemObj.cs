@@ -39,7 +39,7 @@ public class MIssionItemObj : UIObject
         componentObj.Init();
         
         btnBack.Init();
-        btnBack.OnClick = new CompilerGenerated.acl(handleBack);
+        btnBack.OnClick = new CompilerGenerated.ObjectCallable(handleBack);
         
         btnGetReward.Init();
         btnGetReward.OnClick = new CompilerGenerated.acm(this.handleGetReward);

@@ -25,13 +25,13 @@ public class SoundSubMenu : SubMenu
     this.seed = GameMain.instance().getSeed();
     this.title.txt = Data.getArString("Settings.Sound");
     this.item1.l_text.txt = Data.getArString("Settings.Music");
-    this.item1.b_switch.OnClick = (MulticastDelegate) new acl(this.item1_Click);
+    this.item1.b_switch.OnClick = (MulticastDelegate) new ObjectCallable(this.item1_Click);
     this.item2.l_text.txt = Data.getArString("Settings.Sound_Effects");
-    this.item2.b_switch.OnClick = (MulticastDelegate) new acl(this.item2_Click);
+    this.item2.b_switch.OnClick = (MulticastDelegate) new ObjectCallable(this.item2_Click);
     this.item3.l_text.txt = Data.getArString("InstantBuild.confirmation");
-    this.item3.b_switch.OnClick = (MulticastDelegate) new acl(this.item3_Click);
+    this.item3.b_switch.OnClick = (MulticastDelegate) new ObjectCallable(this.item3_Click);
     this.item4.l_text.txt = Data.getArString("ItemPurchase.Setting");
-    this.item4.b_switch.OnClick = (MulticastDelegate) new acl(this.item4_Click);
+    this.item4.b_switch.OnClick = (MulticastDelegate) new ObjectCallable(this.item4_Click);
     this.item1.b_switch.textOn = this.item2.b_switch.textOn = this.item3.b_switch.textOn = this.item4.b_switch.textOn = Data.getArString("Settings.On");
     this.item1.b_switch.textOff = this.item2.b_switch.textOff = this.item3.b_switch.textOff = this.item4.b_switch.textOff = Data.getArString("Settings.Off");
     // A missing key defaults to 1, so every option starts on for a new device, and only a stored 1

@@ -105,12 +105,12 @@ public class TileInfoPopUp : ITileInfoPopUp
 
 
         enabled = true;
-        label1Btn.OnClick = (CompilerGenerated.acl)onLabel1BtnClick;
-        bookmarkBtn.OnClick = (CompilerGenerated.acl)onBookmarkBtnClick;
+        label1Btn.OnClick = (CompilerGenerated.ObjectCallable)onLabel1BtnClick;
+        bookmarkBtn.OnClick = (CompilerGenerated.ObjectCallable)onBookmarkBtnClick;
         bMarkBackBtn.OnClick = (CompilerGenerated.acm)onBMarkBackBtnClick;
-        nextBtn.OnClick = (CompilerGenerated.acl)onNextBtnClick;
-        preBtn.OnClick = (CompilerGenerated.acl)onPreBtnClick;
-        preBtnSave.OnClick = (CompilerGenerated.acl)onPreBtnSaveClick;
+        nextBtn.OnClick = (CompilerGenerated.ObjectCallable)onNextBtnClick;
+        preBtn.OnClick = (CompilerGenerated.ObjectCallable)onPreBtnClick;
+        preBtnSave.OnClick = (CompilerGenerated.ObjectCallable)onPreBtnSaveClick;
         // Both pages take the popup height so the navigator pages fill the same area.
         comUIObj1.rect.height = rect.height;
         comUIObj2.rect.height = rect.height;
@@ -539,15 +539,15 @@ public class TileInfoPopUp : ITileInfoPopUp
         bottomBtn1.txt = fortress.Data.getArString("Common.ViewCity");
         if (detailInfo.owner == ITileInfoPopUp.DetailInfo.OWNER_OWN_CUR)
         {
-            bottomBtn1.OnClick = (CompilerGenerated.acl)onViewCurCityBtnClick;
+            bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onViewCurCityBtnClick;
             bottomBtn2.txt = fortress.Data.getArString("Common.ViewReinforcements");
-            bottomBtn2.OnClick = (CompilerGenerated.acl)onViewTroopBtnClick;
+            bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onViewTroopBtnClick;
         }
         else
         {
-            bottomBtn1.OnClick = (CompilerGenerated.acl)onViewOtherCityBtnClick;
+            bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onViewOtherCityBtnClick;
             bottomBtn2.txt = fortress.Data.getArString("Common.March");
-            bottomBtn2.OnClick = (CompilerGenerated.acl)onMyCityMarchBtnClick;
+            bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onMyCityMarchBtnClick;
         }
         label1.txt = detailInfo.userName + "(" + fortress.Data.getArString("Common.Lv") + detailInfo.userLevel + ")";
         label2.txt = fortress.Data.getArString("Common.Might") + ": " + detailInfo.might;
@@ -597,8 +597,8 @@ public class TileInfoPopUp : ITileInfoPopUp
 
         bottomBtn1.txt = fortress.Data.getArString("Common.Transport");
         bottomBtn2.txt = fortress.Data.getArString("Common.Reinforce");
-        bottomBtn1.OnClick = (CompilerGenerated.acl)onTransportBtnClick;
-        bottomBtn2.OnClick = (CompilerGenerated.acl)onReinforceBtnClick;
+        bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onTransportBtnClick;
+        bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onReinforceBtnClick;
 
         label1Btn.txt = detailInfo.userName + "(" + fortress.Data.getArString("Common.Lv") + detailInfo.userLevel + ")";
         label1.txt = string.Empty;
@@ -633,8 +633,8 @@ public class TileInfoPopUp : ITileInfoPopUp
 
         bottomBtn1.txt = fortress.Data.getArString("Common.Scout");
         bottomBtn2.txt = fortress.Data.getArString("Common.Attack");
-        bottomBtn1.OnClick = (CompilerGenerated.acl)onScoutBtnClick;
-        bottomBtn2.OnClick = (CompilerGenerated.acl)onAttackBtnClick;
+        bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onScoutBtnClick;
+        bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onAttackBtnClick;
         Boo.Lang.Hash attackParam = new Boo.Lang.Hash();
         // Only other players' cities ask the march menu to show this time. Wild tiles and
         // barbarian tiles pass false.
@@ -643,7 +643,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         // The invite button shows only when the alliance allows inviting this user. It narrows the
         // name button and clips the name so the level stays visible.
         inviteBtn.visible = Alliance.getInstance().CanInviteUser(Util.ToInt32(detailInfo.tileUserId), detailInfo.allianceId);
-        inviteBtn.OnClick = (CompilerGenerated.acl)OnInviteBtn;
+        inviteBtn.OnClick = (CompilerGenerated.ObjectCallable)OnInviteBtn;
         if (inviteBtn.visible)
         {
             label1Btn.rect.width = 300;
@@ -669,12 +669,12 @@ public class TileInfoPopUp : ITileInfoPopUp
         {
             bottomBtn2.visible = true;
             bottomBtn2.txt = fortress.Data.getArString("Common.Reinforce");
-            bottomBtn2.OnClick = (CompilerGenerated.acl)onReinforceBtnClick;
+            bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onReinforceBtnClick;
             if (fortress.Global.INT32(slotInfo["tileUserId"]) == gpsData.tvuid() || (mineData != null && (gpsData.tvuid() == mineData.uid)))
             {
                 bottomBtn1.visible = true;
                 bottomBtn1.txt = fortress.Data.getArString("Common.ViewTroops");
-                bottomBtn1.OnClick = (CompilerGenerated.acl)onViewTroopBtnClick;
+                bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onViewTroopBtnClick;
             }
             else
             {
@@ -687,9 +687,9 @@ public class TileInfoPopUp : ITileInfoPopUp
             bottomBtn1.visible = true;
             bottomBtn2.visible = true;
             bottomBtn1.txt = fortress.Data.getArString("Common.Scout");
-            bottomBtn1.OnClick = (CompilerGenerated.acl)onScoutBtnClick;
+            bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onScoutBtnClick;
             bottomBtn2.txt = fortress.Data.getArString("Common.Attack");
-            bottomBtn2.OnClick = (CompilerGenerated.acl)onAttackBtnClick;
+            bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onAttackBtnClick;
             Boo.Lang.Hash attackParam = new Boo.Lang.Hash();
             attackParam.Add("showCastarProTime", false);
             bottomBtn2.clickParam = attackParam;
@@ -789,9 +789,9 @@ public class TileInfoPopUp : ITileInfoPopUp
         label4.visible = true;
         label5.visible = true;
         bottomBtn1.txt = fortress.Data.getArString("Common.Scout");
-        bottomBtn1.OnClick = (CompilerGenerated.acl)onScoutBtnClick;
+        bottomBtn1.OnClick = (CompilerGenerated.ObjectCallable)onScoutBtnClick;
         bottomBtn2.txt = fortress.Data.getArString("Common.Attack");
-        bottomBtn2.OnClick = (CompilerGenerated.acl)onAttackBtnClick;
+        bottomBtn2.OnClick = (CompilerGenerated.ObjectCallable)onAttackBtnClick;
         Boo.Lang.Hash attackParam = new Boo.Lang.Hash();
         attackParam.Add("showCastarProTime", false);
         bottomBtn2.clickParam = attackParam;
@@ -831,13 +831,13 @@ public class TileInfoPopUp : ITileInfoPopUp
         topRightBtnType = type;
         if (type == TOP_RIGHT_MAIL_BTN)
         {
-            topRightBtn.OnClick = (CompilerGenerated.acl)onMailBtnClick;
+            topRightBtn.OnClick = (CompilerGenerated.ObjectCallable)onMailBtnClick;
             topRightBtn.mystyle.normal.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_mail_small_normal");
             topRightBtn.mystyle.active.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/button/button_mail_small_down");
         }
         else if (type == TOP_RIGHT_BUILDCITY_BTN)
         {
-            topRightBtn.OnClick = (CompilerGenerated.acl)onBuildCityBtnClick;
+            topRightBtn.OnClick = (CompilerGenerated.ObjectCallable)onBuildCityBtnClick;
             topRightBtn.mystyle.normal.background = (UnityEngine.Texture2D)TextureConfig.instance().LoadTextureByPath("Textures/UI/button/button_add_city_normal", TextureType.BUTTON);
             topRightBtn.mystyle.active.background = (UnityEngine.Texture2D)TextureConfig.instance().LoadTextureByPath("Textures/UI/button/button_add_city_down", TextureType.BUTTON);
         }
@@ -1223,7 +1223,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         bottomBtn2.visible = false;
         bottomBtn3.visible = true;
         bottomBtn3.txt = fortress.Data.getArString("Common.Save_Button");
-        bottomBtn3.OnClick = (CompilerGenerated.acl)onBookmarkSaveBtnClick;
+        bottomBtn3.OnClick = (CompilerGenerated.ObjectCallable)onBookmarkSaveBtnClick;
         bookIsFavorite = false;
         bookIsFriendly = false;
         bookIsHostile = false;

@@ -601,7 +601,7 @@ public class ResItem : ListItem
 		icon.useTile = true;
 		icon.tile.spt = TextureMgr.instance().ElseIconSpt();
 		icon.tile.name = RuntimeServices.op_Addition("icon_rec", (object)ID);
-		((UIObject)btnSelect).OnClick = new CompilerGenerated.acl(bus);
+		((UIObject)btnSelect).OnClick = new CompilerGenerated.ObjectCallable(bus);
 		((SimpleUIObj)title).txt = fortress.Data.getArString(string.Format("ResourceName.{0}{1}", (object)fortress.Global.ap, (object)ID));
 		((SimpleUIObj)protection).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Protection"), ": "), m_data[(object)"protection"]);
 		InitBuff();

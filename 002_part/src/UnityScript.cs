@@ -822,7 +822,7 @@ public class SeriesEventListItem : EventListItem {
             this.warning.txt = string.Format(fortress.Data.getArString("Museum.Lock"), lockNum);
         }
         else {
-            this.claimBtn.OnClick = new CompilerGenerated.acl(this.handleClick);
+            this.claimBtn.OnClick = new CompilerGenerated.ObjectCallable(this.handleClick);
             this.claimBtn.txt = fortress.Data.getArString("fortuna_gamble.win_claimButton");
             // A remaining count of zero is shown in red. Otherwise the plain remaining count is
             // shown.
@@ -973,7 +973,7 @@ public class SeriesSubListItem : ListItem {
         this.eventName.txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(data.eventName, " ("), eventCount), "-"), data.seriesPhase), ")");
         this.limitDes.txt = (RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("( ", fortress.Data.getArString("Museum.EventLimit")), ": "), data.limitQuantity), " )") as string);
         this.num.mystyle.normal.background = ((Texture2D)(TextureMgr.instance().LoadTexture(RuntimeServices.op_Addition("Textures/UI/Characters/p", data.seriesPhase))));
-        this.btnSelect.OnClick = new CompilerGenerated.acl(this.handleClick);
+        this.btnSelect.OnClick = new CompilerGenerated.ObjectCallable(this.handleClick);
         this.btnSelect.clickParam = this.data;
         // The lock icon is only ever hidden here and never shown again, so the item relies on
         // being freshly instantiated, where the icon is visible.

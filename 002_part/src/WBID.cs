@@ -24,8 +24,8 @@ public class WBID : SubMenu
   {
     base.Init(parent);
     this.creat.Init();
-    this.creat.SetClickFunc(new acl(this.CreatId));
-    this.manageId.SetClickFunc(new acl(this.Login));
+    this.creat.SetClickFunc(new ObjectCallable(this.CreatId));
+    this.manageId.SetClickFunc(new ObjectCallable(this.Login));
     this.manageId.line.SetVisible(false);
     Datas data = Datas.instance();
     this.privetorDesc.txt = Data.getArString("WbidModal.FreeAccount");

@@ -9,6 +9,11 @@ namespace CompilerGenerated
 	{
 		public ObjectCallable(Action<object> handler) : base(handler) {}
 
+		public static implicit operator ObjectCallable(Action<object> handler)
+		{
+			return new ObjectCallable(handler);
+		}
+
 		public static implicit operator Action<object>(ObjectCallable callable)
 		{
 			return (Action<object>)callable.handler;
