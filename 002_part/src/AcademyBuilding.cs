@@ -123,7 +123,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 		// The list reports row clicks back through handleItemAction, which opens the detail page.
 		this.technologyList.scroll.itemDelegate = this;
-		this.technologyContent.f_click_callBack = new CompilerGenerated.acm(academyBuilding.showTechnologyList);
+		this.technologyContent.f_click_callBack = new CompilerGenerated.VoidCallable(academyBuilding.showTechnologyList);
 		this.moonRuneContent.Init();
 		this.buildingContent.Init();
 		this.technologyContent.Init();
@@ -295,7 +295,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.toolBar.indexChangedFunc = new CompilerGenerated.adl(this.indexChange);
 		this.ShouldOpenKSkillTab();
 		this.menuHead.rect.height = 150;
-		((UIObject)academyBuilding.menuHead.btn_back).OnClick = new CompilerGenerated.acm(academyBuilding.close);
+		((UIObject)academyBuilding.menuHead.btn_back).OnClick = new CompilerGenerated.VoidCallable(academyBuilding.close);
 		academyBuilding.menuHead.btn_back.action = string.Empty;
 		this.menuHead.updateGold();
 		// Content sits directly below the head, whose height was set to 150 just above.

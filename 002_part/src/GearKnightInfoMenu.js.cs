@@ -114,7 +114,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
 
     private void RegisterGUIEvents()
     {
-        gotoExpBtn.OnClick = ((MulticastDelegate)(new CompilerGenerated.acm(OnClickGotoExpBtn)));
+        gotoExpBtn.OnClick = ((MulticastDelegate)(new CompilerGenerated.VoidCallable(OnClickGotoExpBtn)));
     }
 
     public virtual void RegisterGesture()

@@ -42,7 +42,7 @@ public class MIssionItemObj : UIObject
         btnBack.OnClick = new CompilerGenerated.ObjectCallable(handleBack);
         
         btnGetReward.Init();
-        btnGetReward.OnClick = new CompilerGenerated.acm(this.handleGetReward);
+        btnGetReward.OnClick = new CompilerGenerated.VoidCallable(this.handleGetReward);
         // Fixed vertical layout: claim button at 400, then the divider, the reward heading and the
         // reward grid below it.
         btnGetReward.rect.y = 400;

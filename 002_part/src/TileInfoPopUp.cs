@@ -107,7 +107,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         enabled = true;
         label1Btn.OnClick = (CompilerGenerated.ObjectCallable)onLabel1BtnClick;
         bookmarkBtn.OnClick = (CompilerGenerated.ObjectCallable)onBookmarkBtnClick;
-        bMarkBackBtn.OnClick = (CompilerGenerated.acm)onBMarkBackBtnClick;
+        bMarkBackBtn.OnClick = (CompilerGenerated.VoidCallable)onBMarkBackBtnClick;
         nextBtn.OnClick = (CompilerGenerated.ObjectCallable)onNextBtnClick;
         preBtn.OnClick = (CompilerGenerated.ObjectCallable)onPreBtnClick;
         preBtnSave.OnClick = (CompilerGenerated.ObjectCallable)onPreBtnSaveClick;
@@ -326,9 +326,9 @@ public class TileInfoPopUp : ITileInfoPopUp
             }
         }
         title.txt = originalBookMark;
-        buttonHostile.OnClick = (CompilerGenerated.acm)hostileTagClick;
-        buttonFriendly.OnClick = (CompilerGenerated.acm)friendlyTagClick;
-        buttonFavorite.OnClick = (CompilerGenerated.acm)favoriteTagClick;
+        buttonHostile.OnClick = (CompilerGenerated.VoidCallable)hostileTagClick;
+        buttonFriendly.OnClick = (CompilerGenerated.VoidCallable)friendlyTagClick;
+        buttonFavorite.OnClick = (CompilerGenerated.VoidCallable)favoriteTagClick;
 
 
         if (detailInfo.glory != null)
@@ -399,7 +399,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         detailInfo.desc = fortress.Data.getArString("MapView.MineDesc");
 
         mineEnergy.SetVisible(true);
-        btnAddEnergy.OnClick = (CompilerGenerated.acm)handleBuyEnergy;
+        btnAddEnergy.OnClick = (CompilerGenerated.VoidCallable)handleBuyEnergy;
         label1Btn.rect.width = 200;
 
         // Picks above the maximum are shown in bold.
@@ -1028,7 +1028,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         else
         {
             Dismiss();
-            Boo.Lang.ICallable cb = (CompilerGenerated.acm) (() => MenuMgr.instance.PushMessage(fortress.Data.getArString("ToastMsg.Bookmark_AddOk")));
+            Boo.Lang.ICallable cb = (CompilerGenerated.VoidCallable) (() => MenuMgr.instance.PushMessage(fortress.Data.getArString("ToastMsg.Bookmark_AddOk")));
              string name = inputTextBookmarkName.txt;
         // An empty name is refused, as is a tile name longer than 20 characters.
         if (string.IsNullOrEmpty(name) || this.GetTileName().Length > 20)
@@ -1331,7 +1331,7 @@ public class TileInfoPopUp : ITileInfoPopUp
 
             string headerString = fortress.Data.getArString("Common.Scout") + " (" + slotInfo["xCoord"].Value + ", " + slotInfo["yCoord"].Value + ")";
             string desc = fortress.Data.getArString("Scout.ResearchNeededDesc");
-            Boo.Lang.ICallable continueFunc = (CompilerGenerated.acm) (() =>
+            Boo.Lang.ICallable continueFunc = (CompilerGenerated.VoidCallable) (() =>
             {
                 MenuMgr.getInstance().PopMenu(string.Empty);
                 testUniPos = Building.instance().getPositionForType(11);

@@ -120,7 +120,7 @@ public class BoostResource : PopMenu
 		// buffEndTime, which Update counts down from.
 		initComponent(resourceId, true);
 		Shop instance = Shop.instance;
-		instance.getShopData((ICallable)new CompilerGenerated.acm(SetItems));
+		instance.getShopData((ICallable)new CompilerGenerated.VoidCallable(SetItems));
 	}
 
 	public override void OnPopOver()

@@ -79,7 +79,7 @@ public class MuseumBuilding : Menu, IEventHandler {
         this.controller.Init();
         this.controller.push(this.scrolllist);
         this.artifactDetailScrollView.Init();
-        this.artifactDetailScrollView.backFunction = new CompilerGenerated.acm(this.goBack);
+        this.artifactDetailScrollView.backFunction = new CompilerGenerated.VoidCallable(this.goBack);
     }
     
     /// <summary>
@@ -132,7 +132,7 @@ public class MuseumBuilding : Menu, IEventHandler {
                 this.eventDetail.showDescription();
             }
             if (this.canGetEvent) {
-                ServiceLocator.GetMuseum().GetEvents(this.towerType, new CompilerGenerated.acm(this.eventDetailDelegate));
+                ServiceLocator.GetMuseum().GetEvents(this.towerType, new CompilerGenerated.VoidCallable(this.eventDetailDelegate));
             }
         }
     }
@@ -284,7 +284,7 @@ public class MuseumBuilding : Menu, IEventHandler {
         HashObject tempTbl = GDS_Building.instance().getPrestigeDataFromRealLv(this.buildInfo.typeId, this.buildInfo.curLevel);
         this.menuHead.setTitle(this.buildInfo.buildName, RuntimeServices.UnboxInt32(tempTbl["level"].Value), RuntimeServices.UnboxInt32(tempTbl["prestige"].Value));
         this.towerType = this.buildInfo.typeId;
-        MyItems.instance().getInventoryData(new CompilerGenerated.acm(this.Resetting));
+        MyItems.instance().getInventoryData(new CompilerGenerated.VoidCallable(this.Resetting));
         if (ServiceLocator.GetMuseum().HasEvent(towerType)) {
             this.toolBar.toolbarStrings = new string[] {
                     fortress.Data.getArString("Common.Details"), 
@@ -307,7 +307,7 @@ public class MuseumBuilding : Menu, IEventHandler {
         // When the screen opens straight onto the events tab, events are fetched here, because
         // indexChange skipped the request while the inventory was still loading.
         if (startIndex == 2) {
-            ServiceLocator.GetMuseum().GetEvents(this.towerType, new CompilerGenerated.acm(this.eventDetailDelegate));
+            ServiceLocator.GetMuseum().GetEvents(this.towerType, new CompilerGenerated.VoidCallable(this.eventDetailDelegate));
         }
     }
     
@@ -491,7 +491,7 @@ public class PieceItemDetail : UIObject {
         this.unsatisfied = ((Texture2D)(TextureMgr.instance().LoadTexture("Textures/UI/icon/icon_unsatisfactory")));
         if ((UnityEngine.Object)this.btnSelect != (UnityEngine.Object)null) {
             this.btnSelect.txt = fortress.Data.getArString("Common.Select");
-            this.btnSelect.OnClick = new CompilerGenerated.acm(() => {
+            this.btnSelect.OnClick = new CompilerGenerated.VoidCallable(() => {
 // Gear pieces can be selected for an exchange only when the player owns enough of them. Otherwise
 // only a notice is shown.
 if (data.own < data.need)
@@ -1131,7 +1131,7 @@ public class Cities : PopMenu {
         base.Init();
         this.cityList.Init(this.cityItem);
         this.title.txt = fortress.Data.getArString("AdditionalCity.AddCityPopupTitle");
-        this.btnClose.OnClick = new CompilerGenerated.acm(() => MenuMgr.instance.PopMenu(""));
+        this.btnClose.OnClick = new CompilerGenerated.VoidCallable(() => MenuMgr.instance.PopMenu(""));
     }
     
     /// <summary>
