@@ -1376,7 +1376,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         Dismiss();
         TileTroopMenuParam menuParam = new TileTroopMenuParam();
         menuParam.title = detailInfo.userName + "(" + detailInfo.x + "," + detailInfo.y + ")";
-        Boo.Lang.ICallable wildernessTroopCb = (CompilerGenerated.acn) ((UnityScript.Lang.Array troopList) =>
+        Boo.Lang.ICallable wildernessTroopCb = (CompilerGenerated.ArrayCallable) ((UnityScript.Lang.Array troopList) =>
         {
             menuParam.troopList = troopList;
 

@@ -120,7 +120,7 @@ public class MuseumBuilding : Menu, IEventHandler {
             return;
         }
         else if (tab == (1)) {
-            ServiceLocator.GetMuseum().GetArtifactCategory(towerType, new CompilerGenerated.acn(this.artifactDelegate));
+            ServiceLocator.GetMuseum().GetArtifactCategory(towerType, new CompilerGenerated.ArrayCallable(this.artifactDelegate));
         }
         else if (tab == (2)) {
             // With no event the description is shown. The events are still fetched if the
