@@ -57,7 +57,7 @@ public class MoonDataPhase1
 			MoonDataPhase1.singleton = new MoonDataPhase1();
 			if (GameMain.instance() != null)
 			{
-				GameMain.instance().resgisterRestartFunc(new CompilerGenerated.acr(MoonDataPhase1.ResetSingleton));
+				GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunctionCallable(MoonDataPhase1.ResetSingleton));
 			}
 		}
 		return MoonDataPhase1.singleton;

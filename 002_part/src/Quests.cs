@@ -28,7 +28,7 @@ public class Quests
         if (singleton == null)
         {
             singleton = new Quests();
-            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.acr(resetSingleton));
+            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunctionCallable(resetSingleton));
         }
         
         return singleton;

@@ -5,8 +5,8 @@ namespace CompilerGenerated
 	/// <summary>
 	/// () returning object: a function run at a restart of the game.
 	/// </summary>
-	public class acr : Callable
+	public class ObjectFunctionCallable : Callable
 	{
-		public acr(Func<object> handler) : base(handler) {}
+		public ObjectFunctionCallable(Func<object> handler) : base(handler) {}
 	}
 }
