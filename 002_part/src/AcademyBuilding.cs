@@ -292,7 +292,7 @@ public class AcademyBuilding : Menu, IEventHandler
 		}
 		// The handler is set after the initial index is chosen, so choosing it above does not call
 		// indexChange.
-		this.toolBar.indexChangedFunc = new CompilerGenerated.adl(this.indexChange);
+		this.toolBar.indexChangedFunc = new CompilerGenerated.IntCallable(this.indexChange);
 		this.ShouldOpenKSkillTab();
 		this.menuHead.rect.height = 150;
 		((UIObject)academyBuilding.menuHead.btn_back).OnClick = new CompilerGenerated.VoidCallable(academyBuilding.close);

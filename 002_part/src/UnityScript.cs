@@ -68,7 +68,7 @@ public class MuseumBuilding : Menu, IEventHandler {
         this.menuHead.Init();
         this.eventDetail.Init();
         this.toolBar.Init();
-        this.toolBar.indexChangedFunc = new CompilerGenerated.adl(this.indexChange);
+        this.toolBar.indexChangedFunc = new CompilerGenerated.IntCallable(this.indexChange);
         this.selectedIndex = 0;
         this.buildingContent.Init();
         this.lblTips.txt = fortress.Data.getArString("artifactCategory.c20400");

@@ -5,11 +5,11 @@ namespace CompilerGenerated
 	/// <summary>
 	/// (int): the new selected index of a tool bar.
 	/// </summary>
-	public class adl : Callable
+	public class IntCallable : Callable
 	{
-		public adl(Action<int> handler) : base(handler) {}
+		public IntCallable(Action<int> handler) : base(handler) {}
 
-		public static implicit operator Action<int>(adl callable)
+		public static implicit operator Action<int>(IntCallable callable)
 		{
 			return (Action<int>)callable.handler;
 		}
