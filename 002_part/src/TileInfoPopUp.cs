@@ -1215,7 +1215,7 @@ public class TileInfoPopUp : ITileInfoPopUp
         // The bookmark name starts as the tile title, and tags start unset on every entry.
         inputTextBookmarkName.LastStr = originalBookMark;
         inputTextBookmarkName.txt = originalBookMark;
-        inputTextBookmarkName.inputDoneFunc = new CompilerGenerated.aey(inputDoneFunc);
+        inputTextBookmarkName.inputDoneFunc = new CompilerGenerated.StringFunctionCallable(inputDoneFunc);
         inputTextBookmarkName.hidInput = false;
         labelPlayName.txt = fortress.Data.getArString("Common.PlayerInfo_Title") + ":" + detailInfo.userName;
         tempBottomBtn1Flag = bottomBtn1.visible;

@@ -5,11 +5,11 @@ namespace CompilerGenerated
 	/// <summary>
 	/// (string) returning string: the text typed into an input, answered with the text it keeps.
 	/// </summary>
-	public class aey : Callable
+	public class StringFunctionCallable : Callable
 	{
-		public aey(Func<string, string> handler) : base(handler) {}
+		public StringFunctionCallable(Func<string, string> handler) : base(handler) {}
 
-		public static implicit operator Func<string, string>(aey callable)
+		public static implicit operator Func<string, string>(StringFunctionCallable callable)
 		{
 			return (Func<string, string>)callable.handler;
 		}
