@@ -131,13 +131,13 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.technologyList.Init();
 		this.nc = new NavigatorController();
 		// Pushing onto the navigator advances the tutorial to the research-button step.
-		this.nc.pushedFunc = new CompilerGenerated.afj(academyBuilding.pushedFunc);
+		this.nc.pushedFunc = new CompilerGenerated.NavigatorControllerCallable(academyBuilding.pushedFunc);
 		this.nc.push(this.technologyList);
 		this.isUpdateTList = false;
 		int curCityId = GameMain.instance().getCurCityId();
 		this.tch_list = Research.instance().getTechnologyList(curCityId);
 		// Popping the detail page returns the tab to the list view.
-		this.nc.popedFunc = new CompilerGenerated.afj(academyBuilding.popedFunc);
+		this.nc.popedFunc = new CompilerGenerated.NavigatorControllerCallable(academyBuilding.popedFunc);
 	}
 
 	public virtual void SetOpenReserch(bool bReserch)

@@ -6,11 +6,11 @@ namespace CompilerGenerated
 	/// (NavigatorController): a navigator's pushed or popped function. NavigatorController comes
 	/// with the menu classes, so the handler is taken as any delegate.
 	/// </summary>
-	public class afj : Callable
+	public class NavigatorControllerCallable : Callable
 	{
-		public afj(Delegate handler) : base(handler) {}
+		public NavigatorControllerCallable(Delegate handler) : base(handler) {}
 
-		public static implicit operator Action<NavigatorController>(afj callable)
+		public static implicit operator Action<NavigatorController>(NavigatorControllerCallable callable)
 		{
 			return nc => callable.Call(new object[] { nc });
 		}
