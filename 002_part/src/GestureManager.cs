@@ -68,9 +68,9 @@ public class GestureManager
 	private void InitLongPress()
 	{
 		longPress.Init();
-		longPress.OnLongPress = new CompilerGenerated.agc(OnLongPress);
-		longPress.OnLongPressRelease = new CompilerGenerated.agc(OnLongRelease);
-		longPress.OnMove = new CompilerGenerated.agc(OnLongMove);
+		longPress.OnLongPress = new CompilerGenerated.LongPressGestureCallable(OnLongPress);
+		longPress.OnLongPressRelease = new CompilerGenerated.LongPressGestureCallable(OnLongRelease);
+		longPress.OnMove = new CompilerGenerated.LongPressGestureCallable(OnLongMove);
 		longPress.Enable = true;
 		// A zero Rect means the long press is accepted anywhere on screen.
 		longPress.area = new Rect(0f, 0f, 0f, 0f);

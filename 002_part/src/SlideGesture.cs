@@ -67,9 +67,9 @@ public class SlideGesture
 	{
 		gesture = new LongPressGesture();
 		gesture.Init();
-		gesture.OnLongPress = new CompilerGenerated.agc(OnLongPress);
-		gesture.OnLongPressRelease = new CompilerGenerated.agc(OnLongRelease);
-		gesture.OnMove = new CompilerGenerated.agc(OnLongMove);
+		gesture.OnLongPress = new CompilerGenerated.LongPressGestureCallable(OnLongPress);
+		gesture.OnLongPressRelease = new CompilerGenerated.LongPressGestureCallable(OnLongRelease);
+		gesture.OnMove = new CompilerGenerated.LongPressGestureCallable(OnLongMove);
 		gesture.Enable = true;
 		gesture.area = new Rect(0f, 0f, 0f, 0f);
 		// With 0, mTime is at least 0 after the first increment, so the inner press fires on the

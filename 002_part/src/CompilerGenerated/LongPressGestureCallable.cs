@@ -5,8 +5,8 @@ namespace CompilerGenerated
 	/// <summary>
 	/// (LongPressGesture, object): a long press, its moves and its release.
 	/// </summary>
-	public class agc : Callable
+	public class LongPressGestureCallable : Callable
 	{
-		public agc(Action<LongPressGesture, object> handler) : base(handler) {}
+		public LongPressGestureCallable(Action<LongPressGesture, object> handler) : base(handler) {}
 	}
 }
