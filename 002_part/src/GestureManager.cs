@@ -81,9 +81,9 @@ public class GestureManager
 	private void InitSlide()
 	{
 		slide.Init();
-		slide.OnSlidePress = new CompilerGenerated.agd(OnSlidePress);
-		slide.OnSlideOver = new CompilerGenerated.agd(OnSlideRelease);
-		slide.OnSlide = new CompilerGenerated.agd(OnSlideMove);
+		slide.OnSlidePress = new CompilerGenerated.SlideGestureCallable(OnSlidePress);
+		slide.OnSlideOver = new CompilerGenerated.SlideGestureCallable(OnSlideRelease);
+		slide.OnSlide = new CompilerGenerated.SlideGestureCallable(OnSlideMove);
 		slide.Enable = true;
 	}
 	

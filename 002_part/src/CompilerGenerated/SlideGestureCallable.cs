@@ -6,8 +6,8 @@ namespace CompilerGenerated
 	/// (SlideGesture, object): a slide's press, moves and end. SlideGesture is built once these
 	/// types stand, so the handler is taken as any delegate.
 	/// </summary>
-	public class agd : Callable
+	public class SlideGestureCallable : Callable
 	{
-		public agd(Delegate handler) : base(handler) {}
+		public SlideGestureCallable(Delegate handler) : base(handler) {}
 	}
 }
