@@ -90,9 +90,9 @@ public class GestureManager
 	private void InitClick()
 	{
 		click.Init(default(Rect));
-		click.OnClicked = new CompilerGenerated.age(OnClicked);
+		click.OnClicked = new CompilerGenerated.ClickGestureCallable(OnClicked);
 		click.Enable = true;
-		click.OnDoubleClicked = new CompilerGenerated.age(OnDoubleClicked);
+		click.OnDoubleClicked = new CompilerGenerated.ClickGestureCallable(OnDoubleClicked);
 	}
 	
 	public static GestureManager Instance() => sInstance;

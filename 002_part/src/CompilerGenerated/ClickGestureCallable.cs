@@ -5,8 +5,8 @@ namespace CompilerGenerated
 	/// <summary>
 	/// (ClickGesture): a click or a double click.
 	/// </summary>
-	public class age : Callable
+	public class ClickGestureCallable : Callable
 	{
-		public age(Action<ClickGesture> handler) : base(handler) {}
+		public ClickGestureCallable(Action<ClickGesture> handler) : base(handler) {}
 	}
 }
