@@ -111,7 +111,7 @@ public class GestureManager
 		}
 		mTouchables.Add(touch);
 		mTouchables.Sort(new Comparison<ITouchable>(SortDes));
-		touch.SetTouchableActiveFunction(new CompilerGenerated.agf(ActivatedTouchable));
+		touch.SetTouchableActiveFunction(new CompilerGenerated.TouchableCallable(ActivatedTouchable));
 	}
 	
 	public virtual void RegistReceiver(GestureReceiver receiver)

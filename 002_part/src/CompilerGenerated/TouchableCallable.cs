@@ -6,11 +6,11 @@ namespace CompilerGenerated
 	/// (ITouchable): the touchable that became active. ITouchable comes with the menu classes, so
 	/// the handler is taken as any delegate.
 	/// </summary>
-	public class agf : Callable
+	public class TouchableCallable : Callable
 	{
-		public agf(Delegate handler) : base(handler) {}
+		public TouchableCallable(Delegate handler) : base(handler) {}
 
-		public static implicit operator MulticastDelegate(agf callable)
+		public static implicit operator MulticastDelegate(TouchableCallable callable)
 		{
 			return (MulticastDelegate)callable.handler;
 		}
