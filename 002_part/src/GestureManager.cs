@@ -123,7 +123,7 @@ public class GestureManager
 		if (!mReceivers.Contains(receiver))
 		{
 			mReceivers.Add(receiver);
-			receiver.SetReceiverActiveFunction(new CompilerGenerated.agg(ActivatedReceiver));
+			receiver.SetReceiverActiveFunction(new CompilerGenerated.GestureReceiverCallable(ActivatedReceiver));
 		}
 	}
 	

@@ -6,8 +6,8 @@ namespace CompilerGenerated
 	/// (GestureReceiver): the receiver that became active. GestureReceiver is built with
 	/// ITouchable, so the handler is taken as any delegate.
 	/// </summary>
-	public class agg : Callable
+	public class GestureReceiverCallable : Callable
 	{
-		public agg(Delegate handler) : base(handler) {}
+		public GestureReceiverCallable(Delegate handler) : base(handler) {}
 	}
 }
