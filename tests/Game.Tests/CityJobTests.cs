@@ -6,7 +6,7 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's jobs (issues 14 and 22) as the game runs them: each test boots the game through the host to
+// The city's jobs as the game runs them: each test boots the game through the host to
 // the city (the race chosen, sign-up done by the server stand-in), then does its job as a player does, by
 // taps on the screen (some older ones call the game's own classes), and checks what the screen or the
 // server stand-in's state shows.

@@ -6,7 +6,7 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-// The city's other jobs (issue 14): a field's production, the god buff and the guardian statue, a new
+// The city's other jobs: a field's production, the god buff and the guardian statue, a new
 // city and the switch to it, the watchtower, the mini-games. One boot (CityJobTests.Boot) for the
 // class; each test counts from what it finds, so the others' changes do not matter.
 public sealed class CityWorld : IDisposable {

@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using Xunit;
 using static CityJobTests;
 
-// The event centre (events, rankings, a glory event's prize) and the quests (issues 14 and 22), booted to
+// The event centre (events, rankings, a glory event's prize) and the quests, booted to
 // the city (CityJobTests.Boot) and run through the game's own classes or its screens against the server
 // stand-in.
 [Collection("Engine")]

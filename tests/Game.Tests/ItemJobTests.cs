@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static CityJobTests;
 
-// The jobs that spend and earn (issue 14): the inventory, the shop and the offers, booted to the city
+// The jobs that spend and earn: the inventory, the shop and the offers, booted to the city
 // (CityJobTests.Boot) and run through the game's own classes against the server stand-in.
 [Collection("Engine")]
 public class ItemJobTests
@@ -304,7 +304,7 @@ public class ItemJobTests
         } finally { End(game); }
     }
 
-    // The screens of the items (issue 21): each shows its bars, rows and buttons with words, and a click reaches its handler.
+    // The screens of the items: each shows its bars, rows and buttons with words, and a click reaches its handler.
     [Fact]
     public void TheInventoryShowsItsShopAndMyItemsBarsItsKindsAndTheRowsOfTheKindTapped()
     {

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static GameServer.KnightsSeed;
 
-// The knight and gear jobs (issues 15 and 23) on one player past the tutorials, with the server stand-in
+// The knight and gear jobs on one player past the tutorials, with the server stand-in
 // answering: from the city screen by taps (a post and an experience book in the knights' hall, a knight's skills, the skill
 // library, the stables' mounts and souls, the blacksmith's arms, an arm's jewels), and through the game's own classes
 // (refusals, skills, gear, jewels, mounts, reports, artifacts). Each test uses knights, arms and items of

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using GameHost;
 using Xunit;
 
-// Issue 16's tests boot the game through the host as a player does: the prelude's story, the race
+// The social and world tests boot the game through the host as a player does: the prelude's story, the race
 // choice (a dwarf), level 1 with GameMain, the sign-up and the seed, the city and its tutorials.
 // Another player (another device) is another mobileid, which a test signs up and plays through the
 // server directly.
