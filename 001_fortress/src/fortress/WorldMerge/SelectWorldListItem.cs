@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Obsanex.JsonFx;
+using JsonFx.Json;
 using fortress.Views.Common;
 
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Obsanex.JsonFx;
+using JsonFx.Json;
 using fortress.Views.Common;
 
 namespace fortress.WorldMerge

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Obsanex.JsonFx;
+using JsonFx.Json;
 using fortress.Views.Common;
 
 namespace fortress.WorldMerge
