@@ -166,16 +166,16 @@ public class AcademyBuilding : Menu, IEventHandler
 		this.knightSkillLibTab.Draw();
 		// Index 3 has no branch here; the skill library draws itself through
 		// knightSkillLibTab.Draw above, which shows content only while its tab is selected.
-		int num = this.selectedIndex;
-		if (num == 0)
+		int tabIndex = this.selectedIndex;
+		if (tabIndex == 0)
 		{
 			this.buildingContent.Draw();
 		}
-		else if (num == 1)
+		else if (tabIndex == 1)
 		{
 			this.nc.DrawItems();
 		}
-		else if (num == 2 && this.IsMoonTabShow())
+		else if (tabIndex == 2 && this.IsMoonTabShow())
 		{
 			this.moonRuneContent.DrawItems();
 		}
@@ -485,24 +485,24 @@ public class AcademyBuilding : Menu, IEventHandler
 
 	private void updateShow()
 	{
-		int num = this.selectedIndex;
-		if (num == 0)
+		int tabIndex = this.selectedIndex;
+		if (tabIndex == 0)
 		{
 			this.curShowObject = this.buildingContent;
 			return;
 		}
-		if (num == 1)
+		if (tabIndex == 1)
 		{
 			// t_index 0 shows the list and pops the detail page; 1 pushes the detail page; other
 			// values leave the view unchanged.
-			int num2 = this.t_index;
-			if (num2 == 0)
+			int techPage = this.t_index;
+			if (techPage == 0)
 			{
 				this.curShowObject = this.technologyList;
 				this.nc.pop(this.technologyContent);
 				return;
 			}
-			if (num2 != 1)
+			if (techPage != 1)
 			{
 				return;
 			}
@@ -554,29 +554,29 @@ public class AcademyBuilding : Menu, IEventHandler
 	public virtual bool IsMoonTabShow()
 	{
 		// Shown when the system is unlocked, or while the tutorial is unfinished even if locked.
-		bool flag = !MoonDataPhase1.instance().SystemLock;
-		if (!flag)
+		bool isShown = !MoonDataPhase1.instance().SystemLock;
+		if (!isShown)
 		{
-			flag = !ServiceLocator.GetFteMgr().isFinished;
+			isShown = !ServiceLocator.GetFteMgr().isFinished;
 		}
-		return flag;
+		return isShown;
 	}
 
 	public virtual void ShouldOpenKSkillTab()
 	{
-		bool flag = this.IsMoonTabShow();
+		bool moonTabShown = this.IsMoonTabShow();
 		NGUITabContainer ngUITabContainer = this.knightSkillLibTab;
-		bool flag2 = flag;
+		bool libTabSelected = moonTabShown;
 		// Skill library tab is index 3 when the moon tab exists, otherwise index 2.
-		if (flag)
+		if (moonTabShown)
 		{
-			flag2 = (this.toolBar.selectedIndex == 3);
+			libTabSelected = (this.toolBar.selectedIndex == 3);
 		}
-		if (!flag2)
+		if (!libTabSelected)
 		{
-			flag2 = (!flag && this.toolBar.selectedIndex == 2);
+			libTabSelected = (!moonTabShown && this.toolBar.selectedIndex == 2);
 		}
-		ngUITabContainer.IsTabSelected = flag2;
+		ngUITabContainer.IsTabSelected = libTabSelected;
 		// Selecting the tab once records that the library has been seen, which hides the "new"
 		// label from then on.
 		if (this.knightSkillLibTab.IsTabSelected)

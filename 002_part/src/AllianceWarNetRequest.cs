@@ -242,7 +242,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
 				// One reinforcement entry per value in data, in the order Global.GetObjectValues
 				// returns them; the page argument is not sent.
-				AlliWarDataClass.AlliReinForceData[] array2 = new AlliWarDataClass.AlliReinForceData[array.length];
+				AlliWarDataClass.AlliReinForceData[] reinforcements = new AlliWarDataClass.AlliReinForceData[array.length];
 				for (int i = 0; i < array.length; i++)
 				{
 					object obj = array[i];
@@ -251,14 +251,14 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
 					}
 					HashObject hashObject = (HashObject)obj;
-					array2[i] = new AlliWarDataClass.AlliReinForceData();
-					array2[i].fromPlayerName = Global.ToString(hashObject["playerName"]);
-					array2[i].fromPlayerId = Global.INT32(hashObject["playerId"]);
-					array2[i].fromXCoord = Global.INT32(hashObject["x"]);
-					array2[i].fromYCoord = Global.INT32(hashObject["y"]);
-					array2[i].fromRace = Global.INT32(hashObject["race"]);
+					reinforcements[i] = new AlliWarDataClass.AlliReinForceData();
+					reinforcements[i].fromPlayerName = Global.ToString(hashObject["playerName"]);
+					reinforcements[i].fromPlayerId = Global.INT32(hashObject["playerId"]);
+					reinforcements[i].fromXCoord = Global.INT32(hashObject["x"]);
+					reinforcements[i].fromYCoord = Global.INT32(hashObject["y"]);
+					reinforcements[i].fromRace = Global.INT32(hashObject["race"]);
 				}
-				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqEnforceTroops(array2);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqEnforceTroops(reinforcements);
 			}
 		}), (ICallable)null);
 	}
@@ -271,7 +271,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			// The callback gets true only when the purchase succeeded and the server returned
 			// non-empty vehicle info; otherwise false.
-			bool flag = false;
+			bool bought = false;
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
 				HashObject hashObject = result["pVehicleInfo"];
@@ -282,12 +282,12 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					buyPAttackCntRetData.maxCnt = Global.INT32(hashObject["base"]);
 					buyPAttackCntRetData.nextAutoAddTime = Global.INT32(hashObject["nextUT"]);
 					SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqBuyAlliAttackCnt(buyPAttackCntRetData);
-					flag = true;
+					bought = true;
 				}
 			}
 			if (callback != null)
 			{
-				callback(flag);
+				callback(bought);
 			}
 		}), (ICallable)null);
 	}
@@ -303,7 +303,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
 				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
-				AlliWarDataClass.CommingAttackData[] array2 = new AlliWarDataClass.CommingAttackData[array.length];
+				AlliWarDataClass.CommingAttackData[] attackers = new AlliWarDataClass.CommingAttackData[array.length];
 				List<AlliWarDataClass.ResearchData> list = new List<AlliWarDataClass.ResearchData>();
 				List<AlliWarDataClass.TroopData> list2 = new List<AlliWarDataClass.TroopData>();
 				for (int i = 0; i < array.length; i++)
@@ -314,26 +314,26 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
 					}
 					HashObject hashObject = (HashObject)obj;
-					array2[i] = new AlliWarDataClass.CommingAttackData();
-					array2[i].arrivalTime = Global.INT64(hashObject["arrivalTime"]);
-					array2[i].marchType = Global.INT32(hashObject["marchType"]);
-					array2[i].attackerUserName = Global.ToString(hashObject["attackerUserName"]);
-					array2[i].attackerAllyName = Global.ToString(hashObject["attackerAllyName"]);
-					array2[i].attackerCityName = Global.ToString(hashObject["attackerCityName"]);
-					array2[i].fromAllianceLev = Global.INT32(hashObject["fromAllianceLv"]);
-					array2[i].troopSum = Global.INT32(hashObject["troop_sum"]);
-					array2[i].fromAllianceId = Global.INT32(hashObject["fromAllianceId"]);
-					array2[i].fromPlayerId = Global.INT32(hashObject["fromPlayerId"]);
-					array2[i].fromXCoord = Global.INT32(hashObject["fromXCoord"]);
-					array2[i].fromYCoord = Global.INT32(hashObject["fromYCoord"]);
-					array2[i].toAllianceId = Global.INT32(hashObject["toAllianceId"]);
-					array2[i].toXCoord = Global.INT32(hashObject["toXCoord"]);
-					array2[i].toYCoord = Global.INT32(hashObject["toYCoord"]);
+					attackers[i] = new AlliWarDataClass.CommingAttackData();
+					attackers[i].arrivalTime = Global.INT64(hashObject["arrivalTime"]);
+					attackers[i].marchType = Global.INT32(hashObject["marchType"]);
+					attackers[i].attackerUserName = Global.ToString(hashObject["attackerUserName"]);
+					attackers[i].attackerAllyName = Global.ToString(hashObject["attackerAllyName"]);
+					attackers[i].attackerCityName = Global.ToString(hashObject["attackerCityName"]);
+					attackers[i].fromAllianceLev = Global.INT32(hashObject["fromAllianceLv"]);
+					attackers[i].troopSum = Global.INT32(hashObject["troop_sum"]);
+					attackers[i].fromAllianceId = Global.INT32(hashObject["fromAllianceId"]);
+					attackers[i].fromPlayerId = Global.INT32(hashObject["fromPlayerId"]);
+					attackers[i].fromXCoord = Global.INT32(hashObject["fromXCoord"]);
+					attackers[i].fromYCoord = Global.INT32(hashObject["fromYCoord"]);
+					attackers[i].toAllianceId = Global.INT32(hashObject["toAllianceId"]);
+					attackers[i].toXCoord = Global.INT32(hashObject["toXCoord"]);
+					attackers[i].toYCoord = Global.INT32(hashObject["toYCoord"]);
 					// The castle level is set only when the attacker's alliance has a castle
 					// entry; otherwise it keeps its default.
 					if (!RuntimeServices.EqualityOperator(hashObject["castle"], null) && !((HashObject)hashObject["castle"]).IsEmpty)
 					{
-						array2[i].fromAlliCastleLev = Global.INT32(hashObject["castle"]["lv"]);
+						attackers[i].fromAlliCastleLev = Global.INT32(hashObject["castle"]["lv"]);
 					}
 					// The two lists are reused across attacks and cleared here; ToArray below
 					// copies them, so each attack keeps its own research and troop arrays.
@@ -345,32 +345,32 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					{
 						keys = RuntimeServices.Coerce(keys, typeof(Array));
 					}
-					Array array3 = (Array)keys;
-					for (int j = 0; j < array3.length; j++)
+					Array techKeys = (Array)keys;
+					for (int j = 0; j < techKeys.length; j++)
 					{
 						AlliWarDataClass.ResearchData researchData = new AlliWarDataClass.ResearchData();
 						// Tech keys are expected as "t" followed by the research id, so "t12"
 						// yields 12. A key with no 't' leaves Split with one element and index 1
 						// throws.
-						researchData.researchId = Global.INT32(((string)array3[j]).Split('t')[1]);
-						researchData.researchLev = Global.INT32(((HashObject)hashObject["tech"])[(string)array3[j]]);
+						researchData.researchId = Global.INT32(((string)techKeys[j]).Split('t')[1]);
+						researchData.researchLev = Global.INT32(((HashObject)hashObject["tech"])[(string)techKeys[j]]);
 						list.Add(researchData);
 					}
-					array2[i].research = list.ToArray();
+					attackers[i].research = list.ToArray();
 					list2.Clear();
 					object keys2 = (hashObject["troop"] != null) ? (object)_Global.GetObjectKeys(hashObject["troop"]) : new object[0];
 					if (!(keys2 is Array))
 					{
 						keys2 = RuntimeServices.Coerce(keys2, typeof(Array));
 					}
-					Array array4 = (Array)keys2;
-					for (int k = 0; k < array4.length; k++)
+					Array troopKeys = (Array)keys2;
+					for (int k = 0; k < troopKeys.length; k++)
 					{
 						object obj2;
-						if (((HashObject)hashObject["troop"])[(string)array4[k]] != null)
+						if (((HashObject)hashObject["troop"])[(string)troopKeys[k]] != null)
 						{
 							HashObject hashObject2 = hashObject["troop"];
-							object obj3 = array4[k];
+							object obj3 = troopKeys[k];
 							if (!(obj3 is string))
 							{
 								obj3 = RuntimeServices.Coerce(obj3, typeof(string));
@@ -385,25 +385,25 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						{
 							obj2 = RuntimeServices.Coerce(obj2, typeof(Array));
 						}
-						Array array5 = (Array)obj2;
-						for (int l = 0; l < array5.length; l++)
+						Array unitKeys = (Array)obj2;
+						for (int l = 0; l < unitKeys.length; l++)
 						{
 							AlliWarDataClass.TroopData troopData = new AlliWarDataClass.TroopData();
 							// Troop keys are expected as "u" followed by the unit id, so "u5"
 							// yields 5. Troop data is nested one level deeper than tech: each
 							// outer key maps to a hash of unit keys to amounts, and all of them
 							// are flattened into one list.
-							troopData.troopId = Global.INT32(((string)array5[l]).Split('u')[1]);
-							troopData.amount = Global.INT32(((HashObject)((HashObject)hashObject["troop"])[(string)array4[k]])[(string)array5[l]]);
+							troopData.troopId = Global.INT32(((string)unitKeys[l]).Split('u')[1]);
+							troopData.amount = Global.INT32(((HashObject)((HashObject)hashObject["troop"])[(string)troopKeys[k]])[(string)unitKeys[l]]);
 							// Every troop gets the attacker's race from the attack entry, not from
 							// the troop data.
 							troopData.raceId = Global.INT32(hashObject["fromRace"]);
 							list2.Add(troopData);
 						}
 					}
-					array2[i].troops = list2.ToArray();
+					attackers[i].troops = list2.ToArray();
 				}
-				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttackers(array2);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttackers(attackers);
 			}
 		}), (ICallable)null);
 	}
@@ -443,12 +443,12 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		}
 		if (hashObject["user"] != null)
 		{
-			Array array2 = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["user"]);
-			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[array2.length];
+			Array userRewards = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["user"]);
+			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[userRewards.length];
 			HashObject hashObject3 = null;
-			for (int j = 0; j < array2.length; j++)
+			for (int j = 0; j < userRewards.length; j++)
 			{
-				object obj2 = array2[j];
+				object obj2 = userRewards[j];
 				if (!(obj2 is HashObject))
 				{
 					obj2 = RuntimeServices.Coerce(obj2, typeof(HashObject));
@@ -608,10 +608,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						}
 						HashObject hashObject = (HashObject)obj;
 						int itemId = Global.INT32(hashObject["itemId"]);
-						int num = Global.INT32(hashObject["quantity"]);
+						int quantity = Global.INT32(hashObject["quantity"]);
 						// Claimed items are added to the local inventory before the controller is
 						// told, so the inventory already holds them when it reacts.
-						MyItems.instance().AddItem(itemId, num);
+						MyItems.instance().AddItem(itemId, quantity);
 					}
 				}
 				// The bonus message shows even when no reward list came back.
