@@ -19,7 +19,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceCastle.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"castleInfo");
+		@params.Add("_ac", "castleInfo");
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// Defaults assume the player is in an alliance without a castle; a failed "ok" or an
@@ -65,7 +65,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceSiege.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"getSiege");
+		@params.Add("_ac", "getSiege");
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// With no error callback and a false "ok", the controller is never notified, so the
@@ -145,8 +145,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceSiege.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"start");
-		((Hashtable)@params).Add((object)"toAllianceId", (object)allianceId);
+		@params.Add("_ac", "start");
+		@params.Add("toAllianceId", allianceId);
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -164,9 +164,9 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	public virtual void ReqAttendSiege(int knightId, List<int> troop)
 	{
 		Hashtable hashtable = new Hash();
-		hashtable[(object)"_ac"] = (object)"siege";
-		hashtable[(object)"knightId"] = (object)knightId;
-		hashtable[(object)"cid"] = (object)GameMain.instance().getCurCityId();
+		hashtable["_ac"] = "siege";
+		hashtable["knightId"] = knightId;
+		hashtable["cid"] = GameMain.instance().getCurCityId();
 		AlliWarDataClass.SiegeTroopData troopData = new AlliWarDataClass.SiegeTroopData();
 		troopData.playerName = SELSARENPlayer.CurrentPlayer.Name;
 		// The local record is filled from the current player and city so the controller can show
@@ -182,7 +182,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		// 700. An odd-length list makes troop[i + 1] run past the end.
 		for (int i = 0; i < troop.Count; i += 2)
 		{
-			hashtable[(object)("u" + troop[i])] = (object)(string.Empty + troop[i + 1]);
+			hashtable["u" + troop[i]] = string.Empty + troop[i + 1];
 			troopData.troopAmount += troop[i + 1];
 		}
 		UnityNet.reqWWW("allianceSiege.php", (object)hashtable, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
@@ -215,8 +215,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceSiege.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"recall");
-		((Hashtable)@params).Add((object)"knightId", (object)troopData.knightId);
+		@params.Add("_ac", "recall");
+		@params.Add("knightId", troopData.knightId);
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -232,9 +232,9 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWar.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"getReinforceList");
-		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
-		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
+		@params.Add("_ac", "getReinforceList");
+		@params.Add("aid", Alliance.getInstance().MyAllianceId);
+		@params.Add("cid", GameMain.instance().getCurCityId());
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -266,7 +266,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWar.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"buyVehicle");
+		@params.Add("_ac", "buyVehicle");
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// The callback gets true only when the purchase succeeded and the server returned
@@ -295,9 +295,9 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWar.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"getIncomingAttack");
-		((Hashtable)@params).Add((object)"aid", (object)Alliance.getInstance().MyAllianceId);
-		((Hashtable)@params).Add((object)"cid", (object)GameMain.instance().getCurCityId());
+		@params.Add("_ac", "getIncomingAttack");
+		@params.Add("aid", Alliance.getInstance().MyAllianceId);
+		@params.Add("cid", GameMain.instance().getCurCityId());
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -469,8 +469,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWarEvent.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"type", (object)"ranking");
-		((Hashtable)@params).Add((object)"eventId", (object)5);
+		@params.Add("type", "ranking");
+		@params.Add("eventId", 5);
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -504,7 +504,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceHonor.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"_ac", (object)"privateStat");
+		@params.Add("_ac", "privateStat");
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -543,8 +543,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWarEvent.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"type", (object)"playerReward");
-		((Hashtable)@params).Add((object)"eventId", (object)5);
+		@params.Add("type", "playerReward");
+		@params.Add("eventId", 5);
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
@@ -590,8 +590,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	{
 		string url = "allianceWarEvent.php";
 		Hash @params = new Hash();
-		((Hashtable)@params).Add((object)"type", (object)"claim");
-		((Hashtable)@params).Add((object)"eventId", (object)5);
+		@params.Add("type", "claim");
+		@params.Add("eventId", 5);
 		UnityNet.reqWWW(url, (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
