@@ -37,8 +37,7 @@ public class AllianceTroopItem : ListItem
 			Hashtable hashtable = new Hashtable();
 			hashtable.Add("subMenu", "compose");
 			hashtable.Add("name", encampedAlliesInfo.allyName);
-			Hashtable hashtable2 = hashtable;
-			MenuMgr.instance.PushMenu("EmailMenu", hashtable2);
+			MenuMgr.instance.PushMenu("EmailMenu", hashtable);
 		});
 	}
 
