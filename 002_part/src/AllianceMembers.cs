@@ -196,13 +196,13 @@ public class AllianceMembers : BaseAllianceTab, IEventHandler
             // Only the leader-item mail action leads on. Any other action is ignored.
             if (!(text == "alliance_lditem_mail"))
                 return;
-            Hashtable hashtable = new Hash();
-            hashtable["title"] = Data.getArString("Alliance.MessageLeader");
-            hashtable["toIds"] = (param as AllianceMemberVO).userId;
-            hashtable["type"] = "user";
-            hashtable["tileId"] = string.Empty;
-            hashtable["toname"] = (param as AllianceMemberVO).name;
-            MenuMgr.getInstance().PushMenu("AllianceMail", hashtable, "trans_pop");
+            Hashtable mailParams = new Hash();
+            mailParams["title"] = Data.getArString("Alliance.MessageLeader");
+            mailParams["toIds"] = (param as AllianceMemberVO).userId;
+            mailParams["type"] = "user";
+            mailParams["tileId"] = string.Empty;
+            mailParams["toname"] = (param as AllianceMemberVO).name;
+            MenuMgr.getInstance().PushMenu("AllianceMail", mailParams, "trans_pop");
         }
     }
 

@@ -200,20 +200,20 @@ public class AllianceRequestPopup : PopMenu
 		});
 		if (this.RequestIndex == 0)
 		{
-			bool flag2 = false;
-			int num = 0;
-			while (num < Extensions.get_length(this.resourceItems))
+			bool anyPositive = false;
+			int slot = 0;
+			while (slot < Extensions.get_length(this.resourceItems))
 			{
-				res[num] = this.resourceItems[num].GetValue();
-				if (res[num] > 0L)
+				res[slot] = this.resourceItems[slot].GetValue();
+				if (res[slot] > 0L)
 				{
-					flag2 = true;
+					anyPositive = true;
 				}
-				num++;
+				slot++;
 			}
 			// At least one positive amount is required; all zeros shows an error and sends
 			// nothing.
-			if (flag2 == flag)
+			if (anyPositive == flag)
 			{
 				// Pearl is sent in slot 7 of the nine-slot array; slot 5 is cleared after the
 				// move.

@@ -286,33 +286,33 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     private void requestAlliancesGloryOK(HashObject result)
     {
         Array array = (Array)Global.GetObjectValues(result["leaderboard"]);
-        Array array2 = new Array();
+        Array alliances = new Array();
         for (int i = 0; i < array.length; i++)
         {
             AllianceVO allianceVO = new AllianceVO();
             allianceVO.mergeDataFromOthers(array[i]);
             allianceVO.gloryValueFlag = true;
-            array2.push(allianceVO);
+            alliances.push(allianceVO);
         }
 
         // The server entries arrive as object values with no guaranteed order, so they are sorted
         // by ranking before display.
-        array2.sort(rankSortFunc);
+        alliances.sort(rankSortFunc);
         SetSelfAllianceGloryValue(result);
-        alc_listload(result, array2);
+        alc_listload(result, alliances);
     }
 
     protected virtual int rankSortFunc(object a, object b)
     {
         // Reduced to -1, 0 or 1, so the sign is all that matters. The subtraction assumes rankings
         // are small enough not to overflow.
-        int num = (a as AllianceVO).ranking - (b as AllianceVO).ranking;
-        if (num != 0)
+        int diff = (a as AllianceVO).ranking - (b as AllianceVO).ranking;
+        if (diff != 0)
         {
-            num /= Mathf.Abs(num);
+            diff /= Mathf.Abs(diff);
         }
 
-        return num;
+        return diff;
     }
 
     private void SetSelfAllianceGloryValue(HashObject result)
@@ -381,14 +381,14 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     {
         if (endTime > 0)
         {
-            int num = (int)(endTime - GameMain.unixtime());
+            int secondsLeft = (int)(endTime - GameMain.unixtime());
             string text;
-            if (num > 0)
+            if (secondsLeft > 0)
             {
                 // One second is 10,000,000 ticks. For example, 90000 s is about 1.04 days, which
                 // is green.
-                TimeSpan timeSpan = new TimeSpan(num * 10000000L);
-                text = Global.timeFormatStr(num);
+                TimeSpan timeSpan = new TimeSpan(secondsLeft * 10000000L);
+                text = Global.timeFormatStr(secondsLeft);
                 text = ((!(timeSpan.TotalDays >= 1.0))
                     ? $"<color=\"#fd0000\">{text}</color>"
                     : $"<color=\"#01ff00\">{text}</color>");
@@ -498,13 +498,13 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
     /// </summary>
     protected virtual void send_message(object clickParam)
     {
-        Hashtable hashtable = new Hash();
-        hashtable["title"] = Data.getArString("Alliance.MessageLeader");
-        hashtable["toIds"] = detailAlliance.hostUserId;
-        hashtable["type"] = "user";
-        hashtable["tileId"] = string.Empty;
-        hashtable["toname"] = detailAlliance.hostGenderAndName;
-        MenuMgr.getInstance().PushMenu("AllianceMail", hashtable, "trans_pop");
+        Hashtable mailParams = new Hash();
+        mailParams["title"] = Data.getArString("Alliance.MessageLeader");
+        mailParams["toIds"] = detailAlliance.hostUserId;
+        mailParams["type"] = "user";
+        mailParams["tileId"] = string.Empty;
+        mailParams["toname"] = detailAlliance.hostGenderAndName;
+        MenuMgr.getInstance().PushMenu("AllianceMail", mailParams, "trans_pop");
     }
 
     public override void handleItemAction(string action, object data)

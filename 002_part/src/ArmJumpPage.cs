@@ -99,15 +99,15 @@ public class ArmJumpPage : Menu
 
 	private void InitSkill()
 	{
-		int num = 0;
+		int i = 0;
 		ArmSkillButton[] array = skills;
-		int num2 = array.Length;
-		while (num < num2)
+		int count = array.Length;
+		while (i < count)
 		{
-			array[num].Init();
-			array[num].UseNewUI = true;
-			array[num].IsShowSkill = true;
-			num++;
+			array[i].Init();
+			array[i].UseNewUI = true;
+			array[i].IsShowSkill = true;
+			i++;
 		}
 	}
 
@@ -131,10 +131,10 @@ public class ArmJumpPage : Menu
 			int type = fortress.Global.INT32(systemCfgCondition.type);
 			if (type == 1)
 			{
-				int num = fortress.Global.INT32(systemCfgCondition.key);
-				int num2 = fortress.Global.INT32(systemCfgCondition.val);
-				string ar = fortress.Data.getArString("buildingName.b" + num);
-				array.Push(num2);
+				int buildingType = fortress.Global.INT32(systemCfgCondition.key);
+				int requiredLevel = fortress.Global.INT32(systemCfgCondition.val);
+				string ar = fortress.Data.getArString("buildingName.b" + buildingType);
+				array.Push(requiredLevel);
 				array.Push(ar);
 			}
 		}
@@ -195,7 +195,7 @@ public class ArmJumpPage : Menu
 		}
 		// Unboxes without a check, so currentarm must be present and boxed as an int, even when
 		// armItem is supplied.
-		int num = RuntimeServices.UnboxInt32(passData["currentarm"]);
+		int armIndex = RuntimeServices.UnboxInt32(passData["currentarm"]);
 		object obj = passData["arms"];
 		if (!(obj is Arm[]))
 		{
@@ -215,7 +215,7 @@ public class ArmJumpPage : Menu
 			{
 				GearData.Instance().Arms = value;
 			}
-			GearData.Instance().CurrentArmIndex = num;
+			GearData.Instance().CurrentArmIndex = armIndex;
 			mArm = GearData.Instance().CurrentArm;
 		}
 		if (!(mArm == null))
@@ -285,7 +285,7 @@ public class ArmJumpPage : Menu
 	private void UpdateArmContent()
 	{
 		Knight knight = GearManager.Instance().GearKnights.GetKnight(mArm.KnightID);
-		int num = GameMain.instance().getCurCityOrder();
+		int cityOrder = GameMain.instance().getCurCityOrder();
 		// "0" is passed on as the knight name when the arm has no owner.
 		string text = "0";
 		if (knight != null)
@@ -298,7 +298,7 @@ public class ArmJumpPage : Menu
 		attackText.txt = GearUiHelp.GetGearAttackValue(mArm, text, heroGearInfo);
 		lifeText.txt = GearUiHelp.GetGearLifeValue(mArm, text, heroGearInfo);
 		trooplimitText.txt = GearUiHelp.GetGearTroopValue(mArm, text, heroGearInfo);
-		string enhanceEquipmentHeroNameColor = fortress.GearManagerCommon.GetEnhanceEquipmentHeroNameColor(heroGearInfo, mArm.IsArmed, num, text);
+		string enhanceEquipmentHeroNameColor = fortress.GearManagerCommon.GetEnhanceEquipmentHeroNameColor(heroGearInfo, mArm.IsArmed, cityOrder, text);
 		if (!enhanceEquipmentHeroNameColor.Equals(string.Empty))
 		{
 			heroName.txt = enhanceEquipmentHeroNameColor;
@@ -389,44 +389,44 @@ public class ArmJumpPage : Menu
 		if (null != data)
 		{
 			bool isMaxLevel = data.IsMaxLevel;
-			int num = 0;
+			int propIndex = 0;
 			foreach (global::System.Collections.Generic.KeyValuePair<int, ArmSkill> armSkill in data.ArmSkills)
 			{
 				// Stops at the number of labels. debuffFlags has 4 entries, so more than 4 labels
 				// would overflow it.
-				if (num >= incProps.Length)
+				if (propIndex >= incProps.Length)
 				{
 					break;
 				}
 				// Reset on every push. The flags are reused across arms, and a previous arm's
 				// value must not carry over.
-				debuffFlags[num] = false;
+				debuffFlags[propIndex] = false;
 				// Skill types above 5 are flagged here and get the second colour pair in
 				// SetArmSkills.
 				if (GearManager.Instance().GetSkillType(armSkill.Value) > 5)
 				{
-					debuffFlags[num] = true;
+					debuffFlags[propIndex] = true;
 				}
-				int num2 = GearSkillGDS.instance().GetLevelData(armSkill.Value.ID, data.SkillLevel);
-				bool flag = GearManager.Instance().IsPercent(armSkill.Value.ID);
+				int skillValue = GearSkillGDS.instance().GetLevelData(armSkill.Value.ID, data.SkillLevel);
+				bool isPercent = GearManager.Instance().IsPercent(armSkill.Value.ID);
 				string text = string.Empty;
-				if (flag)
+				if (isPercent)
 				{
 					// The stored value is in hundredths of a percent, so 1250 becomes 0.125 and
 					// prints as "12.50 %". InvariantCulture keeps the format the same on every
 					// device.
-					text = (num2 / 10000f).ToString("P2", global::System.Globalization.CultureInfo.InvariantCulture);
+					text = (skillValue / 10000f).ToString("P2", global::System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else
 				{
-					text = num2.ToString();
+					text = skillValue.ToString();
 				}
-				incProps[num].txt = text;
+				incProps[propIndex].txt = text;
 				if (armSkill.Value.ID == Constant.Gear.NullSkillID)
 				{
-					incProps[num].txt = string.Empty;
+					incProps[propIndex].txt = string.Empty;
 				}
-				num++;
+				propIndex++;
 			}
 		}
 	}
@@ -504,12 +504,12 @@ public class ArmJumpPage : Menu
 		// the gear system is open and GeneralMenu is not already on the stack.
 		if (ServiceLocator.GetGearSysController().IsOpenGearSys() && !MenuMgr.instance.hasMenuByName("GeneralMenu"))
 		{
-			Hashtable hashtable = new Hashtable();
-			int num = Building.instance().getPositionForType(15);
-			Building.BuildingInfo value = Building.instance().buildingInfo(num, 15);
-			hashtable.Add("index", 1);
-			hashtable.Add("info", value);
-			MenuMgr.instance.PushMenu("BlackSmithMenu", hashtable);
+			Hashtable menuParams = new Hashtable();
+			int position = Building.instance().getPositionForType(15);
+			Building.BuildingInfo value = Building.instance().buildingInfo(position, 15);
+			menuParams.Add("index", 1);
+			menuParams.Add("info", value);
+			MenuMgr.instance.PushMenu("BlackSmithMenu", menuParams);
 		}
 	}
 

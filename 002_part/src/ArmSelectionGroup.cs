@@ -161,15 +161,15 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	public virtual int GetSelectCount()
 	{
 		Arm ss		= null;
-		int num 	= 0;
+		int count 	= 0;
 		GearScrollViewItem item	= null;
 		for(var i = 0;i<this.selectArms.Length;i++)
 		{
 			item = this.selectArms[i] as GearScrollViewItem;
 			if(!item.IsEmpty())
-				num++;
+				count++;
 		}				
-		return num;
+		return count;
 	}
 	
 	/// <summary>

@@ -78,14 +78,14 @@ public class AssignLeaderMenu : PopMenu, IEventHandler
         }
 
         string userId = (string)value;
-        object value2 = (param as HashObject)["displayName"].Value;
-        if (!(value2 is string))
+        object displayName = (param as HashObject)["displayName"].Value;
+        if (!(displayName is string))
         {
-            value2 = Boo.Lang.Runtime.RuntimeServices.Coerce(value2, typeof(string));
+            displayName = Boo.Lang.Runtime.RuntimeServices.Coerce(displayName, typeof(string));
         }
 
         // On success, onLeaved shows the toast, then closes this popup and pops the menu below it.
-        instance.reqAllianceNewChancellor(userId, (string)value2, 6, onLeaved);
+        instance.reqAllianceNewChancellor(userId, (string)displayName, 6, onLeaved);
     }
 
     private void buttonHandler(object param)
