@@ -34,10 +34,10 @@ public class AllianceTroopItem : ListItem
 		// addressed to that ally's name.
 		this.btnSelect.OnClick = new Action<object>(delegate(object param)
 		{
-			Hashtable hashtable = new Hashtable();
-			hashtable.Add("subMenu", "compose");
-			hashtable.Add("name", encampedAlliesInfo.allyName);
-			MenuMgr.instance.PushMenu("EmailMenu", hashtable);
+			Hashtable mailParams = new Hashtable();
+			mailParams.Add("subMenu", "compose");
+			mailParams.Add("name", encampedAlliesInfo.allyName);
+			MenuMgr.instance.PushMenu("EmailMenu", mailParams);
 		});
 	}
 

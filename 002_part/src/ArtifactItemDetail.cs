@@ -83,7 +83,7 @@ public class ArtifactItemDetail : UIObject, IEventHandler {
 			this.gearInfoPanel.rect.y = 0;
 			this.gearInfoPanel.rect.x = 0;
 			this.gearInfoPanel.SetShowBg(false);
-			this.gearInfoPanel.SetArm(this.arm, (int)this.artifact.num);
+			this.gearInfoPanel.SetArm(this.arm, this.artifact.num);
 		}
 		Reset();
 	}
