@@ -387,7 +387,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
             {
                 // One second is 10,000,000 ticks. For example, 90000 s is about 1.04 days, which
                 // is green.
-                TimeSpan timeSpan = new TimeSpan(secondsLeft * 10000000L);
+                TimeSpan timeSpan = new TimeSpan(secondsLeft * TimeSpan.TicksPerSecond);
                 text = Global.timeFormatStr(secondsLeft);
                 text = ((!(timeSpan.TotalDays >= 1.0))
                     ? $"<color=\"#fd0000\">{text}</color>"
