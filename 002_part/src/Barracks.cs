@@ -86,12 +86,12 @@ public class Barracks{
 		return ti;
 	}	
 	
-	public virtual TroopInfo creatTroopInfo (int typeId,int num)
+	public virtual TroopInfo creatTroopInfo (int typeId,int owned)
 	{
 		TroopInfo ti = new TroopInfo();
 		// The TroopInfo created above is replaced by the one GetTroopInfo returns.
 		ti = GetTroopInfo(typeId);
-		ti.owned = num;
+		ti.owned = owned;
 		return ti;
 	}
 
@@ -375,14 +375,14 @@ public class Barracks{
         return tmp;
     }
 
-    public virtual void trainUnit(int unitTypeId, int num, int itemId, Boo.Lang.ICallable okCallback)
+    public virtual void trainUnit(int unitTypeId, int quantity, int itemId, Boo.Lang.ICallable okCallback)
     {
         int curCityId = GameMain.instance().getCurCityId();
-        int tTime = trainTime(unitTypeId, num);
+        int tTime = trainTime(unitTypeId, quantity);
         UnityScript.Lang.Array rpc_params = new UnityScript.Lang.Array();
         rpc_params.Add(curCityId);
         rpc_params.Add(unitTypeId);
-        rpc_params.Add(num);
+        rpc_params.Add(quantity);
         rpc_params.Add(itemId);
         HashObject TroopCostData = GDS_Troop.instance().GetTrainCostData("u", unitTypeId);
         int rIndex = 0;
@@ -405,14 +405,14 @@ public class Barracks{
             // Deducts cost indexes 0 to 5 times the count, only after the server accepts the
             // request.
             for (rIndex = 0; rIndex <= 5; ++rIndex)
-                Resource.instance().addToSeed(rIndex, Global.INT32(TroopCostData[Global.RESOURCE_PREFIX + rIndex].Value) * num * -1, curCityId);
-            subtractTroopsForTrain(unitTypeId, num);
+                Resource.instance().addToSeed(rIndex, Global.INT32(TroopCostData[Global.RESOURCE_PREFIX + rIndex].Value) * quantity * -1, curCityId);
+            subtractTroopsForTrain(unitTypeId, quantity);
             double endtime = Global.parseTime(result["initTS"]) + Global.INT64(result["timeNeeded"]);
             Hash slotData = new Hash { 		// Object-literal syntax:
 						{"eta",         endtime},
 						{"needed",      result["timeNeeded"].Value},
 						{"progress",    0},
-						{"quant",       num},
+						{"quant",       quantity},
 						{"status",      result["status"].Value},
 						{"ticker",      result["initTS"].Value},
 						{"type",        unitTypeId},
@@ -880,12 +880,12 @@ public class Barracks{
 		public virtual bool available ()
 		{
 			int cityId = GameMain.instance().getCurCityId();
-			bool flag = enoughCapacity();
-			if (flag)
+			bool isAvailable = enoughCapacity();
+			if (isAvailable)
 			{
-				flag = emptySlots(cityId).length > 0;
+				isAvailable = emptySlots(cityId).length > 0;
 			}
-			return flag;
+			return isAvailable;
 		}
 		
 		public virtual void start (HashObject slot)

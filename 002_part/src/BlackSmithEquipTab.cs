@@ -272,10 +272,10 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         confirmBox.setContentRect(100, 110, 400, 100);
         MenuMgr.getInstance().PushConfirmDialog(Data.getArString("Gear.saleconfirm", new int[] { price }), string.Empty, new CallableAction(delegate()
         {
-            var num1 = 82.8f; var num2 = 158.1f;
+            var msgX = 82.8f; var msgY = 158.1f;
             // Unity's integer Random.Range excludes the upper bound, so the code is a four-digit
             // number from 1000 to 9998. The player must type it back exactly.
-            int num = UnityEngine.Random.Range(1000, 9999);
+            int confirmCode = UnityEngine.Random.Range(1000, 9999);
             string text = string.Empty;
             bool startFlag = true;
             // High-rarity sales need the typed code first. Lower ones are sent as soon as the
@@ -288,14 +288,14 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                 EventDoneDialog dialog = MenuMgr.instance.getEventDoneDialog();
                 Hashtable _table = null;
                 dialog.DisableLabels();
-                dialog.extraLabe.txt = Data.getArString("Gear.saleconfirm2", new int[] { num });
+                dialog.extraLabe.txt = Data.getArString("Gear.saleconfirm2", new int[] { confirmCode });
                 Action<object> Callback = delegate (object result)
                 {
                     string inputValue = dialog.inputTextLabel.txt;
                     // The input is compared with the code as a string, so leading spaces or other
                     // characters count as a mismatch. A mismatch only shows an error, and the
                     // selection stays as it was.
-                    if (inputValue == num.ToString())
+                    if (inputValue == confirmCode.ToString())
                     {
                         for (int i = 0; i < arms.Count; i++)
                         {
@@ -326,10 +326,10 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                         ErrorMgr.instance().PushError(string.Empty, Data.getArString("Gear.InputRetry"));
                     }
                 };
-                _table = new Hashtable { { "Msg", Data.getArString("Gear.saleconfirm2", new int[] { num }) }, { "isShowCloseButton", true }, { "isShowInputText", true }, { "btnHandler", Callback },{ "btnTxt", Data.getArString("Common.OK_Button") } };
+                _table = new Hashtable { { "Msg", Data.getArString("Gear.saleconfirm2", new int[] { confirmCode }) }, { "isShowCloseButton", true }, { "isShowInputText", true }, { "btnHandler", Callback },{ "btnTxt", Data.getArString("Common.OK_Button") } };
 
                 dialog.setLayout(560, 360);
-                dialog.setMsgLayout((int)num1, (int)num2, 390, 300);
+                dialog.setMsgLayout((int)msgX, (int)msgY, 390, 300);
                 dialog.setIconLayout(220, 213, 75, 127);
                 dialog.btnConfirm.rect = new UnityEngine.Rect(140, 251, 280, 80);
                 // The input dialog is pushed from a coroutine because the menu stack is still

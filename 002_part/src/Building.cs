@@ -591,15 +591,15 @@ public class Building {
 	public virtual void subtractBuildingLevleUpItem(int btypeId,int targetLevel){
 		UnityScript.Lang.Array itemList = GDS_Building.instance().getBuildNeedItems(btypeId,targetLevel);
         HashObject itemHash = null;
-		int id,num;
+		int id,count;
 		for(int i = 0;i<itemList.length;i++){
             itemHash = itemList[i] as HashObject;
             if (itemHash != null)
             {
                 id = itemHash["itemId"].INT32();
-                num = itemHash["num"].INT32();
-                if (num > 0)
-                    MyItems.instance().subtractItem(id, num);
+                count = itemHash["num"].INT32();
+                if (count > 0)
+                    MyItems.instance().subtractItem(id, count);
             }
 		}
 	}
@@ -610,15 +610,15 @@ public class Building {
 	public virtual void refundBuildingLevleUpItem(int btypeId,int targetLevel){
 		UnityScript.Lang.Array itemList = GDS_Building.instance().getBuildNeedItems(btypeId,targetLevel);
         HashObject itemHash = null;
-		int id,num;
+		int id,count;
 		for(int i = 0;i<itemList.length;i++){
             itemHash = itemList[i] as HashObject;
             if (itemHash != null)
             {
                 id = itemHash["itemId"].INT32();
-                num = itemHash["num"].INT32();
-                if (num > 0)
-                    MyItems.instance().AddItem(id, num);
+                count = itemHash["num"].INT32();
+                if (count > 0)
+                    MyItems.instance().AddItem(id, count);
             }
 		}
 	}

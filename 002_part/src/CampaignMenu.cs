@@ -724,32 +724,32 @@ public partial class CampaignMenu : Menu, IEventHandler
 		GUI.color = oldcolor;
 	}
 	
-	private void updateNum (int num)
+	private void updateNum (int energy)
 	{
 		// Digits are drawn as separate textures from right to left; 123 uses 3, 2 and 1 in
 		// EnergyNum1, 2 and 3. Values of 1000 or more show only their last three digits, with the
 		// leading part as the hundreds texture index.
-		if (num < 10) {
+		if (energy < 10) {
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy);
 			EnergyNum2.SetVisible (false);
 			EnergyNum3.SetVisible (false);
 			EnergyNum1.rect.x = 440;
-		} else if(num < 100){
+		} else if(energy < 100){
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 10);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy % 10);
 			EnergyNum2.SetVisible (true);
-			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 10);
+			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy / 10);
 			EnergyNum3.SetVisible (false);		
 			EnergyNum1.rect.x = 450;
 			EnergyNum2.rect.x = 432;
 		} else {
 			EnergyNum1.SetVisible (true);
-			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 % 10);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy % 100 % 10);
 			EnergyNum2.SetVisible (true);
-			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num % 100 / 10);
+			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy % 100 / 10);
 			EnergyNum3.SetVisible (true);
-			EnergyNum3.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + num / 100);
+			EnergyNum3.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture ("Textures/UI/icon/" + energy / 100);
 			EnergyNum1.rect.x = 456;
 			EnergyNum2.rect.x = 438;
 			EnergyNum3.rect.x = 420;
@@ -762,7 +762,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 			PVEEnergy energyObj = (PVEEnergy)PVEManager.instance().GetCurEnergy(GetCampaignTypeByTabIndex());
 			if (energyObj != null) {
 				long time = PVEManager.instance().getEnergyTimeRemaining(energyObj);
-				int num = energyObj.GetCurEnergy();
+				int energy = energyObj.GetCurEnergy();
 				long nowTime = GameMain.unixtime();
 				if (!PVEManager.instance().isEnergyLimited(energyObj)) {
 					this.timeRemaining.SetVisible (true);
@@ -778,7 +778,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 					this.btnAddEnergy.SetVisible (false);
 					this.timeRemaining.txt = fortress.Data.getArString ("Pve.StaminaFull");
 				}
-				updateNum (num);
+				updateNum (energy);
 			}
 		}
 	}

@@ -179,18 +179,18 @@ public class CastarShopItem : ListItem
 	{
 		int maxCnt = maxBuy;
 		string tmp = fortress.Global.FilterStringToNumberStr(newStr);
-		int num = 0;
+		int buyCount = 0;
 		if(tmp != string.Empty)
 		{
-			num = fortress.Global.INT32(tmp);
+			buyCount = fortress.Global.INT32(tmp);
 		}
 		
-		num = num > 0 ? num : 0 ;
-		num = num < maxCnt ? num : maxCnt;
+		buyCount = buyCount > 0 ? buyCount : 0 ;
+		buyCount = buyCount < maxCnt ? buyCount : maxCnt;
 		
-		slider.SetCurValue(num);
+		slider.SetCurValue(buyCount);
 		
-		return num != 0 ?  string.Empty + num : string.Empty;
+		return buyCount != 0 ?  string.Empty + buyCount : string.Empty;
 	}
 	
 	/// <summary>
