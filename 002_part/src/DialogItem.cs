@@ -198,9 +198,8 @@ public class DialogItem : FullClickItem
 			float a2 = GUI.color.a;
 			float num = 1f - m_alphaPer;
 			num = Mathf.Clamp(num, 0f, 1f);
-			float num2 = num;
 			Color color3 = GUI.color;
-			color3.a = num2;
+			color3.a = num;
 			GUI.color = color3;
 			NormalDraw();
 			float a = a2;
