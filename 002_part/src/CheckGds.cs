@@ -372,9 +372,9 @@ public class CheckGds
         int gearGdsVersion2 = Datas.instance().getGearVer();
         // Each of the five gear tables is decided independently, so some can download while others
         // load locally.
-        bool flag1 = cp.IsDownloadGds(gearGdsVersion2, gearGdsInfo.ServerGearGdsVersion);
+        bool needsDownload = cp.IsDownloadGds(gearGdsVersion2, gearGdsInfo.ServerGearGdsVersion);
         DownloadGds client = new DownloadGds();
-        if (flag1)
+        if (needsDownload)
         {
             DownloadGds.DownloadGearGds(gearGdsInfo.ServerGearMd, gearGdsInfo.ServerGearGdsVersion);
             Datas.instance().setGearVer(gearGdsInfo.ServerGearGdsVersion);
@@ -385,8 +385,8 @@ public class CheckGds
             GearGDS.instance().LoadGearDataFromLocal(2);
         }
         int gearSkillGdsVersion2 = Datas.instance().getGearSkillVer();
-        flag1 = cp.IsDownloadGds(gearSkillGdsVersion2, gearGdsInfo.ServerGearSkillGdsVersion);
-        if (flag1)
+        needsDownload = cp.IsDownloadGds(gearSkillGdsVersion2, gearGdsInfo.ServerGearSkillGdsVersion);
+        if (needsDownload)
         {
             DownloadGds.DownloadGearSkillGds(gearGdsInfo.ServerGearSkillMd, gearGdsInfo.ServerGearSkillGdsVersion);
             Datas.instance().setGearSkillVer(gearGdsInfo.ServerGearSkillGdsVersion);
@@ -397,8 +397,8 @@ public class CheckGds
             GearSkillGDS.instance().LoadGearDataFromLocal(2);
         }
         int skillLevelUpVer2 = Datas.instance().getSkillLevelUpVer();
-        flag1 = cp.IsDownloadGds(skillLevelUpVer2, gearGdsInfo.ServerGearSkillLevelGdsVersion);
-        if (flag1)
+        needsDownload = cp.IsDownloadGds(skillLevelUpVer2, gearGdsInfo.ServerGearSkillLevelGdsVersion);
+        if (needsDownload)
         {
             DownloadGds.DownloadGearSkillLevelGds(gearGdsInfo.ServerGearSkillLevelGdsVersion);
             Datas.instance().setSkillLevelUpVer(gearGdsInfo.ServerGearSkillLevelGdsVersion);
@@ -409,8 +409,8 @@ public class CheckGds
             SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().LoadGdsFromLocal();
         }
         int skillChestVer2 = Datas.instance().getSkillChestVer();
-        flag1 = cp.IsDownloadGds(skillChestVer2, gearGdsInfo.ServerGearEnhanceGdsVersion);
-        if (flag1)
+        needsDownload = cp.IsDownloadGds(skillChestVer2, gearGdsInfo.ServerGearEnhanceGdsVersion);
+        if (needsDownload)
         {
             DownloadGds.DownloadGearEnhanceGds(gearGdsInfo.ServerGearEnhanceGdsVersion);
             Datas.instance().setSkillChestVer(gearGdsInfo.ServerGearEnhanceGdsVersion);
@@ -421,8 +421,8 @@ public class CheckGds
             GearItemChestListGDS.instance().LoadGearDataFromLocal();
         }
         int gearSysVer2 = Datas.instance().getGearSysVer();
-        flag1 = cp.IsDownloadGds(gearSysVer2, gearGdsInfo.ServerGearSysGdsVersion);
-        if (flag1)
+        needsDownload = cp.IsDownloadGds(gearSysVer2, gearGdsInfo.ServerGearSysGdsVersion);
+        if (needsDownload)
         {
             // The unlock table is re-initialised before its download starts.
             GearSysUnlockGDS.instance().Init();

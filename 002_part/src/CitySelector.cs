@@ -34,12 +34,12 @@ public class CitySelector : UIObject
 			city3,
 			city4
 		};
-		int num = 0;
-		while (num < Extensions.get_length(citiesUI))
+		int i = 0;
+		while (i < Extensions.get_length(citiesUI))
 		{
-			citiesUI[num].On_SelectedIndexChanged = new AEA(selectedIndexChanged);
-			citiesUI[num].Init();
-			num++;
+			citiesUI[i].On_SelectedIndexChanged = new AEA(selectedIndexChanged);
+			citiesUI[i].Init();
+			i++;
 		}
 	}
 	/// <summary>
@@ -49,11 +49,11 @@ public class CitySelector : UIObject
 	public virtual void selectedIndexChanged(ToggleButton tb, bool val)
 	{
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
-		int num = 0;
-		while (num < cities.length)
+		int i = 0;
+		while (i < cities.length)
 		{
-			(cities[num] as CityInfo).Selected = false;
-			num++;
+			(cities[i] as CityInfo).Selected = false;
+			i++;
 		}
 	}
 	/// <summary>
@@ -64,8 +64,8 @@ public class CitySelector : UIObject
 		CityInfo result = null;
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
 		int i = 0;
-		int num = Extensions.get_length(citiesUI);
-		while (i < cities.length && i < num)
+		int slotCount = Extensions.get_length(citiesUI);
+		while (i < cities.length && i < slotCount)
 		{
 			if (this.citiesUI[i].Selected)
 			{
@@ -85,8 +85,8 @@ public class CitySelector : UIObject
 			(cities[0] as CityInfo).Selected = true;
 		}
 		int i = 0;
-		int num = Extensions.get_length(citiesUI);
-		while (i < cities.length && i < num)
+		int slotCount = Extensions.get_length(citiesUI);
+		while (i < cities.length && i < slotCount)
 		{
 			CitySelectorItem item = this.citiesUI[i];
 			object city = cities[i];
@@ -106,8 +106,8 @@ public class CitySelector : UIObject
 	{
 		UnityScript.Lang.Array cities = MyCitiesController.MyCities();
 		int i = 0;
-		int num = Extensions.get_length(this.citiesUI);
-		while (i < cities.length && i < num)
+		int slotCount = Extensions.get_length(this.citiesUI);
+		while (i < cities.length && i < slotCount)
 		{
 			citiesUI[i].Draw();
 			i++;

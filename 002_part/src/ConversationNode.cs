@@ -24,22 +24,22 @@ public class ConversationNode : BaseVO
 		{
 		case StoryNodeType.pveLevel:
 		{
-			long num = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT64(hashtable["Id"]));
-			int num2 = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
-			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.l_", num), "_info_"), num2);
+			long levelId = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT64(hashtable["Id"]));
+			int levelOrder = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
+			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.l_", levelId), "_info_"), levelOrder);
 			break;
 		}
 		case StoryNodeType.pveChapter:
 		{
-			int num3 = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["Id"]));
-			int num4 = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
-			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.c_", num3), "_info_"), num4);
+			int chapterId = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["Id"]));
+			int chapterOrder = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
+			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.c_", chapterId), "_info_"), chapterOrder);
 			break;
 		}
 		case StoryNodeType.periodChapter:
 		{
-			int num5 = fortress.Global.INT32(getString("dialogId"));
-			Conversation = Runtime.RuntimeServices.op_Addition("PveTimePeriod.Dialog", num5);
+			int dialogId = fortress.Global.INT32(getString("dialogId"));
+			Conversation = Runtime.RuntimeServices.op_Addition("PveTimePeriod.Dialog", dialogId);
 			break;
 		}
 		case StoryNodeType.common:

@@ -120,10 +120,10 @@ public class CreateWBID : SubMenu
 	/// </summary>
 	private void UpdateEnableState()
 	{
-		bool flag = !string.IsNullOrEmpty(firstNameTF.txt) && !string.IsNullOrEmpty(lastNameTF.txt) && !string.IsNullOrEmpty(emailTextField.txt) && !string.IsNullOrEmpty(passwordTextField.txt) && !string.IsNullOrEmpty(password2TextField.txt) && selectCountryInfo != null && toggleAccept.selected;
-		if (_EnableCreate != flag)
+		bool canCreate = !string.IsNullOrEmpty(firstNameTF.txt) && !string.IsNullOrEmpty(lastNameTF.txt) && !string.IsNullOrEmpty(emailTextField.txt) && !string.IsNullOrEmpty(passwordTextField.txt) && !string.IsNullOrEmpty(password2TextField.txt) && selectCountryInfo != null && toggleAccept.selected;
+		if (_EnableCreate != canCreate)
 		{
-			_EnableCreate = flag;
+			_EnableCreate = canCreate;
 			btnCreat.EnableBlueButton(_EnableCreate);
 		}
 	}
