@@ -196,10 +196,10 @@ public class DialogItem : FullClickItem
 		case UpdateState.fadeOut:
 			m_alphaPer += 2.4f * Time.deltaTime;
 			float a2 = GUI.color.a;
-			float num = 1f - m_alphaPer;
-			num = Mathf.Clamp(num, 0f, 1f);
+			float fadeAlpha = 1f - m_alphaPer;
+			fadeAlpha = Mathf.Clamp(fadeAlpha, 0f, 1f);
 			Color color3 = GUI.color;
-			color3.a = num;
+			color3.a = fadeAlpha;
 			GUI.color = color3;
 			NormalDraw();
 			float a = a2;
@@ -262,9 +262,9 @@ public class DialogItem : FullClickItem
 		Color color2;
 		if (m_alphaPer > 2.6f)
 		{
-			float num = m_alphaPer - 2.6f;
+			float fadeAlpha = m_alphaPer - 2.6f;
 			color2 = GUI.color;
-			color2.a = num;
+			color2.a = fadeAlpha;
 			GUI.color = color2;
 		}
 		else

@@ -99,13 +99,13 @@ public class EventDetailTimeBar : UIObject, IEventDataUpdateDelegate
 		{
 			// Remaining seconds. At zero or below, the notice makes every panel reload and move on
 			// to the next stage.
-			long num = targetTime - GameMain.unixtime();
-			if (num <= 0)
+			long secondsLeft = targetTime - GameMain.unixtime();
+			if (secondsLeft <= 0)
 			{
 				// Sent on every frame until the stage changes and hides eventTime.
 				EventCenter.getInstance().NotifyEventCenterDataUpdated(eventData.eventId);
 			}
-			eventTime.txt = Global.timeFormatShortStr(num, true);
+			eventTime.txt = Global.timeFormatShortStr(secondsLeft, true);
 		}
 	}
 }

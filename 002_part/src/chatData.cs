@@ -1130,15 +1130,15 @@ public class ChatData
         Hashtable returnResult = null;
         if (str != string.Empty)
         {
-            Array str1 = (Array)str.Split(',');
+            Array fields = (Array)str.Split(',');
             Hashtable strObj = new Hashtable();
-            strObj.Add("inviterId", str1[0]);
-            strObj.Add("inviterName", str1[1]);
-            strObj.Add("cityId", str1[2]);
-            strObj.Add("type", str1[3]);
-            strObj.Add("dataType", str1[4]);
-            strObj.Add("dataId", str1[5]);
-            strObj.Add("dataLv", str1[6]);
+            strObj.Add("inviterId", fields[0]);
+            strObj.Add("inviterName", fields[1]);
+            strObj.Add("cityId", fields[2]);
+            strObj.Add("type", fields[3]);
+            strObj.Add("dataType", fields[4]);
+            strObj.Add("dataId", fields[5]);
+            strObj.Add("dataLv", fields[6]);
             returnResult = strObj;
         }
         return returnResult;
