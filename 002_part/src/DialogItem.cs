@@ -202,9 +202,8 @@ public class DialogItem : FullClickItem
 			color3.a = fadeAlpha;
 			GUI.color = color3;
 			NormalDraw();
-			float a = a2;
 			Color color2 = GUI.color;
-			color2.a = a;
+			color2.a = a2;
 			GUI.color = color2;
 			if (!(m_alphaPer < 1f))
 			{
@@ -274,9 +273,8 @@ public class DialogItem : FullClickItem
 			GUI.color = color2;
 		}
 		BG.Draw();
-		float a3 = a;
 		color = GUI.color;
-		color.a = a3;
+		color.a = a;
 		GUI.color = color;
 		GUI.BeginGroup(rect);
 		avatar.DrawTex(((UIObject)avatar).rect, tex, new Rect(2f, 0f, tex.width - 2, tex.height - 2));
