@@ -195,7 +195,7 @@ public class DialogItem : FullClickItem
 			break;
 		case UpdateState.fadeOut:
 			m_alphaPer += 2.4f * Time.deltaTime;
-			float a2 = GUI.color.a;
+			float savedAlpha = GUI.color.a;
 			float fadeAlpha = 1f - m_alphaPer;
 			fadeAlpha = Mathf.Clamp(fadeAlpha, 0f, 1f);
 			Color color3 = GUI.color;
@@ -203,7 +203,7 @@ public class DialogItem : FullClickItem
 			GUI.color = color3;
 			NormalDraw();
 			Color color2 = GUI.color;
-			color2.a = a2;
+			color2.a = savedAlpha;
 			GUI.color = color2;
 			if (!(m_alphaPer < 1f))
 			{
@@ -249,7 +249,7 @@ public class DialogItem : FullClickItem
 			return;
 		}
 		base.Draw();
-		float a = GUI.color.a;
+		float savedAlpha = GUI.color.a;
 		m_alphaPer += 3.6f * Time.deltaTime;
 		Color color;
 		if (m_alphaPer > 3.6f)
@@ -274,7 +274,7 @@ public class DialogItem : FullClickItem
 		}
 		BG.Draw();
 		color = GUI.color;
-		color.a = a;
+		color.a = savedAlpha;
 		GUI.color = color;
 		GUI.BeginGroup(rect);
 		avatar.DrawTex(((UIObject)avatar).rect, tex, new Rect(2f, 0f, tex.width - 2, tex.height - 2));
