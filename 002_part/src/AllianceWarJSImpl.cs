@@ -37,15 +37,15 @@ public class AllianceWarJSImpl : IAllianceWarJS
         if (!object.ReferenceEquals(siegeData["basic"], null) && !siegeData["basic"].IsEmpty)
         {
             siege.siegeIsValid = true;
-            HashObject basic = (HashObject) siegeData["basic"];
-            siege.siegeFromXCoord = (int) Global.INT32(basic["fromXCoord"]);
-            siege.siegeFromYCoord = (int) Global.INT32(basic["fromYCoord"]);
-            siege.siegeAttackXCoord = (int) Global.INT32(basic["toXCoord"]);
-            siege.siegeAttackYCoord = (int) Global.INT32(basic["toYCoord"]);
-            siege.siegeStartTime = (long) Global.INT64(basic["siegeBeginTS"]);
-            siege.siegeEndTime = (long) Global.INT64(basic["siegeEndTS"]);
-            siege.siegeMarchEndTime = (long) Global.INT64(basic["marchedEtaTS"]);
-            siege.siegeSlot = (int) Global.INT32(basic["siegeSlot"]);
+            HashObject basic = siegeData["basic"];
+            siege.siegeFromXCoord = Global.INT32(basic["fromXCoord"]);
+            siege.siegeFromYCoord = Global.INT32(basic["fromYCoord"]);
+            siege.siegeAttackXCoord = Global.INT32(basic["toXCoord"]);
+            siege.siegeAttackYCoord = Global.INT32(basic["toYCoord"]);
+            siege.siegeStartTime = Global.INT64(basic["siegeBeginTS"]);
+            siege.siegeEndTime = Global.INT64(basic["siegeEndTS"]);
+            siege.siegeMarchEndTime = Global.INT64(basic["marchedEtaTS"]);
+            siege.siegeSlot = Global.INT32(basic["siegeSlot"]);
         }
         else
         {
@@ -55,19 +55,19 @@ public class AllianceWarJSImpl : IAllianceWarJS
         {
             // Each value under "detail" is one player's contribution; the keys themselves are
             // ignored.
-            foreach (HashObject troopHash in (object[]) Global.GetObjectValues(siegeData["detail"]))
+            foreach (HashObject troopHash in Global.GetObjectValues(siegeData["detail"]))
             {
                 SiegeTroopData troop = new SiegeTroopData();
                 troop.playerName = Global.ToString(troopHash["playerName"]);
-                troop.playerId = (int) Global.INT32(troopHash["fromPlayerId"]);
-                troop.knightId = (int) Global.INT32(troopHash["knightId"]);
-                troop.knightName = (int) Global.INT32(troopHash["knightName"]);
-                troop.starLev = (int) Global.INT32(troopHash["knightStar"]);
-                troop.knigthLev = (int) Global.INT32(troopHash["knightLevel"]);
-                troop.cityId = (int) Global.INT32(troopHash["fromCityId"]);
-                troop.cityOrder = (int) Global.INT32(troopHash["fromCityOrder"]);
-                troop.raceId = (int) Global.INT32(troopHash["fromRace"]);
-                troop.troopAmount = (int) Global.INT32(troopHash["unitCount"]);
+                troop.playerId = Global.INT32(troopHash["fromPlayerId"]);
+                troop.knightId = Global.INT32(troopHash["knightId"]);
+                troop.knightName = Global.INT32(troopHash["knightName"]);
+                troop.starLev = Global.INT32(troopHash["knightStar"]);
+                troop.knigthLev = Global.INT32(troopHash["knightLevel"]);
+                troop.cityId = Global.INT32(troopHash["fromCityId"]);
+                troop.cityOrder = Global.INT32(troopHash["fromCityOrder"]);
+                troop.raceId = Global.INT32(troopHash["fromRace"]);
+                troop.troopAmount = Global.INT32(troopHash["unitCount"]);
                 // When the server sends no positive "unitCount", the total is summed from per-type
                 // "unit{typeId}Count" fields, e.g. unit1Count 30 plus unit5Count 20 gives 50.
                 // Types absent from the payload add nothing.
@@ -81,7 +81,7 @@ public class AllianceWarJSImpl : IAllianceWarJS
                         int typeId = ((Barracks.TroopInfo) unitsList[index]).typeId;
                         if (!object.ReferenceEquals(troopHash["unit" + typeId + "Count"], null))
                         {
-                            troop.troopAmount += (int) Global.INT32(troopHash["unit" + typeId + "Count"]);
+                            troop.troopAmount += Global.INT32(troopHash["unit" + typeId + "Count"]);
                         }
                         index++;
                     }

@@ -29,7 +29,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			castleData.isHaveCastle = false;
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				HashObject hashObject = result["data"] as HashObject;
+				HashObject hashObject = result["data"];
 				if (hashObject != null && !RuntimeServices.EqualityOperator(hashObject["currentInfo"], null) && !hashObject["currentInfo"].IsEmpty)
 				{
 					castleData.isHaveCastle = true;
@@ -37,7 +37,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					castleData.castleYCoord = Global.INT32(hashObject["currentInfo"]["ycoord"]);
 				}
 			}
-			((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqCastleInfo(castleData);
+			SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqCastleInfo(castleData);
 		}), (ICallable)new CompilerGenerated.ErrorCallable(delegate(string errMsg, string errCode)
 		{
 			// Error code 132 is handled as "player has no alliance": the controller still gets
@@ -47,7 +47,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				AlliWarDataClass.CastleData castleData2 = new AlliWarDataClass.CastleData();
 				castleData2.isHaveAlliance = false;
 				castleData2.isHaveCastle = false;
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqCastleInfo(castleData2);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqCastleInfo(castleData2);
 			}
 			else
 			{
@@ -79,7 +79,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				if (!RuntimeServices.EqualityOperator(hashObject["siege"], null) && !hashObject["siege"].IsEmpty)
 				{
 					siegeData.siegeIsValid = true;
-					HashObject hashObject2 = hashObject["siege"] as HashObject;
+					HashObject hashObject2 = hashObject["siege"];
 					siegeData.siegeFromXCoord = Global.INT32(hashObject2["fromXCoord"]);
 					siegeData.siegeFromYCoord = Global.INT32(hashObject2["fromYCoord"]);
 					siegeData.siegeAttackXCoord = Global.INT32(hashObject2["toXCoord"]);
@@ -137,7 +137,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						siegeData.troops.Add(siegeTroopData);
 					}
 				}
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqSiegeInfo(siegeData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqSiegeInfo(siegeData);
 			}
 		}), (ICallable)null);
 	}
@@ -151,7 +151,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqStartSiege(result["data"], siegeToCityName);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqStartSiege(result["data"], siegeToCityName);
 			}
 			// The callback fires on both success and failure with the server's ok flag; the
 			// controller is notified only on success.
@@ -189,14 +189,14 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(true, troopData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttendSiege(true, troopData);
 				// On success the knight's status is set to 10, and to 1 again on recall, so the
 				// general list reflects that the knight is away on the siege.
 				General.instance().setGeneralStatus(GameMain.instance().getCurCityId(), knightId, 10);
 			}
 			else
 			{
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(false, troopData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttendSiege(false, troopData);
 			}
 			// The march menu is closed on success, on server refusal and on request error alike.
 			MenuMgr.instance.PopMenu("MarchMenu");
@@ -207,7 +207,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			{
 				ErrorMgr.instance().PushError(string.Empty, text);
 			}
-			((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAttendSiege(false, troopData);
+			SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttendSiege(false, troopData);
 			MenuMgr.instance.PopMenu("MarchMenu");
 		}));
 	}
@@ -221,7 +221,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqRecallSiegeTroop(RuntimeServices.UnboxBoolean(result["ok"].Value), troopData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqRecallSiegeTroop(RuntimeServices.UnboxBoolean(result["ok"].Value), troopData);
 				// Only a successful recall notifies the controller and restores the knight status;
 				// a refused recall leaves both unchanged.
 				General.instance().setGeneralStatus(GameMain.instance().getCurCityId(), troopData.knightId, 1);
@@ -331,7 +331,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					attackers[i].toYCoord = Global.INT32(hashObject["toYCoord"]);
 					// The castle level is set only when the attacker's alliance has a castle
 					// entry; otherwise it keeps its default.
-					if (!RuntimeServices.EqualityOperator(hashObject["castle"], null) && !((HashObject)hashObject["castle"]).IsEmpty)
+					if (!RuntimeServices.EqualityOperator(hashObject["castle"], null) && !hashObject["castle"].IsEmpty)
 					{
 						attackers[i].fromAlliCastleLev = Global.INT32(hashObject["castle"]["lv"]);
 					}
@@ -353,7 +353,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						// yields 12. A key with no 't' leaves Split with one element and index 1
 						// throws.
 						researchData.researchId = Global.INT32(((string)techKeys[j]).Split('t')[1]);
-						researchData.researchLev = Global.INT32(((HashObject)hashObject["tech"])[(string)techKeys[j]]);
+						researchData.researchLev = Global.INT32(hashObject["tech"][(string)techKeys[j]]);
 						list.Add(researchData);
 					}
 					attackers[i].research = list.ToArray();
@@ -367,7 +367,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					for (int k = 0; k < troopKeys.length; k++)
 					{
 						object obj2;
-						if (((HashObject)hashObject["troop"])[(string)troopKeys[k]] != null)
+						if (hashObject["troop"][(string)troopKeys[k]] != null)
 						{
 							HashObject hashObject2 = hashObject["troop"];
 							object obj3 = troopKeys[k];
@@ -394,7 +394,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 							// outer key maps to a hash of unit keys to amounts, and all of them
 							// are flattened into one list.
 							troopData.troopId = Global.INT32(((string)unitKeys[l]).Split('u')[1]);
-							troopData.amount = Global.INT32(((HashObject)((HashObject)hashObject["troop"])[(string)troopKeys[k]])[(string)unitKeys[l]]);
+							troopData.amount = Global.INT32(hashObject["troop"][(string)troopKeys[k]][(string)unitKeys[l]]);
 							// Every troop gets the attacker's race from the attack entry, not from
 							// the troop data.
 							troopData.raceId = Global.INT32(hashObject["fromRace"]);
@@ -492,11 +492,11 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				}
 				// The player's own row is parsed only when myScore is present and non-empty;
 				// otherwise myData keeps its default.
-				if (hashObject["myScore"] != null && !((HashObject)hashObject["myScore"]).IsEmpty)
+				if (hashObject["myScore"] != null && !hashObject["myScore"].IsEmpty)
 				{
 					alliHonorRankData.myData = this.ParseItemAlliHonorRankData(hashObject["myScore"]);
 				}
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAllianceHonorRank(alliHonorRankData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAllianceHonorRank(alliHonorRankData);
 			}
 		}), (ICallable)null);
 	}
@@ -527,7 +527,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			if (RuntimeServices.EqualityOperator(errCode, "132"))
 			{
 				AlliWarDataClass.PersonalHonorData personalHonorData2 = new AlliWarDataClass.PersonalHonorData();
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqPersonalHonor(personalHonorData2);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqPersonalHonor(personalHonorData2);
 			}
 			else
 			{
@@ -582,7 +582,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						rewardData.allianceBonus[i].num = Global.INT32(result["rewards"][(string)array[i]]);
 					}
 				}
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqAllianceWarRewardData(rewardData);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAllianceWarRewardData(rewardData);
 			}
 		}), (ICallable)null);
 	}
@@ -616,7 +616,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				}
 				// The bonus message shows even when no reward list came back.
 				MenuMgr.instance.PushMessage(fortress.Data.getArString("Allw.BonusPop"));
-				((AllianceWarController)SingletonMonoBehaviour<AllianceWarController>.Instance).OnReqClaimReward(true);
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqClaimReward(true);
 			}
 		}), (ICallable)null);
 	}
