@@ -104,7 +104,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item	= null;
 		for(var i = 0;i<this.selectArms.Length;i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			if(!item.IsEmpty())
 				selectCount++;
 		}
@@ -120,7 +120,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item	= null;
 		for(var i = 0;i<selectArms.Length;i++ )
 		{
-			item = selectArms[i] as GearScrollViewItem;
+			item = selectArms[i];
 			if(!item.IsEmpty())
 			{
 				arm_ss = item.GetData();
@@ -144,7 +144,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item	= null;
 		for(var i = 0;i<selectArms.Length;i++ )
 		{
-			item = selectArms[i] as GearScrollViewItem;
+			item = selectArms[i];
 			if(!item.IsEmpty())
 			{
 				arm_ss = item.GetData();
@@ -165,7 +165,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item	= null;
 		for(var i = 0;i<this.selectArms.Length;i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			if(!item.IsEmpty())
 				count++;
 		}				
@@ -181,7 +181,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		hasSelectItem = false;
 		for(var i = 0;i<this.selectArms.Length;i++)
 		{
-			var item = this.selectArms[i] as GearScrollViewItem;
+			var item = this.selectArms[i];
 			if(!item.IsEmpty())
 			{
 				hasSelectItem = true;
@@ -210,7 +210,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item = null;
 		for(var i=0;i<this.selectArms.Length;i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			if(!item.IsEmpty())
 			{
 				arm_ss = item.GetData();
@@ -229,7 +229,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	{
 		GearScrollViewItem item = null;
 		for( var i=0; i<this.selectArms.Length; i++ ) {
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			item.SetSelectionData(null);			
 		}	
 		mParentPage.armPanel.UpdateExpPercent();
@@ -286,7 +286,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item = null;	
 		for(var i = 0; i<this.selectArms.Length; i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			if(!item.IsEmpty())
 				ids.Add(item.GetUniqueId());
 		}		
@@ -303,7 +303,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		bool isFirst = true;	
 		for(var i = 0; i<this.selectArms.Length; i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			if(!item.IsEmpty())
 			{
 				if(!isFirst)
@@ -322,7 +322,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item = null;
 		for(var i = 0;i<selectArms.Length;i++)
 		{
-			item = this.selectArms[i] as GearScrollViewItem;
+			item = this.selectArms[i];
 			item.SetSelectionData(null , mParentPage);
 		}
 		
@@ -455,7 +455,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item = null;		
 		for(var i = 0 ; i<this.selectArms.Length ; i++)
 		{
-			item = selectArms[i] as GearScrollViewItem ;
+			item = selectArms[i];
 			if(!item.IsEmpty())
 				exp += item.GetExp();
 		}
@@ -485,7 +485,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 		GearScrollViewItem item = null;
 		for(var i = 0; i<selectArms.Length ; i++ )
 		{
-			item = selectArms[i] as GearScrollViewItem;
+			item = selectArms[i];
 			
 			if(emptyPos == -1 && item.IsEmpty())
 				emptyPos = i;
@@ -499,7 +499,7 @@ public class ArmSelectionGroup : UIObject, ITouchable
 	
 		if(!isExisted && emptyPos>=0)
 		{
-			item = selectArms[emptyPos] as GearScrollViewItem;
+			item = selectArms[emptyPos];
 			item.BecomeSelect(_item);	
 		}
 		

@@ -234,7 +234,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         List<Arm> arms = GearManager.Instance().GearWeaponry.GetArms();
         for (int i = 0; i < arms.Count; i++)
         {
-            arm = arms[i] as Arm;
+            arm = arms[i];
             // Locked arms are skipped here, in the send loops and in SellEquipmentOk, so one
             // filter rule applies throughout.
             if (!arm.Locked && arm.IsSelectToBuy)
@@ -299,7 +299,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                     {
                         for (int i = 0; i < arms.Count; i++)
                         {
-                            arm = arms[i] as Arm;
+                            arm = arms[i];
 
                             if (!arm.Locked && arm.IsSelectToBuy)
                             {
@@ -342,7 +342,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
                 MenuMgr.instance.PopMenu(string.Empty);
                 for (int i = 0; i < arms.Count; i++)
                 {
-                    arm = arms[i] as Arm;
+                    arm = arms[i];
 
                     if (!arm.Locked && arm.IsSelectToBuy)
                     {
@@ -377,7 +377,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
         Arm arm = null;
         for (int i = 0; i < arms.Count; i++)
         {
-            arm = arms[i] as Arm;
+            arm = arms[i];
             if (!arm.Locked && arm.IsSelectToBuy)
             {
                 datas.Add(arm.PlayerID);

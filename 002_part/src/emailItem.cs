@@ -235,7 +235,7 @@ public class EmailItem : ListItem
 				date.font			= FontType.New;;
 			}
 			
-			envelopeIcon.texture	= (Texture2D)textOpenEnvelope;
+			envelopeIcon.texture	= textOpenEnvelope;
 			isRead		= true;
 		}
 	}
@@ -303,14 +303,14 @@ public class EmailItem : ListItem
 				userName.font				= FontType.New;
 				subject.font				= FontType.Number1;
 				date.font					= FontType.New;;
-				envelopeIcon.texture		= (Texture2D)textOpenEnvelope;
+				envelopeIcon.texture		= textOpenEnvelope;
 			}
 			else
 			{
 				userName.font				= FontType.New2;
 				subject.font				= FontType.New1;
 				date.font					= FontType.New2;
-				envelopeIcon.texture		= (Texture2D)textCloseEnvelope;
+				envelopeIcon.texture		= textCloseEnvelope;
 			}
 			
 			userName.txt			= Hashtable2.Instance().String(headger["displayName"]);
@@ -329,13 +329,13 @@ public class EmailItem : ListItem
 			{
 				reportSub.font				= FontType.New;
 				reportMes.font				= FontType.New;
-				envelopeIcon.texture		= (Texture2D)textOpenEnvelope;
+				envelopeIcon.texture		= textOpenEnvelope;
 			}
 			else
 			{
 				reportSub.font				= FontType.New2;
 				reportMes.font				= FontType.New2;
-				envelopeIcon.texture		= (Texture2D)textCloseEnvelope;
+				envelopeIcon.texture		= textCloseEnvelope;
 			}
 			
 			reportSub.txt				= Hashtable2.Instance().String(headger["subject"]);
