@@ -413,7 +413,7 @@ public class AllianceBuffDetail : UIObject
 			int index = 1;
 			foreach (var key in allianceBuff.UpReqBuffs.Keys)
 			{
-				string type = (string)key;
+				string type = key;
 				string name = fortress.Data.getArString(string.Format("AllianceBuff.{0}_Title", type));
 				// Both branches use the same color, so only the tick or cross image shows whether
 				// a requirement is met.
@@ -487,7 +487,7 @@ public class AllianceBuffDetail : UIObject
 				return false;
 			foreach (var key in allianceBuff.UpReqBuffs.Keys)
 			{
-				string type = (string)key;
+				string type = key;
 				if (!AllianceExtInfo.AllianceBuffs.ContainsKey(type) 
 					|| AllianceExtInfo.AllianceBuffs[type].Lvl < allianceBuff.UpReqBuffs[type] )
 				return false;

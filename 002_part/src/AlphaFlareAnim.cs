@@ -93,7 +93,7 @@ public class AlphaFlareAnim : IAnimation
     public override object UpperLimit
     {
         // Takes a boxed single, which sets the peak alpha of the flash.
-        set { upperLimit = (float)Boo.Lang.Runtime.RuntimeServices.UnboxSingle(value); }
+        set { upperLimit = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(value); }
     }
 
     public override float MulSpeed

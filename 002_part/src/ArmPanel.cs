@@ -620,8 +620,8 @@ public class ArmPanel : UIObject
 		string name = GearManager.Instance().GetImageName(_arm);				
 		image.tile.name = name;
 		
-		int initialAttack = (int)GearManager.Instance().GetArmAttack(_arm.GDSID, _arm.StarLevel);
-		int initialLife = (int)GearManager.Instance().GetArmLife(_arm.GDSID, _arm.StarLevel);
+		int initialAttack = GearManager.Instance().GetArmAttack(_arm.GDSID, _arm.StarLevel);
+		int initialLife = GearManager.Instance().GetArmLife(_arm.GDSID, _arm.StarLevel);
 		int initialTroop = GearManager.Instance().GetArmTroop(_arm.GDSID, _arm.StarLevel);
 		
 		attackText.txt = initialAttack.ToString();

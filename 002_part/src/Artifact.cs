@@ -113,7 +113,7 @@ public class Artifact : IComparable
 			if (piece.isGear && consumeGear != null)
 			{
 				if (consumeGear[piece.id.ToString()] != null)
-					MuseumImpl.ConsumeGears((object[])Global.GetObjectValues(consumeGear[piece.id.ToString()]));
+					MuseumImpl.ConsumeGears(Global.GetObjectValues(consumeGear[piece.id.ToString()]));
 			}
 			else
 			{

@@ -442,7 +442,7 @@ public class ArtifactDetailItem : FullClickItem
 				lbl_more.txt = string.Empty;
 			}
 		}
-		lb_available.txt = self.GetAvailableTxt((int)data.available);
+		lb_available.txt = self.GetAvailableTxt(data.available);
 		// maxLimit is overwritten here, so repeated Reset calls (as from RefreshAllPieces) can
 		// keep or lower the cap but never raise it back. For example, 100 with 30 available gives
 		// 30, and a later 50 available still gives 30.

@@ -79,11 +79,11 @@ public class Attack
             {
                 // Defenders are grouped in two levels, and every troop found in any group becomes
                 // one row.
-                object[] array = (object[])fortress.Global.GetObjectValues(result["defenders"]);
+                object[] array = fortress.Global.GetObjectValues(result["defenders"]);
                 object[] troops = null;
                 foreach(object i in array)
                 {
-                    troops = (object[])fortress.Global.GetObjectValues(i);
+                    troops = fortress.Global.GetObjectValues(i);
                     foreach(object troopValue in troops)
                     {
                         HashObject troop = (HashObject)Boo.Lang.Runtime.RuntimeServices.Coerce(troopValue, typeof(HashObject));

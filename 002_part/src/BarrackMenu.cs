@@ -125,8 +125,8 @@ public class BarrackMenu:ComposedMenu
 		base.OnPush (param);
         // The sub-tab layout comes from building effect "5" at the highest barracks level in the
         // current city, not from the level of the building being opened.
-        int bLevel = Building.instance().getMaxLevelForType((int)Constant.Building.BRACKETS, GameMain.instance().getCurCityId());
-        int troopListLevel = (int)GDS_Building.instance().getBuildingEffect((int)Constant.Building.BRACKETS, bLevel, "5");
+        int bLevel = Building.instance().getMaxLevelForType(Constant.Building.BRACKETS, GameMain.instance().getCurCityId());
+        int troopListLevel = (int)GDS_Building.instance().getBuildingEffect(Constant.Building.BRACKETS, bLevel, "5");
         // The lists must get their data before SetTroopSubTab runs. SetTroopSubTab re-lays out
         // troopList and hides the sub-tab when all three arrays are empty.
         SetTroopList();

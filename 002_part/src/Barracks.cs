@@ -74,7 +74,7 @@ public class Barracks{
 		ti.attack = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,1);
 		ti.speed =  GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,2);
 		ti.load = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,3);
-		ti.actType =(int) GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,11);
+		ti.actType = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,11);
 		ti.level = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,7);
 		ti.lifeRate = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,8);
 		ti.attackRate = GDS_Troop.instance().GetAttributeFromAttrType("u",ti.typeId,9);
@@ -702,7 +702,7 @@ public class Barracks{
 		public virtual UnityScript.Lang.Array slots (int cityId)
 		{
 			HashObject slot= GameMain.instance().getSeed()["training_queue"]["c" + cityId];
-			object[] objValues = (object[])Global.GetObjectValues(slot);
+			object[] objValues = Global.GetObjectValues(slot);
 			return objValues;
 		}
 

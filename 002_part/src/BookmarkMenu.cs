@@ -525,12 +525,12 @@ public class BookmarkMenu : Menu,IEventHandler
             showList.Add(curDataSource[i]);
 
         }
-        pageLoaded((int)page, (int)totalPages, showList);
+        pageLoaded(page, totalPages, showList);
     }
 
     public virtual void UpdateItems()
     {
-        pageChangedHandler((int)(curPage));
+        pageChangedHandler(curPage);
 		
     }
 	

@@ -265,7 +265,7 @@ public class BuffAndAlert
                     if (aliEndTime > present0) continue;
                 }
                 bool  isUserd = _Global.IsValueInArray(g_usedBuffIndex, ii);
-                int  currentItemType = (int )queue.itemType;
+                int  currentItemType = queue.itemType;
                 if (currentType == currentItemType)
                 {
                     if (isUserd)
@@ -432,10 +432,10 @@ public class BuffAndAlert
 
                 // Maps the item id to a description suffix. For example, 101 * 0.1 - 10 = 0.1
                 // truncates to 0, and 141 gives 4. Ids not in the form 1x1 land on other suffixes.
-                int  buffId = (int )(( System.Int32 )queueItem.id * 0.1f - 10);
+                int  buffId = (int )(queueItem.id * 0.1f - 10);
                 data = new Boo.Lang.Hash { {"type", _type}, {"id", _id}
                     , {"icon", resourcePath + queueItem.level}
-                    , {"des", Data.getArString("BuffDescription." + "Resource" + ( System.Int32 ) buffId)}
+                    , {"des", Data.getArString("BuffDescription." + "Resource" + buffId)}
                     , {"endTime", queueItem.endTime}
                     , {"ibuffTime", queueItem.endTime}   , {"aliBuffTime", 0}, {"eventBuffTime", 0}, {"eventBuffValue", 0}, {"items", propItems}
                  };
@@ -538,7 +538,7 @@ public class BuffAndAlert
                         ,  {"icon", combatReduceDefencePath}
                         
                         , {"des", boostConst != 0 ? Data.getArString("BuffDescription.ReduceDefenseBy", "D.{0}",
-                            new int[] {(int)boostConst}) : Data.getArString("BuffDescription.ReduceDefense")}
+                            new int[] {boostConst}) : Data.getArString("BuffDescription.ReduceDefense")}
                         , {"endTime", gloryExpireTime}
                         , {"ibuffTime", gloryExpireTime}   , {"CombatBoost", GetDebuffCombatBoostCalculator(true)},
                         {"aliBuffTime", 0}, {"eventBuffTime", 0}, {"eventBuffValue", 0}
@@ -556,7 +556,7 @@ public class BuffAndAlert
                         ,  {"icon", combatReduceAttackPath}
                         
                         , {"des", boostConst != 0 ? Data.getArString("BuffDescription.ReduceAttackBy", "D.{0}",
-                            new int[] {(int)boostConst}) : Data.getArString("BuffDescription.ReduceAttack")}
+                            new int[] {boostConst}) : Data.getArString("BuffDescription.ReduceAttack")}
                         , {"endTime", gloryExpireTime}
                         , {"ibuffTime", gloryExpireTime}   , {"aliBuffTime", 0}, {"eventBuffTime", 0}, {"eventBuffValue", 0}
                         , {"CombatBoost", GetDebuffCombatBoostCalculator(false)}
@@ -661,8 +661,8 @@ public class BuffAndAlert
     /// </summary>
     object createItemData(QueueItem  queueItem)
     {
-        int  itemType = (int )queueItem.itemType;
-        int  itemId = (int )queueItem.id;
+        int  itemType = queueItem.itemType;
+        int  itemId = queueItem.id;
         String  iconPath = String.Empty;
         String  content = String.Empty;
         String  title = String.Empty;
@@ -687,8 +687,8 @@ public class BuffAndAlert
             case (int)Constant.BuffType.RESOURCE:
                 iconPath = (resourcePath + queueItem.level);
                 // Same id to suffix mapping as in getSubMenuInfor. For example, 121 gives 2.
-                itemId = (int)((int)itemId * 0.1f - 10);
-                content = Data.getArString("BuffDescription." + "Resource" + (int)itemId);
+                itemId = (int)(itemId * 0.1f - 10);
+                content = Data.getArString("BuffDescription." + "Resource" + itemId);
                 IBuffTime = Endtime;
                 break;
             case (int)Constant.BuffType.ANTISCOUT:
@@ -734,14 +734,14 @@ public class BuffAndAlert
                 	boostConst = (int)GetDebuffCombatBoost(true);
                     iconPath = combatReduceDefencePath;
                     content = boostConst != 0 ? Data.getArString("BuffDescription.ReduceDefenseBy", "D.{0}",
-                        new int[] {(int)boostConst}) : Data.getArString("BuffDescription.ReduceDefense");
+                        new int[] {boostConst}) : Data.getArString("BuffDescription.ReduceDefense");
                 }
                 else if (ItemIds.IsReduceAttackBoost(itemId))
                 {
                 	boostConst = (int)GetDebuffCombatBoost(false);
                     iconPath = combatReduceAttackPath;
                     content = boostConst != 0 ? Data.getArString("BuffDescription.ReduceAttackBy", "D.{0}",
-                        new int[] {(int)boostConst}) : Data.getArString("BuffDescription.ReduceAttack");
+                        new int[] {boostConst}) : Data.getArString("BuffDescription.ReduceAttack");
                 }
                 
                 Endtime = getExpireTimeByType(queueItem.itemType, queueItem.id);
@@ -1207,8 +1207,8 @@ public class BuffAndAlert
     {
         int  tempBuffBoost;
         
-        if (Attack) tempBuffBoost = (int)GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.STAMINA_CONST, (int)GameMain.unixtime());
-        else tempBuffBoost = (int)GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.CASTLE_DEFENSE_CONST, (int)GameMain.unixtime());
+        if (Attack) tempBuffBoost = GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.STAMINA_CONST, (int)GameMain.unixtime());
+        else tempBuffBoost = GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.CASTLE_DEFENSE_CONST, (int)GameMain.unixtime());
         return GetCombatBoostCalculator(Attack).GetTotalBoost(GameMain.unixtime()) + tempBuffBoost;
     }
     
@@ -1220,12 +1220,12 @@ public class BuffAndAlert
         float  value;
         if (reduceDefense)
         {
-        	tempBuffBoost = (int)GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.REDUCE_CASTLE_DEF_CONST, (int)GameMain.unixtime());
+        	tempBuffBoost = GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.REDUCE_CASTLE_DEF_CONST, (int)GameMain.unixtime());
             value = boost.GetDefenseDebuff(GameMain.unixtime()) + tempBuffBoost;
         }
         else
         {
-        	tempBuffBoost = (int)GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.REDUCE_STAMINA_CONST, (int)GameMain.unixtime());
+        	tempBuffBoost = GloryBuff.GetTotalBoostByLegacyBuffId(ItemIds.REDUCE_STAMINA_CONST, (int)GameMain.unixtime());
             value = boost.GetAttackDebuff(GameMain.unixtime()) + tempBuffBoost;
         }
         return value;

@@ -84,7 +84,7 @@ public class BuffIcon : UIObject {
         if (posFortower == -1) return;
 
         Building.BuildingInfo buildinginfo = Building.instance().buildingInfo(posFortower, 14);
-        MenuMgr.getInstance().PushMenu("WatchTowerMenu", (object)buildinginfo);
+        MenuMgr.getInstance().PushMenu("WatchTowerMenu", buildinginfo);
         (MenuMgr.instance.GetMenu( "WatchTowerMenu" ) as Menu).SendMenuMessage( "SelectTab", 1 );
     }
     private void handleClick(){

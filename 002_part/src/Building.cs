@@ -123,7 +123,7 @@ public class Building {
 		
 		bool bRet = false;
 		
-		object[] arr = (object[])fortress.Global.GetObjectValues(game_player_seed["boatPositions"]);
+		object[] arr = fortress.Global.GetObjectValues(game_player_seed["boatPositions"]);
 		
 		if(arr != null && arr.Length > 0){
 			foreach(object n in arr){
@@ -149,8 +149,8 @@ public class Building {
 		HashObject bseed = seed["buildings"]["city" + cityId]["pos" + slotId];
 		// With no seed entry the slot is unbuilt, so the caller's type id is used and the level is
 		// 0.
-		buildingInfo.typeId = (bseed == null) ? newBuildingTypeId : (int)(bseed[fortress.Global.ap + 0].INT32());  
-		buildingInfo.curLevel = (bseed == null) ? 0 : (int)(bseed[fortress.Global.ap + 1].INT32());
+		buildingInfo.typeId = (bseed == null) ? newBuildingTypeId : bseed[fortress.Global.ap + 0].INT32();  
+		buildingInfo.curLevel = (bseed == null) ? 0 : bseed[fortress.Global.ap + 1].INT32();
 		// Rank is the level divided by three, rounded up, with a floor of 1: level 0 gives 1,
 		// level 4 gives 2, level 9 gives 3.
 		buildingInfo.buildingRank = (int)Mathf.Max(Mathf.Ceil(buildingInfo.curLevel / 3f), 1);
@@ -856,7 +856,7 @@ public class Building {
         {
 			return false;
 		}
-		object[] buildings = (object[])fortress.Global.GetObjectValues(seed["buildings"]["city" + cityId ]);
+		object[] buildings = fortress.Global.GetObjectValues(seed["buildings"]["city" + cityId ]);
 		for(int i = 0;i < buildings.Length;i++){
 			if(buildings[i] != null  && (buildings[i] as HashObject)[fortress.Global.ap + 0].INT32() == type){
 				return true;
@@ -870,7 +870,7 @@ public class Building {
 	/// field.
 	/// </summary>
 	public virtual HashObject getBuildingObjById(String cityId,int bid){		
-		object[] cityBuilding = (object[])fortress.Global.GetObjectValues(seed["buildings"][ cityId ]);
+		object[] cityBuilding = fortress.Global.GetObjectValues(seed["buildings"][ cityId ]);
 		for(int i =0 ; i < cityBuilding.Length; i++) { 
 			if(cityBuilding[i] != null && (cityBuilding[i] as HashObject)[fortress.Global.ap + 3].INT32() == bid){
 				return ( (cityBuilding[i]) as HashObject);

@@ -404,7 +404,7 @@ public class ChestDetail : PopMenu
     {
         InventoryInfo data = null;
         UnityScript.Lang.Array itemDatas = new UnityScript.Lang.Array();
-        for (int i = 0, size = ((ChestContentInfo[])dropList).Length; i < size; i++)
+        for (int i = 0, size = dropList.Length; i < size; i++)
         {
 
             data = new InventoryInfo();

@@ -311,7 +311,7 @@ public class ComingAttackDetail : SubMenu {
             attackInfo.timeRemaining = 0;
             return;
         }
-        attackInfo = info as AttackInfo;
+        attackInfo = info;
     }
 
     public override void Clear()

@@ -209,7 +209,7 @@ public class CreatBuilding : Menu
         Building.BuildingInfo info = null;
         foreach (Building.BuildingInfo item in bd_list)
         {
-            info = (Building.BuildingInfo)item;
+            info = item;
             if (info.typeId == typeId)
             {
                 this.gotoStandardBuilding(info);
