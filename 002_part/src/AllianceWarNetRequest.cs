@@ -44,10 +44,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			// castle data, with both flags false, instead of an error popup.
 			if (Global.INT32(errCode) == 132)
 			{
-				AlliWarDataClass.CastleData castleData2 = new AlliWarDataClass.CastleData();
-				castleData2.isHaveAlliance = false;
-				castleData2.isHaveCastle = false;
-				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqCastleInfo(castleData2);
+				AlliWarDataClass.CastleData noAllianceData = new AlliWarDataClass.CastleData();
+				noAllianceData.isHaveAlliance = false;
+				noAllianceData.isHaveCastle = false;
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqCastleInfo(noAllianceData);
 			}
 			else
 			{
@@ -79,18 +79,18 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				if (!RuntimeServices.EqualityOperator(hashObject["siege"], null) && !hashObject["siege"].IsEmpty)
 				{
 					siegeData.siegeIsValid = true;
-					HashObject hashObject2 = hashObject["siege"];
-					siegeData.siegeFromXCoord = Global.INT32(hashObject2["fromXCoord"]);
-					siegeData.siegeFromYCoord = Global.INT32(hashObject2["fromYCoord"]);
-					siegeData.siegeAttackXCoord = Global.INT32(hashObject2["toXCoord"]);
-					siegeData.siegeAttackYCoord = Global.INT32(hashObject2["toYCoord"]);
-					siegeData.siegeAttackCityName = Global.ToString(hashObject2["defendCityName"]);
-					siegeData.siegeStartTime = Global.INT64(hashObject2["siegeBeginTS"]);
-					siegeData.siegeEndTime = Global.INT64(hashObject2["siegeEndTS"]);
-					siegeData.siegeMarchEndTime = Global.INT64(hashObject2["marchedEtaTS"]);
-					siegeData.siegeSlot = Global.INT32(hashObject2["siegeSlot"]);
-					siegeData.siegeCnt = Global.INT32(hashObject2["aVehicleNum"]);
-					siegeData.siegeCntAddTime = Global.INT32(hashObject2["aVehicleNextUT"]);
+					HashObject siegeHash = hashObject["siege"];
+					siegeData.siegeFromXCoord = Global.INT32(siegeHash["fromXCoord"]);
+					siegeData.siegeFromYCoord = Global.INT32(siegeHash["fromYCoord"]);
+					siegeData.siegeAttackXCoord = Global.INT32(siegeHash["toXCoord"]);
+					siegeData.siegeAttackYCoord = Global.INT32(siegeHash["toYCoord"]);
+					siegeData.siegeAttackCityName = Global.ToString(siegeHash["defendCityName"]);
+					siegeData.siegeStartTime = Global.INT64(siegeHash["siegeBeginTS"]);
+					siegeData.siegeEndTime = Global.INT64(siegeHash["siegeEndTS"]);
+					siegeData.siegeMarchEndTime = Global.INT64(siegeHash["marchedEtaTS"]);
+					siegeData.siegeSlot = Global.INT32(siegeHash["siegeSlot"]);
+					siegeData.siegeCnt = Global.INT32(siegeHash["aVehicleNum"]);
+					siegeData.siegeCntAddTime = Global.INT32(siegeHash["aVehicleNextUT"]);
 				}
 				else
 				{
@@ -526,8 +526,8 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			// record so its view still updates.
 			if (RuntimeServices.EqualityOperator(errCode, "132"))
 			{
-				AlliWarDataClass.PersonalHonorData personalHonorData2 = new AlliWarDataClass.PersonalHonorData();
-				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqPersonalHonor(personalHonorData2);
+				AlliWarDataClass.PersonalHonorData emptyHonorData = new AlliWarDataClass.PersonalHonorData();
+				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqPersonalHonor(emptyHonorData);
 			}
 			else
 			{
