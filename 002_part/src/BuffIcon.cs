@@ -80,10 +80,10 @@ public class BuffIcon : UIObject {
     private void handleClickAlert(){
         // Building type 14 is looked up as the watch tower; a result of -1 means none exists and
         // the click does nothing.
-        int posFortower = Building.instance().getPositionForType(14);
+        int posFortower = Building.instance().getPositionForType(Constant.Building.WATCH_TOWER);
         if (posFortower == -1) return;
 
-        Building.BuildingInfo buildinginfo = Building.instance().buildingInfo(posFortower, 14);
+        Building.BuildingInfo buildinginfo = Building.instance().buildingInfo(posFortower, Constant.Building.WATCH_TOWER);
         MenuMgr.getInstance().PushMenu("WatchTowerMenu", buildinginfo);
         (MenuMgr.instance.GetMenu( "WatchTowerMenu" ) as Menu).SendMenuMessage( "SelectTab", 1 );
     }
