@@ -1430,7 +1430,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 	private string timeFormat (long ut)
 	{
 		// TimeSpan counts in 100-nanosecond ticks, so seconds are multiplied by 10,000,000.
-		TimeSpan ts = new TimeSpan (ut * 10000000);
+		TimeSpan ts = new TimeSpan (ut * TimeSpan.TicksPerSecond);
 		int hour = Mathf.FloorToInt ((float)ts.TotalHours);
 		// Over an hour only hours and minutes show; under a minute only seconds; zero gives an
 		// empty string. 3725 seconds gives "1h2m", 75 gives "1m15s".
