@@ -278,36 +278,36 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		// Seconds left until arrival. It is negative once endTime has passed. Example: endTime
 		// 1000 at clock 990.5 leaves 9.5.
-		double num3 = (double)mvo.endTime - timeRemainingMS;
+		double secondsLeft = (double)mvo.endTime - timeRemainingMS;
 		if (!m_b3d)
 		{
 			// Tiles per second along each axis. Example: going from (10,20) to (30,20) with needed
 			// 40 gives 0.5 on x. With 9.5 s left, x = 30 - 4.75 = 25.25. When needed is 0, the
 			// division gives infinity or NaN.
 			Vector2 vector7 = new Vector2((vector2.x - vector.x) / global::fortress.Global.FLOAT(mvo.needed), (vector2.y - vector.y) / global::fortress.Global.FLOAT(mvo.needed));
-			float num4 = vector2.x;
-			float num5 = vector2.y;
-			if (num3 >= 0.0)
+			float markerTileX = vector2.x;
+			float markerTileY = vector2.y;
+			if (secondsLeft >= 0.0)
 			{
-				num4 = (float)((double)vector2.x - num3 * (double)vector7.x);
-				num5 = (float)((double)vector2.y - num3 * (double)vector7.y);
+				markerTileX = (float)((double)vector2.x - secondsLeft * (double)vector7.x);
+				markerTileY = (float)((double)vector2.y - secondsLeft * (double)vector7.y);
 			}
 			if (mvo.marchStatus == 5)
 			{
-				num4 = vector2.x;
-				num5 = vector2.y;
+				markerTileX = vector2.x;
+				markerTileY = vector2.y;
 			}
 			// Tile to world position: x = xOrg + width * (tile - 1), and z = yOrg - height * (tile
 			// - 1) + moveObjOffset.
-			float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (num4 - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
+			float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (markerTileX - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
 			Vector3 vector8 = mapMoveAnim.transform.position;
-			float num7 = (vector8.z = yOrg - tileWorldHeight * (num5 - 1f) + moveObjOffset);
+			float num7 = (vector8.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
 			Vector3 vector9 = (mapMoveAnim.transform.position = vector8);
 		}
 		else
 		{
-			mapMoveAnim.UpdateAnim(num3, mvo.needed);
-			mapMoveLineCurve.CalcDistance((float)num3);
+			mapMoveAnim.UpdateAnim(secondsLeft, mvo.needed);
+			mapMoveLineCurve.CalcDistance((float)secondsLeft);
 		}
 		if (!m_b3d)
 		{
@@ -343,20 +343,20 @@ public class MapMoveAnimMgr : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool isNewSecond = false;
 		// True once per new whole second. Only those frames clear out marches that have gone.
 		// Between them the clock is only advanced by frame time.
 		if (GameMain.unixtime() > lastUnixTime)
 		{
 			lastUnixTime = GameMain.unixtime();
 			timeRemainingMS = GameMain.unixtime();
-			flag = true;
+			isNewSecond = true;
 		}
 		timeRemainingMS += Time.deltaTime;
 		for (int i = 0; i < GameMain.instance().getCitiesNumber(); i++)
 		{
 			curMovementList = RallyPoint.instance().getMoveMentList(global::fortress.Global.INT32(cityIdArray[i]));
-			if (flag)
+			if (isNewSecond)
 			{
 				mapMoveAnimMgr.checkUpdateObjList(i);
 			}
@@ -509,27 +509,27 @@ public class MapMoveAnimMgr : MonoBehaviour
 					mapMoveAnimMgr.deactiveObj(marchVO.marchId);
 					break;
 				}
-				double num3 = (double)marchVO.endTime - timeRemainingMS;
+				double secondsLeft = (double)marchVO.endTime - timeRemainingMS;
 				if (!m_b3d)
 				{
 					Vector2 vector6 = new Vector2((vector2.x - vector.x) / global::fortress.Global.FLOAT(marchVO.needed), (vector2.y - vector.y) / global::fortress.Global.FLOAT(marchVO.needed));
-					float num4 = vector2.x;
-					float num5 = vector2.y;
-					if (num3 >= 0.0)
+					float markerTileX = vector2.x;
+					float markerTileY = vector2.y;
+					if (secondsLeft >= 0.0)
 					{
-						num4 = (float)((double)vector2.x - num3 * (double)vector6.x);
-						num5 = (float)((double)vector2.y - num3 * (double)vector6.y);
+						markerTileX = (float)((double)vector2.x - secondsLeft * (double)vector6.x);
+						markerTileY = (float)((double)vector2.y - secondsLeft * (double)vector6.y);
 					}
 					// In statuses 10, 2 and 5 the marker stays on the destination tile, whatever
 					// time is left.
 					if (marchVO.marchStatus == 10 || marchVO.marchStatus == 2 || marchVO.marchStatus == 5)
 					{
-						num4 = vector2.x;
-						num5 = vector2.y;
+						markerTileX = vector2.x;
+						markerTileY = vector2.y;
 					}
-					float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (num4 - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
+					float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (markerTileX - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
 					Vector3 vector7 = mapMoveAnim.transform.position;
-					float num7 = (vector7.z = yOrg - tileWorldHeight * (num5 - 1f) + moveObjOffset);
+					float num7 = (vector7.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
 					Vector3 vector8 = (mapMoveAnim.transform.position = vector7);
 					// Status 10 lifts the marker to height 3.11.
 					if (marchVO.marchStatus == 10)
@@ -541,8 +541,8 @@ public class MapMoveAnimMgr : MonoBehaviour
 				}
 				else
 				{
-					mapMoveAnim.UpdateAnim(num3, marchVO.needed);
-					mapMoveLineCurve.CalcDistance((float)num3);
+					mapMoveAnim.UpdateAnim(secondsLeft, marchVO.needed);
+					mapMoveLineCurve.CalcDistance((float)secondsLeft);
 				}
 				if (!m_b3d)
 				{
@@ -551,7 +551,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				}
 			}
 		}
-		if (flag)
+		if (isNewSecond)
 		{
 			mapMoveAnimMgr.RemoveUnExistObjs(array);
 		}
@@ -583,11 +583,11 @@ public class MapMoveAnimMgr : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
 		while (enumerator.MoveNext())
 		{
-			int num = RuntimeServices.UnboxInt32(enumerator.Current);
-			if (!_Global.IsValueInArray(existMarchIds, num))
+			int marchId = RuntimeServices.UnboxInt32(enumerator.Current);
+			if (!_Global.IsValueInArray(existMarchIds, marchId))
 			{
-				mapMoveAnimMgr.delObj(num);
-				UnityRuntimeServices.Update(enumerator, num);
+				mapMoveAnimMgr.delObj(marchId);
+				UnityRuntimeServices.Update(enumerator, marchId);
 			}
 		}
 	}
@@ -608,39 +608,39 @@ public class MapMoveAnimMgr : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
 		while (enumerator.MoveNext())
 		{
-			int num = RuntimeServices.UnboxInt32(enumerator.Current);
+			int markerId = RuntimeServices.UnboxInt32(enumerator.Current);
 			if (curMovementList.length == 0)
 			{
-				int num2 = global::fortress.Global.INT32(cityIdArray[index]);
-				if (RuntimeServices.EqualityOperator(MarchIdsToCity[num], num2))
+				int cityId = global::fortress.Global.INT32(cityIdArray[index]);
+				if (RuntimeServices.EqualityOperator(MarchIdsToCity[markerId], cityId))
 				{
-					mapMoveAnimMgr.delObj(num);
-					UnityRuntimeServices.Update(enumerator, num);
+					mapMoveAnimMgr.delObj(markerId);
+					UnityRuntimeServices.Update(enumerator, markerId);
 				}
 			}
 			else
 			{
-				bool flag = true;
+				bool isAbsent = true;
 				for (int i = 0; i < curMovementList.length; i++)
 				{
 					int marchId = (curMovementList[i] as MarchVO).marchId;
 					int fromCityId = (curMovementList[i] as MarchVO).fromCityId;
 					// A march from another city in the list stops the check for this marker, and
 					// the marker is kept.
-					if (!RuntimeServices.EqualityOperator(fromCityId, MarchIdsToCity[num]))
+					if (!RuntimeServices.EqualityOperator(fromCityId, MarchIdsToCity[markerId]))
 					{
-						flag = false;
+						isAbsent = false;
 						break;
 					}
-					if ((curMovementList[i] as MarchVO).marchId == num)
+					if ((curMovementList[i] as MarchVO).marchId == markerId)
 					{
-						flag = false;
+						isAbsent = false;
 					}
 				}
-				if (flag)
+				if (isAbsent)
 				{
-					mapMoveAnimMgr.delObj(num);
-					UnityRuntimeServices.Update(enumerator, num);
+					mapMoveAnimMgr.delObj(markerId);
+					UnityRuntimeServices.Update(enumerator, markerId);
 					break;
 				}
 			}
@@ -655,7 +655,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		GameObject gameObject = null;
 		Vector2 vector = new Vector2(0f, 0f);
-		float num = 0f;
+		float lineLength = 0f;
 		Vector2 vector2 = new Vector2(0f, 0f);
 		if (m_b3d)
 		{
@@ -665,8 +665,8 @@ public class MapMoveAnimMgr : MonoBehaviour
 			// per 50 units of length.
 			vector = new Vector2(xOrg + (float)mvo.toXCoord * tileWorldWidth, yOrg - (float)mvo.toYCoord * tileWorldHeight);
 			gameObject.transform.position = new Vector3((vector.x + coor.x) / 2f, 3f, (vector.y + coor.y) / 2f);
-			num = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
-			gameObject.transform.localScale = new Vector3(num, 1f, 40f);
+			lineLength = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
+			gameObject.transform.localScale = new Vector3(lineLength, 1f, 40f);
 			Vector3 localScale = gameObject.transform.localScale;
 			vector2 = new Vector2(global::fortress.Global.FLOAT(localScale.x / 50f), 1f);
 		}
@@ -680,8 +680,8 @@ public class MapMoveAnimMgr : MonoBehaviour
 				// going out or coming back. Its texture repeats once per 23 units of length.
 				vector = new Vector2(xOrg + (float)(mvo.toXCoord - 1) * tileWorldWidth, yOrg - (float)(mvo.toYCoord - 1) * tileWorldHeight);
 				gameObject.transform.position = new Vector3((vector.x + coor.x) / 2f, 3.02f, (vector.y + coor.y) / 2f);
-				num = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
-				gameObject.transform.localScale = new Vector3(num, 1f, 15f);
+				lineLength = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
+				gameObject.transform.localScale = new Vector3(lineLength, 1f, 15f);
 				Vector3 localScale2 = gameObject.transform.localScale;
 				vector2 = new Vector2(global::fortress.Global.FLOAT(localScale2.x / 23f), 1f);
 			}
@@ -693,7 +693,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Creates the marker and line for a march once. Its world length num is the distance between
+	/// Creates the marker and line for a march once. Its world length worldLength is the distance between
 	/// the start and destination tiles, scaled by tile width and height. Example: a 3 by 4 tile
 	/// move on 1 by 1 tiles gives 5.
 	/// </summary>
@@ -709,7 +709,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 			vector = new Vector2(mvo.fromXCoord, mvo.fromYCoord);
 		}
 		Vector2 vector2 = new Vector2(mvo.toXCoord, mvo.toYCoord);
-		float num = Mathf.Sqrt(Mathf.Pow(tileWorldHeight * ((float)mvo.toYCoord - vector.y), 2f) + Mathf.Pow(tileWorldWidth * ((float)mvo.toXCoord - vector.x), 2f));
+		float worldLength = Mathf.Sqrt(Mathf.Pow(tileWorldHeight * ((float)mvo.toYCoord - vector.y), 2f) + Mathf.Pow(tileWorldWidth * ((float)mvo.toXCoord - vector.x), 2f));
 		// Adding the same key twice would throw. The MoveObjDic check above ensures that only new
 		// ids reach this line.
 		MarchIdsToCity.Add(mvo.marchId, mvo.fromCityId);
@@ -752,21 +752,21 @@ public class MapMoveAnimMgr : MonoBehaviour
 		component.setTileWH(tileWorldWidth, tileWorldHeight);
 		if (m_b3d)
 		{
-			component.InitMoveLine(num);
+			component.InitMoveLine(worldLength);
 		}
 		MoveObjDic.Add(mvo.marchId, component);
-		GameObject gameObject2 = null;
+		GameObject lineObject = null;
 		MapMoveLineCurve component2 = null;
 		if (m_b3d)
 		{
-			gameObject2 = UnityEngine.Object.Instantiate(m_marchLine3D) as GameObject;
+			lineObject = UnityEngine.Object.Instantiate(m_marchLine3D) as GameObject;
 			Vector3 vector3 = new Vector3(0f, 0.1f, 0f);
-			Vector3 vector4 = new Vector3(num, 0.1f, 0f);
+			Vector3 vector4 = new Vector3(worldLength, 0.1f, 0f);
 			Vector3 vector5 = new Vector3(1f, 4f, 0f);
-			Vector3 vector6 = new Vector3(num - 1f, 4f, 0f);
-			component2 = gameObject2.GetComponent<MapMoveLineCurve>();
+			Vector3 vector6 = new Vector3(worldLength - 1f, 4f, 0f);
+			component2 = lineObject.GetComponent<MapMoveLineCurve>();
 			Debug.Log("MapMoveAnimMgr.AddObj + " + mvo.marchType + "|" + mvo.marchId);
-			component2.InitMarchLine(vector3, vector4, vector5, vector6, num, mvo.marchId, mvo.marchType);
+			component2.InitMarchLine(vector3, vector4, vector5, vector6, worldLength, mvo.marchId, mvo.marchType);
 			Vector3 newVec = new Vector3(tileWorldWidth * vector.x, 0f, (0f - tileWorldHeight) * vector.y);
 			component2.SetLinePos(newVec);
 			component2.SetStartPos(vector.x, vector.y);
@@ -777,65 +777,65 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		else
 		{
-			gameObject2 = UnityEngine.Object.Instantiate(lineObjPrefab) as GameObject;
-			MapMoveLineAnim component3 = gameObject2.GetComponent<MapMoveLineAnim>();
+			lineObject = UnityEngine.Object.Instantiate(lineObjPrefab) as GameObject;
+			MapMoveLineAnim component3 = lineObject.GetComponent<MapMoveLineAnim>();
 			component3.setMarchid(mvo.marchId);
 			component3.setAttackFlag(mvo.marchType == 4);
 			// The 2D line starts at the tile midpoint, scaled to 50 * length. It is then moved 0.2
 			// of a tile along the march direction.
-			gameObject2.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(vector.x + vector2.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(vector.y + vector2.y) / 2f - 1f));
-			gameObject2.transform.localScale = new Vector3(50f * num, 1f, 15f);
+			lineObject.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(vector.x + vector2.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(vector.y + vector2.y) / 2f - 1f));
+			lineObject.transform.localScale = new Vector3(50f * worldLength, 1f, 15f);
 			lineObj2DDic.Add(mvo.marchId, component3);
 		}
 		Vector2 vector7 = new Vector2(vector2.x - vector.x, vector2.y - vector.y);
 		vector7.Normalize();
 		if (!m_b3d)
 		{
-			gameObject2.transform.Translate(vector7.x * tileWorldWidth * 0.2f, 0f, (0f - vector7.y) * tileWorldHeight * 0.2f);
+			lineObject.transform.Translate(vector7.x * tileWorldWidth * 0.2f, 0f, (0f - vector7.y) * tileWorldHeight * 0.2f);
 		}
 		// Angles come from atan2 of the world offsets, and 57.29578 converts radians to degrees.
 		// The 2D line adds 180 degrees when heading toward smaller x, so the texture faces the
 		// direction of travel.
 		if ((float)mvo.toXCoord > vector.x)
 		{
-			int num2 = 0;
+			int rollAngle = 0;
 			if (!m_b3d)
 			{
-				num2 = 180;
-				gameObject2.transform.localRotation = Quaternion.identity;
+				rollAngle = 180;
+				lineObject.transform.localRotation = Quaternion.identity;
 			}
 			if ((float)mvo.toYCoord > vector.y)
 			{
 				if (m_b3d)
 				{
-					Vector3 angles = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+					Vector3 angles = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 					component2.RotateLine(angles);
 				}
 				else
 				{
-					gameObject2.transform.Rotate(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+					lineObject.transform.Rotate(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 				}
 			}
 			else if (m_b3d)
 			{
-				Vector3 angles2 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+				Vector3 angles2 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 				component2.RotateLine(angles2);
 			}
 			else
 			{
-				gameObject2.transform.Rotate(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+				lineObject.transform.Rotate(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 			}
 		}
 		else
 		{
-			int num2 = 0;
+			int rollAngle = 0;
 			if (m_b3d)
 			{
-				num2 = 180;
+				rollAngle = 180;
 			}
 			if (!m_b3d)
 			{
-				gameObject2.transform.localRotation = Quaternion.identity;
+				lineObject.transform.localRotation = Quaternion.identity;
 			}
 			if ((float)mvo.toYCoord > vector.y)
 			{
@@ -846,7 +846,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				}
 				else
 				{
-					gameObject2.transform.Rotate(0f, 180f + Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+					lineObject.transform.Rotate(0f, 180f + Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 				}
 			}
 			else if (m_b3d)
@@ -856,16 +856,16 @@ public class MapMoveAnimMgr : MonoBehaviour
 			}
 			else
 			{
-				gameObject2.transform.Rotate(0f, 180f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, num2);
+				lineObject.transform.Rotate(0f, 180f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
 			}
 		}
 		Vector2 vector8 = new Vector2(0f, 0f);
 		if (!m_b3d)
 		{
-			Vector3 localScale = gameObject2.transform.localScale;
+			Vector3 localScale = lineObject.transform.localScale;
 			// The repeat count is cut to a whole number, unlike in UpdateLinePos.
 			vector8 = new Vector2(global::fortress.Global.INT32(localScale.x / 23f), 1f);
-			gameObject2.renderer.material.SetTextureScale("_MainTex", vector8);
+			lineObject.renderer.material.SetTextureScale("_MainTex", vector8);
 		}
 	}
 
@@ -889,9 +889,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		if (MoveObjDic.ContainsKey(marchId))
 		{
-			GameObject gameObject2 = MoveObjDic[marchId].gameObject;
+			GameObject markerObject = MoveObjDic[marchId].gameObject;
 			MarchIdsToCity.Remove(marchId);
-			UnityEngine.Object.Destroy(gameObject2);
+			UnityEngine.Object.Destroy(markerObject);
 			UnityEngine.Object.Destroy(gameObject);
 			MoveObjDic.Remove(marchId);
 		}
