@@ -73,7 +73,7 @@ public class MountPanel : UIObject
 	{
 		KnightInfoEquipItem.UIData uIData = data as KnightInfoEquipItem.UIData;
 		// Null data leaves both the item and the panels unchanged.
-		if (!RuntimeServices.EqualityOperator(data, (object)null))
+		if (!RuntimeServices.EqualityOperator(data, null))
 		{
 			item.SetUIData(data);
 			SetPanels(uIData.arm);
@@ -84,7 +84,7 @@ public class MountPanel : UIObject
 	{
 		item.OnPopOver();
 		// Unlike Init, Update and Draw, this tolerates a null panels array.
-		if (!RuntimeServices.EqualityOperator((object)panels, (object)null))
+		if (!RuntimeServices.EqualityOperator(panels, null))
 		{
 			for (int i = 0; i < UnityScript.Lang.Extensions.get_length((Array)panels); i++)
 			{
@@ -103,12 +103,12 @@ public class MountPanel : UIObject
 
 	public virtual void SetPanels(Arm arm)
 	{
-		if (!RuntimeServices.EqualityOperator((object)arm, (object)null))
+		if (!RuntimeServices.EqualityOperator(arm, null))
 		{
 			// Only as many skills as there are panels are shown; extra skills are dropped, and
 			// spare panels keep what they held.
-			int num = Mathf.Min(arm.Skills.Count, UnityScript.Lang.Extensions.get_length((Array)panels));
-			for (int i = 0; i < num; i++)
+			int shownCount = Mathf.Min(arm.Skills.Count, UnityScript.Lang.Extensions.get_length((Array)panels));
+			for (int i = 0; i < shownCount; i++)
 			{
 				panels[i].Skill = arm.Skills[i];
 				panels[i].Active = GearManager.Instance().IsReadyForMount(arm, arm.Skills[i]);

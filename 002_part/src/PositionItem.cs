@@ -47,20 +47,20 @@ public class PositionItem : ListItem
         this.icon.tile.spt = TextureMgr.instance().GeneralSpt();
         // Post ids above 10 map to avatar and flag tiles by subtracting 10, e.g. 13 gives "li3"
         // and "position3-2".
-        this.icon.tile.name = TextureConfig.instance().LoadTileNameFromSetting("li" + (_Global.INT32(table[(object)"positionId"]) - 10), TextureType.AVATOR);
+        this.icon.tile.name = TextureConfig.instance().LoadTileNameFromSetting("li" + (_Global.INT32(table["positionId"]) - 10), TextureType.AVATOR);
         this.flag.useTile = true;
         this.flag.tile.spt = TextureMgr.instance().ElseIconSpt();
-        this.flag.tile.name = "position" + (_Global.INT32(table[(object)"positionId"]) - 10) + "-2";
+        this.flag.tile.name = "position" + (_Global.INT32(table["positionId"]) - 10) + "-2";
         this.title.txt = Data.getArString("Common.Position") + ":";
-        this.titleContent.txt = _Global.GetString(table[(object)"position"]);
+        this.titleContent.txt = _Global.GetString(table["position"]);
         this.description.txt = Data.getArString("Common.Info") + ":";
-        this.descriptionContent.txt = _Global.GetString(table[(object)"info"]);
+        this.descriptionContent.txt = _Global.GetString(table["info"]);
         this.incumbent.txt = Data.getArString("Common.Incumbent") + ":";
-        this.incumbentContent.txt = _Global.GetString(table[(object)"incumbent"]);
+        this.incumbentContent.txt = _Global.GetString(table["incumbent"]);
         // A null or empty incumbent means the post is free, so the button offers assign; otherwise
         // unassign.
-        this.btnSelect.txt = ((table[(object)"incumbent"] == null) || (_Global.GetString(table[(object)"incumbent"]) == string.Empty)) ? Data.getArString("Common.Assign") : Data.getArString("Common.Unassign");
-        int pkid = _Global.INT32(table[(object)"kid"]);
+        this.btnSelect.txt = ((table["incumbent"] == null) || (_Global.GetString(table["incumbent"]) == string.Empty)) ? Data.getArString("Common.Assign") : Data.getArString("Common.Unassign");
+        int pkid = _Global.INT32(table["kid"]);
         num = 0;
         // A filled post shows that general's salary; an empty one shows the general salary rate.
         if (pkid > 0)
@@ -80,13 +80,13 @@ public class PositionItem : ListItem
             if (this.btnSelect.txt == Data.getArString("Common.Assign"))
             {
                 Hashtable info = new Hashtable();
-                info.Add("title", table[(object)"position"]);
-                info.Add("positionId", table[(object)"positionId"]);
+                info.Add("title", table["position"]);
+                info.Add("positionId", table["positionId"]);
                 MenuMgr.instance.PushMenu("AssignGeneralMenu", info, "trans_pop");
             }
             else
             {
-                fortress.General.instance().unassignKnight(RuntimeServices.UnboxInt32(table[(object)"positionId"]), pkid, new GeneralsCallable(delegate (object[] args)
+                fortress.General.instance().unassignKnight(RuntimeServices.UnboxInt32(table["positionId"]), pkid, new GeneralsCallable(delegate (object[] args)
                 {
                     MenuMgr.instance.PushMessage(Data.getArString("ToastMsg.General_UNASSIGNOK"));
                     (MenuMgr.instance.GetMenu("GeneralMenu") as GeneralMenu).positionList.SetData(fortress.General.instance().getLeaders());

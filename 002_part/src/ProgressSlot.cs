@@ -217,7 +217,7 @@ public class ProgressSlot : ListItem
 			string btnAction = this.element.btnAction;
 			if (btnAction == "RECALL")
 			{
-				MarchVO marchVO = (object)this.element as MarchVO;
+				MarchVO marchVO = this.element as MarchVO;
 				RallyPoint.instance().recall(marchVO.marchId, marchVO.marchType, marchVO.cityId, null);
 			}
 			else
