@@ -2836,7 +2836,7 @@ public partial class MainChrom : Menu
 
     public virtual void UpdateGearIcon()
     {
-        var flag = Fortress.Data.NewGear() > 0;
+        var hasNewGear = Fortress.Data.NewGear() > 0;
         HashObject seed = GameMain.instance().getSeed();
         var bGearMain = false;
 

@@ -266,13 +266,13 @@ public class MarchResourceItem2 : ListItem
 	public virtual string handlerInputDoneFunc(string input)
 	{
 		string str = Global.FilterStringToNumberStr(input);
-		string str2;
+		string acceptedText;
 		
 		if(str == string.Empty)
 		{
 			slider.SetCurValue(0);
 			valueChangedFunc(0L);
-			str2 = "0";
+			acceptedText = "0";
 		}
 		else
 		{
@@ -280,10 +280,10 @@ public class MarchResourceItem2 : ListItem
 			// uses the filtered form.
 			slider.SetCurValue(Global.INT64(input));
 			valueChangedFunc(Global.INT64(input));
-			str2 = input;
+			acceptedText = input;
 		}
 		
-		return str2;
+		return acceptedText;
 	}
 
     protected virtual IEnumerator ShowRedFrame()

@@ -368,22 +368,22 @@ using Array = UnityScript.Lang.Array;
 		newChapter.Draw();
 		lockPVE.Draw();
 	}
-	private void updateNum(int num)
+	private void updateNum(int energyCount)
 	{
 		// Values below 10 use one digit texture. Values from 10 to 99 put the units on EnergyNum1
 		// (right) and the tens on EnergyNum2 (left), e.g. 47 draws "4" then "7". Values of 100 or
 		// more leave the digits as they were.
-		if(num<10)
+		if(energyCount<10)
 		{
-			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+num);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+energyCount);
 			EnergyNum2.SetVisible(false);
 			EnergyNum3.SetVisible(false);
 			EnergyNum1.rect.x = 440.1f;
-		}else if(num<100)
+		}else if(energyCount<100)
 		{
-			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+num%10);
+			EnergyNum1.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+energyCount%10);
 			EnergyNum2.SetVisible(true);
-			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+num/10);
+			EnergyNum2.mystyle.normal.background = (Texture2D)TextureMgr.instance().LoadTexture("Textures/UI/icon/"+energyCount/10);
 			EnergyNum1.rect.x = 449.4f;
 			EnergyNum2.rect.x = 431.7f;
 		}
@@ -393,9 +393,9 @@ using Array = UnityScript.Lang.Array;
 		controller.u_Update();
 		PVEEnergy energy = PVEManager.instance().GetCurEnergy(0);
 		long leftTime = PVEManager.instance().getEnergyTimeRemaining(energy);
-		int num=energy.GetCurEnergy();
+		int energyCount=energy.GetCurEnergy();
 		if(showPVE)
-		updateNum(num);
+		updateNum(energyCount);
 		// While energy is below its limit, the countdown and the buy button show. A zero remaining
 		// time shows blank text.
 		if(!PVEManager.instance().isEnergyLimited(energy))

@@ -280,7 +280,7 @@ public class MoonDataPhase1
 					continue;
 				}
 				string text = null;
-				string text2 = null;
+				string countText = null;
 				IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(hashObject.Table);
 				while (enumerator.MoveNext())
 				{
@@ -291,12 +291,12 @@ public class MoonDataPhase1
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
 					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2, null))
 					{
-						text2 = hashObject2.Value.ToString();
+						countText = hashObject2.Value.ToString();
 					}
 				}
 				// An entry with an empty table still adds a reward, built from null strings.
 				long index = fortress.Global.INT64(text);
-				int value = fortress.Global.INT32(text2);
+				int value = fortress.Global.INT32(countText);
 				this.rewardCount.Add(value);
 				this.reward.Add(index);
 			}

@@ -38,20 +38,20 @@ public class MoonDataPhase2
 				{
 					continue;
 				}
-				int num2 = fortress.Global.INT32(hashObject["itemType"]);
+				int itemType = fortress.Global.INT32(hashObject["itemType"]);
 				// Item definitions are looked up under "i" plus the type; for example, itemType 5
 				// looks up "i5".
-				HashObject hashObject2 = item_info_DB[string.Concat("i", num2)];
+				HashObject hashObject2 = item_info_DB[string.Concat("i", itemType)];
 				// Only items whose definition has category 1 become rune items; all others are
 				// skipped.
 				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2["category"], null) && fortress.Global.INT32(hashObject2["category"]) == 1)
 				{
 					InventoryInfo inventoryInfo = new InventoryInfo();
-					inventoryInfo.id = num2;
+					inventoryInfo.id = itemType;
 					inventoryInfo.category = 1;
 					// The held quantity is read from the local inventory at sync time and is not
 					// updated afterwards.
-					inventoryInfo.quant = (int)MyItems.instance().countForItem(num2);
+					inventoryInfo.quant = (int)MyItems.instance().countForItem(itemType);
 					MoonRuneItem moonRuneItem = new MoonRuneItem();
 					moonRuneItem.SyncBaseAttr(inventoryInfo);
 					moonRuneItem.eventId = fortress.Global.INT32(hashObject["eventId"]);
@@ -88,17 +88,17 @@ public class MoonDataPhase2
 					}
 					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject["reward"], null))
 					{
-						UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(hashObject["reward"]);
+						UnityScript.Lang.Array rewards = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(hashObject["reward"]);
 						HashObject hashObject3 = null;
-						for (int j = 0; j < array2.length; j++)
+						for (int j = 0; j < rewards.length; j++)
 						{
-							hashObject3 = (array2[j] as HashObject);
+							hashObject3 = (rewards[j] as HashObject);
 							if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject3, null))
 							{
 								continue;
 							}
 							string text = null;
-							string text2 = null;
+							string countText = null;
 							IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(hashObject3.Table);
 							while (enumerator.MoveNext())
 							{
@@ -109,12 +109,12 @@ public class MoonDataPhase2
 								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
 								if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject4, null))
 								{
-									text2 = hashObject4.Value.ToString();
+									countText = hashObject4.Value.ToString();
 								}
 							}
 							long index = fortress.Global.INT64(text);
-							int value3 = fortress.Global.INT32(text2);
-							moonRuneItem.rewardCount.Add(value3);
+							int count = fortress.Global.INT32(countText);
+							moonRuneItem.rewardCount.Add(count);
 							moonRuneItem.reward.Add(index);
 						}
 					}

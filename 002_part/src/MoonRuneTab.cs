@@ -426,9 +426,9 @@ public class MoonRuneTab : UIObject, IEventHandler
     public virtual void Begin()
     {
         curState = ShowState.erasing;
-        int num = MoonDataPhase1.instance().InProc;
+        int inProc = MoonDataPhase1.instance().InProc;
         // InProc 2 means the daily rune is ready to claim, so its reveal opens at once.
-        if (num == 2)
+        if (inProc == 2)
             OnErasePhase1();
     }
 
@@ -462,8 +462,8 @@ public class MoonRuneTab : UIObject, IEventHandler
 
         phase1TitleBg.Draw();
         phase1Title.Draw();
-        int num = MoonDataPhase1.instance().InProc;
-        switch (num)
+        int inProc = MoonDataPhase1.instance().InProc;
+        switch (inProc)
         {
             case 0:
                 rewardName.Draw();
@@ -575,10 +575,10 @@ public class MoonRuneTab : UIObject, IEventHandler
 
     void UpdateMoonMove()
     {
-        int num = MoonDataPhase1.instance().InProc;
+        int inProc = MoonDataPhase1.instance().InProc;
         if (MoonMove != null)
         {
-            switch (num)
+            switch (inProc)
             {
                 case 0:
                     MoonMove.UpdateMove(0);
