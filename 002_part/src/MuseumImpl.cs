@@ -33,13 +33,13 @@ public class MuseumImpl : Museum
 		int i = 0;
 		for (int count = objectKeys.length; i < count; i++)
 		{
-			int num = Global.INT32(objectKeys[i]);
+			int itemId = Global.INT32(objectKeys[i]);
 			HashObject hashObject = result["reward"];
 			object o = objectKeys[i];
 			int amount = Global.INT32(hashObject[(o is string) ? (string)o : (string)RuntimeServices.Coerce(o, typeof(string))].Value);
-			if (!GearGDSCS.IsGear(num))
+			if (!GearGDSCS.IsGear(itemId))
 			{
-				MyItems.instance().AddItem(num, amount);
+				MyItems.instance().AddItem(itemId, amount);
 			}
 		}
 		// "rewardGear" is optional. Each entry becomes a new Arm flagged IsNew, and only entries
@@ -151,12 +151,12 @@ public class MuseumImpl : Museum
 	/// </summary>
 	private void UpdateRoundTowerIcon()
 	{
-		bool flag = false;
+		bool showIcon = false;
 		if (eventNum > 0)
 		{
-			flag = Building.instance().hasBuildingbyType(GameMain.instance().GetFirstCityId(), 20);
+			showIcon = Building.instance().hasBuildingbyType(GameMain.instance().GetFirstCityId(), 20);
 		}
-		MenuMgr.getInstance().MainChrom.setVisibleOfRoundTowerIcon(flag);
+		MenuMgr.getInstance().MainChrom.setVisibleOfRoundTowerIcon(showIcon);
 	}
 
 	/// <summary>
@@ -166,17 +166,17 @@ public class MuseumImpl : Museum
 	/// </summary>
 	private void UpdateDecoration(object towerType)
 	{
-		int num = default(int);
+		int eventCount = default(int);
 		int curCityId = GameMain.instance().getCurCityId();
 		if (RuntimeServices.EqualityOperator(towerType, 24))
 		{
-			num = laketownEventNum;
+			eventCount = laketownEventNum;
 		}
 		else
 		{
-			num = eventNum;
+			eventCount = eventNum;
 		}
-		if (num > 0)
+		if (eventCount > 0)
 		{
 			if (!Building.instance().hasBuildingbyType(curCityId, RuntimeServices.UnboxInt32(towerType)))
 			{
@@ -258,14 +258,14 @@ public class MuseumImpl : Museum
 			return;
 		}
 		EventEntity eventEntity = FindEventEntity(eventId);
-		bool flag = true;
+		bool showSuccess = true;
 		// A differing server batch count replaces the event's batch and suppresses the success
 		// message. The subtraction below then uses the new batch.
 		if ((object)result["batchCount"] != null && (object)eventEntity != null && Global.INT32(result["batchCount"]) != eventEntity.batch)
 		{
 			eventEntity.batch = Global.INT32(result["batchCount"]);
 			ErrorMgr.instance().PushError(string.Empty, string.Format(Data.getArString("SageTower.BulkExchange_Error"), eventEntity.batch));
-			flag = false;
+			showSuccess = false;
 		}
 		if ((object)result["reward"] != null)
 		{
@@ -306,7 +306,7 @@ public class MuseumImpl : Museum
 					}
 				}
 			}
-			if (flag)
+			if (showSuccess)
 			{
 				MenuMgr.instance.PushMessage(Data.getArString("Common.actionSucess"));
 			}
@@ -400,42 +400,42 @@ public class MuseumImpl : Museum
 					}
 				}
 				HashObject hashObject2 = result["data"]["categoryIcon"];
-				Hashtable hashtable = new Hashtable();
+				Hashtable categoriesByPosition = new Hashtable();
 				HashObject hashObject3 = result["data"]["events"];
 				HashObject hashObject4 = null;
 				ArtifactCategory artifactCategory = null;
-				int num2 = 0;
+				int maxPosition = 0;
 				for (int i = 0; i < hashObject3.Table.Count; i++)
 				{
 					hashObject4 = ((!(hashObject3[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)hashObject3[Global.ap + i.ToString()]));
-					int num3 = Global.INT32(hashObject4["category"]);
-					string text = "c" + num3;
+					int category = Global.INT32(hashObject4["category"]);
+					string text = "c" + category;
 					if (!RuntimeServices.EqualityOperator(hashObject[text], null))
 					{
-						int num4 = Global.INT32(hashObject[text]);
-						if (num4 > num2)
+						int position = Global.INT32(hashObject[text]);
+						if (position > maxPosition)
 						{
-							num2 = num4;
+							maxPosition = position;
 						}
 						// The first category seen at a position fixes its number and icon, and
 						// later categories at that position join it. The icon defaults to a single
 						// space.
-						artifactCategory = ((!(hashtable[Global.ap + num4.ToString()] is ArtifactCategory)) ? ((ArtifactCategory)null) : ((ArtifactCategory)hashtable[Global.ap + num4.ToString()]));
+						artifactCategory = ((!(categoriesByPosition[Global.ap + position.ToString()] is ArtifactCategory)) ? ((ArtifactCategory)null) : ((ArtifactCategory)categoriesByPosition[Global.ap + position.ToString()]));
 						if (RuntimeServices.EqualityOperator(artifactCategory, null))
 						{
 							artifactCategory = new ArtifactCategory();
-							artifactCategory.category = num3;
+							artifactCategory.category = category;
 							artifactCategory.iconName = " ";
 							if (!RuntimeServices.EqualityOperator(hashObject2, null) && !RuntimeServices.EqualityOperator(hashObject2[text], null))
 							{
 								artifactCategory.iconName = Global.ToString(hashObject2[text]);
 							}
-							hashtable[Global.ap + num4.ToString()] = artifactCategory;
+							categoriesByPosition[Global.ap + position.ToString()] = artifactCategory;
 						}
 						artifactCategory.AddArtifact(hashObject4);
 					}
 				}
-				foreach (DictionaryEntry item in hashtable)
+				foreach (DictionaryEntry item in categoriesByPosition)
 				{
 					ArtifactCategory artifactCategory2 = item.Value as ArtifactCategory;
 					if ((object)artifactCategory2 != null)
@@ -450,11 +450,11 @@ public class MuseumImpl : Museum
 					// Walks positions 0 to the highest seen and skips gaps. For example, positions
 					// 0, 2 and 5 give three entries.
 					num = 0;
-					while (num <= num2)
+					while (num <= maxPosition)
 					{
-						if (hashtable.ContainsKey(Global.ap + num))
+						if (categoriesByPosition.ContainsKey(Global.ap + num))
 						{
-							artifactArray.Push(hashtable[Global.ap + num]);
+							artifactArray.Push(categoriesByPosition[Global.ap + num]);
 						}
 						num++;
 					}

@@ -1185,11 +1185,11 @@ public class MyItems
 
 			HashObject seed = GameMain.instance ().getSeed ();
 
-			int num = 0;
+			int foodPerItem = 0;
 			// The per-item food amount comes from seed pearl_items. A missing entry counts as 0
 			// food, which can only give "cannot" when food is already at the cap.
 			if (null != seed ["pearl_items"] [id + string.Empty])
-				num = Convert.ToInt32(seed ["pearl_items"] [id + string.Empty].Value);
+				foodPerItem = Convert.ToInt32(seed ["pearl_items"] [id + string.Empty].Value);
 
 			// The stored cap is divided by 3600. For example, a stored 360000 gives foodMax 100.
 			int foodMax = (int)(fortress.Global.INT64(seed ["resources"] ["city" + cityId] ["rec7"] [fortress.Global.ap + 1]) / 3600);
@@ -1198,7 +1198,7 @@ public class MyItems
 			// amount.
 			if (foodAmount >= foodMax) {
 				useStatus = CANNOTUSEPEARL;
-			} else if (foodAmount + (num * count) > foodMax) {
+			} else if (foodAmount + (foodPerItem * count) > foodMax) {
 				useStatus = USEPEARLFULL;
 			}
 		}
@@ -1294,9 +1294,9 @@ public class MyItems
 		int useStatus = USECASTAR;
 		HashObject seed = GameMain.instance().getSeed();
 
-		int num = 0;
+		int castarPerItem = 0;
 		if(null != seed["castar_items"][itemId+string.Empty])
-			num = fortress.Global.INT32(seed["castar_items"][itemId+string.Empty]);
+			castarPerItem = fortress.Global.INT32(seed["castar_items"][itemId+string.Empty]);
 
 		// Example: cap 1000, value 950 and an item worth 100 gives 1050, which is over the cap, so
 		// the result is USECASTARFULL. At a value of 1000 the result is CANNOTUSECASTAR.
@@ -1305,7 +1305,7 @@ public class MyItems
 		if(castarValue >= castarCap){
 			useStatus = CANNOTUSECASTAR;
 		}
-		else if(castarValue + num > castarCap){
+		else if(castarValue + castarPerItem > castarCap){
 			useStatus = USECASTARFULL;
 		}
 		return useStatus;

@@ -58,40 +58,40 @@ public class NewFloatMessage : FloatMessage
 	}
 	public override void StartShow(string msg, Rect startPosition, Rect endPosition, float showTime, bool showImage, bool withSound, string sondFile)
 	{
-		int num;
+		int wrapWidth;
 		if (showImage)
 		{
 			// The wrap width leaves a margin on both sides, and also leaves room for the image
 			// when one is shown.
-			num = (int)(startPosition.width - 2f * this.margin - this.image.rect.width);
+			wrapWidth = (int)(startPosition.width - 2f * this.margin - this.image.rect.width);
 		}
 		else
 		{
-			num = (int)(startPosition.width - 2f * this.margin);
+			wrapWidth = (int)(startPosition.width - 2f * this.margin);
 		}
-		int num2 = (int)this.mystyle.CalcHeight(new GUIContent(msg), (float)num);
+		int textHeight = (int)this.mystyle.CalcHeight(new GUIContent(msg), (float)wrapWidth);
 		// True when the toast moves downward (it starts above where it ends).
-		bool flag = startPosition.y < endPosition.y;
+		bool movesDown = startPosition.y < endPosition.y;
 		// The box grows only when the text is taller than 160 minus both margins. With margin 10
 		// and text 170 high: 170 > 140, so the height becomes 190.
-		if (num2 > 160f - 2f * this.margin)
+		if (textHeight > 160f - 2f * this.margin)
 		{
-			int num3 = num2 + 2 * (int)this.margin;
-			if (flag)
+			int boxHeight = textHeight + 2 * (int)this.margin;
+			if (movesDown)
 			{
 				// Moving downward, the end y is pushed down by the amount the box grew.
-				endPosition.y += (float)num3 - startPosition.height;
-				startPosition.height = (float)num3;
+				endPosition.y += (float)boxHeight - startPosition.height;
+				startPosition.height = (float)boxHeight;
 				endPosition.height = startPosition.height;
 			}
 			else
 			{
 				// Moving upward, both y values rise by the growth, so the bottom edge stays where
 				// it was.
-				endPosition.y -= (float)num3 - endPosition.height;
-				startPosition.y -= (float)num3 - startPosition.height;
-				startPosition.height = (float)num3;
-				endPosition.height += (float)num3 - endPosition.height;
+				endPosition.y -= (float)boxHeight - endPosition.height;
+				startPosition.y -= (float)boxHeight - startPosition.height;
+				startPosition.height = (float)boxHeight;
+				endPosition.height += (float)boxHeight - endPosition.height;
 			}
 		}
 		this.rect = startPosition;

@@ -235,9 +235,9 @@ public class PVEBuyKeyMenu : PopMenu
             PVEMap map = PVEManager.instance().getPreMap(mapID,GetCampaignType());
             map.curKeys = Global.INT32(result["collected_keys"].Value);
             MyItems.instance().subtractItem(MASTERKEY_ID);
-            long num = MyItems.instance().countForItem(MASTERKEY_ID);
-            lblMasterKeyNum.txt = Data.getArString("Common.Owned") + ": " + num;
-            if(num == 0)
+            long ownedCount = MyItems.instance().countForItem(MASTERKEY_ID);
+            lblMasterKeyNum.txt = Data.getArString("Common.Owned") + ": " + ownedCount;
+            if(ownedCount == 0)
                 btnUseMaster.changeToGrey();
             UpdateMenu(MASTERKEY_ID);
         }
@@ -249,9 +249,9 @@ public class PVEBuyKeyMenu : PopMenu
             PVEMap map = PVEManager.instance().getPreMap(mapID,GetCampaignType());
             map.curKeys = Global.INT32(result["collected_keys"].Value);
             MyItems.instance().subtractItem(FRAGKEY_ID);
-            long num = MyItems.instance().countForItem(FRAGKEY_ID);
-            lblKeyFragNum.txt = Data.getArString("Common.Owned") + ": " + num;
-            if(num == 0)
+            long ownedCount = MyItems.instance().countForItem(FRAGKEY_ID);
+            lblKeyFragNum.txt = Data.getArString("Common.Owned") + ": " + ownedCount;
+            if(ownedCount == 0)
                 btnUseFrag.changeToGrey();
             UpdateMenu(FRAGKEY_ID);
         }

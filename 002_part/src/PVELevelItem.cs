@@ -721,14 +721,14 @@ public class PVELevelItem : SimpleUIObj
 	}
 
 	protected virtual void OnAllianceBoss() {
-		long num;
+		long campaignNumber;
 		// Integer division gives the campaign number, for example Id 12005 becomes 12.
-		num = m_data.Id / 1000;
+		campaignNumber = m_data.Id / 1000;
 		CampaignMenu menu = MenuMgr.instance.getMenu ("CampaignMenu") as CampaignMenu;
 		if (menu != null)
-				menu.popAllianceMenu (num,m_data.CampaignType);
+				menu.popAllianceMenu (campaignNumber,m_data.CampaignType);
 		else
-				MenuMgr.instance.PushMenu ("CampaignMenu", num, "trans_immediate");
+				MenuMgr.instance.PushMenu ("CampaignMenu", campaignNumber, "trans_immediate");
 	}
 
 	protected virtual void OnMarchMenu()

@@ -507,8 +507,8 @@ public class PVEUnlock : UIObject
 			for (int k = 0; k < clouds.length; k++)
 			{
 				Texture background = (clouds[k] as Label).mystyle.normal.background;
-				Rect value2 = new Rect(cPosX[k], cPosY[k], background.width, background.height);
-				cRects.Add(value2);
+				Rect cloudRect = new Rect(cPosX[k], cPosY[k], background.width, background.height);
+				cRects.Add(cloudRect);
 			}
 		}
 		Con_Txt.SetVisible(true);

@@ -38,19 +38,19 @@ public class PageItem : ListItem
 	/// </summary>
 	public virtual AllianceBossItem GetSelectBoss(object bossID)
 	{
-		int num = 0;
+		int index = 0;
 		AllianceBossItem result;
 		while (true)
 		{
-			if (num < itemList.items.length)
+			if (index < itemList.items.length)
 			{
-				AllianceBossItem allianceBossItem = itemList.items[num] as AllianceBossItem;
+				AllianceBossItem allianceBossItem = itemList.items[index] as AllianceBossItem;
 				if (RuntimeServices.EqualityOperator(allianceBossItem.bossTrueID, bossID))
 				{
 					result = allianceBossItem;
 					break;
 				}
-				num++;
+				index++;
 				continue;
 			}
 			result = null;

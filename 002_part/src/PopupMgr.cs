@@ -92,9 +92,9 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
         get { return _isLockScreen; }
     }
 
-    public virtual void SetisLockScreen(bool flag)
+    public virtual void SetisLockScreen(bool isLock)
     {
-        _isLockScreen = flag;
+        _isLockScreen = isLock;
     }
 
     public virtual void SetCanPopWindow(bool val)
@@ -273,12 +273,12 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
 
         // A missing flag counts as 0. A flag of 2 forces the update, 1 offers it, and 0 does
         // nothing.
-        int flag = seed[POINT_UPGRADE_FLAG] == null ? 0 : Global.INT32(seed[POINT_UPGRADE_FLAG]);
-        if (flag >= PopupMgr.UPDATE_STATE_MAY)
+        int updateState = seed[POINT_UPGRADE_FLAG] == null ? 0 : Global.INT32(seed[POINT_UPGRADE_FLAG]);
+        if (updateState >= PopupMgr.UPDATE_STATE_MAY)
         {
             string url_str = seed[POINT_UPGRADE_URL].Value as string;
             string version_str = seed[POINT_UPGRADE_VERSION].Value as string;
-            if (flag == UPDATE_STATE_FORCE)
+            if (updateState == UPDATE_STATE_FORCE)
             {
                 canPopWindow = true;
                 popupStack.clear();
@@ -293,7 +293,7 @@ public class PopupMgr : SingletonMonoBehaviour<PopupMgr>
                 openWindow(curWindowInfor);
                 return true;
             }
-            else if (flag == UPDATE_STATE_MAY)
+            else if (updateState == UPDATE_STATE_MAY)
             {
                 Hash obj = new Hash();
                 obj.Add("type", PopupMgr.NORMAL_UPDATE);
