@@ -38,22 +38,22 @@ public class ProgressSlot : ListItem
 	{
 		// A slot with no element counts as removable; the flag is read only when an element
 		// exists.
-		bool flag = this.element == null;
-		if (!flag)
+		bool removable = this.element == null;
+		if (!removable)
 		{
-			flag = this.element.willBeRemoveFromBar;
+			removable = this.element.willBeRemoveFromBar;
 		}
-		return flag;
+		return removable;
 	}
 	public override void UpdateData()
 	{
-		int num = (int)this.element.timeRemaining;
+		int secondsLeft = (int)this.element.timeRemaining;
 		// A non-empty titleStr replaces every generated title and skips the star layout.
 		if (!string.IsNullOrEmpty(this.element.titleStr))
 		{
 			if (this.element.showTime)
 			{
-				this.title.txt = this.element.titleStr + " " + Global.timeFormatStr((long)num);
+				this.title.txt = this.element.titleStr + " " + Global.timeFormatStr((long)secondsLeft);
 			}
 			else
 			{
@@ -67,23 +67,23 @@ public class ProgressSlot : ListItem
 				// The cast goes through object because element is typed QueueItem. An "as" cast
 				// gives null if classType does not match the real subclass.
 				object obj = this.element;
-				int num2;
+				int troopCount;
 				if (this.element.classType == QueueType.TrainningQueue)
 				{
-					num2 = (obj as Barracks.TrainInfo).quant;
+					troopCount = (obj as Barracks.TrainInfo).quant;
 				}
 				else
 				{
-					num2 = (obj as Walls.TrainInfo).quant;
+					troopCount = (obj as Walls.TrainInfo).quant;
 				}
 				this.title.txt = string.Concat(new object[]
 				{
 					this.element.itemName,
 					" (",
-					num2,
+					troopCount,
 					")",
 					" ",
-					Global.timeFormatStr((long)num)
+					Global.timeFormatStr((long)secondsLeft)
 				});
 			}
 			else if (this.level > 0)
@@ -96,12 +96,12 @@ public class ProgressSlot : ListItem
 					this.level,
 					")",
 					" ",
-					Global.timeFormatStr((long)num)
+					Global.timeFormatStr((long)secondsLeft)
 				});
 			}
 			else
 			{
-				this.title.txt = this.buildingName + " " + Global.timeFormatStr((long)num);
+				this.title.txt = this.buildingName + " " + Global.timeFormatStr((long)secondsLeft);
 			}
 			// Building titles are rewritten with the prestige display level instead of the real
 			// level.
@@ -109,24 +109,24 @@ public class ProgressSlot : ListItem
 			{
 				int itemType = this.element.itemType;
 				HashObject prestigeDataFromRealLv = GDS_Building.instance().getPrestigeDataFromRealLv(itemType, this.level);
-				int num3 = (int)prestigeDataFromRealLv["prestige"].Value;
-				int num4 = (int)prestigeDataFromRealLv["level"].Value;
-				if (num3 >= 1)
+				int prestige = (int)prestigeDataFromRealLv["prestige"].Value;
+				int displayLevel = (int)prestigeDataFromRealLv["level"].Value;
+				if (prestige >= 1)
 				{
 					this.title.txt = string.Concat(new object[]
 					{
 						this.buildingName,
 						" (",
 						Data.getArString("Common.Lv"),
-						num4,
+						displayLevel,
 						")",
 						" ",
-						Global.timeFormatStr((long)num)
+						Global.timeFormatStr((long)secondsLeft)
 					});
 					// The title moves right to make room for the stars. Prestige 2 gives 25 + 14 +
 					// 5 = 44. Star1 sits 5 left of the title, and each further star sits 14
 					// further left.
-					this.title.rect.x = (float)(ProgressSlot.STAR_WIDTH + (num3 - 1) * ProgressSlot.STAR_OFFSET + 5);
+					this.title.rect.x = (float)(ProgressSlot.STAR_WIDTH + (prestige - 1) * ProgressSlot.STAR_OFFSET + 5);
 					this.l_star1.rect.x = this.title.rect.x - this.l_star1.rect.width - 5f;
 					this.l_star2.rect.x = this.l_star1.rect.x - (float)ProgressSlot.STAR_OFFSET;
 					this.l_star3.rect.x = this.l_star2.rect.x - (float)ProgressSlot.STAR_OFFSET;
@@ -136,9 +136,9 @@ public class ProgressSlot : ListItem
 					this.title.rect.x = 5f;
 				}
 				// At most three stars exist, so a prestige above 3 still shows three.
-				this.l_star1.SetVisible(num3 >= 1);
-				this.l_star2.SetVisible(num3 >= 2);
-				this.l_star3.SetVisible(num3 >= 3);
+				this.l_star1.SetVisible(prestige >= 1);
+				this.l_star2.SetVisible(prestige >= 2);
+				this.l_star3.SetVisible(prestige >= 3);
 			}
 		}
 		this.btnSelect.SetVisible(this.element.showSpeedUp);

@@ -66,7 +66,7 @@ public class Prop {
     // My props
     public virtual int getPropNum(int pid) {
         // An item absent from the player's seed counts as zero instead of failing.
-        object num = (seed["items"]["i" + pid] == null ? null : seed["items"]["i" + pid].Value);
-        return num == null ? 0 : Global.INT32(num);
+        object count = (seed["items"]["i" + pid] == null ? null : seed["items"]["i" + pid].Value);
+        return count == null ? 0 : Global.INT32(count);
     }
 }

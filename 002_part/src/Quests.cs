@@ -754,7 +754,7 @@ public class Quests
     private void  calCompleteNum()
     {
         Quests.QuestItem questItem = null;
-        int num = 0;
+        int completeCount = 0;
         System.Collections.DictionaryEntry questEntry;
         
         System.Collections.IEnumerator questIterator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.unlockedQuests);
@@ -765,12 +765,12 @@ public class Quests
             UnityScript.Lang.UnityRuntimeServices.Update(questIterator, questEntry);
             if (questItem.isFinish)
             {
-                num++;
+                completeCount++;
             }
             
         }
         
-        this.numComplete = num;
+        this.numComplete = completeCount;
     }
     
     [DuckTypedAttribute()]

@@ -180,7 +180,7 @@ public class RallyMarchInfo : ComposedUIObj
 		
 		UnityScript.Lang.Array troopInfoList = new UnityScript.Lang.Array();
 		
-		int num = 0;
+		int troopCount = 0;
 		Barracks.TroopInfo troop = null;
 		string k_sub = "unit";
 		string k_back = "Return";
@@ -193,10 +193,10 @@ public class RallyMarchInfo : ComposedUIObj
 			if(sub == 0 && back > 0)
 			{
 				int level = int.Parse(key.Substring(k_sub.Length,back - k_sub.Length));
-				num = Global.INT32(march[key]);
-				if(num > 0)
+				troopCount = Global.INT32(march[key]);
+				if(troopCount > 0)
 				{
-					troop = Barracks.instance().creatTroopInfo(level,num);
+					troop = Barracks.instance().creatTroopInfo(level,troopCount);
 					troopInfoList.push(troop);
 				}
 			}

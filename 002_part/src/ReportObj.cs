@@ -1079,16 +1079,16 @@ public class ReportObj : UIObject
     /// on a loss reads "-" plus the simplified form of 1500. This depends on mysideWin being set
     /// before setLootData runs.
     /// </summary>
-    private void changeColorAndFormat(Label label, long num)
+    private void changeColorAndFormat(Label label, long amount)
     {
         string sentence = string.Empty;
-        if (!mysideWin && num > 0)
+        if (!mysideWin && amount > 0)
         {
             label.mystyle.normal.textColor = Color.red;
             sentence += "-";
         }
         
-        sentence += fortress.Global.NumSimlify(num);
+        sentence += fortress.Global.NumSimlify(amount);
         label.txt = sentence;
     }
 	

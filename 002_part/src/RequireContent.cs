@@ -19,7 +19,7 @@ public class RequireContent : UIObject
 
     public virtual bool CanBuy()
     {
-        bool flag = true;
+        bool allMet = true;
         // With an empty list the loop never runs and this returns true.
         if (requireMentItems.length > 0)
         {
@@ -33,12 +33,12 @@ public class RequireContent : UIObject
                 // CanBuy() returns true, and one failure is enough to stop the loop.
                 if (!((item == null) || (item.ok || item.CanBuy())))
                 {
-                    flag = false;
+                    allMet = false;
                     break;
                 }
             }
         }
-        return flag;
+        return allMet;
     }
 
     public virtual int Cost()
@@ -89,14 +89,14 @@ public class RequireContent : UIObject
 
     private void resetPos(bool autoSize)
     {
-        int num = sn;
+        int shownRows = sn;
         // Unless autoSize is set, the list is capped at MAX_SHOW rows and scrolls past that. For
         // example, with sn = 10, MAX_SHOW = 8 and 40-pixel rows, the height is 8*40+20 = 340.
         if ((sn > MAX_SHOW) && !autoSize)
         {
-            num = MAX_SHOW;
+            shownRows = MAX_SHOW;
         }
-        scroll.rect.height = (num * requireItem.rect.height) + 20f;
+        scroll.rect.height = (shownRows * requireItem.rect.height) + 20f;
         scroll.AutoLayout();
         this.rect.height = (scroll.rect.y + scroll.rect.height) + 6f;
         l_bg.rect.width = this.rect.width;
@@ -115,7 +115,7 @@ public class RequireContent : UIObject
         RequireContent content;
         bool flag2 = true;
         Utility.Requirement item = null;
-        int num2;
+        int index;
         requireMentItems = requirements ?? new UnityScript.Lang.Array();
         scroll.Clear();
         scroll.Init(this.requireItem);
@@ -124,18 +124,18 @@ public class RequireContent : UIObject
             this.sn = requirements.length;
             this.req_ok = true;
             item = null;
-            num2 = 0;
+            index = 0;
             // req_ok stays true only if every entry's ok is true. The loop stops at the first
             // entry that isn't.
-            while (num2 < sn)
+            while (index < sn)
             {
-                item = requirements[num2] as Utility.Requirement;
+                item = requirements[index] as Utility.Requirement;
                 if (item.ok != flag2)
                 {
                     this.req_ok = false;
                     break;
                 }
-                num2++;
+                index++;
             }
             content = this;
             content.resetPos(autoSize);
@@ -146,7 +146,7 @@ public class RequireContent : UIObject
 
     public virtual int TotalResourceNeed()
     {
-        float num = 0f;
+        float total = 0f;
         Utility.Requirement item;
         var enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(requireMentItems);
         while (enumerator.MoveNext())
@@ -156,13 +156,13 @@ public class RequireContent : UIObject
             // Only type ids 0–4 and 7 count toward the total. Every other type is ignored.
             if (((((item.typeId == 0) || (item.typeId == 1)) || ((item.typeId == 2) || (item.typeId == 3))) || (item.typeId == 4)) || (item.typeId == 7))
             {
-                num += item.Need();
+                total += item.Need();
                 UnityScript.Lang.UnityRuntimeServices.Update(enumerator, item);
             }
         }
         // The sum is rounded up, and a non-positive total becomes 0. For example, 2.5 + 1.2 = 3.7
         // gives 4.
-        return (int) (((num <= 0f) ? 0f : Mathf.Ceil(num)));
+        return (int) (((total <= 0f) ? 0f : Mathf.Ceil(total)));
     }
 
     public override void Update()
