@@ -355,13 +355,13 @@ public class MuseumImpl : Museum
 				}
 				else
 				{
-					HashObject hashObject2 = null;
+					HashObject eventData = null;
 					EventEntity eventEntity = null;
 					for (int i = 0; i < array.length; i++)
 					{
-						hashObject2 = ((!(hashObject[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)hashObject[Global.ap + i.ToString()]));
+						eventData = ((!(hashObject[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)hashObject[Global.ap + i.ToString()]));
 						eventEntity = new EventEntity();
-						if (!eventEntity.initEvent(hashObject2))
+						if (!eventEntity.initEvent(eventData))
 						{
 							continue;
 						}
@@ -387,32 +387,32 @@ public class MuseumImpl : Museum
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
 				int num = 0;
-				HashObject hashObject = result["data"]["categoryOrder"];
-				if (RuntimeServices.EqualityOperator(hashObject, null))
+				HashObject categoryOrder = result["data"]["categoryOrder"];
+				if (RuntimeServices.EqualityOperator(categoryOrder, null))
 				{
 					UnityEngine.Debug.LogWarning("Category Order Data Not Found!");
-					hashObject = new HashObject();
+					categoryOrder = new HashObject();
 					num = 0;
 					while (num < 10)
 					{
-						hashObject["c" + num] = new HashObject(String.Empty + num);
+						categoryOrder["c" + num] = new HashObject(String.Empty + num);
 						num++;
 					}
 				}
-				HashObject hashObject2 = result["data"]["categoryIcon"];
+				HashObject categoryIcons = result["data"]["categoryIcon"];
 				Hashtable categoriesByPosition = new Hashtable();
-				HashObject hashObject3 = result["data"]["events"];
-				HashObject hashObject4 = null;
+				HashObject eventsData = result["data"]["events"];
+				HashObject eventData = null;
 				ArtifactCategory artifactCategory = null;
 				int maxPosition = 0;
-				for (int i = 0; i < hashObject3.Table.Count; i++)
+				for (int i = 0; i < eventsData.Table.Count; i++)
 				{
-					hashObject4 = ((!(hashObject3[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)hashObject3[Global.ap + i.ToString()]));
-					int category = Global.INT32(hashObject4["category"]);
-					string text = "c" + category;
-					if (!RuntimeServices.EqualityOperator(hashObject[text], null))
+					eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)eventsData[Global.ap + i.ToString()]));
+					int category = Global.INT32(eventData["category"]);
+					string categoryKey = "c" + category;
+					if (!RuntimeServices.EqualityOperator(categoryOrder[categoryKey], null))
 					{
-						int position = Global.INT32(hashObject[text]);
+						int position = Global.INT32(categoryOrder[categoryKey]);
 						if (position > maxPosition)
 						{
 							maxPosition = position;
@@ -426,13 +426,13 @@ public class MuseumImpl : Museum
 							artifactCategory = new ArtifactCategory();
 							artifactCategory.category = category;
 							artifactCategory.iconName = " ";
-							if (!RuntimeServices.EqualityOperator(hashObject2, null) && !RuntimeServices.EqualityOperator(hashObject2[text], null))
+							if (!RuntimeServices.EqualityOperator(categoryIcons, null) && !RuntimeServices.EqualityOperator(categoryIcons[categoryKey], null))
 							{
-								artifactCategory.iconName = Global.ToString(hashObject2[text]);
+								artifactCategory.iconName = Global.ToString(categoryIcons[categoryKey]);
 							}
 							categoriesByPosition[Global.ap + position.ToString()] = artifactCategory;
 						}
-						artifactCategory.AddArtifact(hashObject4);
+						artifactCategory.AddArtifact(eventData);
 					}
 				}
 				foreach (DictionaryEntry item in categoriesByPosition)
@@ -478,8 +478,8 @@ public class MuseumImpl : Museum
 			enumerator = UnityRuntimeServices.GetEnumerator(artifactCategory.Artifacts());
 			while (enumerator.MoveNext())
 			{
-				object item2 = enumerator.Current;
-				artifact = (item2 is Artifact) ? (Artifact)item2 : (Artifact)RuntimeServices.Coerce(item2, typeof(Artifact));
+				object artifactItem = enumerator.Current;
+				artifact = (artifactItem is Artifact) ? (Artifact)artifactItem : (Artifact)RuntimeServices.Coerce(artifactItem, typeof(Artifact));
 				artifact.resetPieces();
 			}
 		}
