@@ -226,10 +226,10 @@ public class MapMoveAnimMgr : MonoBehaviour
 	public virtual void UpdateAllianceWarSiege(MarchVO mvo)
 	{
 		MapMoveAnimMgr mapMoveAnimMgr = this;
-		Vector2 vector = default(Vector2);
-		Vector2 vector2 = default(Vector2);
-		vector = new Vector2(mvo.fromXCoord, mvo.fromYCoord);
-		vector2 = new Vector2(mvo.toXCoord, mvo.toYCoord);
+		Vector2 fromCoor = default(Vector2);
+		Vector2 toCoor = default(Vector2);
+		fromCoor = new Vector2(mvo.fromXCoord, mvo.fromYCoord);
+		toCoor = new Vector2(mvo.toXCoord, mvo.toYCoord);
 		mapMoveAnimMgr.AddObj(mvo);
 		MapMoveAnim mapMoveAnim = MoveObjDic[mvo.marchId];
 		MapMoveLineCurve mapMoveLineCurve = null;
@@ -263,9 +263,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(m_fightAnim);
 				// The effect goes on the destination tile, with x = width * tileX and z = -height
 				// * tileY, and no xOrg/yOrg.
-				float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * vector2.x, gameObject.transform.localPosition.y, -tileWorldHeight * vector2.y)).x;
+				float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * toCoor.x, gameObject.transform.localPosition.y, -tileWorldHeight * toCoor.y)).x;
 				Vector3 vector5 = gameObject.transform.localPosition;
-				float num2 = (vector5.z = 0f - tileWorldHeight * vector2.y);
+				float num2 = (vector5.z = 0f - tileWorldHeight * toCoor.y);
 				Vector3 vector6 = (gameObject.transform.localPosition = vector5);
 				m_showFightArray.Add(mvo.marchId, gameObject);
 			}
@@ -284,18 +284,18 @@ public class MapMoveAnimMgr : MonoBehaviour
 			// Tiles per second along each axis. Example: going from (10,20) to (30,20) with needed
 			// 40 gives 0.5 on x. With 9.5 s left, x = 30 - 4.75 = 25.25. When needed is 0, the
 			// division gives infinity or NaN.
-			Vector2 vector7 = new Vector2((vector2.x - vector.x) / global::fortress.Global.FLOAT(mvo.needed), (vector2.y - vector.y) / global::fortress.Global.FLOAT(mvo.needed));
-			float markerTileX = vector2.x;
-			float markerTileY = vector2.y;
+			Vector2 tilesPerSecond = new Vector2((toCoor.x - fromCoor.x) / global::fortress.Global.FLOAT(mvo.needed), (toCoor.y - fromCoor.y) / global::fortress.Global.FLOAT(mvo.needed));
+			float markerTileX = toCoor.x;
+			float markerTileY = toCoor.y;
 			if (secondsLeft >= 0.0)
 			{
-				markerTileX = (float)((double)vector2.x - secondsLeft * (double)vector7.x);
-				markerTileY = (float)((double)vector2.y - secondsLeft * (double)vector7.y);
+				markerTileX = (float)((double)toCoor.x - secondsLeft * (double)tilesPerSecond.x);
+				markerTileY = (float)((double)toCoor.y - secondsLeft * (double)tilesPerSecond.y);
 			}
 			if (mvo.marchStatus == 5)
 			{
-				markerTileX = vector2.x;
-				markerTileY = vector2.y;
+				markerTileX = toCoor.x;
+				markerTileY = toCoor.y;
 			}
 			// Tile to world position: x = xOrg + width * (tile - 1), and z = yOrg - height * (tile
 			// - 1) + moveObjOffset.
@@ -375,10 +375,10 @@ public class MapMoveAnimMgr : MonoBehaviour
 				{
 					continue;
 				}
-				Vector2 vector = default(Vector2);
-				Vector2 vector2 = default(Vector2);
-				vector = GameMain.instance().getCurCityCoor(marchVO.fromCityId);
-				vector2 = new Vector2(marchVO.toXCoord, marchVO.toYCoord);
+				Vector2 fromCoor = default(Vector2);
+				Vector2 toCoor = default(Vector2);
+				fromCoor = GameMain.instance().getCurCityCoor(marchVO.fromCityId);
+				toCoor = new Vector2(marchVO.toXCoord, marchVO.toYCoord);
 				// AddObj returns at once when the march already has objects, so calling it every
 				// frame only creates them once.
 				mapMoveAnimMgr.AddObj(marchVO);
@@ -422,9 +422,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 					if (m_b3d && (marchVO.marchType == 4 || marchVO.marchType == 14) && !m_showFightArray.Contains(marchVO.marchId))
 					{
 						GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(m_fightAnim);
-						float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * vector2.x, gameObject.transform.localPosition.y, -tileWorldHeight * vector2.y)).x;
+						float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * toCoor.x, gameObject.transform.localPosition.y, -tileWorldHeight * toCoor.y)).x;
 						Vector3 vector4 = gameObject.transform.localPosition;
-						float num2 = (vector4.z = 0f - tileWorldHeight * vector2.y);
+						float num2 = (vector4.z = 0f - tileWorldHeight * toCoor.y);
 						Vector3 vector5 = (gameObject.transform.localPosition = vector4);
 						m_showFightArray.Add(marchVO.marchId, gameObject);
 					}
@@ -481,14 +481,14 @@ public class MapMoveAnimMgr : MonoBehaviour
 				{
 					if (!m_b3d)
 					{
-						vector = new Vector2(marchVO.toXCoord, marchVO.toYCoord);
-						vector2 = GameMain.instance().getCurCityCoor(marchVO.fromCityId);
+						fromCoor = new Vector2(marchVO.toXCoord, marchVO.toYCoord);
+						toCoor = GameMain.instance().getCurCityCoor(marchVO.fromCityId);
 						mapMoveLineAnim.setMoveState(Constant.MoveState.BACK);
 					}
 					else
 					{
 						mapMoveLineCurve = lineObjDic[marchVO.marchId];
-						Vector3 newVec = new Vector3(tileWorldWidth * vector2.x, 0f, (0f - tileWorldHeight) * vector2.y);
+						Vector3 newVec = new Vector3(tileWorldWidth * toCoor.x, 0f, (0f - tileWorldHeight) * toCoor.y);
 						mapMoveLineCurve.ChangeDir(newVec);
 						mapMoveLineCurve.SetMoveState(Constant.MoveState.BACK);
 						// Speed is the march's whole duration in seconds, cut to an int.
@@ -512,20 +512,20 @@ public class MapMoveAnimMgr : MonoBehaviour
 				double secondsLeft = (double)marchVO.endTime - timeRemainingMS;
 				if (!m_b3d)
 				{
-					Vector2 vector6 = new Vector2((vector2.x - vector.x) / global::fortress.Global.FLOAT(marchVO.needed), (vector2.y - vector.y) / global::fortress.Global.FLOAT(marchVO.needed));
-					float markerTileX = vector2.x;
-					float markerTileY = vector2.y;
+					Vector2 tilesPerSecond = new Vector2((toCoor.x - fromCoor.x) / global::fortress.Global.FLOAT(marchVO.needed), (toCoor.y - fromCoor.y) / global::fortress.Global.FLOAT(marchVO.needed));
+					float markerTileX = toCoor.x;
+					float markerTileY = toCoor.y;
 					if (secondsLeft >= 0.0)
 					{
-						markerTileX = (float)((double)vector2.x - secondsLeft * (double)vector6.x);
-						markerTileY = (float)((double)vector2.y - secondsLeft * (double)vector6.y);
+						markerTileX = (float)((double)toCoor.x - secondsLeft * (double)tilesPerSecond.x);
+						markerTileY = (float)((double)toCoor.y - secondsLeft * (double)tilesPerSecond.y);
 					}
 					// In statuses 10, 2 and 5 the marker stays on the destination tile, whatever
 					// time is left.
 					if (marchVO.marchStatus == 10 || marchVO.marchStatus == 2 || marchVO.marchStatus == 5)
 					{
-						markerTileX = vector2.x;
-						markerTileY = vector2.y;
+						markerTileX = toCoor.x;
+						markerTileY = toCoor.y;
 					}
 					float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (markerTileX - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
 					Vector3 vector7 = mapMoveAnim.transform.position;
@@ -654,21 +654,21 @@ public class MapMoveAnimMgr : MonoBehaviour
 			return;
 		}
 		GameObject gameObject = null;
-		Vector2 vector = new Vector2(0f, 0f);
+		Vector2 targetPos = new Vector2(0f, 0f);
 		float lineLength = 0f;
-		Vector2 vector2 = new Vector2(0f, 0f);
+		Vector2 textureScale = new Vector2(0f, 0f);
 		if (m_b3d)
 		{
 			gameObject = lineObjDic[mvo.marchId].gameObject;
 			// The 3D line has its midpoint halfway between the marker and the target tile, with no
 			// -1 tile shift. Its length is the world distance times 50. The texture repeats once
 			// per 50 units of length.
-			vector = new Vector2(xOrg + (float)mvo.toXCoord * tileWorldWidth, yOrg - (float)mvo.toYCoord * tileWorldHeight);
-			gameObject.transform.position = new Vector3((vector.x + coor.x) / 2f, 3f, (vector.y + coor.y) / 2f);
-			lineLength = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
+			targetPos = new Vector2(xOrg + (float)mvo.toXCoord * tileWorldWidth, yOrg - (float)mvo.toYCoord * tileWorldHeight);
+			gameObject.transform.position = new Vector3((targetPos.x + coor.x) / 2f, 3f, (targetPos.y + coor.y) / 2f);
+			lineLength = Mathf.Sqrt(Mathf.Pow(((targetPos.y - coor.y) * 50f), 2f) + Mathf.Pow(((targetPos.x - coor.x) * 50f), 2f));
 			gameObject.transform.localScale = new Vector3(lineLength, 1f, 40f);
 			Vector3 localScale = gameObject.transform.localScale;
-			vector2 = new Vector2(global::fortress.Global.FLOAT(localScale.x / 50f), 1f);
+			textureScale = new Vector2(global::fortress.Global.FLOAT(localScale.x / 50f), 1f);
 		}
 		else
 		{
@@ -678,17 +678,17 @@ public class MapMoveAnimMgr : MonoBehaviour
 				gameObject = mapMoveLineAnim.gameObject;
 				// The 2D line uses the same tile - 1 shift as the marker, and is moved only while
 				// going out or coming back. Its texture repeats once per 23 units of length.
-				vector = new Vector2(xOrg + (float)(mvo.toXCoord - 1) * tileWorldWidth, yOrg - (float)(mvo.toYCoord - 1) * tileWorldHeight);
-				gameObject.transform.position = new Vector3((vector.x + coor.x) / 2f, 3.02f, (vector.y + coor.y) / 2f);
-				lineLength = Mathf.Sqrt(Mathf.Pow(((vector.y - coor.y) * 50f), 2f) + Mathf.Pow(((vector.x - coor.x) * 50f), 2f));
+				targetPos = new Vector2(xOrg + (float)(mvo.toXCoord - 1) * tileWorldWidth, yOrg - (float)(mvo.toYCoord - 1) * tileWorldHeight);
+				gameObject.transform.position = new Vector3((targetPos.x + coor.x) / 2f, 3.02f, (targetPos.y + coor.y) / 2f);
+				lineLength = Mathf.Sqrt(Mathf.Pow(((targetPos.y - coor.y) * 50f), 2f) + Mathf.Pow(((targetPos.x - coor.x) * 50f), 2f));
 				gameObject.transform.localScale = new Vector3(lineLength, 1f, 15f);
 				Vector3 localScale2 = gameObject.transform.localScale;
-				vector2 = new Vector2(global::fortress.Global.FLOAT(localScale2.x / 23f), 1f);
+				textureScale = new Vector2(global::fortress.Global.FLOAT(localScale2.x / 23f), 1f);
 			}
 		}
 		if (gameObject != null)
 		{
-			gameObject.renderer.material.SetTextureScale("_MainTex", vector2);
+			gameObject.renderer.material.SetTextureScale("_MainTex", textureScale);
 		}
 	}
 
@@ -703,13 +703,13 @@ public class MapMoveAnimMgr : MonoBehaviour
 		{
 			return;
 		}
-		Vector2 vector = GameMain.instance().getCurCityCoor(mvo.fromCityId);
+		Vector2 fromCoor = GameMain.instance().getCurCityCoor(mvo.fromCityId);
 		if (mvo.marchId == -1)
 		{
-			vector = new Vector2(mvo.fromXCoord, mvo.fromYCoord);
+			fromCoor = new Vector2(mvo.fromXCoord, mvo.fromYCoord);
 		}
-		Vector2 vector2 = new Vector2(mvo.toXCoord, mvo.toYCoord);
-		float worldLength = Mathf.Sqrt(Mathf.Pow(tileWorldHeight * ((float)mvo.toYCoord - vector.y), 2f) + Mathf.Pow(tileWorldWidth * ((float)mvo.toXCoord - vector.x), 2f));
+		Vector2 toCoor = new Vector2(mvo.toXCoord, mvo.toYCoord);
+		float worldLength = Mathf.Sqrt(Mathf.Pow(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), 2f) + Mathf.Pow(tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x), 2f));
 		// Adding the same key twice would throw. The MoveObjDic check above ensures that only new
 		// ids reach this line.
 		MarchIdsToCity.Add(mvo.marchId, mvo.fromCityId);
@@ -747,8 +747,8 @@ public class MapMoveAnimMgr : MonoBehaviour
 			generalTextureName = "gi_bigCar";
 		}
 		component.CreateAnimation(generalTextureName);
-		component.SetStartPos(vector.x, vector.y);
-		component.SetToCoor((int)vector2.x, (int)vector2.y);
+		component.SetStartPos(fromCoor.x, fromCoor.y);
+		component.SetToCoor((int)toCoor.x, (int)toCoor.y);
 		component.setTileWH(tileWorldWidth, tileWorldHeight);
 		if (m_b3d)
 		{
@@ -767,11 +767,11 @@ public class MapMoveAnimMgr : MonoBehaviour
 			component2 = lineObject.GetComponent<MapMoveLineCurve>();
 			Debug.Log("MapMoveAnimMgr.AddObj + " + mvo.marchType + "|" + mvo.marchId);
 			component2.InitMarchLine(vector3, vector4, vector5, vector6, worldLength, mvo.marchId, mvo.marchType);
-			Vector3 newVec = new Vector3(tileWorldWidth * vector.x, 0f, (0f - tileWorldHeight) * vector.y);
+			Vector3 newVec = new Vector3(tileWorldWidth * fromCoor.x, 0f, (0f - tileWorldHeight) * fromCoor.y);
 			component2.SetLinePos(newVec);
-			component2.SetStartPos(vector.x, vector.y);
+			component2.SetStartPos(fromCoor.x, fromCoor.y);
 			component2.SetSpeed((int)mvo.needed);
-			component2.SetToCoor((int)vector2.x, (int)vector2.y);
+			component2.SetToCoor((int)toCoor.x, (int)toCoor.y);
 			component2.setTileWH(tileWorldWidth, tileWorldHeight);
 			lineObjDic.Add(mvo.marchId, component2);
 		}
@@ -783,20 +783,20 @@ public class MapMoveAnimMgr : MonoBehaviour
 			component3.setAttackFlag(mvo.marchType == 4);
 			// The 2D line starts at the tile midpoint, scaled to 50 * length. It is then moved 0.2
 			// of a tile along the march direction.
-			lineObject.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(vector.x + vector2.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(vector.y + vector2.y) / 2f - 1f));
+			lineObject.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(fromCoor.x + toCoor.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(fromCoor.y + toCoor.y) / 2f - 1f));
 			lineObject.transform.localScale = new Vector3(50f * worldLength, 1f, 15f);
 			lineObj2DDic.Add(mvo.marchId, component3);
 		}
-		Vector2 vector7 = new Vector2(vector2.x - vector.x, vector2.y - vector.y);
-		vector7.Normalize();
+		Vector2 direction = new Vector2(toCoor.x - fromCoor.x, toCoor.y - fromCoor.y);
+		direction.Normalize();
 		if (!m_b3d)
 		{
-			lineObject.transform.Translate(vector7.x * tileWorldWidth * 0.2f, 0f, (0f - vector7.y) * tileWorldHeight * 0.2f);
+			lineObject.transform.Translate(direction.x * tileWorldWidth * 0.2f, 0f, (0f - direction.y) * tileWorldHeight * 0.2f);
 		}
 		// Angles come from atan2 of the world offsets, and 57.29578 converts radians to degrees.
 		// The 2D line adds 180 degrees when heading toward smaller x, so the texture faces the
 		// direction of travel.
-		if ((float)mvo.toXCoord > vector.x)
+		if ((float)mvo.toXCoord > fromCoor.x)
 		{
 			int rollAngle = 0;
 			if (!m_b3d)
@@ -804,26 +804,26 @@ public class MapMoveAnimMgr : MonoBehaviour
 				rollAngle = 180;
 				lineObject.transform.localRotation = Quaternion.identity;
 			}
-			if ((float)mvo.toYCoord > vector.y)
+			if ((float)mvo.toYCoord > fromCoor.y)
 			{
 				if (m_b3d)
 				{
-					Vector3 angles = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+					Vector3 angles = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 					component2.RotateLine(angles);
 				}
 				else
 				{
-					lineObject.transform.Rotate(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+					lineObject.transform.Rotate(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 				}
 			}
 			else if (m_b3d)
 			{
-				Vector3 angles2 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+				Vector3 angles2 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 				component2.RotateLine(angles2);
 			}
 			else
 			{
-				lineObject.transform.Rotate(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+				lineObject.transform.Rotate(0f, 0f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 			}
 		}
 		else
@@ -837,35 +837,35 @@ public class MapMoveAnimMgr : MonoBehaviour
 			{
 				lineObject.transform.localRotation = Quaternion.identity;
 			}
-			if ((float)mvo.toYCoord > vector.y)
+			if ((float)mvo.toYCoord > fromCoor.y)
 			{
 				if (m_b3d)
 				{
-					Vector3 angles3 = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, 0f);
+					Vector3 angles3 = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, 0f);
 					component2.RotateLine(angles3);
 				}
 				else
 				{
-					lineObject.transform.Rotate(0f, 180f + Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - vector.y), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+					lineObject.transform.Rotate(0f, 180f + Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 				}
 			}
 			else if (m_b3d)
 			{
-				Vector3 angles4 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, 0f);
+				Vector3 angles4 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, 0f);
 				component2.RotateLine(angles4);
 			}
 			else
 			{
-				lineObject.transform.Rotate(0f, 180f - Mathf.Atan2(tileWorldHeight * (vector.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - vector.x)) * 57.29578f, rollAngle);
+				lineObject.transform.Rotate(0f, 180f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
 			}
 		}
-		Vector2 vector8 = new Vector2(0f, 0f);
+		Vector2 textureScale = new Vector2(0f, 0f);
 		if (!m_b3d)
 		{
 			Vector3 localScale = lineObject.transform.localScale;
 			// The repeat count is cut to a whole number, unlike in UpdateLinePos.
-			vector8 = new Vector2(global::fortress.Global.INT32(localScale.x / 23f), 1f);
-			lineObject.renderer.material.SetTextureScale("_MainTex", vector8);
+			textureScale = new Vector2(global::fortress.Global.INT32(localScale.x / 23f), 1f);
+			lineObject.renderer.material.SetTextureScale("_MainTex", textureScale);
 		}
 	}
 
