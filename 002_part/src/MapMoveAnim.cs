@@ -234,7 +234,7 @@ public class MapMoveAnim : MonoBehaviour
 			break;
 		case Constant.MoveState.ENT_ALLIANCE:
 			MoveOn(m_ToCoor);
-			if (m_marchType == 15)
+			if (m_marchType == (int)March.MarchType.bigReinforce)
 			{
 				EnableRender(false);
 				DesTroyPatical();

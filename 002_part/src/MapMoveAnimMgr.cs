@@ -440,7 +440,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 					if (!m_b3d)
 					{
 						// Type 15 markers are hidden while in status 2 in 2D.
-						if (marchVO.marchType == 15)
+						if (marchVO.marchType == (int)March.MarchType.bigReinforce)
 						{
 							mapMoveAnim.EnableRender(false);
 						}
@@ -730,11 +730,11 @@ public class MapMoveAnimMgr : MonoBehaviour
 			generalTextureName = GeneralHelper.getGeneralTextureName(knightName, 0);
 		}
 		// These march types use a fixed texture in place of the knight's texture.
-		if (mvo.marchType == 1)
+		if (mvo.marchType == (int)March.MarchType.Transport)
 		{
 			generalTextureName = "gi_trans";
 		}
-		else if (mvo.marchType == 5)
+		else if (mvo.marchType == (int)March.MarchType.Reassign)
 		{
 			generalTextureName = "gi_reassign";
 		}
@@ -780,7 +780,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 			lineObject = UnityEngine.Object.Instantiate(lineObjPrefab) as GameObject;
 			MapMoveLineAnim component3 = lineObject.GetComponent<MapMoveLineAnim>();
 			component3.setMarchid(mvo.marchId);
-			component3.setAttackFlag(mvo.marchType == 4);
+			component3.setAttackFlag(mvo.marchType == (int)March.MarchType.Attack);
 			// The 2D line starts at the tile midpoint, scaled to 50 * length. It is then moved 0.2
 			// of a tile along the march direction.
 			lineObject.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(fromCoor.x + toCoor.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(fromCoor.y + toCoor.y) / 2f - 1f));

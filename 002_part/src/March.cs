@@ -276,7 +276,7 @@ public class March:BaseQueueMgr
 	/// </summary>
 	public virtual bool CheckIsPVECampaignByMarchType(int marchType)
 	{
-		return marchType == 10 || marchType == 17;
+		return marchType == (int)March.MarchType.PVECampaign || marchType == (int)March.MarchType.NewPVECampaign;
 	}
 	public virtual void UpdateMineState(HashObject _data)
 	{
@@ -412,7 +412,7 @@ public class March:BaseQueueMgr
 		}
 		// A finished attack march (type 4) triggers the quest check, except while it is returning
 		// (status 8).
-		if(curMarch.marchType==4 && curMarch.marchStatus!=8)UpdateSeed.instance().followCheckQuestForMarch(2);
+		if(curMarch.marchType==(int)March.MarchType.Attack && curMarch.marchStatus!=8)UpdateSeed.instance().followCheckQuestForMarch(2);
 		MenuMgr.getInstance().sendNotification("marchItemRemoved",curMarch);
 	}
 	public override BaseQueue creatQueueClass(int qId)
@@ -625,7 +625,7 @@ public class March:BaseQueueMgr
 		};
 		//campaignType==0 common
 		//campaignType==1 elite
-		if(campaignType==1)
+		if(campaignType==(int)_CampaignType.ELITE)
 		UnityNet.reqAllianceBossMarch_Elite(reqVAR,onMarchOK.Invoke,onMarchError.Invoke);
 		else
 		UnityNet.reqAllianceBossMarch(reqVAR,onMarchOK.Invoke,onMarchError.Invoke);

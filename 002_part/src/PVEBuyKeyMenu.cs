@@ -88,7 +88,7 @@ public class PVEBuyKeyMenu : PopMenu
         // Param must be a PVEMapItem; any other value leaves parentMap null and this dereference
         // fails.
         mapID = parentMap.map.Id;
-        isElitePVE = (parentMap.curChapter.CampaignType == 1);
+        isElitePVE = (parentMap.curChapter.CampaignType == (int)_CampaignType.ELITE);
         if(isElitePVE)
         {
             MASTERKEY_ID = 384;

@@ -689,7 +689,7 @@ public class PVEMarchMenu : PopMenu, IEventHandler
 		if(_CurLevelItem.type == "allianceboss")
 			type = 11;
 		else
-			type = campaignType != 1 ? 10 : 17;
+			type = campaignType != (int)_CampaignType.ELITE ? 10 : 17;
 		marchMeneParam = new Hash();
 		marchMeneParam.Add("levelId", _CurLevelItem.Id);
 		marchMeneParam.Add("type", type);

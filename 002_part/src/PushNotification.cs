@@ -115,11 +115,11 @@ public class PushNotification {
                     notification.alertTime = notTime;
                     // Type 5 uses the reassign message with the destination city's name. Type 10
                     // names the PvE level. Other types show the target coordinates.
-                    if(mq.marchType == 5) 
+                    if(mq.marchType == (int)March.MarchType.Reassign) 
                         notification.alertBody = Data.getArString("NotificationMsg.LocalReassignCompleted", new string[] { playerName, GameMain.instance().getCityNameByXY(mq.toXCoord, mq.toYCoord) });
                     else {
                         string location = null;
-                        if (mq.marchType == 10) {
+                        if (mq.marchType == (int)March.MarchType.PVECampaign) {
                             location = PVEManager.instance().GetLevelName(mq.levelId, PVEManager.instance().GetCampaignTypeByMarch(mq.marchType));
                         } else {
                             location = mq.toXCoord+" , "+mq.toYCoord;

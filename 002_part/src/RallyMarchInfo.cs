@@ -75,7 +75,7 @@ public class RallyMarchInfo : ComposedUIObj
 		if(rmvo != null)
 		{
 			// March type 10 is titled by its level id instead of target coordinates.
-			if(rmvo.marchType == 10)
+			if(rmvo.marchType == (int)March.MarchType.PVECampaign)
 				l_title.txt = Data.getArString("pve_title.l_"+rmvo.levelId);
 			else
 				l_title.txt = rmvo.marchTypeStr + "("+rmvo.toXCoord+","+ rmvo.toYCoord+")";

@@ -601,7 +601,7 @@ public class ReportObj : UIObject
         setLootData(10);
 
         // Loot is listed only for march types 10 and 17.
-        if (this.g_marchType == 10 || this.g_marchType == 17)
+        if (this.g_marchType == (int)March.MarchType.PVECampaign || this.g_marchType == (int)March.MarchType.NewPVECampaign)
             this.scrollDisplay.addUIObject(this.componentLoot);
 
         this.lbScoreTitle.txt = fortress.Data.getArString("Common.Score");
@@ -641,7 +641,7 @@ public class ReportObj : UIObject
         this.attackReport();
         if (!RuntimeServices.EqualityOperator(this.g_data["lid"], null))
         {
-            if (this.g_marchType == 10 || g_marchType==17)
+            if (this.g_marchType == (int)March.MarchType.PVECampaign || g_marchType==(int)March.MarchType.NewPVECampaign)
             {
                 int campaignType = PVEManager.instance().GetCampaignTypeByMarch(this.g_marchType);
                 // Level names are looked up by level id and campaign type, and the campaign type
@@ -681,7 +681,7 @@ public class ReportObj : UIObject
         // Campaign march types 10 and 17 go through the resource-loot path in setLootData; type 11
         // leaves every count at "0".
         setLootData(this.g_marchType);
-        if (this.g_marchType == 10 || g_marchType==17)
+        if (this.g_marchType == (int)March.MarchType.PVECampaign || g_marchType==(int)March.MarchType.NewPVECampaign)
             this.scrollDisplay.addUIObject(this.componentLoot);
         this.initGloryValue();
         if (this.isDropItem())
