@@ -287,11 +287,11 @@ public class MoonDataPhase1
 					DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
 					text = dictionaryEntry.Key.ToString();
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
-					HashObject hashObject2 = dictionaryEntry.Value as HashObject;
+					HashObject countData = dictionaryEntry.Value as HashObject;
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
-					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2, null))
+					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(countData, null))
 					{
-						countText = hashObject2.Value.ToString();
+						countText = countData.Value.ToString();
 					}
 				}
 				// An entry with an empty table still adds a reward, built from null strings.

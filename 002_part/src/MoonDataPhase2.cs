@@ -41,10 +41,10 @@ public class MoonDataPhase2
 				int itemType = fortress.Global.INT32(hashObject["itemType"]);
 				// Item definitions are looked up under "i" plus the type; for example, itemType 5
 				// looks up "i5".
-				HashObject hashObject2 = item_info_DB[string.Concat("i", itemType)];
+				HashObject itemInfo = item_info_DB[string.Concat("i", itemType)];
 				// Only items whose definition has category 1 become rune items; all others are
 				// skipped.
-				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject2["category"], null) && fortress.Global.INT32(hashObject2["category"]) == 1)
+				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(itemInfo, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(itemInfo["category"], null) && fortress.Global.INT32(itemInfo["category"]) == 1)
 				{
 					InventoryInfo inventoryInfo = new InventoryInfo();
 					inventoryInfo.id = itemType;
@@ -89,27 +89,27 @@ public class MoonDataPhase2
 					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject["reward"], null))
 					{
 						UnityScript.Lang.Array rewards = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(hashObject["reward"]);
-						HashObject hashObject3 = null;
+						HashObject rewardData = null;
 						for (int j = 0; j < rewards.length; j++)
 						{
-							hashObject3 = (rewards[j] as HashObject);
-							if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject3, null))
+							rewardData = (rewards[j] as HashObject);
+							if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rewardData, null))
 							{
 								continue;
 							}
 							string text = null;
 							string countText = null;
-							IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(hashObject3.Table);
+							IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(rewardData.Table);
 							while (enumerator.MoveNext())
 							{
 								DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
 								text = dictionaryEntry.Key.ToString();
 								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
-								HashObject hashObject4 = dictionaryEntry.Value as HashObject;
+								HashObject countData = dictionaryEntry.Value as HashObject;
 								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
-								if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject4, null))
+								if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(countData, null))
 								{
-									countText = hashObject4.Value.ToString();
+									countText = countData.Value.ToString();
 								}
 							}
 							long index = fortress.Global.INT64(text);
