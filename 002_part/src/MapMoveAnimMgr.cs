@@ -311,8 +311,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		if (!m_b3d)
 		{
-			MapMoveAnimMgr mapMoveAnimMgr2 = this;
-			mapMoveAnimMgr2.UpdateLinePos(mvo, new Vector2(mapMoveAnim.transform.position.x, mapMoveAnim.transform.position.z));
+			UpdateLinePos(mvo, new Vector2(mapMoveAnim.transform.position.x, mapMoveAnim.transform.position.z));
 		}
 	}
 
@@ -546,8 +545,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				}
 				if (!m_b3d)
 				{
-					MapMoveAnimMgr mapMoveAnimMgr2 = this;
-					mapMoveAnimMgr2.UpdateLinePos(marchVO, new Vector2(mapMoveAnim.transform.position.x, mapMoveAnim.transform.position.z));
+					UpdateLinePos(marchVO, new Vector2(mapMoveAnim.transform.position.x, mapMoveAnim.transform.position.z));
 				}
 			}
 		}
@@ -756,7 +754,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		MoveObjDic.Add(mvo.marchId, component);
 		GameObject lineObject = null;
-		MapMoveLineCurve component2 = null;
+		MapMoveLineCurve lineCurve = null;
 		if (m_b3d)
 		{
 			lineObject = UnityEngine.Object.Instantiate(m_marchLine3D) as GameObject;
@@ -764,28 +762,28 @@ public class MapMoveAnimMgr : MonoBehaviour
 			Vector3 vector4 = new Vector3(worldLength, 0.1f, 0f);
 			Vector3 vector5 = new Vector3(1f, 4f, 0f);
 			Vector3 vector6 = new Vector3(worldLength - 1f, 4f, 0f);
-			component2 = lineObject.GetComponent<MapMoveLineCurve>();
+			lineCurve = lineObject.GetComponent<MapMoveLineCurve>();
 			Debug.Log("MapMoveAnimMgr.AddObj + " + mvo.marchType + "|" + mvo.marchId);
-			component2.InitMarchLine(vector3, vector4, vector5, vector6, worldLength, mvo.marchId, mvo.marchType);
+			lineCurve.InitMarchLine(vector3, vector4, vector5, vector6, worldLength, mvo.marchId, mvo.marchType);
 			Vector3 newVec = new Vector3(tileWorldWidth * fromCoor.x, 0f, (0f - tileWorldHeight) * fromCoor.y);
-			component2.SetLinePos(newVec);
-			component2.SetStartPos(fromCoor.x, fromCoor.y);
-			component2.SetSpeed((int)mvo.needed);
-			component2.SetToCoor((int)toCoor.x, (int)toCoor.y);
-			component2.setTileWH(tileWorldWidth, tileWorldHeight);
-			lineObjDic.Add(mvo.marchId, component2);
+			lineCurve.SetLinePos(newVec);
+			lineCurve.SetStartPos(fromCoor.x, fromCoor.y);
+			lineCurve.SetSpeed((int)mvo.needed);
+			lineCurve.SetToCoor((int)toCoor.x, (int)toCoor.y);
+			lineCurve.setTileWH(tileWorldWidth, tileWorldHeight);
+			lineObjDic.Add(mvo.marchId, lineCurve);
 		}
 		else
 		{
 			lineObject = UnityEngine.Object.Instantiate(lineObjPrefab) as GameObject;
-			MapMoveLineAnim component3 = lineObject.GetComponent<MapMoveLineAnim>();
-			component3.setMarchid(mvo.marchId);
-			component3.setAttackFlag(mvo.marchType == (int)March.MarchType.Attack);
+			MapMoveLineAnim lineAnim = lineObject.GetComponent<MapMoveLineAnim>();
+			lineAnim.setMarchid(mvo.marchId);
+			lineAnim.setAttackFlag(mvo.marchType == (int)March.MarchType.Attack);
 			// The 2D line starts at the tile midpoint, scaled to 50 * length. It is then moved 0.2
 			// of a tile along the march direction.
 			lineObject.transform.position = new Vector3(xOrg + tileWorldWidth * ((float)(fromCoor.x + toCoor.x) / 2f - 1f), 3.02f, yOrg - tileWorldHeight * ((float)(fromCoor.y + toCoor.y) / 2f - 1f));
 			lineObject.transform.localScale = new Vector3(50f * worldLength, 1f, 15f);
-			lineObj2DDic.Add(mvo.marchId, component3);
+			lineObj2DDic.Add(mvo.marchId, lineAnim);
 		}
 		Vector2 direction = new Vector2(toCoor.x - fromCoor.x, toCoor.y - fromCoor.y);
 		direction.Normalize();
@@ -809,7 +807,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				if (m_b3d)
 				{
 					Vector3 angles = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
-					component2.RotateLine(angles);
+					lineCurve.RotateLine(angles);
 				}
 				else
 				{
@@ -819,7 +817,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 			else if (m_b3d)
 			{
 				Vector3 angles2 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, rollAngle);
-				component2.RotateLine(angles2);
+				lineCurve.RotateLine(angles2);
 			}
 			else
 			{
@@ -842,7 +840,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				if (m_b3d)
 				{
 					Vector3 angles3 = new Vector3(0f, Mathf.Atan2(tileWorldHeight * ((float)mvo.toYCoord - fromCoor.y), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, 0f);
-					component2.RotateLine(angles3);
+					lineCurve.RotateLine(angles3);
 				}
 				else
 				{
@@ -852,7 +850,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 			else if (m_b3d)
 			{
 				Vector3 angles4 = new Vector3(0f, 0f - Mathf.Atan2(tileWorldHeight * (fromCoor.y - (float)mvo.toYCoord), tileWorldWidth * ((float)mvo.toXCoord - fromCoor.x)) * 57.29578f, 0f);
-				component2.RotateLine(angles4);
+				lineCurve.RotateLine(angles4);
 			}
 			else
 			{
