@@ -187,30 +187,30 @@ public class Walls
         int[] spaceArray = new int[4];
         int cityId = GameMain.instance().getCurCityId();
         UnityScript.Lang.Array objectKeys = _Global.GetObjectKeys(seed["fortifications"]["city" + cityId]);
-        int num = default(int);
-        int num2 = default(int);
-        int num3 = default(int);
+        int typeId = default(int);
+        int attrType = default(int);
+        int space = default(int);
         foreach (string item in objectKeys)
         {
             // Keys look like "fort<typeId>", so stripping the "fort" prefix leaves the type id.
-            num = fortress.Global.INT32(item.Substring("fort".Length));
-            num3 = ((num <= 0) ? 0 : (spaceUsedForType(num) * getUnitCountForType(num)));
-            num2 = GDS_Troop.instance().GetAttributeFromAttrType("f", num, 7);
-            if (num2 == 1)
+            typeId = fortress.Global.INT32(item.Substring("fort".Length));
+            space = ((typeId <= 0) ? 0 : (spaceUsedForType(typeId) * getUnitCountForType(typeId)));
+            attrType = GDS_Troop.instance().GetAttributeFromAttrType("f", typeId, 7);
+            if (attrType == 1)
             {
-                spaceArray[0] += num3;
+                spaceArray[0] += space;
             }
-            else if (num2 == 2)
+            else if (attrType == 2)
             {
-                spaceArray[1] += num3;
+                spaceArray[1] += space;
             }
-            else if (num2 == 3)
+            else if (attrType == 3)
             {
-                spaceArray[2] += num3;
+                spaceArray[2] += space;
             }
             else
             {
-                spaceArray[3] += num3;
+                spaceArray[3] += space;
             }
         }
         // Type 2 also counts space reserved by queued training that has not finished yet. Any
@@ -230,26 +230,26 @@ public class Walls
                 {
                     return spaceArray;
                 }
-                num = fortress.Global.INT32(subData["type"]);
-                num2 = GDS_Troop.instance().GetAttributeFromAttrType("f", num, 7);
+                typeId = fortress.Global.INT32(subData["type"]);
+                attrType = GDS_Troop.instance().GetAttributeFromAttrType("f", typeId, 7);
                 // An entry whose eta has passed counts as zero, because its units are expected to
                 // be in the owned count already.
-                num3 = ((num > 0 && !(GameMain.unixtime() >= fortress.Global.parseTime(subData["eta"]))) ? (spaceUsedForType(num) * fortress.Global.INT32(subData["quant"])) : 0);
-                if (num2 == 1)
+                space = ((typeId > 0 && !(GameMain.unixtime() >= fortress.Global.parseTime(subData["eta"]))) ? (spaceUsedForType(typeId) * fortress.Global.INT32(subData["quant"])) : 0);
+                if (attrType == 1)
                 {
-                    spaceArray[0] += num3;
+                    spaceArray[0] += space;
                 }
-                else if (num2 == 2)
+                else if (attrType == 2)
                 {
-                    spaceArray[1] += num3;
+                    spaceArray[1] += space;
                 }
-                else if (num2 == 3)
+                else if (attrType == 3)
                 {
-                    spaceArray[2] += num3;
+                    spaceArray[2] += space;
                 }
                 else
                 {
-                    spaceArray[3] += num3;
+                    spaceArray[3] += space;
                 }
             }
         }
@@ -273,16 +273,16 @@ public class Walls
         else
         {
             int attrType = GDS_Troop.instance().GetAttributeFromAttrType("f", unitId, 7);
-            UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array costs = new UnityScript.Lang.Array();
             UnityScript.Lang.Array city = new UnityScript.Lang.Array();
             // Slots 0 to 4 are resource costs and slot 5 is the idle-population cost. They line up
             // index by index with the city amounts pushed below.
-            array.push(trainCost[fortress.Global.ap + 0]);
-            array.push(trainCost[fortress.Global.ap + 1]);
-            array.push(trainCost[fortress.Global.ap + 2]);
-            array.push(trainCost[fortress.Global.ap + 3]);
-            array.push(trainCost[fortress.Global.ap + 4]);
-            array.push(trainCost[fortress.Global.ap + 5]);
+            costs.push(trainCost[fortress.Global.ap + 0]);
+            costs.push(trainCost[fortress.Global.ap + 1]);
+            costs.push(trainCost[fortress.Global.ap + 2]);
+            costs.push(trainCost[fortress.Global.ap + 3]);
+            costs.push(trainCost[fortress.Global.ap + 4]);
+            costs.push(trainCost[fortress.Global.ap + 5]);
             city.push(Resource.instance().getCountForTypeInSeed(0, cityId));
             city.push(Resource.instance().getCountForTypeInSeed(1, cityId));
             city.push(Resource.instance().getCountForTypeInSeed(2, cityId));
@@ -293,52 +293,52 @@ public class Walls
             // For example, 1000 of one resource at cost 30 allows 33, and 50 idle people at cost 2
             // allows 25, so 25 is the result. If every cost is 0, the value stays long.MaxValue
             // and only wall space limits the result.
-            var totalWorkers = long.MaxValue;
-            for (var i = 0; i < array.length; i++)
+            var affordable = long.MaxValue;
+            for (var i = 0; i < costs.length; i++)
             {
-                if (fortress.Global.INT32(array[i]) > 0)
+                if (fortress.Global.INT32(costs[i]) > 0)
                 {
-                    totalWorkers = (long)Mathf.Min((float)totalWorkers, Mathf.Floor(1f * fortress.Global.INT64(city[i]) / fortress.Global.INT64(array[i])));
+                    affordable = (long)Mathf.Min((float)affordable, Mathf.Floor(1f * fortress.Global.INT64(city[i]) / fortress.Global.INT64(costs[i])));
                 }
             }
-            var result2 = default(long);
-            var result3 = default(long);
+            var wallSpace = default(long);
+            var spaceLimit = default(long);
             // Free space is the capacity for the unit's level bucket minus the space already used,
             // including pending queue entries, divided by the space one unit takes. For example,
             // capacity 500 minus 320 used, at 3 per unit, gives 60.
             if (attrType == 1)
             {
-                result2 = getWallSpace(cityId, "6_1");
-                var spaceUsedForType3 = spaceUsedForType(unitId);
+                wallSpace = getWallSpace(cityId, "6_1");
+                var unitSpace = spaceUsedForType(unitId);
                 // Only level 1 checks for a space cost below 1, and then treats the free space
                 // itself as the count. Levels 2 and above divide by spaceUsedForType directly.
-                if (spaceUsedForType3 < 1)
+                if (unitSpace < 1)
                 {
-                    result3 = result2 - spaceCalc(2)[0];
+                    spaceLimit = wallSpace - spaceCalc(2)[0];
                 }
                 else
                 {
-                    result3 = fortress.Global.INT32((result2 - spaceCalc(2)[0]) / spaceUsedForType(unitId));
+                    spaceLimit = fortress.Global.INT32((wallSpace - spaceCalc(2)[0]) / spaceUsedForType(unitId));
                 }
             }
             else if (attrType == 2)
             {
-                result2 = getWallSpace(cityId, "6_2");
-                result3 = fortress.Global.INT32((result2 - spaceCalc(2)[1]) / spaceUsedForType(unitId));
+                wallSpace = getWallSpace(cityId, "6_2");
+                spaceLimit = fortress.Global.INT32((wallSpace - spaceCalc(2)[1]) / spaceUsedForType(unitId));
             }
             else if (attrType == 3)
             {
-                result2 = getWallSpace(cityId, "6_3");
-                result3 = fortress.Global.INT32((result2 - spaceCalc(2)[2]) / spaceUsedForType(unitId));
+                wallSpace = getWallSpace(cityId, "6_3");
+                spaceLimit = fortress.Global.INT32((wallSpace - spaceCalc(2)[2]) / spaceUsedForType(unitId));
             }
             else
             {
-                result2 = getWallSpace(cityId, "6_4");
-                result3 = fortress.Global.INT32((result2 - spaceCalc(2)[3]) / spaceUsedForType(unitId));
+                wallSpace = getWallSpace(cityId, "6_4");
+                spaceLimit = fortress.Global.INT32((wallSpace - spaceCalc(2)[3]) / spaceUsedForType(unitId));
             }
             // The result is the smaller of the two limits, clamped so it is never negative when
             // the wall is already over capacity.
-            result = Mathf.Max(Mathf.Min((float)totalWorkers, (float)result3), (float)0);
+            result = Mathf.Max(Mathf.Min((float)affordable, (float)spaceLimit), (float)0);
         }
         return result;
     }
@@ -353,9 +353,9 @@ public class Walls
     public virtual float trainTime(int unitId, int quant)
     {
         int cityId = GameMain.instance().getCurCityId();
-        int num = GDS_Troop.instance().GetTrainBaseTime("f", unitId) * quant;
-        float num2 = 1 + 0.1f * Research.instance().getMaxLevelForType(16);
-        float num3 = 0;
+        int totalBaseTime = GDS_Troop.instance().GetTrainBaseTime("f", unitId) * quant;
+        float speedFactor = 1 + 0.1f * Research.instance().getMaxLevelForType(16);
+        float knightLevel = 0;
         HashObject knightData = seed["knights"]["city" + cityId];
         UnityScript.Lang.Array bufferList = GodBuffData.getInstance().getBufferList(cityId);
         int bufferPer = 0;
@@ -370,12 +370,12 @@ public class Walls
             knightData = knightData["knt" + seed["leaders"]["city" + cityId]["politicsKnightId"].Value];
             if (knightData != null)
             {
-                num3 = fortress.Global.INT32(knightData["knightLevel"]);
-                num2 += ((float)0.005) * num3;
+                knightLevel = fortress.Global.INT32(knightData["knightLevel"]);
+                speedFactor += ((float)0.005) * knightLevel;
             }
         }
-        num2 += bufferPer * 1f / 100;
-        return Mathf.Max(0, Mathf.Ceil((float)num / num2));
+        speedFactor += bufferPer * 1f / 100;
+        return Mathf.Max(0, Mathf.Ceil((float)totalBaseTime / speedFactor));
     }
 
     /// <summary>
@@ -466,18 +466,18 @@ public class Walls
     {
         UnityScript.Lang.Array trainNeedTroops = GDS_Troop.instance().GetTrainNeedTroops("f", troopId);
         HashObject hashObject = null;
-        int num = default(int);
-        int num2 = default(int);
+        int neededTroopId = default(int);
+        int neededCount = default(int);
         for (int i = 0; i < trainNeedTroops.length; i++)
         {
             hashObject = (trainNeedTroops[i] as HashObject);
             if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
             {
-                num = fortress.Global.INT32(hashObject["troopId"]);
-                num2 = fortress.Global.INT32(hashObject["num"]);
-                if (num2 > 0)
+                neededTroopId = fortress.Global.INT32(hashObject["troopId"]);
+                neededCount = fortress.Global.INT32(hashObject["num"]);
+                if (neededCount > 0)
                 {
-                    subtractFortsToSeed(num, num2 * trainNum);
+                    subtractFortsToSeed(neededTroopId, neededCount * trainNum);
                 }
             }
         }
@@ -487,8 +487,8 @@ public class Walls
     {
         UnityScript.Lang.Array trainNeedTroops = GDS_Troop.instance().GetTrainNeedTroops("f", troopId);
         HashObject hashObject = null;
-        int num = default(int);
-        int num2 = default(int);
+        int neededTroopId = default(int);
+        int neededCount = default(int);
         int trainRefundTroopRate_Numerator = GameMain.instance().getTrainRefundTroopRate_Numerator();
         int trainRefundTroopRate_Denominator = GameMain.instance().getTrainRefundTroopRate_Denominator();
         // A zero denominator, or a rate above 1, refunds no units at all. This also keeps the code
@@ -502,14 +502,14 @@ public class Walls
             hashObject = (trainNeedTroops[i] as HashObject);
             if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
             {
-                num = fortress.Global.INT32(hashObject["troopId"]);
-                num2 = fortress.Global.INT32(hashObject["num"]);
+                neededTroopId = fortress.Global.INT32(hashObject["troopId"]);
+                neededCount = fortress.Global.INT32(hashObject["num"]);
                 // The refund rounds down: units needed times the number trained, times the
                 // numerator, divided by the denominator. For example, 3 × 5 × 1 / 2 = 7.
-                int num3 = num2 * trainNum * trainRefundTroopRate_Numerator / trainRefundTroopRate_Denominator;
-                if (num3 > 0)
+                int refundCount = neededCount * trainNum * trainRefundTroopRate_Numerator / trainRefundTroopRate_Denominator;
+                if (refundCount > 0)
                 {
-                    addUnitsToSeed(num, num3);
+                    addUnitsToSeed(neededTroopId, refundCount);
                 }
             }
         }
@@ -527,8 +527,8 @@ public class Walls
             foreach (object item in availableCities)
             {
                 current = item;
-                int num = fortress.Global.INT32((current as HashObject).Value);
-                if (cityOrder == num)
+                int cityOrderInList = fortress.Global.INT32((current as HashObject).Value);
+                if (cityOrder == cityOrderInList)
                 {
                     return true;
                 }
@@ -658,34 +658,34 @@ public class Walls
             }
             else
             {
-                UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-                UnityScript.Lang.Array array2 = slots(cityId);
-                HashObject hashObject2 = null;
-                int num = default(int);
-                for (num = 0; num < array2.length; num++)
+                UnityScript.Lang.Array pendingSlots = new UnityScript.Lang.Array();
+                UnityScript.Lang.Array allSlots = slots(cityId);
+                HashObject slot = null;
+                int i = default(int);
+                for (i = 0; i < allSlots.length; i++)
                 {
-                    hashObject2 = (array2[num] as HashObject);
-                    if (fortress.Global.INT32(hashObject2["id"]) != fortress.Global.INT32(hashObject["id"]) && !(fortress.Global.parseTime(hashObject2["eta"]) <= GameMain.unixtime()))
+                    slot = (allSlots[i] as HashObject);
+                    if (fortress.Global.INT32(slot["id"]) != fortress.Global.INT32(hashObject["id"]) && !(fortress.Global.parseTime(slot["eta"]) <= GameMain.unixtime()))
                     {
-                        array.Add(hashObject2);
+                        pendingSlots.Add(slot);
                     }
                 }
                 object swapItem = null;
-                int num2 = default(int);
-                for (num = 0; num < array.length; num++)
+                int j = default(int);
+                for (i = 0; i < pendingSlots.length; i++)
                 {
-                    for (num2 = num + 1; num2 < array.length; num2++)
+                    for (j = i + 1; j < pendingSlots.length; j++)
                     {
-                        if (!(fortress.Global.parseTime((array[num2] as HashObject)["eta"]) >= fortress.Global.parseTime((array[num] as HashObject)["eta"])))
+                        if (!(fortress.Global.parseTime((pendingSlots[j] as HashObject)["eta"]) >= fortress.Global.parseTime((pendingSlots[i] as HashObject)["eta"])))
                         {
-                            swapItem = array[num];
-                            array[num] = array[num2];
-                            array[num2] = swapItem;
+                            swapItem = pendingSlots[i];
+                            pendingSlots[i] = pendingSlots[j];
+                            pendingSlots[j] = swapItem;
                         }
                     }
                 }
-                array.Unshift(hashObject);
-                result = array;
+                pendingSlots.Unshift(hashObject);
+                result = pendingSlots;
             }
             return result;
         }
@@ -698,32 +698,32 @@ public class Walls
         public virtual HashObject current(int cityId)
         {
             QueueClass queueClass = this;
-            double num = double.PositiveInfinity;
+            double earliestEta = double.PositiveInfinity;
             HashObject hashObject = null;
-            UnityScript.Lang.Array array = slots(cityId);
-            HashObject hashObject2 = null;
-            double num2 = default(double);
-            long num3 = GameMain.unixtime();
-            for (int i = 0; i < array.length; i++)
+            UnityScript.Lang.Array allSlots = slots(cityId);
+            HashObject slot = null;
+            double eta = default(double);
+            long now = GameMain.unixtime();
+            for (int i = 0; i < allSlots.length; i++)
             {
-                hashObject2 = (array[i] as HashObject);
-                num2 = fortress.Global.parseTime(hashObject2["eta"]);
+                slot = (allSlots[i] as HashObject);
+                eta = fortress.Global.parseTime(slot["eta"]);
                 // Slots whose eta has already passed are skipped, so finished slots never count as
                 // current.
-                if (!(num2 >= num) && !(num2 <= num3))
+                if (!(eta >= earliestEta) && !(eta <= now))
                 {
-                    num = num2;
-                    hashObject = hashObject2;
+                    earliestEta = eta;
+                    hashObject = slot;
                 }
             }
             HashObject result;
             if (hashObject != null)
             {
-                if (!(fortress.Global.parseTime(hashObject["ticker"]) <= num3))
+                if (!(fortress.Global.parseTime(hashObject["ticker"]) <= now))
                 {
                     Boo.Lang.Hash data = new Boo.Lang.Hash();
-                    data.Add("eta", fortress.Global.parseTime(hashObject["eta"]) - fortress.Global.parseTime(hashObject["ticker"]) + num3);
-                    data.Add("ticker", num3);
+                    data.Add("eta", fortress.Global.parseTime(hashObject["eta"]) - fortress.Global.parseTime(hashObject["ticker"]) + now);
+                    data.Add("ticker", now);
                     queueClass.updateSlotWithCityID(fortress.Global.INT32(hashObject["id"]), data, cityId);
                 }
                 result = hashObject;
@@ -742,17 +742,17 @@ public class Walls
         public virtual HashObject nextEmpty()
         {
             int cityId = GameMain.instance().getCurCityId();
-            UnityScript.Lang.Array array = slots(cityId);
-            long num = GameMain.unixtime();
-            object obj;
-            System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(array);
+            UnityScript.Lang.Array allSlots = slots(cityId);
+            long now = GameMain.unixtime();
+            object slot;
+            System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(allSlots);
             HashObject hashObject;
             while (enumerator.MoveNext())
             {
-                obj = enumerator.Current;
-                if (!(fortress.Global.parseTime((obj as HashObject)["eta"]) > num))
+                slot = enumerator.Current;
+                if (!(fortress.Global.parseTime((slot as HashObject)["eta"]) > now))
                 {
-                    hashObject = (obj as HashObject);
+                    hashObject = (slot as HashObject);
                     return hashObject;
                 }
             }
@@ -768,21 +768,21 @@ public class Walls
         public virtual void stopSlotId(int slotId)
         {
             int cityId = GameMain.instance().getCurCityId();
-            long num = (long)fortress.Global.parseTime(seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"]);
-            long num2 = (long)(num - fortress.Global.parseTime(seed["fortify_queue"]["c" + cityId]["f" + slotId]["ticker"]));
+            long eta = (long)fortress.Global.parseTime(seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"]);
+            long duration = (long)(eta - fortress.Global.parseTime(seed["fortify_queue"]["c" + cityId]["f" + slotId]["ticker"]));
             // This assumes m_trainQueue is not empty, because it reads the item at index 0.
             if (slotId == (m_trainQueue[0] as TrainInfo).id)
             {
-                num2 = num - GameMain.unixtime();
+                duration = eta - GameMain.unixtime();
             }
-            UnityScript.Lang.Array array = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
-            for (int i = 0; i < array.length; i++)
+            UnityScript.Lang.Array keys = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
+            for (int i = 0; i < keys.length; i++)
             {
-                HashObject hashObject = (seed["fortify_queue"]["c" + cityId])[(string)array[i]];
-                if (!(fortress.Global.parseTime(hashObject["ticker"]) < num))
+                HashObject hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
+                if (!(fortress.Global.parseTime(hashObject["ticker"]) < eta))
                 {
-                    hashObject["ticker"].Value = (object)(fortress.Global.parseTime(hashObject["ticker"]) - num2);
-                    hashObject["eta"].Value = (object)(fortress.Global.parseTime(hashObject["eta"]) - num2);
+                    hashObject["ticker"].Value = (object)(fortress.Global.parseTime(hashObject["ticker"]) - duration);
+                    hashObject["eta"].Value = (object)(fortress.Global.parseTime(hashObject["eta"]) - duration);
                 }
             }
             seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"].Value = (object)GameMain.unixtime();
@@ -828,12 +828,12 @@ public class Walls
         /// </summary>
         public virtual void SpeedUp(int slotId, long reduceTime, int cityId)
         {
-            UnityScript.Lang.Array array = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
+            UnityScript.Lang.Array keys = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
             int i = default(int);
             HashObject hashObject;
-            for (i = 0; i < array.length; i++)
+            for (i = 0; i < keys.length; i++)
             {
-                hashObject = (seed["fortify_queue"]["c" + cityId])[(string)array[i]];
+                hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
                 hashObject["ticker"].Value = (object)(fortress.Global.parseTime(hashObject["ticker"]) - reduceTime);
                 hashObject["eta"].Value = (object)(fortress.Global.parseTime(hashObject["eta"]) - reduceTime);
             }
@@ -857,30 +857,30 @@ public class Walls
         /// </summary>
         public virtual void UpdateData()
         {
-            int num = 0;
-            bool flag = false;
-            while (num < m_trainQueue.length)
+            int i = 0;
+            bool anyFinished = false;
+            while (i < m_trainQueue.length)
             {
-                (m_trainQueue[num] as TrainInfo).timeRemaining = (m_trainQueue[num] as TrainInfo).endTime - GameMain.unixtime();
-                if ((m_trainQueue[num] as TrainInfo).timeRemaining <= 0)
+                (m_trainQueue[i] as TrainInfo).timeRemaining = (m_trainQueue[i] as TrainInfo).endTime - GameMain.unixtime();
+                if ((m_trainQueue[i] as TrainInfo).timeRemaining <= 0)
                 {
-                    (m_trainQueue[num] as TrainInfo).timeRemaining = 0;
+                    (m_trainQueue[i] as TrainInfo).timeRemaining = 0;
                     UpdateSeed.instance().followCheckQuest(2);
                     GameMain.instance().seedUpdateAfterQueueInTime(false, 3);
-                    m_trainQueue.RemoveAt(num);
-                    flag = true;
+                    m_trainQueue.RemoveAt(i);
+                    anyFinished = true;
                 }
                 else
                 {
-                    num++;
+                    i++;
                 }
             }
-            if (flag && m_trainQueue.length > 0)
+            if (anyFinished && m_trainQueue.length > 0)
             {
                 SynDataWithSeed();
                 MenuMgr.instance.UpdateTrainProgress();
             }
-            if (flag)
+            if (anyFinished)
             {
                 MenuMgr.getInstance().sendNotification("train_complete", null);
                 MenuMgr.instance.UpdateData();
@@ -896,15 +896,15 @@ public class Walls
         {
             m_trainQueue.Clear();
             int cityId = GameMain.instance().getCurCityId();
-            UnityScript.Lang.Array array = queuedSlotsSorted(cityId);
-            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(array, null) || array.length <= 0)
+            UnityScript.Lang.Array queuedSlots = queuedSlotsSorted(cityId);
+            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(queuedSlots, null) || queuedSlots.length <= 0)
             {
                 return;
             }
             TrainInfo trainInfo = null;
-            for (int i = 0; i < array.length; i++)
+            for (int i = 0; i < queuedSlots.length; i++)
             {
-                trainInfo = ParseQueue(array[i] as HashObject, cityId);
+                trainInfo = ParseQueue(queuedSlots[i] as HashObject, cityId);
                 m_trainQueue.Push(trainInfo);
             }
         }
@@ -916,18 +916,18 @@ public class Walls
         /// </summary>
         public virtual Walls.TrainInfo FirstByCityId(int cityId)
         {
-            object obj = current(cityId);
+            object currentSlot = current(cityId);
             Walls.TrainInfo result;
-            if (Boo.Lang.Runtime.RuntimeServices.ToBool(obj))
+            if (Boo.Lang.Runtime.RuntimeServices.ToBool(currentSlot))
             {
-                result = ParseQueue(obj as HashObject, cityId);
+                result = ParseQueue(currentSlot as HashObject, cityId);
             }
             else
             {
-                UnityScript.Lang.Array array = queuedSlotsSorted(cityId);
-                if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(array, null) && array.length > 0)
+                UnityScript.Lang.Array queuedSlots = queuedSlotsSorted(cityId);
+                if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(queuedSlots, null) && queuedSlots.length > 0)
                 {
-                    result = ParseQueue(array[0] as HashObject, cityId);
+                    result = ParseQueue(queuedSlots[0] as HashObject, cityId);
                 }
                 else
                 {
