@@ -439,7 +439,7 @@ public class Walls
     
     public virtual void addUnitsToSeed(int unitId, int amount)
     {
-        seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + unitId].Value = (object)(getUnitCountForType(unitId) + amount);
+        seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + unitId].Value = getUnitCountForType(unitId) + amount;
         UpadateTroopList(unitId);
     }
     
@@ -453,7 +453,7 @@ public class Walls
         {
             return;
         }
-        seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + troopId].Value = (object)(getUnitCountForType(troopId) - troopCount);
+        seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + troopId].Value = getUnitCountForType(troopId) - troopCount;
         UpadateTroopList(troopId);
     }
     
@@ -781,11 +781,11 @@ public class Walls
                 HashObject hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
                 if (!(fortress.Global.parseTime(hashObject["ticker"]) < eta))
                 {
-                    hashObject["ticker"].Value = (object)(fortress.Global.parseTime(hashObject["ticker"]) - duration);
-                    hashObject["eta"].Value = (object)(fortress.Global.parseTime(hashObject["eta"]) - duration);
+                    hashObject["ticker"].Value = fortress.Global.parseTime(hashObject["ticker"]) - duration;
+                    hashObject["eta"].Value = fortress.Global.parseTime(hashObject["eta"]) - duration;
                 }
             }
-            seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"].Value = (object)GameMain.unixtime();
+            seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"].Value = GameMain.unixtime();
             for (int j = 0; j < m_trainQueue.length; j++)
             {
                 if ((m_trainQueue[j] as TrainInfo).id == slotId)
@@ -834,8 +834,8 @@ public class Walls
             for (i = 0; i < keys.length; i++)
             {
                 hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
-                hashObject["ticker"].Value = (object)(fortress.Global.parseTime(hashObject["ticker"]) - reduceTime);
-                hashObject["eta"].Value = (object)(fortress.Global.parseTime(hashObject["eta"]) - reduceTime);
+                hashObject["ticker"].Value = fortress.Global.parseTime(hashObject["ticker"]) - reduceTime;
+                hashObject["eta"].Value = fortress.Global.parseTime(hashObject["eta"]) - reduceTime;
             }
             UnityScript.Lang.Array traiQueue = GetTraiQueue();
             for (i = 0; i < traiQueue.length; i++)
