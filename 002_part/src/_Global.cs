@@ -36,7 +36,7 @@ public class _Global : fortress.Global
 
 	public static UnityScript.Lang.Array GetHashValues(Hashtable inObj)
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array values = new UnityScript.Lang.Array();
 		for (int i = 0; i < inObj.Count; i++)
 		{
 			// Entries are read under keys _Global.ap plus 0 up to Count-1, so the number of keys
@@ -47,9 +47,9 @@ public class _Global : fortress.Global
 				item = RuntimeServices.Coerce(item, typeof(HashObject));
 			}
 			HashObject hashObject = (HashObject)item;
-			array.Add(hashObject.Value);
+			values.Add(hashObject.Value);
 		}
-		return array;
+		return values;
 	}
 
 	public static bool IsValueInArray(UnityScript.Lang.Array array, int v)
@@ -188,20 +188,20 @@ public class _Global : fortress.Global
 
 	public static string joinArray2Str(UnityScript.Lang.Array arr, string link)
 	{
-		string text = string.Empty;
+		string joined = string.Empty;
 		for (int i = 0; i < arr.length; i++)
 		{
 			// The separator goes only between items, and an empty array gives an empty string.
 			if (i == 0)
 			{
-				text = RuntimeServices.op_Addition(text, arr[i]);
+				joined = RuntimeServices.op_Addition(joined, arr[i]);
 			}
 			else
 			{
-				text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, link), arr[i]);
+				joined = RuntimeServices.op_Addition(RuntimeServices.op_Addition(joined, link), arr[i]);
 			}
 		}
-		return text;
+		return joined;
 	}
 
 	public static void expandArray(UnityScript.Lang.Array list, int len2)
@@ -396,11 +396,11 @@ public class _Global : fortress.Global
 					continue;
 				}
 				HashObject list = new HashObject();
-				object[] array = hash[key] as object[];
-				for (int i = 0; i < array.Length; i++)
+				object[] items = hash[key] as object[];
+				for (int i = 0; i < items.Length; i++)
 				{
 					string itemKey = _Global.ap + i;
-					object item = array[i];
+					object item = items[i];
 					// Every array element is coerced to Hashtable before recursion.
 					if (!(item is Hashtable))
 					{
