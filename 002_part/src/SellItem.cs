@@ -88,21 +88,21 @@ public class SellItem : ListItem
 	}
 	protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
 	{
-		int num = this.maxUse;
-		string text = Global.FilterStringToNumberStr(newStr);
-		int num2 = 0;
-		if (text != string.Empty)
+		int maxCount = this.maxUse;
+		string digits = Global.FilterStringToNumberStr(newStr);
+		int count = 0;
+		if (digits != string.Empty)
 		{
-			num2 = Global.INT32(text);
+			count = Global.INT32(digits);
 		}
 		// The count is clamped to 0..maxUse. With maxUse 5, "12" becomes 5 and "abc" becomes 0.
-		num2 = ((num2 <= 0) ? 0 : num2);
-		num2 = ((num2 >= num) ? num : num2);
-		this.slider.SetCurValue((long)num2);
-		this.m_data.selectSellCount = num2;
+		count = ((count <= 0) ? 0 : count);
+		count = ((count >= maxCount) ? maxCount : count);
+		this.slider.SetCurValue((long)count);
+		this.m_data.selectSellCount = count;
 		this.m_data.sellItemCallback.Call(new object[0]);
 		// Zero comes back as an empty string, so the field shows blank.
-		return (num2 == 0) ? string.Empty : (string.Empty + num2);
+		return (count == 0) ? string.Empty : (string.Empty + count);
 	}
 	protected virtual void handlerSliderValueChanged(long val)
 	{

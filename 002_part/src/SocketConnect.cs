@@ -798,12 +798,12 @@ public class SocketConnect
 
 	Hashtable createObjForHelp(string str)
 	{
-		Hashtable obj = null;
+		Hashtable helpData = null;
 		
 		// Expects at least seven comma-separated fields. An empty string gives null.
 		if (str != string.Empty) {
 			UnityScript.Lang.Array strarray = (UnityScript.Lang.Array) str.Split(","[0]);
-			obj = new Hash { { "inviterId", strarray[0] },
+			helpData = new Hash { { "inviterId", strarray[0] },
 					{ "inviterName", strarray[1] },
 					{ "cityId", strarray[2] },
 					{ "type", strarray[3] },
@@ -812,7 +812,7 @@ public class SocketConnect
 					{ "dataLv", strarray[6] } };
 		}
 		
-		return obj;
+		return helpData;
 	}
 	/// interface method
 	public UnityScript.Lang.Array getAllChatItem()
@@ -826,29 +826,29 @@ public class SocketConnect
 	/// </summary>
 	public UnityScript.Lang.Array getAllianceItem()
 	{
-		UnityScript.Lang.Array array = g_itemsAlliance.slice(0);
+		UnityScript.Lang.Array items = g_itemsAlliance.slice(0);
 		g_itemsAlliance.clear();
-		return array;
+		return items;
 	}
 
 	public UnityScript.Lang.Array getGlobleItem()
 	{
-		UnityScript.Lang.Array array = g_itemsGloble.slice(0);
+		UnityScript.Lang.Array items = g_itemsGloble.slice(0);
 		g_itemsGloble.clear();
-		return array;
+		return items;
 	}
 	public UnityScript.Lang.Array getAllianceOfficerItem()
 	{
-		UnityScript.Lang.Array array = g_itemOfficer.slice(0);
+		UnityScript.Lang.Array items = g_itemOfficer.slice(0);
 		g_itemOfficer.clear();
-		return array;
+		return items;
 	}
 
 	public UnityScript.Lang.Array getPrivateItem()
 	{
-		UnityScript.Lang.Array array = g_itemPrivate.slice(0);
+		UnityScript.Lang.Array items = g_itemPrivate.slice(0);
 		g_itemPrivate.clear();
-		return array;
+		return items;
 	}
 
 	public void SendRenameMessage()

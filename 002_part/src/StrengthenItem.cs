@@ -350,7 +350,7 @@ public class StrengthenItem : ListItem, ITouchable
 		// CreateData:
 		var cost = 0;
 		var type = 0;
-		var flag = false;
+		var buyFromShop = false;
 		var ownedCount = (int)MyItems.instance().countForItem(itemId);
 		var ownedCountOfNeed = 0;
 		if (-1 != needItemId)
@@ -373,7 +373,7 @@ public class StrengthenItem : ListItem, ITouchable
 				tmpPriceOfOne = Shop.instance.getPriceOfItem(Global.INT32(item["category"]), itemId, true);
 				cost = (int)tmpPriceOfOne;
 				runePrice = cost;
-				flag = true;
+				buyFromShop = true;
 			}
 		}
 		else if (ownedCount <= 0)
@@ -385,7 +385,7 @@ public class StrengthenItem : ListItem, ITouchable
 		btnSelection.SetVisible(true);
 		btnSelection.changeToNoEdgeBlue();
 
-		if (flag)
+		if (buyFromShop)
 		{
 			btnSelection.SetVisible(false);
 			if (ownedCount <= 0)
@@ -396,7 +396,7 @@ public class StrengthenItem : ListItem, ITouchable
 			runePrice = cost;
 		}
 
-		if (flag && cost > 0)
+		if (buyFromShop && cost > 0)
 		{
 			//开启时，背包物品数量显示为0，所以暂时用几个按钮显示
 			itemCnt.SetVisible(true);
