@@ -27,19 +27,19 @@ public class StarEffect : MonoBehaviour
         {
             case 11:
                 // IsNotFTEComplete is only queried when SysOpen is true.
-                bool flag1 = GeneralSkillManager.SysOpen;
-                if (flag1)
-                    flag1 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(10);
-                active = flag1;
+                bool showForFte10 = GeneralSkillManager.SysOpen;
+                if (showForFte10)
+                    showForFte10 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(10);
+                active = showForFte10;
                 break;
             case 99:
                 active = true;
                 break;
             case 7:
-                bool flag2 = GeneralSkillManager.SysOpen;
-                if (flag2)
-                    flag2 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(11);
-                active = flag2;
+                bool showForFte11 = GeneralSkillManager.SysOpen;
+                if (showForFte11)
+                    showForFte11 = ServiceLocator.GetNewFteMgr().IsNotFTEComplete(11);
+                active = showForFte11;
                 break;
             default:
                 active = false;

@@ -43,18 +43,18 @@ public class TileCharacs : UIObject
 			for (int i = 0; i < str.Length; i++)
 			{
 				Tile tile = new Tile();
-				Rect value = default(Rect);
+				Rect tileRect = default(Rect);
 				if (count > 0)
 				{
-					value.x = PosArray[count - 1].x + PosArray[count - 1].width;
+					tileRect.x = PosArray[count - 1].x + PosArray[count - 1].width;
 				}
 				tile.spt = TextureMgr.instance().ElseIconSpt();
 				float width = default(float);
 				float height = default(float);
-				int num = fortress.Global.INT32(str[i]);
+				int charCode = fortress.Global.INT32(str[i]);
 				// Lowercase letters use 11 by 13 tiles named "p_" + letter + "2"; l and t are 18
 				// high.
-				if (num - fortress.Global.INT32("a"[0]) >= 0 && num - fortress.Global.INT32("z"[0]) <= 0)
+				if (charCode - fortress.Global.INT32("a"[0]) >= 0 && charCode - fortress.Global.INT32("z"[0]) <= 0)
 				{
 					width = 11f;
 					height = 13f;
@@ -64,13 +64,13 @@ public class TileCharacs : UIObject
 					}
 					tile.name = RuntimeServices.op_Addition(RuntimeServices.op_Addition("p_", str[i]), "2");
 				}
-				else if (num - fortress.Global.INT32("0"[0]) >= 0 && num - fortress.Global.INT32("9"[0]) <= 0)
+				else if (charCode - fortress.Global.INT32("0"[0]) >= 0 && charCode - fortress.Global.INT32("9"[0]) <= 0)
 				{
 					width = 9f;
 					height = 16f;
 					tile.name = RuntimeServices.op_Addition("p_", str[i]);
 				}
-				else if (num - fortress.Global.INT32("A"[0]) >= 0 && num - fortress.Global.INT32("Z"[0]) <= 0)
+				else if (charCode - fortress.Global.INT32("A"[0]) >= 0 && charCode - fortress.Global.INT32("Z"[0]) <= 0)
 				{
 					width = 14f;
 					height = 18f;
@@ -85,11 +85,11 @@ public class TileCharacs : UIObject
 					tile.name = " ";
 					width = 10f;
 				}
-				value.width = width;
-				value.height = height;
+				tileRect.width = width;
+				tileRect.height = height;
 				// Tiles align on a bottom line at y 18, so a 13-high letter is placed at y 5.
-				value.y = 18f - height;
-				PosArray[count++] = value;
+				tileRect.y = 18f - height;
+				PosArray[count++] = tileRect;
 				tiles.Add(tile);
 			}
 		}
@@ -102,7 +102,7 @@ public class TileCharacs : UIObject
 			return 0;
 		}
 		GUI.BeginGroup(rect);
-		int num = 0;
+		int drawnCount = 0;
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(tiles);
 		while (enumerator.MoveNext())
 		{
@@ -110,13 +110,13 @@ public class TileCharacs : UIObject
 			Tile tile = (Tile)((!(current is Tile)) ? RuntimeServices.Coerce(current, typeof(Tile)) : current);
 			// Tiles and PosArray can differ in count once characters are skipped; drawing stops
 			// when positions run out.
-			if (num >= PosArray.Length)
+			if (drawnCount >= PosArray.Length)
 			{
 				return 0;
 			}
 			Rect[] posArray = PosArray;
-			int num2 = num++;
-			Rect pos = posArray[num2];
+			int posIndex = drawnCount++;
+			Rect pos = posArray[posIndex];
 			tile.Draw(pos, true);
 			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, tile);
 		}

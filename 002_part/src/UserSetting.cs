@@ -140,22 +140,22 @@ public class UserSetting
 		if ( RuntimeServices.EqualityOperator(_data, null) )
 		return list;
 		
-		string text = null;
+		string idKey = null;
 		int tvuid = ((fortress.Data)Datas.instance()).tvuid();
 		if ( isBlock )
-		text = "blockedUserId";
+		idKey = "blockedUserId";
 		else
-		text = "ignoredUserId";
+		idKey = "ignoredUserId";
 		
 		HashObject ele = null;
 		Hashtable userData = null;
 		int id = 0;
-		int num = (_Global.GetObjectKeys(_data) as Array).length;
-		for ( int i = 0; i < num; i++ )
+		int keyCount = (_Global.GetObjectKeys(_data) as Array).length;
+		for ( int i = 0; i < keyCount; i++ )
 		{
 			// Assumes keys run without gaps from 0; any other key would give a missing entry here.
 			ele = _data[fortress.Global.ap + i];
-			id = fortress.Global.INT32(ele[text]);
+			id = fortress.Global.INT32(ele[idKey]);
 			if ( id != tvuid )
 			{
 				userData = new Hashtable();
