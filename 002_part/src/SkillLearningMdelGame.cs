@@ -146,12 +146,12 @@ public class SkillLearningMdelGame : SkillLearningModel
             if(Boo.Lang.Runtime.RuntimeServices.ToBool(result["ok"].Value))
             {
 				HashObject seed = GameMain.instance().getSeed();
-                bool flag = false;
+                bool isWorldGem = false;
                 if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(result["isWorldGem"],null))
-                    flag = Convert.ToBoolean(result["isWorldGem"].Value);
+                    isWorldGem = Convert.ToBoolean(result["isWorldGem"].Value);
                 // Gems are charged locally only after the server accepts, at cost times buyNum,
                 // e.g. 50 by 3 is 150.
-                Payment.instance().SubtractGems(cost * buyNum,flag);
+                Payment.instance().SubtractGems(cost * buyNum,isWorldGem);
                 MyItems.instance().AddItem(itemID,buyNum);
 				// viewId 0 refreshes the learn-chance item count from the seed; other views leave
 				// it as is.

@@ -183,28 +183,28 @@ public class SlideGesture
 	/// </summary>
 	private bool CanBegin()
 	{
-		bool flag = true;
+		bool canBegin = true;
 		if (!(Mathf.Abs(S.x) >= 10f))
 		{
 			if (!(Mathf.Abs(S.y) >= 10f))
 			{
-				flag = false;
+				canBegin = false;
 			}
 		}
 		if (!(Mathf.Abs(V.x) >= 50f))
 		{
 			if (!(Mathf.Abs(V.y) >= 50f))
 			{
-				flag = false;
+				canBegin = false;
 			}
 		}
 		if (!(Mathf.Abs(lastV.x) >= 50f))
 		{
 			if (!(Mathf.Abs(lastV.y) >= 50f))
 			{
-				flag = false;
+				canBegin = false;
 			}
 		}
-		return flag;
+		return canBegin;
 	}
 }

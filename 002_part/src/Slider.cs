@@ -218,11 +218,11 @@ public class Slider : UIObject, ITouchable
     {
         if (this.holderSize != 0)
         {
-            // Travel is width minus 123, offset 35: width 323, value 50 of max 100 gives num =
+            // Travel is width minus 123, offset 35: width 323, value 50 of max 100 gives trackOffset =
             // 100.
             long lo = (this.m_min > 0L && this.m_min == this.m_max) ? 0L : this.m_min;
-            float num = ((this.m_curValue - lo) / (float)(this.m_max - lo)) * (this.rect.width - 35 - 30 - 58);
-            this.trackBeginRect.x = (num + this.rect.x) + 35f - ((this.holderSize - this.thumbStyle.fixedWidth) / 2);
+            float trackOffset = ((this.m_curValue - lo) / (float)(this.m_max - lo)) * (this.rect.width - 35 - 30 - 58);
+            this.trackBeginRect.x = (trackOffset + this.rect.x) + 35f - ((this.holderSize - this.thumbStyle.fixedWidth) / 2);
         }
     }
 

@@ -117,8 +117,8 @@ public class StandardBuilding : Menu
         buildInfo = param as Building.BuildingInfo;
         buildingContent.UpdateData(param);
         // The header shows the prestige level and prestige derived from the building's real level.
-        HashObject obj7 = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
-        menuHead.setTitle(buildInfo.buildName, RuntimeServices.UnboxInt32(obj7["level"].Value), RuntimeServices.UnboxInt32(obj7["prestige"].Value));
+        HashObject prestigeData = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
+        menuHead.setTitle(buildInfo.buildName, RuntimeServices.UnboxInt32(prestigeData["level"].Value), RuntimeServices.UnboxInt32(prestigeData["prestige"].Value));
     }
 
     public override void Update()

@@ -143,20 +143,20 @@ public class StoryMenu : Menu
 			nodeParam = hashObject["param"].Table;
 		}
 		m_data = new HashObject();
-		HashObject hashObject2 = hashObject["narratives"];
+		HashObject narratives = hashObject["narratives"];
 		((CollectionBase)m_StepIdList).Clear();
-		HashObject hashObject3 = null;
-		UnityScript.Lang.Array array = (UnityScript.Lang.Array)(object[])fortress.Global.GetObjectValues(hashObject2);
+		HashObject narrative = null;
+		UnityScript.Lang.Array narrativeList = (UnityScript.Lang.Array)(object[])fortress.Global.GetObjectValues(narratives);
 		int index;
-		if (array.length == 0)
+		if (narrativeList.length == 0)
 		{
 			TheEnd();
 		}
-		for (index = 0; index < array.length; index++)
+		for (index = 0; index < narrativeList.length; index++)
 		{
-			hashObject3 = array[index] as HashObject;
-			m_StepIdList.Add(hashObject3["id"].Value.ToString());
-			m_data[Runtime.RuntimeServices.op_Addition("step", hashObject3["id"].Value.ToString())] = hashObject3;
+			narrative = narrativeList[index] as HashObject;
+			m_StepIdList.Add(narrative["id"].Value.ToString());
+			m_data[Runtime.RuntimeServices.op_Addition("step", narrative["id"].Value.ToString())] = narrative;
 		}
 		if (m_StepIdList.length < 1)
 		{

@@ -25,9 +25,9 @@ public class TroopUnitItem : UIObject
 			unitIcon.ChangeTypeToTex();
 			// For ordinary units the icon switches to texture mode, and its level badge is placed
 			// at x = 82.
-			int num = 82;
+			int levelX = 82;
 			UnityEngine.Rect region = ((UIObject)unitIcon.level).Region;
-			region.x = num;
+			region.x = levelX;
 			((UIObject)unitIcon.level).Region = region;
 			unitIcon.SetVisible(true);
 			troopName.SetVisible(true);

@@ -64,17 +64,17 @@ public class WBID : SubMenu
   public override void OnPush(System.Object param)
   {
     this.bonus.clearUIObject();
-    int num1 = 0;
+    int rowY = 0;
     int index = 0;
     for (int length = WBID.GiveItems.Length; index < length; ++index)
     {
       BonusItem bonusItem = UnityEngine.Object.Instantiate((UnityEngine.Object) this.bonusItem) as BonusItem;
       bonusItem.SetItemCount(WBID.GiveItems[index], WBID.GiveCounts[index]);
-      bonusItem.rect.y = (float) num1;
+      bonusItem.rect.y = (float) rowY;
       this.bonus.addUIObject((UIObject) bonusItem);
       // Rows stack top-down by the template's height. With two rows the second starts at one
       // template height.
-      num1 = (int) ((float) num1 + this.bonusItem.rect.height);
+      rowY = (int) ((float) rowY + this.bonusItem.rect.height);
     }
   }
 
