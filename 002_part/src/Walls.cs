@@ -217,13 +217,13 @@ public class Walls
         // other type counts owned units only.
         if (type == 2)
         {
-            UnityScript.Lang.Array objectKeys2 = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
-            object arg;
+            UnityScript.Lang.Array queueKeys = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
+            object key;
             HashObject subData;
-            foreach (object item2 in objectKeys2)
+            foreach (object queueKey in queueKeys)
             {
-                arg = item2;
-                subData = seed["fortify_queue"]["c" + cityId][(string)arg];
+                key = queueKey;
+                subData = seed["fortify_queue"]["c" + cityId][(string)key];
                 // The first queue entry whose type is not a fort unit ends the scan and returns
                 // the totals so far. Entries after it are not counted.
                 if (!isIncludedUnit(fortress.Global.INT32(subData["type"])))
@@ -465,16 +465,16 @@ public class Walls
     public virtual void subtractTroopsForTrain(int troopId, int trainNum)
     {
         UnityScript.Lang.Array trainNeedTroops = GDS_Troop.instance().GetTrainNeedTroops("f", troopId);
-        HashObject hashObject = null;
+        HashObject neededTroop = null;
         int neededTroopId = default(int);
         int neededCount = default(int);
         for (int i = 0; i < trainNeedTroops.length; i++)
         {
-            hashObject = (trainNeedTroops[i] as HashObject);
-            if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
+            neededTroop = (trainNeedTroops[i] as HashObject);
+            if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(neededTroop, null))
             {
-                neededTroopId = fortress.Global.INT32(hashObject["troopId"]);
-                neededCount = fortress.Global.INT32(hashObject["num"]);
+                neededTroopId = fortress.Global.INT32(neededTroop["troopId"]);
+                neededCount = fortress.Global.INT32(neededTroop["num"]);
                 if (neededCount > 0)
                 {
                     subtractFortsToSeed(neededTroopId, neededCount * trainNum);
@@ -486,7 +486,7 @@ public class Walls
     public virtual void refundTroopsFromCancelTrain(int troopId, int trainNum)
     {
         UnityScript.Lang.Array trainNeedTroops = GDS_Troop.instance().GetTrainNeedTroops("f", troopId);
-        HashObject hashObject = null;
+        HashObject neededTroop = null;
         int neededTroopId = default(int);
         int neededCount = default(int);
         int trainRefundTroopRate_Numerator = GameMain.instance().getTrainRefundTroopRate_Numerator();
@@ -499,11 +499,11 @@ public class Walls
         }
         for (int i = 0; i < trainNeedTroops.length; i++)
         {
-            hashObject = (trainNeedTroops[i] as HashObject);
-            if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
+            neededTroop = (trainNeedTroops[i] as HashObject);
+            if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(neededTroop, null))
             {
-                neededTroopId = fortress.Global.INT32(hashObject["troopId"]);
-                neededCount = fortress.Global.INT32(hashObject["num"]);
+                neededTroopId = fortress.Global.INT32(neededTroop["troopId"]);
+                neededCount = fortress.Global.INT32(neededTroop["num"]);
                 // The refund rounds down: units needed times the number trained, times the
                 // numerator, divided by the denominator. For example, 3 × 5 × 1 / 2 = 7.
                 int refundCount = neededCount * trainNum * trainRefundTroopRate_Numerator / trainRefundTroopRate_Denominator;
@@ -650,9 +650,9 @@ public class Walls
         /// </summary>
         public virtual UnityScript.Lang.Array queuedSlotsSorted(int cityId)
         {
-            HashObject hashObject = current(cityId);
+            HashObject currentSlot = current(cityId);
             UnityScript.Lang.Array result;
-            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
+            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(currentSlot, null))
             {
                 result = null;
             }
@@ -665,7 +665,7 @@ public class Walls
                 for (i = 0; i < allSlots.length; i++)
                 {
                     slot = (allSlots[i] as HashObject);
-                    if (fortress.Global.INT32(slot["id"]) != fortress.Global.INT32(hashObject["id"]) && !(fortress.Global.parseTime(slot["eta"]) <= GameMain.unixtime()))
+                    if (fortress.Global.INT32(slot["id"]) != fortress.Global.INT32(currentSlot["id"]) && !(fortress.Global.parseTime(slot["eta"]) <= GameMain.unixtime()))
                     {
                         pendingSlots.Add(slot);
                     }
@@ -684,7 +684,7 @@ public class Walls
                         }
                     }
                 }
-                pendingSlots.Unshift(hashObject);
+                pendingSlots.Unshift(currentSlot);
                 result = pendingSlots;
             }
             return result;
@@ -699,7 +699,7 @@ public class Walls
         {
             QueueClass queueClass = this;
             double earliestEta = double.PositiveInfinity;
-            HashObject hashObject = null;
+            HashObject earliestSlot = null;
             UnityScript.Lang.Array allSlots = slots(cityId);
             HashObject slot = null;
             double eta = default(double);
@@ -713,20 +713,20 @@ public class Walls
                 if (!(eta >= earliestEta) && !(eta <= now))
                 {
                     earliestEta = eta;
-                    hashObject = slot;
+                    earliestSlot = slot;
                 }
             }
             HashObject result;
-            if (hashObject != null)
+            if (earliestSlot != null)
             {
-                if (!(fortress.Global.parseTime(hashObject["ticker"]) <= now))
+                if (!(fortress.Global.parseTime(earliestSlot["ticker"]) <= now))
                 {
                     Boo.Lang.Hash data = new Boo.Lang.Hash();
-                    data.Add("eta", fortress.Global.parseTime(hashObject["eta"]) - fortress.Global.parseTime(hashObject["ticker"]) + now);
+                    data.Add("eta", fortress.Global.parseTime(earliestSlot["eta"]) - fortress.Global.parseTime(earliestSlot["ticker"]) + now);
                     data.Add("ticker", now);
-                    queueClass.updateSlotWithCityID(fortress.Global.INT32(hashObject["id"]), data, cityId);
+                    queueClass.updateSlotWithCityID(fortress.Global.INT32(earliestSlot["id"]), data, cityId);
                 }
-                result = hashObject;
+                result = earliestSlot;
             }
             else
             {
@@ -746,18 +746,18 @@ public class Walls
             long now = GameMain.unixtime();
             object slot;
             System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(allSlots);
-            HashObject hashObject;
+            HashObject emptySlot;
             while (enumerator.MoveNext())
             {
                 slot = enumerator.Current;
                 if (!(fortress.Global.parseTime((slot as HashObject)["eta"]) > now))
                 {
-                    hashObject = (slot as HashObject);
-                    return hashObject;
+                    emptySlot = (slot as HashObject);
+                    return emptySlot;
                 }
             }
-            hashObject = null;
-            return hashObject;
+            emptySlot = null;
+            return emptySlot;
         }
 
         /// <summary>
@@ -778,11 +778,11 @@ public class Walls
             UnityScript.Lang.Array keys = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
             for (int i = 0; i < keys.length; i++)
             {
-                HashObject hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
-                if (!(fortress.Global.parseTime(hashObject["ticker"]) < eta))
+                HashObject queuedSlot = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
+                if (!(fortress.Global.parseTime(queuedSlot["ticker"]) < eta))
                 {
-                    hashObject["ticker"].Value = fortress.Global.parseTime(hashObject["ticker"]) - duration;
-                    hashObject["eta"].Value = fortress.Global.parseTime(hashObject["eta"]) - duration;
+                    queuedSlot["ticker"].Value = fortress.Global.parseTime(queuedSlot["ticker"]) - duration;
+                    queuedSlot["eta"].Value = fortress.Global.parseTime(queuedSlot["eta"]) - duration;
                 }
             }
             seed["fortify_queue"]["c" + cityId]["f" + slotId]["eta"].Value = GameMain.unixtime();
@@ -830,12 +830,12 @@ public class Walls
         {
             UnityScript.Lang.Array keys = _Global.GetObjectKeys(seed["fortify_queue"]["c" + cityId]);
             int i = default(int);
-            HashObject hashObject;
+            HashObject queuedSlot;
             for (i = 0; i < keys.length; i++)
             {
-                hashObject = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
-                hashObject["ticker"].Value = fortress.Global.parseTime(hashObject["ticker"]) - reduceTime;
-                hashObject["eta"].Value = fortress.Global.parseTime(hashObject["eta"]) - reduceTime;
+                queuedSlot = (seed["fortify_queue"]["c" + cityId])[(string)keys[i]];
+                queuedSlot["ticker"].Value = fortress.Global.parseTime(queuedSlot["ticker"]) - reduceTime;
+                queuedSlot["eta"].Value = fortress.Global.parseTime(queuedSlot["eta"]) - reduceTime;
             }
             UnityScript.Lang.Array traiQueue = GetTraiQueue();
             for (i = 0; i < traiQueue.length; i++)
