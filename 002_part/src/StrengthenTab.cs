@@ -137,7 +137,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	public Label texLabel;
 	Color rareColor;
 
-	private int maxSkillNumber = 4;
+	private int maxSkillNumber = Constant.Gear.ArmSkillNumber;
 	
 	public int[] LevelExperence;
 	
