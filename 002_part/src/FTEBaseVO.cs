@@ -49,25 +49,25 @@ public class FTEBaseVO
 	[DuckTyped]
 	protected virtual object getValue(HashObject data, string keyPath)
 	{
-		UnityScript.Lang.Array array = keyPath.Split(new char[1]
+		UnityScript.Lang.Array segments = keyPath.Split(new char[1]
 		{
 			'.'
 		});
 		HashObject hashObject = data;
-		int length = array.length;
-		int num = 0;
-		string text = null;
-		for (num = 0; num < length; num++)
+		int length = segments.length;
+		int index = 0;
+		string segment = null;
+		for (index = 0; index < length; index++)
 		{
-			object obj = array[num];
+			object obj = segments[index];
 			if (!(obj is string))
 			{
 				obj = RuntimeServices.Coerce(obj, typeof(string));
 			}
-			text = (string)obj;
+			segment = (string)obj;
 			if (!RuntimeServices.EqualityOperator(hashObject, null))
 			{
-				hashObject = hashObject[text];
+				hashObject = hashObject[segment];
 			}
 			// A missing segment stops the walk, so any missing part of the path yields null.
 			if (RuntimeServices.EqualityOperator(hashObject, null))
@@ -130,13 +130,13 @@ public class FTEBaseVO
 
 	public virtual UnityScript.Lang.Array getIntArrayFromString(string str, char split)
 	{
-		UnityScript.Lang.Array array = str.Split(new char[1]
+		UnityScript.Lang.Array parts = str.Split(new char[1]
 		{
 			split
 		});
-		int num = default(int);
+		int number = default(int);
 		UnityScript.Lang.Array result = new UnityScript.Lang.Array();
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(array);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(parts);
 		while (enumerator.MoveNext())
 		{
 			object current = enumerator.Current;
@@ -144,15 +144,15 @@ public class FTEBaseVO
 			{
 				current = RuntimeServices.Coerce(current, typeof(string));
 			}
-			string text = (string)current;
+			string part = (string)current;
 			// Empty or blank parts are dropped, so "1,,2" split on ',' gives [1, 2].
-			if (text == null || text.Trim().Length == 0)
+			if (part == null || part.Trim().Length == 0)
 			{
 				continue;
 			}
-			num = Global.INT32(text);
-			UnityRuntimeServices.Update(enumerator, text);
-			result.push(num);
+			number = Global.INT32(part);
+			UnityRuntimeServices.Update(enumerator, part);
+			result.push(number);
 		}
 		return result;
 	}

@@ -52,7 +52,7 @@ public class FTEStepView:UIElement
         simpleUIList = (UnityScript.Lang.Array) new object[]{};
         nextGroupList = (UnityScript.Lang.Array) new object[]{};
         ElementVO elementVO = null;
-        bool flag = false;
+        bool hasTypingText = false;
         for (int i = 0; i < stepVO.uiElements.length; i++)
         {
             elementVO = (ElementVO) stepVO.uiElements[i];
@@ -75,7 +75,7 @@ public class FTEStepView:UIElement
             else if (element_type == (FTEConstant.ElementType.ET_TypingText) || element_type == (FTEConstant.ElementType.ET_FloatText))
             {
                 ((uiEle as TypingText)).typeEndFunc = new ActionCallable(o => this.typeEndFunc(o as TypingText));
-                flag = true;
+                hasTypingText = true;
                 typingText = (uiEle as TypingText);
             }
             else if (element_type == (FTEConstant.ElementType.ET_Hand))
@@ -111,7 +111,7 @@ public class FTEStepView:UIElement
         }
         // Steps with typing text keep the next group hidden until typing ends, and typeEndFunc
         // shows it then.
-        setGroupUIVisible((!flag?stepVO.showNext:false));
+        setGroupUIVisible((!hasTypingText?stepVO.showNext:false));
         // A timed step advances on its own, so the npc next button is not wired as the action
         // button.
         if (stepVO.time2Next > 0)
