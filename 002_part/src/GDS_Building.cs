@@ -227,14 +227,14 @@ public class GDS_Building : fortress.GDS
     public virtual UnityScript.Lang.Array getNeedCityOrder(int buildingTypeId, int level)
     {
         HashObject row = GetLevelData(buildingTypeId, level);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array cityOrders = new UnityScript.Lang.Array();
         if (row == null || row["city"] == null)
-            return array;
+            return cityOrders;
 
         for (int i = 0; row["city"][Global.ap + i] != null; i++)
-            array.Push(row["city"][Global.ap + i]);
+            cityOrders.Push(row["city"][Global.ap + i]);
 
-        return array;
+        return cityOrders;
     }
 
     /// <summary>
@@ -244,9 +244,9 @@ public class GDS_Building : fortress.GDS
     public virtual UnityScript.Lang.Array getBuildNeedItems(int buildingTypeId, int level)
     {
         HashObject row = GetLevelData(buildingTypeId, level);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array items = new UnityScript.Lang.Array();
         if (row == null || row["r"] == null)
-            return array;
+            return items;
 
         UnityScript.Lang.Array list = row["r"].GetObjectKeys();
         for (int i = 0; i < list.length; i++)
@@ -254,14 +254,14 @@ public class GDS_Building : fortress.GDS
             string key = Global.GetString(list[i]);
             if (key.StartsWith("r8_"))
             {
-                array.Push(new HashObject(new System.Collections.Hashtable{
+                items.Push(new HashObject(new System.Collections.Hashtable{
                     { "itemId", Global.INT32(key.Substring(3)) },
                     { "num", Global.INT32(row["r"][key]) },
                 }));
             }
         }
 
-        return array;
+        return items;
     }
 
     /// <summary>
@@ -275,10 +275,10 @@ public class GDS_Building : fortress.GDS
         YourLv = Data.getArString("Common.YourLevel");
         Population = Data.getArString("Common.Population");
 
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         HashObject row = GetLevelData(buildingTypeId, targetLevel);
         if (row == null)
-            return array;
+            return reqs;
 
         HashObject seed = GameMain.instance().getSeed();
         int cityId = GameMain.instance().getCurCityId();
@@ -299,7 +299,7 @@ public class GDS_Building : fortress.GDS
                 req.own = LV + " " + playerLevel;
                 req.ok = playerLevel >= needLevel;
                 req.locked = true;
-                array.Push(req);
+                reqs.Push(req);
             }
         }
 
@@ -327,7 +327,7 @@ public class GDS_Building : fortress.GDS
                 req.ok = ownLevel >= needLevel;
                 req.locked = true;
                 req.need = needLevel;
-                array.Push(req);
+                reqs.Push(req);
             }
         }
 
@@ -350,7 +350,7 @@ public class GDS_Building : fortress.GDS
                 req.own = LV + " " + ownLevel;
                 req.ok = ownLevel >= needLevel;
                 req.locked = true;
-                array.Push(req);
+                reqs.Push(req);
             }
         }
 
@@ -371,7 +371,7 @@ public class GDS_Building : fortress.GDS
                 req.own = Global.NumOnlyToMillion(own);
                 req.ok = own >= needed;
                 req.locked = false;
-                array.Push(req);
+                reqs.Push(req);
             }
         }
 
@@ -386,7 +386,7 @@ public class GDS_Building : fortress.GDS
             req.need = population;
             req.own = Global.NumOnlyToMillion(idlePopulation);
             req.ok = idlePopulation >= population;
-            array.Push(req);
+            reqs.Push(req);
         }
 
         UnityScript.Lang.Array items = getBuildNeedItems(buildingTypeId, targetLevel);
@@ -405,10 +405,10 @@ public class GDS_Building : fortress.GDS
                 req.need = needed;
                 req.own = Global.NumOnlyToMillion(own);
                 req.ok = own >= needed;
-                array.Push(req);
+                reqs.Push(req);
             }
         }
 
-        return array;
+        return reqs;
     }
 }

@@ -75,11 +75,11 @@ public class GDS_Troop : fortress.GDS
     {
         HashObject data = GetTroopData("u");
 
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array ids = new UnityScript.Lang.Array();
         if (data != null)
             return data.GetObjectKeys();
         else
-            return array;
+            return ids;
     }
 
     public virtual HashObject GetTrainCostData(string troopType, int troopId)
@@ -148,7 +148,7 @@ public class GDS_Troop : fortress.GDS
     public virtual UnityScript.Lang.Array GetUnitsList()
     {
         HashObject data = getData();
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array units = new UnityScript.Lang.Array();
 
         if (data != null && data["unit"] != null)
         {
@@ -197,18 +197,18 @@ public class GDS_Troop : fortress.GDS
                         item.soul = unit["s"]["a" + 13] != null ? Global.INT32(unit["s"]["a" + 13]) : 0;
                     }
 
-                    array.Push(item);
+                    units.Push(item);
                 }
             }
         }
 
-        return array;
+        return units;
     }
 
     public virtual UnityScript.Lang.Array GetFortList()
     {
         HashObject data = getData();
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array forts = new UnityScript.Lang.Array();
 
         if (data != null && data["fort"] != null)
         {
@@ -248,12 +248,12 @@ public class GDS_Troop : fortress.GDS
                         item.trainable = unit["s"]["a" + 10] != null ? (Constant.TroopTrainType)(Global.INT32(unit["s"]["a" + 10])) : 0;
                     }
 
-                    array.Push(item);
+                    forts.Push(item);
                 }
             }
         }
 
-        return array;
+        return forts;
     }
 
     public virtual int GetTrainCostResource(string troopType, int troopId, int resourceId)
@@ -294,7 +294,7 @@ public class GDS_Troop : fortress.GDS
     public virtual UnityScript.Lang.Array GetTrainNeedItems(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array items = new UnityScript.Lang.Array();
         HashObject itemHash = null;
         int itemTypeID = 0;
         int itemNum = 0;
@@ -316,12 +316,12 @@ public class GDS_Troop : fortress.GDS
                         { "itemId", itemTypeID },
                         { "num", itemNum },
                     });
-                    array.Push(itemHash);
+                    items.Push(itemHash);
                 }
             }
         }
 
-        return array;
+        return items;
     }
 
     /// <summary>
@@ -398,7 +398,7 @@ public class GDS_Troop : fortress.GDS
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         Utility.Requirement req = null;
         int reqLv = 0;
         int playerLv = 0;
@@ -433,13 +433,13 @@ public class GDS_Troop : fortress.GDS
                         req.own = LV + " " + Global.INT32(buildingData["level"]);
                         req.ok = (playerLv >= reqLv) ? true : false;
 
-                        array.Push(req);
+                        reqs.Push(req);
                     }
                 }
             }
         }
 
-        return array;
+        return reqs;
     }
 
     /// <summary>
@@ -450,7 +450,7 @@ public class GDS_Troop : fortress.GDS
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         Utility.Requirement req = null;
         int reqLv = 0;
         int playerLv = 0;
@@ -479,20 +479,20 @@ public class GDS_Troop : fortress.GDS
                         req.own = LV + " " + playerLv;
                         req.ok = (playerLv >= reqLv) ? true : false;
 
-                        array.Push(req);
+                        reqs.Push(req);
                     }
                 }
             }
         }
 
-        return array;
+        return reqs;
     }
 
     public virtual UnityScript.Lang.Array GetCostReq(string troopType, int troopId)
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         Utility.Requirement req = null;
         int itemNum = 0;
         long own = 0;
@@ -521,7 +521,7 @@ public class GDS_Troop : fortress.GDS
                         req.own = Global.NumOnlyToMillion(own);
                         req.ok = (own >= itemNum) ? true : false;
 
-                        array.Push(req);
+                        reqs.Push(req);
                     }
                 }
 
@@ -540,12 +540,12 @@ public class GDS_Troop : fortress.GDS
                     req.own = Global.NumOnlyToMillion(own);
                     req.ok = (own >= itemNum) ? true : false;
 
-                    array.Push(req);
+                    reqs.Push(req);
                 }
             }
         }
 
-        return array;
+        return reqs;
     }
 
     /// <summary>
@@ -556,7 +556,7 @@ public class GDS_Troop : fortress.GDS
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         Utility.Requirement req = null;
         int itemNum;
         int itemTypeID = 0;
@@ -586,13 +586,13 @@ public class GDS_Troop : fortress.GDS
                         req.own = Global.NumOnlyToMillion(own);
                         req.ok = (own >= itemNumber) ? true : false;
 
-                        array.Push(req);
+                        reqs.Push(req);
                     }
                 }
             }
         }
 
-        return array;
+        return reqs;
     }
 
     /// <summary>
@@ -604,7 +604,7 @@ public class GDS_Troop : fortress.GDS
     {
         HashObject cityDatas = GameMain.instance().getSeed();
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         Utility.Requirement req = null;
         int itemNum;
         int itemTypeID = 0;
@@ -643,13 +643,13 @@ public class GDS_Troop : fortress.GDS
                         req.own = Global.NumOnlyToMillion(own);
                         req.ok = (own >= itemNumber) ? true : false;
 
-                        array.Push(req);
+                        reqs.Push(req);
                     }
                 }
             }
         }
 
-        return array;
+        return reqs;
     }
 
     /// <summary>
@@ -659,7 +659,7 @@ public class GDS_Troop : fortress.GDS
     public virtual UnityScript.Lang.Array GetTrainNeedTroops(string troopType, int troopId)
     {
         HashObject data = GetTroopData(troopType);
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array troops = new UnityScript.Lang.Array();
         HashObject troopHash = null;
         int troopTypeID = 0;
         int troopNum = 0;
@@ -681,12 +681,12 @@ public class GDS_Troop : fortress.GDS
                         { "troopId", troopTypeID },
                         { "num", troopNum },
                     });
-                    array.Push(troopHash);
+                    troops.Push(troopHash);
                 }
             }
         }
 
-        return array;
+        return troops;
     }
 
     /// <summary>
@@ -695,7 +695,7 @@ public class GDS_Troop : fortress.GDS
     /// </summary>
     public virtual UnityScript.Lang.Array GetAllCheckReqs(string troopType, int troopId)
     {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array reqs = new UnityScript.Lang.Array();
         UnityScript.Lang.Array bRequirements = null;
         UnityScript.Lang.Array tRequirements = null;
         UnityScript.Lang.Array costRequirements = null;
@@ -706,47 +706,47 @@ public class GDS_Troop : fortress.GDS
         Utility.Requirement req = null;
 
         req = GetPlayerLvReq(troopType, troopId);
-        if (req != null) array.Push(req);
+        if (req != null) reqs.Push(req);
 
         req = GetPopulationReq(troopType, troopId);
-        if (req != null) array.Push(req);
+        if (req != null) reqs.Push(req);
 
         bRequirements = GetBuildingReq(troopType, troopId);
         for (i = 0; i < bRequirements.length; i++)
         {
             req = bRequirements[i] as Utility.Requirement;
-            if (req != null) array.Push(req);
+            if (req != null) reqs.Push(req);
         }
 
         tRequirements = GetTechReq(troopType, troopId);
         for (i = 0; i < tRequirements.length; i++)
         {
             req = tRequirements[i] as Utility.Requirement;
-            if (req != null) array.Push(req);
+            if (req != null) reqs.Push(req);
         }
 
         costRequirements = GetCostReq(troopType, troopId);
         for (i = 0; i < costRequirements.length; i++)
         {
             req = costRequirements[i] as Utility.Requirement;
-            if (req != null) array.Push(req);
+            if (req != null) reqs.Push(req);
         }
 
         itemRequirements = GetItemsReq(troopType, troopId);
         for (i = 0; i < itemRequirements.length; i++)
         {
             req = itemRequirements[i] as Utility.Requirement;
-            if (req != null) array.Push(req);
+            if (req != null) reqs.Push(req);
         }
 
         troopRequirements = GetTroopsReqs(troopType, troopId);
         for (i = 0; i < troopRequirements.length; i++)
         {
             req = troopRequirements[i] as Utility.Requirement;
-            if (req != null) array.Push(req);
+            if (req != null) reqs.Push(req);
         }
 
-        return array;
+        return reqs;
     }
 
     /// <summary>
