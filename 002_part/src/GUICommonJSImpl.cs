@@ -186,11 +186,11 @@ public class GUICommonJSImpl : fortress.GUICommon.IGUICommonJS
 	{
 		MenuMgr.instance.SwitchMenu("MainChrom", null, "trans_pop");
 		MenuMgr menuMgr = MenuMgr.getInstance();
-		string text = "InventoryMenu";
+		string menuName = "InventoryMenu";
 		Hashtable param = new Hashtable();
 		param.Add("selectedTab", 2);
 		param.Add("selectedList", 4);
-		menuMgr.PushMenu(text, param);
+		menuMgr.PushMenu(menuName, param);
 	}
 
 	public virtual void PushPaymentMenu()
@@ -236,12 +236,12 @@ public class GUICommonJSImpl : fortress.GUICommon.IGUICommonJS
 	/// </summary>
 	public virtual void BuyShopItem(int itemId, int count, Action<int> buySuccess)
 	{
-		int num = Shop.instance.getPriceOfItem(itemId, false) * count;
-		if (Payment.instance().CheckGems(num))
+		int totalPrice = Shop.instance.getPriceOfItem(itemId, false) * count;
+		if (Payment.instance().CheckGems(totalPrice))
 		{
 			UnityNet.BuyInventory(itemId, count, delegate(HashObject result)
 			{
-				Payment.instance().SubtractGems(num, true);
+				Payment.instance().SubtractGems(totalPrice, true);
 				MyItems.instance().AddItem(itemId, count);
 				if (buySuccess != null)
 				{

@@ -138,10 +138,10 @@ public class GameCenterId : SubMenu
 		privetorId.Draw();
 		line.Draw();
 		divideLine.Draw();
-		Button[] array = uis;
-		for (int i = 0; i < array.Length; i++)
+		Button[] buttons = uis;
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			array[i].Draw();
+			buttons[i].Draw();
 		}
 		lbIcon1.Draw();
 		lblGameCenterMsg.Draw();
@@ -155,10 +155,10 @@ public class GameCenterId : SubMenu
 	/// </summary>
 	public override void OnPush(object param)
 	{
-		Button[] array = uis;
-		for (int i = 0; i < array.Length; i++)
+		Button[] buttons = uis;
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			array[i].changeToGrey();
+			buttons[i].changeToGrey();
 		}
 		initUIViewAndTexts();
 	}
@@ -202,8 +202,8 @@ public class GameCenterId : SubMenu
 				}
 				else
 				{
-					Button[] array = uis;
-					foreach (Button button in array)
+					Button[] buttons = uis;
+					foreach (Button button in buttons)
 					{
 						button.SetVisible(true);
 						button.changeToBlue();
