@@ -1218,8 +1218,7 @@ public class GameMain : fortress.GameMainCS
 			};
 			if (Global.ToBool(seed["activity"]["t3"]["isPop"]))
 			{
-				int num = Global.INT32(offer2["offerType"]);
-				int offerType = num;
+				int offerType = Global.INT32(offer2["offerType"]);
 				if (offerType == 1)
 					Invoke("OpenRewardOffer", 3.0f);
 				else if (offerType == 2)
@@ -1304,12 +1303,11 @@ public class GameMain : fortress.GameMainCS
 	public virtual void InputBoxReturn(string guid)
 	{
 		int index = Global.INT32(guid);
-		int num = index;
-		if (num == 1)
+		if (index == 1)
 		{
 			chatInputReturn();
 		}
-		else if (num == 2)
+		else if (index == 2)
 		{
 			allianceWallInputReturn();
 		}
@@ -1459,8 +1457,7 @@ public class GameMain : fortress.GameMainCS
 	
 	public virtual void InputBoxHidden(string guid)
 	{
-		int num = Global.INT32(guid);
-		int index = num;
+		int index = Global.INT32(guid);
 		if (index == 1)
 		{
 			nomalInputHidden();
@@ -1518,12 +1515,11 @@ public class GameMain : fortress.GameMainCS
 		float height = Global.FLOAT(sArr[0]);
 		int guid = Global.INT32(sArr[1]);
 
-		int num = guid;
-		if (num == 1)
+		if (guid == 1)
 		{
 			(MenuMgr.instance.getChatMenu() as ChatMenu).setMoveSpeed(height);
 		}
-		else if (num == 2)
+		else if (guid == 2)
 		{
 			MenuMgr.instance.GetMenu("AllianceMenu").SendMenuMessage("SetWallMoveSpeed", height);
 		}
@@ -1768,13 +1764,11 @@ public class GameMain : fortress.GameMainCS
 		int status = Global.INT32(result.Substring(0, 3));
 		string jsonResponse = result.Substring(3);
         PaymentMenu.resetBuyItemOkCallback();
-		int num = status;
-		int index = num;
-		if (index == 12)
+		if (status == 12)
 		{
 			errorMessage = Data.getArString("Error.Payment_verify_error");
 		}
-		else if (index == 99)
+		else if (status == 99)
 		{
 			errorMessage = Data.getArString("Error.Google_play_purchase");
 		}
@@ -2765,8 +2759,7 @@ public class GameMain : fortress.GameMainCS
 			float scenceMsgWorldY;
 			scenceMsgWorldY = default(float);
 			string scenceMsgStr = string.Empty;
-			int num = curSceneLevel;
-			int msgLevel = num;
+			int msgLevel = curSceneLevel;
 			if (msgLevel == GameMainCS.CITY_SCENCE_LEVEL)
 			{
 				scenceMsgWorldY = ((UIObject)MenuMgr.instance.MainChrom.btnRes).rect.yMax;
