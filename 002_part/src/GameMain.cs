@@ -2680,18 +2680,18 @@ public class GameMain : fortress.GameMainCS
 	{
 		GameMain c = this;
 		long lastke = Datas.instance().getLastPrivetorIdTime();
-		int num;
+		int needPopup;
 		if ((int)Datas.instance().getPrivetorId() != 0) {
-			num = 0;
+			needPopup = 0;
 		} else {
 			long tmplon = (long)(unixtime() - Global.parseTime(seed["players"]["u" + Datas.instance().tvuid()]["fteFinishTime"]));
 			if (tmplon > 604800L || !c.passOneDay(lastke)) {
-				num = 0;
+				needPopup = 0;
 			} else {
-				num = 1;
+				needPopup = 1;
 			}
 		}
-		return num != 0;
+		return needPopup != 0;
 	}
 
 	public virtual void OnApplicationQuit()
