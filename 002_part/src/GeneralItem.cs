@@ -62,12 +62,12 @@ public class GeneralItem : ListItem
     {
         // Row data is a HashObject keyed by knightId, knightName, knightLevel and isLock; a
         // missing knightId entry fails here.
-        HashObject obj4 = data as HashObject;
+        HashObject rowData = data as HashObject;
         General instance = General.instance();
-        int position = instance.getPosition(_Global.GetString(obj4["knightId"]));
-        int num2 = _Global.INT32((data as HashObject)["knightId"]);
-        int num3 = _Global.INT32((data as HashObject)["knightName"]);
-        Knight knightByID = GearManager.Instance().GearKnights.GetKnight(_Global.INT32((obj4 as HashObject)["knightId"]));
+        int position = instance.getPosition(_Global.GetString(rowData["knightId"]));
+        int knightId = _Global.INT32((data as HashObject)["knightId"]);
+        int knightNameId = _Global.INT32((data as HashObject)["knightName"]);
+        Knight knightByID = GearManager.Instance().GearKnights.GetKnight(_Global.INT32((rowData as HashObject)["knightId"]));
         this.flag.tile.spt = TextureMgr.instance().ElseIconSpt();
         // Status 1 shows the post flag when the general holds a post, status 10 shows the marching
         // flag; any other status clears the flag.
@@ -99,23 +99,23 @@ public class GeneralItem : ListItem
         }
         // Entries 0 and 2 are the current and needed experience, used both as text and as the
         // bar's fill.
-        UnityScript.Lang.Array numArray = General.instance().calcExpLvl(_Global.GetString(obj4["knightId"]));
+        UnityScript.Lang.Array numArray = General.instance().calcExpLvl(_Global.GetString(rowData["knightId"]));
         int cityOrder = GameMain.instance().getCurCityOrder();
         genIcon.InitKnightData(knightByID);
-        this.title.txt = GeneralHelper.getKnightShowName(_Global.GetString(obj4["knightName"]), cityOrder);
-        this.description.txt = obj4["knightLevel"].Value.ToString();
+        this.title.txt = GeneralHelper.getKnightShowName(_Global.GetString(rowData["knightName"]), cityOrder);
+        this.description.txt = rowData["knightLevel"].Value.ToString();
         this.experience.txt = numArray[0] + "/" + numArray[2];
         this.percentBar.Init(RuntimeServices.UnboxSingle(numArray[0]), RuntimeServices.UnboxSingle(numArray[2]));
         // Gear, stats and extra buttons appear only when isLock is present and 0; a missing isLock
         // falls into the grey branch.
-        if ((obj4["isLock"] != null) && (_Global.INT32((object)obj4["isLock"]) == 0))
+        if ((rowData["isLock"] != null) && (_Global.INT32((object)rowData["isLock"]) == 0))
         {
             this.btnSelect.changeToNoEdgeGreen();
             this.btnSelect.txt = Data.getArString("Common.PlusExp_button");
             this.btnSelect.OnClick = new Action<object>(delegate (object param)
             {
                 Hashtable info = new Hashtable();
-                info.Add("kid", obj4["knightId"].Value);
+                info.Add("kid", rowData["knightId"].Value);
                 MenuMgr.instance.PushMenu("GenExpBoostMenu", info, "trans_pop");
             });
             bool isOpenGear = ServiceLocator.GetGearSysController().IsOpenGearSys();
@@ -177,7 +177,7 @@ public class GeneralItem : ListItem
             {
                 GeneralsCallable func = new GeneralsCallable(delegate (object[] args)
                 {
-                    MenuMgr.getInstance().PushMenu("GearMenu", num2, string.Empty);
+                    MenuMgr.getInstance().PushMenu("GearMenu", knightId, string.Empty);
                     return null;
                 });
                 GeneralsCallable actionFailed = new GeneralsCallable(delegate (object[] args)
@@ -217,7 +217,7 @@ public class GeneralItem : ListItem
             this.skillBtn.txt = Data.getArString("Gear.SkillBtn");
             this.skillBtn.OnClick = new Func<GameObject>(delegate ()
             {
-                return MenuMgr.instance.PushNGUIMenuPane(NGUIMenuPaneName.NGUI_MENU_GENERAL_SKILL, num2);
+                return MenuMgr.instance.PushNGUIMenuPane(NGUIMenuPaneName.NGUI_MENU_GENERAL_SKILL, knightId);
             });
         }
         else

@@ -108,28 +108,28 @@ public class GeneralMenu : ComposedMenu
     public override void OnPush(object param)
     {
         base.OnPush(param);
-        HashObject obj3 = param as HashObject;
+        HashObject pushParams = param as HashObject;
         // Without buildingInfo in the param the previously held info is used; on a first push that
         // is whatever the field holds.
-        if (obj3["buildingInfo"] != null)
+        if (pushParams["buildingInfo"] != null)
         {
-            this.buildingInfo = obj3["buildingInfo"].Value as Building.BuildingInfo;
+            this.buildingInfo = pushParams["buildingInfo"].Value as Building.BuildingInfo;
             generalHallLevel = buildingInfo.curLevel;
             this.content.UpdateData(this.buildingInfo);
         }
         HashObject prestigeDataFromRealLv = GDS_Building.instance().getPrestigeDataFromRealLv(this.buildingInfo.typeId, this.buildingInfo.curLevel);
         this.menuHead.setTitle(this.buildingInfo.buildName, RuntimeServices.UnboxInt32(prestigeDataFromRealLv["level"].Value), RuntimeServices.UnboxInt32(prestigeDataFromRealLv["prestige"].Value));
-        string str = Data.getArString("Common.Details");
-        string str2 = Data.getArString("Common.Generals");
-        string str3 = Data.getArString("Common.Position");
-        this.titleTab.toolbarStrings = new string[3] { str, str2, str3 };
+        string detailsTitle = Data.getArString("Common.Details");
+        string generalsTitle = Data.getArString("Common.Generals");
+        string positionTitle = Data.getArString("Common.Position");
+        this.titleTab.toolbarStrings = new string[3] { detailsTitle, generalsTitle, positionTitle };
         this.generalTab.setListData(General.instance().getGenerals());
         this.positionList.SetData(General.instance().getLeaders());
         this.positionList.ResetPos();
         CheckNewFuncIcon();
         // The tab is chosen last so the lists are filled before a change handler may run.
-        if (obj3["tabIndex"] != null)
-            this.titleTab.selectedIndex = _Global.INT32(obj3["tabIndex"]);
+        if (pushParams["tabIndex"] != null)
+            this.titleTab.selectedIndex = _Global.INT32(pushParams["tabIndex"]);
     }
 
     public override void Update()
@@ -225,22 +225,22 @@ public class GeneralMenu : ComposedMenu
         //Give Item to user
         if (result["items"] != null)
         {
-            foreach (DictionaryEntry obj20 in (result["items"].Table as Hashtable))
+            foreach (DictionaryEntry entry in (result["items"].Table as Hashtable))
             {
-                string str1 = _Global.GetString(obj20.Key);
+                string itemKey = _Global.GetString(entry.Key);
                 // Item keys arrive as strings and are turned into numeric item ids.
-                int key2 = UtilityTools.GetNumberInt(str1);
-                int val = _Global.INT32(obj20.Value);
-                MyItems.instance().AddItem(key2, val);
+                int itemId = UtilityTools.GetNumberInt(itemKey);
+                int count = _Global.INT32(entry.Value);
+                MyItems.instance().AddItem(itemId, count);
             }
         }
 
         //Give Gear Item to user
         if (result["gearItems"] != null)
         {
-            foreach (DictionaryEntry obj20 in (result["gearItems"].Table as Hashtable))
+            foreach (DictionaryEntry entry in (result["gearItems"].Table as Hashtable))
             {
-                HashObject item = obj20.Value as HashObject;
+                HashObject item = entry.Value as HashObject;
                 Arm arm = new Arm();
                 arm.IsNew = true;
                 arm.Parse(item);
