@@ -817,13 +817,13 @@ public class GearEquipment : TabContentUIObject
         gearTip.UpdateTip(theArm);
         HideTip();
         MenuMgr.instance.sendNotification("UpdateKnightInfo", null);
-		UnityScript.Lang.Array array = this.weaponsView.Items;
+		UnityScript.Lang.Array weaponItems = this.weaponsView.Items;
         
-        if (array != null && array.length > 0)
+        if (weaponItems != null && weaponItems.length > 0)
 		{
 			GearScrollViewItem item = null;
-			for( int i=0;i<array.length;++i){
-				item = array[i] as GearScrollViewItem;
+			for( int i=0;i<weaponItems.length;++i){
+				item = weaponItems[i] as GearScrollViewItem;
 				if( item == null ) {
 					continue;
 				}

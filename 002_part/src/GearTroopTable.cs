@@ -101,7 +101,7 @@ public class GearTroopTable : UIObject
 			
 			view.clearUIObject();
 			
-			int num = 0;
+			int rowIndex = 0;
 			
 			List<GearTroopItemData> list = new List<GearTroopItemData>();
 			Dictionary<int,GearTroopItemData> cache = new Dictionary<int, GearTroopItemData>();
@@ -112,20 +112,20 @@ public class GearTroopTable : UIObject
 			{
 				GearTroopItemData value  = pair.Value as GearTroopItemData;
 				
-				bool flag = true;
+				bool notCached = true;
 				if(isBuff){
 					if( value.CheckHasbuff() ){
 						cache.Add(pair.Key, pair.Value);
-						flag = false;
+						notCached = false;
 					}
 				}else{
 					if( value.CheckHasDebuff() ){
 						cache.Add(pair.Key, pair.Value);
-						flag = false;
+						notCached = false;
 					}
 				}
 				
-				if(flag){
+				if(notCached){
 					cache.Add(pair.Key, pair.Value);
 				}
 			}
@@ -155,7 +155,7 @@ public class GearTroopTable : UIObject
 			
 			foreach(GearTroopItemData data in list )
 			{
-				// Null entries are skipped without advancing num, so the striping stays alternate.
+				// Null entries are skipped without advancing rowIndex, so the striping stays alternate.
 				if(data == null)
 					continue;
 				GearTroopItem newItem = MonoBehaviour.Instantiate(item) as GearTroopItem;
@@ -166,12 +166,12 @@ public class GearTroopTable : UIObject
 				newItem.IsBuff = isBuff;
 				newItem.Data = data;
 				// Even positions are highlighted: the first, third and fifth rows, and so on.
-				if(num % 2 == 0)
+				if(rowIndex % 2 == 0)
 					newItem.HiLighted = true;
 				else
 					newItem.HiLighted = false;
 				
-				num ++;
+				rowIndex ++;
 			}
 			
 			// Layout runs once, after every row has been added.

@@ -67,12 +67,12 @@ public class GeneralImpl : General
 
     public override bool CanUpgrade(int knightId, int itemId)
     {
-		Array array = this.GetGeneralItemDatas();
+		Array itemDatas = this.GetGeneralItemDatas();
 
 		Knight k = GearManager.Instance().GearKnights.GetKnight(knightId);
 		int cityOrder = GameMain.instance().getCityOrderWithCityId(k.CityID);
 		int raceId = ((Data)Datas.instance()).getRaceId();
-		foreach(GeneralItemInfo info in array)
+		foreach(GeneralItemInfo info in itemDatas)
 		{
 			// All four must match: race, city order, hero name id and item id.
 			if(info.knightRace == raceId && info.cityOrder == cityOrder && info.knightName== Global.INT32(k.Name) && info.itemId == itemId)
@@ -83,11 +83,11 @@ public class GeneralImpl : General
 
     public override int UpgradableHero(int itemId)
     {
-		Array array = this.GetGeneralItemDatas();
+		Array itemDatas = this.GetGeneralItemDatas();
 		Dictionary<int,Knight> allHeros =GearManager.Instance().GearKnights.GetKnights();
 		int raceId = ((Data)Datas.instance()).getRaceId();
 		int cityOrder = 0;
-		foreach(GeneralItemInfo info in array)
+		foreach(GeneralItemInfo info in itemDatas)
 		{
 			if(info.itemId != itemId || info.knightRace != raceId)
 				continue;
