@@ -517,15 +517,15 @@ public class GodBuffContent : ListItem
 	
 	public override void UpdateData()
 	{
-		string num = null;
-		string num1 = null;//物品個數與物品需求個數:2/10
+		string itemNumText = null;
+		string formulaText = null;//物品個數與物品需求個數:2/10
 		
 		string des_str = null;//buffValue%
 		
 		string title_str = null;//物品名稱
 		
-		num = string.Empty + GodBuffData.getInstance().getItemNum(buffType);
-		num1 = string.Empty + "/" + GodBuffData.getInstance().getItemFormula(buffType);
+		itemNumText = string.Empty + GodBuffData.getInstance().getItemNum(buffType);
+		formulaText = string.Empty + "/" + GodBuffData.getInstance().getItemFormula(buffType);
 		
 		des_str = string.Empty + bufferData.bufferPer + "%";
 		
@@ -533,8 +533,8 @@ public class GodBuffContent : ListItem
 		
 		item_icon.SetId(fortress.Global.INT32(GodBuffData.getInstance().getItemID(buffType) ));
 		
-		num3.txt = num;
-		this.num.txt = num1;
+		num3.txt = itemNumText;
+		this.num.txt = formulaText;
 		des.txt = des_str;
 		title.txt = title_str;
 		
@@ -571,10 +571,10 @@ public class GodBuffContent : ListItem
 					return;
 			}
 
-			int num = fortress.Global.INT32(GodBuffData.getInstance().getItemNum(buffType));
+			int itemNum = fortress.Global.INT32(GodBuffData.getInstance().getItemNum(buffType));
 			int formula = fortress.Global.INT32(GodBuffData.getInstance().getItemFormula(buffType));
 
-			if ( num >= formula && formula != 0 ) {
+			if ( itemNum >= formula && formula != 0 ) {
 				claim.EnableBlueButtonExt(true);
 				num3.mystyle.normal.textColor = fortress.Global.RGB(255,255,255);
 			}else{

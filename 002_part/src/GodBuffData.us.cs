@@ -72,7 +72,7 @@ public class GodBuffData
 
     public virtual global::UnityScript.Lang.Array getBufferList(int cuCityID)
     {
-        global::UnityScript.Lang.Array array1 = new global::UnityScript.Lang.Array();
+        global::UnityScript.Lang.Array buffList = new global::UnityScript.Lang.Array();
         HashObject cityBuff = allCityBuff[string.Empty + cuCityID];
         if ((((object)(cityBuff)) != null))
         {
@@ -87,7 +87,7 @@ public class GodBuffData
                     bufferStr.bufferLevel = fortress.Global.INT32(buffMode["lelvel"]);
                     bufferStr.bufferPer = fortress.Global.INT32(buffMode["percent"]);
                     bufferStr.bBufferd = (bool)buffMode["levelup"].Value;
-                    array1.push(bufferStr);
+                    buffList.push(bufferStr);
                 }
             }
         }
@@ -95,17 +95,17 @@ public class GodBuffData
         // cache, never allCityBuff.
         string key = string.Empty + cuCityID;
         if (cityBufferMap.Table.Contains(key)) cityBufferMap.Remove(key);
-        cityBufferMap.Table.Add(key, array1);
+        cityBufferMap.Table.Add(key, buffList);
         // Returns a copy, so callers can change the result without touching the cache.
-        return array1.slice(0);
+        return buffList.slice(0);
     }
 
     public virtual int GetCategoryByType(GodBuffType buffType)
     {
-        var inArray = new global::System.Func<GodBuffType, global::UnityScript.Lang.Array, bool>(delegate(GodBuffType tempType, global::UnityScript.Lang.Array array) {
-            for (int i = 0; (i < array.length); i++)
+        var inArray = new global::System.Func<GodBuffType, global::UnityScript.Lang.Array, bool>(delegate(GodBuffType tempType, global::UnityScript.Lang.Array categoryTypes) {
+            for (int i = 0; (i < categoryTypes.length); i++)
             {
-                if ((((int)(fortress.Global.INT32(array[i]))) == ((int)(fortress.Global.INT32(tempType)))))
+                if ((((int)(fortress.Global.INT32(categoryTypes[i]))) == ((int)(fortress.Global.INT32(tempType)))))
                 {
                     return true;
                 }
@@ -129,15 +129,15 @@ public class GodBuffData
     public virtual string getCurBuffLevel(GodBuffType bufferTyep, int cityId)
     {
         // A city whose list has not been built by getBufferList yields an empty string here.
-        var array = cityBufferMap.Table[string.Empty + cityId] as global::UnityScript.Lang.Array;
-        if ((((object)(array)) == null))
+        var buffList = cityBufferMap.Table[string.Empty + cityId] as global::UnityScript.Lang.Array;
+        if ((((object)(buffList)) == null))
         {
             return string.Empty;
         }
         else
         {
             CityBufferStr strClass = null;
-            global::System.Collections.IEnumerator enumerator = global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(array);
+            global::System.Collections.IEnumerator enumerator = global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(buffList);
             while (enumerator.MoveNext())
             {
                 object current = enumerator.Current;
@@ -160,15 +160,15 @@ public class GodBuffData
 
     public virtual string getCurBuffValue(GodBuffType bufferTyep, int cityId)
     {
-        var array = cityBufferMap.Table[string.Empty + cityId] as global::UnityScript.Lang.Array;
-        if ((((object)(array)) == null))
+        var buffList = cityBufferMap.Table[string.Empty + cityId] as global::UnityScript.Lang.Array;
+        if ((((object)(buffList)) == null))
         {
             return string.Empty;
         }
         else
         {
             CityBufferStr strClass = null;
-            global::System.Collections.IEnumerator enumerator = global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(array);
+            global::System.Collections.IEnumerator enumerator = global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(buffList);
             while (enumerator.MoveNext())
             {
                 object current = enumerator.Current;
@@ -217,8 +217,8 @@ public class GodBuffData
                 {
                     // The cost entry maps an item id to an amount; the first value is the amount
                     // and the first key is the item id.
-                    global::UnityScript.Lang.Array array = ((global::UnityScript.Lang.Array)(global::System.Array)(object[])(fortress.Global.GetObjectValues(badge)));
-                    formula = fortress.Global.GetString(array[0]);
+                    global::UnityScript.Lang.Array amounts = ((global::UnityScript.Lang.Array)(global::System.Array)(object[])(fortress.Global.GetObjectValues(badge)));
+                    formula = fortress.Global.GetString(amounts[0]);
                 }
             }
         }
