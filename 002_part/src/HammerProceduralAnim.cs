@@ -53,13 +53,13 @@ public class HammerProceduralAnim : IAnimation
 
 	public static object StopAnim (UIObject obj, bool destroy)
 	{
-		object obj2 = null;
+		object result = null;
 		HammerProceduralAnim anim = (HammerProceduralAnim)obj.gameObject.GetComponent (typeof(HammerProceduralAnim));
 
 		if(null != anim)
 			anim.StopAnim (destroy); 
 
-		return obj2;
+		return result;
 	}
 
 	public override void PlayAnim (bool isLoop, ICallable endDel)

@@ -109,7 +109,7 @@ public class InGameHelp : Menu
 		// Heading above the scroll page comes straight from the setting's name; only the body uses
 		// the topic lookup below.
 		this.subTitle.txt = this.info.name;
-		string text = string.Empty;
+		string keyPrefix = string.Empty;
 		// Any type other than "building" is looked up under the "other" prefix, so keys from both
 		// groups share one table without clashing.
 		if (this.info.type == "building")
@@ -121,7 +121,7 @@ public class InGameHelp : Menu
 			{
 				buildingName = RuntimeServices.Coerce(buildingName, typeof(string));
 			}
-			text = (string)buildingName;
+			keyPrefix = (string)buildingName;
 		}
 		else
 		{
@@ -130,7 +130,7 @@ public class InGameHelp : Menu
 			{
 				otherName = RuntimeServices.Coerce(otherName, typeof(string));
 			}
-			text = (string)otherName;
+			keyPrefix = (string)otherName;
 		}
 		int count;
 		// Sections run in order until the first missing "_SubtitleN" string, so topics need
@@ -138,7 +138,7 @@ public class InGameHelp : Menu
 		for (count = 0; count < 10; count++)
 		{
 			// Strings are one-based: section 0 reads "Cottage_Subtitle1" and "Cottage_Text1".
-			string key = text + "_Subtitle" + (count + 1);
+			string key = keyPrefix + "_Subtitle" + (count + 1);
 			if (!fortress.Data.IsExistString("IngameHelp." + key))
 			{
 				break;
@@ -150,7 +150,7 @@ public class InGameHelp : Menu
 			// Each label's height is its measured text height plus 20, e.g. 48 becomes 68, before
 			// the scroll view lays them out.
 			this.subTitles[count].rect.height = (float)(txtHeight + 20);
-			key = text + "_Text" + (count + 1);
+			key = keyPrefix + "_Text" + (count + 1);
 			this.texts[count].txt = fortress.Data.getArString("IngameHelp." + key);
 			txtHeight = this.texts[count].GetTxtHeight();
 			this.texts[count].rect.height = (float)(txtHeight + 20);
