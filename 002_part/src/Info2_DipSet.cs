@@ -156,14 +156,14 @@ public class Info2_DipSet : ComposedUIObj
 	{
 		// Pages start at 1. Page 3 covers items 20 to 29. The end index is exclusive and is
 		// clamped to the list length, so the last page may be short.
-		int num = page * PAGE_NUM - PAGE_NUM;
-		int num2 = num + PAGE_NUM;
-		if (num2 > all_list.length)
+		int startIndex = page * PAGE_NUM - PAGE_NUM;
+		int endIndex = startIndex + PAGE_NUM;
+		if (endIndex > all_list.length)
 		{
-			num2 = all_list.length;
+			endIndex = all_list.length;
 		}
 		scroll_list.ResetPos();
-		show_list = all_list.slice(num, num2);
+		show_list = all_list.slice(startIndex, endIndex);
 		scroll_list.SetData(show_list);
 		if (show_list.length > 0)
 		{
@@ -196,9 +196,9 @@ public class Info2_DipSet : ComposedUIObj
 		object obj = clickParam;
 		if (RuntimeServices.EqualityOperator(obj, "SEARCH"))
 		{
-			string text = it_in.txt;
+			string searchText = it_in.txt;
 			// The trimmed text needs at least 3 characters. The request sends the text as typed.
-			if (string.IsNullOrEmpty(text) || text.Trim().Length < 3)
+			if (string.IsNullOrEmpty(searchText) || searchText.Trim().Length < 3)
 			{
 				ErrorMgr.instance().PushError(string.Empty, Data.getArString("GetAllianceSearchResults.EntryAtleast"));
 			}
@@ -237,18 +237,18 @@ public class Info2_DipSet : ComposedUIObj
 
 	public virtual UnityScript.Lang.Array getSelectedIDs()
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array((object[])new UnityScript.Lang.Array[0]);
+		UnityScript.Lang.Array selectedIDs = new UnityScript.Lang.Array((object[])new UnityScript.Lang.Array[0]);
 		if (show_list != null)
 		{
 			for (int i = 0; i < show_list.length; i++)
 			{
 				if (((DipAllianceVO)show_list[i]).selected)
 				{
-					array.push(((DipAllianceVO)show_list[i]).allianceId);
+					selectedIDs.push(((DipAllianceVO)show_list[i]).allianceId);
 				}
 			}
 		}
-		return array;
+		return selectedIDs;
 	}
 
 	protected virtual void dip_result()

@@ -84,15 +84,15 @@ public class Info2_DipView : ComposedUIObj
 
 	protected virtual void pageChangedHandler(int page)
 	{
-		int num = page * PAGE_NUM - PAGE_NUM;
-		int num2 = num + PAGE_NUM;
+		int startIndex = page * PAGE_NUM - PAGE_NUM;
+		int endIndex = startIndex + PAGE_NUM;
 		// The page count rounds up from the filtered length, so unchecking filters can shrink it.
 		b4g.setPages(page, (filter_list.length - 1) / PAGE_NUM + 1);
-		if (num2 > filter_list.length)
+		if (endIndex > filter_list.length)
 		{
-			num2 = filter_list.length;
+			endIndex = filter_list.length;
 		}
-		show_list = filter_list.slice(num, num2);
+		show_list = filter_list.slice(startIndex, endIndex);
 		scroll_list.ResetPos();
 		scroll_list.SetData(show_list);
 	}
@@ -104,9 +104,9 @@ public class Info2_DipView : ComposedUIObj
 
 	protected virtual void filterChange(bool b)
 	{
-		bool flag = tg1.selected;
-		bool flag2 = tg2.selected;
-		bool flag3 = tg3.selected;
+		bool showFriendly = tg1.selected;
+		bool showPending = tg2.selected;
+		bool showHostile = tg3.selected;
 		// The list is hidden when nothing is loaded or the list is empty. This runs before the
 		// null return.
 		scroll_list.SetVisible(!RuntimeServices.EqualityOperator(all_list, null) && all_list.length > 0);
@@ -121,7 +121,7 @@ public class Info2_DipView : ComposedUIObj
 			stat = ((DipAllianceVO)all_list[i]).status;
 			// Status 1 matches tg1 (friendly), 2 matches tg3 (hostile) and 3 matches tg2
 			// (pending). Other values are never shown.
-			if ((flag && stat == 1) || (flag3 && stat == 2) || (flag2 && stat == 3))
+			if ((showFriendly && stat == 1) || (showHostile && stat == 2) || (showPending && stat == 3))
 			{
 				filter_list.push(all_list[i]);
 			}

@@ -96,8 +96,8 @@ public class Info2_Shop : ComposedUIObj,IEventHandler
 				// With an empty order the list stays cleared and no item template is filled.
 				if(!string.IsNullOrEmpty(order))
 				{
-					UnityScript.Lang.Array array = (UnityScript.Lang.Array)order.Split(new char[]{','});
-					foreach(string s in array)
+					UnityScript.Lang.Array itemIds = (UnityScript.Lang.Array)order.Split(new char[]{','});
+					foreach(string s in itemIds)
 					{
 						int ItemID = fortress.Global.INT32(s);
 						int amount = (int)MyItems.instance().countForItem(ItemID);
