@@ -368,9 +368,8 @@ public class Info2_Main : ComposedUIObj {
 		int boss_num = avo.allianceBossNum_normal + avo.allianceBossNum_elite;
 		if(boss_num > 0)
 		{
-			int num = boss_num;
 
-			string text_v = string.Format(fortress.Data.getArString("Allianceboss.bosslistnum"), num);
+			string text_v = string.Format(fortress.Data.getArString("Allianceboss.bosslistnum"), boss_num);
 			sv_b_ib4.setStrings(text_v,fortress.Data.getArString("Alliance.bosslist") + " ("+ reward_string + ")");
 		}
 		else
