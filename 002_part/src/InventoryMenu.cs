@@ -847,19 +847,19 @@ public class InventoryMenu : ComposedMenu, IEventHandler {
 		case "updateable":
             tb = param as Hashtable;
             // Any non-zero value enables updating on every list, and zero disables all of them.
-            bool flag = Global.INT32(tb["updateable"]) == 0 ? false : true;
-			speedList.updateable = flag;
-			attackList.updateable = flag;
-			productionList.updateable = flag;
-			generalList.updateable = flag;
-			chestList.updateable = flag;
-			castarList.updateable = flag;
+            bool updateable = Global.INT32(tb["updateable"]) == 0 ? false : true;
+			speedList.updateable = updateable;
+			attackList.updateable = updateable;
+			productionList.updateable = updateable;
+			generalList.updateable = updateable;
+			chestList.updateable = updateable;
+			castarList.updateable = updateable;
 
-			speedShopList.updateable = flag;
-			attackShopList.updateable = flag;
-			productShopList.updateable = flag;
-			generalShopList.updateable = flag;
-			chestShopList.updateable = flag;
+			speedShopList.updateable = updateable;
+			attackShopList.updateable = updateable;
+			productShopList.updateable = updateable;
+			generalShopList.updateable = updateable;
+			chestShopList.updateable = updateable;
 			break;
 		case "UseUpgrade":
 			break;

@@ -171,9 +171,9 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		
 		if(null != skillProps)
 		{
-			for(int num = 0; num < skillProps.Length;num++)
+			for(int i = 0; i < skillProps.Length;i++)
 			{
-				skillProps[num].Draw();
+				skillProps[i].Draw();
 			}
 		}
 		
@@ -466,29 +466,29 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 		if (this.skillProps == null)
 			return;
 		
-		int num = 0;
+		int slot = 0;
 		// Every slot is cleared first, so slots left over from a previously shown item with more
 		// skills do not keep stale skill data.
-		for(num = 0;num < this.skillProps.Length;num++)
+		for(slot = 0;slot < this.skillProps.Length;slot++)
 		{
-			skillProps[num].ArmData = null;
-			skillProps[num].Data = null;
+			skillProps[slot].ArmData = null;
+			skillProps[slot].Data = null;
 		}
 		
 		if (null != data)
 		{
-			num = 0;
+			slot = 0;
 			foreach (KeyValuePair<int, ArmSkill> pair in data.ArmSkills)
 			{
 				// Skills beyond the number of skill slots are not shown.
-				if (num >= this.skillProps.Length)
+				if (slot >= this.skillProps.Length)
 					break;
-				skillProps[num].ArmData = data;
-				skillProps[num].Data = pair.Value;	
+				skillProps[slot].ArmData = data;
+				skillProps[slot].Data = pair.Value;	
 				// Skill labels are lit only for the first StarLevel skills. Example: StarLevel 2
 				// lights skills 0 and 1.
-				skillProps[num].SetPropLabelLight(num < data.StarLevel,true);	
-				num++;
+				skillProps[slot].SetPropLabelLight(slot < data.StarLevel,true);	
+				slot++;
 			}
 		}
 	}
@@ -504,8 +504,8 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	{
 		if(null != this.skillProps)
 		{
-			for(int num = 0;num < this.skillProps.Length;num++)
-				skillProps[num].SetVisible(show);
+			for(int i = 0;i < this.skillProps.Length;i++)
+				skillProps[i].SetVisible(show);
 		}
 		if(null != this.skillBGLabel)
 			this.skillBGLabel.SetVisible(show);
@@ -563,7 +563,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 			float posY = 158.1f;
 			// The code the player must retype is a random four-digit number; the upper bound of
 			// the integer Range is exclusive, so it lies in 1000..9998.
-			int num = UnityEngine.Random.Range(1000,9999);
+			int confirmCode = UnityEngine.Random.Range(1000,9999);
 			// Items at or above GearManager.RareNotice need the typed code before the sell request
 			// is sent; lower rarities sell right after the first confirmation.
 			if(rarity >= GearManager.RareNotice)	
@@ -572,12 +572,12 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 				EventDoneDialog inputDlg = MenuMgr.instance.getEventDoneDialog();
 				Hashtable table = null;
 				inputDlg.DisableLabels();
-				inputDlg.extraLabe.txt = fortress.Data.getArString("Gear.saleconfirm2",new int[]{num});
+				inputDlg.extraLabe.txt = fortress.Data.getArString("Gear.saleconfirm2",new int[]{confirmCode});
 				Boo.Lang.ICallable inputOverCallback = new CallableAction(delegate(object[] r) {
 					// Only an exact string match against the generated number sends the sell
 					// request; any other input shows a retry error and leaves the dialog open.
 					string input = inputDlg.inputTextLabel.txt;
-					if(input == num.ToString())
+					if(input == confirmCode.ToString())
 					{
 						MenuMgr.instance.PopMenu(string.Empty);
 						Hashtable tempTable = new Hashtable();
@@ -591,7 +591,7 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 					}	
 				});
 				table = new Boo.Lang.Hash();
-				table.Add("Msg",fortress.Data.getArString("Gear.saleconfirm2",new int[]{num}));
+				table.Add("Msg",fortress.Data.getArString("Gear.saleconfirm2",new int[]{confirmCode}));
 				table.Add("isShowCloseButton",true);
 				table.Add("isShowInputText",true);
 				table.Add("btnHandler",inputOverCallback);
