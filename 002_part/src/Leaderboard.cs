@@ -101,19 +101,19 @@ public static class Leaderboard
 				{
 					Leaderboard.lastUpdate = _Global.INT64(result["lastUpdate"]);
 				}
-				int num = _Global.INT32(result["totalPlayer"]);
-				int num2 = _Global.INT32(result["pageSize"]);
+				int totalPlayers = _Global.INT32(result["totalPlayer"]);
+				int pageSize = _Global.INT32(result["pageSize"]);
 				// Page count rounds up: 45 players at 20 per page gives 3 pages.
-				int num3 = _Global.INT32(num / num2) + ((num % num2 <= 0) ? 0 : 1);
+				int pageCount = _Global.INT32(totalPlayers / pageSize) + ((totalPlayers % pageSize <= 0) ? 0 : 1);
 				HashObject list = result["leaderboard"];
-				int count = num2;
+				int count = pageSize;
 				// On the last partial page only the remainder is read, e.g. 5 for the example
 				// above.
-				if (pageIndex == num3 && num % num2 > 0)
+				if (pageIndex == pageCount && totalPlayers % pageSize > 0)
 				{
-					count = num % num2;
+					count = totalPlayers % pageSize;
 				}
-				else if (num == 0)
+				else if (totalPlayers == 0)
 				{
 					count = 0;
 				}
@@ -132,8 +132,8 @@ public static class Leaderboard
 					okCallback.Call(new object[]
 					{
 						Leaderboard.source,
-						num,
-						num2,
+						totalPlayers,
+						pageSize,
 						pageIndex,
 						result
 					});
@@ -147,7 +147,7 @@ public static class Leaderboard
 	/// </summary>
 	private static Array ParseResponseDataForGlory(HashObject list, int count)
 	{
-		Array array = new Array();
+		Array entries = new Array();
 		for (int i = 0; i < count; i++)
 		{
 			if (list[_Global.ap + i] != null)
@@ -158,27 +158,27 @@ public static class Leaderboard
 				gloryVo.rank = _Global.INT32(list[_Global.ap + i]["rank"]);
 				// displayName and gloryIcon are read with no null check, so every glory entry must
 				// carry them.
-				object value = list[_Global.ap + i]["displayName"].Value;
-				gloryVo.userName = ((!(value is string)) ? ((string)RuntimeServices.Coerce(value, typeof(string))) : ((string)value));
+				object displayName = list[_Global.ap + i]["displayName"].Value;
+				gloryVo.userName = ((!(displayName is string)) ? ((string)RuntimeServices.Coerce(displayName, typeof(string))) : ((string)displayName));
 				gloryVo.glory = _Global.INT64(list[_Global.ap + i]["glory"]);
 				gloryVo.allianceId = _Global.INT32(list[_Global.ap + i]["allianceId"]);
 				if (list[_Global.ap + i]["allianceName"] != null)
 				{
-					object value2 = list[_Global.ap + i]["allianceName"].Value;
-					gloryVo.allianceName = ((!(value2 is string)) ? ((string)RuntimeServices.Coerce(value2, typeof(string))) : ((string)value2));
+					object allianceName = list[_Global.ap + i]["allianceName"].Value;
+					gloryVo.allianceName = ((!(allianceName is string)) ? ((string)RuntimeServices.Coerce(allianceName, typeof(string))) : ((string)allianceName));
 				}
-				object value3 = list[_Global.ap + i]["gloryIcon"].Value;
-				gloryVo.badgeName = ((!(value3 is string)) ? ((string)RuntimeServices.Coerce(value3, typeof(string))) : ((string)value3));
+				object gloryIcon = list[_Global.ap + i]["gloryIcon"].Value;
+				gloryVo.badgeName = ((!(gloryIcon is string)) ? ((string)RuntimeServices.Coerce(gloryIcon, typeof(string))) : ((string)gloryIcon));
 				// Buff value and type are set only together.
 				if (list[_Global.ap + i]["gloryBuffValue"] != null && list[_Global.ap + i]["gloryBuffType"] != null)
 				{
 					gloryVo.gloryBuffValue = _Global.ToString(list[_Global.ap + i]["gloryBuffValue"].Value);
 					gloryVo.gloryBuffType = _Global.INT32(list[_Global.ap + i]["gloryBuffType"]);
 				}
-				array.push(gloryVo);
+				entries.push(gloryVo);
 			}
 		}
-		return array;
+		return entries;
 	}
 
 	/// <summary>
@@ -186,7 +186,7 @@ public static class Leaderboard
 	/// </summary>
 	private static Array ParseResponseDataForMight(HashObject list, int count)
 	{
-		Array array = new Array();
+		Array entries = new Array();
 		for (int i = 0; i < count; i++)
 		{
 			MightItem mightItem = new MightItem();
@@ -194,22 +194,22 @@ public static class Leaderboard
 			{
 				if (list[_Global.ap + i]["displayName"] != null)
 				{
-					object value = list[_Global.ap + i]["displayName"].Value;
-					mightItem.Name = ((!(value is string)) ? ((string)RuntimeServices.Coerce(value, typeof(string))) : ((string)value));
+					object displayName = list[_Global.ap + i]["displayName"].Value;
+					mightItem.Name = ((!(displayName is string)) ? ((string)RuntimeServices.Coerce(displayName, typeof(string))) : ((string)displayName));
 				}
 				if (list[_Global.ap + i]["allianceName"] != null)
 				{
-					object value2 = list[_Global.ap + i]["allianceName"].Value;
-					mightItem.AllianceName = ((!(value2 is string)) ? ((string)RuntimeServices.Coerce(value2, typeof(string))) : ((string)value2));
+					object allianceName = list[_Global.ap + i]["allianceName"].Value;
+					mightItem.AllianceName = ((!(allianceName is string)) ? ((string)RuntimeServices.Coerce(allianceName, typeof(string))) : ((string)allianceName));
 				}
 				mightItem.AllianceId = _Global.INT32(list[_Global.ap + i]["allianceId"]);
 				mightItem.Might = _Global.INT64(list[_Global.ap + i]["might"]);
 				mightItem.Rank = _Global.INT32(list[_Global.ap + i]["rank"]);
 				mightItem.UserId = _Global.INT32(list[_Global.ap + i]["userId"]);
 				mightItem.Race = _Global.INT32(list[_Global.ap + i]["race"]);
-				array.push(mightItem);
+				entries.push(mightItem);
 			}
 		}
-		return array;
+		return entries;
 	}
 }
