@@ -119,9 +119,9 @@ public class LeaderboardMenu : ComposedMenu
 		this.keyword = string.Empty;
 		this.btnHelp.OnClick = new System.Action<object>(delegate(object param)
 		{
-			int num = this.toolBarTypes.selectedIndex;
+			int typeIndex = this.toolBarTypes.selectedIndex;
 			InGameHelpSetting inGameHelpSetting = new InGameHelpSetting();
-			if (num == 0)
+			if (typeIndex == 0)
 			{
 				inGameHelpSetting.type = "other";
 				inGameHelpSetting.key = "glory";
@@ -139,10 +139,10 @@ public class LeaderboardMenu : ComposedMenu
 
 	public virtual void InitToolBarString()
 	{
-		bool flag = true;
-		bool flag2 = true;
-		bool flag3 = true;
-		bool flag4 = true;
+		bool showMight = true;
+		bool showGained = true;
+		bool showKilled = true;
+		bool showGlory = true;
 		
 		var seed = GameMain.instance().getSeed();
 		
@@ -150,77 +150,77 @@ public class LeaderboardMenu : ComposedMenu
 		// from the seed defaults to shown.
 		if (seed["gloryTabFlag"] != null)
 		{
-			bool flag5 = fortress.Global.ToBool(seed["gloryTabFlag"]);
-			if (flag5)
+			bool gloryOn = fortress.Global.ToBool(seed["gloryTabFlag"]);
+			if (gloryOn)
 			{
-				flag5 = fortress.Global.ToBool(seed["gloryFlag"]);
+				gloryOn = fortress.Global.ToBool(seed["gloryFlag"]);
 			}
-			this.gloryTabFlag = flag5;
-			flag4 = this.gloryTabFlag;
+			this.gloryTabFlag = gloryOn;
+			showGlory = this.gloryTabFlag;
 		}
 		if (seed["mightTabFlag"] != null)
 		{
-			flag = fortress.Global.ToBool(seed["mightTabFlag"]);
+			showMight = fortress.Global.ToBool(seed["mightTabFlag"]);
 		}
 		if (seed["mightGainedTabFlag"] != null)
 		{
-			flag2 = fortress.Global.ToBool(seed["mightGainedTabFlag"]);
+			showGained = fortress.Global.ToBool(seed["mightGainedTabFlag"]);
 		}
 		if (seed["troopTabFlag"] != null)
 		{
-			flag3 = fortress.Global.ToBool(seed["troopTabFlag"]);
+			showKilled = fortress.Global.ToBool(seed["troopTabFlag"]);
 		}
-		int num = 0;
-		if (flag4)
+		int tabCount = 0;
+		if (showGlory)
 		{
-			num++;
+			tabCount++;
 		}
-		if (flag)
+		if (showMight)
 		{
-			num++;
+			tabCount++;
 		}
-		if (flag2)
+		if (showGained)
 		{
-			num++;
+			tabCount++;
 		}
-		if (flag3)
+		if (showKilled)
 		{
-			num++;
+			tabCount++;
 		}
-		this.toolBarTypes.toolbarStrings = new string[num];
-		this.toolbarValue = new int[num];
+		this.toolBarTypes.toolbarStrings = new string[tabCount];
+		this.toolbarValue = new int[tabCount];
 		// Each slot takes the first still-set flag and clears it, so tabs keep the order glory,
 		// might, gained, killed with no gaps, and toolbarValue maps each index to its type code.
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < tabCount; i++)
 		{
-			if (flag4)
+			if (showGlory)
 			{
 				this.toolBarTypes.toolbarStrings[i] = fortress.Data.getArString("Glory.TabTitle");
 				this.toolbarValue[i] = Leaderboard.TypeInt.GloryInt;
-				flag4 = false;
+				showGlory = false;
 			}
 			else
 			{
-				if (flag)
+				if (showMight)
 				{
 					this.toolBarTypes.toolbarStrings[i] = fortress.Data.getArString("Leaderboard.Might");
-					flag = false;
+					showMight = false;
 					this.toolbarValue[i] = Leaderboard.TypeInt.MightInt;
 				}
 				else
 				{
-					if (flag2)
+					if (showGained)
 					{
 						this.toolBarTypes.toolbarStrings[i] = fortress.Data.getArString("Leaderboard.MightGained");
-						flag2 = false;
+						showGained = false;
 						this.toolbarValue[i] = Leaderboard.TypeInt.GainedInt;
 					}
 					else
 					{
-						if (flag3)
+						if (showKilled)
 						{
 							this.toolBarTypes.toolbarStrings[i] = fortress.Data.getArString("Leaderboard.TroopsKilled");
-							flag3 = false;
+							showKilled = false;
 							this.toolbarValue[i] = Leaderboard.TypeInt.KilledInt;
 						}
 					}
@@ -248,26 +248,26 @@ public class LeaderboardMenu : ComposedMenu
 		string result = string.Empty;
 		// Codes 1 to 4 map to might, killed, gained and glory; any other code also falls back to
 		// glory.
-		int num = this.toolbarValue[this.toolBarTypes.selectedIndex];
-		if (num == 1)
+		int typeCode = this.toolbarValue[this.toolBarTypes.selectedIndex];
+		if (typeCode == 1)
 		{
 			result = Leaderboard.Type.Might;
 		}
 		else
 		{
-			if (num == 2)
+			if (typeCode == 2)
 			{
 				result = Leaderboard.Type.Killed;
 			}
 			else
 			{
-				if (num == 3)
+				if (typeCode == 3)
 				{
 					result = Leaderboard.Type.Gained;
 				}
 				else
 				{
-					if (num == 4)
+					if (typeCode == 4)
 					{
 						result = Leaderboard.Type.Glory;
 					}
@@ -283,9 +283,9 @@ public class LeaderboardMenu : ComposedMenu
 
 	private string CurDateType()
 	{
-		int num = this.toolBarDates.selectedIndex;
+		int dateIndex = this.toolBarDates.selectedIndex;
 		// Index 0 and any index beyond 2 both map to all-time; 1 is this week, 2 last week.
-		return (num != 0) ? ((num != 1) ? ((num != 2) ? Leaderboard.DateType.All : Leaderboard.DateType.LastWeek) : Leaderboard.DateType.ThisWeek) : Leaderboard.DateType.All;
+		return (dateIndex != 0) ? ((dateIndex != 1) ? ((dateIndex != 2) ? Leaderboard.DateType.All : Leaderboard.DateType.LastWeek) : Leaderboard.DateType.ThisWeek) : Leaderboard.DateType.All;
 	}
 
 	public virtual void ClearKeyword()
@@ -316,11 +316,11 @@ public class LeaderboardMenu : ComposedMenu
 		// These reads assume the glory reply always carries a self block and endTime.
 		this.myIndex.txt = (result["self"]["rank"].Value + string.Empty);
 		object icon = result["self"]["gloryIcon"].Value;
-		string text = (string)(icon is string ? icon : Boo.Lang.Runtime.RuntimeServices.Coerce(icon, typeof(string)));
-		if (TextureMgr.instance().IsTileExist(text))
+		string iconName = (string)(icon is string ? icon : Boo.Lang.Runtime.RuntimeServices.Coerce(icon, typeof(string)));
+		if (TextureMgr.instance().IsTileExist(iconName))
 		{
-			this.mylblRank.TileName = text;
-			this.mylblRank.tile.spt = TextureMgr.instance().FetchSpriteByImageName(text);
+			this.mylblRank.TileName = iconName;
+			this.mylblRank.tile.spt = TextureMgr.instance().FetchSpriteByImageName(iconName);
 			this.mylblRank.useTile = true;
 		}
 		else
@@ -330,16 +330,16 @@ public class LeaderboardMenu : ComposedMenu
 		this.mylblName.txt = (result["self"]["displayName"].Value + string.Empty);
 		this.mylblAllianceName.txt = (result["self"]["allianceName"].Value + string.Empty);
 		this.mylblMight.txt = (result["self"]["glory"].Value + string.Empty);
-		int num = this.toolBarDates.selectedIndex;
+		int dateIndex = this.toolBarDates.selectedIndex;
 		// The glory tab has only two date tabs, so an index left at 2 from the other tabs is reset
 		// to 0.
-		if (num > 1)
+		if (dateIndex > 1)
 		{
 			this.toolBarDates.SelectTab(0);
 		}
 		// The season end time is taken only from season replies; the seven-day view keeps the last
 		// known endTime.
-		if (num == 0)
+		if (dateIndex == 0)
 		{
 			this.endTime = fortress.Global.INT64(result["endTime"]);
 		}
@@ -368,20 +368,20 @@ public class LeaderboardMenu : ComposedMenu
 	{
 		// Seconds left, truncated to int. A timeSpan of one day or more shows green, anything less
 		// red; for example 90000 seconds left is green, 3600 red.
-		int num = (int)(this.endTime - GameMain.unixtime());
-		if (num > 0)
+		int secondsLeft = (int)(this.endTime - GameMain.unixtime());
+		if (secondsLeft > 0)
 		{
-			TimeSpan timeSpan = new TimeSpan(10000000L * (long)num);
-			string text = fortress.Global.timeFormatStr((long)num);
+			TimeSpan timeSpan = new TimeSpan(10000000L * (long)secondsLeft);
+			string timeText = fortress.Global.timeFormatStr((long)secondsLeft);
 			if (timeSpan.TotalDays >= 1.0)
 			{
-				text = string.Format("<color=\"#01ff00\">{0}</color>", text);
+				timeText = string.Format("<color=\"#01ff00\">{0}</color>", timeText);
 			}
 			else
 			{
-				text = string.Format("<color=\"#fd0000\">{0}</color>", text);
+				timeText = string.Format("<color=\"#fd0000\">{0}</color>", timeText);
 			}
-			this.t_name2.txt = text;
+			this.t_name2.txt = timeText;
 			if (this.toolBarDates.selectedIndex == 0)
 			{
 				this.t_name.visible = true;
@@ -446,8 +446,8 @@ public class LeaderboardMenu : ComposedMenu
 				// is shown instead of an age.
 				if (Leaderboard.GetLastUpdate() > (long)0)
 				{
-					long num = GameMain.unixtime() - Leaderboard.GetLastUpdate();
-					this.lblTips2.txt = fortress.Data.getArString("Leaderboard.tipPre") + " " + string.Format(fortress.Data.getArString("Leaderboard.ago2"), TimeFormatHelper.timeFormatStrAbout(num));
+					long secondsAgo = GameMain.unixtime() - Leaderboard.GetLastUpdate();
+					this.lblTips2.txt = fortress.Data.getArString("Leaderboard.tipPre") + " " + string.Format(fortress.Data.getArString("Leaderboard.ago2"), TimeFormatHelper.timeFormatStrAbout(secondsAgo));
 				}
 				else
 				{
@@ -470,15 +470,15 @@ public class LeaderboardMenu : ComposedMenu
 
 	public override void DrawItem()
 	{
-		int num = this.toolBarTypes.selectedIndex;
+		int typeIndex = this.toolBarTypes.selectedIndex;
 		// Glory-only header and own-rank row are drawn only when index 0 really is the glory tab.
-		if (num == 0 && this.gloryTabFlag)
+		if (typeIndex == 0 && this.gloryTabFlag)
 		{
-			int num2 = this.toolBarDates.selectedIndex;
+			int dateIndex = this.toolBarDates.selectedIndex;
 			this.t_bg.Draw();
 			this.t_bg2.Draw();
 			this.t_name.Draw();
-			if (num2 == 0)
+			if (dateIndex == 0)
 			{
 				this.t_name2.Draw();
 			}
@@ -539,41 +539,41 @@ public class LeaderboardMenu : ComposedMenu
 	private void displaySetting()
 	{
 		int selectedIndex = this.toolBarTypes.selectedIndex;
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string normalTexture = string.Empty;
+		string downTexture = string.Empty;
 		if (selectedIndex == 0 && this.gloryTabFlag)
 		{
-			text = "Textures/UI/gear/button_simple_blue_normal";
-			text2 = "Textures/UI/gear/button_simple_blue_down";
+			normalTexture = "Textures/UI/gear/button_simple_blue_normal";
+			downTexture = "Textures/UI/gear/button_simple_blue_down";
 			this.displaySettingForGlory();
 		}
 		else
 		{
-			text = "Textures/UI/button/button_60_blue_normal";
-			text2 = "Textures/UI/button/button_60_blue_down";
+			normalTexture = "Textures/UI/button/button_60_blue_normal";
+			downTexture = "Textures/UI/button/button_60_blue_down";
 			this.displaySettingForOther();
 		}
 		this.leaderList.ResetPos();
-		this.btn_search.mystyle.normal.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture(text);
-		this.btn_search.mystyle.active.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture(text2);
+		this.btn_search.mystyle.normal.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture(normalTexture);
+		this.btn_search.mystyle.active.background = (UnityEngine.Texture2D)TextureMgr.instance().LoadTexture(downTexture);
 		// Tips replace the date toolbar only on the might tab, which is index 1 with glory shown
 		// and index 0 without it.
-		bool flag = false;
+		bool showTips = false;
 		if (this.gloryTabFlag)
 		{
 			if (selectedIndex == 1)
 			{
-				flag = true;
+				showTips = true;
 			}
 		}
 		else
 		{
 			if (selectedIndex == 0)
 			{
-				flag = true;
+				showTips = true;
 			}
 		}
-		if (flag)
+		if (showTips)
 		{
 			this.lblTipsBack.visible = true;
 			this.lblTips1.visible = true;
