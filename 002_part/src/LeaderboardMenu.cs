@@ -249,25 +249,25 @@ public class LeaderboardMenu : ComposedMenu
 		// Codes 1 to 4 map to might, killed, gained and glory; any other code also falls back to
 		// glory.
 		int typeCode = this.toolbarValue[this.toolBarTypes.selectedIndex];
-		if (typeCode == 1)
+		if (typeCode == Leaderboard.TypeInt.MightInt)
 		{
 			result = Leaderboard.Type.Might;
 		}
 		else
 		{
-			if (typeCode == 2)
+			if (typeCode == Leaderboard.TypeInt.KilledInt)
 			{
 				result = Leaderboard.Type.Killed;
 			}
 			else
 			{
-				if (typeCode == 3)
+				if (typeCode == Leaderboard.TypeInt.GainedInt)
 				{
 					result = Leaderboard.Type.Gained;
 				}
 				else
 				{
-					if (typeCode == 4)
+					if (typeCode == Leaderboard.TypeInt.GloryInt)
 					{
 						result = Leaderboard.Type.Glory;
 					}
