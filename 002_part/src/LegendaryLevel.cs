@@ -54,13 +54,13 @@ public class LegendaryLevel : UIObject
 		// Everything scales with the image width: a border of a thirtieth of it, stars a quarter
 		// of it, spaced a seventh apart. Example: width 120 gives border 4, stars 30, spacing
 		// about 17.1.
-		int num = (int)(imageRect.width / (float)30);
-		frame.rect = new Rect(imageRect.x - (float)num, imageRect.y - (float)num, imageRect.width + (float)(2 * num), imageRect.width + (float)(2 * num));
-		int num2 = (int)(imageRect.width / (float)4);
-		fullStar.rect.width = num2;
-		fullStar.rect.height = num2;
-		emptyStar.rect.width = num2;
-		emptyStar.rect.height = num2;
+		int border = (int)(imageRect.width / (float)30);
+		frame.rect = new Rect(imageRect.x - (float)border, imageRect.y - (float)border, imageRect.width + (float)(2 * border), imageRect.width + (float)(2 * border));
+		int starSize = (int)(imageRect.width / (float)4);
+		fullStar.rect.width = starSize;
+		fullStar.rect.height = starSize;
+		emptyStar.rect.width = starSize;
+		emptyStar.rect.height = starSize;
 		pointHeight = imageRect.width / (float)7;
 	}
 

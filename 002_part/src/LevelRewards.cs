@@ -103,7 +103,7 @@ public class LevelRewards : PopMenu
 	/// </summary>
 	private void PopAllianceJoiner()
 	{
-		Array array = (object[])Global.GetObjectValues(GameMain.instance().getSeed()["alliance_join_attract_lvs"]);
+		Array attractLevels = (object[])Global.GetObjectValues(GameMain.instance().getSeed()["alliance_join_attract_lvs"]);
 		int playerLevel = GameMain.instance().getPlayerLevel();
 		if (Alliance.getInstance().hasAllianceInSeed())
 		{
@@ -113,9 +113,9 @@ public class LevelRewards : PopMenu
 			// When the seed lists attract levels, that list alone decides, and an exact level
 			// match opens the popup once. Levels 4 and 10 are used only when the list is missing
 			// or empty.
-			if (array != null && array.length != 0)
+			if (attractLevels != null && attractLevels.length != 0)
 			{
-				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(array);
+				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(attractLevels);
 				while (enumerator.MoveNext())
 				{
 					object current = enumerator.Current;
