@@ -226,54 +226,54 @@ public class LevelUp
             questlist = Datas.instance().questlist();
             currentLevel = 1;
             objLevel = new HashObject();
-            UnityScript.Lang.Array array = _Global.GetObjectKeys(questlist);
+            UnityScript.Lang.Array questIds = _Global.GetObjectKeys(questlist);
             int i = 0;
-            while (i < array.length)
+            while (i < questIds.length)
             {
-                int num;
-                int num2;
+                int questLevel;
+                int level;
                 int num3;
                 int num4;
                 // A quest counts as a level quest only when objective[2] (its level) is above 0,
                 // objective[0] is 999, and reward[3][2] is above 0. Quests without objective[2]
                 // are treated as level 0 and skipped.
-                if (questlist[Convert.ToString(array[i])]["objective"][Global.ap + 2] != null)
+                if (questlist[Convert.ToString(questIds[i])]["objective"][Global.ap + 2] != null)
                 {
-                    num = Global.INT32(questlist[Convert.ToString(array[i])]["objective"][Global.ap + 2]);
+                    questLevel = Global.INT32(questlist[Convert.ToString(questIds[i])]["objective"][Global.ap + 2]);
                 }
                 else
                 {
-                    num = 0;
+                    questLevel = 0;
                 }
 
-                num2 = num;
-                num3 = Global.INT32(questlist[Convert.ToString(array[i])]["objective"][Global.ap + 0]);
-                num4 = Global.INT32(questlist[Convert.ToString(array[i])]["reward"][Global.ap + 3][Global.ap + 2]);
-                if (num2 > 0 && num3 == 999 && num4 > 0)
+                level = questLevel;
+                num3 = Global.INT32(questlist[Convert.ToString(questIds[i])]["objective"][Global.ap + 0]);
+                num4 = Global.INT32(questlist[Convert.ToString(questIds[i])]["reward"][Global.ap + 3][Global.ap + 2]);
+                if (level > 0 && num3 == 999 && num4 > 0)
                 {
                     // Only quests marked 1 in seed["quests"] raise currentLevel. So currentLevel
                     // is the highest level whose reward has already been claimed, with 1 as the
                     // starting value.
-                    if (seed["quests"][Convert.ToString(array[i])] != null)
+                    if (seed["quests"][Convert.ToString(questIds[i])] != null)
                     {
-                        if (Global.INT32(seed["quests"][Convert.ToString(array[i])]) == 1)
+                        if (Global.INT32(seed["quests"][Convert.ToString(questIds[i])]) == 1)
                         {
                             // Mathf.Max keeps the result the same whatever order GetObjectKeys
                             // returns the quests in.
-                            currentLevel = Mathf.Max(num2, currentLevel);
+                            currentLevel = Mathf.Max(level, currentLevel);
                         }
                     }
 
-                    objLevel[Global.ap + num2] = new HashObject(new Boo.Lang.Hash
+                    objLevel[Global.ap + level] = new HashObject(new Boo.Lang.Hash
                     {
                         {
                             "qid",
-                            array[i]
+                            questIds[i]
                         }
                     });
                     // MAX_LEVEL is the highest level that has a level quest, and it caps the scan
                     // in getLevel.
-                    MAX_LEVEL = Mathf.Max(MAX_LEVEL, num2);
+                    MAX_LEVEL = Mathf.Max(MAX_LEVEL, level);
                 }
 
                 i++;
@@ -289,25 +289,25 @@ public class LevelUp
     public virtual void check(bool openMenu)
     {
         init2();
-        int num = Global.INT32(seed["xp"]["lvl"]);
+        int playerLevel = Global.INT32(seed["xp"]["lvl"]);
         // While the level-up popup is open, no further claim starts, so popups do not stack.
         // PopupCallback sets the flag and CloseMenu clears it.
         if (!menuOpened)
         {
             Player.getInstance().syncPlayerVO();
-            if (num > currentLevel)
+            if (playerLevel > currentLevel)
             {
-                int num2 = currentLevel + 1;
-                int i = num2;
-                while (i <= num)
+                int fromLevel = currentLevel + 1;
+                int i = fromLevel;
+                while (i <= playerLevel)
                 {
-                    string text = Global.ap + i;
+                    string levelKey = Global.ap + i;
                     // Stops at the first level that has a level quest whose seed entry is missing
                     // or not 1. So i is the first level still to claim, and the claim starts from
                     // currentLevel + 1 up to that level. The loop uses the "q" + (11000 + i) key,
                     // so it assumes level quest ids follow that numbering. Example: level 14 is
                     // checked against "q11014".
-                    if (objLevel[text] != null && (seed["quests"]["q" + (11000 + i)] == null || seed["quests"]["q" + (11000 + i)] != null && Global.INT32(seed["quests"]["q" + (11000 + i)]) != 1))
+                    if (objLevel[levelKey] != null && (seed["quests"]["q" + (11000 + i)] == null || seed["quests"]["q" + (11000 + i)] != null && Global.INT32(seed["quests"]["q" + (11000 + i)]) != 1))
                     {
                         break;
                     }
@@ -316,7 +316,7 @@ public class LevelUp
                 }
 
                 SingletonMonoBehaviour<fortress.Map.KingdomGateLogic>.Instance.UpdateBuildingState();
-                claim(num2, i);
+                claim(fromLevel, i);
             }
         }
     }
@@ -332,22 +332,22 @@ public class LevelUp
         Quests quests = Quests.instance();
         int _i = 0;
         int i = fromLevel;
-        int num = toLevel;
-        int num2;
-        for (num2 = i; num2 <= num; num2++)
+        int lastLevel = toLevel;
+        int level;
+        for (level = i; level <= lastLevel; level++)
         {
-            if (objLevel[Global.ap + num2] == null)
+            if (objLevel[Global.ap + level] == null)
             {
                 continue;
             }
 
-            if (objLevel[Global.ap + num2]["qid"] != null)
+            if (objLevel[Global.ap + level]["qid"] != null)
             {
-                i = num2;
+                i = level;
                 // qid is stored as "q" followed by the number, so Substring(1) removes the "q".
                 // Example: "q11005" gives 11005. _i stays 0 when no level in the range has a
                 // quest, and then no request is sent.
-                _i = Global.INT32((objLevel[Global.ap + num2]["qid"].Value as string).Substring(1));
+                _i = Global.INT32((objLevel[Global.ap + level]["qid"].Value as string).Substring(1));
                 break;
             }
         }
@@ -359,13 +359,13 @@ public class LevelUp
         }
         else
         {
-            UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-            array.Add(GameMain.instance().getCurCityId());
-            array.Add(GameMain.instance().getCurCityId());
-            array.Add(_i);
+            UnityScript.Lang.Array requestParams = new UnityScript.Lang.Array();
+            requestParams.Add(GameMain.instance().getCurCityId());
+            requestParams.Add(GameMain.instance().getCurCityId());
+            requestParams.Add(_i);
             Boo.Lang.ICallable onSuccess = new CallableFunc(args =>
             {
-                HashObject result2 = (HashObject)args[0];
+                HashObject response = (HashObject)args[0];
                 quests.giveRewards(_i);
                 // Quests 8003 and 8004 also take one of each listed item from the local seed
                 // counts.
@@ -386,12 +386,12 @@ public class LevelUp
                 quests.updateQuestData();
                 currentLevel = i;
                 open(currentLevel);
-                if (result2["updateSeed"] != null)
+                if (response["updateSeed"] != null)
                 {
-                    UpdateSeed.instance().update_seed(result2["updateSeed"]);
+                    UpdateSeed.instance().update_seed(response["updateSeed"]);
                 }
 
-                GameMain.instance().CheckAndOpenRaterAlert(result2["rateActive"]);
+                GameMain.instance().CheckAndOpenRaterAlert(response["rateActive"]);
                 if (MenuMgr.getInstance().MainChrom != null)
                 {
                     MenuMgr.getInstance().MainChrom.UpdatePVEIcon();
@@ -425,14 +425,14 @@ public class LevelUp
 
                 // Moves on to the next level only after an error. After a success, the popup opens
                 // and the rest waits for the next check().
-                if (i + 1 <= num)
+                if (i + 1 <= lastLevel)
                 {
-                    ClaimNext(i + 1, num);
+                    ClaimNext(i + 1, lastLevel);
                 }
 
                 return null;
             });
-            UnityNet.reqClaimLevelUp(array, onSuccess, onError);
+            UnityNet.reqClaimLevelUp(requestParams, onSuccess, onError);
             result = 0;
         }
 
@@ -490,36 +490,36 @@ public class LevelUp
         unlockArray.Clear();
         // A level with no entry in unlock gives an empty unlock list.
         UnityScript.Lang.Array objectKeys = _Global.GetObjectKeys(unlock[string.Empty + level2]);
-        Hashtable hashtable = unlock[string.Empty + level2] as Hashtable;
+        Hashtable levelUnlocks = unlock[string.Empty + level2] as Hashtable;
         Datas datas = Datas.instance();
         int i = 0;
         while (i < objectKeys.length)
         {
-            string result = Convert.ToString(objectKeys[i]);
+            string unlockKey = Convert.ToString(objectKeys[i]);
             UnlockItem unlockItem = new UnlockItem();
             // The first letter of the key picks the kind: "b" is a building, "t" a troop, and
             // anything else is read as a defence. The number after the key is the id used for text
             // and icon lookups.
-            if (result.Substring(0, 1) == "b")
+            if (unlockKey.Substring(0, 1) == "b")
             {
-                unlockItem.name = Data.getArString("buildingName." + "b" + hashtable[result]);
-                unlockItem.texturePath = "bi_" + hashtable[result];
-                unlockItem.description = Data.getArString("buildingDescShort.b" + hashtable[result]);
+                unlockItem.name = Data.getArString("buildingName." + "b" + levelUnlocks[unlockKey]);
+                unlockItem.texturePath = "bi_" + levelUnlocks[unlockKey];
+                unlockItem.description = Data.getArString("buildingDescShort.b" + levelUnlocks[unlockKey]);
                 unlockItem.type = 11;
             }
-            else if (result.Substring(0, 1) == "t")
+            else if (unlockKey.Substring(0, 1) == "t")
             {
-                unlockItem.name = Data.getArString("unitName." + "u" + hashtable[result]);
-                unlockItem.texturePath = "ui_" + hashtable[result];
+                unlockItem.name = Data.getArString("unitName." + "u" + levelUnlocks[unlockKey]);
+                unlockItem.texturePath = "ui_" + levelUnlocks[unlockKey];
                 unlockItem.type = 12;
-                unlockItem.description = Data.getArString("unitDesc.u" + hashtable[result]);
+                unlockItem.description = Data.getArString("unitDesc.u" + levelUnlocks[unlockKey]);
             }
             else
             {
-                unlockItem.name = Data.getArString("fortName." + "f" + hashtable[result]);
-                unlockItem.texturePath = "ui_" + hashtable[result];
+                unlockItem.name = Data.getArString("fortName." + "f" + levelUnlocks[unlockKey]);
+                unlockItem.texturePath = "ui_" + levelUnlocks[unlockKey];
                 unlockItem.type = 12;
-                unlockItem.description = Data.getArString("fortDesc.f" + hashtable[result]);
+                unlockItem.description = Data.getArString("fortDesc.f" + levelUnlocks[unlockKey]);
             }
 
             unlockArray.Push(unlockItem);
@@ -570,16 +570,16 @@ public class LevelUp
 
         // reward[2] lists items as [id, quantity] pairs. Entries that are falsy or have a quantity
         // of 0 or less are skipped.
-        UnityScript.Lang.Array array = (object[])Global.GetObjectValues(questlist[questid]["reward"][Global.ap + 2]);
-        for (int i = 0; i < array.length; i++)
+        UnityScript.Lang.Array rewardItems = (object[])Global.GetObjectValues(questlist[questid]["reward"][Global.ap + 2]);
+        for (int i = 0; i < rewardItems.length; i++)
         {
-            if (Boo.Lang.Runtime.RuntimeServices.ToBool(array[i]))
+            if (Boo.Lang.Runtime.RuntimeServices.ToBool(rewardItems[i]))
             {
                 reward = new Reward();
-                reward.id = Global.INT32((array[i] as HashObject)[Global.ap + 0].Value);
-                string text = "i" + (array[i] as HashObject)[Global.ap + 0].Value;
-                reward.name = Data.getArString("itemName." + text);
-                reward.quant = Global.INT32((array[i] as HashObject)[Global.ap + 1]);
+                reward.id = Global.INT32((rewardItems[i] as HashObject)[Global.ap + 0].Value);
+                string itemKey = "i" + (rewardItems[i] as HashObject)[Global.ap + 0].Value;
+                reward.name = Data.getArString("itemName." + itemKey);
+                reward.quant = Global.INT32((rewardItems[i] as HashObject)[Global.ap + 1]);
                 // Ids in (30000, 30100] are level chests, so their name and image come from the
                 // chest table.
                 if (reward.id > 30000 && reward.id <= 30100)
@@ -592,8 +592,8 @@ public class LevelUp
                 }
                 else
                 {
-                    reward.name = Data.getArString("itemName." + text);
-                    reward.texturePath = text;
+                    reward.name = Data.getArString("itemName." + itemKey);
+                    reward.texturePath = itemKey;
                 }
 
                 reward.type = 7;
