@@ -89,19 +89,19 @@ public class LoginAwardsDialog : Menu
 			{
 				obj = RuntimeServices.Coerce(obj, typeof(string));
 			}
-			string text = (string)obj;
-			int width = this.msg.GetWidth(text);
-			float num = 0f;
+			string url = (string)obj;
+			int width = this.msg.GetWidth(url);
+			float linkY = 0f;
 			if (i < this.linksURL.length)
 			{
-				int value = RuntimeServices.UnboxInt32(this.linksCount[i]);
+				int textPiecesBefore = RuntimeServices.UnboxInt32(this.linksCount[i]);
 				// For example, a link after 2 text pieces with a line height of 30 sits at msg.y +
 				// 60 + 20.
-				num = this.msg.rect.y + (float)(value * this.msgTextHeight) + 20f;
+				linkY = this.msg.rect.y + (float)(textPiecesBefore * this.msgTextHeight) + 20f;
 			}
-			if (GUI.Button(new Rect(this.msg.rect.x, num, (float)width, (float)this.msgTextHeight), text, none))
+			if (GUI.Button(new Rect(this.msg.rect.x, linkY, (float)width, (float)this.msgTextHeight), url, none))
 			{
-				Application.OpenURL(text);
+				Application.OpenURL(url);
 			}
 		}
 	}
@@ -134,7 +134,7 @@ public class LoginAwardsDialog : Menu
 				UnityRuntimeServices.Update(enumerator2, current);
 				HashObject hashObject = dictionaryEntry.Value as HashObject;
 				UnityRuntimeServices.Update(enumerator2, current);
-				Array array = new Array();
+				Array items = new Array();
 				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(hashObject.Table);
 				while (enumerator3.MoveNext())
 				{
@@ -145,15 +145,15 @@ public class LoginAwardsDialog : Menu
 					UnityRuntimeServices.Update(enumerator3, current2);
 					inventoryInfo.quant = Global.INT32(dictionaryEntry2.Value);
 					UnityRuntimeServices.Update(enumerator3, current2);
-					array.Push(inventoryInfo);
+					items.Push(inventoryInfo);
 				}
-				this.listValue.Add(array);
+				this.listValue.Add(items);
 			}
 		}
 		this.linksURL = new Array();
 		this.linksCount = new Array();
-		string text = fortress.Data.getArString("LogInPop.Desc" + this.listKey[this.listDataPosition]);
-		string text2 = string.Empty;
+		string description = fortress.Data.getArString("LogInPop.Desc" + this.listKey[this.listDataPosition]);
+		string message = string.Empty;
 		string[] separator = new string[]
 		{
 			"<a>",
@@ -161,16 +161,16 @@ public class LoginAwardsDialog : Menu
 		};
 		// Splitting on the anchor tags leaves text and link pieces in turn. Only pieces that start
 		// with "http" become links, and every other piece is joined into the message.
-		string[] array2 = text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-		int num = 0;
-		string[] array3 = array2;
+		string[] pieces = description.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+		int textPieceCount = 0;
+		string[] array3 = pieces;
 		for (int i = 0; i < array3.Length; i++)
 		{
-			string text3 = array3[i];
-			if (text3.StartsWith("http"))
+			string piece = array3[i];
+			if (piece.StartsWith("http"))
 			{
-				this.linksURL.Push(text3);
-				this.linksCount.Push(num);
+				this.linksURL.Push(piece);
+				this.linksCount.Push(textPieceCount);
 			}
 			else
 			{
@@ -178,13 +178,13 @@ public class LoginAwardsDialog : Menu
 				// all link positions.
 				if (this.msgTextHeight == 0)
 				{
-					this.msgTextHeight = this.msg.GetTxtHeight(text3);
+					this.msgTextHeight = this.msg.GetTxtHeight(piece);
 				}
-				text2 += text3;
-				num++;
+				message += piece;
+				textPieceCount++;
 			}
 		}
-		this.msg.txt = text2;
+		this.msg.txt = message;
 		this.titleIcon.txt = fortress.Data.getArString("LogInPop.Title" + this.listKey[this.listDataPosition]);
 		this.btnConfirm.txt = fortress.Data.getArString("LogInPop.Button" + this.listKey[this.listDataPosition]);
 		this.itemList.ClearData();
@@ -230,16 +230,16 @@ public class LoginAwardsDialog : Menu
 
 	private void initSubItem()
 	{
-		Array array = this.listValue[this.listDataPosition];
+		Array items = this.listValue[this.listDataPosition];
 		// One item is placed relative to the confirm button. Two, three or more items all use the
 		// same centred offset.
-		if (array.Count == 1)
+		if (items.Count == 1)
 		{
 			this.itemList.rect.x = this.btnConfirm.rect.x - 50f;
 		}
 		else
 		{
-			if (array.Count < 3)
+			if (items.Count < 3)
 			{
 				this.itemList.rect.x = this.itemList.rect.width / 2f - this.btnConfirm.rect.x - 12f;
 			}
@@ -248,7 +248,7 @@ public class LoginAwardsDialog : Menu
 				this.itemList.rect.x = this.itemList.rect.width / 2f - this.btnConfirm.rect.x - 12f;
 			}
 		}
-		this.itemList.SetData(array);
+		this.itemList.SetData(items);
 		this.itemList.ResetPos();
 	}
 
