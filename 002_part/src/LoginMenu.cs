@@ -65,19 +65,19 @@ public class LoginMenu : PopMenu
 	/// </summary>
 	public virtual void LoginSuccess(HashObject result)
 	{
-		object value = result["naid"].Value;
-		if (!(value is string))
+		object naid = result["naid"].Value;
+		if (!(naid is string))
 		{
-			value = RuntimeServices.Coerce(value, typeof(string));
+			naid = RuntimeServices.Coerce(naid, typeof(string));
 		}
-		global::Datas.instance().setNaid((string)value);
+		global::Datas.instance().setNaid((string)naid);
 		global::Datas.instance().setPrivetorId(Global.INT64(result["privetor_id"]));
-		object value2 = result["access_token"].Value;
-		if (!(value2 is string))
+		object accessToken = result["access_token"].Value;
+		if (!(accessToken is string))
 		{
-			value2 = RuntimeServices.Coerce(value2, typeof(string));
+			accessToken = RuntimeServices.Coerce(accessToken, typeof(string));
 		}
-		global::Datas.instance().setAccessToken((string)value2);
+		global::Datas.instance().setAccessToken((string)accessToken);
 		global::Datas.instance().setWorldid(Global.INT32(result["lastServerId"]));
 		global::Datas.instance().setTvuid(Global.INT32(result["tvuid"]));
 		global::Datas.instance().setEmail(this.emailTextField.txt);
