@@ -3797,17 +3797,17 @@ public class GameMain : fortress.GameMainCS
 	/// </summary>
 	public virtual HashObject getTroopSaleDataFromSeed(string troopType, int troopId)
 	{
-		string id2 = null;
+		string troopGroup = null;
 		if ("u" == troopType) {
-			id2 = "unit";
+			troopGroup = "unit";
 		} else if ("f" == troopType) {
-			id2 = "fort";
+			troopGroup = "fort";
 		} 
 		return (RuntimeServices.EqualityOperator(seed["gdsAdjustment"], null) || 
 			RuntimeServices.EqualityOperator(seed["gdsAdjustment"]["troop"], null) ||
-			RuntimeServices.EqualityOperator(seed["gdsAdjustment"]["troop"][id2], null) ||
-			RuntimeServices.EqualityOperator(seed["gdsAdjustment"]["troop"][id2][troopType + troopId], null))
-			? null : seed["gdsAdjustment"]["troop"][id2][troopType + troopId];
+			RuntimeServices.EqualityOperator(seed["gdsAdjustment"]["troop"][troopGroup], null) ||
+			RuntimeServices.EqualityOperator(seed["gdsAdjustment"]["troop"][troopGroup][troopType + troopId], null))
+			? null : seed["gdsAdjustment"]["troop"][troopGroup][troopType + troopId];
 	}
 	
 	/// <summary>

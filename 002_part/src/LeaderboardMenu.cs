@@ -692,10 +692,10 @@ public class LeaderboardMenu : ComposedMenu
 		// label shifted left by 80.
 		if (selectedIndex == 0 && this.gloryTabFlag)
 		{
-			int selectedIndex2 = this.toolBarDates.selectedIndex;
-			if (selectedIndex2 != 0)
+			int dateIndex = this.toolBarDates.selectedIndex;
+			if (dateIndex != 0)
 			{
-				if (selectedIndex2 != 1)
+				if (dateIndex != 1)
 				{
 					this.t_name.txt = fortress.Data.getArString("Alliancewar.endsin") + ": ";
 					this.t_name.rect.x = -80f;

@@ -71,7 +71,7 @@ public class LevelRewards : PopMenu
 			LevelUp.instance().check();
 			// Opens the inventory on tab 2, list 4, so the player lands where the free chest can
 			// be viewed.
-			object param2 = new Hash
+			object inventoryParams = new Hash
 			{
 				{
 					"selectedTab",
@@ -82,7 +82,7 @@ public class LevelRewards : PopMenu
 					4
 				}
 			};
-			MenuMgr.getInstance().PushMenu("InventoryMenu", param2);
+			MenuMgr.getInstance().PushMenu("InventoryMenu", inventoryParams);
 		});
 		// Each slot gets its own copy of the row template, so a list can hold at most as many rows
 		// as there are slots.
