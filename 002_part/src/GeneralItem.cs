@@ -67,7 +67,7 @@ public class GeneralItem : ListItem
         int position = instance.getPosition(_Global.GetString(rowData["knightId"]));
         int knightId = _Global.INT32((data as HashObject)["knightId"]);
         int knightNameId = _Global.INT32((data as HashObject)["knightName"]);
-        Knight knightByID = GearManager.Instance().GearKnights.GetKnight(_Global.INT32((rowData as HashObject)["knightId"]));
+        Knight knightByID = GearManager.Instance().GearKnights.GetKnight(_Global.INT32(rowData["knightId"]));
         this.flag.tile.spt = TextureMgr.instance().ElseIconSpt();
         // Status 1 shows the post flag when the general holds a post, status 10 shows the marching
         // flag; any other status clears the flag.
@@ -108,7 +108,7 @@ public class GeneralItem : ListItem
         this.percentBar.Init(RuntimeServices.UnboxSingle(numArray[0]), RuntimeServices.UnboxSingle(numArray[2]));
         // Gear, stats and extra buttons appear only when isLock is present and 0; a missing isLock
         // falls into the grey branch.
-        if ((rowData["isLock"] != null) && (_Global.INT32((object)rowData["isLock"]) == 0))
+        if ((rowData["isLock"] != null) && (_Global.INT32(rowData["isLock"]) == 0))
         {
             this.btnSelect.changeToNoEdgeGreen();
             this.btnSelect.txt = Data.getArString("Common.PlusExp_button");

@@ -105,7 +105,7 @@ public class GodBuffData
         var inArray = new global::System.Func<GodBuffType, global::UnityScript.Lang.Array, bool>(delegate(GodBuffType tempType, global::UnityScript.Lang.Array categoryTypes) {
             for (int i = 0; (i < categoryTypes.length); i++)
             {
-                if ((((int)(fortress.Global.INT32(categoryTypes[i]))) == ((int)(fortress.Global.INT32(tempType)))))
+                if ((((fortress.Global.INT32(categoryTypes[i]))) == ((fortress.Global.INT32(tempType)))))
                 {
                     return true;
                 }
@@ -115,8 +115,8 @@ public class GodBuffData
         int result = -1;
         // Categories are checked in order: city first, then troop. A type in neither list gives
         // -1.
-        if ((bool)inArray(buffType, buffCategory_city)) result = BUFF_CATEGORY_CITY;
-        else if ((bool)inArray(buffType, buffCategory_troop)) result = BUFF_CATEGORY_TROOP;
+        if (inArray(buffType, buffCategory_city)) result = BUFF_CATEGORY_CITY;
+        else if (inArray(buffType, buffCategory_troop)) result = BUFF_CATEGORY_TROOP;
         return result;
     }
 
@@ -185,7 +185,7 @@ public class GodBuffData
 
     public virtual string getNextItemBufValue(GodBuffType bufferTyep)
     {
-        if ((((bool)isBuffMax(bufferTyep)) == false) && (((object)(formula)) != null))
+        if (((isBuffMax(bufferTyep)) == false) && (((object)(formula)) != null))
         {
             int curBuffLevel = global::UnityScript.Lang.UnityBuiltins.parseInt(getCurBuffLevel(bufferTyep));
             int buff = ((int)(bufferTyep));
@@ -209,7 +209,7 @@ public class GodBuffData
         if ((((object)(this.formula)) != null))
         {
             int curBuffLevel = global::UnityScript.Lang.UnityBuiltins.parseInt(getCurBuffLevel(bufferTyep));
-            if ((((bool)isBuffMax(bufferTyep)) == false))
+            if (((isBuffMax(bufferTyep)) == false))
             {
                 int buff = ((int)(bufferTyep));
                 HashObject badge = this.formula[string.Empty + buff][string.Empty + (curBuffLevel + 1)]["formula"];
@@ -230,7 +230,7 @@ public class GodBuffData
         if ((((object)(formula)) != null))
         {
             int curBuffLevel = global::UnityScript.Lang.UnityBuiltins.parseInt(getCurBuffLevel(bufferTyep));
-            if ((((bool)isBuffMax(bufferTyep)) == false))
+            if (((isBuffMax(bufferTyep)) == false))
             {
                 int buff = ((int)(bufferTyep));
                 HashObject badge = formula[string.Empty + buff][string.Empty + (curBuffLevel + 1)]["formula"];
@@ -252,7 +252,7 @@ public class GodBuffData
         // to carry the type.
         curBuffType = ((GodBuffType)(type));
         int curBuffLevel = fortress.Global.INT32(getCurBuffLevel(curBuffType));
-        if ((((bool)isBuffMax(curBuffType)) == false))
+        if (((isBuffMax(curBuffType)) == false))
         {
             // The server is sent the target level, the current level + 1, not the current one.
             curBuffLevel++;
@@ -266,7 +266,7 @@ public class GodBuffData
         // arrives replaces it.
         int curBuffLevel = global::UnityScript.Lang.UnityBuiltins.parseInt(getCurBuffLevel(curBuffType));
         int buff = ((int)(curBuffType));
-        if ((((bool)isBuffMax(curBuffType)) == false))
+        if (((isBuffMax(curBuffType)) == false))
         {
             // The cost is read at curBuffLevel + 1 before updateEffect runs, while the cache still
             // holds the old level. That is the level the server was just asked to reach, so the

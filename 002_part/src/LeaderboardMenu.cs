@@ -417,12 +417,12 @@ public class LeaderboardMenu : ComposedMenu
 			this.leaderList.ResetPos();
 			// Ceiling division: total 45 with page size 20 gives 3 pages. An empty result gives 0
 			// pages and page index 0.
-			int pageCount = total / (int)pagesize + ((total % (int)pagesize <= 0) ? 0 : 1);
+			int pageCount = total / pagesize + ((total % pagesize <= 0) ? 0 : 1);
 			if (pageCount == 0)
 			{
 				pageindex = 0;
 			}
-			this.inputPager.setPages((int)pageindex, pageCount);
+			this.inputPager.setPages(pageindex, pageCount);
 			if (source.length > 0)
 			{
 				this.lbl_noresult.visible = false;
@@ -444,7 +444,7 @@ public class LeaderboardMenu : ComposedMenu
 			{
 				// A last update time of zero or less means none is known, so the default daily tip
 				// is shown instead of an age.
-				if (Leaderboard.GetLastUpdate() > (long)0)
+				if (Leaderboard.GetLastUpdate() > 0)
 				{
 					long secondsAgo = GameMain.unixtime() - Leaderboard.GetLastUpdate();
 					this.lblTips2.txt = fortress.Data.getArString("Leaderboard.tipPre") + " " + string.Format(fortress.Data.getArString("Leaderboard.ago2"), TimeFormatHelper.timeFormatStrAbout(secondsAgo));
