@@ -50,17 +50,17 @@ namespace fortress.Map
 		public void UpdateBuildingState()
 		{
 			// Player title is only a fallback; a non-empty game seed's xp level takes precedence.
-			int num = SELSARENPlayer.CurrentPlayer.Title;
+			int playerLevel = SELSARENPlayer.CurrentPlayer.Title;
 			HashObject gameSeed = SingletonMonoBehaviour<GUICommon>.Instance.GetGameSeed();
 			if (gameSeed != null && !gameSeed.IsEmpty)
 			{
-				num = Global.INT32(gameSeed["xp"]["lvl"]);
+				playerLevel = Global.INT32(gameSeed["xp"]["lvl"]);
 			}
-			if (num < 10)
+			if (playerLevel < 10)
 			{
 				this.CurBuildState = KingdomGateLogic.BuildingState.CANT_SEE;
 			}
-			else if (num < 15)
+			else if (playerLevel < 15)
 			{
 				this.CurBuildState = KingdomGateLogic.BuildingState.LOCK;
 			}
@@ -90,11 +90,11 @@ namespace fortress.Map
 		{
 			if (newPlayerLv == 15)
 			{
-				GameObject gameObject = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialogWithTex, null);
-				ConfirmDialogWithTex component = gameObject.GetComponent<ConfirmDialogWithTex>();
-				component.SetContent(NGUIMediator.GetLocalizedString("CrossWorld.event_4"));
-				component.HaveRightBtn(false);
-				component.HaveCloseBtn(false);
+				GameObject dialogGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialogWithTex, null);
+				ConfirmDialogWithTex dialog = dialogGo.GetComponent<ConfirmDialogWithTex>();
+				dialog.SetContent(NGUIMediator.GetLocalizedString("CrossWorld.event_4"));
+				dialog.HaveRightBtn(false);
+				dialog.HaveCloseBtn(false);
 				Texture texture = null;
 				int curCityOrder = GameMainCS.GameMainInstance.CurCityOrder;
 				// City order 99 uses the generic gate art; otherwise race 1 gets the dwarf texture
@@ -115,8 +115,8 @@ namespace fortress.Map
 						texture = (TextureMgrCS.instance().LoadTexture("Textures/building/elf_kingdom_gate_0") as Texture);
 					}
 				}
-				component.SetMainTex(texture);
-				component.OkDelegation = delegate()
+				dialog.SetMainTex(texture);
+				dialog.OkDelegation = delegate()
 				{
 					ViewState viewState = GameMainCS.GameMainInstance.GetViewState();
 					// Camera moves only from the city or field view, where the current level
@@ -196,11 +196,11 @@ namespace fortress.Map
 			{
 			case KingdomGateLogic.BuildingState.LOCK:
 			{
-				GameObject gameObject = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
-				ConfirmDialogCS component = gameObject.GetComponent<ConfirmDialogCS>();
-				component.SetContent(NGUIMediator.GetLocalizedString("CrossWorld.event_3"));
-				component.HaveRightBtn(false);
-				component.HaveCloseBtn(false);
+				GameObject dialogGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
+				ConfirmDialogCS dialog = dialogGo.GetComponent<ConfirmDialogCS>();
+				dialog.SetContent(NGUIMediator.GetLocalizedString("CrossWorld.event_3"));
+				dialog.HaveRightBtn(false);
+				dialog.HaveCloseBtn(false);
 				break;
 			}
 			case KingdomGateLogic.BuildingState.UNLOCK:
@@ -240,24 +240,24 @@ namespace fortress.Map
 			if (objectValues.Length > 0)
 			{
 				// Seeded with extremes so the first entry always replaces both bounds.
-				long num = long.MaxValue;
-				long num2 = 0L;
+				long earliestStart = long.MaxValue;
+				long latestEnd = 0L;
 				foreach (object v in objectValues)
 				{
 					HashObject hashObject = v as HashObject;
-					long num3 = Global.INT64(hashObject["startTime"]);
-					if (num3 < num)
+					long time = Global.INT64(hashObject["startTime"]);
+					if (time < earliestStart)
 					{
-						num = num3;
+						earliestStart = time;
 					}
-					num3 = Global.INT64(hashObject["endTime"]);
-					if (num3 > num2)
+					time = Global.INT64(hashObject["endTime"]);
+					if (time > latestEnd)
 					{
-						num2 = num3;
+						latestEnd = time;
 					}
 				}
-				this.EventEndTime = num2;
-				this.EventStartTime = num;
+				this.EventEndTime = latestEnd;
+				this.EventStartTime = earliestStart;
 			}
 			else
 			{
