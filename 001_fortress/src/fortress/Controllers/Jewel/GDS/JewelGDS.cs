@@ -39,13 +39,13 @@ namespace fortress.Controllers.Jewel.GDS
 			// Level links are built only when the local file loaded, so a failed load leaves the
 			// map untouched.
 			gdsData = LoadFromLocal<fortress.Models.Jewel.JewelData>();
-			bool flag = gdsData != null;
-			if (flag)
+			bool loaded = gdsData != null;
+			if (loaded)
 			{
 				BuildLevelMap();
 				UpdateJewelData();
 			}
-			return flag;
+			return loaded;
 		}
 
 		private void BuildLevelMap()
@@ -58,24 +58,24 @@ namespace fortress.Controllers.Jewel.GDS
 			{
 				levelMap.Clear();
 			}
-			foreach (fortress.Models.Jewel.JewelData value in gdsData.dictionary.Values)
+			foreach (fortress.Models.Jewel.JewelData jewel in gdsData.dictionary.Values)
 			{
 				// Add throws if two entries share a category and level.
-				levelMap.Add(GetLevelMapKey(value.category, value.level), value);
+				levelMap.Add(GetLevelMapKey(jewel.category, jewel.level), jewel);
 			}
 		}
 
 		private void UpdateJewelData()
 		{
-			foreach (fortress.Models.Jewel.JewelData value in gdsData.dictionary.Values)
+			foreach (fortress.Models.Jewel.JewelData jewel in gdsData.dictionary.Values)
 			{
-				value.BuildEffects();
-				fortress.Models.Jewel.JewelData value2;
+				jewel.BuildEffects();
+				fortress.Models.Jewel.JewelData nextLevelJewel;
 				// The next level in the same category becomes the upgrade target; the top level
 				// keeps upgradeResult unset.
-				if (levelMap.TryGetValue(GetLevelMapKey(value.category, value.level + 1), out value2))
+				if (levelMap.TryGetValue(GetLevelMapKey(jewel.category, jewel.level + 1), out nextLevelJewel))
 				{
-					value.upgradeResult = value2;
+					jewel.upgradeResult = nextLevelJewel;
 				}
 			}
 		}
