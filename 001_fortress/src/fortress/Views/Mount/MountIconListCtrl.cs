@@ -137,23 +137,23 @@ namespace fortress.Views.Mount
 			}
 			// The 580-unit tab strip is split evenly, rounding up, so 3 rarities give tabs 194
 			// wide.
-			int num = Mathf.CeilToInt(580f / (float)this.mListNum);
-			int num2 = 56;
+			int tabWidth = Mathf.CeilToInt(580f / (float)this.mListNum);
+			int tabHeight = 56;
 			this.mRareTabBtns = new TabViewBtnCtrl[this.mListNum];
 			// The prototype button serves as the first tab, and the rest are clones placed under
 			// the same parent.
 			this.mRareTabBtns[0] = this.rareTabBtnProtype;
-			this.mRareTabBtns[0].SetBgSize(num, num2);
+			this.mRareTabBtns[0].SetBgSize(tabWidth, tabHeight);
 			this.mRareTabBtns[0].SetLabelTxt(NGUIMediator.GetLocalizedString("Mount.MountSort1"));
 			for (int i = 1; i < this.mListNum; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.rareTabBtnProtype.gameObject) as GameObject;
-				gameObject.name = "Rare" + (i + 1);
-				gameObject.transform.parent = this.rareTabBtnProtype.transform.parent;
-				gameObject.transform.localPosition = this.rareTabBtnProtype.transform.localPosition;
-				gameObject.transform.localScale = Vector3.one;
-				this.mRareTabBtns[i] = gameObject.GetComponent<TabViewBtnCtrl>();
-				this.mRareTabBtns[i].SetBgSize(num, num2);
+				GameObject tabGo = UnityEngine.Object.Instantiate(this.rareTabBtnProtype.gameObject) as GameObject;
+				tabGo.name = "Rare" + (i + 1);
+				tabGo.transform.parent = this.rareTabBtnProtype.transform.parent;
+				tabGo.transform.localPosition = this.rareTabBtnProtype.transform.localPosition;
+				tabGo.transform.localScale = Vector3.one;
+				this.mRareTabBtns[i] = tabGo.GetComponent<TabViewBtnCtrl>();
+				this.mRareTabBtns[i].SetBgSize(tabWidth, tabHeight);
 				this.mRareTabBtns[i].SetLabelTxt(NGUIMediator.GetLocalizedString("Mount.MountSort" + (i + 1)));
 			}
 			for (int j = 0; j < this.mRareTabBtns.Length; j++)
@@ -176,8 +176,8 @@ namespace fortress.Views.Mount
 					}
 				};
 			}
-			this.tabBtnGrid.cellWidth = (float)num;
-			this.tabBtnGrid.cellHeight = (float)num2;
+			this.tabBtnGrid.cellWidth = (float)tabWidth;
+			this.tabBtnGrid.cellHeight = (float)tabHeight;
 			// The grid is repositioned a frame later so the cloned buttons are in place when it
 			// lays them out.
 			CoHelper.Instance.StartCo(this.DelayRepositionTabBtns());
@@ -205,11 +205,11 @@ namespace fortress.Views.Mount
 			this.mEndLessScrolls[0] = this.scrollListProtype;
 			for (int i = 1; i < this.mListNum; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.scrollListProtype.gameObject) as GameObject;
-				gameObject.transform.parent = this.scrollListProtype.transform.parent;
-				gameObject.transform.localPosition = this.scrollListProtype.transform.localPosition;
-				gameObject.transform.localScale = Vector3.one;
-				this.mEndLessScrolls[i] = gameObject.GetComponent<NGUIEndLessScrollView>();
+				GameObject scrollGo = UnityEngine.Object.Instantiate(this.scrollListProtype.gameObject) as GameObject;
+				scrollGo.transform.parent = this.scrollListProtype.transform.parent;
+				scrollGo.transform.localPosition = this.scrollListProtype.transform.localPosition;
+				scrollGo.transform.localScale = Vector3.one;
+				this.mEndLessScrolls[i] = scrollGo.GetComponent<NGUIEndLessScrollView>();
 			}
 		}
 

@@ -183,21 +183,21 @@ namespace fortress.Views.Mount
 			}
 			// The 600-unit strip is divided among the tabs, rounding up, so 4 rarities give tabs
 			// 150 wide at height 64.
-			int num = Mathf.CeilToInt(600f / (float)this.mListNum);
-			int num2 = 64;
+			int tabWidth = Mathf.CeilToInt(600f / (float)this.mListNum);
+			int tabHeight = 64;
 			this.mRareTabBtns = new TabViewBtnCtrl[this.mListNum];
 			this.mRareTabBtns[0] = this.rareTabBtnProtype;
-			this.mRareTabBtns[0].SetBgSize(num, num2);
+			this.mRareTabBtns[0].SetBgSize(tabWidth, tabHeight);
 			this.mRareTabBtns[0].SetLabelTxt(NGUIMediator.GetLocalizedString("Mount.MountSort1"));
 			for (int i = 1; i < this.mListNum; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.rareTabBtnProtype.gameObject) as GameObject;
-				gameObject.name = "Rare" + (i + 1);
-				gameObject.transform.parent = this.rareTabBtnProtype.transform.parent;
-				gameObject.transform.localPosition = this.rareTabBtnProtype.transform.localPosition;
-				gameObject.transform.localScale = Vector3.one;
-				this.mRareTabBtns[i] = gameObject.GetComponent<TabViewBtnCtrl>();
-				this.mRareTabBtns[i].SetBgSize(num, num2);
+				GameObject tabGo = UnityEngine.Object.Instantiate(this.rareTabBtnProtype.gameObject) as GameObject;
+				tabGo.name = "Rare" + (i + 1);
+				tabGo.transform.parent = this.rareTabBtnProtype.transform.parent;
+				tabGo.transform.localPosition = this.rareTabBtnProtype.transform.localPosition;
+				tabGo.transform.localScale = Vector3.one;
+				this.mRareTabBtns[i] = tabGo.GetComponent<TabViewBtnCtrl>();
+				this.mRareTabBtns[i].SetBgSize(tabWidth, tabHeight);
 				this.mRareTabBtns[i].SetLabelTxt(NGUIMediator.GetLocalizedString("Mount.MountSort" + (i + 1)));
 			}
 			for (int j = 0; j < this.mRareTabBtns.Length; j++)
@@ -218,8 +218,8 @@ namespace fortress.Views.Mount
 					}
 				};
 			}
-			this.tabBtnGrid.cellWidth = (float)num;
-			this.tabBtnGrid.cellHeight = (float)num2;
+			this.tabBtnGrid.cellWidth = (float)tabWidth;
+			this.tabBtnGrid.cellHeight = (float)tabHeight;
 			CoHelper.Instance.StartCo(this.DelayRepositionTabBtns());
 		}
 
@@ -244,11 +244,11 @@ namespace fortress.Views.Mount
 			this.mEndLessScrolls[0] = this.scrollListProtype.GetComponent<NGUIEndLessScrollView>();
 			for (int i = 1; i < this.mListNum; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.scrollListProtype.gameObject) as GameObject;
-				gameObject.transform.parent = this.scrollListProtype.transform.parent;
-				gameObject.transform.localPosition = this.scrollListProtype.transform.localPosition;
-				gameObject.transform.localScale = Vector3.one;
-				this.mEndLessScrolls[i] = gameObject.GetComponent<NGUIEndLessScrollView>();
+				GameObject scrollGo = UnityEngine.Object.Instantiate(this.scrollListProtype.gameObject) as GameObject;
+				scrollGo.transform.parent = this.scrollListProtype.transform.parent;
+				scrollGo.transform.localPosition = this.scrollListProtype.transform.localPosition;
+				scrollGo.transform.localScale = Vector3.one;
+				this.mEndLessScrolls[i] = scrollGo.GetComponent<NGUIEndLessScrollView>();
 			}
 			// The lists are filled right away from current manager data; NotifyMountListInit fills
 			// them again when the load succeeds.
@@ -269,18 +269,18 @@ namespace fortress.Views.Mount
 		private void CheckHaveNoMounts()
 		{
 			// The list counts as empty only when every rarity list is empty.
-			bool flag = true;
+			bool allEmpty = true;
 			for (int i = 0; i < this.mListNum; i++)
 			{
 				if (this.mUIDLists[i].Count > 0)
 				{
-					flag = false;
+					allEmpty = false;
 					break;
 				}
 			}
 			// The hint and the content are shown exclusively of each other.
-			this.haveNoMountHintLab.enabled = flag;
-			NGUITools.SetActiveSelf(this.contentGo, !flag);
+			this.haveNoMountHintLab.enabled = allEmpty;
+			NGUITools.SetActiveSelf(this.contentGo, !allEmpty);
 		}
 
 		private void RefreshScrollListsData(bool reloadDataSource)
