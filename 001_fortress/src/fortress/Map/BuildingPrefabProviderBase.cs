@@ -78,13 +78,13 @@ namespace fortress.Map
 		{
 			// A missing resource falls back to defaultBuilding, which is null if it was never
 			// assigned in the inspector.
-			GameObject gameObject = this.LoadPrefabByName(this.GetBuildingResourceName(buildingTypeId, level));
-			if (gameObject == null)
+			GameObject building = this.LoadPrefabByName(this.GetBuildingResourceName(buildingTypeId, level));
+			if (building == null)
 			{
-				gameObject = this.defaultBuilding;
+				building = this.defaultBuilding;
 				UnityEngine.Debug.LogWarning("Building resource not found for type " + buildingTypeId + " and level " + level);
 			}
-			return gameObject;
+			return building;
 		}
 
 		protected abstract string GetBuildingResourceName(int buildingTypeId, int level);
@@ -235,13 +235,13 @@ namespace fortress.Map
 			// Race mode has room for exactly two races: a group's race must be 1 or 2 or indexing
 			// throws, and a duplicate race overwrites the earlier entry.
 			this.prefabGroupCache = new BuildingPrefabProviderBase.PrefabGroup[2];
-			BuildingPrefabProviderBase.PrefabGroup[] array2 = this.prefabGroupList;
-			for (int j = 0; j < array2.Length; j++)
+			BuildingPrefabProviderBase.PrefabGroup[] groupList = this.prefabGroupList;
+			for (int j = 0; j < groupList.Length; j++)
 			{
-				BuildingPrefabProviderBase.PrefabGroup prefabGroup2 = array2[j];
-				if (prefabGroup2 != null)
+				BuildingPrefabProviderBase.PrefabGroup prefabGroup = groupList[j];
+				if (prefabGroup != null)
 				{
-					this.prefabGroupCache[prefabGroup2.race - 1] = prefabGroup2;
+					this.prefabGroupCache[prefabGroup.race - 1] = prefabGroup;
 				}
 			}
 		}

@@ -47,10 +47,10 @@ namespace fortress.Map
 				IBuildingController buildingController = SingletonCS<LevelControllerManager>.Instance.GetLevelController(GameMainCS.CITY_SCENCE_LEVEL) as IBuildingController;
 				if (buildingController != null && null != buildingController.GetMapInstance())
 				{
-					MapDayNightAlternation component = buildingController.GetMapInstance().GetComponent<MapDayNightAlternation>();
-					if (null != component)
+					MapDayNightAlternation dayNightAlternation = buildingController.GetMapInstance().GetComponent<MapDayNightAlternation>();
+					if (null != dayNightAlternation)
 					{
-						component.enabled = enabled;
+						dayNightAlternation.enabled = enabled;
 					}
 				}
 			}
