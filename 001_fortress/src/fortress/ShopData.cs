@@ -66,10 +66,10 @@ namespace fortress
             }
             else if (itemCate == (int)Paykind.RandomChest)
             {
-                string tmp = MystryChestControl.Instance.GetChestImage(itemId);
-                if (TextureMgrCS.instance().IsTileExist(tmp))
+                string chestImage = MystryChestControl.Instance.GetChestImage(itemId);
+                if (TextureMgrCS.instance().IsTileExist(chestImage))
                 {
-                    tileName = tmp;
+                    tileName = chestImage;
                 }
                 else
                 {
@@ -115,8 +115,8 @@ namespace fortress
         private static string getRuneItemMask(int itemId)
         {
             // The crest comes from the last digit; e.g. 30234 gives "crest_4".
-            int num = itemId % 10;
-            return "crest_" + num;
+            int lastDigit = itemId % 10;
+            return "crest_" + lastDigit;
         }
 
 

@@ -19,10 +19,10 @@ namespace fortress.eventCenter
             {
                 // Gems toward the current round. An exact multiple reports a full round, not zero.
                 // With MaxGems 500: 1200 gives 200, 1000 gives 500. MaxGems must be nonzero.
-                int num = this.spendGems % this.MaxGems;
-                if (num > 0)
+                int gemsInRound = this.spendGems % this.MaxGems;
+                if (gemsInRound > 0)
                 {
-                    return num;
+                    return gemsInRound;
                 }
                 if (this.spendGems > 0)
                 {

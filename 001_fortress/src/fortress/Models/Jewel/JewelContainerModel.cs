@@ -100,17 +100,17 @@ namespace fortress.Models.Jewel
 				}
 				if (jewelMap.ContainsKey(jewelId))
 				{
-					int num = jewelMap[jewelId].count - count;
+					int remaining = jewelMap[jewelId].count - count;
 					// Removing as many as or more than are held deletes the entry instead of going
 					// to zero or below.
-					if (num <= 0)
+					if (remaining <= 0)
 					{
 						jewelMap.Remove(jewelId);
 						NotifyDestoryJewelUserData(jewelId);
 					}
 					else
 					{
-						jewelMap[jewelId].count = num;
+						jewelMap[jewelId].count = remaining;
 						NotifyUpdateJewelUserData(jewelMap[jewelId]);
 					}
 					// False only when the gem is not held.

@@ -88,9 +88,9 @@ namespace fortress.Views.Common
 			{
 				// Each status owns a normal/pressed sprite pair: Home (0) uses entries 0–1, Back
 				// (1) uses 2–3, so the array order must follow the enum.
-				int num = (int)buttonStatus << 1;
-				homeBtn.normalSprite = buttonSpriteName[num];
-				homeBtn.pressedSprite = buttonSpriteName[num + 1];
+				int spriteIndex = (int)buttonStatus << 1;
+				homeBtn.normalSprite = buttonSpriteName[spriteIndex];
+				homeBtn.pressedSprite = buttonSpriteName[spriteIndex + 1];
 			}
 			miyinNumLab.text = SELSARENPlayer.CurrentPlayer.Gems.ToString();
 			if (SODAImpl.Instance.bombVisual)
