@@ -97,13 +97,13 @@ namespace fortress.OfferTool
         {
             if (endTimeValue > 0)
             {
-                long num = endTimeValue - GameMainCS.unixtime();
-                if (num > 0)
+                long secondsLeft = endTimeValue - GameMainCS.unixtime();
+                if (secondsLeft > 0)
                 {
-                    // num is in seconds and a TimeSpan tick is 100 ns, so 10,000,000 ticks per
+                    // secondsLeft is in seconds and a TimeSpan tick is 100 ns, so 10,000,000 ticks per
                     // second. Example: 90,000 s is about 1.04 days and shows green.
-                    System.TimeSpan time = new System.TimeSpan(num * 10000000);
-                    string showStr = Global.timeFormatStr(num);
+                    System.TimeSpan time = new System.TimeSpan(secondsLeft * 10000000);
+                    string showStr = Global.timeFormatStr(secondsLeft);
                     if (time.TotalDays < 1)
                     {
                         // Under one day left the time is shown in red, otherwise in green.

@@ -104,10 +104,10 @@ namespace fortress.Payments {
 			var length = gemsStr.Length;
 			for(var i = 0; i < length; i++)
 			{
-				var num = gemsStr[i].ToString();
+				var digit = gemsStr[i].ToString();
 				if (i == 0)
 				{
-					SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(gem0, "g" + (num));
+					SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(gem0, "g" + (digit));
 					v3 = gem0.transform.localPosition;
 				}else{					
 					// Digit sprites are added on every call and never removed, so calling this
@@ -116,7 +116,7 @@ namespace fortress.Payments {
 					gemsNumIcon.transform.parent = this.transform;
 					gemsNumIcon.transform.localPosition = new UnityEngine.Vector3(v3.x + 41, v3.y, v3.z);
 					gemsNumIcon.transform.localScale = new UnityEngine.Vector3(1, 1, 1);
-					SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(gemsNumIcon.spr, "g"+ (num));
+					SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(gemsNumIcon.spr, "g"+ (digit));
 					gemsNumIcon.spr.depth = 2001;
 					v3 = gemsNumIcon.transform.localPosition;
 				}

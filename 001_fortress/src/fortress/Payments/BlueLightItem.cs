@@ -80,8 +80,8 @@ namespace fortress.Payments
 					float max = Global.FLOAT (vo.maxValue + String.Empty); 
 					// When max is 0 the slider value is NaN or infinite.
 					slider.sliderValue = current/max;
-					String value1 = "[e1ed51][i]" + vo.maxValue + "[/i][-]";
-					chestTxt.text = String.Format(NGUIMediator.GetLocalizedString ("RechargeReward.Text"),value1);
+					String maxValueText = "[e1ed51][i]" + vo.maxValue + "[/i][-]";
+					chestTxt.text = String.Format(NGUIMediator.GetLocalizedString ("RechargeReward.Text"),maxValueText);
 					this.lv.text = NGUIMediator.GetLocalizedString ("Common.Lv") + lv;
 					maxProgress = vo.maxValue;
 					currentProgress = vo.currentValue;
