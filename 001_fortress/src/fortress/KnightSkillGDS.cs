@@ -76,14 +76,14 @@ namespace fortress
 						UnityEngine.Debug.LogError((object)string.Format("Skilltype {0} got an unknown rare lev : {1}", pB_GDS_KnightSkill.skillType, pB_GDS_KnightSkill.rare));
 					}
 				}
-				foreach (var current in mRare2SkillTypes)
+				foreach (var entry in mRare2SkillTypes)
 				{
-					if (current.Value != null)
+					if (entry.Value != null)
 					{
 						// Sorts each rarity list by ascending skillType. Equal values return 1
 						// both ways, but duplicate types cannot reach the same list because mData
 						// keys are unique.
-						current.Value.Sort(delegate(int i1, int i2)
+						entry.Value.Sort(delegate(int i1, int i2)
 						{
 							if (i1 >= i2)
 							{
@@ -331,11 +331,11 @@ namespace fortress
 			GDS_KnightSkill_Protocol.PB_GDS_KnightSkill pB_GDS_KnightSkill;
 			if (Instance.GetSkillDataBySkillType(moraleSkillType, out pB_GDS_KnightSkill))
 			{
-				foreach (var current in pB_GDS_KnightSkill.skillEffects)
+				foreach (var skillEffect in pB_GDS_KnightSkill.skillEffects)
 				{
-					if (current.effectLevel == effectLev && current.effectDetails.Count > 0)
+					if (skillEffect.effectLevel == effectLev && skillEffect.effectDetails.Count > 0)
 					{
-						result = current.effectDetails[0].val;
+						result = skillEffect.effectDetails[0].val;
 						break;
 					}
 				}

@@ -169,25 +169,25 @@ namespace  Assets.Script.Common {
             // Seconds are scaled to 100-ns ticks, so 314 becomes 5m14s and 3600 becomes 1h0m0s.
             // Once days are present, seconds are dropped, so 90061 gives 1d1h1m.
             TimeSpan timeSpan=new TimeSpan(ut*10000000);
-            string str = string.Empty;
+            string formatted = string.Empty;
             if (timeSpan.Days > 0)
             {
-                str += timeSpan.Days + "d";
+                formatted += timeSpan.Days + "d";
             }
             if (timeSpan.Days > 0 || timeSpan.Hours > 0)
             {
-                str += timeSpan.Hours + "h";
+                formatted += timeSpan.Hours + "h";
             }
             if (timeSpan.Days > 0 || timeSpan.Hours > 0 || timeSpan.Minutes > 0)
             {
-                str += timeSpan.Minutes + "m";
+                formatted += timeSpan.Minutes + "m";
             }
             if (timeSpan.Days <= 0)
             {
-                str += timeSpan.Seconds + "s";
+                formatted += timeSpan.Seconds + "s";
             }
 
-            return str;
+            return formatted;
         }
         /// <summary>
         /// 激活或关闭gameobject

@@ -108,13 +108,13 @@ namespace fortress.WorldBoss.VO
                 float angle = 360f / hashTableBuff.Count;
                 for (int i = 0; i < hashTableBuff.Count; i++)
                 {
-                    int current = i + 1;
+                    int sectorIndex = i + 1;
                     // Buff keys are expected to be "1".."N" with no gaps; a missing key makes
                     // subObj null and the next lines throw.
-                    HashObject subObj = hashTableBuff[current.ToString()] as HashObject;
+                    HashObject subObj = hashTableBuff[sectorIndex.ToString()] as HashObject;
                     ArrayList bufflist = new ArrayList(Global.GetObjectValues(subObj));
                     RouletteData rouletteData = new RouletteData();
-                    rouletteData.sectorIndex = current;
+                    rouletteData.sectorIndex = sectorIndex;
                     // Only the order of the values decides which is type and which is value, so
                     // the server's order must hold.
                     rouletteData.rewardType = Global.INT32((bufflist[0] as HashObject).Value);

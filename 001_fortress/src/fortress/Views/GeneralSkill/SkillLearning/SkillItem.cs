@@ -246,10 +246,10 @@ namespace fortress.Views.GeneralSkill.SkillLearning
         /// </summary>
         public override bool IsItemDataEqual(object newItemData)
         {
-            SlotInfo temp1 = newItemData as SlotInfo;
-            SlotInfo temp2 = itemData as SlotInfo;
-            if(temp1.lockLv==temp2.lockLv&&temp1.skill.skillID==temp2.skill.skillID&&temp1.skill.skillLevel==temp2.skill.skillLevel
-                &&temp1.skill.skillRare==temp2.skill.skillRare&&temp1.skill.slotID==temp2.skill.slotID)
+            SlotInfo newSlot = newItemData as SlotInfo;
+            SlotInfo currentSlot = itemData as SlotInfo;
+            if(newSlot.lockLv==currentSlot.lockLv&&newSlot.skill.skillID==currentSlot.skill.skillID&&newSlot.skill.skillLevel==currentSlot.skill.skillLevel
+                &&newSlot.skill.skillRare==currentSlot.skill.skillRare&&newSlot.skill.slotID==currentSlot.skill.slotID)
             {
                 return true;
             }
