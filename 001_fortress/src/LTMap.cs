@@ -307,7 +307,7 @@ public class LTMap : MonoBehaviour
 	
 	public float PixelToMetre(int pixels)
 	{
-		return (float)pixels * MetrePerPixel;	
+		return pixels * MetrePerPixel;	
 	}
 	
 	public Vector2 PixelToMetre(Vector2 posInPixel)

@@ -192,7 +192,7 @@ public static class LTMapBuilder {
 	const int tileMask = 0x00ffffff;	// 16777215
 	public static int GetTileFromRawTile(int rawTile) {
 		// -1 marks an empty cell and is returned as is, not masked to 0x00ffffff.
-		if (rawTile == (int)-1) {
+		if (rawTile == -1) {
 			return -1;
 		}
 

@@ -179,7 +179,7 @@ public class MapMoveLineCurve : MonoBehaviour
                 if (m_marchLine)
                 {
                     m_marchLine.renderer.material.SetFloat("_Returning", 1.0f);
-                    m_marchLine.renderer.material.SetFloat("_WholeDistance", (float)m_beierSize);
+                    m_marchLine.renderer.material.SetFloat("_WholeDistance", m_beierSize);
                 }
             }
 
@@ -289,7 +289,7 @@ public class MapMoveLineCurve : MonoBehaviour
 
     public void SetSpeed(int iSpeed)
     {
-        m_Speed = (float)iSpeed;
+        m_Speed = iSpeed;
     }
 
     public void setTileWH(float width, float height)
@@ -319,7 +319,7 @@ public class MapMoveLineCurve : MonoBehaviour
             {
                 // After ChangeDir has swapped start and target, the value is counted back from the
                 // full strip length, so it shrinks toward 0 as the troops come home.
-                m_distance = (float)m_beierSize - m_distance;
+                m_distance = m_beierSize - m_distance;
             }
         }
     }
@@ -387,7 +387,7 @@ public class MapMoveLineCurve : MonoBehaviour
             m_marchLine.renderer.material.SetFloat("_Returning", 1.0f);
         }
 
-        m_marchLine.renderer.material.SetFloat("_WholeDistance", (float)m_beierSize);
+        m_marchLine.renderer.material.SetFloat("_WholeDistance", m_beierSize);
 
         mesh.Clear();
         // Vertices go in before triangles so that the indices are checked against the new vertex

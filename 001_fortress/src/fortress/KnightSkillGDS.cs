@@ -45,7 +45,7 @@ namespace fortress
 					// A repeated skillType is logged, and the later row replaces the earlier one.
 					if (mData.ContainsKey(pB_GDS_KnightSkill.skillType))
 					{
-						UnityEngine.Debug.LogError((object)("GDS_KnightSkill_Protocol.PB_GDS_KnightSkill have Duplicated key: " + pB_GDS_KnightSkill.skillType));
+						UnityEngine.Debug.LogError("GDS_KnightSkill_Protocol.PB_GDS_KnightSkill have Duplicated key: " + pB_GDS_KnightSkill.skillType);
 						mData[pB_GDS_KnightSkill.skillType] = pB_GDS_KnightSkill;
 					}
 					else
@@ -73,7 +73,7 @@ namespace fortress
 					}
 					else
 					{
-						UnityEngine.Debug.LogError((object)string.Format("Skilltype {0} got an unknown rare lev : {1}", pB_GDS_KnightSkill.skillType, pB_GDS_KnightSkill.rare));
+						UnityEngine.Debug.LogError(string.Format("Skilltype {0} got an unknown rare lev : {1}", pB_GDS_KnightSkill.skillType, pB_GDS_KnightSkill.rare));
 					}
 				}
 				foreach (var entry in mRare2SkillTypes)
@@ -96,8 +96,8 @@ namespace fortress
 			}
 			catch (Exception e)
 			{
-				UnityEngine.Debug.Log((object)("ParseGDSData knight skill :" + e.Message));
-				UnityEngine.Debug.Log((object)e.StackTrace);
+				UnityEngine.Debug.Log("ParseGDSData knight skill :" + e.Message);
+				UnityEngine.Debug.Log(e.StackTrace);
 			}
 		}
 

@@ -92,7 +92,7 @@ namespace fortress
         {
             List<string> icons = new List<string>();
 
-            int bagCate = ShopData.GetItemCategory((int)itemId);
+            int bagCate = ShopData.GetItemCategory(itemId);
 
             // Ids 30100 to 30999 are runes and get a background plus a crest overlay.
             if (itemId >= 30100 && itemId <= 30999)

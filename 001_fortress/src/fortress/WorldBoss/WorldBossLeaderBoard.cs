@@ -133,7 +133,7 @@ namespace fortress.WorldBoss
 		internal int GetInputPage ()
 		{
 			int page = currentPage;
-			int maxPage = (int)totalPage;
+			int maxPage = totalPage;
 			if (inputPage != null && inputPage.value.Length > 0) {
 				page = Convert.ToInt32 (inputPage.value);
 				if (page > maxPage) {

@@ -137,7 +137,7 @@ namespace fortress.Views.Mount
 			}
 			// The 580-unit tab strip is split evenly, rounding up, so 3 rarities give tabs 194
 			// wide.
-			int tabWidth = Mathf.CeilToInt(580f / (float)this.mListNum);
+			int tabWidth = Mathf.CeilToInt(580f / this.mListNum);
 			int tabHeight = 56;
 			this.mRareTabBtns = new TabViewBtnCtrl[this.mListNum];
 			// The prototype button serves as the first tab, and the rest are clones placed under
@@ -176,8 +176,8 @@ namespace fortress.Views.Mount
 					}
 				};
 			}
-			this.tabBtnGrid.cellWidth = (float)tabWidth;
-			this.tabBtnGrid.cellHeight = (float)tabHeight;
+			this.tabBtnGrid.cellWidth = tabWidth;
+			this.tabBtnGrid.cellHeight = tabHeight;
 			// The grid is repositioned a frame later so the cloned buttons are in place when it
 			// lays them out.
 			CoHelper.Instance.StartCo(this.DelayRepositionTabBtns());

@@ -183,7 +183,7 @@ namespace fortress.Views.Mount
 			}
 			// The 600-unit strip is divided among the tabs, rounding up, so 4 rarities give tabs
 			// 150 wide at height 64.
-			int tabWidth = Mathf.CeilToInt(600f / (float)this.mListNum);
+			int tabWidth = Mathf.CeilToInt(600f / this.mListNum);
 			int tabHeight = 64;
 			this.mRareTabBtns = new TabViewBtnCtrl[this.mListNum];
 			this.mRareTabBtns[0] = this.rareTabBtnProtype;
@@ -218,8 +218,8 @@ namespace fortress.Views.Mount
 					}
 				};
 			}
-			this.tabBtnGrid.cellWidth = (float)tabWidth;
-			this.tabBtnGrid.cellHeight = (float)tabHeight;
+			this.tabBtnGrid.cellWidth = tabWidth;
+			this.tabBtnGrid.cellHeight = tabHeight;
 			CoHelper.Instance.StartCo(this.DelayRepositionTabBtns());
 		}
 
