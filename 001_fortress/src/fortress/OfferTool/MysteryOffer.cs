@@ -102,7 +102,7 @@ namespace fortress.OfferTool
                 {
                     // secondsLeft is in seconds and a TimeSpan tick is 100 ns, so 10,000,000 ticks per
                     // second. Example: 90,000 s is about 1.04 days and shows green.
-                    System.TimeSpan time = new System.TimeSpan(secondsLeft * 10000000);
+                    System.TimeSpan time = new System.TimeSpan(secondsLeft * System.TimeSpan.TicksPerSecond);
                     string showStr = Global.timeFormatStr(secondsLeft);
                     if (time.TotalDays < 1)
                     {

@@ -333,7 +333,7 @@ namespace fortress.OfferTool
 				if (timeLeft > 0)
 				{
 					// One second is 10,000,000 ticks.
-					TimeSpan ts = new TimeSpan(timeLeft * 10000000);
+					TimeSpan ts = new TimeSpan(timeLeft * TimeSpan.TicksPerSecond);
 					String txt = Global.timeFormatStr(timeLeft);
 					if (ts.TotalDays < 1)
 					{

@@ -168,7 +168,7 @@ namespace  Assets.Script.Common {
         {
             // Seconds are scaled to 100-ns ticks, so 314 becomes 5m14s and 3600 becomes 1h0m0s.
             // Once days are present, seconds are dropped, so 90061 gives 1d1h1m.
-            TimeSpan timeSpan=new TimeSpan(ut*10000000);
+            TimeSpan timeSpan=new TimeSpan(ut*TimeSpan.TicksPerSecond);
             string formatted = string.Empty;
             if (timeSpan.Days > 0)
             {
