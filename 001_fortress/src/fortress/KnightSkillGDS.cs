@@ -39,41 +39,41 @@ namespace fortress
 				mRare2SkillTypes.Clear();
 				// Parses every data row first, so a malformed cell throws before any skill is
 				// indexed and leaves both tables empty after the clears above.
-				var pB_GDS_KnightSkills = ReadCSV(csvReader);
-				foreach (var pB_GDS_KnightSkill in pB_GDS_KnightSkills.knightSkills)
+				var skillTable = ReadCSV(csvReader);
+				foreach (var skill in skillTable.knightSkills)
 				{
 					// A repeated skillType is logged, and the later row replaces the earlier one.
-					if (mData.ContainsKey(pB_GDS_KnightSkill.skillType))
+					if (mData.ContainsKey(skill.skillType))
 					{
-						UnityEngine.Debug.LogError("GDS_KnightSkill_Protocol.PB_GDS_KnightSkill have Duplicated key: " + pB_GDS_KnightSkill.skillType);
-						mData[pB_GDS_KnightSkill.skillType] = pB_GDS_KnightSkill;
+						UnityEngine.Debug.LogError("GDS_KnightSkill_Protocol.PB_GDS_KnightSkill have Duplicated key: " + skill.skillType);
+						mData[skill.skillType] = skill;
 					}
 					else
 					{
-						mData.Add(pB_GDS_KnightSkill.skillType, pB_GDS_KnightSkill);
+						mData.Add(skill.skillType, skill);
 					}
 					// Only rare values 1 to 4 are indexed by rarity; any other value is logged and
 					// the skill stays reachable only by type.
-					if (pB_GDS_KnightSkill.rare >= 1 && pB_GDS_KnightSkill.rare < 5)
+					if (skill.rare >= 1 && skill.rare < 5)
 					{
-						List<int> value;
-						var key = (Constant.RareLevel)pB_GDS_KnightSkill.rare;
-						if (mRare2SkillTypes.TryGetValue(key, out value))
+						List<int> skillTypes;
+						var key = (Constant.RareLevel)skill.rare;
+						if (mRare2SkillTypes.TryGetValue(key, out skillTypes))
 						{
-							if (value == null)
+							if (skillTypes == null)
 							{
-								value = new List<int>();
+								skillTypes = new List<int>();
 							}
-							value.Add(pB_GDS_KnightSkill.skillType);
+							skillTypes.Add(skill.skillType);
 						}
 						else
 						{
-							mRare2SkillTypes.Add(key, new List<int> { pB_GDS_KnightSkill.skillType });
+							mRare2SkillTypes.Add(key, new List<int> { skill.skillType });
 						}
 					}
 					else
 					{
-						UnityEngine.Debug.LogError(string.Format("Skilltype {0} got an unknown rare lev : {1}", pB_GDS_KnightSkill.skillType, pB_GDS_KnightSkill.rare));
+						UnityEngine.Debug.LogError(string.Format("Skilltype {0} got an unknown rare lev : {1}", skill.skillType, skill.rare));
 					}
 				}
 				foreach (var entry in mRare2SkillTypes)
@@ -103,16 +103,16 @@ namespace fortress
 
 		private GDS_KnightSkill_Protocol.PB_GDS_KnightSkills ReadCSV(CSVReader reader)
 		{
-			var pB_GDS_KnightSkills = new GDS_KnightSkill_Protocol.PB_GDS_KnightSkills();
+			var skillTable = new GDS_KnightSkill_Protocol.PB_GDS_KnightSkills();
 			// Skips the header row. Column 2 is never read.
 			reader.ReadNextRecord();
 			while (reader.ReadNextRecord())
 			{
-				var pB_GDS_KnightSkill = new GDS_KnightSkill_Protocol.PB_GDS_KnightSkill();
-				pB_GDS_KnightSkill.skillType = Global.INT32(reader.Fields[0]);
-				pB_GDS_KnightSkill.rare = Global.INT32(reader.Fields[1]);
-				pB_GDS_KnightSkill.isUniq = Global.ToBool(reader.Fields[3]);
-				pB_GDS_KnightSkill.category = Global.INT32(reader.Fields[4]);
+				var skill = new GDS_KnightSkill_Protocol.PB_GDS_KnightSkill();
+				skill.skillType = Global.INT32(reader.Fields[0]);
+				skill.rare = Global.INT32(reader.Fields[1]);
+				skill.isUniq = Global.ToBool(reader.Fields[3]);
+				skill.category = Global.INT32(reader.Fields[4]);
 				// An empty cell or "0" means no prerequisite skills, e.g. "3;7" gives preSkill [3,
 				// 7].
 				if (!string.IsNullOrEmpty(reader.Fields[5]) && reader.Fields[5] != "0")
@@ -123,7 +123,7 @@ namespace fortress
 					});
 					for (var i = 0; i < preSkillParts.Length; i++)
 					{
-						pB_GDS_KnightSkill.preSkill.Add(Global.INT32(preSkillParts[i]));
+						skill.preSkill.Add(Global.INT32(preSkillParts[i]));
 					}
 				}
 				// Each entry is "type:level", e.g. "5:2;8:1" gives two techs. An entry without a
@@ -145,10 +145,10 @@ namespace fortress
 							techType = Global.INT32(techPair[0]),
 							techLevel = Global.INT32(techPair[1])
 						};
-						pB_GDS_KnightSkill.preTech.Add(tech);
+						skill.preTech.Add(tech);
 					}
 				}
-				pB_GDS_KnightSkill.costSkillPoint = Global.INT32(reader.Fields[7]);
+				skill.costSkillPoint = Global.INT32(reader.Fields[7]);
 				// Each entry is "from-to:scrollType:num", e.g. "1-5:20:3" means levels 1 to 5 need
 				// 3 of scroll type 20.
 				if (!string.IsNullOrEmpty(reader.Fields[8]) && reader.Fields[8] != "0")
@@ -172,7 +172,7 @@ namespace fortress
 						scroll.toLevel = Global.INT32(levelRange[1]);
 						scroll.scrollType = Global.INT32(scrollFields[1]);
 						scroll.scrollNum = Global.INT32(scrollFields[2]);
-						pB_GDS_KnightSkill.upgradeScrolls.Add(scroll);
+						skill.upgradeScrolls.Add(scroll);
 					}
 				}
 				// Each entry is "level-def+def", and each def is "entity:category:action:val",
@@ -209,7 +209,7 @@ namespace fortress
 							definition.val = Global.INT32(definitionFields[3]);
 							effect.effectDetails.Add(definition);
 						}
-						pB_GDS_KnightSkill.skillEffects.Add(effect);
+						skill.skillEffects.Add(effect);
 					}
 				}
 				if (!string.IsNullOrEmpty(reader.Fields[10]) && reader.Fields[10] != "0")
@@ -220,7 +220,7 @@ namespace fortress
 					});
 					for (var n = 0; n < starEffectParts.Length; n++)
 					{
-						pB_GDS_KnightSkill.starEffects.Add(Global.INT32(starEffectParts[n]));
+						skill.starEffects.Add(Global.INT32(starEffectParts[n]));
 					}
 				}
 				// Slot numbers are 1-based positions in the list, e.g. "10;0;5" gives slot1=10,
@@ -238,7 +238,7 @@ namespace fortress
 							slot = freeIndex + 1,
 							weight = Global.INT32(freeSlotParts[freeIndex])
 						};
-						pB_GDS_KnightSkill.freeSlotWeights.Add(freeSlot);
+						skill.freeSlotWeights.Add(freeSlot);
 					}
 				}
 				if (!string.IsNullOrEmpty(reader.Fields[12]) && reader.Fields[12] != "0")
@@ -254,14 +254,14 @@ namespace fortress
 							slot = priceIndex + 1,
 							weight = Global.INT32(priceSlotParts[priceIndex])
 						};
-						pB_GDS_KnightSkill.priceSlotWeights.Add(priceSlot);
+						skill.priceSlotWeights.Add(priceSlot);
 					}
 				}
 				// GetSkillIconID returns this column.
-				pB_GDS_KnightSkill.skillBook = Global.INT32(reader.Fields[13]);
-				pB_GDS_KnightSkills.knightSkills.Add(pB_GDS_KnightSkill);
+				skill.skillBook = Global.INT32(reader.Fields[13]);
+				skillTable.knightSkills.Add(skill);
 			}
-			return pB_GDS_KnightSkills;
+			return skillTable;
 		}
 
 		public bool GetSkillDataBySkillType(int skillType, out GDS_KnightSkill_Protocol.PB_GDS_KnightSkill skillData)
@@ -271,12 +271,12 @@ namespace fortress
 
 		public int GetSkillIconID(int skillType)
 		{
-			GDS_KnightSkill_Protocol.PB_GDS_KnightSkill pB_GDS_KnightSkill;
-			if (GetSkillDataBySkillType(skillType, out pB_GDS_KnightSkill))
+			GDS_KnightSkill_Protocol.PB_GDS_KnightSkill skill;
+			if (GetSkillDataBySkillType(skillType, out skill))
 			{
 				// Returns 0 for an unknown skillType, so callers cannot tell it apart from a row
 				// whose value is 0.
-				return pB_GDS_KnightSkill.skillBook;
+				return skill.skillBook;
 			}
 			return 0;
 		}
@@ -300,10 +300,10 @@ namespace fortress
 				skills = new GDS_KnightSkill_Protocol.PB_GDS_KnightSkill[list.Count];
 				for (int i = 0, count = list.Count; i < count; i++)
 				{
-					GDS_KnightSkill_Protocol.PB_GDS_KnightSkill pB_GDS_KnightSkill;
-					if (GetSkillDataBySkillType(list[i], out pB_GDS_KnightSkill))
+					GDS_KnightSkill_Protocol.PB_GDS_KnightSkill skill;
+					if (GetSkillDataBySkillType(list[i], out skill))
 					{
-						skills[i] = pB_GDS_KnightSkill;
+						skills[i] = skill;
 					}
 					else
 					{
@@ -328,10 +328,10 @@ namespace fortress
 			// Reads the first effect detail of skill type 14 at the given effect level, or returns
 			// 0 when the skill or level is absent.
 			var moraleSkillType = 14;
-			GDS_KnightSkill_Protocol.PB_GDS_KnightSkill pB_GDS_KnightSkill;
-			if (Instance.GetSkillDataBySkillType(moraleSkillType, out pB_GDS_KnightSkill))
+			GDS_KnightSkill_Protocol.PB_GDS_KnightSkill skill;
+			if (Instance.GetSkillDataBySkillType(moraleSkillType, out skill))
 			{
-				foreach (var skillEffect in pB_GDS_KnightSkill.skillEffects)
+				foreach (var skillEffect in skill.skillEffects)
 				{
 					if (skillEffect.effectLevel == effectLev && skillEffect.effectDetails.Count > 0)
 					{
