@@ -436,10 +436,10 @@ public class LTMap : MonoBehaviour
 						{
 							// The replacement carries over only the main texture and hide flags of
 							// the old material.
-							Material m2 = new Material(Shader.Find("LakeTown/Blend"));
-							m2.mainTexture = mat.mainTexture;
-							m2.hideFlags = mat.hideFlags;
-							spriteCollection.materialInsts[i] = m2;
+							Material blendMaterial = new Material(Shader.Find("LakeTown/Blend"));
+							blendMaterial.mainTexture = mat.mainTexture;
+							blendMaterial.hideFlags = mat.hideFlags;
+							spriteCollection.materialInsts[i] = blendMaterial;
 						}
 					}
 				}

@@ -138,7 +138,7 @@ public static class LTMapBuilder {
 				layer.gameObject.layer = unityLayerId;
 			}
 
-			float z2 = 0;
+			float chunkZ = 0;
 			// Each row sits 1e-6 further along z than the one before, so row 3 ends up at 3e-6
 			// inside its layer.
 			for (int y = 0; y != layer.numberOfRow; ++y) {
@@ -168,7 +168,7 @@ public static class LTMapBuilder {
 					}
 					
 					if (chunk.gameObject != null) {
-						chunk.gameObject.transform.localPosition = layer.GetChunkPosition(tileMap, x, y) + new Vector3(0, 0, z2);
+						chunk.gameObject.transform.localPosition = layer.GetChunkPosition(tileMap, x, y) + new Vector3(0, 0, chunkZ);
 						chunk.gameObject.transform.localRotation = Quaternion.identity;
 						chunk.gameObject.transform.localScale = Vector3.one;
 
@@ -177,7 +177,7 @@ public static class LTMapBuilder {
 				}
 
 				// add small offset so the chunk rows don't z fight
-				z2 += 1e-6f;
+				chunkZ += 1e-6f;
 			}
 
 			layerId++;

@@ -401,7 +401,7 @@ public class MapMoveLineCurve : MonoBehaviour
         mesh.RecalculateBounds();
 
 
-        Mesh mesh2 = m_marchLineShadow.AddComponent<MeshFilter>().mesh;
+        Mesh shadowMesh = m_marchLineShadow.AddComponent<MeshFilter>().mesh;
         m_marchLineShadow.AddComponent<MeshRenderer>();
         // This falls back to a plain Diffuse material and keeps it in the field, so later builds
         // reuse it.
@@ -415,16 +415,16 @@ public class MapMoveLineCurve : MonoBehaviour
         path = "line_shandow";
         m_shadowMat.mainTexture = (Texture)TextureMgrCS.instance().LoadLocalTexture(path, TextureType.ICON_ELSE);
         
-        mesh2.Clear();
-        mesh2.vertices = m_shadowVert;
+        shadowMesh.Clear();
+        shadowMesh.vertices = m_shadowVert;
         // The shadow takes m_lineUv here. RevertUV later assigns m_shadowUv, which holds the same
         // values.
-        mesh2.uv = m_lineUv;
-        mesh2.triangles = m_shadowTri;
+        shadowMesh.uv = m_lineUv;
+        shadowMesh.triangles = m_shadowTri;
 
         // 法线和包围盒不计算会导致光照渲染出问题， 详见http://forum.unity3d.com/threads/75631-What-are-consequences-of-not-recalculating-normals-and-bounds-for-meshes/page2
-        mesh2.RecalculateNormals();
-        mesh2.RecalculateBounds();
+        shadowMesh.RecalculateNormals();
+        shadowMesh.RecalculateBounds();
 
         m_marchLine.transform.parent = m_parentObj.transform;
         m_marchLineShadow.transform.parent = m_parentObj.transform;
@@ -627,8 +627,8 @@ public class MapMoveLineCurve : MonoBehaviour
             m_shadowUv[i].x = -m_shadowUv[i].x;
             m_shadowUv[i].y = -m_shadowUv[i].y;
         }
-        Mesh mesh2 = m_marchLineShadow.GetComponent<MeshFilter>().mesh;
-        mesh2.uv = m_shadowUv;
+        Mesh shadowMesh = m_marchLineShadow.GetComponent<MeshFilter>().mesh;
+        shadowMesh.uv = m_shadowUv;
     }
 
     //函数作用用于连接顶点

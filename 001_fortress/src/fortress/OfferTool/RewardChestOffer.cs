@@ -218,21 +218,21 @@ namespace fortress.OfferTool
 
 			int rewardChestId = Global.INT32(offer["rewardChestID"]);
 			chestName.text = MystryChestControl.Instance.GetChestName(rewardChestId);
-			UnityEngine.Vector3 v1 = buttonLabelText.transform.localPosition;
+			UnityEngine.Vector3 labelPos = buttonLabelText.transform.localPosition;
 			// With a limit the button label moves up 11 units to leave room for the
 			// remaining-count text.
 			if(limitNum > 0)
 			{
 				limitFlag = true;
-				v1.y = 11;
+				labelPos.y = 11;
 				NGUITools.SetActive(limitTime.gameObject, true);
 				limitTime.text = String.Format(NGUIMediator.GetLocalizedString("Offer.info_3"), limitNum);
 			}else{
 				limitFlag = false;
-				v1.y = 0;
+				labelPos.y = 0;
 				NGUITools.SetActive(limitTime.gameObject, false);
 			}
-			buttonLabelText.transform.localPosition = v1;
+			buttonLabelText.transform.localPosition = labelPos;
 
 			list.Clear();
 			if (MystryChestControl.Instance.IsMystryChest(rewardChestId))

@@ -155,9 +155,9 @@ namespace  Assets.Script.Common {
         {
             // The value is taken as Unix seconds and added to the epoch with no time-zone
             // conversion.
-            DateTime d1 = new DateTime(1970, 1, 1);
-            DateTime d2 = d1.AddSeconds(ut);
-            string time = d2.ToString(format);
+            DateTime epoch = new DateTime(1970, 1, 1);
+            DateTime date = epoch.AddSeconds(ut);
+            string time = date.ToString(format);
             return time;
         }
 

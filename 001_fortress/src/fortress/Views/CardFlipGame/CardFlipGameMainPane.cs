@@ -583,22 +583,22 @@ namespace fortress.Views.CardFlipGame
 
             if (!controller.IsInGame)
             {
-                var enumer2 = controller.LastGameUnMatch;
+                var unmatched = controller.LastGameUnMatch;
 
                 // The last game's unmatched cards arrive as a flat list alternating position and
                 // symbol. pos holds the position until its symbol arrives; -1 means no position is
                 // waiting. For example 5, 2, 11, 2 shows card 5 and card 11 with symbol 2.
                 int pos = -1;
-                while (enumer2.MoveNext())
+                while (unmatched.MoveNext())
                 {
                     if (CardFlipGameDataClass.IsPosValid(pos))
                     {
-                        mFlipCards[pos - 1].InitFaceUped(pos, enumer2.Current, controller.GetSymbolOrder(enumer2.Current), false);
+                        mFlipCards[pos - 1].InitFaceUped(pos, unmatched.Current, controller.GetSymbolOrder(unmatched.Current), false);
                         pos = -1;
                     }
                     else
                     {
-                        pos = enumer2.Current;
+                        pos = unmatched.Current;
                     }
                 }
             }
