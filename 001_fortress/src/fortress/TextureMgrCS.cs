@@ -552,8 +552,7 @@ namespace fortress
                 return LoadTexture(defaultName, TexturePath.PVE);
             }
 
-            Texture2D classTex = (Texture2D)assBundle.mainAsset;
-            return classTex;
+            return (Texture2D)assBundle.mainAsset;
         }
 			
         // This loads an asset bundle; don't set other attributes on the texture.
@@ -569,8 +568,7 @@ namespace fortress
             {
                 return null;
             }
-            Texture2D classTex = (Texture2D)assBundle.mainAsset;
-            return classTex;
+            return (Texture2D)assBundle.mainAsset;
         }
         
         public virtual Texture2D LoadTextureByLanguage(string path)

@@ -157,8 +157,7 @@ namespace  Assets.Script.Common {
             // conversion.
             DateTime epoch = new DateTime(1970, 1, 1);
             DateTime date = epoch.AddSeconds(ut);
-            string time = date.ToString(format);
-            return time;
+            return date.ToString(format);
         }
 
         /// <summary>
