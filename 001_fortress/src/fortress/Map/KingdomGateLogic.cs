@@ -236,21 +236,21 @@ namespace fortress.Map
 		/// </summary>
 		public void UpdateEventSeed(HashObject crossWorldEvtVo)
 		{
-			object[] objectValues = Global.GetObjectValues(crossWorldEvtVo);
-			if (objectValues.Length > 0)
+			object[] eventEntries = Global.GetObjectValues(crossWorldEvtVo);
+			if (eventEntries.Length > 0)
 			{
 				// Seeded with extremes so the first entry always replaces both bounds.
 				long earliestStart = long.MaxValue;
 				long latestEnd = 0L;
-				foreach (object v in objectValues)
+				foreach (object v in eventEntries)
 				{
-					HashObject hashObject = v as HashObject;
-					long time = Global.INT64(hashObject["startTime"]);
+					HashObject eventEntry = v as HashObject;
+					long time = Global.INT64(eventEntry["startTime"]);
 					if (time < earliestStart)
 					{
 						earliestStart = time;
 					}
-					time = Global.INT64(hashObject["endTime"]);
+					time = Global.INT64(eventEntry["endTime"]);
 					if (time > latestEnd)
 					{
 						latestEnd = time;

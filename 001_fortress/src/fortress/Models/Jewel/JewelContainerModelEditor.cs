@@ -14,7 +14,7 @@ namespace fortress.Models.Jewel
 				jewelMap = new System.Collections.Generic.Dictionary<int, JewelUserData>();
 			}
 			jewelMap.Clear();
-			int[] array = new int[9]
+			int[] jewelIds = new int[9]
 			{
 				4910,
 				4911,
@@ -26,11 +26,11 @@ namespace fortress.Models.Jewel
 				4931,
 				4932
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < jewelIds.Length; i++)
 			{
 				// Needs JewelGDS already loaded, since GetJewelData throws on an unknown id.
-				JewelUserData jewelUserData = new JewelUserData(JewelGDS.Instance().GetJewelData(array[i]), 8);
-				jewelMap.Add(array[i], jewelUserData);
+				JewelUserData jewelUserData = new JewelUserData(JewelGDS.Instance().GetJewelData(jewelIds[i]), 8);
+				jewelMap.Add(jewelIds[i], jewelUserData);
 			}
 		}
 	}
