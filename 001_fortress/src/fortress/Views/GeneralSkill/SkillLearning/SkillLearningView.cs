@@ -208,8 +208,8 @@ namespace fortress.Views.GeneralSkill.SkillLearning
                     var controller = this.GetComponent<SkillLearningController>();
                     var singleGeneralVO = controller.BuildSingleObject(genenralID);
                     item.SetItemData(singleGeneralVO);
-                    var tempSkillItems = item.GetComponentsInChildren<SkillItem>();
-                    tempSkillItems[slotID - 1].SetItemData(singleGeneralVO.skillList[slotID - 1]);
+                    var slotItems = item.GetComponentsInChildren<SkillItem>();
+                    slotItems[slotID - 1].SetItemData(singleGeneralVO.skillList[slotID - 1]);
                     break;
                 }
             }
@@ -548,15 +548,15 @@ namespace fortress.Views.GeneralSkill.SkillLearning
             GameObject parPrefab = Resources.Load(particlePath, typeof(GameObject)) as GameObject;
             for (int i = 0; i < generalItems.Length; i++)
             {
-                GeneralSkillItem tenpGeneral = generalItems[i];
-                if (tenpGeneral.GetGeneralID() == actionSkill.generalID)
+                GeneralSkillItem generalItem = generalItems[i];
+                if (generalItem.GetGeneralID() == actionSkill.generalID)
                 {
-                    var skillItems = tenpGeneral.gameObject.GetComponentsInChildren<SkillItem>();
-                    foreach (SkillItem tempSkill in skillItems)
+                    var skillItems = generalItem.gameObject.GetComponentsInChildren<SkillItem>();
+                    foreach (SkillItem skillItem in skillItems)
                     {
-                        if (tempSkill.GetSlot() == actionSkill.slotID)
+                        if (skillItem.GetSlot() == actionSkill.slotID)
                         {
-                            parGo = NGUITools.AddChild(tempSkill.transform.gameObject, parPrefab);
+                            parGo = NGUITools.AddChild(skillItem.transform.gameObject, parPrefab);
                             // Offset of the highlight within the skill slot. Both animation paths
                             // use the same offset.
                             parGo.transform.localPosition = new Vector3(-248, 22, 0);
@@ -700,7 +700,7 @@ namespace fortress.Views.GeneralSkill.SkillLearning
         private void OnSkillInfo(int generalID, Constant.GeneralSkillState skillID, int skillLv)
         {
             var go = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.SkillInfoPop, null);
-            var compnent = go.GetComponent<SkillInfoPop>();
+            var skillInfoPop = go.GetComponent<SkillInfoPop>();
             var controller = this.GetComponent<SkillLearningController>();
             int star = -1;
             if(generalID != -1)
@@ -709,7 +709,7 @@ namespace fortress.Views.GeneralSkill.SkillLearning
             }
             
             SkillInfoPopViewObject vo = controller.BuildeSkillInfoObject(skillID, skillLv, star);
-            compnent.InitWithObj(vo);
+            skillInfoPop.InitWithObj(vo);
         }
 
         /// <summary>

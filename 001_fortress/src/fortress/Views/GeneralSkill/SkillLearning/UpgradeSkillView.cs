@@ -80,22 +80,22 @@ namespace fortress.Views.GeneralSkill.SkillLearning
 		/// </summary>
 		public void Init()
 		{
-			 GameObject temp_itemIcon;
+			 GameObject itemIconGo;
 
-            temp_itemIcon = NGUITools.AddChild(this.upgradeNedded.gameObject, this.ItemIconPrefab);
+            itemIconGo = NGUITools.AddChild(this.upgradeNedded.gameObject, this.ItemIconPrefab);
 
-            temp_itemIcon.transform.localPosition = new Vector3(-226f, 332f, 0f);
+            itemIconGo.transform.localPosition = new Vector3(-226f, 332f, 0f);
 
-            this.mItemIcon = temp_itemIcon.GetComponent<ItemIconWidget>();
+            this.mItemIcon = itemIconGo.GetComponent<ItemIconWidget>();
 
-            GameObject temp_skillIcon;
+            GameObject skillIconGo;
 
-            temp_skillIcon = 
+            skillIconGo = 
                 NGUITools.AddChild(this.skillIconParent.gameObject, this.skillIconPrefab);
 
-            temp_skillIcon.transform.localPosition = new Vector3(-234f, 326f, 0f);
+            skillIconGo.transform.localPosition = new Vector3(-234f, 326f, 0f);
 
-            this.mSkillIcon = temp_skillIcon.GetComponent<SkillIcon>();
+            this.mSkillIcon = skillIconGo.GetComponent<SkillIcon>();
         }
 
         public void SetController(SkillLearningController controll)
@@ -112,14 +112,14 @@ namespace fortress.Views.GeneralSkill.SkillLearning
         /// </summary>
         public void BuyItem()
         {
-            var temp_go = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.BuyItemPop);
+            var popGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.BuyItemPop);
 
-            Common.BuyItemPop temp_pop = temp_go.GetComponent<Common.BuyItemPop>();
+            Common.BuyItemPop buyItemPop = popGo.GetComponent<Common.BuyItemPop>();
             
-            temp_pop.InitData(this.mObject.upgradeItemID, mObject.itemCost, this.mObject.curItemNum, this.mObject.maxItemNum);
+            buyItemPop.InitData(this.mObject.upgradeItemID, mObject.itemCost, this.mObject.curItemNum, this.mObject.maxItemNum);
 
             // The popup reports the chosen quantity back through OnBuyItem.
-            temp_pop.buy = this.OnBuyItem;
+            buyItemPop.buy = this.OnBuyItem;
         }
 
         /// <summary>
@@ -311,15 +311,15 @@ namespace fortress.Views.GeneralSkill.SkillLearning
             lblCurDesc.text = obj.skillEffect;
 
             // The skill icon gets its own small object built from the current level and rarity.
-            SkillInfoViewObject tempObj = new SkillInfoViewObject();
+            SkillInfoViewObject skillInfo = new SkillInfoViewObject();
 
-            tempObj.skillID = obj.skillID;
+            skillInfo.skillID = obj.skillID;
 
-            tempObj.skillLevel = obj.curLevel;
+            skillInfo.skillLevel = obj.curLevel;
             
-            tempObj.skillRare = obj.skillRare;
+            skillInfo.skillRare = obj.skillRare;
 
-            mSkillIcon.Init(tempObj);
+            mSkillIcon.Init(skillInfo);
 
             // Runs last, because it reads the mObject that was just assigned.
             this.RefreshBtn();

@@ -17,11 +17,11 @@ namespace fortress.Views.GeneralSkill.SkillLearning.VO
 
 			// Every slot is filled in advance, so callers never find a null entry.
 			this.skillList = new SlotInfo[Constant.MAX_GENERAL_SKILL_NUM];
-			for (int temp_idx = 0;
-				temp_idx < Constant.MAX_GENERAL_SKILL_NUM;
-				temp_idx++)
+			for (int i = 0;
+				i < Constant.MAX_GENERAL_SKILL_NUM;
+				i++)
 			{
-				this.skillList[temp_idx] = new SlotInfo();
+				this.skillList[i] = new SlotInfo();
 			}
 		}
 	}
