@@ -563,10 +563,10 @@ namespace fortress.Views.CardFlipGame
             // Every card is reset to covered, then the cached face-up cards are opened again, so
             // no state left from an earlier board remains.
             CoverAllCards();
-            var enumer = controller.FaceUpPosesEnum;
-            while (enumer.MoveNext())
+            var faceUpPoses = controller.FaceUpPosesEnum;
+            while (faceUpPoses.MoveNext())
             {
-                int pos = enumer.Current;
+                int pos = faceUpPoses.Current;
                 // Positions run from 1 to mFlipCards.Length, which is 16. A larger position from
                 // the controller is skipped so it cannot index past the array.
                 if (pos <= mFlipCards.Length)
@@ -632,18 +632,18 @@ namespace fortress.Views.CardFlipGame
             }
 
             mSym2MatchCom.Clear();
-            var enumer = controller.allSymbolEnum;
+            var symbols = controller.allSymbolEnum;
             int index = 0;
-            while (enumer.MoveNext())
+            while (symbols.MoveNext())
             {
                 Transform tr = matchInfoGo.transform.GetChild(index);
                 ItemMatchInfo com = tr.GetComponent<ItemMatchInfo>();
-                com.Init(enumer.Current, controller.GetSymbolOrder(enumer.Current), 0, Color.white);
-                mSym2MatchCom.Add(enumer.Current, com);
+                com.Init(symbols.Current, controller.GetSymbolOrder(symbols.Current), 0, Color.white);
+                mSym2MatchCom.Add(symbols.Current, com);
 
                 com.onClick = OnSymbolDetail;
 
-                SetMatchedNum(enumer.Current, controller.GetCurGameMatchNum(enumer.Current));
+                SetMatchedNum(symbols.Current, controller.GetCurGameMatchNum(symbols.Current));
                 index++;
             }
 

@@ -88,19 +88,19 @@ namespace fortress.Models.AllianceWar.Castle
 		
 		public override IList<RequirementData> GetUpgradeRequire()
 		{
-			IList<RequirementData> rst = new List<RequirementData>();
-			RequirementData requirement = new RequirementData(Constant.RequireCategory.AllianceLevel,10,2);
-			RequirementData requirement2 = new RequirementData(Constant.RequireCategory.AllianceBuff,1,12,3);
-			RequirementData requirement3 = new RequirementData(Constant.RequireCategory.AlliancePoint,9999999,100000);
-			rst.Add(requirement);
-			rst.Add(requirement2);
-			rst.Add(requirement3);
-			return rst;
+			IList<RequirementData> requirements = new List<RequirementData>();
+			RequirementData levelRequirement = new RequirementData(Constant.RequireCategory.AllianceLevel,10,2);
+			RequirementData buffRequirement = new RequirementData(Constant.RequireCategory.AllianceBuff,1,12,3);
+			RequirementData pointRequirement = new RequirementData(Constant.RequireCategory.AlliancePoint,9999999,100000);
+			requirements.Add(levelRequirement);
+			requirements.Add(buffRequirement);
+			requirements.Add(pointRequirement);
+			return requirements;
 		}
 		
 		public override IList<MapTileData> GetMapTiles()
 		{
-			IList<MapTileData> rst = new List<MapTileData>();
+			IList<MapTileData> tiles = new List<MapTileData>();
 			for(int i=0;i<mapTileCount;i++)
 			{
 				MapTileData data = new MapTileData();
@@ -108,9 +108,9 @@ namespace fortress.Models.AllianceWar.Castle
 				data.coordX   = 300+i;
 				data.coordX   = 400+i;
 				data.level = i+1;
-				rst.Add(data);
+				tiles.Add(data);
 			}
-			return rst;
+			return tiles;
 		}
 		
 		public override void RequestCastleInfo()

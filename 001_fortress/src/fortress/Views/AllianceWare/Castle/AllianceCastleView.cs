@@ -180,10 +180,10 @@ namespace fortress.Views.AllianceWare.Castle
 				foreach (var vo in viewObject.mapTiles)
 				{
 					var item = mapTileScrollView.AddItem(vo);
-					var tempComponent = item.GetComponent<GameCommonWidgets.MapTileListItem>();
-					if(tempComponent != null)
+					var tileItem = item.GetComponent<GameCommonWidgets.MapTileListItem>();
+					if(tileItem != null)
 					{
-						tempComponent.onClicked += OnMapTileClick;
+						tileItem.onClicked += OnMapTileClick;
 					}
 				}
 				if(buildPopView != null)
