@@ -122,13 +122,13 @@ namespace fortress.OfferTool
                     // expiry.
                     if (!buttonFlag)
                     {
-                        int c = list.transform.childCount;
-                        for (int i = 0; i < c; i++)
+                        int childCount = list.transform.childCount;
+                        for (int i = 0; i < childCount; i++)
                         {
-                            MysteryOfferItem ren = list.transform.GetChild(i).GetComponent<MysteryOfferItem>();
-                            if (ren!=null)
+                            MysteryOfferItem offerItem = list.transform.GetChild(i).GetComponent<MysteryOfferItem>();
+                            if (offerItem!=null)
                             {
-                                ren.buy.isEnabled = false;
+                                offerItem.buy.isEnabled = false;
                             } 
                         }
 

@@ -267,23 +267,23 @@ namespace fortress.OfferTool
 			NGUITools.SetActive(gemIcon.gameObject, false);
 			
 			Int32 length = worthValue.Length;
-			int w = 0;
+			int slot = 0;
 			if(length <= 3)
 			{
 				SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(price1,TextureType.OFFER_TOOL, "reward_gem_icon");
 				NGUITools.SetActive(price1.gameObject, true);
-				w = 2;
+				slot = 2;
 			}else {
 				SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(gemIcon,TextureType.OFFER_TOOL, "reward_gem_icon");
 				NGUITools.SetActive(gemIcon.gameObject, true);
-				w = 1;
+				slot = 1;
 			}
 			
 			// Only slots 1 to 4 exist; digits past the fourth slot are dropped without showing.
 			foreach(char c in worthValue) 
 			{
 				string s = c.ToString();
-				switch (w)
+				switch (slot)
 				{
 				case 1:
 					SingletonMonoBehaviour<IconSpriteManager>.Instance.SetIconSprite(price1,TextureType.OFFER_TOOL, "o" + s);
@@ -302,7 +302,7 @@ namespace fortress.OfferTool
 					NGUITools.SetActive(price4.gameObject, true);
 					break;
 				}		
-				w++;
+				slot++;
 			}
 		}
 		
