@@ -248,10 +248,10 @@ public class GDS_Building : fortress.GDS
         if (row == null || row["r"] == null)
             return items;
 
-        UnityScript.Lang.Array list = row["r"].GetObjectKeys();
-        for (int i = 0; i < list.length; i++)
+        UnityScript.Lang.Array keys = row["r"].GetObjectKeys();
+        for (int i = 0; i < keys.length; i++)
         {
-            string key = Global.GetString(list[i]);
+            string key = Global.GetString(keys[i]);
             if (key.StartsWith("r8_"))
             {
                 items.Push(new HashObject(new System.Collections.Hashtable{

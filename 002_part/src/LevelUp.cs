@@ -232,8 +232,8 @@ public class LevelUp
             {
                 int questLevel;
                 int level;
-                int num3;
-                int num4;
+                int objectiveType;
+                int rewardTitle;
                 // A quest counts as a level quest only when objective[2] (its level) is above 0,
                 // objective[0] is 999, and reward[3][2] is above 0. Quests without objective[2]
                 // are treated as level 0 and skipped.
@@ -247,9 +247,9 @@ public class LevelUp
                 }
 
                 level = questLevel;
-                num3 = Global.INT32(questlist[Convert.ToString(questIds[i])]["objective"][Global.ap + 0]);
-                num4 = Global.INT32(questlist[Convert.ToString(questIds[i])]["reward"][Global.ap + 3][Global.ap + 2]);
-                if (level > 0 && num3 == 999 && num4 > 0)
+                objectiveType = Global.INT32(questlist[Convert.ToString(questIds[i])]["objective"][Global.ap + 0]);
+                rewardTitle = Global.INT32(questlist[Convert.ToString(questIds[i])]["reward"][Global.ap + 3][Global.ap + 2]);
+                if (level > 0 && objectiveType == 999 && rewardTitle > 0)
                 {
                     // Only quests marked 1 in seed["quests"] raise currentLevel. So currentLevel
                     // is the highest level whose reward has already been claimed, with 1 as the

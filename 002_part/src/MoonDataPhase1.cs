@@ -270,22 +270,22 @@ public class MoonDataPhase1
 		// with several keys, only the last one enumerated is kept.
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(_data["reward"], null))
 		{
-			UnityScript.Lang.Array array = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(_data["reward"]);
+			UnityScript.Lang.Array rewards = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(_data["reward"]);
 			HashObject hashObject = null;
-			for (int i = 0; i < array.length; i++)
+			for (int i = 0; i < rewards.length; i++)
 			{
-				hashObject = (array[i] as HashObject);
+				hashObject = (rewards[i] as HashObject);
 				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
 				{
 					continue;
 				}
-				string text = null;
+				string itemIdText = null;
 				string countText = null;
 				IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(hashObject.Table);
 				while (enumerator.MoveNext())
 				{
 					DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-					text = dictionaryEntry.Key.ToString();
+					itemIdText = dictionaryEntry.Key.ToString();
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
 					HashObject countData = dictionaryEntry.Value as HashObject;
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
@@ -295,10 +295,10 @@ public class MoonDataPhase1
 					}
 				}
 				// An entry with an empty table still adds a reward, built from null strings.
-				long index = fortress.Global.INT64(text);
-				int value = fortress.Global.INT32(countText);
-				this.rewardCount.Add(value);
-				this.reward.Add(index);
+				long itemId = fortress.Global.INT64(itemIdText);
+				int count = fortress.Global.INT32(countText);
+				this.rewardCount.Add(count);
+				this.reward.Add(itemId);
 			}
 		}
 		// Example: bTS 1000 and eTS 4600 give timeNeeded 3600; at unixtime 1600, timeRemaining is

@@ -244,10 +244,10 @@ public class ScanMinesPage : SubMenu, IEventHandler {
 	
 	void OnPageClick(object param)
 	{
-		string str = param as string ;
+		string direction = param as string ;
 		
 		
-		if(str.Equals("Next"))
+		if(direction.Equals("Next"))
 			curPage = Mathf.Max(0, Mathf.Min(pageCount - 1, curPage + 1));
 		else
 			curPage = Mathf.Max(0,curPage - 1);

@@ -39,10 +39,10 @@ namespace fortress.Views.Jewel.WidgetControllers
             // before then. A slot listed under several counts is stored once.
             allSlotsSet = new HashSet<UIWidget>();
 
-            foreach (var array in slotsByRequriedNumber)
+            foreach (var slotGroup in slotsByRequriedNumber)
             {
-                if(array!=null){
-	                foreach (var slot in array.slots)
+                if(slotGroup!=null){
+	                foreach (var slot in slotGroup.slots)
 	                {
 	                    allSlotsSet.Add(slot);
 	                    slot.gameObject.SetActive(false);
@@ -65,11 +65,11 @@ namespace fortress.Views.Jewel.WidgetControllers
         {
             // Returns the first group whose size matches, or null when there is none; groups are
             // expected to differ in size.
-            foreach (var array in slotsByRequriedNumber)
+            foreach (var slotGroup in slotsByRequriedNumber)
             {
-                if (array.slots.Length == count)
+                if (slotGroup.slots.Length == count)
                 {
-                    return array.slots;
+                    return slotGroup.slots;
                 }
             }
 
@@ -83,12 +83,12 @@ namespace fortress.Views.Jewel.WidgetControllers
         /// <returns></returns>
         public UIWidget[] GetInvisibleSlotsByCount(int count)
         {
-            foreach (var array in slotsByRequriedNumber)
+            foreach (var slotGroup in slotsByRequriedNumber)
             {
-                if (array.slots.Length == count)
+                if (slotGroup.slots.Length == count)
                 {
                     var tempSet = new HashSet<UIWidget>(allSlotsSet);
-                    foreach (var slot in array.slots)
+                    foreach (var slot in slotGroup.slots)
                     {
                         tempSet.Remove(slot);
                     }
