@@ -59,12 +59,12 @@ public class FTEBaseVO
 		string segment = null;
 		for (index = 0; index < length; index++)
 		{
-			object obj = segments[index];
-			if (!(obj is string))
+			object segmentValue = segments[index];
+			if (!(segmentValue is string))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(string));
+				segmentValue = RuntimeServices.Coerce(segmentValue, typeof(string));
 			}
-			segment = (string)obj;
+			segment = (string)segmentValue;
 			if (!RuntimeServices.EqualityOperator(hashObject, null))
 			{
 				hashObject = hashObject[segment];
@@ -81,28 +81,28 @@ public class FTEBaseVO
 	public virtual UnityScript.Lang.Array parseArray(string key)
 	{
 		object[] objectValues = Global.GetObjectValues(rawData[key]);
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array values = new UnityScript.Lang.Array();
 		if (objectValues != null)
 		{
 			for (int i = 0; i < objectValues.Length; i++)
 			{
-				array.push(objectValues[i]);
+				values.push(objectValues[i]);
 			}
 		}
-		return array;
+		return values;
 	}
 
 	public virtual UnityScript.Lang.Array getList(string key)
 	{
 		// Result is null when the key has no values, while parseArray returns an empty array in
 		// that case.
-		UnityScript.Lang.Array array = (UnityScript.Lang.Array)Global.GetObjectValues(rawData[key]);
+		UnityScript.Lang.Array values = (UnityScript.Lang.Array)Global.GetObjectValues(rawData[key]);
 		UnityScript.Lang.Array result = null;
-		if (array != null)
+		if (values != null)
 		{
 			FTEBaseVO item = null;
 			result = new UnityScript.Lang.Array();
-			for (int i = 0; i < array.length; i++)
+			for (int i = 0; i < values.length; i++)
 			{
 				// Subclasses choose the item type per key; with the base returning null, every
 				// item is skipped.
@@ -111,7 +111,7 @@ public class FTEBaseVO
 				{
 					continue;
 				}
-				item.mergeDataFrom(array[i]);
+				item.mergeDataFrom(values[i]);
 				result.push(item);
 			}
 		}

@@ -20,20 +20,20 @@ public class MoonDataPhase2
 	{
 		// Clearing first means items absent from the new data disappear.
 		this.mItemDic.Clear();
-		UnityScript.Lang.Array array = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(_data);
+		UnityScript.Lang.Array entries = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(_data);
 		HashObject hashObject = null;
-		int num;
-		// num is 0 on every path, so SyncData always returns false.
-		if (array.length == 0)
+		int result;
+		// result is 0 on every path, so SyncData always returns false.
+		if (entries.length == 0)
 		{
-			num = 0;
+			result = 0;
 		}
 		else
 		{
 			HashObject item_info_DB = Datas.instance().itemlist();
-			for (int i = 0; i < array.length; i++)
+			for (int i = 0; i < entries.length; i++)
 			{
-				hashObject = (array[i] as HashObject);
+				hashObject = (entries[i] as HashObject);
 				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null))
 				{
 					continue;
@@ -59,21 +59,21 @@ public class MoonDataPhase2
 					moonRuneItem.staTime = fortress.Global.INT64(hashObject["staTime"]);
 					moonRuneItem.endTime = fortress.Global.INT64(hashObject["endTime"]);
 					MoonRuneItem moonRuneItem2 = moonRuneItem;
-					object value = hashObject["color"].Value;
-					if (!(value is string))
+					object colorValue = hashObject["color"].Value;
+					if (!(colorValue is string))
 					{
-						value = Boo.Lang.Runtime.RuntimeServices.Coerce(value, typeof(string));
+						colorValue = Boo.Lang.Runtime.RuntimeServices.Coerce(colorValue, typeof(string));
 					}
-					moonRuneItem2.colorName = (string)value;
+					moonRuneItem2.colorName = (string)colorValue;
 					moonRuneItem.staDate = moonRuneItem.ParseDate(hashObject["staDate"].Value.ToString());
 					moonRuneItem.endDate = moonRuneItem.ParseDate(hashObject["endDate"].Value.ToString());
 					MoonRuneItem moonRuneItem3 = moonRuneItem;
-					object value2 = hashObject["image"].Value;
-					if (!(value2 is string))
+					object imageValue = hashObject["image"].Value;
+					if (!(imageValue is string))
 					{
-						value2 = Boo.Lang.Runtime.RuntimeServices.Coerce(value2, typeof(string));
+						imageValue = Boo.Lang.Runtime.RuntimeServices.Coerce(imageValue, typeof(string));
 					}
-					moonRuneItem3.image = (string)value2;
+					moonRuneItem3.image = (string)imageValue;
 					moonRuneItem.PathString = hashObject["path"].Value.ToString();
 					// reward is normally null on a new item, so fresh lists are made here.
 					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(moonRuneItem.reward, null))
@@ -97,13 +97,13 @@ public class MoonDataPhase2
 							{
 								continue;
 							}
-							string text = null;
+							string itemIdText = null;
 							string countText = null;
 							IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(rewardData.Table);
 							while (enumerator.MoveNext())
 							{
 								DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-								text = dictionaryEntry.Key.ToString();
+								itemIdText = dictionaryEntry.Key.ToString();
 								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
 								HashObject countData = dictionaryEntry.Value as HashObject;
 								UnityScript.Lang.UnityRuntimeServices.Update(enumerator, dictionaryEntry);
@@ -112,19 +112,19 @@ public class MoonDataPhase2
 									countText = countData.Value.ToString();
 								}
 							}
-							long index = fortress.Global.INT64(text);
+							long itemId = fortress.Global.INT64(itemIdText);
 							int count = fortress.Global.INT32(countText);
 							moonRuneItem.rewardCount.Add(count);
-							moonRuneItem.reward.Add(index);
+							moonRuneItem.reward.Add(itemId);
 						}
 					}
 					// A later entry with the same eventId replaces an earlier one.
 					this.mItemDic[moonRuneItem.eventId] = moonRuneItem;
 				}
 			}
-			num = 0;
+			result = 0;
 		}
-		return num != 0;
+		return result != 0;
 	}
 
 	public virtual Dictionary<int, MoonRuneItem> GetDataDic()
@@ -136,14 +136,14 @@ public class MoonDataPhase2
 	public virtual UnityScript.Lang.Array GetItemList()
 	{
 		// Order follows dictionary enumeration, which is not guaranteed to be sorted.
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array items = new UnityScript.Lang.Array();
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.mItemDic);
 		while (enumerator.MoveNext())
 		{
 			KeyValuePair<int, MoonRuneItem> keyValuePair = (KeyValuePair<int, MoonRuneItem>)enumerator.Current;
-			array.Add(keyValuePair.Value);
+			items.Add(keyValuePair.Value);
 			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, keyValuePair);
 		}
-		return array;
+		return items;
 	}
 }

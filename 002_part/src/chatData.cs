@@ -1126,11 +1126,11 @@ public class ChatData
 	#region 帮助
 
 	//联盟求助的用
-    private Hashtable createObjForHelp(string str) {
+    private Hashtable createObjForHelp(string helpData) {
         Hashtable returnResult = null;
-        if (str != string.Empty)
+        if (helpData != string.Empty)
         {
-            Array fields = (Array)str.Split(',');
+            Array fields = (Array)helpData.Split(',');
             Hashtable strObj = new Hashtable();
             strObj.Add("inviterId", fields[0]);
             strObj.Add("inviterName", fields[1]);

@@ -80,26 +80,26 @@ namespace fortress.Models.CardFlipGame
         }
 
         //增加符号对应的匹配次数
-        public void AddCurGameMatchNum(int symbol, int num)
+        public void AddCurGameMatchNum(int symbol, int matchCount)
         {
             if (mCurGameMatchNums.ContainsKey(symbol))
             {
-                mCurGameMatchNums[symbol] += num;
+                mCurGameMatchNums[symbol] += matchCount;
             }
             else
             {
-                mCurGameMatchNums.Add(symbol, num);
+                mCurGameMatchNums.Add(symbol, matchCount);
             }
         }
 
         public int GetCurGameMatchNum(int symbol)
         {
-            int num = 0;
-            if (!mCurGameMatchNums.TryGetValue(symbol, out num))
+            int matchCount = 0;
+            if (!mCurGameMatchNums.TryGetValue(symbol, out matchCount))
             {
-                num = 0;
+                matchCount = 0;
             }
-            return num;
+            return matchCount;
         }
 
         public void ClearCurGameMatchNums()
@@ -119,26 +119,26 @@ namespace fortress.Models.CardFlipGame
         /// <summary>
         /// Overwrites the total instead of adding, so the caller supplies the full count.
         /// </summary>
-        public void SetTotalMatchNum(int symbol, int num)
+        public void SetTotalMatchNum(int symbol, int matchCount)
         {
             if (mTotalMatchNums.ContainsKey(symbol))
             {
-                mTotalMatchNums[symbol] = num;
+                mTotalMatchNums[symbol] = matchCount;
             }
             else
             {
-                mTotalMatchNums.Add(symbol, num);
+                mTotalMatchNums.Add(symbol, matchCount);
             }
         }
 
         public int GetTotalMatchNum(int symbol)
         {
-            int num = 0;
-            if (!mTotalMatchNums.TryGetValue(symbol, out num))
+            int matchCount = 0;
+            if (!mTotalMatchNums.TryGetValue(symbol, out matchCount))
             {
-                num = 0;
+                matchCount = 0;
             }
-            return num;
+            return matchCount;
         }
 
         public void ClearTotalMatchNum()
