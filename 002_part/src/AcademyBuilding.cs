@@ -344,11 +344,11 @@ public class AcademyBuilding : Menu, IEventHandler
 		{
 			return;
 		}
-		UnityScript.Lang.Array array = body as UnityScript.Lang.Array;
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(array, null) && array.length > 2)
+		UnityScript.Lang.Array bodyItems = body as UnityScript.Lang.Array;
+		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(bodyItems, null) && bodyItems.length > 2)
 		{
-			Menu menu = array[0] as Menu;
-			if (array[array.length - 1].ToString() == "pop" && menu != null && menu.menuName == "AcademyBuilding")
+			Menu menu = bodyItems[0] as Menu;
+			if (bodyItems[bodyItems.length - 1].ToString() == "pop" && menu != null && menu.menuName == "AcademyBuilding")
 			{
 				this.moonRuneContent.DisableMoonCamera();
 			}
@@ -418,12 +418,12 @@ public class AcademyBuilding : Menu, IEventHandler
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(param))
 		{
 			AcademyBuilding academyBuilding = this;
-			object obj = param;
+			object buildInfoValue = param;
 			if (!(param is Building.BuildingInfo))
 			{
-				obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Building.BuildingInfo));
+				buildInfoValue = Boo.Lang.Runtime.RuntimeServices.Coerce(buildInfoValue, typeof(Building.BuildingInfo));
 			}
-			academyBuilding.buildInfo = (Building.BuildingInfo)obj;
+			academyBuilding.buildInfo = (Building.BuildingInfo)buildInfoValue;
 			HashObject prestigeDataFromRealLv = GDS_Building.instance().getPrestigeDataFromRealLv(this.buildInfo.typeId, this.buildInfo.curLevel);
 			this.menuHead.setTitle(this.buildInfo.buildName, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(prestigeDataFromRealLv["level"].Value), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(prestigeDataFromRealLv["prestige"].Value));
 			this.buildingContent.UpdateData(param);
@@ -437,13 +437,13 @@ public class AcademyBuilding : Menu, IEventHandler
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.tch_list);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			object obj2 = obj;
-			if (!(obj is TechVO))
+			object current = enumerator.Current;
+			object techValue = current;
+			if (!(current is TechVO))
 			{
-				obj2 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(TechVO));
+				techValue = Boo.Lang.Runtime.RuntimeServices.Coerce(techValue, typeof(TechVO));
 			}
-			TechVO techVO = (TechVO)obj2;
+			TechVO techVO = (TechVO)techValue;
 			if (techVO.tid == tid)
 			{
 				this.showTechnologyContentWithVO(techVO);

@@ -350,8 +350,8 @@ public partial class CampaignMenu : Menu, IEventHandler
 			selectBossID = - 1;
 			selectMapID = - 1;
 			for (int i = 0; i < g_allianceBoss.length; i ++) {
-				HashObject obj = g_allianceBoss [i] as HashObject;
-				obj ["selected"].Value = 0;
+				HashObject bossData = g_allianceBoss [i] as HashObject;
+				bossData ["selected"].Value = 0;
 			}
 			ResetDataSource (pageIndex);
 		}
@@ -422,8 +422,8 @@ public partial class CampaignMenu : Menu, IEventHandler
 		selectBossID = - 1;
 		selectedBossCampaignType = -1;
 		for (int i = 0; i < g_allianceBoss.length; i ++) {
-			HashObject obj = g_allianceBoss [i] as HashObject;
-			obj ["selected"].Value = 0;
+			HashObject bossData = g_allianceBoss [i] as HashObject;
+			bossData ["selected"].Value = 0;
 		}
 		long nowUnixtime = GameMain.unixtime();
 		resetAllianceBoss();
@@ -1281,18 +1281,18 @@ public partial class CampaignMenu : Menu, IEventHandler
 	{
 		int i = 0;
 		for (; i < g_allianceBoss.length; i ++) {
-			HashObject obj = g_allianceBoss [i] as HashObject;
-			int bId = fortress.Global.INT32 (obj ["id"]);
-			int cType = fortress.Global.INT32 (obj ["type"].Value);
-			int status = fortress.Global.INT32 (obj ["status"].Value);
+			HashObject bossData = g_allianceBoss [i] as HashObject;
+			int bId = fortress.Global.INT32 (bossData ["id"]);
+			int cType = fortress.Global.INT32 (bossData ["type"].Value);
+			int status = fortress.Global.INT32 (bossData ["status"].Value);
 			// Only a boss with status 1 whose id and campaign type both match is flagged; all
 			// other bosses are unflagged, so at most one per type stays selected.
 			if (bossID == bId && campaignType == cType && status == 1) {
-				obj ["selected"].Value = 1;
-				selectBoss = obj;
+				bossData ["selected"].Value = 1;
+				selectBoss = bossData;
 				RefreshAllianceBossCoolDownTime();
 			} else
-				obj ["selected"].Value = 0;
+				bossData ["selected"].Value = 0;
 		}
 		
 		i = 0;

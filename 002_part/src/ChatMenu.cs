@@ -454,8 +454,8 @@ public class ChatMenu : Menu
 			this.noticeButton.OnClick = new System.Action(delegate()
 			{
 				UnityNet.SendNoticeBI(1);
-				Array list = ChatNotices.instance().GetNoticesList();
-				if (!RuntimeServices.EqualityOperator(list, null) && list.length > 0)
+				Array notices = ChatNotices.instance().GetNoticesList();
+				if (!RuntimeServices.EqualityOperator(notices, null) && notices.length > 0)
 				{
 					MenuMgr.instance.PushMenu("NoticePopup", null, "trans_pop");
 				}
@@ -1029,14 +1029,14 @@ public class ChatMenu : Menu
 	/// </summary>
 	private string calculateLength(string name, string message)
 	{
-		string str = name + ":" + message;
-		string rest = str;
+		string fullText = name + ":" + message;
+		string rest = fullText;
 		float min;
 		float max;
 		int index;
 		int start = 0;
-		int end = str.Length;
-		this.g_messageTxt.mystyle.CalcMinMaxWidth(new GUIContent(str), out min, out max);
+		int end = fullText.Length;
+		this.g_messageTxt.mystyle.CalcMinMaxWidth(new GUIContent(fullText), out min, out max);
 		if (max > this.wordsLength)
 		{
 			while (true)
@@ -1045,7 +1045,7 @@ public class ChatMenu : Menu
 				// bound shrinks when the prefix is too wide, and the lower bound grows when it is
 				// under 370.
 				index = (start + end) / 2;
-				rest = str.Substring(0, index);
+				rest = fullText.Substring(0, index);
 				if (index == start)
 				{
 					break;
@@ -1702,7 +1702,7 @@ public class ChatMenu : Menu
 		bool isResearch;
 		Array helpIds = null;
 		HashObject item = null;
-		string str = null;
+		string helpProgress = null;
 		for (int i = 0; i < inviteIds.length; i++)
 		{
 			inviterData = data[inviteIds[i] + string.Empty];
@@ -1748,7 +1748,7 @@ public class ChatMenu : Menu
 						}
 						this.hasGetInfor = true;
 					}
-					str = "( " + item["help_cur"].Value + "/" + item["help_max"].Value + " )";
+					helpProgress = "( " + item["help_cur"].Value + "/" + item["help_max"].Value + " )";
 					if (j == 0)
 					{
 						this.helperNames = this.helperNames + item["helperName"].Value;
@@ -1759,7 +1759,7 @@ public class ChatMenu : Menu
 				this.helpItemIevel = Global.INT32(this.helpItemIevel) + 1 + string.Empty;
 				if (helpIds.length == 1)
 				{
-					MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Received_Alliance_Help_OK", new string[]{this.helperNames, this.helpItemIevel, this.helpItemName, str}));
+					MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Received_Alliance_Help_OK", new string[]{this.helperNames, this.helpItemIevel, this.helpItemName, helpProgress}));
 				}
 				else
 				{
@@ -1767,7 +1767,7 @@ public class ChatMenu : Menu
 					{
 						// With several helpers the toast names the first one and gives the count
 						// of the others.
-						MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Received_Multiple_Alliance_Help_OK", new object[]{this.helperNames, helpIds.length - 1, this.helpItemIevel, this.helpItemName, str}));
+						MenuMgr.getInstance().PushMessage(Data.getArString("ToastMsg.Received_Multiple_Alliance_Help_OK", new object[]{this.helperNames, helpIds.length - 1, this.helpItemIevel, this.helpItemName, helpProgress}));
 					}
 				}
 			}
@@ -2198,17 +2198,17 @@ public class ChatMenu : Menu
 	public override void handleNotification(string type, object body)
 	{
 		this.androidChat.handleNotification(type, body);
-		string str;
+		string messageKey;
 		switch(type)
 		{
 		case "onAllianceReceiveRequestPlayerJoin":
 		case "onAllianceReceiveRequestCreate":
 		case "onAllianceReceiveRequestDonate":
 		case "onAllianceReceiveRequestTrade":
-			str = (body as HashObject).Value + string.Empty;
-			if (Alliance.CheckIsR4(str))
+			messageKey = (body as HashObject).Value + string.Empty;
+			if (Alliance.CheckIsR4(messageKey))
 			{
-				MenuMgr.getInstance().PushMessage(Data.getArString(str));
+				MenuMgr.getInstance().PushMessage(Data.getArString(messageKey));
 			}
 			break;
 		case "onFortChanged":

@@ -339,10 +339,10 @@ public class EventListItem : ListItem, IEventHandler {
 	/// </summary>
 	protected virtual string handlerFilterInputFunc(string oldStr, string newStr) {
 		long limit = maxChange;
-		string str = Global.FilterStringToNumberStr(newStr);
+		string digits = Global.FilterStringToNumberStr(newStr);
 		int val = 0;
-		if (str != string.Empty)
-			val = Global.INT32(str);
+		if (digits != string.Empty)
+			val = Global.INT32(digits);
 		val = val > 0 ? val : 0;
 		val = val < (int)limit ? val : (int)limit;
 		slider.SetCurValue(val);

@@ -224,17 +224,17 @@ public class PlayerSetting : ComposedMenu
 
 		for (int i = 0; i < settingContent.component.Length; i++)
 		{
-			UIObject obj = (UIObject)settingContent.component[i];
+			UIObject item = (UIObject)settingContent.component[i];
 
 			// Restacking starts at WBId's old y; WBId is already hidden, so its height is not
 			// added. E.g. WBId at y 200, next item of height 60 moves from 260 to 200 and y ends
 			// at 260.
-			if (start < i && obj.isVisible())
+			if (start < i && item.isVisible())
 			{
-				obj.rect.y = y;
-				y = (int)(y + obj.rect.height);
+				item.rect.y = y;
+				y = (int)(y + item.rect.height);
 			}
-			if (obj == WBId)
+			if (item == WBId)
 			{
 				start = i;
 				if (WBId.isVisible())
@@ -256,14 +256,14 @@ public class PlayerSetting : ComposedMenu
 		more.SetVisible(false);
 		for (int i = 0; i < settingContent.component.Length; i++)
 		{
-			UIObject obj = (UIObject)settingContent.component[i];
+			UIObject item = (UIObject)settingContent.component[i];
 
-			if (start < i && obj.isVisible())
+			if (start < i && item.isVisible())
 			{
-				obj.rect.y = y;
-				y = (int)(y + obj.rect.height);
+				item.rect.y = y;
+				y = (int)(y + item.rect.height);
 			}
-			if (obj == more)
+			if (item == more)
 			{
 				start = i;
 				if (more.isVisible())
