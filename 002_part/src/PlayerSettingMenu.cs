@@ -224,7 +224,7 @@ public class PlayerSetting : ComposedMenu
 
 		for (int i = 0; i < settingContent.component.Length; i++)
 		{
-			UIObject item = (UIObject)settingContent.component[i];
+			UIObject item = settingContent.component[i];
 
 			// Restacking starts at WBId's old y; WBId is already hidden, so its height is not
 			// added. E.g. WBId at y 200, next item of height 60 moves from 260 to 200 and y ends
@@ -256,7 +256,7 @@ public class PlayerSetting : ComposedMenu
 		more.SetVisible(false);
 		for (int i = 0; i < settingContent.component.Length; i++)
 		{
-			UIObject item = (UIObject)settingContent.component[i];
+			UIObject item = settingContent.component[i];
 
 			if (start < i && item.isVisible())
 			{
