@@ -53,10 +53,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			{
 				// An error string is shown only when a localized text exists for the code;
 				// otherwise the failure passes silently and the controller is not called.
-				string text = fortress.Data.getArString("Error.err_" + errCode);
-				if (text != null)
+				string errorMessage = fortress.Data.getArString("Error.err_" + errCode);
+				if (errorMessage != null)
 				{
-					ErrorMgr.instance().PushError(string.Empty, text);
+					ErrorMgr.instance().PushError(string.Empty, errorMessage);
 				}
 			}
 		}));
@@ -98,26 +98,26 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				}
 				if (!RuntimeServices.EqualityOperator(hashObject["detail"], null) && !hashObject["detail"].IsEmpty)
 				{
-					Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["detail"]);
-					for (int i = 0; i < array.length; i++)
+					Array details = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["detail"]);
+					for (int i = 0; i < details.length; i++)
 					{
-						object obj = array[i];
-						if (!(obj is HashObject))
+						object entry = details[i];
+						if (!(entry is HashObject))
 						{
-							obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+							entry = RuntimeServices.Coerce(entry, typeof(HashObject));
 						}
-						HashObject hashObject3 = (HashObject)obj;
+						HashObject detail = (HashObject)entry;
 						AlliWarDataClass.SiegeTroopData siegeTroopData = new AlliWarDataClass.SiegeTroopData();
-						siegeTroopData.playerName = Global.ToString(hashObject3["playerName"]);
-						siegeTroopData.playerId = Global.INT32(hashObject3["fromPlayerId"]);
-						siegeTroopData.knightId = Global.INT32(hashObject3["knightId"]);
-						siegeTroopData.knightName = Global.INT32(hashObject3["knightName"]);
-						siegeTroopData.starLev = Global.INT32(hashObject3["knightStar"]);
-						siegeTroopData.knigthLev = Global.INT32(hashObject3["knightLevel"]);
-						siegeTroopData.cityId = Global.INT32(hashObject3["fromCityId"]);
-						siegeTroopData.cityOrder = Global.INT32(hashObject3["fromCityOrder"]);
-						siegeTroopData.raceId = Global.INT32(hashObject3["fromRace"]);
-						siegeTroopData.troopAmount = Global.INT32(hashObject3["unitCount"]);
+						siegeTroopData.playerName = Global.ToString(detail["playerName"]);
+						siegeTroopData.playerId = Global.INT32(detail["fromPlayerId"]);
+						siegeTroopData.knightId = Global.INT32(detail["knightId"]);
+						siegeTroopData.knightName = Global.INT32(detail["knightName"]);
+						siegeTroopData.starLev = Global.INT32(detail["knightStar"]);
+						siegeTroopData.knigthLev = Global.INT32(detail["knightLevel"]);
+						siegeTroopData.cityId = Global.INT32(detail["fromCityId"]);
+						siegeTroopData.cityOrder = Global.INT32(detail["fromCityOrder"]);
+						siegeTroopData.raceId = Global.INT32(detail["fromRace"]);
+						siegeTroopData.troopAmount = Global.INT32(detail["unitCount"]);
 						// A zero or negative unitCount means the server sent per-unit counts
 						// instead; the total is rebuilt by summing every "unit{typeId}Count" key
 						// for the known troop types, and types absent from the entry add nothing.
@@ -128,9 +128,9 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 							for (int j = 0; j < length; j++)
 							{
 								int typeId = ((Barracks.TroopInfo)unitsList[j]).typeId;
-								if (!RuntimeServices.EqualityOperator(hashObject3["unit" + typeId + "Count"], null))
+								if (!RuntimeServices.EqualityOperator(detail["unit" + typeId + "Count"], null))
 								{
-									siegeTroopData.troopAmount += Global.INT32(hashObject3["unit" + typeId + "Count"]);
+									siegeTroopData.troopAmount += Global.INT32(detail["unit" + typeId + "Count"]);
 								}
 							}
 						}
@@ -163,10 +163,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 	}
 	public virtual void ReqAttendSiege(int knightId, List<int> troop)
 	{
-		Hashtable hashtable = new Hash();
-		hashtable["_ac"] = "siege";
-		hashtable["knightId"] = knightId;
-		hashtable["cid"] = GameMain.instance().getCurCityId();
+		Hashtable @params = new Hash();
+		@params["_ac"] = "siege";
+		@params["knightId"] = knightId;
+		@params["cid"] = GameMain.instance().getCurCityId();
 		AlliWarDataClass.SiegeTroopData troopData = new AlliWarDataClass.SiegeTroopData();
 		troopData.playerName = SELSARENPlayer.CurrentPlayer.Name;
 		// The local record is filled from the current player and city so the controller can show
@@ -182,10 +182,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		// 700. An odd-length list makes troop[i + 1] run past the end.
 		for (int i = 0; i < troop.Count; i += 2)
 		{
-			hashtable["u" + troop[i]] = string.Empty + troop[i + 1];
+			@params["u" + troop[i]] = string.Empty + troop[i + 1];
 			troopData.troopAmount += troop[i + 1];
 		}
-		UnityNet.reqWWW("allianceSiege.php", (object)hashtable, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
+		UnityNet.reqWWW("allianceSiege.php", (object)@params, (ICallable)new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
@@ -202,10 +202,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			MenuMgr.instance.PopMenu("MarchMenu");
 		}), (ICallable)new CompilerGenerated.ErrorCallable(delegate(string errMsg, string errCode)
 		{
-			string text = fortress.Data.getArString("Error.err_" + errCode);
-			if (text != null)
+			string errorMessage = fortress.Data.getArString("Error.err_" + errCode);
+			if (errorMessage != null)
 			{
-				ErrorMgr.instance().PushError(string.Empty, text);
+				ErrorMgr.instance().PushError(string.Empty, errorMessage);
 			}
 			SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttendSiege(false, troopData);
 			MenuMgr.instance.PopMenu("MarchMenu");
@@ -239,18 +239,18 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				Array entries = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
 				// One reinforcement entry per value in data, in the order Global.GetObjectValues
 				// returns them; the page argument is not sent.
-				AlliWarDataClass.AlliReinForceData[] reinforcements = new AlliWarDataClass.AlliReinForceData[array.length];
-				for (int i = 0; i < array.length; i++)
+				AlliWarDataClass.AlliReinForceData[] reinforcements = new AlliWarDataClass.AlliReinForceData[entries.length];
+				for (int i = 0; i < entries.length; i++)
 				{
-					object obj = array[i];
-					if (!(obj is HashObject))
+					object entry = entries[i];
+					if (!(entry is HashObject))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+						entry = RuntimeServices.Coerce(entry, typeof(HashObject));
 					}
-					HashObject hashObject = (HashObject)obj;
+					HashObject hashObject = (HashObject)entry;
 					reinforcements[i] = new AlliWarDataClass.AlliReinForceData();
 					reinforcements[i].fromPlayerName = Global.ToString(hashObject["playerName"]);
 					reinforcements[i].fromPlayerId = Global.INT32(hashObject["playerId"]);
@@ -302,18 +302,18 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
-				AlliWarDataClass.CommingAttackData[] attackers = new AlliWarDataClass.CommingAttackData[array.length];
-				List<AlliWarDataClass.ResearchData> list = new List<AlliWarDataClass.ResearchData>();
-				List<AlliWarDataClass.TroopData> list2 = new List<AlliWarDataClass.TroopData>();
-				for (int i = 0; i < array.length; i++)
+				Array entries = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				AlliWarDataClass.CommingAttackData[] attackers = new AlliWarDataClass.CommingAttackData[entries.length];
+				List<AlliWarDataClass.ResearchData> researchList = new List<AlliWarDataClass.ResearchData>();
+				List<AlliWarDataClass.TroopData> troopList = new List<AlliWarDataClass.TroopData>();
+				for (int i = 0; i < entries.length; i++)
 				{
-					object obj = array[i];
-					if (!(obj is HashObject))
+					object entry = entries[i];
+					if (!(entry is HashObject))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+						entry = RuntimeServices.Coerce(entry, typeof(HashObject));
 					}
-					HashObject hashObject = (HashObject)obj;
+					HashObject hashObject = (HashObject)entry;
 					attackers[i] = new AlliWarDataClass.CommingAttackData();
 					attackers[i].arrivalTime = Global.INT64(hashObject["arrivalTime"]);
 					attackers[i].marchType = Global.INT32(hashObject["marchType"]);
@@ -337,15 +337,15 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					}
 					// The two lists are reused across attacks and cleared here; ToArray below
 					// copies them, so each attack keeps its own research and troop arrays.
-					list.Clear();
+					researchList.Clear();
 					// A missing tech or troop hash is treated as an empty key list, giving empty
 					// arrays instead of a failure.
-					object keys = (hashObject["tech"] != null) ? (object)_Global.GetObjectKeys(hashObject["tech"]) : new object[0];
-					if (!(keys is Array))
+					object techKeysValue = (hashObject["tech"] != null) ? (object)_Global.GetObjectKeys(hashObject["tech"]) : new object[0];
+					if (!(techKeysValue is Array))
 					{
-						keys = RuntimeServices.Coerce(keys, typeof(Array));
+						techKeysValue = RuntimeServices.Coerce(techKeysValue, typeof(Array));
 					}
-					Array techKeys = (Array)keys;
+					Array techKeys = (Array)techKeysValue;
 					for (int j = 0; j < techKeys.length; j++)
 					{
 						AlliWarDataClass.ResearchData researchData = new AlliWarDataClass.ResearchData();
@@ -354,38 +354,38 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 						// throws.
 						researchData.researchId = Global.INT32(((string)techKeys[j]).Split('t')[1]);
 						researchData.researchLev = Global.INT32(hashObject["tech"][(string)techKeys[j]]);
-						list.Add(researchData);
+						researchList.Add(researchData);
 					}
-					attackers[i].research = list.ToArray();
-					list2.Clear();
-					object keys2 = (hashObject["troop"] != null) ? (object)_Global.GetObjectKeys(hashObject["troop"]) : new object[0];
-					if (!(keys2 is Array))
+					attackers[i].research = researchList.ToArray();
+					troopList.Clear();
+					object troopKeysValue = (hashObject["troop"] != null) ? (object)_Global.GetObjectKeys(hashObject["troop"]) : new object[0];
+					if (!(troopKeysValue is Array))
 					{
-						keys2 = RuntimeServices.Coerce(keys2, typeof(Array));
+						troopKeysValue = RuntimeServices.Coerce(troopKeysValue, typeof(Array));
 					}
-					Array troopKeys = (Array)keys2;
+					Array troopKeys = (Array)troopKeysValue;
 					for (int k = 0; k < troopKeys.length; k++)
 					{
-						object obj2;
+						object unitKeysValue;
 						if (hashObject["troop"][(string)troopKeys[k]] != null)
 						{
-							HashObject hashObject2 = hashObject["troop"];
-							object obj3 = troopKeys[k];
-							if (!(obj3 is string))
+							HashObject troopTable = hashObject["troop"];
+							object troopKey = troopKeys[k];
+							if (!(troopKey is string))
 							{
-								obj3 = RuntimeServices.Coerce(obj3, typeof(string));
+								troopKey = RuntimeServices.Coerce(troopKey, typeof(string));
 							}
-							obj2 = _Global.GetObjectKeys(hashObject2[(string)obj3]);
+							unitKeysValue = _Global.GetObjectKeys(troopTable[(string)troopKey]);
 						}
 						else
 						{
-							obj2 = new object[0];
+							unitKeysValue = new object[0];
 						}
-						if (!(obj2 is Array))
+						if (!(unitKeysValue is Array))
 						{
-							obj2 = RuntimeServices.Coerce(obj2, typeof(Array));
+							unitKeysValue = RuntimeServices.Coerce(unitKeysValue, typeof(Array));
 						}
-						Array unitKeys = (Array)obj2;
+						Array unitKeys = (Array)unitKeysValue;
 						for (int l = 0; l < unitKeys.length; l++)
 						{
 							AlliWarDataClass.TroopData troopData = new AlliWarDataClass.TroopData();
@@ -398,10 +398,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 							// Every troop gets the attacker's race from the attack entry, not from
 							// the troop data.
 							troopData.raceId = Global.INT32(hashObject["fromRace"]);
-							list2.Add(troopData);
+							troopList.Add(troopData);
 						}
 					}
-					attackers[i].troops = list2.ToArray();
+					attackers[i].troops = troopList.ToArray();
 				}
 				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAttackers(attackers);
 			}
@@ -417,46 +417,46 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		itemAlliHonorRankData.rank = Global.INT32(data["rank"]);
 		itemAlliHonorRankData.allianceName = Global.ToString(data["name"]);
 		itemAlliHonorRankData.score = Global.INT32(data["score"]);
-		HashObject hashObject = data["reward"];
+		HashObject reward = data["reward"];
 		itemAlliHonorRankData.rewards = new AlliWarDataClass.AlliRankAwardData();
-		if (hashObject["alliance"] != null)
+		if (reward["alliance"] != null)
 		{
-			Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["alliance"]);
-			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[array.length];
-			HashObject hashObject2 = null;
-			for (int i = 0; i < array.length; i++)
+			Array allianceRewards = (Array)(System.Array)(object[])Global.GetObjectValues(reward["alliance"]);
+			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[allianceRewards.length];
+			HashObject allianceReward = null;
+			for (int i = 0; i < allianceRewards.length; i++)
 			{
-				object obj = array[i];
-				if (!(obj is HashObject))
+				object allianceEntry = allianceRewards[i];
+				if (!(allianceEntry is HashObject))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+					allianceEntry = RuntimeServices.Coerce(allianceEntry, typeof(HashObject));
 				}
-				hashObject2 = (HashObject)obj;
+				allianceReward = (HashObject)allianceEntry;
 				itemAlliHonorRankData.rewards.alliReward[i] = new AlliWarDataClass.ItemRewardData();
-				itemAlliHonorRankData.rewards.alliReward[i].iconId = Global.INT32(hashObject2["id"]);
-				itemAlliHonorRankData.rewards.alliReward[i].num = Global.INT32(hashObject2["num"]);
+				itemAlliHonorRankData.rewards.alliReward[i].iconId = Global.INT32(allianceReward["id"]);
+				itemAlliHonorRankData.rewards.alliReward[i].num = Global.INT32(allianceReward["num"]);
 			}
 		}
 		else
 		{
 			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[0];
 		}
-		if (hashObject["user"] != null)
+		if (reward["user"] != null)
 		{
-			Array userRewards = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["user"]);
+			Array userRewards = (Array)(System.Array)(object[])Global.GetObjectValues(reward["user"]);
 			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[userRewards.length];
-			HashObject hashObject3 = null;
+			HashObject userReward = null;
 			for (int j = 0; j < userRewards.length; j++)
 			{
-				object obj2 = userRewards[j];
-				if (!(obj2 is HashObject))
+				object userEntry = userRewards[j];
+				if (!(userEntry is HashObject))
 				{
-					obj2 = RuntimeServices.Coerce(obj2, typeof(HashObject));
+					userEntry = RuntimeServices.Coerce(userEntry, typeof(HashObject));
 				}
-				hashObject3 = (HashObject)obj2;
+				userReward = (HashObject)userEntry;
 				itemAlliHonorRankData.rewards.personalReward[j] = new AlliWarDataClass.ItemRewardData();
-				itemAlliHonorRankData.rewards.personalReward[j].iconId = Global.INT32(hashObject3["id"]);
-				itemAlliHonorRankData.rewards.personalReward[j].num = Global.INT32(hashObject3["num"]);
+				itemAlliHonorRankData.rewards.personalReward[j].iconId = Global.INT32(userReward["id"]);
+				itemAlliHonorRankData.rewards.personalReward[j].num = Global.INT32(userReward["num"]);
 			}
 		}
 		else
@@ -479,16 +479,16 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				AlliWarDataClass.AlliHonorRankData alliHonorRankData = new AlliWarDataClass.AlliHonorRankData();
 				alliHonorRankData.curPage = Global.INT32(hashObject["page"]);
 				alliHonorRankData.maxPage = Global.INT32(hashObject["total"]);
-				Array array = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["ranks"]);
-				alliHonorRankData.data = new AlliWarDataClass.ItemAlliHonorRankData[array.length];
-				for (int i = 0; i < array.length; i++)
+				Array ranks = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["ranks"]);
+				alliHonorRankData.data = new AlliWarDataClass.ItemAlliHonorRankData[ranks.length];
+				for (int i = 0; i < ranks.length; i++)
 				{
-					object obj = array[i];
-					if (!(obj is HashObject))
+					object entry = ranks[i];
+					if (!(entry is HashObject))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+						entry = RuntimeServices.Coerce(entry, typeof(HashObject));
 					}
-					alliHonorRankData.data[i] = this.ParseItemAlliHonorRankData((HashObject)obj);
+					alliHonorRankData.data[i] = this.ParseItemAlliHonorRankData((HashObject)entry);
 				}
 				// The player's own row is parsed only when myScore is present and non-empty;
 				// otherwise myData keeps its default.
@@ -531,10 +531,10 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			}
 			else
 			{
-				string text = fortress.Data.getArString("Error.err_" + errCode);
-				if (text != null)
+				string errorMessage = fortress.Data.getArString("Error.err_" + errCode);
+				if (errorMessage != null)
 				{
-					ErrorMgr.instance().PushError(string.Empty, text);
+					ErrorMgr.instance().PushError(string.Empty, errorMessage);
 				}
 			}
 		}));
@@ -571,15 +571,15 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 					{
 						keys = RuntimeServices.Coerce(keys, typeof(Array));
 					}
-					Array array = (Array)keys;
-					rewardData.allianceBonus = new AlliWarDataClass.ItemRewardData[array.length];
-					for (int i = 0; i < array.length; i++)
+					Array rewardKeys = (Array)keys;
+					rewardData.allianceBonus = new AlliWarDataClass.ItemRewardData[rewardKeys.length];
+					for (int i = 0; i < rewardKeys.length; i++)
 					{
 						rewardData.allianceBonus[i] = new AlliWarDataClass.ItemRewardData();
 						// The reward hash is keyed by item id with the quantity as value, so the
 						// key becomes iconId and its value becomes num.
-						rewardData.allianceBonus[i].iconId = Global.INT32(array[i]);
-						rewardData.allianceBonus[i].num = Global.INT32(result["rewards"][(string)array[i]]);
+						rewardData.allianceBonus[i].iconId = Global.INT32(rewardKeys[i]);
+						rewardData.allianceBonus[i].num = Global.INT32(result["rewards"][(string)rewardKeys[i]]);
 					}
 				}
 				SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqAllianceWarRewardData(rewardData);
@@ -598,15 +598,15 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			{
 				if (result["reward"] != null)
 				{
-					Array array = (Array)(System.Array)(object[])Global.GetObjectValues(result["reward"]);
-					for (int i = 0; i < array.length; i++)
+					Array rewards = (Array)(System.Array)(object[])Global.GetObjectValues(result["reward"]);
+					for (int i = 0; i < rewards.length; i++)
 					{
-						object obj = array[i];
-						if (!(obj is HashObject))
+						object entry = rewards[i];
+						if (!(entry is HashObject))
 						{
-							obj = RuntimeServices.Coerce(obj, typeof(HashObject));
+							entry = RuntimeServices.Coerce(entry, typeof(HashObject));
 						}
-						HashObject hashObject = (HashObject)obj;
+						HashObject hashObject = (HashObject)entry;
 						int itemId = Global.INT32(hashObject["itemId"]);
 						int quantity = Global.INT32(hashObject["quantity"]);
 						// Claimed items are added to the local inventory before the controller is
