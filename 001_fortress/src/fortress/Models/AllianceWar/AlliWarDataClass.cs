@@ -235,29 +235,29 @@ namespace fortress.Models.AllianceWar
             /// Each "sideN_hp" and "wall_hp" entry holds the value before the fight at index ap+0
             /// and after it at ap+1.
             /// </summary>
-            public SeigeReport(HashObject obj)
+            public SeigeReport(HashObject reportData)
             {
-                var wallHP = obj["wall_hp"];
-                var attackerHP = obj["side0_hp"];
-                var defenderHP = obj["side1_hp"];
+                var wallHP = reportData["wall_hp"];
+                var attackerHP = reportData["side0_hp"];
+                var defenderHP = reportData["side1_hp"];
 
                 // The point fields are read as 64-bit values, so large honor totals do not
                 // overflow int.
-                AllianceHonor = Global.INT64(obj["a_point"]);
-                PersonalHonor = Global.INT64(obj["p_point"]);
+                AllianceHonor = Global.INT64(reportData["a_point"]);
+                PersonalHonor = Global.INT64(reportData["p_point"]);
 
-                _side = Global.INT32(obj["side"]);
+                _side = Global.INT32(reportData["side"]);
 
                 // Our losses come from our own side's pair; for example 1000 before and 700 after
                 // gives TroopCost 300.
-                TroopCost = Global.INT64(obj["side" + _side + "_hp"][Global.ap + 0]) - Global.INT64(obj["side" + _side + "_hp"][Global.ap + 1]);
+                TroopCost = Global.INT64(reportData["side" + _side + "_hp"][Global.ap + 0]) - Global.INT64(reportData["side" + _side + "_hp"][Global.ap + 1]);
                 // Only sides 0 and 1 exist: any side other than 0 makes the enemy side 0.
                 int turnSide = (_side == 0) ? 1 : 0;
                 // Enemy losses measured on the opposite side's hp pair.
-                TroopKilled = Global.INT64(obj["side" + turnSide + "_hp"][Global.ap + 0]) - Global.INT64(obj["side" + turnSide + "_hp"][Global.ap + 1]);
+                TroopKilled = Global.INT64(reportData["side" + turnSide + "_hp"][Global.ap + 0]) - Global.INT64(reportData["side" + turnSide + "_hp"][Global.ap + 1]);
 
-                long wOldHP = Global.INT64(obj["wall_hp"][Global.ap + 0]);
-                long wNewHP = Global.INT64(obj["wall_hp"][Global.ap + 1]);
+                long wOldHP = Global.INT64(reportData["wall_hp"][Global.ap + 0]);
+                long wNewHP = Global.INT64(reportData["wall_hp"][Global.ap + 1]);
 
                 WallKilled = wOldHP - wNewHP;
 
@@ -274,7 +274,7 @@ namespace fortress.Models.AllianceWar
                 }
 
                 // Appending "" turns the value into a string.
-                AnimatorId = obj["anima_id"].Value + "";
+                AnimatorId = reportData["anima_id"].Value + "";
 
             }
 
