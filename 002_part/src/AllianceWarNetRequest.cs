@@ -98,7 +98,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				}
 				if (!RuntimeServices.EqualityOperator(hashObject["detail"], null) && !hashObject["detail"].IsEmpty)
 				{
-					Array details = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["detail"]);
+					Array details = (Array)(System.Array)Global.GetObjectValues(hashObject["detail"]);
 					for (int i = 0; i < details.length; i++)
 					{
 						object entry = details[i];
@@ -239,7 +239,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				Array entries = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				Array entries = (Array)(System.Array)Global.GetObjectValues(result["data"]);
 				// One reinforcement entry per value in data, in the order Global.GetObjectValues
 				// returns them; the page argument is not sent.
 				AlliWarDataClass.AlliReinForceData[] reinforcements = new AlliWarDataClass.AlliReinForceData[entries.length];
@@ -302,7 +302,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				Array entries = (Array)(System.Array)(object[])Global.GetObjectValues(result["data"]);
+				Array entries = (Array)(System.Array)Global.GetObjectValues(result["data"]);
 				AlliWarDataClass.CommingAttackData[] attackers = new AlliWarDataClass.CommingAttackData[entries.length];
 				List<AlliWarDataClass.ResearchData> researchList = new List<AlliWarDataClass.ResearchData>();
 				List<AlliWarDataClass.TroopData> troopList = new List<AlliWarDataClass.TroopData>();
@@ -421,7 +421,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		itemAlliHonorRankData.rewards = new AlliWarDataClass.AlliRankAwardData();
 		if (reward["alliance"] != null)
 		{
-			Array allianceRewards = (Array)(System.Array)(object[])Global.GetObjectValues(reward["alliance"]);
+			Array allianceRewards = (Array)(System.Array)Global.GetObjectValues(reward["alliance"]);
 			itemAlliHonorRankData.rewards.alliReward = new AlliWarDataClass.ItemRewardData[allianceRewards.length];
 			HashObject allianceReward = null;
 			for (int i = 0; i < allianceRewards.length; i++)
@@ -443,7 +443,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 		}
 		if (reward["user"] != null)
 		{
-			Array userRewards = (Array)(System.Array)(object[])Global.GetObjectValues(reward["user"]);
+			Array userRewards = (Array)(System.Array)Global.GetObjectValues(reward["user"]);
 			itemAlliHonorRankData.rewards.personalReward = new AlliWarDataClass.ItemRewardData[userRewards.length];
 			HashObject userReward = null;
 			for (int j = 0; j < userRewards.length; j++)
@@ -479,7 +479,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 				AlliWarDataClass.AlliHonorRankData alliHonorRankData = new AlliWarDataClass.AlliHonorRankData();
 				alliHonorRankData.curPage = Global.INT32(hashObject["page"]);
 				alliHonorRankData.maxPage = Global.INT32(hashObject["total"]);
-				Array ranks = (Array)(System.Array)(object[])Global.GetObjectValues(hashObject["ranks"]);
+				Array ranks = (Array)(System.Array)Global.GetObjectValues(hashObject["ranks"]);
 				alliHonorRankData.data = new AlliWarDataClass.ItemAlliHonorRankData[ranks.length];
 				for (int i = 0; i < ranks.length; i++)
 				{
@@ -598,7 +598,7 @@ public class AllianceWarNetRequest : fortress.Controllers.AllianceWar.IAllianceW
 			{
 				if (result["reward"] != null)
 				{
-					Array rewards = (Array)(System.Array)(object[])Global.GetObjectValues(result["reward"]);
+					Array rewards = (Array)(System.Array)Global.GetObjectValues(result["reward"]);
 					for (int i = 0; i < rewards.length; i++)
 					{
 						object entry = rewards[i];

@@ -759,7 +759,7 @@ public partial class CampaignMenu : Menu, IEventHandler
 	private void UpdateEnergy ()
 	{
 		if (!CheckIsCampaign_AllianceBoss()) {
-			PVEEnergy energyObj = (PVEEnergy)PVEManager.instance().GetCurEnergy(GetCampaignTypeByTabIndex());
+			PVEEnergy energyObj = PVEManager.instance().GetCurEnergy(GetCampaignTypeByTabIndex());
 			if (energyObj != null) {
 				long time = PVEManager.instance().getEnergyTimeRemaining(energyObj);
 				int energy = energyObj.GetCurEnergy();

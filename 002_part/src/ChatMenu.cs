@@ -1894,7 +1894,7 @@ public class ChatMenu : Menu
 		string bg3 = string.Empty;
 		if (badges["gloryIcons"] != null)
 		{
-			Array badgeTypeObjects = (Array)(object[])Global.GetObjectValues(badges["gloryIcons"]);
+			Array badgeTypeObjects = (Array)Global.GetObjectValues(badges["gloryIcons"]);
 			// index counts down from the number of icons, so the last icon lands in gloryBadge and
 			// the first in the highest slot. Example: icons [a,b,c] give gloryBadge3=a,
 			// gloryBadge2=b, gloryBadge=c. With more than three icons, the earliest ones match no
@@ -2314,7 +2314,7 @@ public class ChatMenu : Menu
 		string bg3 = string.Empty;
 		if (badges["gloryIcons"] != null)
 		{
-			Array badgeTypeObjects = (Array)(object[])Global.GetObjectValues(badges["gloryIcons"]);
+			Array badgeTypeObjects = (Array)Global.GetObjectValues(badges["gloryIcons"]);
 			int index = badgeTypeObjects.length;
 			for (int j = 0; j < badgeTypeObjects.length; j++)
 			{

@@ -75,7 +75,7 @@ public class FTEBaseVO
 				break;
 			}
 		}
-		return (!RuntimeServices.EqualityOperator(hashObject, null)) ? ((object)hashObject.Value) : null;
+		return (!RuntimeServices.EqualityOperator(hashObject, null)) ? (hashObject.Value) : null;
 	}
 
 	public virtual UnityScript.Lang.Array parseArray(string key)
