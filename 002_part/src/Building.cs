@@ -840,10 +840,10 @@ public class Building {
 	/// 0.25 gives 640. A base of 0 or less returns 0.
 	/// </summary>
 	public virtual int getBuildTimeForLevel(int buildingTypeId, int targetLevel){
-		int buildtime2 = GDS_Building.instance().getBuildBaseTimeForLevel( buildingTypeId, targetLevel );
-		if( buildtime2 > 0 )
+		int baseTime = GDS_Building.instance().getBuildBaseTimeForLevel( buildingTypeId, targetLevel );
+		if( baseTime > 0 )
 		{
-			int buildtime  = fortress.Global.INT32( buildtime2 / ( 1 + General.instance().politicsBonus() + Research.instance().bonusForType( 16 ) ) );
+			int buildtime  = fortress.Global.INT32( baseTime / ( 1 + General.instance().politicsBonus() + Research.instance().bonusForType( 16 ) ) );
     		buildtime = ( int ) ( buildtime / (1 + AllianceExtInfo.BuffEffect("t3")) );
     		int t = buildtime;
 			return t;

@@ -1467,7 +1467,7 @@ public class ChatMenu : Menu
 					int index = detail.detailList.length;
 					messageItem = detail.detailList[index - 1];
 					Hashtable lastMessage = messageItem as Hashtable;
-					Hashtable item1 = new Hashtable
+					Hashtable rowData = new Hashtable
 					{
 						{
 							"chatId",
@@ -1516,7 +1516,7 @@ public class ChatMenu : Menu
 						privateItem.SetNew(detail.bNew);
 						this.g_NewPrivate++;
 					}
-					privateItem.SetRowData(item1);
+					privateItem.SetRowData(rowData);
 					this.privateScrollView.addUIObject(privateItem);
 				}
 				this.privateScrollView.AutoLayout();

@@ -470,27 +470,27 @@ public class LevelUp
             init2();
         }
 
-        int level2;
+        int shownLevel;
         if (level != 0 || level == 0)
         {
-            level2 = level;
+            shownLevel = level;
         }
         else
         {
-            level2 = currentLevel;
+            shownLevel = currentLevel;
         }
 
         // Levels without a level quest leave rewardArray as the last level filled it.
-        if (objLevel[Global.ap + level2] != null)
+        if (objLevel[Global.ap + shownLevel] != null)
         {
-            setRewards((objLevel[Global.ap + level2]["qid"].Value as string).Substring(1));
+            setRewards((objLevel[Global.ap + shownLevel]["qid"].Value as string).Substring(1));
         }
 
-        int nextUnlockLevel = getNextUnlockLevel(level2);
+        int nextUnlockLevel = getNextUnlockLevel(shownLevel);
         unlockArray.Clear();
         // A level with no entry in unlock gives an empty unlock list.
-        UnityScript.Lang.Array objectKeys = _Global.GetObjectKeys(unlock[string.Empty + level2]);
-        Hashtable levelUnlocks = unlock[string.Empty + level2] as Hashtable;
+        UnityScript.Lang.Array objectKeys = _Global.GetObjectKeys(unlock[string.Empty + shownLevel]);
+        Hashtable levelUnlocks = unlock[string.Empty + shownLevel] as Hashtable;
         Datas datas = Datas.instance();
         int i = 0;
         while (i < objectKeys.length)

@@ -653,11 +653,11 @@ public class ChatData
             Array mesArr = (Array)mes.Split(':');
             if (mesArr.length >= 3)
             {
-                string mes1 = Data.getArString("Message.InviteAlliance");
+                string inviteFormat = Data.getArString("Message.InviteAlliance");
                 object tempMessage = mesArr[1];
                 string tempName = (string)mesArr[2];
-                string m2 = string.Format(mes1, tempMessage, Data.getArString(tempName));
-                string m3 = m2;
+                string inviteMessage = string.Format(inviteFormat, tempMessage, Data.getArString(tempName));
+                string m3 = inviteMessage;
                 chatItemClone["message"] = m3;
                 AddChromItem(chatItemClone);
                 AddOwnItem(chatItemClone, chatTypeIndex);
@@ -844,10 +844,10 @@ public class ChatData
                 Array mesArr = (Array)tempMes.Split(':');
                 // Only the middle ':' part of an invite message is shown in the main box. The
                 // message must contain at least one ':'.
-                string mes3 = Global.GetString(mesArr[1]);
+                string invitePart = Global.GetString(mesArr[1]);
                 //添加获取跟聊天有关的内容
                 string bossUserName = (string)tempItem["username"];
-                mesForMainChrom = (this.calculateLength(bossUserName, mes3, input) + "  <color=#000000>" + tempItem["time"]) + "</color>";
+                mesForMainChrom = (this.calculateLength(bossUserName, invitePart, input) + "  <color=#000000>" + tempItem["time"]) + "</color>";
             }
             else
             {
