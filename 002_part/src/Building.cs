@@ -845,8 +845,7 @@ public class Building {
 		{
 			int buildtime  = fortress.Global.INT32( baseTime / ( 1 + General.instance().politicsBonus() + Research.instance().bonusForType( 16 ) ) );
     		buildtime = ( int ) ( buildtime / (1 + AllianceExtInfo.BuffEffect("t3")) );
-    		int t = buildtime;
-			return t;
+			return buildtime;
 		}
 		return 0;
 	}
