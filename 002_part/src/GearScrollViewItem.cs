@@ -192,15 +192,15 @@ public class GearScrollViewItem : ListItem, ITouchable
 			lblGem[i].SetVisible(true);
 			// A locked socket takes priority over an empty one. Only sockets that are neither get
 			// a jewel icon and colour.
-			bool b  = JewelCommonLogic.IsJewelSocketLocked((int)jewelList[i]);
-			bool e  = JewelCommonLogic.IsJewelSocketEmpty((int)jewelList[i]);
+			bool isLocked  = JewelCommonLogic.IsJewelSocketLocked((int)jewelList[i]);
+			bool isEmpty  = JewelCommonLogic.IsJewelSocketEmpty((int)jewelList[i]);
 			
-			if (b == true)
+			if (isLocked == true)
 			{
 				lblGem[i].SetLocked("Gemlock");
 				continue;
 			}
-			if (e == true)
+			if (isEmpty == true)
 			{
 				lblGem[i].SetEmpty("gem_empty");
 				continue;

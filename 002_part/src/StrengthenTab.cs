@@ -2017,14 +2017,14 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		viewInited = true;
 		
 		//use data's skillLevel
-		var data1 = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
-		if( null == data1 )			return;
+		var levelData = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
+		if( null == levelData )			return;
 
 		strengthenItemsView.clearUIObject();
 		StrengthenItem uiObj = null;
-		for (int i = 0; i < data1.itemList.Count; i ++)
+		for (int i = 0; i < levelData.itemList.Count; i ++)
 		{
-			var _data = data1.itemList[i];
+			var _data = levelData.itemList[i];
 			Array localData = new Array();
 			localData[0] = _data.id;
 			localData[1] = -1;
@@ -2053,11 +2053,11 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		}
 		try
 		{
-			var data1 = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
+			var levelData = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
 			
 			// When the next level has no row in the data table, the selection and the item list
 			// are cleared and the bottom section is hidden.
-			if (data1 == null)
+			if (levelData == null)
 			{
 				try
 				{
@@ -2089,9 +2089,9 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 			effectTxt.SetVisible( true );
 			StrengthenItem uiObj = null;
 
-			for (int i = 0; i < data1.itemList.Count; i ++ )
+			for (int i = 0; i < levelData.itemList.Count; i ++ )
 			{
-				var _data = data1.itemList[i];
+				var _data = levelData.itemList[i];
 
 				uiObj = strengthenItemsView.getUIObjectAt(i) as StrengthenItem;
 				Array localData = new Array();
@@ -2137,14 +2137,14 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					_data = null;
 					for (int j = 0; j < 3; j++)
 					{
-						_data = data1.itemList[j];
+						_data = levelData.itemList[j];
 						if (selectStrengthenDataItem.RuneId == _data.id)
 						{
 							isAllLastRuneItemRunOut = false;
 							break;
 						}
 					}					
-					_data = data1.itemList[3];
+					_data = levelData.itemList[3];
 					if (_data != null)
 					{
 						if (isAllLastRuneItemRunOut)
@@ -2241,17 +2241,17 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 	private void SetStrengthenSuccessRate(StrengthenItem uiObj)
 	{
 		// Get base rate
-		var data1 = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
+		var levelData = SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().GetArmLevelData( data.GDSID, data.SkillLevel );
 
-		if ( data1 == null )
+		if ( levelData == null )
 			successRateBar.SetCurValue( 0f );
 		else if (null == uiObj)
 		{
 			// With no item selected, the bar eases back to the base rate. The completion callback
 			// sets the exact final value, so the bar ends where it should even if the last
 			// animation frame falls short.
-			AdvancedValueAnim.StartAnim( successRateBar, successRateBar.GetCurValue(), data1.bShowRate, new DelegateCallable(( float curVal ) => successRateBar.SetCurValue( curVal )) ,
-			                            new CallableAction(() => successRateBar.SetCurValue( data1 != null ? data1.bShowRate : 0f ))  );
+			AdvancedValueAnim.StartAnim( successRateBar, successRateBar.GetCurValue(), levelData.bShowRate, new DelegateCallable(( float curVal ) => successRateBar.SetCurValue( curVal )) ,
+			                            new CallableAction(() => successRateBar.SetCurValue( levelData != null ? levelData.bShowRate : 0f ))  );
 		}
 		else
 		{
@@ -2262,12 +2262,12 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 				successRateBar.SetCurValue( 0f );
 				return;
 			}
-			for (int i = 0; i < data1.itemList.Count; i ++)
+			for (int i = 0; i < levelData.itemList.Count; i ++)
 			{
-				if( null == data1 )
+				if( null == levelData )
 					return;
 				
-				var _data = data1.itemList[i];
+				var _data = levelData.itemList[i];
 				if( null == _data )
 				{
 					continue;
@@ -2279,7 +2279,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 					// The final success rate is the item's bonus, stored in units of 1/10000,
 					// added to the base rate and capped at 1. For example, showRate 2500 with
 					// bShowRate 0.4 gives 0.25 + 0.4 = 0.65.
-					float tarRate = Mathf.Min(itemPrecent / 10000.0f + data1.bShowRate, 1.0f);
+					float tarRate = Mathf.Min(itemPrecent / 10000.0f + levelData.bShowRate, 1.0f);
 					// If the rate changes by less than 0.001, no animation starts, so the bar and
 					// the doors keep their current positions.
 					if( Mathf.Abs( curRate - tarRate ) < 0.001f )
