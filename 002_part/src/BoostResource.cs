@@ -164,12 +164,12 @@ public class BoostResource : PopMenu
 
 	private void SetItems()
 	{
-		int[] array = null;
+		int[] itemIds = null;
 		// The shop item ids shown for each resource type. Type 7 has only three entries.
-		int num = resourceId;
-		if (num == 0)
+		int resourceType = resourceId;
+		if (resourceType == 0)
 		{
-			array = new int[5]
+			itemIds = new int[5]
 			{
 				101,
 				102,
@@ -178,9 +178,9 @@ public class BoostResource : PopMenu
 				1007
 			};
 		}
-		else if (num == 1)
+		else if (resourceType == 1)
 		{
-			array = new int[5]
+			itemIds = new int[5]
 			{
 				111,
 				112,
@@ -189,9 +189,9 @@ public class BoostResource : PopMenu
 				1017
 			};
 		}
-		else if (num == 3)
+		else if (resourceType == 3)
 		{
-			array = new int[5]
+			itemIds = new int[5]
 			{
 				131,
 				132,
@@ -200,9 +200,9 @@ public class BoostResource : PopMenu
 				1037
 			};
 		}
-		else if (num == 4)
+		else if (resourceType == 4)
 		{
-			array = new int[5]
+			itemIds = new int[5]
 			{
 				141,
 				142,
@@ -211,9 +211,9 @@ public class BoostResource : PopMenu
 				1047
 			};
 		}
-		else if (num == 2)
+		else if (resourceType == 2)
 		{
-			array = new int[5]
+			itemIds = new int[5]
 			{
 				121,
 				122,
@@ -222,9 +222,9 @@ public class BoostResource : PopMenu
 				1027
 			};
 		}
-		else if (num == 7)
+		else if (resourceType == 7)
 		{
-			array = new int[3]
+			itemIds = new int[3]
 			{
 				1075,
 				1076,
@@ -233,10 +233,10 @@ public class BoostResource : PopMenu
 		}
 		Hashtable obj = null;
 		UnityScript.Lang.Array val = new UnityScript.Lang.Array();
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)array); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)itemIds); i++)
 		{
 			Hash item = new Hash();
-			item.Add("ID", array[i]);
+			item.Add("ID", itemIds[i]);
 			item.Add("recType", resourceId);
 			obj = item;
 			val.Push(obj);
@@ -302,28 +302,28 @@ public class BoostResource : PopMenu
 			break;
 		}
 		((SimpleUIObj)buff).txt = string.Empty;
-		// Type 7 and any unlisted type have no bonus entry, so num stays 0 and the boost label is
+		// Type 7 and any unlisted type have no bonus entry, so boostEndTime stays 0 and the boost label is
 		// hidden.
-		long num = default(long);
+		long boostEndTime = default(long);
 		if (type == 0)
 		{
-			num = fortress.Global.INT64(seed["bonus"]["bC1000"]["bT1001"]);
+			boostEndTime = fortress.Global.INT64(seed["bonus"]["bC1000"]["bT1001"]);
 		}
 		else if (type == 1)
 		{
-			num = fortress.Global.INT64(seed["bonus"]["bC1100"]["bT1101"]);
+			boostEndTime = fortress.Global.INT64(seed["bonus"]["bC1100"]["bT1101"]);
 		}
 		else if (type == 2)
 		{
-			num = fortress.Global.INT64(seed["bonus"]["bC1200"]["bT1201"]);
+			boostEndTime = fortress.Global.INT64(seed["bonus"]["bC1200"]["bT1201"]);
 		}
 		else if (type == 3)
 		{
-			num = fortress.Global.INT64(seed["bonus"]["bC1300"]["bT1301"]);
+			boostEndTime = fortress.Global.INT64(seed["bonus"]["bC1300"]["bT1301"]);
 		}
 		else if (type == 4)
 		{
-			num = fortress.Global.INT64(seed["bonus"]["bC1400"]["bT1401"]);
+			boostEndTime = fortress.Global.INT64(seed["bonus"]["bC1400"]["bT1401"]);
 		}
 		// When opening, the end time goes straight into buffEndTime. On a refresh it is held in
 		// buffNum and only becomes buffEndTime when the boost blink finishes or setAnimation
@@ -331,13 +331,13 @@ public class BoostResource : PopMenu
 		// early.
 		if (isInit)
 		{
-			buffEndTime = num;
+			buffEndTime = boostEndTime;
 		}
 		else
 		{
-			buffNum = num;
+			buffNum = boostEndTime;
 		}
-		if (num > GameMain.unixtime())
+		if (boostEndTime > GameMain.unixtime())
 		{
 			if (isInit)
 			{
@@ -366,12 +366,12 @@ public class BoostResource : PopMenu
 	{
 		if (type == "AddResource")
 		{
-			int num = resourceId;
-			if (num == 2 || num == 3 || num == 4 || num == 7)
+			int resourceType = resourceId;
+			if (resourceType == 2 || resourceType == 3 || resourceType == 4 || resourceType == 7)
 			{
 				aniOwnedLabel = label2;
 			}
-			else if (num == 1 || num == 0)
+			else if (resourceType == 1 || resourceType == 0)
 			{
 				aniOwnedLabel = label3;
 			}
@@ -562,14 +562,14 @@ public class ResItem : ListItem
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": ");
 			// This is gross production (product + upkeep), stored as an int for the text and the
 			// colour check.
-			int num = (int)(fortress.Global.INT64(m_data[(object)"product"]) + fortress.Global.INT64(m_data[(object)"upkeep"]));
+			int grossProduction = (int)(fortress.Global.INT64(m_data[(object)"product"]) + fortress.Global.INT64(m_data[(object)"upkeep"]));
 			// The upkeep value is placed 10 px to the right of the end of the label text, so it
 			// follows the width of the localized label.
 			upkeepContent.rect.x = ((SimpleUIElement)upkeep).Region.x + upkeep.GetWidth() + 10f;
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(num)), text);
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(grossProduction)), text);
 			// Upkeep is drawn in red when it is larger than the production figure shown, and in
 			// the normal colour otherwise.
-			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > num)
+			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > grossProduction)
 			{
 				upkeepContent.mystyle.normal.textColor = new UnityEngine.Color(0.92156863f, 0.11372549f, 0.14901961f, 1f);
 			}
@@ -630,18 +630,18 @@ public class ResItem : ListItem
 		{
 			buffEndTime = fortress.Global.INT64(seed["bonus"]["bC1400"]["bT1401"]);
 		}
-		// num is the number of seconds left on the boost. Zero or less hides the boost text. Type
+		// secondsLeft is the number of seconds left on the boost. Zero or less hides the boost text. Type
 		// 7 never shows it.
-		long num = buffEndTime - GameMain.unixtime();
-		if (num > 0 && ID != 7)
+		long secondsLeft = buffEndTime - GameMain.unixtime();
+		if (secondsLeft > 0 && ID != 7)
 		{
 			if (ID == 0)
 			{
-				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +100% ", fortress.Global.timeFormatStr(num)), " )");
+				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +100% ", fortress.Global.timeFormatStr(secondsLeft)), " )");
 			}
 			else
 			{
-				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +25% ", fortress.Global.timeFormatStr(num)), " )");
+				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +25% ", fortress.Global.timeFormatStr(secondsLeft)), " )");
 			}
 			((UIObject)boostTime).SetVisible(true);
 		}
@@ -657,16 +657,16 @@ public class ResItem : ListItem
 	/// </summary>
 	public override void Update()
 	{
-		long num = buffEndTime - GameMain.unixtime();
-		if (num > 0 && ID != 7)
+		long secondsLeft = buffEndTime - GameMain.unixtime();
+		if (secondsLeft > 0 && ID != 7)
 		{
 			if (ID == 0)
 			{
-				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +100% ", fortress.Global.timeFormatStr(num)), " )");
+				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +100% ", fortress.Global.timeFormatStr(secondsLeft)), " )");
 			}
 			else
 			{
-				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +25% ", fortress.Global.timeFormatStr(num)), " )");
+				((SimpleUIObj)boostTime).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition("( +25% ", fortress.Global.timeFormatStr(secondsLeft)), " )");
 			}
 			((UIObject)boostTime).SetVisible(true);
 		}
