@@ -329,7 +329,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 		MapMoveAnim mapMoveAnim = null;
 		MapMoveLineAnim mapMoveLineAnim = null;
 		MapMoveLineCurve mapMoveLineCurve = null;
-		Array array = new Array();
+		Array existMarchIds = new Array();
 		if (GameMain.instance() == null)
 		{
 			return;
@@ -369,7 +369,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 				MarchVO marchVO = curMovementList[j] as MarchVO;
 				// The id is recorded before the type check. Types 10, 17 and 11 never get a
 				// marker, so keeping their ids has no effect on removal.
-				array.Add(marchVO.marchId);
+				existMarchIds.Add(marchVO.marchId);
 				if (marchVO.marchType == 10 || marchVO.marchType == 17 || marchVO.marchType == 11)
 				{
 					continue;
@@ -551,7 +551,7 @@ public class MapMoveAnimMgr : MonoBehaviour
 		}
 		if (isNewSecond)
 		{
-			mapMoveAnimMgr.RemoveUnExistObjs(array);
+			mapMoveAnimMgr.RemoveUnExistObjs(existMarchIds);
 		}
 	}
 
@@ -713,9 +713,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 		MarchIdsToCity.Add(mvo.marchId, mvo.fromCityId);
 		GameObject gameObject = null;
 		gameObject = ((!m_b3d) ? (UnityEngine.Object.Instantiate(troopObjPrefab) as GameObject) : (UnityEngine.Object.Instantiate(troopObj3D) as GameObject));
-		MapMoveAnim component = gameObject.GetComponent<MapMoveAnim>();
-		component.InitObj();
-		component.SetMarchType(mvo.marchType);
+		MapMoveAnim moveAnim = gameObject.GetComponent<MapMoveAnim>();
+		moveAnim.InitObj();
+		moveAnim.SetMarchType(mvo.marchType);
 		string knightName = mvo.knightName;
 		// Knight numbers above 1000 are reduced modulo 1000. Example: "1016" becomes "16".
 		if (global::fortress.Global.INT32(knightName) > 1000)
@@ -744,15 +744,15 @@ public class MapMoveAnimMgr : MonoBehaviour
 		{
 			generalTextureName = "gi_bigCar";
 		}
-		component.CreateAnimation(generalTextureName);
-		component.SetStartPos(fromCoor.x, fromCoor.y);
-		component.SetToCoor((int)toCoor.x, (int)toCoor.y);
-		component.setTileWH(tileWorldWidth, tileWorldHeight);
+		moveAnim.CreateAnimation(generalTextureName);
+		moveAnim.SetStartPos(fromCoor.x, fromCoor.y);
+		moveAnim.SetToCoor((int)toCoor.x, (int)toCoor.y);
+		moveAnim.setTileWH(tileWorldWidth, tileWorldHeight);
 		if (m_b3d)
 		{
-			component.InitMoveLine(worldLength);
+			moveAnim.InitMoveLine(worldLength);
 		}
-		MoveObjDic.Add(mvo.marchId, component);
+		MoveObjDic.Add(mvo.marchId, moveAnim);
 		GameObject lineObject = null;
 		MapMoveLineCurve lineCurve = null;
 		if (m_b3d)
