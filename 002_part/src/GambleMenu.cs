@@ -1229,7 +1229,7 @@ using fortress;
 	
 	void changeGiftPic(HashObject _result, int isAdvanced)
 	{
-		int result = Global.INT32(_result["prize"]);
+		int prizeId = Global.INT32(_result["prize"]);
 		// Removes every entry equal to the prize from the server's list of box contents, so the
 		// prize appears only in the chosen slot. The other slots take the remaining ids in order.
 		// A slot left without an id (id 0) keeps its previous picture.
@@ -1239,7 +1239,7 @@ using fortress;
 		int i = 0;
 		while (i < boxes.length)
 		{
-			if (!RuntimeServices.EqualityOperator(result, (boxes[i] as HashObject).Value))
+			if (!RuntimeServices.EqualityOperator(prizeId, (boxes[i] as HashObject).Value))
 			{
 				others.push(boxes[i]);
 			}
@@ -1253,7 +1253,7 @@ using fortress;
 			int id = 0;
 			if (i + 1 == this.g_rewardBoxId)
 			{
-				id = result;
+				id = prizeId;
 			}
 			else if (j < others.length)
 			{
