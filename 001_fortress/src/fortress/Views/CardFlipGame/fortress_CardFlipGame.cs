@@ -416,10 +416,10 @@ namespace fortress.Views.CardFlipGame {
             // 统计本次匹配的组数
             for (int i = 0; i < data.matchSymbolNums.Count; i += 2) {
                 int symbol = data.matchSymbolNums[i];
-                int num = data.matchSymbolNums[i + 1];
+                int matchCount = data.matchSymbolNums[i + 1];
                 // GetSymbolOrder is one-based, so order 1 maps to label 0; this keeps counts under
                 // the matching icons from InitSymbols.
-                numLabs[this.mController.GetSymbolOrder(symbol) - 1].text = "x" + Global.NumSimlify(num);
+                numLabs[this.mController.GetSymbolOrder(symbol) - 1].text = "x" + Global.NumSimlify(matchCount);
             }
         }
 
@@ -436,8 +436,8 @@ namespace fortress.Views.CardFlipGame {
             // Same symbol, count pair layout as matchSymbolNums.
             for (int i = 0; i < data.totalMatchNums.Count; i += 2) {
                 int symbol = data.totalMatchNums[i];
-                int num = data.totalMatchNums[i + 1];
-                numLabs[this.mController.GetSymbolOrder(symbol) - 1].text = "x" + Global.NumSimlify(num);
+                int totalCount = data.totalMatchNums[i + 1];
+                numLabs[this.mController.GetSymbolOrder(symbol) - 1].text = "x" + Global.NumSimlify(totalCount);
             }
         }
 
