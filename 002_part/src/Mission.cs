@@ -208,11 +208,11 @@ using Array = UnityScript.Lang.Array;
 		string reward =fortress.Data.getArString("QuestsModal.ClaimReward");
 		reward += "\n";
 			
-		Array array =Quests.instance().rewards(_id);
+		Array rewardList =Quests.instance().rewards(_id);
 		int breakLine = 0;
 		Quests.DataReward dr = null;
-		for(int i = 0;i<array.length;i++) {
-			dr = array[i] as Quests.DataReward;
+		for(int i = 0;i<rewardList.length;i++) {
+			dr = rewardList[i] as Quests.DataReward;
 			reward += dr.name+": "+dr.count+"  ";
 			breakLine ++;
 			// Rewards are listed two per line, so five rewards give lines of 2, 2 and 1.
