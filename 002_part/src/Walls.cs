@@ -121,7 +121,7 @@ public class Walls
     /// trainDefense needs a free queue slot before it sends anything. If none is free, it shows an
     /// error and sends no request.
     /// </summary>
-    public virtual void trainDefense(int unitTypeId, int num, int itemId, Boo.Lang.ICallable okCallback)
+    public virtual void trainDefense(int unitTypeId, int quantity, int itemId, Boo.Lang.ICallable okCallback)
     {
         int cityId = GameMain.instance().getCurCityId();
         HashObject queueSlot = Queue.nextEmpty();
@@ -133,7 +133,7 @@ public class Walls
         UnityScript.Lang.Array requestData = new UnityScript.Lang.Array();
         requestData.Add(cityId);
         requestData.Add(unitTypeId);
-        requestData.Add(num);
+        requestData.Add(quantity);
         requestData.Add(itemId);
         requestData.Add(queueSlot["id"].Value);
         // On success, the callback charges all six costs (five resources and idle population) for
@@ -146,16 +146,16 @@ public class Walls
             HashObject result = args[0] as HashObject;
             for (int i = 0; i <= 5; i++)
             {
-                Resource.instance().addToSeed(i, GDS_Troop.instance().GetTrainCostResource("f", unitTypeId, i) * num * -1, cityId);
+                Resource.instance().addToSeed(i, GDS_Troop.instance().GetTrainCostResource("f", unitTypeId, i) * quantity * -1, cityId);
             }
-            subtractTroopsForTrain(unitTypeId, num);
+            subtractTroopsForTrain(unitTypeId, quantity);
             Boo.Lang.Hash slotData = new Boo.Lang.Hash();
             // The slot eta is the server's start time plus the time needed. For example, an initTS
             // of 1000 with timeNeeded 414 gives an eta of 1414.
             slotData.Add("eta", fortress.Global.parseTime(result["initTS"]) + fortress.Global.parseTime(result["timeNeeded"]));
             slotData.Add("needed", result["ticksNeeded"].Value);
             slotData.Add("progress", 0);
-            slotData.Add("quant", num);
+            slotData.Add("quant", quantity);
             slotData.Add("status", result["status"].Value);
             slotData.Add("ticker", result["initTS"].Value);
             slotData.Add("canCancel", result["canCancel"].Value);
