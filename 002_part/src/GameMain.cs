@@ -3737,12 +3737,12 @@ public class GameMain : fortress.GameMainCS
 		if(RuntimePlatform.IPhonePlayer == UnityEngine.Application.platform)
 			mem = NativeCaller.getInstance().GetAppMemeory();
 		Debug.Log ("prefstatus" + callFunc + "time: " + loadingTime + "mem: " + mem);
-		Hashtable obj = new Hash() {
+		Hashtable prefEntry = new Hash() {
 				{"call", callFunc},
 				{"tm", loadingTime},
 				{"mem", mem}
 			};
-		_PrefStatus.push(obj);
+		_PrefStatus.push(prefEntry);
 	}
 	
 	public virtual void CloseExtraCamera()
