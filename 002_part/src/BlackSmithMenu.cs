@@ -277,13 +277,13 @@ public class BlackSmithMenu : ComposedMenu
     private void OnTopMenuChanged(object body)
     {
         // Expected payload: [from menu, to menu, "push" or "pop"].
-        UnityScript.Lang.Array array = body as UnityScript.Lang.Array;
-        if (array == null)
+        UnityScript.Lang.Array payload = body as UnityScript.Lang.Array;
+        if (payload == null)
             return;
         // ArmMenu changed
-        Menu mFrom = (Menu)array[0];
-        Menu mTo = (Menu)array[1];
-        string action = (string)array[2]; // push or pop
+        Menu mFrom = (Menu)payload[0];
+        Menu mTo = (Menu)payload[1];
+        string action = (string)payload[2]; // push or pop
         
         // Only a closing ArmMenu while the equipment tab is selected refreshes that tab.
         if (action == "pop" && mFrom.menuName.Equals("ArmMenu") && titleTab.selectedIndex == 1)

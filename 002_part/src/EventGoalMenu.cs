@@ -61,13 +61,13 @@ public class EventGoalMenu : Menu
 		// Reads ranking.scoreReward from the pushed event detail; a missing "ranking" key fails
 		// here.
 		Array objectValues = Global.GetObjectValues(hashObject["ranking"]["scoreReward"]);
-		Array array = new Array();
+		Array scoreRewards = new Array();
 		for (int i = 0; i < objectValues.length; i++)
 		{
-			array.push(objectValues[i] as HashObject);
+			scoreRewards.push(objectValues[i] as HashObject);
 		}
-		array.Sort((p1, p2) => CompareByScoreDescending(p1 as HashObject, p2 as HashObject));
-		scroll_list.SetData(array);
+		scoreRewards.Sort((p1, p2) => CompareByScoreDescending(p1 as HashObject, p2 as HashObject));
+		scroll_list.SetData(scoreRewards);
 		scroll_list.AutoLayoutVertical();
 	}
 
