@@ -115,8 +115,8 @@ namespace fortress.Views.CardFlipGame
                 // button, so the only way out is OK, which asks for a full game init again.
                 if (data.needSyncData)
                 {
-                    GameObject obj = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
-                    ConfirmDialogCS dialogCom = obj.GetComponent<ConfirmDialogCS>();
+                    GameObject dialogGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
+                    ConfirmDialogCS dialogCom = dialogGo.GetComponent<ConfirmDialogCS>();
                     dialogCom.SetContent(NGUIMediator.GetLocalizedString("MessagesModal.MemoryGameNetWorkError"));
                     dialogCom.HaveRightBtn(false);
                     dialogCom.HaveCloseBtn(false);
@@ -296,8 +296,8 @@ namespace fortress.Views.CardFlipGame
                         }
                         else
                         {
-                            GameObject obj = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
-                            ConfirmDialogCS dialogCom = obj.GetComponent<ConfirmDialogCS>();
+                            GameObject dialogGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
+                            ConfirmDialogCS dialogCom = dialogGo.GetComponent<ConfirmDialogCS>();
                             dialogCom.HaveRightBtn(false);
 
                             // （未拥有法师塔）
@@ -321,8 +321,8 @@ namespace fortress.Views.CardFlipGame
                         }
                         else
                         {
-                            GameObject obj = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
-                            ConfirmDialogCS dialogCom = obj.GetComponent<ConfirmDialogCS>();
+                            GameObject dialogGo = MenuMgrCS.getInstance().PushNGUIMenuPane(NGUIMenuPaneName.ConfirmDialog, null);
+                            ConfirmDialogCS dialogCom = dialogGo.GetComponent<ConfirmDialogCS>();
                             dialogCom.HaveRightBtn(false);
 
                             // （未拥有法师塔）
@@ -615,8 +615,8 @@ namespace fortress.Views.CardFlipGame
             {
                 for (int i = childCnt; i < symCnt; i++)
                 {
-                    GameObject obj = NGUITools.AddChild(matchInfoGo, matchInfoPrefab);
-                    obj.name = "matchSym" + (i + 1);
+                    GameObject matchSymGo = NGUITools.AddChild(matchInfoGo, matchInfoPrefab);
+                    matchSymGo.name = "matchSym" + (i + 1);
                 }
             }
             else if (childCnt > symCnt)
