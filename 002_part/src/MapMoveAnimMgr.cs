@@ -264,9 +264,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 				// The effect goes on the destination tile, with x = width * tileX and z = -height
 				// * tileY, and no xOrg/yOrg.
 				float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * toCoor.x, gameObject.transform.localPosition.y, -tileWorldHeight * toCoor.y)).x;
-				Vector3 vector5 = gameObject.transform.localPosition;
-				float num2 = (vector5.z = 0f - tileWorldHeight * toCoor.y);
-				Vector3 vector6 = (gameObject.transform.localPosition = vector5);
+				Vector3 fightPos = gameObject.transform.localPosition;
+				float num2 = (fightPos.z = 0f - tileWorldHeight * toCoor.y);
+				Vector3 vector6 = (gameObject.transform.localPosition = fightPos);
 				m_showFightArray.Add(mvo.marchId, gameObject);
 			}
 			if (m_b3d)
@@ -300,9 +300,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 			// Tile to world position: x = xOrg + width * (tile - 1), and z = yOrg - height * (tile
 			// - 1) + moveObjOffset.
 			float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (markerTileX - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
-			Vector3 vector8 = mapMoveAnim.transform.position;
-			float num7 = (vector8.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
-			Vector3 vector9 = (mapMoveAnim.transform.position = vector8);
+			Vector3 markerPos = mapMoveAnim.transform.position;
+			float num7 = (markerPos.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
+			Vector3 vector9 = (mapMoveAnim.transform.position = markerPos);
 		}
 		else
 		{
@@ -422,9 +422,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 					{
 						GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(m_fightAnim);
 						float num = (gameObject.transform.localPosition = new Vector3(tileWorldWidth * toCoor.x, gameObject.transform.localPosition.y, -tileWorldHeight * toCoor.y)).x;
-						Vector3 vector4 = gameObject.transform.localPosition;
-						float num2 = (vector4.z = 0f - tileWorldHeight * toCoor.y);
-						Vector3 vector5 = (gameObject.transform.localPosition = vector4);
+						Vector3 fightPos = gameObject.transform.localPosition;
+						float num2 = (fightPos.z = 0f - tileWorldHeight * toCoor.y);
+						Vector3 vector5 = (gameObject.transform.localPosition = fightPos);
 						m_showFightArray.Add(marchVO.marchId, gameObject);
 					}
 					if (m_b3d)
@@ -527,9 +527,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 						markerTileY = toCoor.y;
 					}
 					float num6 = (mapMoveAnim.transform.position = new Vector3(xOrg + tileWorldWidth * (markerTileX - 1f), mapMoveAnim.transform.position.y, mapMoveAnim.transform.position.z)).x;
-					Vector3 vector7 = mapMoveAnim.transform.position;
-					float num7 = (vector7.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
-					Vector3 vector8 = (mapMoveAnim.transform.position = vector7);
+					Vector3 markerPos = mapMoveAnim.transform.position;
+					float num7 = (markerPos.z = yOrg - tileWorldHeight * (markerTileY - 1f) + moveObjOffset);
+					Vector3 vector8 = (mapMoveAnim.transform.position = markerPos);
 					// Status 10 lifts the marker to height 3.11.
 					if (marchVO.marchStatus == 10)
 					{
