@@ -149,13 +149,13 @@ public class MapMoveAnimMgr : MonoBehaviour
 		cityIdArray = new Array();
 		curMovementList = new Array();
 		marchNum = new Array();
-		HashObject hashObject = seed["cities"];
-		HashObject rhs = null;
+		HashObject cities = seed["cities"];
+		HashObject cityInfo = null;
 		for (int i = 0; i < GameMain.instance().getCitiesNumber(); i++)
 		{
-			rhs = hashObject[RuntimeServices.op_Addition(global::fortress.Global.ap, i)];
-			cityIdArray.Add(global::fortress.Global.INT32(rhs[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)]));
-			marchNum.Add(((RallyPoint.instance().getMoveMentList(global::fortress.Global.INT32(rhs[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)])) as Array).length));
+			cityInfo = cities[RuntimeServices.op_Addition(global::fortress.Global.ap, i)];
+			cityIdArray.Add(global::fortress.Global.INT32(cityInfo[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)]));
+			marchNum.Add(((RallyPoint.instance().getMoveMentList(global::fortress.Global.INT32(cityInfo[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)])) as Array).length));
 		}
 		m_fightAnim = (GameObject)Resources.Load("Prefabs/Modle/AE_zhandou");
 		m_b3d = global::fortress.Data.b3D;
@@ -168,13 +168,13 @@ public class MapMoveAnimMgr : MonoBehaviour
 		{
 			return false;
 		}
-		HashObject hashObject = GameMain.instance().getSeed();
-		HashObject hashObject2 = hashObject["cities"];
-		HashObject rhs = null;
+		HashObject gameSeed = GameMain.instance().getSeed();
+		HashObject cities = gameSeed["cities"];
+		HashObject cityInfo = null;
 		for (int i = 0; i < GameMain.instance().getCitiesNumber(); i++)
 		{
-			rhs = hashObject2[RuntimeServices.op_Addition(global::fortress.Global.ap, i)];
-			Vector2 curCityCoor = GameMain.instance().getCurCityCoor(global::fortress.Global.INT32(rhs[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)]));
+			cityInfo = cities[RuntimeServices.op_Addition(global::fortress.Global.ap, i)];
+			Vector2 curCityCoor = GameMain.instance().getCurCityCoor(global::fortress.Global.INT32(cityInfo[RuntimeServices.op_Addition(global::fortress.Global.ap, 0)]));
 			if (curCityCoor.x == xCoor && curCityCoor.y == yCoor)
 			{
 				return true;
@@ -533,9 +533,9 @@ public class MapMoveAnimMgr : MonoBehaviour
 					// Status 10 lifts the marker to height 3.11.
 					if (marchVO.marchStatus == 10)
 					{
-						Vector3 vector9 = mapMoveAnim.transform.position;
-						vector9.y = 3.11f;
-						mapMoveAnim.transform.position = vector9;
+						Vector3 raisedPos = mapMoveAnim.transform.position;
+						raisedPos.y = 3.11f;
+						mapMoveAnim.transform.position = raisedPos;
 					}
 				}
 				else
@@ -758,13 +758,13 @@ public class MapMoveAnimMgr : MonoBehaviour
 		if (m_b3d)
 		{
 			lineObject = UnityEngine.Object.Instantiate(m_marchLine3D) as GameObject;
-			Vector3 vector3 = new Vector3(0f, 0.1f, 0f);
-			Vector3 vector4 = new Vector3(worldLength, 0.1f, 0f);
-			Vector3 vector5 = new Vector3(1f, 4f, 0f);
-			Vector3 vector6 = new Vector3(worldLength - 1f, 4f, 0f);
+			Vector3 lineFrom = new Vector3(0f, 0.1f, 0f);
+			Vector3 lineTo = new Vector3(worldLength, 0.1f, 0f);
+			Vector3 lineCtrl1 = new Vector3(1f, 4f, 0f);
+			Vector3 lineCtrl2 = new Vector3(worldLength - 1f, 4f, 0f);
 			lineCurve = lineObject.GetComponent<MapMoveLineCurve>();
 			Debug.Log("MapMoveAnimMgr.AddObj + " + mvo.marchType + "|" + mvo.marchId);
-			lineCurve.InitMarchLine(vector3, vector4, vector5, vector6, worldLength, mvo.marchId, mvo.marchType);
+			lineCurve.InitMarchLine(lineFrom, lineTo, lineCtrl1, lineCtrl2, worldLength, mvo.marchId, mvo.marchType);
 			Vector3 newVec = new Vector3(tileWorldWidth * fromCoor.x, 0f, (0f - tileWorldHeight) * fromCoor.y);
 			lineCurve.SetLinePos(newVec);
 			lineCurve.SetStartPos(fromCoor.x, fromCoor.y);
