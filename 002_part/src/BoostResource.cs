@@ -232,16 +232,16 @@ public class BoostResource : PopMenu
 			};
 		}
 		Hashtable obj = null;
-		UnityScript.Lang.Array val = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array rows = new UnityScript.Lang.Array();
 		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)itemIds); i++)
 		{
 			Hash item = new Hash();
 			item.Add("ID", itemIds[i]);
 			item.Add("recType", resourceId);
 			obj = item;
-			val.Push(obj);
+			rows.Push(obj);
 		}
-		scrollList.SetData(val);
+		scrollList.SetData(rows);
 	}
 
 	/// <summary>
