@@ -546,7 +546,7 @@ public class ResItem : ListItem
 	{
 		m_data = data as Hashtable;
 		ID = RuntimeServices.UnboxInt32(m_data[(object)"ID"]);
-		string text = RuntimeServices.op_Addition("/", fortress.Data.getArString("TimeStr.timeHr"));
+		string perHourSuffix = RuntimeServices.op_Addition("/", fortress.Data.getArString("TimeStr.timeHr"));
 		((SimpleUIObj)owned).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
 		if (ID == 7)
 		{
@@ -566,7 +566,7 @@ public class ResItem : ListItem
 			// The upkeep value is placed 10 px to the right of the end of the label text, so it
 			// follows the width of the localized label.
 			upkeepContent.rect.x = ((SimpleUIElement)upkeep).Region.x + upkeep.GetWidth() + 10f;
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(grossProduction)), text);
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(grossProduction)), perHourSuffix);
 			// Upkeep is drawn in red when it is larger than the production figure shown, and in
 			// the normal colour otherwise.
 			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > grossProduction)
@@ -581,7 +581,7 @@ public class ResItem : ListItem
 		else if (ID == 0)
 		{
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Generals.salary"), ": ");
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), text);
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), perHourSuffix);
 			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > fortress.Global.INT64(m_data[(object)"product"]))
 			{
 				upkeepContent.mystyle.normal.textColor = new UnityEngine.Color(0.92156863f, 0.11372549f, 0.14901961f, 1f);
@@ -595,9 +595,9 @@ public class ResItem : ListItem
 		else
 		{
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": ");
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), text);
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), perHourSuffix);
 		}
-		upkeepContent.txt = RuntimeServices.op_Addition(fortress.Global.NumSimlify(fortress.Global.INT64(m_data[(object)"upkeep"])), text);
+		upkeepContent.txt = RuntimeServices.op_Addition(fortress.Global.NumSimlify(fortress.Global.INT64(m_data[(object)"upkeep"])), perHourSuffix);
 		icon.useTile = true;
 		icon.tile.spt = TextureMgr.instance().ElseIconSpt();
 		icon.tile.name = RuntimeServices.op_Addition("icon_rec", (object)ID);
@@ -687,7 +687,7 @@ public class ResItem : ListItem
 	/// </summary>
 	internal void bus(object param)
 	{
-		Hash obj = new Hash
+		Hash popupParams = new Hash
 		{
 			{
 				(object)"recType",
@@ -698,7 +698,7 @@ public class ResItem : ListItem
 				(object)m_data
 			}
 		};
-		object param2 = obj;
+		object param2 = popupParams;
 		MenuMgr.instance.PushMenu("BoostResource", param2, "trans_pop");
 	}
 }
