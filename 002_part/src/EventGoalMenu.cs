@@ -57,10 +57,10 @@ public class EventGoalMenu : Menu
 	public override void OnPush(object param)
 	{
 		base.OnPush(param);
-		HashObject hashObject = param as HashObject;
+		HashObject eventDetail = param as HashObject;
 		// Reads ranking.scoreReward from the pushed event detail; a missing "ranking" key fails
 		// here.
-		Array objectValues = Global.GetObjectValues(hashObject["ranking"]["scoreReward"]);
+		Array objectValues = Global.GetObjectValues(eventDetail["ranking"]["scoreReward"]);
 		Array scoreRewards = new Array();
 		for (int i = 0; i < objectValues.length; i++)
 		{

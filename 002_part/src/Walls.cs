@@ -419,9 +419,9 @@ public class Walls
     
     public virtual int getUnitCountForType(int unitId)
     {
-        HashObject hashObject = seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + unitId];
+        HashObject fortCount = seed["fortifications"]["city" + GameMain.instance().getCurCityId()]["fort" + unitId];
         // A missing entry or an empty-string entry counts as 0 units.
-        return (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hashObject, string.Empty)) ? fortress.Global.INT32(hashObject) : 0;
+        return (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(fortCount, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(fortCount, string.Empty)) ? fortress.Global.INT32(fortCount) : 0;
     }
     
     /// <summary>
