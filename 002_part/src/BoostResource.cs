@@ -108,8 +108,8 @@ public class BoostResource : PopMenu
 			((UIObject)aniBuffLabel).SetVisible(true);
 			aniBuffLabel = null;
 		}
-		resourceId = RuntimeServices.UnboxInt32((param as Hashtable)[(object)"recType"]);
-		m_data = (Hashtable)RuntimeServices.Coerce((param as Hashtable)[(object)"data"], typeof(Hashtable));
+		resourceId = RuntimeServices.UnboxInt32((param as Hashtable)["recType"]);
+		m_data = (Hashtable)RuntimeServices.Coerce((param as Hashtable)["data"], typeof(Hashtable));
 		((SimpleUIObj)itemName).txt = fortress.Data.getArString(string.Format("ResourceName.{0}{1}", (object)fortress.Global.ap, (object)resourceId));
 		icon.useTile = true;
 		// The icon tile name is "icon_rec" followed by the resource id, so resource 2 uses the
@@ -254,50 +254,50 @@ public class BoostResource : PopMenu
 		string arg = RuntimeServices.op_Addition("/", fortress.Data.getArString("TimeStr.timeHr"));
 		HashObject seed = GameMain.instance().getSeed();
 		int curCityId = GameMain.instance().getCurCityId();
-		ownedNum = fortress.Global.INT32(m_data[(object)"owned"]);
+		ownedNum = fortress.Global.INT32(m_data["owned"]);
 		switch (type)
 		{
 		case 2:
 		case 3:
 		case 4:
-			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), arg);
+			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["product"]))), arg);
 			// On refreshes (isInit false) the "you own" text is not rewritten here. playAnimation
 			// writes ownedNum into it when the blink ends, so the new amount appears only after
 			// the blink.
 			if (isInit)
 			{
-				((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
+				((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["owned"])));
 			}
-			((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"cap"])));
+			((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["cap"])));
 			((SimpleUIObj)label4).txt = string.Empty;
 			break;
 		// For type 1 the production figure is product + upkeep. For example, product 800 and
 		// upkeep 200 shows a production of 1000/hr.
 		case 1:
-			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(fortress.Global.INT64(m_data[(object)"product"]) + fortress.Global.INT64(m_data[(object)"upkeep"]))), arg);
-			((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"upkeep"]))), arg);
+			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(fortress.Global.INT64(m_data["product"]) + fortress.Global.INT64(m_data["upkeep"]))), arg);
+			((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["upkeep"]))), arg);
 			if (isInit)
 			{
-				((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
+				((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["owned"])));
 			}
-			((SimpleUIObj)label4).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"cap"])));
+			((SimpleUIObj)label4).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["cap"])));
 			break;
 		case 0:
-			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), arg);
-			((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Generals.salary"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"upkeep"]))), arg);
+			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["product"]))), arg);
+			((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Generals.salary"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["upkeep"]))), arg);
 			((SimpleUIObj)label4).txt = string.Empty;
 			if (isInit)
 			{
-				((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
+				((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["owned"])));
 			}
 			break;
 		case 7:
-			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), arg);
+			((SimpleUIObj)label1).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["product"]))), arg);
 			if (isInit)
 			{
-				((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
+				((SimpleUIObj)label2).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["owned"])));
 			}
-			((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.StoreLimit"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data[(object)"cap"])));
+			((SimpleUIObj)label3).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.StoreLimit"), ": "), fortress.Global.NumFormat(RuntimeServices.UnboxInt64(m_data["cap"])));
 			((SimpleUIObj)label4).txt = string.Empty;
 			break;
 		}
@@ -545,16 +545,16 @@ public class ResItem : ListItem
 	public override void SetRowData(object data)
 	{
 		m_data = data as Hashtable;
-		ID = RuntimeServices.UnboxInt32(m_data[(object)"ID"]);
+		ID = RuntimeServices.UnboxInt32(m_data["ID"]);
 		string perHourSuffix = RuntimeServices.op_Addition("/", fortress.Data.getArString("TimeStr.timeHr"));
-		((SimpleUIObj)owned).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"owned"])));
+		((SimpleUIObj)owned).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.youOwn"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data["owned"])));
 		if (ID == 7)
 		{
-			((SimpleUIObj)cap).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.StoreLimit"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"cap"])));
+			((SimpleUIObj)cap).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.StoreLimit"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data["cap"])));
 		}
 		else
 		{
-			((SimpleUIObj)cap).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"cap"])));
+			((SimpleUIObj)cap).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Capacity"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data["cap"])));
 		}
 		((SimpleUIObj)btnSelect).txt = fortress.Data.getArString("Common.Boost");
 		if (ID == 1)
@@ -562,14 +562,14 @@ public class ResItem : ListItem
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": ");
 			// This is gross production (product + upkeep), stored as an int for the text and the
 			// colour check.
-			int grossProduction = (int)(fortress.Global.INT64(m_data[(object)"product"]) + fortress.Global.INT64(m_data[(object)"upkeep"]));
+			int grossProduction = (int)(fortress.Global.INT64(m_data["product"]) + fortress.Global.INT64(m_data["upkeep"]));
 			// The upkeep value is placed 10 px to the right of the end of the label text, so it
 			// follows the width of the localized label.
 			upkeepContent.rect.x = ((SimpleUIElement)upkeep).Region.x + upkeep.GetWidth() + 10f;
 			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(grossProduction)), perHourSuffix);
 			// Upkeep is drawn in red when it is larger than the production figure shown, and in
 			// the normal colour otherwise.
-			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > grossProduction)
+			if (fortress.Global.INT64(m_data["upkeep"]) > grossProduction)
 			{
 				upkeepContent.mystyle.normal.textColor = new UnityEngine.Color(0.92156863f, 0.11372549f, 0.14901961f, 1f);
 			}
@@ -581,8 +581,8 @@ public class ResItem : ListItem
 		else if (ID == 0)
 		{
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Generals.salary"), ": ");
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), perHourSuffix);
-			if (fortress.Global.INT64(m_data[(object)"upkeep"]) > fortress.Global.INT64(m_data[(object)"product"]))
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data["product"]))), perHourSuffix);
+			if (fortress.Global.INT64(m_data["upkeep"]) > fortress.Global.INT64(m_data["product"]))
 			{
 				upkeepContent.mystyle.normal.textColor = new UnityEngine.Color(0.92156863f, 0.11372549f, 0.14901961f, 1f);
 			}
@@ -595,15 +595,15 @@ public class ResItem : ListItem
 		else
 		{
 			upkeep.txt = RuntimeServices.op_Addition(fortress.Data.getArString("Common.UpKeep"), ": ");
-			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data[(object)"product"]))), perHourSuffix);
+			((SimpleUIObj)product).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Production"), ": "), fortress.Global.NumSimlify(RuntimeServices.UnboxInt64(m_data["product"]))), perHourSuffix);
 		}
-		upkeepContent.txt = RuntimeServices.op_Addition(fortress.Global.NumSimlify(fortress.Global.INT64(m_data[(object)"upkeep"])), perHourSuffix);
+		upkeepContent.txt = RuntimeServices.op_Addition(fortress.Global.NumSimlify(fortress.Global.INT64(m_data["upkeep"])), perHourSuffix);
 		icon.useTile = true;
 		icon.tile.spt = TextureMgr.instance().ElseIconSpt();
 		icon.tile.name = RuntimeServices.op_Addition("icon_rec", (object)ID);
 		((UIObject)btnSelect).OnClick = new CompilerGenerated.ObjectCallable(bus);
 		((SimpleUIObj)title).txt = fortress.Data.getArString(string.Format("ResourceName.{0}{1}", (object)fortress.Global.ap, (object)ID));
-		((SimpleUIObj)protection).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Protection"), ": "), m_data[(object)"protection"]);
+		((SimpleUIObj)protection).txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString("Common.Protection"), ": "), m_data["protection"]);
 		InitBuff();
 	}
 
@@ -690,12 +690,12 @@ public class ResItem : ListItem
 		Hash popupParams = new Hash
 		{
 			{
-				(object)"recType",
-				(object)ID
+				"recType",
+				ID
 			},
 			{
-				(object)"data",
-				(object)m_data
+				"data",
+				m_data
 			}
 		};
 		object param2 = popupParams;
