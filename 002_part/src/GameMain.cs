@@ -666,10 +666,10 @@ public class GameMain : fortress.GameMainCS
 		 	long loadTime = (long)(Time.realtimeSinceStartup - (float)backgroundTime);
 			
 			UnityScript.Lang.Array param = new UnityScript.Lang.Array();
-			param.Add((object)Datas.instance().getLoginCnt());
-			param.Add((object)(loadTime + string.Empty));
-			param.Add((object) (FTEMgr.isUserStartFTE(Datas.instance().tvuid(), Datas.instance().worldid()) ? 0 : 1 ) );
-			param.Add((object) (Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork ? 0 : 1 ) );
+			param.Add(Datas.instance().getLoginCnt());
+			param.Add(loadTime + string.Empty);
+			param.Add(FTEMgr.isUserStartFTE(Datas.instance().tvuid(), Datas.instance().worldid()) ? 0 : 1 );
+			param.Add(Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork ? 0 : 1 );
 			UnityNet.loginSuccess(param, null, null);
 			Datas.instance().setLoginCnt(0);
 			
@@ -2546,9 +2546,9 @@ public class GameMain : fortress.GameMainCS
 		    if(signupOver)
 			{
 				UnityScript.Lang.Array param = new UnityScript.Lang.Array();
-				param.Add((object)(sessionTime + string.Empty));
-				param.Add((object)(isFirstSession ? 1 : 0));
-				param.Add((object)(coldStart ? 1 : 0));
+				param.Add(sessionTime + string.Empty);
+				param.Add(isFirstSession ? 1 : 0);
+				param.Add(coldStart ? 1 : 0);
 				UnityNet.sessionTime(param, null, null);
 			}
 		} else {
