@@ -698,7 +698,6 @@ public class ResItem : ListItem
 				m_data
 			}
 		};
-		object param2 = popupParams;
-		MenuMgr.instance.PushMenu("BoostResource", param2, "trans_pop");
+		MenuMgr.instance.PushMenu("BoostResource", popupParams, "trans_pop");
 	}
 }
