@@ -233,7 +233,7 @@ public class BoostResource : PopMenu
 		}
 		Hashtable obj = null;
 		UnityScript.Lang.Array rows = new UnityScript.Lang.Array();
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)itemIds); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(itemIds); i++)
 		{
 			Hash item = new Hash();
 			item.Add("ID", itemIds[i]);
