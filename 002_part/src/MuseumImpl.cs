@@ -34,9 +34,9 @@ public class MuseumImpl : Museum
 		for (int count = objectKeys.length; i < count; i++)
 		{
 			int itemId = Global.INT32(objectKeys[i]);
-			HashObject hashObject = result["reward"];
-			object o = objectKeys[i];
-			int amount = Global.INT32(hashObject[(o is string) ? (string)o : (string)RuntimeServices.Coerce(o, typeof(string))].Value);
+			HashObject rewards = result["reward"];
+			object rewardKey = objectKeys[i];
+			int amount = Global.INT32(rewards[(rewardKey is string) ? (string)rewardKey : (string)RuntimeServices.Coerce(rewardKey, typeof(string))].Value);
 			if (!GearGDSCS.IsGear(itemId))
 			{
 				MyItems.instance().AddItem(itemId, amount);
@@ -46,8 +46,8 @@ public class MuseumImpl : Museum
 		// that parse valid are added.
 		if (!RuntimeServices.EqualityOperator(result["rewardGear"], null))
 		{
-			Array array = (Array)(object[])Global.GetObjectValues(result["rewardGear"]);
-			foreach (object item in array)
+			Array rewardGears = (Array)(object[])Global.GetObjectValues(result["rewardGear"]);
+			foreach (object item in rewardGears)
 			{
 				Arm arm = new Arm();
 				((IParser)arm).Parse((item is HashObject) ? (HashObject)item : (HashObject)RuntimeServices.Coerce(item, typeof(HashObject)));
@@ -94,16 +94,16 @@ public class MuseumImpl : Museum
 	{
 		get
 		{
-			Array array = new Array();
+			Array seriesEvents = new Array();
 			foreach (object item in eventsByOrder)
 			{
 				EventEntity eventEntity = (item is EventEntity) ? (EventEntity)item : (EventEntity)RuntimeServices.Coerce(item, typeof(EventEntity));
 				if (eventEntity.isSeries)
 				{
-					array.Push(eventEntity);
+					seriesEvents.Push(eventEntity);
 				}
 			}
-			return array;
+			return seriesEvents;
 		}
 	}
 
@@ -270,20 +270,20 @@ public class MuseumImpl : Museum
 		if ((object)result["reward"] != null)
 		{
 			AddLocalItem(result);
-			HashObject hashObject = result["consumeGear"];
+			HashObject consumedGears = result["consumeGear"];
 			if ((object)eventEntity != null)
 			{
 				// When "consumeGear" is present, gear pieces are removed by the gear ids listed
 				// under the piece id. Every other piece, including gear when that table is absent,
 				// costs needNum times batch. For example, 3 per batch at batch 4 subtracts 12.
-				foreach (object piece2 in eventEntity.pieces)
+				foreach (object piece in eventEntity.pieces)
 				{
-					EventEntity.EventPiece eventPiece = (piece2 is EventEntity.EventPiece) ? (EventEntity.EventPiece)piece2 : (EventEntity.EventPiece)RuntimeServices.Coerce(piece2, typeof(EventEntity.EventPiece));
-					if (eventPiece.isGear && !RuntimeServices.EqualityOperator(hashObject, null))
+					EventEntity.EventPiece eventPiece = (piece is EventEntity.EventPiece) ? (EventEntity.EventPiece)piece : (EventEntity.EventPiece)RuntimeServices.Coerce(piece, typeof(EventEntity.EventPiece));
+					if (eventPiece.isGear && !RuntimeServices.EqualityOperator(consumedGears, null))
 					{
-						if (!RuntimeServices.EqualityOperator(hashObject[eventPiece.id.ToString()], null))
+						if (!RuntimeServices.EqualityOperator(consumedGears[eventPiece.id.ToString()], null))
 						{
-							Array gearPlayerIds = (Array)(object[])Global.GetObjectValues(hashObject[eventPiece.id.ToString()]);
+							Array gearPlayerIds = (Array)(object[])Global.GetObjectValues(consumedGears[eventPiece.id.ToString()]);
 							ConsumeGears(gearPlayerIds);
 						}
 					}
@@ -341,10 +341,10 @@ public class MuseumImpl : Museum
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				HashObject hashObject = result["data"]["events"];
-				Array array = (Array)(object[])Global.GetObjectValues(hashObject);
+				HashObject eventsData = result["data"]["events"];
+				Array eventValues = (Array)(object[])Global.GetObjectValues(eventsData);
 				eventsByOrder = new Array();
-				if (array.length == 0)
+				if (eventValues.length == 0)
 				{
 					// An empty server note falls back to the localized default.
 					noEventDes = (result["data"]["note"].Value as string);
@@ -357,9 +357,9 @@ public class MuseumImpl : Museum
 				{
 					HashObject eventData = null;
 					EventEntity eventEntity = null;
-					for (int i = 0; i < array.length; i++)
+					for (int i = 0; i < eventValues.length; i++)
 					{
-						eventData = ((!(hashObject[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)hashObject[Global.ap + i.ToString()]));
+						eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)eventsData[Global.ap + i.ToString()]));
 						eventEntity = new EventEntity();
 						if (!eventEntity.initEvent(eventData))
 						{
@@ -386,17 +386,17 @@ public class MuseumImpl : Museum
 		{
 			if (RuntimeServices.ToBool(result["ok"].Value))
 			{
-				int num = 0;
+				int index = 0;
 				HashObject categoryOrder = result["data"]["categoryOrder"];
 				if (RuntimeServices.EqualityOperator(categoryOrder, null))
 				{
 					UnityEngine.Debug.LogWarning("Category Order Data Not Found!");
 					categoryOrder = new HashObject();
-					num = 0;
-					while (num < 10)
+					index = 0;
+					while (index < 10)
 					{
-						categoryOrder["c" + num] = new HashObject(String.Empty + num);
-						num++;
+						categoryOrder["c" + index] = new HashObject(String.Empty + index);
+						index++;
 					}
 				}
 				HashObject categoryIcons = result["data"]["categoryIcon"];
@@ -437,10 +437,10 @@ public class MuseumImpl : Museum
 				}
 				foreach (DictionaryEntry item in categoriesByPosition)
 				{
-					ArtifactCategory artifactCategory2 = item.Value as ArtifactCategory;
-					if ((object)artifactCategory2 != null)
+					ArtifactCategory positionCategory = item.Value as ArtifactCategory;
+					if ((object)positionCategory != null)
 					{
-						artifactCategory2.Sort();
+						positionCategory.Sort();
 					}
 				}
 				// artifactArray is rebuilt only when a callback is given.
@@ -449,14 +449,14 @@ public class MuseumImpl : Museum
 					artifactArray = new Array();
 					// Walks positions 0 to the highest seen and skips gaps. For example, positions
 					// 0, 2 and 5 give three entries.
-					num = 0;
-					while (num <= maxPosition)
+					index = 0;
+					while (index <= maxPosition)
 					{
-						if (categoriesByPosition.ContainsKey(Global.ap + num))
+						if (categoriesByPosition.ContainsKey(Global.ap + index))
 						{
-							artifactArray.Push(categoriesByPosition[Global.ap + num]);
+							artifactArray.Push(categoriesByPosition[Global.ap + index]);
 						}
-						num++;
+						index++;
 					}
 					callback.Call(new object[] { artifactArray });
 				}

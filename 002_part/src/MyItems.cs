@@ -1728,8 +1728,8 @@ public class MyItems
 		
 		// Each value is one gear entry. Entries that are not HashObjects or do not parse are
 		// skipped, and the valid ones are flagged new. The return value is always false.
-		Array array = (object[])fortress.Global.GetObjectValues(armsSeed);
-		if (array.length == 0)
+		Array armEntries = (object[])fortress.Global.GetObjectValues(armsSeed);
+		if (armEntries.length == 0)
 			return false;
 		
 		HashObject armIt = null;
@@ -1737,9 +1737,9 @@ public class MyItems
 		GearManager gm = GearManager.Instance();
 		Weaponry wp = gm.GearWeaponry;
 		
-		for (int i = 0; i < array.length; ++i)
+		for (int i = 0; i < armEntries.length; ++i)
 		{
-			armIt = array[i] as HashObject;
+			armIt = armEntries[i] as HashObject;
 			if (null == armIt)
 			{
 				continue;
@@ -2132,16 +2132,16 @@ public class MyItems
 			return 0;
 
 		int itemIdCategory = GetItemCategory(itemId);
-		Array array = GetListReference(itemIdCategory);
+		Array categoryItems = GetListReference(itemIdCategory);
 		seed["items"]["i"+itemId].Value = itemCount;
 
-		for(int i = 0; i < array.length; i++)
+		for(int i = 0; i < categoryItems.length; i++)
 		{
-			if((array[i] as InventoryInfo).id == itemId)
+			if((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				(array[i] as InventoryInfo).quant = itemCount;
+				(categoryItems[i] as InventoryInfo).quant = itemCount;
 				if (itemCount == 0)
-					array.RemoveAt(i);
+					categoryItems.RemoveAt(i);
 				break;
 			}
 		}
@@ -2159,16 +2159,16 @@ public class MyItems
 			itemCount = 0;
 
 		int itemIdCategory = GetItemCategory(itemId);
-		Array array = GetListReference(itemIdCategory);
+		Array categoryItems = GetListReference(itemIdCategory);
 		seed["items"]["i"+itemId].Value = itemCount;
 		
-		for(int i = 0; i < array.length; i++)
+		for(int i = 0; i < categoryItems.length; i++)
 		{
-			if((array[i] as InventoryInfo).id == itemId)
+			if((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				(array[i] as InventoryInfo).quant = itemCount;
+				(categoryItems[i] as InventoryInfo).quant = itemCount;
 				if (itemCount == 0)
-					array.RemoveAt(i);
+					categoryItems.RemoveAt(i);
 				break;
 			}
 		}
@@ -2183,16 +2183,16 @@ public class MyItems
 			newCount = 0;
 
 		int itemIdCategory = GetItemCategory(itemId);
-		Array array = GetListReference(itemIdCategory);
+		Array categoryItems = GetListReference(itemIdCategory);
 		seed["items"]["i"+itemId].Value = newCount;
 		
-		for(int i = 0; i < array.length; i++)
+		for(int i = 0; i < categoryItems.length; i++)
 		{
-			if((array[i] as InventoryInfo).id == itemId)
+			if((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				(array[i] as InventoryInfo).quant = newCount;
+				(categoryItems[i] as InventoryInfo).quant = newCount;
 				if (newCount == 0)
-					array.RemoveAt(i);
+					categoryItems.RemoveAt(i);
 				break;
 			}
 		}
@@ -2204,7 +2204,7 @@ public class MyItems
 	{
 		int itemCount = 0;
 		int itemIdCategory = GetItemCategory(itemId);
-		Array array = GetListReference(itemIdCategory);
+		Array categoryItems = GetListReference(itemIdCategory);
 
 		// Every gain stamps the order with the current unix time, which moves the item to the
 		// front of the chest sort.
@@ -2247,16 +2247,16 @@ public class MyItems
 				}
 			}
 
-			array.Push(info);
+			categoryItems.Push(info);
 			MenuMgr.instance.sendNotification("UpdateItem");
 			return;
 		}
-		for (int i = 0; i < array.length; i++)
+		for (int i = 0; i < categoryItems.length; i++)
 		{
-			if ((array[i] as InventoryInfo).id == itemId)
+			if ((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				(array[i] as InventoryInfo).quant = itemCount;
-				(array[i] as InventoryInfo).order = (int)GameMain.unixtime();
+				(categoryItems[i] as InventoryInfo).quant = itemCount;
+				(categoryItems[i] as InventoryInfo).order = (int)GameMain.unixtime();
 				MenuMgr.instance.sendNotification("UpdateItem");
 				break;
 			}
@@ -2267,7 +2267,7 @@ public class MyItems
 	{
 		int itemCount = 0;
 		int itemIdCategory = GetItemCategory(itemId);
-		Array array = GetListReference(itemIdCategory);
+		Array categoryItems = GetListReference(itemIdCategory);
 
 		if (null != seed["items_order"])
 			if (null != seed["items_order"]["i"+itemId])
@@ -2307,16 +2307,16 @@ public class MyItems
 				}
 			}
 			
-			array.Push(info);
+			categoryItems.Push(info);
 			MenuMgr.instance.sendNotification("UpdateItem");
 			return;
 		}
-		for (int i = 0; i < array.length; i++)
+		for (int i = 0; i < categoryItems.length; i++)
 		{
-			if ((array[i] as InventoryInfo).id == itemId)
+			if ((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				(array[i] as InventoryInfo).quant = itemCount;
-				(array[i] as InventoryInfo).order = (int)GameMain.unixtime();
+				(categoryItems[i] as InventoryInfo).quant = itemCount;
+				(categoryItems[i] as InventoryInfo).order = (int)GameMain.unixtime();
 				MenuMgr.instance.sendNotification("UpdateItem");
 				break;
 			}
@@ -2392,13 +2392,13 @@ public class MyItems
 
 	public virtual InventoryInfo GetInventoryInfo(int id, int category)
 	{
-		Array array = GetListReference(category);
-		if(null == array || array.Count == 0)
+		Array categoryItems = GetListReference(category);
+		if(null == categoryItems || categoryItems.Count == 0)
 			return null;
 		
-		for(int i = 0; i < array.Count; ++i)
+		for(int i = 0; i < categoryItems.Count; ++i)
 		{
-			InventoryInfo info = array[i] as InventoryInfo;
+			InventoryInfo info = categoryItems[i] as InventoryInfo;
 			if(info.id == id)
 			{
 				return info;
@@ -2442,12 +2442,12 @@ public class MyItems
 		}
 		
 		InventoryInfo info = null;
-		Array array = GetListReference(itemCategory);
-		for(int i = 0; i < array.length; i++)
+		Array categoryItems = GetListReference(itemCategory);
+		for(int i = 0; i < categoryItems.length; i++)
 		{
-			if((array[i] as InventoryInfo).id == itemId)
+			if((categoryItems[i] as InventoryInfo).id == itemId)
 			{
-				info = array[i] as InventoryInfo;
+				info = categoryItems[i] as InventoryInfo;
 				info.mayDropGear = mayDropGear;
 				break;
 			}
