@@ -188,8 +188,7 @@ public class MuseumImpl : Museum
 			buildingDecorationInfo.slotId = Building.instance().getPositionForType(RuntimeServices.UnboxInt32(towerType), curCityId);
 			buildingDecorationInfo.buildingType = RuntimeServices.UnboxInt32(towerType);
 			buildingDecorationInfo.Type = BuildingDecorationType.ROUNDTOWER;
-			BuildingDecorationInfo buildingDecorationInfo2 = buildingDecorationInfo;
-			BuildingDecMgr.getInstance().addDecration(buildingDecorationInfo2);
+			BuildingDecMgr.getInstance().addDecration(buildingDecorationInfo);
 		}
 		else
 		{
