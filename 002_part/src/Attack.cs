@@ -39,7 +39,7 @@ public class Attack
     public virtual bool checkOverMarch()
     {
         int city = GameMain.instance().getCurCityId();
-        Array array = March.instance().getMarchListByFilter(new Callback(delegate(object[] args)
+        Array marches = March.instance().getMarchListByFilter(new Callback(delegate(object[] args)
         {
             MarchVO march = args[0] as MarchVO;
             int status = march.marchStatus;
@@ -50,16 +50,16 @@ public class Attack
                 return true;
         }
         ));
-        int count = array.length;
+        int count = marches.length;
 
         // The march limit comes from the building whose type (a0) is 12, taking its level (a1) as
         // the cap. With no such building max stays -1 and no march is allowed.
-        Array temp = _Global.GetObjectKeys(seed["buildings"]["city"+city]);
+        Array buildingKeys = _Global.GetObjectKeys(seed["buildings"]["city"+city]);
         int max = -1;
-        for (int i = 0;  i < temp.length;   i++) {
-            HashObject t = seed["buildings"]["city"+city][temp[i] as string];
-            if(fortress.Global.INT32(t[fortress.Global.ap + 0]) == 12)
-                max = fortress.Global.INT32(t[fortress.Global.ap + 1]);
+        for (int i = 0;  i < buildingKeys.length;   i++) {
+            HashObject building = seed["buildings"]["city"+city][buildingKeys[i] as string];
+            if(fortress.Global.INT32(building[fortress.Global.ap + 0]) == 12)
+                max = fortress.Global.INT32(building[fortress.Global.ap + 1]);
         }
 
         return count < max;
@@ -79,11 +79,11 @@ public class Attack
             {
                 // Defenders are grouped in two levels, and every troop found in any group becomes
                 // one row.
-                object[] array = fortress.Global.GetObjectValues(result["defenders"]);
+                object[] defenderGroups = fortress.Global.GetObjectValues(result["defenders"]);
                 object[] troops = null;
-                foreach(object i in array)
+                foreach(object defenderGroup in defenderGroups)
                 {
-                    troops = fortress.Global.GetObjectValues(i);
+                    troops = fortress.Global.GetObjectValues(defenderGroup);
                     foreach(object troopValue in troops)
                     {
                         HashObject troop = (HashObject)Boo.Lang.Runtime.RuntimeServices.Coerce(troopValue, typeof(HashObject));
@@ -123,11 +123,11 @@ public class Attack
     public virtual void wildernessAbandon(int tileid, int xcoor, int ycoor, Boo.Lang.ICallable seccessFunc)
     {
         int city = GameMain.instance().getCurCityId();
-        Array array = new Array();
-        array.Add(tileid);
-        array.Add(xcoor);
-        array.Add(ycoor);
-        array.Add(city);
+        Array abandonParams = new Array();
+        abandonParams.Add(tileid);
+        abandonParams.Add(xcoor);
+        abandonParams.Add(ycoor);
+        abandonParams.Add(city);
         Boo.Lang.ICallable innerOK = new Callback(delegate(object[] args)
         {
             HashObject rslt = (HashObject)args[0];
@@ -195,7 +195,7 @@ public class Attack
             return null;
         }
         );
-        UnityNet.reqWildernessAbandon(array, innerOK, null);
+        UnityNet.reqWildernessAbandon(abandonParams, innerOK, null);
     }
 
     /// <summary>

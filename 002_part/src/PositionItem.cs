@@ -41,7 +41,7 @@ public class PositionItem : ListItem
 
     public override void SetRowData(object data)
     {
-        int num;
+        int salary;
         Hashtable table = data as Hashtable;
         this.icon.useTile = true;
         this.icon.tile.spt = TextureMgr.instance().GeneralSpt();
@@ -61,17 +61,17 @@ public class PositionItem : ListItem
         // unassign.
         this.btnSelect.txt = ((table["incumbent"] == null) || (_Global.GetString(table["incumbent"]) == string.Empty)) ? Data.getArString("Common.Assign") : Data.getArString("Common.Unassign");
         int pkid = _Global.INT32(table["kid"]);
-        num = 0;
+        salary = 0;
         // A filled post shows that general's salary; an empty one shows the general salary rate.
         if (pkid > 0)
         {
-            num = fortress.General.instance().getLeadersalary(pkid);
-            this.salaryDes.txt = Data.getArString("Generals.salary") + ": " + num + " " + Data.getArString("Generals.Ghr");
+            salary = fortress.General.instance().getLeadersalary(pkid);
+            this.salaryDes.txt = Data.getArString("Generals.salary") + ": " + salary + " " + Data.getArString("Generals.Ghr");
         }
         else
         {
-            num = fortress.General.instance().getLeaderSalaryRate();
-            this.salaryDes.txt = num + " " + Data.getArString("Generals.generalSalaryRateDes");
+            salary = fortress.General.instance().getLeaderSalaryRate();
+            this.salaryDes.txt = salary + " " + Data.getArString("Generals.generalSalaryRateDes");
         }
         this.btnSelect.OnClick = new Action<object>(delegate(object param)
         {
