@@ -821,29 +821,29 @@ public class PVEManager : fortress.pve.PVEManager
     public virtual HashObject CreateAllianceBossDataForPVELevel(long id, int mapID, int boss_type, int level, long alive_time, long hp, int x, int y, int round, int campaignType, BossInfo bossInfo)
     {
 
-        Hashtable obj = new Hashtable();
-        obj.Add("id", id);
-        obj.Add("mapID", mapID);
-        obj.Add("bossID", boss_type);
-        obj.Add("kicon", bossInfo.icon);
-        obj.Add("headInMap", bossInfo.headIcon);
-        obj.Add("npc_might", bossInfo.damage);//破坏值
-        obj.Add("icon", "PVE_Barriers6");
-        obj.Add("type", "allianceboss");
-        obj.Add("klv", level);
-        obj.Add("unit", bossInfo.unitID);
-        obj.Add("unitNum", bossInfo.unitNum);
-        obj.Add("narrative", null);
-        obj.Add("bestRewards", bossInfo.goodRewards);
-        obj.Add("badRewards", bossInfo.badRewards);
-        obj.Add("lastTime", alive_time);
-        obj.Add("bossName", bossInfo.name);
-        obj.Add("hp", hp);
-        obj.Add("x", x);
-        obj.Add("y", y);
-        obj.Add("round", round);
-        obj.Add("campaignType", campaignType);
-        return new HashObject(obj);
+        Hashtable bossData = new Hashtable();
+        bossData.Add("id", id);
+        bossData.Add("mapID", mapID);
+        bossData.Add("bossID", boss_type);
+        bossData.Add("kicon", bossInfo.icon);
+        bossData.Add("headInMap", bossInfo.headIcon);
+        bossData.Add("npc_might", bossInfo.damage);//破坏值
+        bossData.Add("icon", "PVE_Barriers6");
+        bossData.Add("type", "allianceboss");
+        bossData.Add("klv", level);
+        bossData.Add("unit", bossInfo.unitID);
+        bossData.Add("unitNum", bossInfo.unitNum);
+        bossData.Add("narrative", null);
+        bossData.Add("bestRewards", bossInfo.goodRewards);
+        bossData.Add("badRewards", bossInfo.badRewards);
+        bossData.Add("lastTime", alive_time);
+        bossData.Add("bossName", bossInfo.name);
+        bossData.Add("hp", hp);
+        bossData.Add("x", x);
+        bossData.Add("y", y);
+        bossData.Add("round", round);
+        bossData.Add("campaignType", campaignType);
+        return new HashObject(bossData);
     }
 
     public virtual long GetAllianceBossCoolDownTime(int campaignType)
@@ -924,17 +924,17 @@ public class PVEManager : fortress.pve.PVEManager
     public virtual HashObject getCurAllianceBoss(long mapID)
     {
         int i = 0;
-        HashObject o = new HashObject();
+        HashObject matchedBoss = new HashObject();
         for (i = 0; i < g_AllianceBossList.length; i++)
         {
-            HashObject obj = g_AllianceBossList[i] as HashObject;
-            if (fortress.Global.INT64(obj["mapId"]) == mapID)
+            HashObject boss = g_AllianceBossList[i] as HashObject;
+            if (fortress.Global.INT64(boss["mapId"]) == mapID)
             {
-                o = obj;
+                matchedBoss = boss;
                 break;
             }
         }
-        return o;
+        return matchedBoss;
     }
     public virtual UnityScript.Lang.Array getActiveAllianceBoss(long mapID, int campaignType)
     {
@@ -942,12 +942,12 @@ public class PVEManager : fortress.pve.PVEManager
         HashObject curBoss = null;
         for (i = 0; i < g_AllianceBossList.length; i++)
         {
-            HashObject obj = g_AllianceBossList[i] as HashObject;
+            HashObject boss = g_AllianceBossList[i] as HashObject;
             // The matching active boss is marked selected and moved to the front. Died and fled
             // bosses are then appended after the active ones.
-            if (fortress.Global.INT64(obj["mapId"]) == mapID && fortress.Global.INT32(obj["type"].Value) == campaignType)
+            if (fortress.Global.INT64(boss["mapId"]) == mapID && fortress.Global.INT32(boss["type"].Value) == campaignType)
             {
-                curBoss = obj;
+                curBoss = boss;
                 curBoss["selected"].Value = 1;
                 g_AllianceBossList.RemoveAt(i);
                 break;
@@ -967,12 +967,12 @@ public class PVEManager : fortress.pve.PVEManager
         // the reply carries it.
         g_coolTime_normal = fortress.Global.INT64(data["activeAtkTime"]);
         g_rewardCount = fortress.Global.INT32(data["rewardCount"]);
-        Action<HashObject, int> process = (obj, campaignType) =>
+        Action<HashObject, int> process = (bosses, campaignType) =>
         {
-            UnityScript.Lang.Array _mapIds = _Global.GetObjectKeys(obj);
+            UnityScript.Lang.Array _mapIds = _Global.GetObjectKeys(bosses);
             for (int i = 0; i < _mapIds.length; i++)
             {
-                HashObject curBoss = obj[_mapIds[i] as string];
+                HashObject curBoss = bosses[_mapIds[i] as string];
                 // A status of 0 means the boss died. Otherwise an alive_time of zero or less means
                 // it fled. Only the remaining bosses are active, and each active boss is placed on
                 // its map.
