@@ -771,8 +771,8 @@ public class PVEManager : fortress.pve.PVEManager
             HashObject timeperiodInfo = data["timeperiod"];
             Debug.Log("timeperiod is not null");
             periodChapterInfo = new PeriodChapterInfo();
-            periodChapterInfo.Id = fortress.Global.INT32((System.Object)timeperiodInfo["id"].Value);
-            periodChapterInfo.endTime = fortress.Global.INT32((System.Object)timeperiodInfo["endTime"].Value);
+            periodChapterInfo.Id = fortress.Global.INT32(timeperiodInfo["id"].Value);
+            periodChapterInfo.endTime = fortress.Global.INT32(timeperiodInfo["endTime"].Value);
             periodChapterInfo.titleId = System.Convert.ToInt32(timeperiodInfo["titleStringId"].Value);
             periodChapterInfo.descId = System.Convert.ToInt32(timeperiodInfo["descStringId"].Value);
 
@@ -812,7 +812,7 @@ public class PVEManager : fortress.pve.PVEManager
 
         for (int j = 0; j < chapterIDs.Length; j++)
         {
-            int id = fortress.Global.INT32((System.Object)chapterIDs[j]);
+            int id = fortress.Global.INT32(chapterIDs[j]);
             updateChapter(id, j,campaignType);
         }
         // SetNeedSync is what turns this flag back on.
