@@ -1011,7 +1011,7 @@ public class PVEManager : fortress.pve.PVEManager
             // one reward entry arrived, from the normal or the elite data.
             if (g_allianceRewards.length > 0) g_allianceRewards.Clear();
             bRewards = false;
-            HashObject o = result as HashObject;
+            HashObject reply = result as HashObject;
 
             Action<HashObject> refillAllianceReward = delegate(HashObject rewards)
             {
@@ -1026,9 +1026,9 @@ public class PVEManager : fortress.pve.PVEManager
                 Debug.Log("..+CheckAllianceReward.n: " + bRewards);
             };
 
-            refillAllianceReward(o["data"] as HashObject);
-            if (o["elitedata"] != null)
-                refillAllianceReward(o["elitedata"] as HashObject);
+            refillAllianceReward(reply["data"] as HashObject);
+            if (reply["elitedata"] != null)
+                refillAllianceReward(reply["elitedata"] as HashObject);
 
             callbak.Call(new object[0]);
         });
@@ -1040,7 +1040,7 @@ public class PVEManager : fortress.pve.PVEManager
         {
             //获取服务端奖励,重置本地奖励数组
             if (g_allianceRewards.length > 0) g_allianceRewards.Clear();
-            HashObject o = result as HashObject;
+            HashObject reply = result as HashObject;
 
             Action<HashObject> addRewards = delegate(HashObject rewards)
             {
@@ -1058,11 +1058,11 @@ public class PVEManager : fortress.pve.PVEManager
                 }
             };
 
-            addRewards(o["data"] as HashObject);
+            addRewards(reply["data"] as HashObject);
 
-            if (o["elitedata"] != null)
+            if (reply["elitedata"] != null)
             {
-                addRewards(o["elitedata"] as HashObject);
+                addRewards(reply["elitedata"] as HashObject);
             }
 
             callback.Call(new object[0]);
