@@ -251,9 +251,9 @@ public class Barracks{
 
     public virtual int trainTime(int unitId, int quant)
     {
-        int tmp = 0;
+        int trainSeconds = 0;
         if (quant == 0)
-            tmp = 0;
+            trainSeconds = 0;
         else
         {
             int cityId = GameMain.instance().getCurCityId();
@@ -268,7 +268,7 @@ public class Barracks{
             // With no command center training is 0, and the time is forced to 1 to avoid dividing
             // by zero below.
             if (training == 0)
-                tmp = 1;
+                trainSeconds = 1;
             else
             {
                 //babrack as main building + sub building level
@@ -292,10 +292,10 @@ public class Barracks{
                 // The alliance buff divides the result once more and the cast truncates, so a buff
                 // of 0.25 turns 200 into 160.
                 actual = (int)(actual / (1 + AllianceExtInfo.BuffEffect("t1")));
-                tmp = actual;
+                trainSeconds = actual;
             }
         }
-        return tmp;
+        return trainSeconds;
     }
 
     public virtual void trainTimeCalc(int quant, int unitid)
@@ -320,8 +320,8 @@ public class Barracks{
         UnityScript.Lang.Array avails = new UnityScript.Lang.Array();
         // Starts at int.MaxValue, so a unit with no nonzero requirement reports that value.
         long max = int.MaxValue;
-        HashObject val2 = GDS_Troop.instance().GetTrainCostData("u", unitid);
-        if (val2 == null)
+        HashObject trainCost = GDS_Troop.instance().GetTrainCostData("u", unitid);
+        if (trainCost == null)
         {
             return 0;
         }
@@ -330,22 +330,22 @@ public class Barracks{
         // population and index 7 against its own seed count; index 6 is never checked.
         for (int index = 0; index <= 4; index++)
         {
-            needs.Add(val2[Global.RESOURCE_PREFIX + index].Value);
+            needs.Add(trainCost[Global.RESOURCE_PREFIX + index].Value);
             avails.Add(instance.getCountForTypeInSeed(index, cityId));
         }
-        needs.Add(val2[Global.RESOURCE_PREFIX + 5].Value);
+        needs.Add(trainCost[Global.RESOURCE_PREFIX + 5].Value);
         avails.Add(instance.populationIdle(cityId));
 
-        needs.Add(val2[Global.RESOURCE_PREFIX + 7].Value);
+        needs.Add(trainCost[Global.RESOURCE_PREFIX + 7].Value);
         avails.Add(instance.getCountForTypeInSeed(7, cityId));
         HashObject trainNeedTroops = null;
         int trainNeedTroopID = 0;
         int trainNeedTroopNum = 0;
         int curOwned = 0;
         UnityScript.Lang.Array infoArray = GDS_Troop.instance().GetTrainNeedTroops("u", unitid);
-        for (int index2 = 0; index2 < infoArray.length; index2++)
+        for (int troopIndex = 0; troopIndex < infoArray.length; troopIndex++)
         {
-            trainNeedTroops = infoArray[index2] as HashObject;
+            trainNeedTroops = infoArray[troopIndex] as HashObject;
             if (trainNeedTroops != null)
             {
                 trainNeedTroopID = Global.INT32(trainNeedTroops["troopId"]);
@@ -355,20 +355,20 @@ public class Barracks{
                 avails.Add(curOwned);
             }
         }
-        for (int index3 = 0; index3 < needs.length; index3++)
+        for (int needIndex = 0; needIndex < needs.length; needIndex++)
         {
-            if (Global.INT32(needs[index3]) != 0)
+            if (Global.INT32(needs[needIndex]) != 0)
             {
                 // Any requirement with nothing available makes the whole count 0 without checking
                 // the rest.
-                if (Global.INT64(avails[index3]) <= 0)
+                if (Global.INT64(avails[needIndex]) <= 0)
                 {
                     return 0;
                 }
                 // The affordable count is the smallest avail / need over every nonzero
                 // requirement; e.g. 1000 food at 50 each and 30 idle population at 1 each gives
                 // min(20, 30) = 20.
-                max = (long)Mathf.Min((float)max, Mathf.Floor(1f * Global.INT64(avails[index3]) / Global.INT64(needs[index3])));
+                max = (long)Mathf.Min((float)max, Mathf.Floor(1f * Global.INT64(avails[needIndex]) / Global.INT64(needs[needIndex])));
             }
         }
         tmp = Mathf.Floor((float)max);
@@ -508,9 +508,9 @@ public class Barracks{
         HashObject trainNeedTroops = null;
         int trainNeedTroopID;
         int trainNeedTroopNum;
-        for (int index2 = 0; index2 < infoArray.length; index2++)
+        for (int troopIndex = 0; troopIndex < infoArray.length; troopIndex++)
         {
-            trainNeedTroops = infoArray[index2] as HashObject;
+            trainNeedTroops = infoArray[troopIndex] as HashObject;
             if (trainNeedTroops != null)
             {
                 trainNeedTroopID = Global.INT32(trainNeedTroops["troopId"]);
@@ -534,9 +534,9 @@ public class Barracks{
         // No refund is made when the rate has a zero denominator or is above 1.
         if (0 == rate_denominator || rate_numerator > rate_denominator)
             return;
-        for (int index2 = 0; index2 < infoArray.length; index2++)
+        for (int troopIndex = 0; troopIndex < infoArray.length; troopIndex++)
         {
-            trainNeedTroops = infoArray[index2] as HashObject;
+            trainNeedTroops = infoArray[troopIndex] as HashObject;
             if (trainNeedTroops != null)
             {
                 trainNeedTroopID = Global.INT32(trainNeedTroops["troopId"]);
@@ -708,15 +708,15 @@ public class Barracks{
 
 		public virtual UnityScript.Lang.Array emptySlots (int cityId)
 		{
-			UnityScript.Lang.Array tmp = new UnityScript.Lang.Array();
-			UnityScript.Lang.Array tmp2 = slots(cityId);
-			for (int i = 0; i < tmp2.length; i++)
+			UnityScript.Lang.Array emptySlotList = new UnityScript.Lang.Array();
+			UnityScript.Lang.Array allSlots = slots(cityId);
+			for (int i = 0; i < allSlots.length; i++)
 			{
 				// A slot counts as empty once its eta is not after the current time, including
 				// never-used slots with eta 0.
-				if (Global.INT32((tmp2[i] as HashObject)["eta"]) <= GameMain.unixtime()) tmp.Add(tmp2[i]);
+				if (Global.INT32((allSlots[i] as HashObject)["eta"]) <= GameMain.unixtime()) emptySlotList.Add(allSlots[i]);
 			}
-			return tmp;
+			return emptySlotList;
 		}
 
 		public virtual UnityScript.Lang.Array GetTraiQueue ()
