@@ -314,7 +314,6 @@ public class Barracks{
 
     public virtual float trainMax(int unitid)
     {
-        float tmp;
         Resource instance = Resource.instance();
         UnityScript.Lang.Array needs = new UnityScript.Lang.Array();
         UnityScript.Lang.Array avails = new UnityScript.Lang.Array();
@@ -371,8 +370,7 @@ public class Barracks{
                 max = (long)Mathf.Min((float)max, Mathf.Floor(1f * Global.INT64(avails[needIndex]) / Global.INT64(needs[needIndex])));
             }
         }
-        tmp = Mathf.Floor((float)max);
-        return tmp;
+        return Mathf.Floor((float)max);
     }
 
     public virtual void trainUnit(int unitTypeId, int quantity, int itemId, Boo.Lang.ICallable okCallback)
