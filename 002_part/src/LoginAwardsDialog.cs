@@ -84,12 +84,12 @@ public class LoginAwardsDialog : Menu
 		none.normal.textColor = Color.blue;
 		for (int i = 0; i < this.linksURL.length; i++)
 		{
-			object obj = this.linksURL[i];
-			if (!(obj is string))
+			object link = this.linksURL[i];
+			if (!(link is string))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(string));
+				link = RuntimeServices.Coerce(link, typeof(string));
 			}
-			string url = (string)obj;
+			string url = (string)link;
 			int width = this.msg.GetWidth(url);
 			float linkY = 0f;
 			if (i < this.linksURL.length)
@@ -125,26 +125,26 @@ public class LoginAwardsDialog : Menu
 			this.listKey = new List<string>();
 			// Each top-level key names a group, and its value maps item ids to quantities. Keys
 			// and value arrays are added in matching order, so the same index reaches both.
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator((param as HashObject).Table);
-			while (enumerator2.MoveNext())
+			IEnumerator groupEnumerator = UnityRuntimeServices.GetEnumerator((param as HashObject).Table);
+			while (groupEnumerator.MoveNext())
 			{
-				object current = enumerator2.Current;
-				DictionaryEntry dictionaryEntry = (DictionaryEntry)current;
-				this.listKey.Add(dictionaryEntry.Key.ToString());
-				UnityRuntimeServices.Update(enumerator2, current);
-				HashObject hashObject = dictionaryEntry.Value as HashObject;
-				UnityRuntimeServices.Update(enumerator2, current);
+				object currentGroup = groupEnumerator.Current;
+				DictionaryEntry groupEntry = (DictionaryEntry)currentGroup;
+				this.listKey.Add(groupEntry.Key.ToString());
+				UnityRuntimeServices.Update(groupEnumerator, currentGroup);
+				HashObject itemQuantities = groupEntry.Value as HashObject;
+				UnityRuntimeServices.Update(groupEnumerator, currentGroup);
 				Array items = new Array();
-				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(hashObject.Table);
-				while (enumerator3.MoveNext())
+				IEnumerator itemEnumerator = UnityRuntimeServices.GetEnumerator(itemQuantities.Table);
+				while (itemEnumerator.MoveNext())
 				{
-					object current2 = enumerator3.Current;
-					DictionaryEntry dictionaryEntry2 = (DictionaryEntry)current2;
+					object currentItem = itemEnumerator.Current;
+					DictionaryEntry itemEntry = (DictionaryEntry)currentItem;
 					InventoryInfo inventoryInfo = new InventoryInfo();
-					inventoryInfo.id = Global.INT32(dictionaryEntry2.Key);
-					UnityRuntimeServices.Update(enumerator3, current2);
-					inventoryInfo.quant = Global.INT32(dictionaryEntry2.Value);
-					UnityRuntimeServices.Update(enumerator3, current2);
+					inventoryInfo.id = Global.INT32(itemEntry.Key);
+					UnityRuntimeServices.Update(itemEnumerator, currentItem);
+					inventoryInfo.quant = Global.INT32(itemEntry.Value);
+					UnityRuntimeServices.Update(itemEnumerator, currentItem);
 					items.Push(inventoryInfo);
 				}
 				this.listValue.Add(items);
