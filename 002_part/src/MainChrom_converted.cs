@@ -1940,38 +1940,38 @@ public partial class MainChrom : Menu
     /// </summary>
     public virtual void openAlliance(object param)
     {
-        var buildingId = 0;
-        var buildingPosition = 0;
-        var param2 = 0;
+        var cityId = 0;
+        var embassyCount = 0;
+        var paramValue = 0;
 
         HashObject seed = GameMain.instance().getSeed();
-        // The city list comes from the seed each time. An empty list leaves buildingPosition at 0
+        // The city list comes from the seed each time. An empty list leaves embassyCount at 0
         // and shows the build-an-embassy error.
         UnityScript.Lang.Array cities = (UnityScript.Lang.Array)fortress.Global.GetObjectValues(seed["cities"]);
 
         if (Boo.Lang.Runtime.RuntimeServices.ToBool(param))
-            param2 = Fortress.Global.INT32(param);
+            paramValue = Fortress.Global.INT32(param);
         for (var index = 0; index < cities.length; index++)
         {
-            buildingId = Fortress.Global.INT32((cities[index] as HashObject)[fortress.Global.ap + 0]);
-            buildingPosition = Building.instance().getCountForType(8, buildingId);
+            cityId = Fortress.Global.INT32((cities[index] as HashObject)[fortress.Global.ap + 0]);
+            embassyCount = Building.instance().getCountForType(8, cityId);
 
-            if (buildingPosition > 0)
+            if (embassyCount > 0)
             {
                 break;
             }
         }
 
-        if (0 == buildingPosition)
+        if (0 == embassyCount)
         {
             var eD = ErrorMgr.instance().m_errorDialog;
 
             ErrorMgr.instance().PushError("", Fortress.Data.getArString("Alliance.BuildAnEmbassy"));
         }
-        else if (_Global.IsValueInArray(new int[] { 100, 101 }, param2))
-            MenuMgr.getInstance().PushMenu("AllianceMenu", param2);
+        else if (_Global.IsValueInArray(new int[] { 100, 101 }, paramValue))
+            MenuMgr.getInstance().PushMenu("AllianceMenu", paramValue);
         else
-            MenuMgr.getInstance().PushMenu("AllianceMenu", buildingPosition);
+            MenuMgr.getInstance().PushMenu("AllianceMenu", embassyCount);
     }
 
     //UI_RESIZING2
