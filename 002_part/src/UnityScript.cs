@@ -755,8 +755,8 @@ public class SeriesEventListItem : EventListItem {
         this.itemPic.SetId(data.itemId);
         this.itemDes.txt = fortress.Data.getArString((RuntimeServices.op_Addition(RuntimeServices.op_Addition("itemDesc.", "i"), data.itemId) as string));
         this.itemName.txt = fortress.Data.getArString((RuntimeServices.op_Addition(RuntimeServices.op_Addition("itemName.", "i"), data.itemId) as string));
-        Vector2 tempV2 = this.itemName.mystyle.CalcSize(new GUIContent(this.itemName.txt));
-        this.itemName.rect.width = tempV2.x;
+        Vector2 nameSize = this.itemName.mystyle.CalcSize(new GUIContent(this.itemName.txt));
+        this.itemName.rect.width = nameSize.x;
         this.itemRewardNum.rect.x = this.itemName.rect.x + this.itemName.rect.width + 10;
         this.itemRewardNum.txt = RuntimeServices.op_Addition("x", data.itemNum);
         this.UpdateStatusIcon();
@@ -815,10 +815,10 @@ public class SeriesEventListItem : EventListItem {
             // Phases are 1-based while series is 0-based, so the previous phase sits at index
             // seriesPhase - 2. Example: for phase 3 the lock count comes from series[1], which is
             // phase 2.
-            EventEntity temp = series[(data.seriesPhase - 2)] as EventEntity;
+            EventEntity previousPhase = series[(data.seriesPhase - 2)] as EventEntity;
             // Shows how many more exchanges of the previous phase are needed to open this one.
             // Example: unlock requirement 5 with 3 already changed gives 2.
-            int lockNum = temp.seriesUnlockReq - temp.changedQuantity;
+            int lockNum = previousPhase.seriesUnlockReq - previousPhase.changedQuantity;
             this.warning.txt = string.Format(fortress.Data.getArString("Museum.Lock"), lockNum);
         }
         else {
@@ -866,23 +866,23 @@ public class SeriesEventListItem : EventListItem {
         // is met. The final phase never counts, so lastUnlock can reach at most eventCount.
         this.lastUnlock = 1;
         this.subList = new UnityScript.Lang.Array();
-        EventEntity temp;
+        EventEntity phaseEvent;
         SeriesSubListItem sub;
         foreach (object entry in this.series) {
             object element = entry;
             if (!((element is EventEntity))) {
                 element = RuntimeServices.Coerce(element, typeof(EventEntity));
             }
-            temp = ((EventEntity)(element));
+            phaseEvent = ((EventEntity)(element));
             // This counts met phases anywhere in the series, not only a run from the start, so the
             // result depends on the order the entries come in.
-            if ((temp.changedQuantity >= temp.seriesUnlockReq && temp.seriesPhase != this.eventCount)) {
+            if ((phaseEvent.changedQuantity >= phaseEvent.seriesUnlockReq && phaseEvent.seriesPhase != this.eventCount)) {
                 this.lastUnlock += 1;
             }
             sub = ((SeriesSubListItem)(UnityEngine.Object.Instantiate(this.cloneListItem)));
             sub.eventCount = this.eventCount;
             sub.rootItem = this;
-            sub.SetData(temp);
+            sub.SetData(phaseEvent);
             componentSeries.addUIObject(sub);
             subList.Push(sub);
         }
