@@ -275,22 +275,22 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 
     private void requestAlliancesGlory(int page)
     {
-        Array o = new Array();
-        o.Add(searchStr);
-        o.Add(page);
+        Array requestParams = new Array();
+        requestParams.Add(searchStr);
+        requestParams.Add(page);
         // Remembered so the requested glory page stays known while the reply is awaited.
         gloryPageNo = page;
-        UnityNet.reqAllianceGlory(o, requestAlliancesGloryOK, null);
+        UnityNet.reqAllianceGlory(requestParams, requestAlliancesGloryOK, null);
     }
 
     private void requestAlliancesGloryOK(HashObject result)
     {
-        Array array = (Array)Global.GetObjectValues(result["leaderboard"]);
+        Array leaderboard = (Array)Global.GetObjectValues(result["leaderboard"]);
         Array alliances = new Array();
-        for (int i = 0; i < array.length; i++)
+        for (int i = 0; i < leaderboard.length; i++)
         {
             AllianceVO allianceVO = new AllianceVO();
-            allianceVO.mergeDataFromOthers(array[i]);
+            allianceVO.mergeDataFromOthers(leaderboard[i]);
             allianceVO.gloryValueFlag = true;
             alliances.push(allianceVO);
         }

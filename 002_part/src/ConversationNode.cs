@@ -19,20 +19,20 @@ public class ConversationNode : BaseVO
 		base.mergeDataFrom(src);
 		AvatarImage = getString("icon");
 		NPCName = getString("t");
-		Hashtable hashtable = (Runtime.RuntimeServices.EqualityOperator(param, null) ? null : (param as Hashtable));
+		Hashtable nodeParams = (Runtime.RuntimeServices.EqualityOperator(param, null) ? null : (param as Hashtable));
 		switch (type)
 		{
 		case StoryNodeType.pveLevel:
 		{
-			long levelId = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT64(hashtable["Id"]));
-			int levelOrder = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
+			long levelId = (Runtime.RuntimeServices.EqualityOperator(nodeParams, null) ? 0 : fortress.Global.INT64(nodeParams["Id"]));
+			int levelOrder = (Runtime.RuntimeServices.EqualityOperator(nodeParams, null) ? 0 : fortress.Global.INT32(nodeParams["order"]));
 			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.l_", levelId), "_info_"), levelOrder);
 			break;
 		}
 		case StoryNodeType.pveChapter:
 		{
-			int chapterId = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["Id"]));
-			int chapterOrder = (Runtime.RuntimeServices.EqualityOperator(hashtable, null) ? 0 : fortress.Global.INT32(hashtable["order"]));
+			int chapterId = (Runtime.RuntimeServices.EqualityOperator(nodeParams, null) ? 0 : fortress.Global.INT32(nodeParams["Id"]));
+			int chapterOrder = (Runtime.RuntimeServices.EqualityOperator(nodeParams, null) ? 0 : fortress.Global.INT32(nodeParams["order"]));
 			Conversation = Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition(Runtime.RuntimeServices.op_Addition("pve_narr.c_", chapterId), "_info_"), chapterOrder);
 			break;
 		}

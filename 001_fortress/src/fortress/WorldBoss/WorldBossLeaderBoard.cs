@@ -79,7 +79,7 @@ namespace fortress.WorldBoss
 		/// Fills the board with generated rows: rank i+1 and a score that falls by one per rank,
 		/// starting at 1000001.
 		/// </summary>
-		private void SetSimulateDatas (int num)
+		private void SetSimulateDatas (int rankCount)
 		{
 			isCrossWorld = true;
 			CreateTitle (isCrossWorld, "738");
@@ -88,9 +88,9 @@ namespace fortress.WorldBoss
 			if (itemOrigin == null) {
 				return;
 			}
-			maxItemCountTotal = num;
+			maxItemCountTotal = rankCount;
 			allRankDatas = new List<RankInfoData> ();
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < rankCount; i++) {
 				RankInfoData rankData = new RankInfoData ();
 				rankData.rank = i + 1;
 				rankData.score = (uint)(1000001 - i);
