@@ -1197,8 +1197,8 @@ public class Quests
                         if (seed["leaders"]["city" + currentcityid] != null)
                         {
                             // Passes if any of the four leader slots has a knight id above 0.
-                            UnityScript.Lang.Array nums2 = (UnityScript.Lang.Array)(System.Array)new long[] {local_parseInt(seed["leaders"]["city" + currentcityid]["combatKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["intelligenceKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["politicsKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["resourcefulnessKnightId"].Value)};
-                            if (_Global.MaxValue(nums2) > 0)
+                            UnityScript.Lang.Array leaderKnightIds = (UnityScript.Lang.Array)(System.Array)new long[] {local_parseInt(seed["leaders"]["city" + currentcityid]["combatKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["intelligenceKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["politicsKnightId"].Value), local_parseInt(seed["leaders"]["city" + currentcityid]["resourcefulnessKnightId"].Value)};
+                            if (_Global.MaxValue(leaderKnightIds) > 0)
                             {
                                 passed = true;
                             }
