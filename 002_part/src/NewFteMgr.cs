@@ -117,7 +117,6 @@ public class NewFteMgr {
 	// Get UIObject member from member name like Square.C.HeadString
 	public static UIObject GetMenuMemberObject(
 		string hierarchyMemberName) {
-		UIObject ret = null;
 		// The path splits on dots, so "Square.C.HeadString" becomes Square, C and HeadString.
 		var path = hierarchyMemberName.Split(".".ToCharArray());
 
@@ -144,14 +143,12 @@ public class NewFteMgr {
 		}
 
 		// A path that ends on something other than a UIObject yields null, not an exception.
-		ret = to as UIObject;
-		return ret;
+		return to as UIObject;
 	}
 
 	// get popup member from it's path
 	public static UIObject GetTilePopupObject(
 		string hierarchyMemberName) {
-		UIObject ret = null;
 
 		var path = hierarchyMemberName.Split(".".ToCharArray());
 
@@ -175,8 +172,7 @@ public class NewFteMgr {
 			to = GetClassMemberObject(to, path[i]);
 		}
 
-		ret = to as UIObject;
-		return ret;
+		return to as UIObject;
 	}
 
 	// return the eigher the Hierarchy Object or the array item
