@@ -69,13 +69,13 @@ public class GeneralImpl : General
     {
 		Array itemDatas = this.GetGeneralItemDatas();
 
-		Knight k = GearManager.Instance().GearKnights.GetKnight(knightId);
-		int cityOrder = GameMain.instance().getCityOrderWithCityId(k.CityID);
+		Knight knight = GearManager.Instance().GearKnights.GetKnight(knightId);
+		int cityOrder = GameMain.instance().getCityOrderWithCityId(knight.CityID);
 		int raceId = ((Data)Datas.instance()).getRaceId();
 		foreach(GeneralItemInfo info in itemDatas)
 		{
 			// All four must match: race, city order, hero name id and item id.
-			if(info.knightRace == raceId && info.cityOrder == cityOrder && info.knightName== Global.INT32(k.Name) && info.itemId == itemId)
+			if(info.knightRace == raceId && info.cityOrder == cityOrder && info.knightName== Global.INT32(knight.Name) && info.itemId == itemId)
 				return true;
 		}
        return false;
@@ -93,13 +93,13 @@ public class GeneralImpl : General
 				continue;
 			foreach(KeyValuePair<int,Knight> pair in allHeros)
 			{
-				Knight k = pair.Value;
-				if(k.IsLocked())
+				Knight knight = pair.Value;
+				if(knight.IsLocked())
 					continue;
-				cityOrder = GameMain.instance().getCityOrderWithCityId(k.CityID);
+				cityOrder = GameMain.instance().getCityOrderWithCityId(knight.CityID);
 				// Returns the first unlocked hero that matches; 0 means none.
-				if(info.cityOrder == cityOrder && info.knightName == Global.INT32(k.Name))
-					return k.KnightID;
+				if(info.cityOrder == cityOrder && info.knightName == Global.INT32(knight.Name))
+					return knight.KnightID;
 			}
 		}
        return 0;
