@@ -358,7 +358,7 @@ public class MuseumImpl : Museum
 					EventEntity eventEntity = null;
 					for (int i = 0; i < eventValues.length; i++)
 					{
-						eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)eventsData[Global.ap + i.ToString()]));
+						eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? null : ((HashObject)eventsData[Global.ap + i.ToString()]));
 						eventEntity = new EventEntity();
 						if (!eventEntity.initEvent(eventData))
 						{
@@ -406,7 +406,7 @@ public class MuseumImpl : Museum
 				int maxPosition = 0;
 				for (int i = 0; i < eventsData.Table.Count; i++)
 				{
-					eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? ((HashObject)null) : ((HashObject)eventsData[Global.ap + i.ToString()]));
+					eventData = ((!(eventsData[Global.ap + i.ToString()] is HashObject)) ? null : ((HashObject)eventsData[Global.ap + i.ToString()]));
 					int category = Global.INT32(eventData["category"]);
 					string categoryKey = "c" + category;
 					if (!RuntimeServices.EqualityOperator(categoryOrder[categoryKey], null))
@@ -419,7 +419,7 @@ public class MuseumImpl : Museum
 						// The first category seen at a position fixes its number and icon, and
 						// later categories at that position join it. The icon defaults to a single
 						// space.
-						artifactCategory = ((!(categoriesByPosition[Global.ap + position.ToString()] is ArtifactCategory)) ? ((ArtifactCategory)null) : ((ArtifactCategory)categoriesByPosition[Global.ap + position.ToString()]));
+						artifactCategory = ((!(categoriesByPosition[Global.ap + position.ToString()] is ArtifactCategory)) ? null : ((ArtifactCategory)categoriesByPosition[Global.ap + position.ToString()]));
 						if (RuntimeServices.EqualityOperator(artifactCategory, null))
 						{
 							artifactCategory = new ArtifactCategory();
