@@ -331,17 +331,17 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
         else
         {
             l_index.txt = result["self"]["rank"].Value + string.Empty;
-            object value = result["self"]["gloryIcon"].Value;
-            if (!(value is string))
+            object gloryIcon = result["self"]["gloryIcon"].Value;
+            if (!(gloryIcon is string))
             {
-                value = RuntimeServices.Coerce(value, typeof(string));
+                gloryIcon = RuntimeServices.Coerce(gloryIcon, typeof(string));
             }
 
-            string text = (string)value;
-            if (TextureMgr.instance().IsTileExist(text))
+            string iconName = (string)gloryIcon;
+            if (TextureMgr.instance().IsTileExist(iconName))
             {
-                l_icon.TileName = text;
-                l_icon.tile.spt = TextureMgr.instance().FetchSpriteByImageName(text);
+                l_icon.TileName = iconName;
+                l_icon.tile.spt = TextureMgr.instance().FetchSpriteByImageName(iconName);
                 l_icon.useTile = true;
             }
             else

@@ -74,7 +74,7 @@ public class Quests
     /// </summary>
     public virtual void createDisplayInfor()
     {
-        string str = null;
+        string categoryName = null;
         Quests.QuestItem quest = null;
         
         int key = default(int);
@@ -95,7 +95,7 @@ public class Quests
             this.recommendedQuest = ((Quests.QuestItem)(this.unlockedQuests[this.unlockedRecommandQuestId]));
         }
         
-        UnityScript.Lang.Array arr = null;
+        UnityScript.Lang.Array categoryQuests = null;
         System.Collections.DictionaryEntry entry;
         
         System.Collections.IEnumerator questIterator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.unlockedQuests);
@@ -111,19 +111,19 @@ public class Quests
             {
                 quest = (entry.Value as Quests.QuestItem);
                 UnityScript.Lang.UnityRuntimeServices.Update(questIterator, entry);
-                str = fortress.Data.getArString("questCategory.q" + key);
+                categoryName = fortress.Data.getArString("questCategory.q" + key);
                 // Quests with no category string are left out of the display groups.
-                if (str != null)
+                if (categoryName != null)
                 {
-                    if (this.displayQuests.ContainsKey(str))
+                    if (this.displayQuests.ContainsKey(categoryName))
                     {
-                        (this.displayQuests[str] as UnityScript.Lang.Array).Push(quest);
+                        (this.displayQuests[categoryName] as UnityScript.Lang.Array).Push(quest);
                     }
                     else
                     {
-                        arr = new UnityScript.Lang.Array();
-                        arr.Push(quest);
-                        this.displayQuests[str] = arr;
+                        categoryQuests = new UnityScript.Lang.Array();
+                        categoryQuests.Push(quest);
+                        this.displayQuests[categoryName] = categoryQuests;
                     }
                 }
             }
