@@ -139,12 +139,12 @@ public class Attack
                     for (int j = 0;  j < marchs.length;   j++) {
                         // Outer keys are city keys; the part after the first 'c' is used as the
                         // city id, so a key without a 'c' throws here.
-                        string s = (keys[i] as string).Split('c')[1];
+                        string cityId = (keys[i] as string).Split('c')[1];
                         // Inner entries are read by index "0", "1", … rather than by the keys just
                         // collected, so this assumes the list is stored with consecutive numeric
                         // keys.
-                        string c = AsString(rslt["returningMarches"][AsString(keys[i])][""+j].Value);
-                        HashObject march = seed["outgoing_marches"]["c"+s]["m"+c];
+                        string marchId = AsString(rslt["returningMarches"][AsString(keys[i])][""+j].Value);
+                        HashObject march = seed["outgoing_marches"]["c"+cityId]["m"+marchId];
                         if(march != null)
                         {
                             // Round-trip length is taken as the absolute gap between return and
@@ -153,14 +153,14 @@ public class Attack
                             // fields become march 1700, destination 2000, return 2300.
                             long time = (long)Mathf.Abs((float)(fortress.Global.INT64(march["returnUnixTime"]) - fortress.Global.INT64(march["destinationUnixTime"])));
                             long now = GameMain.unixtime();
-                            seed["outgoing_marches"]["c"+s]["m"+c]["destinationUnixTime"].Value = now;
-                            seed["outgoing_marches"]["c"+s]["m"+c]["marchUnixTime"].Value = now - time;
-                            seed["outgoing_marches"]["c"+s]["m"+c]["returnUnixTime"].Value = now + time;
-                            seed["outgoing_marches"]["c"+s]["m"+c]["marchStatus"].Value = 8;
+                            seed["outgoing_marches"]["c"+cityId]["m"+marchId]["destinationUnixTime"].Value = now;
+                            seed["outgoing_marches"]["c"+cityId]["m"+marchId]["marchUnixTime"].Value = now - time;
+                            seed["outgoing_marches"]["c"+cityId]["m"+marchId]["returnUnixTime"].Value = now + time;
+                            seed["outgoing_marches"]["c"+cityId]["m"+marchId]["marchStatus"].Value = 8;
                         }
                         // Runs even when the local seed has no such march, so every listed march
                         // is synced from the server result.
-                        March.instance().syncSeedMarch(fortress.Global.INT32(s), fortress.Global.INT32(c));
+                        March.instance().syncSeedMarch(fortress.Global.INT32(cityId), fortress.Global.INT32(marchId));
                     }
                 }
             }
@@ -210,13 +210,13 @@ public class Attack
         for (int i = 0;  i < keys.length;   i++) {
             Array marches = _Global.GetObjectKeys(seed["outgoing_marches"][AsString(keys[i])]);
             for (int j = 0;  j < marches.length;   j++) {
-                HashObject temp = seed["outgoing_marches"][AsString(keys[i])][AsString(marches[j])];
-                if(fortress.Global.INT32(temp["toXCoord"]) == fortress.Global.INT32(xcoord) && fortress.Global.INT32(temp["toYCoord"]) == fortress.Global.INT32(ycoord) && fortress.Global.INT32(temp["marchStatus"]) == 2)
+                HashObject march = seed["outgoing_marches"][AsString(keys[i])][AsString(marches[j])];
+                if(fortress.Global.INT32(march["toXCoord"]) == fortress.Global.INT32(xcoord) && fortress.Global.INT32(march["toYCoord"]) == fortress.Global.INT32(ycoord) && fortress.Global.INT32(march["marchStatus"]) == 2)
                 {
-                    troops += fortress.Global.INT32(temp["unit1Count"]);
-                    resources[0] += fortress.Global.INT32(temp["gold"]);
+                    troops += fortress.Global.INT32(march["unit1Count"]);
+                    resources[0] += fortress.Global.INT32(march["gold"]);
                     for (int k = 1;  k < 5;   k++) {
-                        resources[k] += fortress.Global.INT32(temp["resource"+k]);
+                        resources[k] += fortress.Global.INT32(march["resource"+k]);
                     }
                 }
             }

@@ -778,22 +778,22 @@ public class Barracks{
 			HashObject hObj = null;
 			int i;
 			int j;
-			UnityScript.Lang.Array t = queuedSlots (cityId);
-			for ( i = 0; i < t.length; i ++)
+			UnityScript.Lang.Array queued = queuedSlots (cityId);
+			for ( i = 0; i < queued.length; i ++)
 			{
-				for ( j = i + 1; j < t.length; j ++)
+				for ( j = i + 1; j < queued.length; j ++)
 				{
 					// Simple exchange sort by ascending eta; lists here are as small as the queue
 					// capacity.
-					if (Global.parseTime((t[j]as HashObject)["eta"]) < Global.parseTime((t[i]as HashObject)["eta"]) )
+					if (Global.parseTime((queued[j]as HashObject)["eta"]) < Global.parseTime((queued[i]as HashObject)["eta"]) )
 					{//exchange 
-						hObj	=				t[i]as HashObject;
-						t[i]	=				t[j];						
-						t[j]	=			hObj;						
+						hObj	=				queued[i]as HashObject;
+						queued[i]	=				queued[j];						
+						queued[j]	=			hObj;						
 					}
 				}
 			}
-			return t;
+			return queued;
 		}
 		
 		public virtual object current (int cityId)
