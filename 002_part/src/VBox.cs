@@ -28,12 +28,12 @@ public class VBox : ComposedUIObj
         {
             dp = value as UnityScript.Lang.Array;
             clearUIObject();
-            foreach (System.Object n in (value as UnityScript.Lang.Array))
+            foreach (System.Object rowData in (value as UnityScript.Lang.Array))
             {
                 ListItem item = (ListItem)Object.Instantiate(itemClass);
                 item.Init();
                 this.addUIObject(item);
-                item.SetRowData(n);
+                item.SetRowData(rowData);
                 // Set only when the row is created, so changing itemDelegate later leaves existing
                 // rows unchanged.
                 item.handlerDelegate = itemDelegate;

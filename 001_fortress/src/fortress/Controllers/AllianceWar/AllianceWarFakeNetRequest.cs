@@ -176,11 +176,11 @@ namespace fortress.Controllers.AllianceWar
         {
             // Timestamps are passed in a HashObject, the shape OnReqStartSiege expects for a
             // reply.
-            HashObject hash = new HashObject();
-            hash["startTime"].Value = GameMainCS.unixtime() + 10;
-            hash["endTime"].Value = GameMainCS.unixtime() + 20;
+            HashObject reply = new HashObject();
+            reply["startTime"].Value = GameMainCS.unixtime() + 10;
+            reply["endTime"].Value = GameMainCS.unixtime() + 20;
 
-            SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqStartSiege(hash,siegeToCityName);
+            SingletonMonoBehaviour<AllianceWarController>.Instance.OnReqStartSiege(reply,siegeToCityName);
         }
 
         /// <summary>
