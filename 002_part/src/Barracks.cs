@@ -700,8 +700,7 @@ public class Barracks{
 		public virtual UnityScript.Lang.Array slots (int cityId)
 		{
 			HashObject slot= GameMain.instance().getSeed()["training_queue"]["c" + cityId];
-			object[] objValues = Global.GetObjectValues(slot);
-			return objValues;
+			return Global.GetObjectValues(slot);
 		}
 
 		public virtual UnityScript.Lang.Array emptySlots (int cityId)

@@ -210,8 +210,7 @@ public class NewFteMgr {
 			return item;
 		} else // Handle reference to member which is not array item
 		{
-			var re = UtilityTools.GetClassMemberObject(parent, name);
-			return re;
+			return UtilityTools.GetClassMemberObject(parent, name);
 		}
 	}
 }
