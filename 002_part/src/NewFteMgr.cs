@@ -190,9 +190,9 @@ public class NewFteMgr {
 
 			if (parent is object[]) {
 				// An index outside the array throws here. It is not turned into null.
-				item = (parent as object[]).GetValue(index) as object;
+				item = (parent as object[]).GetValue(index);
 			} else if (parent is Array) {
-				item = (parent as Array)[index] as object;
+				item = (parent as Array)[index];
 			}
 			else if (parent as ScrollView) {
 				(parent as ScrollView).scrollAble = false;
