@@ -1835,11 +1835,11 @@ public class MyItems
 			if ((bool)result["ok"] == true) {
 				this.subtractItem(itemId);
 				
-				Array sd = _Global.GetObjectKeys(seed["cities"]);
+				Array cityKeys = _Global.GetObjectKeys(seed["cities"]);
 
-				for (int i = 0; i < sd.length; ++i)
+				for (int i = 0; i < cityKeys.length; ++i)
 				{
-					string cityKey = sd[i] as string;
+					string cityKey = cityKeys[i] as string;
 					// The city record stores the city id at ap+0, x and y at ap+2 and ap+3, and
 					// the province at ap+4. The match compares the record's id with the current
 					// city id.
@@ -1884,11 +1884,11 @@ public class MyItems
 		Action<HashObject> onOK = delegate(HashObject result) {
 			if ((bool)result["ok"] == true) {
 				this.subtractItem(itemId);
-				Array sd = _Global.GetObjectKeys(seed["cities"]);
+				Array cityKeys = _Global.GetObjectKeys(seed["cities"]);
 				
-				for(int i = 0; i < sd.length; ++i)
+				for(int i = 0; i < cityKeys.length; ++i)
 				{
-					string cityKey = sd[i] as string;
+					string cityKey = cityKeys[i] as string;
 					if (fortress.Global.INT32(seed["cities"][cityKey][fortress.Global.ap + 0]) == city)
 					{
 						seed["cities"][cityKey][fortress.Global.ap + 2].Value = result["x"].Value;
@@ -1970,9 +1970,9 @@ public class MyItems
 			{
 				this.subtractItem(itemId);
 				
-				Array sd = _Global.GetObjectKeys(seed["cities"]);
-				for ( int i = 0;i<sd.length;i++){
-					string cityKey = sd[i] as string;
+				Array cityKeys = _Global.GetObjectKeys(seed["cities"]);
+				for ( int i = 0;i<cityKeys.length;i++){
+					string cityKey = cityKeys[i] as string;
 					if (fortress.Global.INT32(seed["cities"][cityKey][fortress.Global.ap + 0]) == city){
 						seed["cities"][cityKey][fortress.Global.ap + 1].Value = name;
 						City mcCity = CityQueue.instance().GetCity(city);

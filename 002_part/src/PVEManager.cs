@@ -1144,15 +1144,15 @@ public class PVEManager : fortress.pve.PVEManager
 
     public virtual PVEChapter getPreChapter(int cid, int campaignType)
     {
-        var ch = GetPveChapter(cid, campaignType);
-        var cp = ch.prevChapterID;
+        var chapter = GetPveChapter(cid, campaignType);
+        var prevChapterId = chapter.prevChapterID;
         Hashtable pveChapters = GetPveChaptersByType(campaignType);
-        if (!pveChapters.Contains(cp))
+        if (!pveChapters.Contains(prevChapterId))
         {
             return null;
         }
 
-        return GetPveChapter(cp, campaignType);
+        return GetPveChapter(prevChapterId, campaignType);
     }
     public virtual PVEMap GetMapByID(long mapID, int campaignType)
     {
@@ -1305,19 +1305,19 @@ public class PVEManager : fortress.pve.PVEManager
     }
     public virtual void activeNextChapter(int chapterID, int campaignType)
     {
-        var fm = instance().GetPveChapter(chapterID, campaignType);
-        if (fm == null) return;
-        var func = instance().GetPveChapter(fm.nextChapterID, campaignType);
-        if (func == null) return;
-        var step = fm.nextChapterID;
+        var chapter = instance().GetPveChapter(chapterID, campaignType);
+        if (chapter == null) return;
+        var nextChapter = instance().GetPveChapter(chapter.nextChapterID, campaignType);
+        if (nextChapter == null) return;
+        var nextChapterId = chapter.nextChapterID;
 
         // Moving on unlocks the next chapter and makes it current. Nothing happens when either
         // this chapter or its successor is missing.
-        CurChapter = func;
+        CurChapter = nextChapter;
         CurChapter.Locked = false;
         CurChapter.setInitState();
 
-        curChapterId = step;
+        curChapterId = nextChapterId;
 
         Menu menu = MenuMgr.instance.getMenu("Mission");
         if (menu != null)
