@@ -343,9 +343,9 @@ public class PVEManager : fortress.pve.PVEManager
         {
             for (int i = 0; i < _names.length; ++i)
             {
-                int id = fortress.Global.INT32(keys[j]);
-                int idg = fortress.Global.INT32(data["chapters"][_names[i] as string]["attributes"]["group"]);
-                if (id == idg)
+                int groupId = fortress.Global.INT32(keys[j]);
+                int chapterGroup = fortress.Global.INT32(data["chapters"][_names[i] as string]["attributes"]["group"]);
+                if (groupId == chapterGroup)
                 {
                     PVEChapter chapter = new PVEChapter(data["chapters"][_names[i] as string], campaignType);
                     chapterIds[sortid] = chapter.Id;
