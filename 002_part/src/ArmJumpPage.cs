@@ -100,13 +100,13 @@ public class ArmJumpPage : Menu
 	private void InitSkill()
 	{
 		int i = 0;
-		ArmSkillButton[] array = skills;
-		int count = array.Length;
+		ArmSkillButton[] skillButtons = skills;
+		int count = skillButtons.Length;
 		while (i < count)
 		{
-			array[i].Init();
-			array[i].UseNewUI = true;
-			array[i].IsShowSkill = true;
+			skillButtons[i].Init();
+			skillButtons[i].UseNewUI = true;
+			skillButtons[i].IsShowSkill = true;
 			i++;
 		}
 	}
@@ -119,7 +119,7 @@ public class ArmJumpPage : Menu
 
 	private void FailFunc(UnityScript.Lang.Array resultDatas)
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array formatArgs = new UnityScript.Lang.Array();
 		foreach (object item in resultDatas)
 		{
 			object current = item;
@@ -134,15 +134,15 @@ public class ArmJumpPage : Menu
 				int buildingType = fortress.Global.INT32(systemCfgCondition.key);
 				int requiredLevel = fortress.Global.INT32(systemCfgCondition.val);
 				string ar = fortress.Data.getArString("buildingName.b" + buildingType);
-				array.Push(requiredLevel);
-				array.Push(ar);
+				formatArgs.Push(requiredLevel);
+				formatArgs.Push(ar);
 			}
 		}
 		// Expects at least two type-1 conditions. Each one adds a pair (required level, building
-		// name), so array[0..3] hold two pairs; with fewer matches the missing entries are empty.
-		while (array.length < 4)
-			array.Push(string.Empty);
-		string content = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), array[0], array[1], array[2], array[3]);
+		// name), so formatArgs[0..3] hold two pairs; with fewer matches the missing entries are empty.
+		while (formatArgs.length < 4)
+			formatArgs.Push(string.Empty);
+		string content = string.Format(fortress.Data.getArString("Gear.BlacksmithUnlockDesc"), formatArgs[0], formatArgs[1], formatArgs[2], formatArgs[3]);
 		GearSysHelpUtils.PopupDefaultDialog(string.Empty, content, false, true);
 	}
 
@@ -196,12 +196,12 @@ public class ArmJumpPage : Menu
 		// Unboxes without a check, so currentarm must be present and boxed as an int, even when
 		// armItem is supplied.
 		int armIndex = RuntimeServices.UnboxInt32(passData["currentarm"]);
-		object obj = passData["arms"];
-		if (!(obj is Arm[]))
+		object armsObject = passData["arms"];
+		if (!(armsObject is Arm[]))
 		{
-			obj = RuntimeServices.Coerce(obj, typeof(Arm[]));
+			armsObject = RuntimeServices.Coerce(armsObject, typeof(Arm[]));
 		}
-		Arm[] value = (Arm[])obj;
+		Arm[] arms = (Arm[])armsObject;
 		// A directly passed armItem takes priority. Otherwise the arms list and currentarm index
 		// update the shared GearData and select the current arm there.
 		Arm arm = passData["armItem"] as Arm;
@@ -211,9 +211,9 @@ public class ArmJumpPage : Menu
 		}
 		else
 		{
-			if (value != null)
+			if (arms != null)
 			{
-				GearData.Instance().Arms = value;
+				GearData.Instance().Arms = arms;
 			}
 			GearData.Instance().CurrentArmIndex = armIndex;
 			mArm = GearData.Instance().CurrentArm;
@@ -287,18 +287,18 @@ public class ArmJumpPage : Menu
 		Knight knight = GearManager.Instance().GearKnights.GetKnight(mArm.KnightID);
 		int cityOrder = GameMain.instance().getCurCityOrder();
 		// "0" is passed on as the knight name when the arm has no owner.
-		string text = "0";
+		string knightName = "0";
 		if (knight != null)
 		{
-			text = knight.Name;
+			knightName = knight.Name;
 		}
 		heroName.txt = string.Empty;
 		string heroGearInfo = GearGDS.instance().GetHeroGearInfo(mArm.GDSID);
 		armname.txt = GearManager.Instance().GetArmName(mArm).ToString();
-		attackText.txt = GearUiHelp.GetGearAttackValue(mArm, text, heroGearInfo);
-		lifeText.txt = GearUiHelp.GetGearLifeValue(mArm, text, heroGearInfo);
-		trooplimitText.txt = GearUiHelp.GetGearTroopValue(mArm, text, heroGearInfo);
-		string enhanceEquipmentHeroNameColor = fortress.GearManagerCommon.GetEnhanceEquipmentHeroNameColor(heroGearInfo, mArm.IsArmed, cityOrder, text);
+		attackText.txt = GearUiHelp.GetGearAttackValue(mArm, knightName, heroGearInfo);
+		lifeText.txt = GearUiHelp.GetGearLifeValue(mArm, knightName, heroGearInfo);
+		trooplimitText.txt = GearUiHelp.GetGearTroopValue(mArm, knightName, heroGearInfo);
+		string enhanceEquipmentHeroNameColor = fortress.GearManagerCommon.GetEnhanceEquipmentHeroNameColor(heroGearInfo, mArm.IsArmed, cityOrder, knightName);
 		if (!enhanceEquipmentHeroNameColor.Equals(string.Empty))
 		{
 			heroName.txt = enhanceEquipmentHeroNameColor;
@@ -409,19 +409,19 @@ public class ArmJumpPage : Menu
 				}
 				int skillValue = GearSkillGDS.instance().GetLevelData(armSkill.Value.ID, data.SkillLevel);
 				bool isPercent = GearManager.Instance().IsPercent(armSkill.Value.ID);
-				string text = string.Empty;
+				string propText = string.Empty;
 				if (isPercent)
 				{
 					// The stored value is in hundredths of a percent, so 1250 becomes 0.125 and
 					// prints as "12.50 %". InvariantCulture keeps the format the same on every
 					// device.
-					text = (skillValue / 10000f).ToString("P2", global::System.Globalization.CultureInfo.InvariantCulture);
+					propText = (skillValue / 10000f).ToString("P2", global::System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else
 				{
-					text = skillValue.ToString();
+					propText = skillValue.ToString();
 				}
-				incProps[propIndex].txt = text;
+				incProps[propIndex].txt = propText;
 				if (armSkill.Value.ID == Constant.Gear.NullSkillID)
 				{
 					incProps[propIndex].txt = string.Empty;
@@ -506,9 +506,9 @@ public class ArmJumpPage : Menu
 		{
 			Hashtable menuParams = new Hashtable();
 			int position = Building.instance().getPositionForType(15);
-			Building.BuildingInfo value = Building.instance().buildingInfo(position, 15);
+			Building.BuildingInfo blacksmithInfo = Building.instance().buildingInfo(position, 15);
 			menuParams.Add("index", 1);
-			menuParams.Add("info", value);
+			menuParams.Add("info", blacksmithInfo);
 			MenuMgr.instance.PushMenu("BlackSmithMenu", menuParams);
 		}
 	}
