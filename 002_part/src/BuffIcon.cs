@@ -245,14 +245,14 @@ public class BuffIcon : UIObject {
         label.tile.name         = PATH + "10";
     }
 
-    private string createAttackNum(int num){
+    private string createAttackNum(int attackCount){
         string attackString = null;
 
         // Counts are shown as two digits: 5 gives "05", 42 gives "42", and anything above 99 is
         // capped at "99".
-        if (num > MAX_ATTACK_NUMBER)            attackString = MAX_ATTACK_NUMBER + String.Empty;
-        else if(num < 10)       				attackString = "0" + num;
-        else 									attackString = num + String.Empty;
+        if (attackCount > MAX_ATTACK_NUMBER)            attackString = MAX_ATTACK_NUMBER + String.Empty;
+        else if(attackCount < 10)       				attackString = "0" + attackCount;
+        else 									attackString = attackCount + String.Empty;
 
         return attackString;
     }
