@@ -111,10 +111,10 @@ namespace  Assets.Script.Common {
 
         public static T RandomEnum<T>()
         {
-            var array = (T[])Enum.GetValues(typeof(T));
+            var values = (T[])Enum.GetValues(typeof(T));
             // Range with ints excludes the upper bound, so every declared value can be picked. An
             // enum with no members would throw here.
-            return array[UnityEngine.Random.Range(0, array.Length)];
+            return values[UnityEngine.Random.Range(0, values.Length)];
         }
 
         /// <summary>
@@ -210,18 +210,18 @@ namespace  Assets.Script.Common {
             {
                 // Division is done in float, and F1 rounds, so 999950 prints as "1000.0k" rather
                 // than moving up to "1.0m".
-                var a = num / 1000f;
-                toStr = string.Format("{0:F1}k", a);
+                var thousands = num / 1000f;
+                toStr = string.Format("{0:F1}k", thousands);
             }
             else if (num < 1000000000)
             {
-                var a = num / 1000000f;
-                toStr = string.Format("{0:F1}m", a);
+                var millions = num / 1000000f;
+                toStr = string.Format("{0:F1}m", millions);
             }
             else if (num < 1000000000000)
             {
-                var a = num / 1000000000f;
-                toStr = string.Format("{0:F1}b", a);
+                var billions = num / 1000000000f;
+                toStr = string.Format("{0:F1}b", billions);
             }
             else
                 toStr = "999b";
