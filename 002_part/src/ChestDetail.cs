@@ -214,7 +214,7 @@ public class ChestDetail : PopMenu
         var itemDatas = new UnityScript.Lang.Array ();
         InventoryInfo subItemData = null;
 
-        Dictionary<int, InventoryInfo> tmp = new Dictionary<int, InventoryInfo>();
+        Dictionary<int, InventoryInfo> entryById = new Dictionary<int, InventoryInfo>();
 
         if (null != subItems)
         {
@@ -222,23 +222,23 @@ public class ChestDetail : PopMenu
             // The key order of the hash is not relied on; entries are sorted by numeric id so the
             // list shows in a stable ascending order.
             ary.Sort((object a, object b) => {
-                var A = 0;
-                var B = 0;
+                var aId = 0;
+                var bId = 0;
                 if ((a as string).IndexOf("i") == 0)
                 {
-                    A = fortress.Global.INT32((a as string).Split(new char[] { 'i' })[1]);
+                    aId = fortress.Global.INT32((a as string).Split(new char[] { 'i' })[1]);
                 } else {
-                    A = fortress.Global.INT32(a);
+                    aId = fortress.Global.INT32(a);
                 }
                 if ((b as string).IndexOf("i") == 0)
                 {
-                    B = fortress.Global.INT32((b as string).Split(new char[] { 'i' })[1]);
+                    bId = fortress.Global.INT32((b as string).Split(new char[] { 'i' })[1]);
                 } else {
-                    B = fortress.Global.INT32(b);
+                    bId = fortress.Global.INT32(b);
                 }
                 // Keys may be plain numbers or carry an "i" prefix; both compare by their numeric
                 // part, so "i12" sorts after "9" and before "20".
-                return A - B;
+                return aId - bId;
             });
 
             for ( var i = 0; i < ary.length; i++)
@@ -263,39 +263,39 @@ public class ChestDetail : PopMenu
                     {
                         // A repeated id adds no second row; the first entry for that id stays in
                         // the list and only its quantity changes.
-                        if (tmp.ContainsKey(subItemData.id))
+                        if (entryById.ContainsKey(subItemData.id))
                         {
-                            tmp[subItemData.id].quant = tmp[subItemData.id].quant + 1;
+                            entryById[subItemData.id].quant = entryById[subItemData.id].quant + 1;
                         }
                         else
                         {
                             itemDatas.Unshift(subItemData);
-                            tmp.Add(subItemData.id, subItemData);
+                            entryById.Add(subItemData.id, subItemData);
                         }
                     }
                     else
                     {
-                        if (tmp.ContainsKey(subItemData.id))
+                        if (entryById.ContainsKey(subItemData.id))
                         {
-                            tmp[subItemData.id].quant = tmp[subItemData.id].quant + 1;
+                            entryById[subItemData.id].quant = entryById[subItemData.id].quant + 1;
                         }
                         else
                         {
                             itemDatas.Push(subItemData);
-                            tmp.Add(subItemData.id, subItemData);
+                            entryById.Add(subItemData.id, subItemData);
                         }
                     }
                 }
                 else
                 {
-                    if (tmp.ContainsKey(subItemData.id))
+                    if (entryById.ContainsKey(subItemData.id))
                     {
-                        tmp[subItemData.id].quant = tmp[subItemData.id].quant + 1;
+                        entryById[subItemData.id].quant = entryById[subItemData.id].quant + 1;
                     }
                     else
                     {
                         itemDatas.Push(subItemData);
-                        tmp.Add(subItemData.id, subItemData);
+                        entryById.Add(subItemData.id, subItemData);
                     }
                 }
             }
@@ -312,14 +312,14 @@ public class ChestDetail : PopMenu
         var itemDatas = new UnityScript.Lang.Array ();
         InventoryInfo gearData = null;
 
-        Dictionary<int, InventoryInfo> tmp = new Dictionary<int, InventoryInfo>();
+        Dictionary<int, InventoryInfo> entryById = new Dictionary<int, InventoryInfo>();
 
         if (null != dropGearItems)
         {
-            var array = ((UnityScript.Lang.Array)((object[])fortress.Global.GetObjectValues(dropGearItems)));
-            for (int i = 0; i < array.length; i++) 
+            var gearEntries = ((UnityScript.Lang.Array)((object[])fortress.Global.GetObjectValues(dropGearItems)));
+            for (int i = 0; i < gearEntries.length; i++) 
             {
-                var item = array[i] as HashObject;
+                var item = gearEntries[i] as HashObject;
                 gearData = new InventoryInfo ();
                 gearData.id = fortress.Global.INT32 (item ["gid"]);
                 gearData.quant = fortress.Global.INT32 (item ["cnt"]);
@@ -327,14 +327,14 @@ public class ChestDetail : PopMenu
                 gearData.useGearSpt = true;
 
                 // As with sub items, a repeated gear id keeps a single row.
-                if ( tmp.ContainsKey(gearData.id) )
+                if ( entryById.ContainsKey(gearData.id) )
                 {
-                    tmp [gearData.id].quant = tmp [gearData.id].quant + 1;
+                    entryById [gearData.id].quant = entryById [gearData.id].quant + 1;
                 }
                 else
                 {
                     itemDatas.Push (gearData);
-                    tmp.Add(gearData.id, gearData);
+                    entryById.Add(gearData.id, gearData);
                 }
             }
         }
