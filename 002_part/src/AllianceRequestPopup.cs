@@ -89,12 +89,12 @@ public class AllianceRequestPopup : PopMenu
 			lbl3,
 			lbl4
 		};
-		int num = 0;
-		while (num < Extensions.get_length(resourceItems))
+		int slot = 0;
+		while (slot < Extensions.get_length(resourceItems))
 		{
-			resourceItems[num].ResourceBarChangingFunc = new ADL(resourceBarChanging);
-			resourceItems[num].Init(num);
-			num++;
+			resourceItems[slot].ResourceBarChangingFunc = new ADL(resourceBarChanging);
+			resourceItems[slot].Init(slot);
+			slot++;
 		}
 		// Re-runs Init with explicit resource types, so pearl uses type 7 rather than its loop
 		// index 5.
@@ -155,11 +155,11 @@ public class AllianceRequestPopup : PopMenu
 	private void submit()
 	{
 		bool flag = true;
-		CityInfo i = this.selector.SelectedCity();
+		CityInfo city = this.selector.SelectedCity();
 		ICallable callable;
 		// Outside the city drawn with pearls (Type 99) the pearl field is hidden, so it is reset
 		// to 0 to keep a stale amount from being sent.
-		if (!RuntimeServices.EqualityOperator(i, null) && i.Type != 99)
+		if (!RuntimeServices.EqualityOperator(city, null) && city.Type != 99)
 		{
 			this.resourceItems[5].SetValue();
 		}
@@ -168,13 +168,13 @@ public class AllianceRequestPopup : PopMenu
 		// out, so the chat message carries the sent amounts.
 		callable = new ACK(delegate(ref HashObject result)
 		{
-			var a = result["ok"].Value;
-			if (RuntimeServices.ToBool(a))
+			var ok = result["ok"].Value;
+			if (RuntimeServices.ToBool(ok))
 			{
 				MenuMgr.instance.PopMenu(string.Empty);
 				MenuMgr.instance.PushMessage(Data.getArString("Common.actionSucess"));
 				AllianceRequest message = new AllianceRequest();
-				message.city = i;
+				message.city = city;
 				// Chat message type is the reverse of the tab index: resources tab (0) sends 1,
 				// reinforce sends 0.
 				if (this.RequestIndex == 0)
@@ -219,7 +219,7 @@ public class AllianceRequestPopup : PopMenu
 				// move.
 				res[7] = res[5];
 				res[5] = 0L;
-				UnityNet.AllianceResourceRequest(i.Id, res, callable);
+				UnityNet.AllianceResourceRequest(city.Id, res, callable);
 			}
 			else
 			{
@@ -228,7 +228,7 @@ public class AllianceRequestPopup : PopMenu
 		}
 		else
 		{
-			UnityNet.AllianceReinforceRequest(i.Id, callable);
+			UnityNet.AllianceReinforceRequest(city.Id, callable);
 		}
 	}
 	private void SelectType(int index)
