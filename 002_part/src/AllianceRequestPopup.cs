@@ -149,7 +149,7 @@ public class AllianceRequestPopup : PopMenu
 	private void resourceBarChanging(int val)
 	{
 		this.lblLight.SetVisible(true);
-		this.lblLight.rect.x = (float)this.lightPos[val];
+		this.lblLight.rect.x = this.lightPos[val];
 		this.timer = 2f;
 	}
 	private void submit()
