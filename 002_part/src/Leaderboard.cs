@@ -77,22 +77,22 @@ public static class Leaderboard
 	public static void ReqLeaderBoard(ICallable okCallback, int pageIndex, string keyword, string type, string date)
 	{
 		ActionType request_type = ActionType.Browse;
-		Array array = new Array();
+		Array requestArgs = new Array();
 		// Mode 2 is a keyword search, and mode 1 is used when the keyword is null or empty.
 		if (keyword != null && !(keyword == string.Empty))
 		{
-			array.Add(2);
+			requestArgs.Add(2);
 		}
 		else
 		{
-			array.Add(1);
+			requestArgs.Add(1);
 		}
 		// Arguments are positional: mode, page, keyword, type, date.
-		array.Add(pageIndex - 1);
-		array.Add(keyword);
-		array.Add(type);
-		array.Add(date);
-		UnityNet.reqLeaderboardInfo(array, new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
+		requestArgs.Add(pageIndex - 1);
+		requestArgs.Add(keyword);
+		requestArgs.Add(type);
+		requestArgs.Add(date);
+		UnityNet.reqLeaderboardInfo(requestArgs, new CompilerGenerated.HashObjectCallable(delegate(HashObject result)
 		{
 			// A reply without ok never calls okCallback.
 			if (RuntimeServices.ToBool(result["ok"].Value))
