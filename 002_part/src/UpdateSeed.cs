@@ -1059,13 +1059,13 @@ public class UpdateSeed
 		int		finished=0;
 		int		marchReturned=0;
 		int		marchCancel=0;
-		int		temp;
+		int		cityNumber;
 
 		for(int i=0; i<cityIds.length; i++)
 		{
 			// City keys are assumed to look like c123; the part after the first 'c' is the numeric
 			// id.
-			temp=Global.INT32( (cityIds[i]as string).Split('c')[1] );
+			cityNumber=Global.INT32( (cityIds[i]as string).Split('c')[1] );
 
 			UnityScript.Lang.Array marchIds=_Global.GetObjectKeys(updateMarch[(string)cityIds[i]]);
 
@@ -1178,8 +1178,8 @@ public class UpdateSeed
 						{
 							string  tileId=string.Empty;
 							tileId += seed["outgoing_marches"][(string)cityIds[i]]["m"+curMarchId]["toTileId"].Value;
-							if( seed["wilderness"]["city"+temp]["t"+tileId]==null ){
-								seed["wilderness"]["city"+temp]["t"+tileId]=
+							if( seed["wilderness"]["city"+cityNumber]["t"+tileId]==null ){
+								seed["wilderness"]["city"+cityNumber]["t"+tileId]=
 								new HashObject(new System.Collections.Hashtable(){	
 									{ "tileId" , tileId},
 									{ "xCoord" , seed["outgoing_marches"][(string)cityIds[i]]["m"+curMarchId]["toXCoord"].Value},
@@ -1542,8 +1542,8 @@ public class UpdateSeed
 					if(citiesObj[id][(string)leaderIds[j]] != null){
 						if(citiesObj[id][(string)leaderIds[j]] != null)
 						{
-							string tmp = Global.ToString(citiesObj[id][(string)leaderIds[j]]);
-							if(tmp != Global.ToString(leaders[id][(string)leaderIds[j]]))
+							string cityLeader = Global.ToString(citiesObj[id][(string)leaderIds[j]]);
+							if(cityLeader != Global.ToString(leaders[id][(string)leaderIds[j]]))
 							{
 								citiesObj[id][(string)leaderIds[j]].Value = Global.ToString(leaders[id][(string)leaderIds[j]]);
 								update  = true;
