@@ -215,12 +215,12 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     public virtual bool hasMenuByName(string _menuName)
     {
-        IMenu t = (IMenu)menuArray[_menuName];
-        IMenu tmp;
-        foreach (object _t in menuStack)
+        IMenu target = (IMenu)menuArray[_menuName];
+        IMenu stackMenu;
+        foreach (object entry in menuStack)
         {
-            tmp = (IMenu)_t;
-            if (tmp == t) return true;
+            stackMenu = (IMenu)entry;
+            if (stackMenu == target) return true;
         }
         return false;
     }
@@ -230,11 +230,11 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     bool fromPrefab(string menuClassName)
     {
-        System.Collections.DictionaryEntry t=new System.Collections.DictionaryEntry();
-        foreach (System.Collections.DictionaryEntry t2 in menuTestArray)
+        System.Collections.DictionaryEntry entry=new System.Collections.DictionaryEntry();
+        foreach (System.Collections.DictionaryEntry menuTestEntry in menuTestArray)
         {
-            t=t2;
-            if(object.Equals(menuClassName, t.Key))
+            entry=menuTestEntry;
+            if(object.Equals(menuClassName, entry.Key))
             {
                 return false;
             }
@@ -795,80 +795,80 @@ public class MenuMgr : MenuMgrCS
     /// </summary>
     public virtual void RegisterMenuOnPushPrev(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPushPrev"))
-            tmparray = menuActionDelegates["OnPushPrev"] as Array;
+            handlers = menuActionDelegates["OnPushPrev"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPushPrev"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPushPrev"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
 
     public virtual void RegisterMenuOnPush(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPush"))
-            tmparray = menuActionDelegates["OnPush"] as Array;
+            handlers = menuActionDelegates["OnPush"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPush"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPush"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
 
     public virtual void RegisterMenuOnPushOver(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPushOver"))
-            tmparray = menuActionDelegates["OnPushOver"] as Array;
+            handlers = menuActionDelegates["OnPushOver"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPushOver"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPushOver"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
     
     public virtual void RegisterMenuOnPopPrev(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPopPrev"))
-            tmparray = menuActionDelegates["OnPopPrev"] as Array;
+            handlers = menuActionDelegates["OnPopPrev"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPopPrev"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPopPrev"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
 
     public virtual void RegisterMenuOnPop(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPop"))
-            tmparray = menuActionDelegates["OnPop"] as Array;
+            handlers = menuActionDelegates["OnPop"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPop"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPop"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
     
     public virtual void RegisterMenuOnPopOver(ICallable del)
     {
-        Array tmparray = null;
+        Array handlers = null;
         if (menuActionDelegates.ContainsKey("OnPopOver"))
-            tmparray = menuActionDelegates["OnPopOver"] as Array;
+            handlers = menuActionDelegates["OnPopOver"] as Array;
         else
         {
-            tmparray = new Array();
-            menuActionDelegates["OnPopOver"] = tmparray;
+            handlers = new Array();
+            menuActionDelegates["OnPopOver"] = handlers;
         }
-        tmparray.Push(del);
+        handlers.Push(del);
     }
 
     /// <summary>
@@ -1020,11 +1020,11 @@ public class MenuMgr : MenuMgrCS
 
     protected override void OnChangeMenu(IMenu oldMenu, IMenu newMenu, string tag)
     {
-        Array array = new Array();
-        array.push(oldMenu as Menu);
-        array.push(newMenu as Menu);
-        array.push(tag);
-        sendNotification("top_menu_change", array);
+        Array changeArgs = new Array();
+        changeArgs.push(oldMenu as Menu);
+        changeArgs.push(newMenu as Menu);
+        changeArgs.push(tag);
+        sendNotification("top_menu_change", changeArgs);
     }
 
     void OnStartToast()
@@ -1433,14 +1433,14 @@ public class MenuMgr : MenuMgrCS
             {
                 // Changes to the layout made after PushConfirmDialog still reach the dialog,
                 // because the push is a coroutine that uses this same held instance.
-                ConfirmDialog te = instance.getConfirmDialog();
-                te.setDefaultButtonText();
-                String s = Data.getArString("MessagesModal.QuitVerify");
-                instance.PushConfirmDialog(s, string.Empty, new CallableAction(arg => Quit()), new CallableAction(arg => CloseQuitDialog()));
-                te.setLayout(580, 340);
-                te.setTitleY(60);
-                te.SetCancelAble(true);
-                te.setContentRect(70, 80, 0, 100);
+                ConfirmDialog dialog = instance.getConfirmDialog();
+                dialog.setDefaultButtonText();
+                String quitPrompt = Data.getArString("MessagesModal.QuitVerify");
+                instance.PushConfirmDialog(quitPrompt, string.Empty, new CallableAction(arg => Quit()), new CallableAction(arg => CloseQuitDialog()));
+                dialog.setLayout(580, 340);
+                dialog.setTitleY(60);
+                dialog.SetCancelAble(true);
+                dialog.setContentRect(70, 80, 0, 100);
             }
 
         }
@@ -2022,8 +2022,8 @@ public class MenuMgr : MenuMgrCS
 		if (name == string.Empty || name == "default_transition") {
 			return default_trans;
 		} else {
-			Transition t = transitionTable[name] as Transition;
-			return (t != null ? t : default_trans);
+			Transition transition = transitionTable[name] as Transition;
+			return (transition != null ? transition : default_trans);
 		}
 	}
 
