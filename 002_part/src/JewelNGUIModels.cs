@@ -564,8 +564,8 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
 
     public virtual int ParseGDSIntValue(string key)
     {
-        HashObject obj = GearSysUnlockGDS.instance().GetConditions(key);
-        return Global.INT32(obj);
+        HashObject condition = GearSysUnlockGDS.instance().GetConditions(key);
+        return Global.INT32(condition);
     }
 
     /// <summary>
@@ -575,8 +575,8 @@ public class JewelSocketsManagerImpl : fortress.Models.Jewel.JewelSocketsManager
     public virtual int[] ParseGDSArrayValue(string key)
     {
         int[] values = null;
-        HashObject obj = GearSysUnlockGDS.instance().GetConditions(key);
-        string strValue = Global.GetString(obj);
+        HashObject condition = GearSysUnlockGDS.instance().GetConditions(key);
+        string strValue = Global.GetString(condition);
         if (!string.IsNullOrEmpty(strValue))
         {
             string[] strValues = strValue.Split("-".ToCharArray());
