@@ -202,13 +202,13 @@ public class AllianceMenu : Menu {
 				break;
 			case "top_menu_change":
 			{
-				var array = body as UnityScript.Lang.Array;
+				var changeArgs = body as UnityScript.Lang.Array;
 				// top_menu_change carries [top, next, action]. Popping this menu resets the tab so
 				// the chat bar is hidden for the next menu.
-				if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(array,null)) return;
-				var top = array[0] as Menu;
-				var next = array[1] as Menu;
-				var action = array[2] as string;
+				if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(changeArgs,null)) return;
+				var top = changeArgs[0] as Menu;
+				var next = changeArgs[1] as Menu;
+				var action = changeArgs[2] as string;
 				if (action=="pop" && this==top)
 					currentIndex = 0;
 				androidChat.ShowChatBar (next);
