@@ -688,11 +688,11 @@ public class SocketConnect
 				if (request.Type == 1) {
 					string resArr = fortress.Global.GetString(item["resoureArr"]);
 					HashObject res = new JSONParse().Parse(resArr);
-					long[] rr = new long[9];
-					rr[0] = fortress.Global.INT64(res["gold"]);
-					for (int x = 1; x <= 4; x++)  rr[x] = fortress.Global.INT64(res["resource" + x]);
-					if (res["resource7"] != null)  rr[7] = fortress.Global.INT64(res["resource7"]);
-					request.Res = rr;
+					long[] resourceAmounts = new long[9];
+					resourceAmounts[0] = fortress.Global.INT64(res["gold"]);
+					for (int x = 1; x <= 4; x++)  resourceAmounts[x] = fortress.Global.INT64(res["resource" + x]);
+					if (res["resource7"] != null)  resourceAmounts[7] = fortress.Global.INT64(res["resource7"]);
+					request.Res = resourceAmounts;
 					
 					// The sum is narrowed to int, so totals above int range wrap around.
 					sum = (int)request.Sum();
@@ -767,11 +767,11 @@ public class SocketConnect
 					string message = fortress.Global.GetString(item["message"]);
 					UnityScript.Lang.Array splitArr = (UnityScript.Lang.Array) message.Split(":"[0]);
 					string rewardFrom = fortress.Global.GetString(item["rewardFrom"]);
-					Hashtable tmp = new Hash { { "username", item["username"] },
+					Hashtable awardItem = new Hash { { "username", item["username"] },
 					{ "type", "award" },
 					{ "itemId", fortress.Global.INT32(splitArr[1]) },
 					{ "message", fortress.Data.getArString(rewardFrom, splitArr[0], fortress.Data.getArString("itemName.i" + splitArr[1])) } };
-					addItem(g_itemsGloble, tmp, false);
+					addItem(g_itemsGloble, awardItem, false);
 					continue;
 				}
 				else if (chatType == "rename") {
@@ -796,20 +796,20 @@ public class SocketConnect
 		return 6; //Member
 	}
 
-	Hashtable createObjForHelp(string str)
+	Hashtable createObjForHelp(string helpInfo)
 	{
 		Hashtable helpData = null;
 		
 		// Expects at least seven comma-separated fields. An empty string gives null.
-		if (str != string.Empty) {
-			UnityScript.Lang.Array strarray = (UnityScript.Lang.Array) str.Split(","[0]);
-			helpData = new Hash { { "inviterId", strarray[0] },
-					{ "inviterName", strarray[1] },
-					{ "cityId", strarray[2] },
-					{ "type", strarray[3] },
-					{ "dataType", strarray[4] },
-					{ "dataId", strarray[5] },
-					{ "dataLv", strarray[6] } };
+		if (helpInfo != string.Empty) {
+			UnityScript.Lang.Array fields = (UnityScript.Lang.Array) helpInfo.Split(","[0]);
+			helpData = new Hash { { "inviterId", fields[0] },
+					{ "inviterName", fields[1] },
+					{ "cityId", fields[2] },
+					{ "type", fields[3] },
+					{ "dataType", fields[4] },
+					{ "dataId", fields[5] },
+					{ "dataLv", fields[6] } };
 		}
 		
 		return helpData;
