@@ -169,29 +169,29 @@ public class GestureManager
 				mActiveTouchables[touchable] = 0;
 				UnityRuntimeServices.Update(enumerator, touchable);
 			}
-			int value = mActiveTouchables[touchable];
+			int touchableActiveCount = mActiveTouchables[touchable];
 			UnityRuntimeServices.Update(enumerator, touchable);
-			mActiveTouchables[touchable] = value - 1;
+			mActiveTouchables[touchable] = touchableActiveCount - 1;
 			UnityRuntimeServices.Update(enumerator, touchable);
 		}
-		var enumerator_1 = UnityRuntimeServices.GetEnumerator(mReceivers);
-		while (enumerator_1.MoveNext())
+		var receiverEnumerator = UnityRuntimeServices.GetEnumerator(mReceivers);
+		while (receiverEnumerator.MoveNext())
 		{
-			object value_1 = enumerator_1.Current;
-			if (!(value_1 is GestureReceiver))
+			object receiverItem = receiverEnumerator.Current;
+			if (!(receiverItem is GestureReceiver))
 			{
-				value_1 = Boo.Lang.Runtime.RuntimeServices.Coerce(value_1, typeof(GestureReceiver));
+				receiverItem = Boo.Lang.Runtime.RuntimeServices.Coerce(receiverItem, typeof(GestureReceiver));
 			}
-			GestureReceiver receiver = (GestureReceiver)value_1;
+			GestureReceiver receiver = (GestureReceiver)receiverItem;
 			if (!mActiveReceivers.ContainsKey(receiver))
 			{
 				mActiveReceivers[receiver] = 0;
-				UnityRuntimeServices.Update(enumerator_1, receiver);
+				UnityRuntimeServices.Update(receiverEnumerator, receiver);
 			}
-			int value_2 = mActiveReceivers[receiver];
-			UnityRuntimeServices.Update(enumerator_1, receiver);
-			mActiveReceivers[receiver] = value_2 - 1;
-			UnityRuntimeServices.Update(enumerator_1, receiver);
+			int receiverActiveCount = mActiveReceivers[receiver];
+			UnityRuntimeServices.Update(receiverEnumerator, receiver);
+			mActiveReceivers[receiver] = receiverActiveCount - 1;
+			UnityRuntimeServices.Update(receiverEnumerator, receiver);
 		}
 	}
 	
@@ -255,9 +255,9 @@ public class GestureManager
 				UnityRuntimeServices.Update(enumerator, touchable);
 				continue;
 			}
-			Rect value = touchable.GetAbsoluteRect();
+			Rect touchRect = touchable.GetAbsoluteRect();
 			UnityRuntimeServices.Update(enumerator, touchable);
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(value, null))
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(touchRect, null))
 			{
 				continue;
 			}
@@ -266,7 +266,7 @@ public class GestureManager
 				continue;
 			}
 			// Converted to the 640x960 space before the Contains test.
-			Vector2 v = AbsoluteVectore2(Input.mousePosition);
+			Vector2 mousePoint = AbsoluteVectore2(Input.mousePosition);
 			if (!mActiveTouchables.ContainsKey(touchable))
 			{
 				continue;
@@ -279,21 +279,21 @@ public class GestureManager
 			{
 				continue;
 			}
-			if (value.Contains(v))
+			if (touchRect.Contains(mousePoint))
 			{
 				mList.Add(touchable);
 				UnityRuntimeServices.Update(enumerator, touchable);
 			}
 		}
-		var enumerator_1 = UnityRuntimeServices.GetEnumerator(mReceivers);
-		while (enumerator_1.MoveNext())
+		var receiverEnumerator = UnityRuntimeServices.GetEnumerator(mReceivers);
+		while (receiverEnumerator.MoveNext())
 		{
-			object item_1 = enumerator_1.Current;
-			if (!(item_1 is GestureReceiver))
+			object receiverItem = receiverEnumerator.Current;
+			if (!(receiverItem is GestureReceiver))
 			{
-				item_1 = Boo.Lang.Runtime.RuntimeServices.Coerce(item_1, typeof(GestureReceiver));
+				receiverItem = Boo.Lang.Runtime.RuntimeServices.Coerce(receiverItem, typeof(GestureReceiver));
 			}
-			GestureReceiver receiver = (GestureReceiver)item_1;
+			GestureReceiver receiver = (GestureReceiver)receiverItem;
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(receiver, null))
 			{
 				continue;
@@ -317,7 +317,7 @@ public class GestureManager
 			// Called even when no touchable is under the pointer, so every active receiver sees
 			// every gesture.
 			receiver.OnGesture(gesture, mList, t);
-			UnityRuntimeServices.Update(enumerator_1, receiver);
+			UnityRuntimeServices.Update(receiverEnumerator, receiver);
 		}
 		int count = mToDelete.Count;
 		
