@@ -72,10 +72,10 @@ public class EventAwardMenu : Menu
 	/// </summary>
 	public override void OnPush(object param)
 	{
-		UnityScript.Lang.Array array = param as UnityScript.Lang.Array;
-		if (array != null)
+		UnityScript.Lang.Array prizes = param as UnityScript.Lang.Array;
+		if (prizes != null)
 		{
-			this.prizeList.SetData(array);
+			this.prizeList.SetData(prizes);
 		}
 	}
 
@@ -94,10 +94,10 @@ public class EventAwardMenu : Menu
 	/// </summary>
 	public override void DrawMask()
 	{
-		Color color = GUI.color;
+		Color oldColor = GUI.color;
 		GUI.color = new Color(0f, 0f, 0f, 0.5f);
 		this.mask.Draw();
-		GUI.color = color;
+		GUI.color = oldColor;
 	}
 
 	/// <summary>
