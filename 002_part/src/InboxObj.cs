@@ -84,21 +84,21 @@ public class InboxObj : UIObject
     private void successGetUserInfor(GeneralUserInfoVO _data)
     {
         ITileInfoPopUp.DetailInfo detailInfo = parseDataToDetailInfo(_data.rawData);
-        UserDetailInfo di = new UserDetailInfo();
-        di.userId = Global.INT32(_data.rawData["userId"]);
-        di.userName = detailInfo.userName;
-        di.userLevel = detailInfo.userLevel;
-        di.might = detailInfo.might;
-        di.allianceName = detailInfo.allianceName;
-        di.allianceDip = detailInfo.allianceDip;
-        di.desc = detailInfo.desc;
-        di.race = detailInfo.userRace;
-        di.allianceId = Global.INT32(_data.rawData["allianceId"]);
-        di.viewFrom = UserDetailInfo.ViewFromMail;
+        UserDetailInfo userDetail = new UserDetailInfo();
+        userDetail.userId = Global.INT32(_data.rawData["userId"]);
+        userDetail.userName = detailInfo.userName;
+        userDetail.userLevel = detailInfo.userLevel;
+        userDetail.might = detailInfo.might;
+        userDetail.allianceName = detailInfo.allianceName;
+        userDetail.allianceDip = detailInfo.allianceDip;
+        userDetail.desc = detailInfo.desc;
+        userDetail.race = detailInfo.userRace;
+        userDetail.allianceId = Global.INT32(_data.rawData["allianceId"]);
+        userDetail.viewFrom = UserDetailInfo.ViewFromMail;
         // Concatenation with an empty string turns the numeric glory value into its text.
-        di.glory = string.Empty + _data.gloryValue;
+        userDetail.glory = string.Empty + _data.gloryValue;
 
-        MenuMgr.instance.PushMenu("PlayerProfile", di, "trans_pop");
+        MenuMgr.instance.PushMenu("PlayerProfile", userDetail, "trans_pop");
     }
 
     private ITileInfoPopUp.DetailInfo parseDataToDetailInfo(HashObject _data)
@@ -169,13 +169,13 @@ public class InboxObj : UIObject
             }
             else
             {
-                HashObject tmpItems = null;
+                HashObject allianceEntry = null;
                 object[] items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendly"]);
                 for (int index = 0; index < items.Length; index++)
                 {
-                    tmpItems = items[index] as HashObject;
+                    allianceEntry = items[index] as HashObject;
 
-                    if (allianceId == Global.INT32(tmpItems["allianceId"]))
+                    if (allianceId == Global.INT32(allianceEntry["allianceId"]))
                     {
                         diplomacy = Data.getArString("Alliance.relationFriendly");
                         break;
@@ -185,9 +185,9 @@ public class InboxObj : UIObject
                 items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["hostile"]);
                 for (int index = 0; index < items.Length; index++)
                 {
-                    tmpItems = items[index] as HashObject;
+                    allianceEntry = items[index] as HashObject;
 
-                    if (allianceId == Global.INT32(tmpItems["allianceId"]))
+                    if (allianceId == Global.INT32(allianceEntry["allianceId"]))
                     {
                         diplomacy = Data.getArString("Alliance.relationHostile");
                         break;
@@ -197,9 +197,9 @@ public class InboxObj : UIObject
                 items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToThem"]);
                 for (int index = 0; index < items.Length; index++)
                 {
-                    tmpItems = items[index] as HashObject;
+                    allianceEntry = items[index] as HashObject;
 
-                    if (allianceId == Global.INT32(tmpItems["allianceId"]))
+                    if (allianceId == Global.INT32(allianceEntry["allianceId"]))
                     {
                         diplomacy = Data.getArString("Alliance.statusPending");
                         break;
@@ -209,9 +209,9 @@ public class InboxObj : UIObject
                 items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToYou"]);
                 for (int index = 0; index < items.Length; index++)
                 {
-                    tmpItems = items[index] as HashObject;
+                    allianceEntry = items[index] as HashObject;
 
-                    if (allianceId == Global.INT32(tmpItems["allianceId"]))
+                    if (allianceId == Global.INT32(allianceEntry["allianceId"]))
                     {
                         diplomacy = Data.getArString("Alliance.statusPending");
                         break;
