@@ -316,7 +316,7 @@ public class ChestDetail : PopMenu
 
         if (null != dropGearItems)
         {
-            var gearEntries = ((UnityScript.Lang.Array)((object[])fortress.Global.GetObjectValues(dropGearItems)));
+            var gearEntries = ((UnityScript.Lang.Array)(fortress.Global.GetObjectValues(dropGearItems)));
             for (int i = 0; i < gearEntries.length; i++) 
             {
                 var item = gearEntries[i] as HashObject;

@@ -170,7 +170,7 @@ public class InboxObj : UIObject
             else
             {
                 HashObject allianceEntry = null;
-                object[] items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendly"]);
+                object[] items = Global.GetObjectValues(seed["allianceDiplomacies"]["friendly"]);
                 for (int index = 0; index < items.Length; index++)
                 {
                     allianceEntry = items[index] as HashObject;
@@ -182,7 +182,7 @@ public class InboxObj : UIObject
                     }
                 }
 
-                items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["hostile"]);
+                items = Global.GetObjectValues(seed["allianceDiplomacies"]["hostile"]);
                 for (int index = 0; index < items.Length; index++)
                 {
                     allianceEntry = items[index] as HashObject;
@@ -194,7 +194,7 @@ public class InboxObj : UIObject
                     }
                 }
 
-                items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToThem"]);
+                items = Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToThem"]);
                 for (int index = 0; index < items.Length; index++)
                 {
                     allianceEntry = items[index] as HashObject;
@@ -206,7 +206,7 @@ public class InboxObj : UIObject
                     }
                 }
 
-                items = (object[])Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToYou"]);
+                items = Global.GetObjectValues(seed["allianceDiplomacies"]["friendlyToYou"]);
                 for (int index = 0; index < items.Length; index++)
                 {
                     allianceEntry = items[index] as HashObject;

@@ -698,7 +698,7 @@ public class PVELevelItem : SimpleUIObj
 		// The story is marked as seen and the click is rebound before the menu opens, so later
 		// taps and the story's end both lead to the march screen.
 		m_data.isStoryShow = true;
-		UnityScript.Lang.Array narr = (UnityScript.Lang.Array)(System.Array)(object[])fortress.Global.GetObjectValues(m_data.Guides);
+		UnityScript.Lang.Array narr = (UnityScript.Lang.Array)(System.Array)fortress.Global.GetObjectValues(m_data.Guides);
 		if(narr == null || narr.length == 0) {
 			OnMarchMenu();
 			return;
