@@ -589,7 +589,7 @@ public class ArmPanel : UIObject
             }
             else
             {
-                fortress.Models.Jewel.JewelData jdata = fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData((int)jewelList[i]);
+                fortress.Models.Jewel.JewelData jewelData = fortress.Models.Jewel.GDS.JewelGDS.Instance().GetJewelData((int)jewelList[i]);
                 int shapeVal = 0, colorVal = 0;
                 fortress.Views.Jewel.JewelCommonLogic.GetJewelIconValue((int)jewelList[i],out shapeVal,out colorVal);
                 lblGem[i].InitColor(shapeVal, colorVal);
@@ -689,12 +689,12 @@ public class ArmPanel : UIObject
 				percentage = GearManager.Instance().IsPercent(kvs.Value.ID);
 								
 				// calculate the value of certain effect required to be calculated by percentage
-				string f = string.Empty;
+				string propText = string.Empty;
 				if(percentage)
-					f = ( valueOfSkill / 10000.0f ).ToString("P2", System.Globalization.CultureInfo.InvariantCulture);
+					propText = ( valueOfSkill / 10000.0f ).ToString("P2", System.Globalization.CultureInfo.InvariantCulture);
 				else
-					f = valueOfSkill.ToString();
-				incProps[i].txt = f;
+					propText = valueOfSkill.ToString();
+				incProps[i].txt = propText;
 				
 				// hide labels that are actually not in use
 				if (kvs.Value.ID == Constant.Gear.NullSkillID)
@@ -829,11 +829,11 @@ public class ArmPanel : UIObject
 		else
 		{
 			// Linear interpolation inside the current level's span of the levels bar fractions.
-			// With thresholds {0,100,300}, levels {0,0.25,0.5} and 200 experience: level 1, v =
-			// 100/200 = 0.5, v2 = 0.25, so the result is 0.375.
-			double v = (double)(experence-LevelExperence[currentLevel])/(LevelExperence[currentLevel+1]-LevelExperence[currentLevel]);
-			double v2 = levels[(currentLevel+1)]-levels[currentLevel];
-			returnValue = (float)(v*v2 + levels[currentLevel]);
+			// With thresholds {0,100,300}, levels {0,0.25,0.5} and 200 experience: level 1, levelProgress =
+			// 100/200 = 0.5, levelSpan = 0.25, so the result is 0.375.
+			double levelProgress = (double)(experence-LevelExperence[currentLevel])/(LevelExperence[currentLevel+1]-LevelExperence[currentLevel]);
+			double levelSpan = levels[(currentLevel+1)]-levels[currentLevel];
+			returnValue = (float)(levelProgress*levelSpan + levels[currentLevel]);
 		}
 		return returnValue;
 	}
@@ -853,9 +853,9 @@ public class ArmPanel : UIObject
 			returnValue = 0;
 		else
 		{
-			double v = (double)(realExperence-LevelExperence[currentLevel])/(LevelExperence[currentLevel+1]-LevelExperence[currentLevel]);
-			double v2 = levels[(currentLevel+1)]-levels[currentLevel];
-			returnValue = (float)(v*v2 + levels[currentLevel]);
+			double levelProgress = (double)(realExperence-LevelExperence[currentLevel])/(LevelExperence[currentLevel+1]-LevelExperence[currentLevel]);
+			double levelSpan = levels[(currentLevel+1)]-levels[currentLevel];
+			returnValue = (float)(levelProgress*levelSpan + levels[currentLevel]);
 		}
 		return returnValue;
 	}
