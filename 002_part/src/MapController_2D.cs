@@ -820,49 +820,49 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 			float x = raycastHit.transform.position.x;
 			float z = raycastHit.transform.position.z + this.tileWorldHeight / 2;
 			
-			Vector3 sp = curCamera.WorldToScreenPoint(new Vector3(x, 0, z));
-			float dx = sp.x;
-			float dy = sp.y;
+			Vector3 tileScreenPos = curCamera.WorldToScreenPoint(new Vector3(x, 0, z));
+			float anchorX = tileScreenPos.x;
+			float anchorY = tileScreenPos.y;
 			float coordinateBarHeight = 80f * Screen.height / 960;
 			// The popup is anchored at the tile's top edge. If that leaves no room below the
 			// coordinate bar, it is lowered. If the tile's bottom is off screen, it is raised by
 			// the overflow.
 			int minSafeY = (int)(camPixelRect.yMax - popUpRect.height - POP_INFO_EDGE - coordinateBarHeight);
-			if (dy > minSafeY)
-				dy = minSafeY;
+			if (anchorY > minSafeY)
+				anchorY = minSafeY;
 			else
 			{
-				float otherz = z - this.tileWorldHeight;
-				Vector3 tsp = curCamera.WorldToScreenPoint(new Vector3(x, 0, otherz));
-				if (tsp.y < camPixelRect.y)
-					dy += camPixelRect.y - tsp.y;
+				float bottomZ = z - this.tileWorldHeight;
+				Vector3 bottomScreenPos = curCamera.WorldToScreenPoint(new Vector3(x, 0, bottomZ));
+				if (bottomScreenPos.y < camPixelRect.y)
+					anchorY += camPixelRect.y - bottomScreenPos.y;
 			}
 			
 			// The popup is kept at least POP_INFO_EDGE pixels from the left and right screen
 			// edges.
 			int minSafeX = (int)(popUpRect.width/2 + POP_INFO_EDGE);
-			if (dx < minSafeX)
-				dx = minSafeX;
+			if (anchorX < minSafeX)
+				anchorX = minSafeX;
 			else
 			{
 				int maxSafeX = (int)(Screen.width - popUpRect.width / 2 - POP_INFO_EDGE);
-				if (dx > maxSafeX)
-					dx = maxSafeX;
+				if (anchorX > maxSafeX)
+					anchorX = maxSafeX;
 			}
 			
 			// When the anchor was clamped, the camera pans by the same amount so the popup still
 			// points at the tile, and data is checked for the new view.
-			if (dx != sp.x || dy != sp.y)
+			if (anchorX != tileScreenPos.x || anchorY != tileScreenPos.y)
 			{
-				Vector3 trans = getMoveWorldDis((int)sp.x, (int)sp.y, (int)dx, (int)dy);
+				Vector3 trans = getMoveWorldDis((int)tileScreenPos.x, (int)tileScreenPos.y, (int)anchorX, (int)anchorY);
 				moveCamera(-trans);
 				this.Repaint(false);
 			}
 			
 			
 
-            tilePopUpMgr.SetPopUpDrawPosition((dx - popUpRect.width / 2) / horizRatio, 
-			                                  (Screen.height - dy - popUpRect.height) / vertRatio);
+            tilePopUpMgr.SetPopUpDrawPosition((anchorX - popUpRect.width / 2) / horizRatio, 
+			                                  (Screen.height - anchorY - popUpRect.height) / vertRatio);
 			MenuMgr.instance.MainChrom.HideAllList();
 			tilePopUpManagerGo.SetActiveRecursively(true);
 			tilePopUpMgr.SetPopUpVisiable(true);
