@@ -717,26 +717,26 @@ public class ReportObj : UIObject
                     castar = fortress.Global.INT32(this.g_data["castarResult"]["defCastar"]);
                 }
                 bool isCastarPro = fortress.Global.ToBool(g_data["castarResult"]["isCastarPro"]);
-                string text = string.Empty;
+                string castarText = string.Empty;
                 // A negative castar, or the pro flag, switches to the plain value followed by the
                 // extra red text.
                 if (castar >= 0 && !isCastarPro)
                 {
                     if (attId == SELSARENPlayer.CurrentPlayer.Tvuid)
                     {
-                        text = fortress.Data.getArString("Steal.Logic_4") + " <color=\"#01bf51\">+" + castar + "</color>";
+                        castarText = fortress.Data.getArString("Steal.Logic_4") + " <color=\"#01bf51\">+" + castar + "</color>";
                     }
                     else
                     {
-                        text = fortress.Data.getArString("Steal.Logic_4") + " <color=\"#ff0000\">-" + castar + "</color>";
+                        castarText = fortress.Data.getArString("Steal.Logic_4") + " <color=\"#ff0000\">-" + castar + "</color>";
                     }
                 }
                 else
                 {
-                    text = fortress.Data.getArString("Steal.Logic_4") + " " + castar + " <color=\"#ff0000\">" + fortress.Data.getArString("Steal.Logic_3") + "</color>";
+                    castarText = fortress.Data.getArString("Steal.Logic_4") + " " + castar + " <color=\"#ff0000\">" + fortress.Data.getArString("Steal.Logic_3") + "</color>";
                 }
 
-                this.castarInfo.txt = text;
+                this.castarInfo.txt = castarText;
                 // Two fixed vertical positions, one for each report-block height set in setData.
                 if (this.btmDetail.visible) this.castarInfo.rect.y = 1441;
                 else this.castarInfo.rect.y = 1389;
@@ -1418,16 +1418,16 @@ public class ReportObj : UIObject
         HashObject minerals = this.g_data["minerals"];
         if (!RuntimeServices.EqualityOperator(minerals, null))
         {
-            HashObject r = minerals["r"];
+            HashObject rewards = minerals["r"];
             if (!RuntimeServices.EqualityOperator(minerals["c"], null))
             {
-                Array ks = _Global.GetObjectKeys(minerals["c"]);
+                Array mineralKeys = _Global.GetObjectKeys(minerals["c"]);
                 // Only the first key of "c" is used, and the counts show only when "cDetail"
                 // exists.
-                if (!RuntimeServices.EqualityOperator(ks, null) && ks.length > 0 && !RuntimeServices.EqualityOperator(minerals["cDetail"], null))
+                if (!RuntimeServices.EqualityOperator(mineralKeys, null) && mineralKeys.length > 0 && !RuntimeServices.EqualityOperator(minerals["cDetail"], null))
                 {
                     HashObject cDetail = minerals["cDetail"];
-                    object key = ks[0];
+                    object key = mineralKeys[0];
                     // Keys can come back as non-strings and are turned into strings before the
                     // lookup.
                     if (!(key is string))
@@ -1448,10 +1448,10 @@ public class ReportObj : UIObject
 
             int i = 0;
             MiningRewardItem item;
-            foreach (DictionaryEntry de in minerals["r"].Table)
+            foreach (DictionaryEntry rewardEntry in minerals["r"].Table)
             {
                 item = (MiningRewardItem)UnityEngine.Object.Instantiate(this.miningScrollItem);
-                item.SetRowData(de);
+                item.SetRowData(rewardEntry);
                 // The counter goes up before placement, so the first row is at y = 40 + height.
                 // Example: rows 30 high sit at 70 and 100, and the block grows to 100 + 30 + 40 =
                 // 170.
