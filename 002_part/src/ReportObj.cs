@@ -980,7 +980,7 @@ public class ReportObj : UIObject
         // City names get a leading space so they don't touch the preceding text.
         string atkcitynm = " " + GameMain.instance().getCityNameById(fortress.Global.INT32(g_header["atkCityId"]));
         string defcitynm = " " + GameMain.instance().getCityNameById(fortress.Global.INT32(g_header["defCityId"]));
-        string sentence = (string)subString;
+        string sentence = subString;
         Vector2 titleSize = this.headerTitle.mystyle.CalcSize(new GUIContent(sentence));
         this.headerTitle.txt = sentence;
         this.headerTitle.rect.width = titleSize.x;
