@@ -94,8 +94,8 @@ public class PVELevelItem : SimpleUIObj
 		flagTextures = new UnityScript.Lang.Array();
 		for(int i = 1; i <= 9; i++)
 		{
-			Texture t = Resources.Load("Textures/UI/PVE/pve_flag"+i) as Texture;
-			flagTextures.Add(t);
+			Texture flagTexture = Resources.Load("Textures/UI/PVE/pve_flag"+i) as Texture;
+			flagTextures.Add(flagTexture);
 		}
 	}
 
@@ -243,9 +243,9 @@ public class PVELevelItem : SimpleUIObj
 		locklbl.SetVisible(false);
 		flashShow = false;
 		flashAlpha = 0.4f;
-		int m = March.instance().getPVEMarchIdByLevel(data.Id);
-		if(m != 0)
-			data.SetMarchId(m);
+		int marchId = March.instance().getPVEMarchIdByLevel(data.Id);
+		if(marchId != 0)
+			data.SetMarchId(marchId);
 
 		btn.txt = string.Empty;
 		// Once the story has been seen, a tap goes straight to the march screen.
@@ -698,8 +698,8 @@ public class PVELevelItem : SimpleUIObj
 		// The story is marked as seen and the click is rebound before the menu opens, so later
 		// taps and the story's end both lead to the march screen.
 		m_data.isStoryShow = true;
-		UnityScript.Lang.Array narr = (UnityScript.Lang.Array)(System.Array)fortress.Global.GetObjectValues(m_data.Guides);
-		if(narr == null || narr.length == 0) {
+		UnityScript.Lang.Array guides = (UnityScript.Lang.Array)(System.Array)fortress.Global.GetObjectValues(m_data.Guides);
+		if(guides == null || guides.length == 0) {
 			OnMarchMenu();
 			return;
 		}
