@@ -20,7 +20,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	private static int REQ_TILE_AUTO = 2;
 	[System.NonSerialized]
 	private static int REQ_TILE_WAITING = 3;
-	private int reqTileFlag = 0;
+	private int reqTileFlag = REQ_TILE_NONE;
 
 	public GameObject tilePref;
 	public GameObject ground;
