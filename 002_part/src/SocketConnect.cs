@@ -414,12 +414,12 @@ public class SocketConnect
 	bool IsOfficer()
 	{
 		HashObject seed = GameMain.instance().getSeed();
-		int type = 6;
+		int officerType = 6;
 		bool result = false;
 		if (seed != null && seed["player"] != null && seed["player"]["officerType"] != null) {
-			type = fortress.Global.INT32(seed["player"]["officerType"]);
+			officerType = fortress.Global.INT32(seed["player"]["officerType"]);
 		}
-		switch (type) {
+		switch (officerType) {
 		case 1:
 		case 2:
 		case 3:
