@@ -1111,8 +1111,7 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 		// Every three city levels advance one phase. For example, levels 1-3 give "w_70_1_1" and
 		// 4-6 give "w_70_2_1".
 		int phase = (d.cityLevel - 1) / 3 + 1;
-		string tname = "w_70_" + phase + "_1";
-		return tname;
+		return "w_70_" + phase + "_1";
 	}
 	
 	private string FetchMineTexture()
