@@ -316,15 +316,15 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	
 	public override void HitByScreenCoord(Vector3 pos)
 	{
-		Vector2 xy = new Vector2(pos.x, pos.y);
+		Vector2 screenPoint = new Vector2(pos.x, pos.y);
 		float coordinateBarY = MenuMgr.instance.MainChrom.coordinateBar.rect.yMax;
 		float	VertRatio = GameMain.vertRatio;
 		
 		// The hit is compared in top-origin GUI space against the coordinate bar, then flipped
 		// back for the raycast.
-		xy.y = Screen.height - xy.y; 
-		if (xy.y < coordinateBarY*VertRatio) return;
-		xy.y = Screen.height - xy.y;
+		screenPoint.y = Screen.height - screenPoint.y; 
+		if (screenPoint.y < coordinateBarY*VertRatio) return;
+		screenPoint.y = Screen.height - screenPoint.y;
 		
 		
 		TilePopUpManager tilePopUpMgr = (TilePopUpManager)tilePopUpManagerGo.GetComponent("TilePopUpManager");
@@ -342,17 +342,17 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 			// The popup rect is in top-origin design units scaled to pixels, so the touch is
 			// flipped before the test. A touch inside the popup disables map touches until the
 			// next touch begins.
-			xy.y = Screen.height - xy.y;
-			if (popUpRect.Contains(xy))
+			screenPoint.y = Screen.height - screenPoint.y;
+			if (popUpRect.Contains(screenPoint))
 			{
 				responseTouch = false;
 				return;
 			}
-			xy.y = Screen.height - xy.y;
+			screenPoint.y = Screen.height - screenPoint.y;
 		}
 		responseTouch = true;
 		
-		Ray ray = curCamera.ScreenPointToRay(xy);
+		Ray ray = curCamera.ScreenPointToRay(screenPoint);
 		RaycastHit hit = new RaycastHit();
 		
 		if (Physics.Raycast(ray, out hit) == true)
@@ -1107,10 +1107,10 @@ public class MapController_2D : LevelController, IWorldController, ITileInfoPopU
 	
 	private string FetchAllianceCityTexture(int tileId)
 	{
-		AllianceCityData d = AllianceCityMgr.Instance().GetCityByTileId(tileId);
+		AllianceCityData allianceCity = AllianceCityMgr.Instance().GetCityByTileId(tileId);
 		// Every three city levels advance one phase. For example, levels 1-3 give "w_70_1_1" and
 		// 4-6 give "w_70_2_1".
-		int phase = (d.cityLevel - 1) / 3 + 1;
+		int phase = (allianceCity.cityLevel - 1) / 3 + 1;
 		return "w_70_" + phase + "_1";
 	}
 	
