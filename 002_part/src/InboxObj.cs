@@ -233,7 +233,7 @@ public class InboxObj : UIObject
         seed = GameMain.instance().getSeed();
 
         Hashtable messageObj = _data as Hashtable;
-        g_type = Global.INT32(messageObj[(object)"type"]);
+        g_type = Global.INT32(messageObj["type"]);
         g_name = (string)messageObj["name"];
         g_subject = (string)messageObj["subject"];
         isSystemUser = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(messageObj["isSystemUser"]);
