@@ -661,11 +661,11 @@ public class ReportObj : UIObject
             this.headerTitle.txt = fortress.Data.getArString("ModalMessagesViewReports.BattleAt");
             // The location button is placed right after the measured width of the header text.
             // Example: a header 120 wide starting at x 20 puts the button at 140.
-            Vector2 headtd = this.headerTitle.mystyle.CalcSize(new GUIContent(this.headerTitle.txt));
-            float wid = headtd.x;
-            headtd = this.titleLocationBtn.mystyle.CalcSize(new GUIContent(this.titleLocationBtn.txt));
-            this.titleLocationBtn.rect.width = headtd.x;
-            this.titleLocationBtn.rect.x = this.headerTitle.rect.x + wid;
+            Vector2 textSize = this.headerTitle.mystyle.CalcSize(new GUIContent(this.headerTitle.txt));
+            float titleWidth = textSize.x;
+            textSize = this.titleLocationBtn.mystyle.CalcSize(new GUIContent(this.titleLocationBtn.txt));
+            this.titleLocationBtn.rect.width = textSize.x;
+            this.titleLocationBtn.rect.x = this.headerTitle.rect.x + titleWidth;
         }
         int sideRace = fortress.Global.INT32(this.g_header["s" + this.g_header["side"].Value + "Race"]);
         if (g_attackScene.Contains("win") || g_attackScene.Contains("victory"))
@@ -1808,11 +1808,11 @@ public class ReportObj : UIObject
         {
             // March type 8 adds a random suffix, so the two calls per report can differ; both
             // variants map to the same text.
-            int kkk = (int)(1 + Mathf.Floor(UnityEngine.Random.value * 2));
+            int variant = (int)(1 + Mathf.Floor(UnityEngine.Random.value * 2));
             if (fortress.Global.INT32(this.g_data["winner"]) == 0)
-                type = "barbarianraid_lose" + kkk;
+                type = "barbarianraid_lose" + variant;
             else
-                type = "barbarianraid_win" + kkk;
+                type = "barbarianraid_win" + variant;
         }
         else if (fortress.Global.INT32(this.g_header["tiletype"]) != 51)
         {// Not at city
