@@ -1109,9 +1109,9 @@ public class ArmPanel : UIObject
 		hash.Add("DataArray", selectionGroup.GetItemDataArray());
 		hash.Add("OkFunc", new OnClick(DoUpgrade));
 
-		HashObject f = new HashObject(hash);
+		HashObject confirmParams = new HashObject(hash);
 		if (selectionGroup.CheckHasRareGear())
-			MenuMgr.instance.PushMenu("ArmSelectionConfirmPage", f, "trans_pop");
+			MenuMgr.instance.PushMenu("ArmSelectionConfirmPage", confirmParams, "trans_pop");
 		else
 			DoUpgrade();
 	}
