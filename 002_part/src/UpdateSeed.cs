@@ -1317,12 +1317,12 @@ public class UpdateSeed
 		{
 			int mineralTypeId = 0; int mineralAmt = 0;
 			string itemName = "";
-			UnityScript.Lang.Array ms = _Global.GetObjectKeys(curMarch["minerals"]);
+			UnityScript.Lang.Array mineralKeys = _Global.GetObjectKeys(curMarch["minerals"]);
 
-			foreach(string s in ms)
+			foreach(string mineralKey in mineralKeys)
 			{
-				mineralTypeId = Global.INT32(s.Substring(1));
-				mineralAmt = Global.INT32(curMarch["minerals"][(string)s]);
+				mineralTypeId = Global.INT32(mineralKey.Substring(1));
+				mineralAmt = Global.INT32(curMarch["minerals"][(string)mineralKey]);
 				MyItems.instance().AddItem(mineralTypeId,mineralAmt);
 
 				// The entries are joined with no separator between them.
