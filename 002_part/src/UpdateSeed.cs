@@ -1322,7 +1322,7 @@ public class UpdateSeed
 			foreach(string mineralKey in mineralKeys)
 			{
 				mineralTypeId = Global.INT32(mineralKey.Substring(1));
-				mineralAmt = Global.INT32(curMarch["minerals"][(string)mineralKey]);
+				mineralAmt = Global.INT32(curMarch["minerals"][mineralKey]);
 				MyItems.instance().AddItem(mineralTypeId,mineralAmt);
 
 				// The entries are joined with no separator between them.
