@@ -1505,17 +1505,17 @@ public class UpdateSeed
 	/// gear knights once at the end.
 	/// </summary>
 	private void addKnights(HashObject knights){
-		UnityScript.Lang.Array knightIds = _Global.GetObjectKeys(knights);
+		UnityScript.Lang.Array cityKeys = _Global.GetObjectKeys(knights);
 		string cityId = null;
-		for(int i = 0; i < knightIds.length; i++)
+		for(int i = 0; i < cityKeys.length; i++)
 		{
-			cityId = (string)knightIds[i];
+			cityId = (string)cityKeys[i];
 			if(seed["knights"][cityId] == null)
 				seed["knights"][cityId] = new HashObject();
-			UnityScript.Lang.Array ids = _Global.GetObjectKeys(knights[cityId]);
-			for(int j = 0; j < ids.length; j++){
-				seed["knights"][cityId][(string)ids[j]] = knights[cityId][(string)ids[j]];
-				knights[cityId][(string)ids[j]] = null;
+			UnityScript.Lang.Array knightKeys = _Global.GetObjectKeys(knights[cityId]);
+			for(int j = 0; j < knightKeys.length; j++){
+				seed["knights"][cityId][(string)knightKeys[j]] = knights[cityId][(string)knightKeys[j]];
+				knights[cityId][(string)knightKeys[j]] = null;
 			}
 		}
 		((IParser)GearManager.Instance().GearKnights).Parse(seed);
@@ -1568,20 +1568,20 @@ public class UpdateSeed
 	/// maps to knt7.
 	/// </summary>
 	private void update_knights(HashObject knights){
-		UnityScript.Lang.Array knightIds = _Global.GetObjectKeys(knights);
+		UnityScript.Lang.Array cityKeys = _Global.GetObjectKeys(knights);
 		string cityId = null;
-		for(int i = 0; i < knightIds.length; i++)
+		for(int i = 0; i < cityKeys.length; i++)
 		{
-			cityId = (string)knightIds[i];
+			cityId = (string)cityKeys[i];
 			if(seed["knights"][cityId] == null)
 				seed["knights"][cityId] = new HashObject();
-			UnityScript.Lang.Array ids = _Global.GetObjectKeys(knights[cityId]);
-			for(int j = 0; j < ids.length; j++){
-				int knightId = Global.INT32((ids[j] as string).Split('k')[1]);
+			UnityScript.Lang.Array knightKeys = _Global.GetObjectKeys(knights[cityId]);
+			for(int j = 0; j < knightKeys.length; j++){
+				int knightId = Global.INT32((knightKeys[j] as string).Split('k')[1]);
 				int beCityId = Global.INT32(seed["knights"][cityId]["knt" + knightId]["cityId"]);
 				int beStatus = Global.INT32(seed["knights"][cityId]["knt" + knightId]["knightStatus"]);
-				seed["knights"][cityId]["knt" + knightId]["experience"] = knights[cityId][(string)ids[j]]["exp"];
-				seed["knights"][cityId]["knt" + knightId]["knightLevel"] = knights[cityId][(string)ids[j]]["lv"];
+				seed["knights"][cityId]["knt" + knightId]["experience"] = knights[cityId][(string)knightKeys[j]]["exp"];
+				seed["knights"][cityId]["knt" + knightId]["knightLevel"] = knights[cityId][(string)knightKeys[j]]["lv"];
 				General.instance().setGeneralStatus(beCityId, knightId, beStatus);
 			}
 		}
