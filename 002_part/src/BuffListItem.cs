@@ -154,8 +154,8 @@ public class BuffListItem : ListItem
     public override void SetRowData(object data)
     {
         m_data = data as Hashtable;
-        g_type = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(m_data[(object)"type"]);
-        g_id = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(m_data[(object)"itemId"]);
+        g_type = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(m_data["type"]);
+        g_id = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(m_data["itemId"]);
 
         // Type 6 buffs load a texture by item id instead of a tile.
         if (g_type == 6)
@@ -167,18 +167,18 @@ public class BuffListItem : ListItem
         {
             itemIcon.useTile = true;
             itemIcon.tile.spt = TextureMgr.instance().ElseIconSpt();
-            itemIcon.tile.name = (string)m_data[(object)"path"];
+            itemIcon.tile.name = (string)m_data["path"];
         }
 
-        itemDescription.txt = m_data[(object)"description"] + "";
+        itemDescription.txt = m_data["description"] + "";
 
-        g_endTime = Boo.Lang.Runtime.RuntimeServices.UnboxInt64(m_data[(object)"endTime"]);
+        g_endTime = Boo.Lang.Runtime.RuntimeServices.UnboxInt64(m_data["endTime"]);
         // The later of endTime and aliBuffTime is used as the end of the countdown.
-        if (fortress.Global.INT64(m_data[(object)"aliBuffTime"]) > fortress.Global.INT64(m_data[(object)"endTime"])) {
-            g_endTime = Boo.Lang.Runtime.RuntimeServices.UnboxInt64(m_data[(object)"aliBuffTime"]);
+        if (fortress.Global.INT64(m_data["aliBuffTime"]) > fortress.Global.INT64(m_data["endTime"])) {
+            g_endTime = Boo.Lang.Runtime.RuntimeServices.UnboxInt64(m_data["aliBuffTime"]);
         }
 
-        if (Boo.Lang.Runtime.RuntimeServices.ToBool(m_data[(object)"canClick"]))
+        if (Boo.Lang.Runtime.RuntimeServices.ToBool(m_data["canClick"]))
         {
             btnGoto.SetVisible(true);
             labelGoto.SetVisible(Application.platform == RuntimePlatform.IPhonePlayer);
@@ -189,7 +189,7 @@ public class BuffListItem : ListItem
             labelGoto.SetVisible(false);
         }
 
-        alert.txt = (string)m_data[(object)"alert"];
+        alert.txt = (string)m_data["alert"];
 
         // A buff with no time left shows the alert text instead of a countdown.
         if (g_endTime - GameMain.unixtime() > 0)
