@@ -82,11 +82,11 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         prefabEquipItem2.Init();
         prefabEquipItem3.Init();
         prefabEquipItem4.Init();
-        prefabEquipItem.SetIndexInList(((int)(0)));
-        prefabEquipItem1.SetIndexInList(((int)(1)));
-        prefabEquipItem2.SetIndexInList(((int)(2)));
-        prefabEquipItem3.SetIndexInList(((int)(3)));
-        prefabEquipItem4.SetIndexInList(((int)(4)));
+        prefabEquipItem.SetIndexInList(0);
+        prefabEquipItem1.SetIndexInList(1);
+        prefabEquipItem2.SetIndexInList(2);
+        prefabEquipItem3.SetIndexInList(3);
+        prefabEquipItem4.SetIndexInList(4);
         // All five slots share one click handler, which receives the tapped icon as its parameter.
         prefabEquipItem.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
         prefabEquipItem1.SetClickItemIcon((ICallable)new CompilerGenerated.ObjectCallable(OnClickEquipItem));
@@ -97,7 +97,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
 
     public virtual void OnSelect()
     {
-        tip.CompareRequire = ((object)(true));
+        tip.CompareRequire = true;
     }
 
     private void InitTip()
@@ -119,14 +119,14 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
 
     public virtual void RegisterGesture()
     {
-        GestureManager.Instance().RegistReceiver(((GestureReceiver)(this)));
-        GestureManager.Instance().RegistTouchable(((ITouchable)(this)));
+        GestureManager.Instance().RegistReceiver(this);
+        GestureManager.Instance().RegistTouchable(this);
     }
 
     private void UnregisterGesture()
     {
-        GestureManager.Instance().RemoveReceiver(((GestureReceiver)(this)));
-        GestureManager.Instance().RemoveTouchable(((ITouchable)(this)));
+        GestureManager.Instance().RemoveReceiver(this);
+        GestureManager.Instance().RemoveTouchable(this);
     }
 
     public override int Draw()
@@ -162,7 +162,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
             knightExpLabel.Draw();
             gotoExpBtn.Draw();
             if (!RuntimeServices.EqualityOperator(null, knightPropExtras)) {
-                int i = ((int)(0));
+                int i = 0;
                 for (; i < knightPropExtras.Length; i++) {
                     knightPropExtras[i].Draw();
                 }
@@ -232,12 +232,12 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     {
         int knightId = RuntimeServices.UnboxInt32(data);
         Knight knight = GearManager.Instance().GearKnights.GetKnight(knightId);
-        Data = ((object)(knight));
+        Data = knight;
     }
 
     public virtual void SetUIData(object data)
     {
-        Data = ((object)(data));
+        Data = data;
     }
 
     public virtual object Data {
@@ -249,7 +249,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         // previous content.
         set {
             GearKnightInfoMenu self = this;
-            data = ((object)(value));
+            data = value;
             if (RuntimeServices.EqualityOperator(null, data)) {
                 self.NullKnightData();
                 return;
@@ -269,34 +269,34 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         GearKnightInfoMenu self = this;
         knightAvatar.InitKnightData(info);
         knightName.txt = GeneralHelper.getKnightShowName(info.Name, GameMain.instance().getCityOrderWithCityId(info.CityID));
-        GearSysHelpUtils.SetKnightProp(knightPropLevel, 0, ((object)(info.Level)));
+        GearSysHelpUtils.SetKnightProp(knightPropLevel, 0, info.Level);
         int attack = GearManager.Instance().GetKnightAttack(info, null);
         int life = GearManager.Instance().GetKnightLife(info, null);
         // Attack, life, troop limit and tactical lead are hidden when zero or negative. The number
         // passed to SetKnightProp selects the property kind for that label.
         if (attack > 0) {
             knightPropAttack.SetVisible(true);
-            GearSysHelpUtils.SetKnightProp(knightPropAttack, 1, ((object)(attack)));
+            GearSysHelpUtils.SetKnightProp(knightPropAttack, 1, attack);
         } else {
             knightPropAttack.SetVisible(false);
         }
         if (life > 0) {
             knightPropLife.SetVisible(true);
-            GearSysHelpUtils.SetKnightProp(knightPropLife, 2, ((object)(life)));
+            GearSysHelpUtils.SetKnightProp(knightPropLife, 2, life);
         } else {
             knightPropLife.SetVisible(false);
         }
         int troop = GearManager.Instance().GetKnightTroop(info);
         if (troop > 0) {
             knightPropTroopLimit.SetVisible(true);
-            GearSysHelpUtils.SetKnightProp(knightPropTroopLimit, 3, ((object)(troop)));
+            GearSysHelpUtils.SetKnightProp(knightPropTroopLimit, 3, troop);
         } else {
             knightPropTroopLimit.SetVisible(false);
         }
         int tacticalLead = General.instance().GetTacticalCapacity(info.KnightID);
         if (tacticalLead > 0) {
             knightPropTacticalLead.SetVisible(true);
-            GearSysHelpUtils.SetKnightProp(knightPropTacticalLead, 11, ((object)(tacticalLead)));
+            GearSysHelpUtils.SetKnightProp(knightPropTacticalLead, 11, tacticalLead);
         } else {
             knightPropTacticalLead.SetVisible(false);
         }
@@ -304,9 +304,9 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         // Only elements 0 and 2 are read here: the current experience and the value shown after
         // the slash.
         UnityScript.Lang.Array expInfo = General.instance().calcExpLvl(Convert.ToString(info.KnightID));
-        int curExp = (int)fortress.Global.INT32(expInfo[0]);
-        int nextExp = (int)fortress.Global.INT32(expInfo[2]);
-        knightExpProgress.Init(null, ((float)(0)), 1f);
+        int curExp = fortress.Global.INT32(expInfo[0]);
+        int nextExp = fortress.Global.INT32(expInfo[2]);
+        knightExpProgress.Init(null, 0, 1f);
         knightExpLabel.txt = ((curExp).ToString() + "/") + ((nextExp).ToString());
         // The float conversion keeps the division from truncating. For example, 300/1200 gives
         // 0.25 on a bar initialised to the range 0 to 1.
@@ -320,14 +320,14 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     /// </summary>
     private void SetKnightVolatiteProps(Knight info)
     {
-        GearSysHelpUtils.SetKnightProp(knightPropExtras[((int)(0))], 3, ((object)(info.Level)));
-        GearSysHelpUtils.SetKnightProp(knightPropExtras[((int)(1))], 3, ((object)(info.Level)));
+        GearSysHelpUtils.SetKnightProp(knightPropExtras[0], 3, info.Level);
+        GearSysHelpUtils.SetKnightProp(knightPropExtras[1], 3, info.Level);
     }
 
     private void ShowKnightVolatiteProps(bool show)
     {
         if (!RuntimeServices.EqualityOperator(null, knightPropExtras)) {
-            int i = ((int)(0));
+            int i = 0;
             for (; i < knightPropExtras.Length; i++) {
                 knightPropExtras[i].SetVisible(show);
             }
@@ -346,11 +346,11 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
             prefabEquipItem4.Data = null;
             return;
         }
-        prefabEquipItem.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(0)))));
-        prefabEquipItem1.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(1)))));
-        prefabEquipItem2.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(2)))));
-        prefabEquipItem3.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(3)))));
-        prefabEquipItem4.Data = ((object)(self.GetKnightArmByIndex(info, ((int)(4)))));
+        prefabEquipItem.Data = self.GetKnightArmByIndex(info, 0);
+        prefabEquipItem1.Data = self.GetKnightArmByIndex(info, 1);
+        prefabEquipItem2.Data = self.GetKnightArmByIndex(info, 2);
+        prefabEquipItem3.Data = self.GetKnightArmByIndex(info, 3);
+        prefabEquipItem4.Data = self.GetKnightArmByIndex(info, 4);
     }
 
     /// <summary>
@@ -436,7 +436,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         // gives its absolute screen position. This is the rect the gesture system hit-tests
         // through GetAbsoluteRect.
         GUI.BeginGroup(rect);
-        Vector2 v2 = GUIUtility.GUIToScreenPoint(new Vector2(((float)(0)), ((float)(0))));
+        Vector2 v2 = GUIUtility.GUIToScreenPoint(new Vector2(0, 0));
         GUI.EndGroup();
         screenAbsoluteRect.x = v2.x;
         screenAbsoluteRect.y = v2.y;
@@ -470,7 +470,7 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     /// </summary>
     public override int GetZOrder()
     {
-        return ((int)(10));
+        return 10;
     }
 
     public override void SetTouchableActiveFunction(MulticastDelegate activated)
@@ -508,8 +508,8 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
     private bool IsTouched()
     {
         bool pressed = false;
-        if (Input.touchCount > ((int)(0))) {
-            Touch touch = Input.touches[((int)(0))];
+        if (Input.touchCount > 0) {
+            Touch touch = Input.touches[0];
             if (touch.phase == TouchPhase.Began) {
                 pressed = true;
             } else {
