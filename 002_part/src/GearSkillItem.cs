@@ -62,7 +62,7 @@ public class GearSkillItem : ListItem
 	public virtual void BeginRotation()
 	{
 		shineRight.InitSpeed(20f, 1);
-		((UIObject)shineRight).SetVisible(true);
+		shineRight.SetVisible(true);
 		shineRight.Begin();
 	}
 
@@ -75,14 +75,14 @@ public class GearSkillItem : ListItem
 		ArmSkill armSkill = data as ArmSkill;
 		if (!RuntimeServices.EqualityOperator((object)armSkill, (object)null))
 		{
-			SetData(true, 0, armSkill, (Arm)null);
+			SetData(true, 0, armSkill, null);
 		}
 		else
 		{
 			int skillID = RuntimeServices.UnboxInt32(data);
 			armSkill = new ArmSkill();
 			armSkill.ID = skillID;
-			SetData(true, 0, armSkill, (Arm)null);
+			SetData(true, 0, armSkill, null);
 		}
 	}
 
@@ -94,15 +94,15 @@ public class GearSkillItem : ListItem
 		created = new List<UIObject>();
 		arm = _arm;
 		skill = _skill;
-		skillInfo.UseNewUI = (object)true;
-		skillInfo.Skill = (object)_skill;
+		skillInfo.UseNewUI = true;
+		skillInfo.Skill = _skill;
 		skillInfo.Active = _active;
 		gearSkillItem.SetActiveText(_active, _order);
 		// Must run before SetTargets, which may override the caption text, position and font set
 		// here.
 		gearSkillItem.DealWithNotNullSkill(_skill, _order);
 		gearSkillItem.SetTargets(_skill, _order, _active);
-		((UIObject)shineRight).SetVisible(false);
+		shineRight.SetVisible(false);
 		if (_skill.ID == 0)
 		{
 			randomText.txt = fortress.Data.getArString("GearExchange.RandomDesc");
@@ -155,7 +155,7 @@ public class GearSkillItem : ListItem
 	{
 		if (!RuntimeServices.EqualityOperator((object)_skill, (object)null))
 		{
-			skillInfo.Alpha = (object)1f;
+			skillInfo.Alpha = 1f;
 			string text = null;
 			// With no arm, the skill's initial percentage is shown; with an arm, the value
 			// computed for that arm.
@@ -199,12 +199,12 @@ public class GearSkillItem : ListItem
 		{
 			return;
 		}
-		for (int j = 0; j < UnityScript.Lang.Extensions.get_length((Array)targets); j++)
+		for (int j = 0; j < UnityScript.Lang.Extensions.get_length(targets); j++)
 		{
 			// Each target gets its own clone of targetUnit, tracked in created for Draw and
 			// OnClear.
 			TroopUnitItem troopUnitItem = (TroopUnitItem)UnityEngine.Object.Instantiate((UnityEngine.Object)targetUnit);
-			created.Add((UIObject)troopUnitItem);
+			created.Add(troopUnitItem);
 			// Two columns, filled row by row. Example: j = 3 lands in column 1, row 1, at (initX +
 			// baseWidth, initY + baseHeight).
 			troopUnitItem.rect = new Rect(initX + baseWidth * (float)(j % 2), initY + (float)(j / 2) * baseHeight, rectWidth, rectHeight);
