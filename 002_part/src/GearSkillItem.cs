@@ -156,14 +156,14 @@ public class GearSkillItem : ListItem
 		if (!RuntimeServices.EqualityOperator((object)_skill, (object)null))
 		{
 			skillInfo.Alpha = 1f;
-			string text = null;
+			string valueText = null;
 			// With no arm, the skill's initial percentage is shown; with an arm, the value
 			// computed for that arm.
-			text = ((RuntimeServices.EqualityOperator((object)arm, (object)null)) ? GearManager.Instance().GetInitSkillPercent(_skill) : GearManager.Instance().GetSkillData(arm, _skill));
-			skillText.txt = RuntimeServices.op_Addition("+", text);
+			valueText = ((RuntimeServices.EqualityOperator((object)arm, (object)null)) ? GearManager.Instance().GetInitSkillPercent(_skill) : GearManager.Instance().GetSkillData(arm, _skill));
+			skillText.txt = RuntimeServices.op_Addition("+", valueText);
 			string iconSkill = GearManager.Instance().GetIconSkill(_skill);
 			// The effect key is "Gear." + icon name + "Effect", followed by the same value text.
-			effectTip.txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Gear.", iconSkill), "Effect")), " "), text);
+			effectTip.txt = RuntimeServices.op_Addition(RuntimeServices.op_Addition(fortress.Data.getArString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Gear.", iconSkill), "Effect")), " "), valueText);
 			if (_skill.ID == 0)
 			{
 				typeText2.txt = (typeText.txt = fortress.Data.getArString("GearExchange.Random"));
