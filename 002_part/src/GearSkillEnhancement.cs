@@ -975,7 +975,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 			GearData.Instance().ShiftNextArm();
 		}
 		armInformationItem.VisitSource = KnightInfoEquipItem.VisitSourceType.Mount;
-		armInformationItem.Data = (object) GearData.Instance().CurrentArm;
+		armInformationItem.Data = GearData.Instance().CurrentArm;
 	}
 	
 	private void UpdateTransition()
@@ -1042,7 +1042,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		mount.SetPanels(n);
 		if (null != armInformationItem) {
 			armInformationItem.VisitSource = KnightInfoEquipItem.VisitSourceType.Mount;
-			armInformationItem.Data = (object) GearData.Instance().CurrentArm;
+			armInformationItem.Data = GearData.Instance().CurrentArm;
 		}
 		self_.TransitionOnArmChanged();
 		OnSetTitle.Call(new object[]{ fortress.Data.getArString("gearName.g" + n.GDSID) });
@@ -1079,7 +1079,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		}
 		if (null != armInformationItem) {
 			armInformationItem.VisitSource = KnightInfoEquipItem.VisitSourceType.Mount;
-			armInformationItem.Data = (object) GearData.Instance().CurrentArm;
+			armInformationItem.Data = GearData.Instance().CurrentArm;
 		}
 	}
 
@@ -1298,8 +1298,8 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	private void InitHelp()
 	{
 		tipHelp.Init();
-		tipHelp.From = (float)0;
-		tipHelp.To = (float)1;
+		tipHelp.From = 0;
+		tipHelp.To = 1;
 		tipHelp.Times = 1;
 		// This value is about 0.196, which is π/16.
 		tipHelp.Accelerate = 0.19634955f;
