@@ -384,10 +384,10 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	private void OnArmItem(GestureManager.GestureEventType type, ITouchable item, object time)
 	{
 		GearSkillEnhancement self_ = this;
-		KnightInfoEquipItem data;
-		data = null;
-		data = item as KnightInfoEquipItem;
-		if (null == data) {
+		KnightInfoEquipItem equipItem;
+		equipItem = null;
+		equipItem = item as KnightInfoEquipItem;
+		if (null == equipItem) {
 			return;
 		}
 		self_.HideTip();
@@ -772,9 +772,9 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 			// Drop must come before Mount, or the stone being replaced would be lost instead of
 			// returned.
 			ServiceLocator.GetNewFteMgr().OnTraceDragDropDone(mDragedItem, StoneItem.ItemType.Mount);
-			int overid = pan.Drop();
-			if (-1 != overid) {
-				self_.Add(overid, 1);
+			int replacedId = pan.Drop();
+			if (-1 != replacedId) {
+				self_.Add(replacedId, 1);
 			}
 			pan.Mount(mDragedItem.Id, mDragedItem.Count);
 			self_.Save();
@@ -880,31 +880,31 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 		if (transition.IsTransiting) {
 			return;
 		}
-		Arm p = GearData.Instance().PreviousArm;
-		Arm n = GearData.Instance().NextArm;
-		Arm c = GearData.Instance().CurrentArm;
+		Arm previousArm = GearData.Instance().PreviousArm;
+		Arm nextArm = GearData.Instance().NextArm;
+		Arm currentArm = GearData.Instance().CurrentArm;
 		// Always true after the guard above. The slot panels are hidden while swiping and shown
 		// again in OnFinish.
 		if (!transition.IsTransiting) {
 			canShowPanel = false;
 		}
 		
-		KnightInfoEquipItem.UIData pdata = null;
-		if (!RuntimeServices.EqualityOperator(p, null)) {
-			pdata = new KnightInfoEquipItem.UIData(p, KnightInfoEquipItem.VisitSourceType.Mount);
+		KnightInfoEquipItem.UIData previousData = null;
+		if (!RuntimeServices.EqualityOperator(previousArm, null)) {
+			previousData = new KnightInfoEquipItem.UIData(previousArm, KnightInfoEquipItem.VisitSourceType.Mount);
 		}
 
-		KnightInfoEquipItem.UIData cdata = null;
-		if (!RuntimeServices.EqualityOperator(c, null)) {
-			cdata = new KnightInfoEquipItem.UIData(c, KnightInfoEquipItem.VisitSourceType.Mount);
+		KnightInfoEquipItem.UIData currentData = null;
+		if (!RuntimeServices.EqualityOperator(currentArm, null)) {
+			currentData = new KnightInfoEquipItem.UIData(currentArm, KnightInfoEquipItem.VisitSourceType.Mount);
 		}
 
-		KnightInfoEquipItem.UIData ndata = null;
-		if (!RuntimeServices.EqualityOperator(n, null)) {
-			ndata = new KnightInfoEquipItem.UIData(n, KnightInfoEquipItem.VisitSourceType.Mount);
+		KnightInfoEquipItem.UIData nextData = null;
+		if (!RuntimeServices.EqualityOperator(nextArm, null)) {
+			nextData = new KnightInfoEquipItem.UIData(nextArm, KnightInfoEquipItem.VisitSourceType.Mount);
 		}
 
-		transition.Begin(mount, pdata, cdata, ndata);
+		transition.Begin(mount, previousData, currentData, nextData);
 	}
 	
 	private void Finish()
@@ -1254,15 +1254,15 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
 	/// </summary>
 	private void ShowCantEquipTips( GearEquipment.CantEquipCondition condition )
 	{
-		string str = "Gear.KnightsOutside";
+		string textKey = "Gear.KnightsOutside";
 		switch( condition )
 		{
-		case GearEquipment.CantEquipCondition.KNIGHT_OUTSIDE: str = "Gear.KnightsOutside"; break;
-		case GearEquipment.CantEquipCondition.KNIGHT_LV_NOT_MET: str = "Gear.KnightsLvNotMet"; break;
-		case GearEquipment.CantEquipCondition.CANNOT_MOUNT: str = "Gear.EquipmentInactiveDesc"; break;
+		case GearEquipment.CantEquipCondition.KNIGHT_OUTSIDE: textKey = "Gear.KnightsOutside"; break;
+		case GearEquipment.CantEquipCondition.KNIGHT_LV_NOT_MET: textKey = "Gear.KnightsLvNotMet"; break;
+		case GearEquipment.CantEquipCondition.CANNOT_MOUNT: textKey = "Gear.EquipmentInactiveDesc"; break;
 		}
 		cannotEquipTips.StopTime = 1f;
-		cannotEquipTips.setInfoContent(fortress.Data.getArString(str));
+		cannotEquipTips.setInfoContent(fortress.Data.getArString(textKey));
 		cannotEquipTips.Show();
 	}
 	
