@@ -436,10 +436,10 @@ public class GearKnightInfoMenu : ListItem, ITouchable, GestureReceiver {
         // gives its absolute screen position. This is the rect the gesture system hit-tests
         // through GetAbsoluteRect.
         GUI.BeginGroup(rect);
-        Vector2 v2 = GUIUtility.GUIToScreenPoint(new Vector2(0, 0));
+        Vector2 screenPoint = GUIUtility.GUIToScreenPoint(new Vector2(0, 0));
         GUI.EndGroup();
-        screenAbsoluteRect.x = v2.x;
-        screenAbsoluteRect.y = v2.y;
+        screenAbsoluteRect.x = screenPoint.x;
+        screenAbsoluteRect.y = screenPoint.y;
         screenAbsoluteRect.width = rect.width;
         screenAbsoluteRect.height = rect.height;
     }
