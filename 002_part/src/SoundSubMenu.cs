@@ -42,8 +42,8 @@ public class SoundSubMenu : SubMenu
     this.item4.b_switch.SetOn(PlayerPrefs.GetInt("ITEM_PURCHASE_CONFIRM", 1) == 1);
     // Replaying each handler with a null argument applies the restored states to the sound manager
     // and writes all four keys back, so even defaults become stored values.
-    this.item1_Click((object) null);
-    this.item2_Click((object) null);
+    this.item1_Click(null);
+    this.item2_Click(null);
     this.item3_Click((object) null);
     this.item4_Click((object) null);
   }
