@@ -163,7 +163,7 @@ public class PVELSInfo : PopMenu
 		bool isReturning = !RuntimeServices.EqualityOperator(pveMarch, null) && pveMarch.marchStatus == 1;
 		lightBGtoRight.Begin();
 		lightBGtoLeft.Begin();
-		((ComposedUIObj)(object)scrollView_enemiesInfo).clearUIObject();
+		scrollView_enemiesInfo.clearUIObject();
 		scrollView_enemiesInfo.MoveToTop();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemiesDetail);
 		while (enumerator.MoveNext())
@@ -180,8 +180,8 @@ public class PVELSInfo : PopMenu
 			// added to the view.
 			Label label = (Label)UnityEngine.Object.Instantiate(lb_enemyInfo);
 			label.txt = string.Format("{0}:{1}", enemyDetail.troopName, enemyDetail.troopCount);
-			UnityRuntimeServices.Update(enumerator, (object)enemyDetail);
-			((ComposedUIObj)(object)scrollView_enemiesInfo).addUIObject(label);
+			UnityRuntimeServices.Update(enumerator, enemyDetail);
+			scrollView_enemiesInfo.addUIObject(label);
 		}
 		// Rows are placed only after all of them have been added.
 		scrollView_enemiesInfo.AutoLayout();
@@ -198,7 +198,7 @@ public class PVELSInfo : PopMenu
 
 	public override void OnPopOver()
 	{
-		((ComposedUIObj)(object)scrollView_enemiesInfo).clearUIObject();
+		scrollView_enemiesInfo.clearUIObject();
 	}
 
 	private void startMarch()
