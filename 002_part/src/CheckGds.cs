@@ -55,8 +55,7 @@ public class CheckGds
         GDS_Troop.instance().Init();
         GearItemChestListGDS.instance().Init();
         MapData.getInstance().Init();
-        fortress.Models.Jewel.GDS.JewelGDS jewelGDS = fortress.Models.Jewel.GDS.JewelGDS.Instance();
-        ((GDS)jewelGDS).Init();
+        fortress.Models.Jewel.GDS.JewelGDS.Instance().Init();
     }
 
     public virtual void startCheckGds(HashObject signupResult)
