@@ -82,9 +82,9 @@ public class CheckGds
         int serverGearSysGdsVersion = -1;
         int allianceBossGdsVersion = -1;
         int serverMapdataGdsVersion = -1;
-        int jewel_version = -1;
-        int _otherStrVersion = -1;
-        int _thirdStrVersion = -1;
+        int serverJewelVersion = -1;
+        int serverOtherStrVersion = -1;
+        int serverThirdStrVersion = -1;
         int serverKnightSkillGdsVersion = -1;
         int serverMountGdsVersion = -1;
         object gearValue = Global.getValue(signupResult["check_md5_gds"]["gear"]);
@@ -132,9 +132,9 @@ public class CheckGds
             serverGearSysGdsVersion = Global.INT32(signupResult["check_all_gds"]["sysConfig"].Value);
             allianceBossGdsVersion = Global.INT32(signupResult["check_all_gds"]["allianceBoss"].Value);
             serverMapdataGdsVersion = Global.INT32(signupResult["check_all_gds"]["3dmap"].Value);
-            jewel_version = Global.INT32(signupResult["check_all_gds"]["jewel"].Value);
-            _otherStrVersion = Global.INT32(signupResult["check_all_gds"]["otherString"].Value);
-            _thirdStrVersion = Global.INT32(signupResult["check_all_gds"]["thirdString"].Value);
+            serverJewelVersion = Global.INT32(signupResult["check_all_gds"]["jewel"].Value);
+            serverOtherStrVersion = Global.INT32(signupResult["check_all_gds"]["otherString"].Value);
+            serverThirdStrVersion = Global.INT32(signupResult["check_all_gds"]["thirdString"].Value);
             serverKnightSkillGdsVersion = Global.INT32(signupResult["check_all_gds"]["knightSkill"].Value);
             // A missing "mount" version gives -1, which never triggers a download.
             serverMountGdsVersion = RuntimeServices.EqualityOperator(signupResult["check_all_gds"]["mount"], null) ? -1 : Global.INT32(signupResult["check_all_gds"]["mount"].Value);
@@ -165,11 +165,11 @@ public class CheckGds
         cp.CheckGearGdsVersion(allGearInfo);
         cp.CheckAllianceBossGdsVersion(allianceBossGdsVersion, allianceBossMd);
         cp.ChaeckMapData(serverMapdataGdsVersion);
-        cp.CheckGDS_Jewel(jewel_version);
+        cp.CheckGDS_Jewel(serverJewelVersion);
         cp.CheckGDS_KnightSkill(serverKnightSkillGdsVersion, knightSkillMd);
         cp.CheckGDS_Mount(serverMountGdsVersion, mountMd);
         // Strings are checked last, after every other table.
-        cp.CheckStringGds(serverStrGdsVersion, _otherStrVersion, _thirdStrVersion);
+        cp.CheckStringGds(serverStrGdsVersion, serverOtherStrVersion, serverThirdStrVersion);
         GC.Collect();
     }
 
@@ -215,8 +215,8 @@ public class CheckGds
     private void CheckGDS_Jewel(int ver)
     {
         CheckGds cp = this;
-        int jewel_version2 = Datas.instance().getJewelVer();
-        if (cp.IsDownloadGds(jewel_version2, ver))
+        int localJewelVersion = Datas.instance().getJewelVer();
+        if (cp.IsDownloadGds(localJewelVersion, ver))
         {
             DownloadGds.DownloadJewelGDS(ver);
         }
@@ -249,8 +249,8 @@ public class CheckGds
     private void CheckGdsVersion(int gdsVersion)
     {
         CheckGds cp = this;
-        int gds_version2 = Datas.instance().getGdsVer();
-        if (cp.IsDownloadGds(gds_version2, gdsVersion))
+        int localGdsVersion = Datas.instance().getGdsVer();
+        if (cp.IsDownloadGds(localGdsVersion, gdsVersion))
         {
             DownloadGds client = new DownloadGds();
             DownloadGds.DownloadGdsTxt(gdsVersion);
@@ -270,8 +270,8 @@ public class CheckGds
     private void CheckPveGdsVersion(int pveGdsVersion, string pveGdsMd5)
     {
         CheckGds cp = this;
-        int pve_version2 = Datas.instance().getPveVer();
-        if (cp.IsDownloadGds(pve_version2, pveGdsVersion))
+        int localPveVersion = Datas.instance().getPveVer();
+        if (cp.IsDownloadGds(localPveVersion, pveGdsVersion))
         {
             DownloadGds client = new DownloadGds();
             DownloadGds.DownloadPveGds(pveGdsMd5, pveGdsVersion);
@@ -282,19 +282,19 @@ public class CheckGds
             SaveGdsToLocal.loadCompletePve = true;
             Datas.instance().loadPVEDataFromLocal();
             PVEManager.instance().InitByCampaignType(0);
-            HashObject rootObject2 = GameMain.instance().getSeed();
+            HashObject seed = GameMain.instance().getSeed();
             // The seed may be null, or lack "activeApLevel". In that case the alliance boss update
             // is skipped.
-            if (!(RuntimeServices.EqualityOperator(rootObject2, null)) && (object)rootObject2["activeApLevel"] != null)
-                PVEManager.instance().UpdateAllianceBoss(rootObject2["activeApLevel"], 0);
+            if (!(RuntimeServices.EqualityOperator(seed, null)) && (object)seed["activeApLevel"] != null)
+                PVEManager.instance().UpdateAllianceBoss(seed["activeApLevel"], 0);
         }
     }
 
     private void CheckElitePveGdsVersion(int elitePveGdsVersion, string elitePveGdsMd5)
     {
         CheckGds cp = this;
-        int elite_pve_version2 = Datas.instance().getElitePveVer();
-        if (cp.IsDownloadGds(elite_pve_version2, elitePveGdsVersion))
+        int localElitePveVersion = Datas.instance().getElitePveVer();
+        if (cp.IsDownloadGds(localElitePveVersion, elitePveGdsVersion))
         {
             DownloadGds client = new DownloadGds();
             DownloadGds.DownloadElitePveGds(elitePveGdsMd5, elitePveGdsVersion);
@@ -305,18 +305,18 @@ public class CheckGds
             SaveGdsToLocal.loadCompleteElitePve = true;
             Datas.instance().loadElitePVEDataFromLocal();
             PVEManager.instance().InitByCampaignType(1);
-            HashObject rootObject2 = GameMain.instance().getSeed();
+            HashObject seed = GameMain.instance().getSeed();
             // Same guard as the normal campaign, using "activeApEliteLevel" and campaign type 1.
-            if (!(RuntimeServices.EqualityOperator(rootObject2, null)) && (object)rootObject2["activeApEliteLevel"] != null)
-                PVEManager.instance().UpdateAllianceBoss(rootObject2["activeApEliteLevel"], 1);
+            if (!(RuntimeServices.EqualityOperator(seed, null)) && (object)seed["activeApEliteLevel"] != null)
+                PVEManager.instance().UpdateAllianceBoss(seed["activeApEliteLevel"], 1);
         }
     }
 
     private void CheckTroopGdsVersion(int troopGdsVersion)
     {
         CheckGds cp = this;
-        int troop_version2 = Datas.instance().getTroopVer();
-        if (cp.IsDownloadGds(troop_version2, troopGdsVersion))
+        int localTroopVersion = Datas.instance().getTroopVer();
+        if (cp.IsDownloadGds(localTroopVersion, troopGdsVersion))
         {
             // The troop table is re-initialised before its download starts.
             GDS_Troop.instance().Init();
@@ -334,8 +334,8 @@ public class CheckGds
     private void CheckBuildGdsVersion(int buildingGdsVersion)
     {
         CheckGds cp = this;
-        int building_version2 = Datas.instance().getBuildingVer();
-        if (cp.IsDownloadGds(building_version2, buildingGdsVersion))
+        int localBuildingVersion = Datas.instance().getBuildingVer();
+        if (cp.IsDownloadGds(localBuildingVersion, buildingGdsVersion))
         {
             DownloadGds client = new DownloadGds();
             DownloadGds.DownloadBuildingGds(buildingGdsVersion);
@@ -351,8 +351,8 @@ public class CheckGds
     private void CheckMystryGdsVersion(int mystryGdsVersion)
     {
         CheckGds cp = this;
-        int mystry_version2 = Datas.instance().getMystryVer();
-        if (cp.IsDownloadGds(mystry_version2, mystryGdsVersion))
+        int localMystryVersion = Datas.instance().getMystryVer();
+        if (cp.IsDownloadGds(localMystryVersion, mystryGdsVersion))
         {
             DownloadGds client = new DownloadGds();
             DownloadGds.DownloadMystryGds(mystryGdsVersion);
@@ -368,10 +368,10 @@ public class CheckGds
     private void CheckGearGdsVersion(fortress.GdsInfo gearGdsInfo)
     {
         CheckGds cp = this;
-        int gearGdsVersion2 = Datas.instance().getGearVer();
+        int localGearVersion = Datas.instance().getGearVer();
         // Each of the five gear tables is decided independently, so some can download while others
         // load locally.
-        bool needsDownload = cp.IsDownloadGds(gearGdsVersion2, gearGdsInfo.ServerGearGdsVersion);
+        bool needsDownload = cp.IsDownloadGds(localGearVersion, gearGdsInfo.ServerGearGdsVersion);
         DownloadGds client = new DownloadGds();
         if (needsDownload)
         {
@@ -383,8 +383,8 @@ public class CheckGds
             SaveGdsToLocal.loadCompleteGear = true;
             GearGDS.instance().LoadGearDataFromLocal(2);
         }
-        int gearSkillGdsVersion2 = Datas.instance().getGearSkillVer();
-        needsDownload = cp.IsDownloadGds(gearSkillGdsVersion2, gearGdsInfo.ServerGearSkillGdsVersion);
+        int localGearSkillVersion = Datas.instance().getGearSkillVer();
+        needsDownload = cp.IsDownloadGds(localGearSkillVersion, gearGdsInfo.ServerGearSkillGdsVersion);
         if (needsDownload)
         {
             DownloadGds.DownloadGearSkillGds(gearGdsInfo.ServerGearSkillMd, gearGdsInfo.ServerGearSkillGdsVersion);
@@ -395,8 +395,8 @@ public class CheckGds
             SaveGdsToLocal.loadCompleteGearSkill = true;
             GearSkillGDS.instance().LoadGearDataFromLocal(2);
         }
-        int skillLevelUpVer2 = Datas.instance().getSkillLevelUpVer();
-        needsDownload = cp.IsDownloadGds(skillLevelUpVer2, gearGdsInfo.ServerGearSkillLevelGdsVersion);
+        int localSkillLevelUpVersion = Datas.instance().getSkillLevelUpVer();
+        needsDownload = cp.IsDownloadGds(localSkillLevelUpVersion, gearGdsInfo.ServerGearSkillLevelGdsVersion);
         if (needsDownload)
         {
             DownloadGds.DownloadGearSkillLevelGds(gearGdsInfo.ServerGearSkillLevelGdsVersion);
@@ -407,8 +407,8 @@ public class CheckGds
             SaveGdsToLocal.loadCompleteGearLevelUp = true;
             SELSAREN.DataTable.GearLevelUpDataTable.GetInstance().LoadGdsFromLocal();
         }
-        int skillChestVer2 = Datas.instance().getSkillChestVer();
-        needsDownload = cp.IsDownloadGds(skillChestVer2, gearGdsInfo.ServerGearEnhanceGdsVersion);
+        int localSkillChestVersion = Datas.instance().getSkillChestVer();
+        needsDownload = cp.IsDownloadGds(localSkillChestVersion, gearGdsInfo.ServerGearEnhanceGdsVersion);
         if (needsDownload)
         {
             DownloadGds.DownloadGearEnhanceGds(gearGdsInfo.ServerGearEnhanceGdsVersion);
@@ -419,8 +419,8 @@ public class CheckGds
             SaveGdsToLocal.loadCompleteGearEnhance = true;
             GearItemChestListGDS.instance().LoadGearDataFromLocal();
         }
-        int gearSysVer2 = Datas.instance().getGearSysVer();
-        needsDownload = cp.IsDownloadGds(gearSysVer2, gearGdsInfo.ServerGearSysGdsVersion);
+        int localGearSysVersion = Datas.instance().getGearSysVer();
+        needsDownload = cp.IsDownloadGds(localGearSysVersion, gearGdsInfo.ServerGearSysGdsVersion);
         if (needsDownload)
         {
             // The unlock table is re-initialised before its download starts.
@@ -438,8 +438,8 @@ public class CheckGds
     private void CheckAllianceBossGdsVersion(int allianceBossGdsVersion, string allianceBossMd)
     {
         CheckGds cp = this;
-        int allianceBoss_version2 = Datas.instance().getAlliacneBossVer();
-        if (cp.IsDownloadGds(allianceBoss_version2, allianceBossGdsVersion))
+        int localAllianceBossVersion = Datas.instance().getAlliacneBossVer();
+        if (cp.IsDownloadGds(localAllianceBossVersion, allianceBossGdsVersion))
         {
             // The alliance boss table is re-initialised before its download starts.
             AllianceBossGDS.instance().Init();
