@@ -13,7 +13,7 @@ public class TroopUnitItem : UIObject
 
 	public virtual void SetData(int _id)
 	{
-		unitIcon.ID = (object)_id;
+		unitIcon.ID = _id;
 		// ID 99 hides the icon and the name; the name text is still set below.
 		if (_id == 99)
 		{
@@ -26,14 +26,14 @@ public class TroopUnitItem : UIObject
 			// For ordinary units the icon switches to texture mode, and its level badge is placed
 			// at x = 82.
 			int levelX = 82;
-			UnityEngine.Rect region = ((UIObject)unitIcon.level).Region;
+			UnityEngine.Rect region = unitIcon.level.Region;
 			region.x = levelX;
-			((UIObject)unitIcon.level).Region = region;
+			unitIcon.level.Region = region;
 			unitIcon.SetVisible(true);
 			troopName.SetVisible(true);
 		}
 		// The key is "unitName.u" plus the ID. Example: ID 5 gives "unitName.u5".
-		troopName.txt = fortress.Data.getArString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("unitName.", "u"), (object)_id));
+		troopName.txt = fortress.Data.getArString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("unitName.", "u"), _id));
 	}
 
 	public override int Draw()
