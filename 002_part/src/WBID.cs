@@ -49,12 +49,12 @@ public class WBID : SubMenu
 
   public virtual void CreatId(System.Object param)
   {
-    this.m_parent.PushSubMenu((SubMenu) (this.m_parent as PlayerSetting).createWBIDMenu, param);
+    this.m_parent.PushSubMenu((this.m_parent as PlayerSetting).createWBIDMenu, param);
   }
 
   public virtual void Login(System.Object param)
   {
-    this.m_parent.PushSubMenu((SubMenu) (this.m_parent as PlayerSetting).loginWB, param);
+    this.m_parent.PushSubMenu((this.m_parent as PlayerSetting).loginWB, param);
   }
 
   /// <summary>
@@ -71,7 +71,7 @@ public class WBID : SubMenu
       BonusItem bonusItem = UnityEngine.Object.Instantiate((UnityEngine.Object) this.bonusItem) as BonusItem;
       bonusItem.SetItemCount(WBID.GiveItems[index], WBID.GiveCounts[index]);
       bonusItem.rect.y = (float) rowY;
-      this.bonus.addUIObject((UIObject) bonusItem);
+      this.bonus.addUIObject(bonusItem);
       // Rows stack top-down by the template's height. With two rows the second starts at one
       // template height.
       rowY = (int) ((float) rowY + this.bonusItem.rect.height);
@@ -81,7 +81,7 @@ public class WBID : SubMenu
   public override void Clear()
   {
     if ((UnityEngine.Object) this.bonusItem != (UnityEngine.Object) null)
-      UIObject.TryDestroy((UIObject) this.bonusItem);
+      UIObject.TryDestroy(this.bonusItem);
     this.bonus.clearUIObject();
   }
 
@@ -100,7 +100,7 @@ public class WBID : SubMenu
   {
     // The player settings menu has to be switched in before it can be fetched and pointed at this
     // screen.
-    MenuMgr.instance.SwitchMenu("PlayerSetting", (object) null, "trans_pop");
+    MenuMgr.instance.SwitchMenu("PlayerSetting", null, "trans_pop");
     PlayerSetting menu = MenuMgr.instance.GetMenu("PlayerSetting") as PlayerSetting;
     menu.SwitchToWBID();
   }
