@@ -221,16 +221,16 @@ public class CreateWBID : SubMenu
 		Payment.instance().AddGems(fortress.Global.INT32(rewards["gems"]));
 		// Keys are item ids as strings and values are counts, both converted with INT32.
 		object[] keys = (object[])_Global.GetObjectKeys(rewards["items"]).ToBuiltin(typeof(object));
-		HashObject hashObject = rewards["items"];
+		HashObject itemCounts = rewards["items"];
 		for (int i = 0; i < keys.Length; i++)
 		{
-			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(hashObject[(string)keys[i]]));
+			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(itemCounts[(string)keys[i]]));
 		}
-		HashObject hashObject2 = rewards["chests"];
-		keys = (object[])_Global.GetObjectKeys(hashObject2).ToBuiltin(typeof(object));
+		HashObject chestCounts = rewards["chests"];
+		keys = (object[])_Global.GetObjectKeys(chestCounts).ToBuiltin(typeof(object));
 		for (int i = 0; i < keys.Length; i++)
 		{
-			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(hashObject2[(string)keys[i]]));
+			MyItems.instance().AddItem(fortress.Global.INT32(keys[i]), fortress.Global.INT32(chestCounts[(string)keys[i]]));
 		}
 	}
 
