@@ -39,8 +39,8 @@ namespace fortress
 			}
 			catch (Exception e)
 			{
-				UnityEngine.Debug.Log((object)("Parse mountGDS error :" + e.Message));
-				UnityEngine.Debug.Log((object)e.StackTrace);
+				UnityEngine.Debug.Log("Parse mountGDS error :" + e.Message);
+				UnityEngine.Debug.Log(e.StackTrace);
 			}
 		}
 
