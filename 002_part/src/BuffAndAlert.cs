@@ -249,9 +249,9 @@ public class BuffAndAlert
         for (int i = 0; i < sortBuffConfig.length; i++)
         {
             int  currentType = (int)sortBuffConfig[i];
-            for (int ii = 0; ii < g_allBuffItems.length; ii++)
+            for (int buffIndex = 0; buffIndex < g_allBuffItems.length; buffIndex++)
             {
-                queue = (QueueItem ) g_allBuffItems[ii];
+                queue = (QueueItem ) g_allBuffItems[buffIndex];
                 
                 // An expired type 0 slot is left out, while expired slots of the other types stay
                 // listed so they can be renewed.
@@ -261,14 +261,14 @@ public class BuffAndAlert
                 if (queue.itemType == 1)
                 {
                     long  aliEndTime = getExpireTimeByType(0, 0);
-                    long  present0 = GameMain.unixtime();
-                    if (aliEndTime > present0) continue;
+                    long  now = GameMain.unixtime();
+                    if (aliEndTime > now) continue;
                 }
-                bool  isUserd = _Global.IsValueInArray(g_usedBuffIndex, ii);
+                bool  isUsed = _Global.IsValueInArray(g_usedBuffIndex, buffIndex);
                 int  currentItemType = queue.itemType;
                 if (currentType == currentItemType)
                 {
-                    if (isUserd)
+                    if (isUsed)
                         buffItemDatas.Add(createItemData(queue));
                     else
                         allBufferData.Add(createItemData(queue));
@@ -1319,34 +1319,34 @@ public class BuffAndAlert
                 break;
             case (int)Constant.BuffType.COMBAT:
                 CombatBoostCalculator  boost = GetCombatBoostCalculator(ItemIds.IsAttackBoost(itemId));
-                long  tptime = boost.GetExpireTime(GameMain.unixtime(), Permanent);
+                long  boostExpireTime = boost.GetExpireTime(GameMain.unixtime(), Permanent);
                 long  loreExpireTime = GloryBuff.GetExpireTimeByLegacyBuffId(itemId);
                 // Takes the earlier of the calculator and legacy expiries, treating 0 as absent.
                 // For example, 500 and 300 give 300, while 0 and 300 give 300.
-                if(tptime == 0)
+                if(boostExpireTime == 0)
                     time = loreExpireTime;
                 else if(loreExpireTime == 0)
-                    time = tptime;
-                else if(loreExpireTime < tptime)
+                    time = boostExpireTime;
+                else if(loreExpireTime < boostExpireTime)
                     time = loreExpireTime;
                 else
-                    time = tptime;
+                    time = boostExpireTime;
                 break;
             case (int)Constant.BuffType.REDUCEDEFENSE:
                 bool  reduceDefense = ItemIds.IsReduceDefenseBoost(itemId);
                 CombatBoostCalculator  Debuffboost = GetDebuffCombatBoostCalculator(reduceDefense);
-                long  tempItemTime = GloryBuff.GetExpireTimeByLegacyBuffId(itemId);
-                long  tptemTime = 0;
+                long  legacyExpireTime = GloryBuff.GetExpireTimeByLegacyBuffId(itemId);
+                long  debuffExpireTime = 0;
                 if(reduceDefense)
-                	tptemTime = Debuffboost.GetDefDebuffExpireTime(GameMain.unixtime());
+                	debuffExpireTime = Debuffboost.GetDefDebuffExpireTime(GameMain.unixtime());
                 else
-                	tptemTime = Debuffboost.GetAtkDebuffExpireTime(GameMain.unixtime());
+                	debuffExpireTime = Debuffboost.GetAtkDebuffExpireTime(GameMain.unixtime());
                 // A non-zero calculator expiry wins over the legacy glory expiry. It is cast to
                 // int before being stored.
-                if(tptemTime != 0)
-                	time = (int)tptemTime;
-                else if(tempItemTime > 0)
-                	time = tempItemTime;
+                if(debuffExpireTime != 0)
+                	time = (int)debuffExpireTime;
+                else if(legacyExpireTime > 0)
+                	time = legacyExpireTime;
                 break;
             case (int)Constant.BuffType.PEASE:
                 if (Global.INT32(seed["player"]["warStatus"]) == 3) //3 means pozheng status
