@@ -223,7 +223,7 @@ public class PVELevel
 		}
 		this.Might = Global.INT64(data["npc_might"].Value);
 		// Placeholder health. Only the allianceboss and boss branches overwrite it.
-		this.BossHP = (long)9999;
+		this.BossHP = 9999;
 		this.Icon = (string)data["icon"].Value;
 		this.winABattle = true;
 		this.ScoreDetail = new PVELevel.lScoreDetail();
@@ -252,7 +252,7 @@ public class PVELevel
 			this.Distance = 1;
 			this.Res = new long[5];
 			this.Guides = null;
-			this.bossName = ((object)data["bossName"].Value).ToString();
+			this.bossName = data["bossName"].Value.ToString();
 			// unitNum goes through INT32 before being widened to long.
 			this.BossHP = (long)Global.INT32(data["unitNum"]);
 			this.curBossHP = Global.INT64(data["hp"]);
@@ -399,15 +399,15 @@ public class PVELevel
 	/// </summary>
 	public virtual void Update()
 	{
-		if (this.lastTime > (long)0)
+		if (this.lastTime > 0)
 		{
 			long now = GameMain.unixtime();
 			long deltatime = now - this.creteTime;
 			this.creteTime = now;
 			this.lastTime -= deltatime;
-			if (this.lastTime < (long)0)
+			if (this.lastTime < 0)
 			{
-				this.lastTime = (long)0;
+				this.lastTime = 0;
 			}
 		}
 	}
