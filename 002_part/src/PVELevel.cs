@@ -283,20 +283,20 @@ public class PVELevel
 			}
 			if (!RuntimeServices.EqualityOperator(data["showDropItem"], null))
 			{
-				UnityScript.Lang.Array arr = _Global.GetObjectKeys(data["showDropItem"]);
+				UnityScript.Lang.Array dropItemKeys = _Global.GetObjectKeys(data["showDropItem"]);
 				// A keyed table is read as a list of itemId/count entries. With no keys, the value
 				// itself is taken as a single item id.
-				if (arr.length > 0)
+				if (dropItemKeys.length > 0)
 				{
 					int i = 0;
-					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(arr);
+					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(dropItemKeys);
 					while (i < this.PrizeIdArray.Length && enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						HashObject temp = data["showDropItem"][(string)obj];
-						UnityRuntimeServices.Update(enumerator, obj);
-						this.PrizeIdArray[i] = Global.INT32(temp["itemId"].Value);
-						this.PrizeCountArray[i] = Global.INT32(temp["count"].Value);
+						object key = enumerator.Current;
+						HashObject dropItem = data["showDropItem"][(string)key];
+						UnityRuntimeServices.Update(enumerator, key);
+						this.PrizeIdArray[i] = Global.INT32(dropItem["itemId"].Value);
+						this.PrizeCountArray[i] = Global.INT32(dropItem["count"].Value);
 						i++;
 					}
 				}
@@ -311,13 +311,13 @@ public class PVELevel
 			}
 			if (!RuntimeServices.EqualityOperator(data["showDropItems"], null))
 			{
-				Hashtable l = data["showDropItems"].Table;
-				this.DropItemIds = new int[l.Count];
-				for (int i = 0; i < l.Count; i++)
+				Hashtable dropItems = data["showDropItems"].Table;
+				this.DropItemIds = new int[dropItems.Count];
+				for (int i = 0; i < dropItems.Count; i++)
 				{
 					// Entries are looked up as Global.ap followed by the index, so the keys must
 					// run 0 to Count-1.
-					this.DropItemIds[i] = Global.INT32(l[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, i)]);
+					this.DropItemIds[i] = Global.INT32(dropItems[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, i)]);
 				}
 			}
 			this.Distance = Global.INT32(data["distance"]);
@@ -341,24 +341,24 @@ public class PVELevel
 		}
 		if (!RuntimeServices.EqualityOperator(data["comboDisplayHero"], null))
 		{
-			HashObject temp2 = data["comboDisplayHero"];
+			HashObject displayHeroes = data["comboDisplayHero"];
 			// Only the entry at index 0 is used.
-			this.displayHero = (string)temp2[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, "0")].Value;
+			this.displayHero = (string)displayHeroes[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, "0")].Value;
 		}
 		if (!RuntimeServices.EqualityOperator(data["comboDisplayItem"], null))
 		{
-			HashObject temp3 = data["comboDisplayItem"];
-			this.displayItem = Global.INT32(temp3[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, "0")].Value);
+			HashObject displayItems = data["comboDisplayItem"];
+			this.displayItem = Global.INT32(displayItems[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, "0")].Value);
 		}
 		if (!RuntimeServices.EqualityOperator(data["comboGear"], null))
 		{
-			Hashtable m = data["comboGear"].Table;
-			this.displayGear = new int[m.Count];
-			int len = m.Count;
+			Hashtable gearIds = data["comboGear"].Table;
+			this.displayGear = new int[gearIds.Count];
+			int len = gearIds.Count;
 			for (int i = 0; i < len; i++)
 			{
 				// Read as 64-bit, then narrowed to int.
-				this.displayGear[i] = (int)Global.INT64(m[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, i)]);
+				this.displayGear[i] = (int)Global.INT64(gearIds[Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.ap, i)]);
 			}
 		}
 		if (!RuntimeServices.EqualityOperator(data["startTime"], null))
