@@ -71,11 +71,11 @@ public class NGUIPaneAnimationCom : MonoBehaviour
 				t.PlayForward();
 	        }
 		} else {
-			// Without separate hide tweens, the show tweens are played backwards.
+			// Without separate hide tweens, the show tweens are played backwards, from their end.
 			foreach (UITweener t in tweeners)
 	        {
-	            t.ResetToBeginning();
 				t.PlayReverse();
+	            t.ResetToBeginning();
 	        }
 		}
     }
