@@ -302,4 +302,21 @@ public class CityWorldJobTests : IClassFixture<CityWorld>
         Assert.Equal(first, kept);
         UnityEngine.Object.Destroy(cards.gameObject);
     }
+
+    [Fact]
+    public void TheCardFlipInDebugModePlaysOnItsOwnBoardAndFollowsTheGameTime()
+    {
+        var go = new GameObject("cardFlip");
+        go.SetActive(false);
+        var cards = go.AddComponent<fortress.Controllers.CardFlipGame.CardFlipGameController>();
+        cards.OnDebugEnable(true);
+        go.SetActive(true);
+        cards.ReqGameInit();
+        Assert.True(cards.IsInGame);
+        Assert.Equal((0, 2), (cards.FreeTurnLeft, cards.PayTurnLeft));
+        // Its free turns come back 25 seconds after it starts.
+        cards.OnUpdateGameTime(fortress.GameMainCS.unixTimeFromSystem() + 30);
+        Assert.Equal(3, cards.FreeTurnLeft);
+        UnityEngine.Object.Destroy(cards.gameObject);
+    }
 }

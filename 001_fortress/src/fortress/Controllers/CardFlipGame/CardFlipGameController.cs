@@ -184,6 +184,9 @@ namespace fortress.Controllers.CardFlipGame {
         // Get the requestor instance on request
         ICardFlipGameNetRequest NetRequester {
             get {
+                if (mNetRequester == null && mIsDebug) {
+                    mNetRequester = CardFlipGameFakeNetRequest.Instance;
+                }
                 if (mNetRequester == null) {
                     // The implementation type is found by name in another assembly. If it cannot
                     // be found, this returns null and every Req call throws.
@@ -649,8 +652,7 @@ namespace fortress.Controllers.CardFlipGame {
 
         public void OnUpdateGameTime(long gameTime)
         {
-            // In debug mode the requester has to be a CardFlipGameFakeNetRequest; any other type
-            // makes this cast give null.
+            // In debug mode the requester is the CardFlipGameFakeNetRequest, which follows the game time.
             if (mIsDebug)
             {
                 (NetRequester as CardFlipGameFakeNetRequest).OnUpdateGameTime(gameTime);
