@@ -110,10 +110,10 @@ namespace fortress.Controllers.Jewel {
                 model = modelProvider.GetJewelContainerModel();
                 if (model != null) {
                     model.RegisterObserver(this);
-                }
-                // after registered as observer, add all existing elements
-                foreach (JewelUserData item in model.GetJewelUserDataList()) {
-                    OnAddJewelUserData(item);
+                    // after registered as observer, add all existing elements
+                    foreach (JewelUserData item in model.GetJewelUserDataList()) {
+                        OnAddJewelUserData(item);
+                    }
                 }
                 // once filled data for all items, let the view reposition all the elements
                 scrollView.Reposition();
