@@ -71,8 +71,8 @@ namespace fortress.Views.Common
                 nguiItem.transform.parent = parentTf;
                 nguiItem.transform.localPosition = Vector3.zero;
                 nguiItem.transform.localScale = Vector3.one;
-                // Returned items are inactive; the caller must Show them, and IsActive keeps the
-                // value it had when recycled.
+                // Returned items are inactive and count as hidden, so the caller's Show shows them.
+                nguiItem.Hide();
                 NGUITools.SetActive(nguiItem.gameObject, false);
             }
             string path;
