@@ -18,6 +18,12 @@ public class NetworkTests
         public void Handle(byte[] bytes) => Received = NetworkManager.GetPacket<dorbenex.chatinfo>(bytes);
     }
 
+    class PushCatcher : MsgHandler
+    {
+        public quavania.msg_package Received;
+        public override void Handle(byte[] bytes) => Received = NetworkManager.GetPacket<quavania.msg_package>(bytes);
+    }
+
     static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
@@ -103,6 +109,35 @@ public class NetworkTests
             // The game's handler of chat pushes back in place of the catcher (SocketConnect registers it once a process).
             NetworkManager.Instance.RegisterHandler(new ChatinfoHandler());
             server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AMessagePushTravelsUnderTheOpcodeOfItsHandler()
+    {
+        EngineHost.Reset();
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        try
+        {
+            var catcher = new PushCatcher();
+            NetworkManager.Instance.Create(8192, 8192);
+            NetworkManager.Instance.RegisterHandler(catcher);
+            NetworkManager.Instance.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            // The peer sends back whatever comes, as a server pushes a siege recall.
+            using var peer = listener.AcceptTcpClient();
+            System.Threading.Tasks.Task.Run(() => { try { peer.GetStream().CopyTo(peer.GetStream()); } catch (Exception) { } });
+            RunUntil(() => { NetworkManager.Instance.Update(); return NetworkManager.Instance.Connected; });
+            var recall = new ixmeto.msg_awsiege_recall { siegeId = 3, fromPlayerId = 7, knightId = 12 };
+            NetworkManager.Instance.Send(new quavania.msg_package { msgcode = 9002, mdata = recall.Serialize() });
+            RunUntil(() => { NetworkManager.Instance.Update(); return catcher.Received != null; });
+            Assert.Equal(7, ixmeto.msg_awsiege_recall.Deserialize(catcher.Received.mdata).fromPlayerId);
+        }
+        finally
+        {
+            NetworkManager.Instance.Close();
+            NetworkManager.Instance.RegisterHandler(new MsgHandler());
+            listener.Stop();
         }
     }
 }

@@ -448,7 +448,7 @@ namespace ixmeto {
 namespace quavania {
   [global::System.Serializable, global::ProtoBuf.ProtoContract(Name=@"msg_package")]
   public class msg_package : IPacket, global::ProtoBuf.IExtensible {
-        public int Opcode {get{return 9002;}}
+        public int Opcode {get{return 8007;}}
     
 
     private global::ProtoBuf.IExtension extensionObject;
