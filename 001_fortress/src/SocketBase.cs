@@ -178,8 +178,8 @@ public class SocketBase
     public bool IsSocketConnected()
     {
         bool is_connected = true;
-        // The probe is a zero-byte non-blocking send. Only native error 10035 counts as
-        // disconnected, and any other SocketException still reports connected.
+        // The probe is a zero-byte non-blocking send. A send that would block still counts as
+        // connected, and any other SocketException (a reset, a shutdown) reports disconnected.
         bool blockingState = m_Socket.Blocking;
         try
         {
@@ -190,13 +190,13 @@ public class SocketBase
         }
         catch (SocketException e)
         {
-            if (e.NativeErrorCode.Equals(10035))
+            if (e.SocketErrorCode == SocketError.WouldBlock)
             {
-                is_connected = false;
+                is_connected = true;
             }
             else
             {
-                is_connected = true;
+                is_connected = false;
             }        
         }
         finally

@@ -140,4 +140,29 @@ public class NetworkTests
             listener.Stop();
         }
     }
+
+    [Fact]
+    public void ASocketIsConnectedUntilItsPeerResetsTheConnection()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var socket = new SocketBase();
+        try
+        {
+            bool connected = false;
+            socket.Create((int)SOCKET_TYPE.TCPSOCKET);
+            socket.AsynConnect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, ar => { ((Socket)ar.AsyncState).EndConnect(ar); connected = true; });
+            using Socket peer = listener.AcceptSocket();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => connected, 5000));
+            Assert.True(socket.IsSocketConnected());
+            peer.LingerState = new LingerOption(true, 0);
+            peer.Close();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !socket.IsSocketConnected(), 5000));
+        }
+        finally
+        {
+            socket.Close();
+            listener.Stop();
+        }
+    }
 }
