@@ -165,4 +165,35 @@ public class NetworkTests
             listener.Stop();
         }
     }
+
+    [Fact]
+    public void ANewerVersionOfALoadedBundleIsDownloadedInItsPlace()
+    {
+        EngineHost.Reset();
+        string state = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N") + ".json");
+        int port = FreePort();
+        var server = new GameServer.Server(port, state);
+        server.Start();
+        var ota = OTA.OTAManager.Instance();
+        string name = "icons" + Guid.NewGuid().ToString("N");
+        try
+        {
+            // The server's address stands for the bundles' CDN, where any path answers.
+            ota.Init("http://127.0.0.1:" + port + "/");
+            ota.CheckAndUpdateBundle(name, 1);
+            RunUntil(() => OTA.OTAManager.GetBundleVersion(name) == 1);
+            AssetBundle first = ota.GetAssetBundleOnly(name);
+            ota.CheckAndUpdateBundle(name, 2);
+            RunUntil(() => OTA.OTAManager.GetBundleVersion(name) == 2);
+            Assert.NotNull(ota.GetAssetBundleOnly(name));
+            Assert.NotSame(first, ota.GetAssetBundleOnly(name));
+        }
+        finally
+        {
+            ota.ReleaseAll();
+            OTA.OTAManager.cdnUrl = null;
+            server.Stop();
+            File.Delete(state);
+        }
+    }
 }

@@ -373,9 +373,12 @@ namespace OTA
 
         public void CheckAndUpdateBundle(string name, int version)
         {
-            // Downloads when the stored version is older or the bundle is not in memory.
+            // Downloads when the stored version is older or the bundle is not in memory. An older
+            // version in memory is unloaded first, so the download replaces it.
             if ((GetBundleVersion(name) < version) || !HaveBundleLoaded(name))
             {
+                if (HaveBundleLoaded(name))
+                    UnloadAssetBundle(name);
                 latestVersions[name] = version;
                 StartCoroutine(LoadOrDownloadAssetBundle(name, version));
             }
