@@ -252,4 +252,26 @@ public class MainChromeTests
         Assert.True(game.Click("Inventory"));
         Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is InventoryMenu, 300));
     }
+
+    [Fact]
+    public void TheShopsBuyNowJumpLandsPastTheOffersWhereverTheListWasScrolled()
+    {
+        using var game = NewPlayer.OnTheMainScreen();
+        // The shop's list laid out below its panel's origin, as a prefab may place it.
+        var prefab = (GameObject)Resources.Load("Prefabs/NGUI/PaymentMenuCS");
+        prefab.GetComponentsInChildren<UIScrollView>(true)[0].transform.localPosition = new Vector3(0, -40, 0);
+        Assert.True(game.Click("Get More"));
+        Assert.True(game.RunUntil(() => MenuMgrCS.getInstance().GetCurNGUIMenu() is fortress.Payments.PaymentMenuCS, 300));
+        game.RunUntilIdle(600, 10);
+        var shop = (fortress.Payments.PaymentMenuCS)MenuMgrCS.getInstance().GetCurNGUIMenu();
+        var list = shop.GetComponentInChildren<UIScrollView>();
+        Vector3 start = list.transform.localPosition;
+        float offers = NGUIMath.CalculateRelativeWidgetBounds(shop.GetComponentInChildren<fortress.Payments.BlueLightItem>().transform, true).size.y;
+
+        list.MoveRelative(new Vector3(0, 30, 0));
+        // The beginner offer's buy-now button calls this.
+        shop.BuyNow();
+        Assert.Equal(start.y + offers, list.transform.localPosition.y);
+        Assert.Equal(start.y, list.transform.localPosition.y + list.panel.clipOffset.y);
+    }
 }

@@ -368,10 +368,8 @@ namespace fortress.Payments
 
 		public void BuyNow()
 		{
-			// Zeroing the baselines makes each delta equal the current value. So y always ends at
-			// heightCount and clipOffset.y at -heightCount; for example, 400 gives 400 and -400.
-			initPosition = Vector3.zero;
-			initOffSet = Vector3.zero;
+			// Each delta is measured from the baselines of the last init with nothing remembered, so
+			// y ends heightCount past its baseline whatever the user scrolled.
 			// scrollview position
 			Vector3 localPosition = scrollView.transform.localPosition;
 			float deltaPositionY = 0f;
