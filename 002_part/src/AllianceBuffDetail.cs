@@ -127,20 +127,20 @@ public class AllianceBuffDetail : UIObject
 		}
 		else
 			timer.SetVisible(false);
-		btnUpgrade.changeToBlue();
-		btnActive.changeToBlue();
+		btnUpgrade.EnableBlueButton(true);
+		btnActive.EnableBlueButton(true);
 		btnUpgrade.SetVisible(true);
 		btnActive.SetVisible(allianceBuff.IsTemp);
 		activeCost.SetVisible(allianceBuff.IsTemp);
 		if (allianceBuff.Lvl <= 0)
-			btnActive.changeToGrey();
+			btnActive.EnableBlueButton(false);
 		
 		// Non-admins get greyed buttons and a red notice in place of the costs. Only admins see
 		// the cost labels.
 		if (!Alliance.getInstance().myAlliance.isAdmin())
 		{
-			btnUpgrade.changeToGrey();
-			btnActive.changeToGrey();
+			btnUpgrade.EnableBlueButton(false);
+			btnActive.EnableBlueButton(false);
 			activeAuth.txt = string.Format("<color=#ffffffff>{0}</color>", fortress.Data.getArString("AllianceBuff.UnauthorizedToActivate"));
 			activeAuth.AutoHeight(5);
 
@@ -193,21 +193,20 @@ public class AllianceBuffDetail : UIObject
 		// overrides the admin and non-admin text set above.
 		if (allianceBuff.Enable && allianceBuff.IsTemp)
 		{
-			btnActive.changeToGrey();
+			btnActive.EnableBlueButton(false);
 			activeAuth.SetVisible(true);
 			activeCost.SetVisible(false);
 			activeIcon.SetVisible(false);
 			activeAuth.txt = fortress.Data.getArString("AllianceBuff.CantActivateWhenActivated");
-			btnUpgrade.changeToGrey();
+			btnUpgrade.EnableBlueButton(false);
 			upgradeAuth.SetVisible(true);
 			upgradeCost.SetVisible(false);
 			upgradeCostIcon.SetVisible(false);
 			upgradeAuth.txt = fortress.Data.getArString("AllianceBuff.CantUpgradeWhenActivated");
 		}
-		// Greying does not stop the click. An upgrade with unmet requirements still reaches the
-		// point check and the server request.
+		// A greyed button takes no click, so an upgrade with unmet requirements is not sent.
 		if (!IsRequirementsOK())
-			btnUpgrade.changeToGrey();
+			btnUpgrade.EnableBlueButton(false);
 		
 		bool hasQualification = initRequestTips();
 		reqTip.SetVisible(hasQualification);

@@ -441,6 +441,33 @@ public class AllianceTests
         Assert.Equal(30, AllianceExtInfo.instance().MyExpendPoint);
     }
 
+    // The device's player leads an alliance with points to spend, whose protection buff (t7, which is
+    // activated for a time) runs at level 1.
+    const string RunningBuffState = @"{""nextTvuid"":1002,
+        ""players"":{""1001"":{""tvuid"":1001,""mobileid"":""koc""}},
+        ""alliances"":{""1"":{""allianceId"":1,""name"":""Oak"",""level"":1,""acp"":0,""aep"":1000,
+            ""members"":{""1001"":{""officerType"":1}},""buffs"":{""t7"":{""cLevel"":1,""bTS"":0,""eTS"":4000000000}}}}}";
+
+    [Fact]
+    public void ARunningBuffsGreyedActivateButtonSendsNothing()
+    {
+        using var g = Boot(RunningBuffState);
+        CityJobTests.PutUp(g, 8, 4);
+        OpenAlliance(g, "Alliance Buffs");
+        bool sent = false;
+        UnityNet.RegistNetCallbackListener("allianceBuff.php", (ok, r) => sent = true);
+        LoadInfo(g);
+        Assert.True(g.Click("Alliance Buffs"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(g.Click("1/5"));
+        g.RunUntilIdle(600, 30);
+        Assert.True(Shown("Label", "This buff is already active."), g.Screen());
+        Assert.True(g.Click("Activate"));
+        g.RunUntilIdle(600, 30);
+        Assert.False(sent);
+        Assert.Equal(1000, (long)ServerAlliance(g)["aep"]);
+    }
+
     [Fact]
     public void ClaimingTheUnclaimedPointsAddsThemToThePointsToSpend()
     {
