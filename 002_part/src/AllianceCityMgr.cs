@@ -57,6 +57,7 @@ public class AllianceCityMgr {
 		if(alliCityData.cityHp <= 0 && alliCityData.rebuildTime <= GameMain.unixtime() && alliCityData.rebuildTime > 0)
 		{
 			alliCityData.cityHp = alliCityData.maxHp;
+			alliCityData.status = AllianceCityData.CityStatus.Normal;
 			alliCityData.rebuildTime = -1;
 		}
 	}

@@ -203,6 +203,17 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void ADestroyedAllianceCityPastItsRebuildTimeIsReadBackWholeAndNoLongerDestroyed()
+    {
+        using var g = Boot();
+        var cities = new AllianceCityMgr();
+        cities.UpdateAlliacneCities(new JSONParse().Parse("{\"c1\":{\"tid\":7,\"aid\":1,\"currHp\":0,\"hp\":500,\"rebuildTime\":1}}"), new JSONParse().Parse("{}"));
+        Assert.Equal(AllianceCityData.CityStatus.Destroy, cities.AllianceCityHash[7].status);
+        var city = cities.GetCityByTileId(7);
+        Assert.Equal((500L, AllianceCityData.CityStatus.Normal), (city.cityHp, city.status));
+    }
+
+    [Fact]
     public void AProvinceTeleportMovesTheCityIntoThatProvinceOfTheMap()
     {
         using var g = BootWithTeleports(911);
