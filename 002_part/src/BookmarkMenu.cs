@@ -550,12 +550,11 @@ public class BookmarkMenu : Menu,IEventHandler
 					return BookMarkMenuType.All;
 				case 1:
 					return BookMarkMenuType.Favorite;
-				// Stored 2 reads back as Hostile and 3 as Friendly, while the buttons save
-				// Friendly as 2 and Hostile as 3, so these two filters swap on reopen.
+				// The buttons save Friendly as 2 and Hostile as 3.
 				case 2:
-					return BookMarkMenuType.Hostile;
-				case 3:
 					return BookMarkMenuType.Friendly;
+				case 3:
+					return BookMarkMenuType.Hostile;
 			}
 		}
 		return BookMarkMenuType.All;

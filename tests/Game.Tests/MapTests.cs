@@ -214,6 +214,24 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void TheBookmarksReopenOnTheFriendlyOrHostileFilterLastChosen()
+    {
+        using var g = Boot();
+        foreach (var (button, chosen) in new[] { ("Type_Peace", "bg=Type_Peace2 "), ("Type_Hostility", "bg=swords ") }) {
+            MenuMgr.instance.PushMenu("BookmarkMenu", null);
+            g.RunUntilIdle(600, 30);
+            Assert.True(g.Click(button));
+            g.Tap(55, 43);
+            g.RunUntilIdle(600, 30);
+            MenuMgr.instance.PushMenu("BookmarkMenu", null);
+            g.RunUntilIdle(600, 30);
+            Assert.True(g.Screen().Contains(chosen), g.Screen());
+            g.Tap(55, 43);
+            g.RunUntilIdle(600, 30);
+        }
+    }
+
+    [Fact]
     public void AProvinceTeleportMovesTheCityIntoThatProvinceOfTheMap()
     {
         using var g = BootWithTeleports(911);
