@@ -1042,8 +1042,7 @@ public class BuffAndAlert
 
         
         int  indexSum = 0;
-        // Glory always maps to index 0 without summing.
-        if (_type == (int)Constant.BuffType.GLORY) indexSum = 0; else
+        // Every type, glory too, is found by summing the groups before it.
         {
 
             

@@ -500,4 +500,25 @@ public class ItemJobTests
             Assert.Equal((0, 0L), (Payment.instance().Gems, Num(ServerSeed(game)["items"]["i112"])));
         } finally { End(game); }
     }
+
+    // A glory boost running for an hour beside the beginner protection's week: the glory boost's page shows its
+    // own hour, not the protection's days.
+    [Fact]
+    public void TheGloryBoostsPageShowsItsOwnTimeLeft()
+    {
+        var game = Boot();
+        try {
+            long hour = GameMain.unixtime() + 3600;
+            EditPlayer(game, p => p["seed"]["bonus"]["bC3200"]["bT3202"] = hour.ToString());
+            Give(game, 0);
+            var strip = MenuMgr.instance.MainChrom.buffObj;
+            game.Tap(strip.rect.x + strip.simpleBtn.rect.center.x, strip.rect.y + strip.simpleBtn.rect.center.y);
+            Assert.True(game.RunUntil(() => MenuMgr.instance.GetCurMenu() is BuffMenu, 300));
+            game.RunUntilIdle(600, 10);
+            Assert.True(game.Click("Glory boost: +100%"));
+            game.RunUntilIdle(600, 10);
+            Assert.True(GUIRecorder.Find("59:").Rect.y > GUIRecorder.Find("Glory boost").Rect.y, game.Screen());
+            Assert.DoesNotContain("6d ", game.Screen());
+        } finally { End(game); }
+    }
 }
