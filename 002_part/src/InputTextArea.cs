@@ -88,9 +88,9 @@ public class InputTextArea : UIObject
 	public virtual void SetTextContent (string content)
 	{
 
-		scrollSetting (content);
-
 		Text.txt = content;
+
+		scrollSetting (content);
 		
 	}
 	

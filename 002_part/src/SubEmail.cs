@@ -443,8 +443,8 @@ public class SubEmailCompose : SubMenu
         bgBottomBodyPic.spt = TextureMgr.instance().BackgroundSpt();
         bgBottomBodyPic.rect = titleBack.spt.GetTileRect("tool bar_bottom");
         bgBottomBodyPic.name = "tool bar_bottom";
-        composeObject.setData(_param);
         composeObject.txtMessage.Init();
+        composeObject.setData(_param);
     }
     
     private void  sendMailSuccess()

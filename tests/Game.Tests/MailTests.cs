@@ -234,4 +234,26 @@ public class MailTests
         g.RunUntilIdle(600, 10);
         Assert.True(Shown("Label", "Report No.: 6") && !Shown("Button", "Replay") && Shown("Button", "Compose"), g.Screen());
     }
+
+    // A forwarded mail's text, longer than the compose box, stands at its full height and scrolls.
+    [Fact]
+    public void AForwardedLongMailScrollsInTheComposeText()
+    {
+        using var g = Boot();
+        int other = SignUp(g, "device-2");
+        string body = string.Join("\n", Enumerable.Range(1, 40).Select(i => "Line " + i));
+        Post(g, "send", "device-2", other, ("to", MyName), ("subject", "Tribute"), ("message", body));
+        Assert.True(g.Click("Messages"));
+        Wait(g, () => Shown("Label", "Tribute"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Tribute"));
+        Wait(g, () => Shown("Button", "Forward"));
+        g.RunUntilIdle(600, 10);
+        Assert.True(g.Click("Forward"));
+        Wait(g, () => Shown("Button", "Send"));
+        var area = EmailMenu.getInstance().subCompose.composeObject.txtMessage;
+        Assert.EndsWith("Line 40", area.Text.txt);
+        Assert.True(area.scroll.scrollAble);
+        Assert.True(area.Text.rect.height > area.Text.GetTxtHeight());
+    }
 }
