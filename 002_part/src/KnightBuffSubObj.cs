@@ -71,15 +71,15 @@ public class KnightBuffSubObj : UIObject
 		if(attackerUid != mydefencderUid && defenderUid != mydefencderUid)
 		{
 			int alliance1_aid = fortress.Global.INT32(data["side0AllianceId"]);
-			// Belonging to the side-0 alliance gives 1 here, the reverse of the direct case below
-			// where the defender gets 0.
+			// Side 0 is the defender's, so belonging to its alliance gives 0, as the defender gets
+			// in the direct case below.
 			if(Alliance.getInstance().MyAllianceId == alliance1_aid)
 			{
-				isMine = 1;
+				isMine = 0;
 			}
 			else
 			{
-				isMine = 0;
+				isMine = 1;
 			} 
 		}
 		else if(mydefencderUid == defenderUid)

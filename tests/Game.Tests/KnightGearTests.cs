@@ -909,6 +909,32 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         GearManager.Instance().RemoveArm(armOf, kid);
     }
 
+    [Fact]
+    public void AReportsBuffPageShowsAViewerOfTheDefendersAllianceTheDefendersBoostsInTheirOwnColumn() {
+        var box = new System.Collections.Hashtable();
+        foreach (var key in new[] { "atkUserBoost", "defUserBoost", "deatkUserBoost", "dedefUserBoost", "atkTechBoost", "defTechBoost", "atkCityBoost", "defCityBoost" }) {
+            box["s0" + key] = 0.1;
+            box["s1" + key] = 0.2;
+        }
+        var header = new HashObject(new System.Collections.Hashtable {
+            { "defid", 7001 }, { "attackid", 7002 }, { "side0AllianceId", 9 }, { "boxContent", new HashObject(box) } });
+        HashObject player = GameMain.instance().getSeed()["player"];
+        HashObject allianceId = player["allianceId"];
+        player["allianceId"] = new HashObject(9);
+        try {
+            var page = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/menu/KnightBuffSubObj")) as GameObject).GetComponent<KnightBuffSubObj>();
+            page.setData(new System.Collections.Hashtable { { "header", header } });
+            // The defender's side (s0) in the viewer's column, the attacker's in the other.
+            Assert.Equal("10.00 %", page.mybuffItems[0].BuffAtkNum.txt);
+            Assert.Equal("10.00 %", page.mybuffItems[0].DeBuffDefNum.txt);
+            Assert.Equal("10.00 %", page.mybuffItems[2].BuffDefNum.txt);
+            Assert.Equal("20.00 %", page.enemybuffItems[0].BuffAtkNum.txt);
+            Assert.Equal("20.00 %", page.enemybuffItems[1].BuffAtkNum.txt);
+        } finally {
+            player["allianceId"] = allianceId;
+        }
+    }
+
     // ---- artifacts ----
 
     [Fact]
