@@ -79,6 +79,7 @@ public class InputTextArea : UIObject
 		} else {
 			scroll.scrollAble = false;
 			Text.rect.height = originalHeight;
+			scroll.AutoLayout ();
 		}
 		
 	}

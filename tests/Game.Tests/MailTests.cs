@@ -237,7 +237,7 @@ public class MailTests
 
     // A forwarded mail's text, longer than the compose box, stands at its full height and scrolls.
     [Fact]
-    public void AForwardedLongMailScrollsInTheComposeText()
+    public void AForwardedLongMailScrollsInTheComposeBoxAndShowsAgainOnceCutShort()
     {
         using var g = Boot();
         int other = SignUp(g, "device-2");
@@ -255,5 +255,16 @@ public class MailTests
         Assert.EndsWith("Line 40", area.Text.txt);
         Assert.True(area.scroll.scrollAble);
         Assert.True(area.Text.rect.height > area.Text.GetTxtHeight());
+
+        // Scrolled down and cut short, the text shows again at the top of the box.
+        g.RunUntilIdle(600, 10);
+        var field = UnityEngine.GUIRecorder.Records.Last(r => r.Kind == "TextField").Rect;
+        g.Drag(field.center.x, field.center.y, field.center.x, field.center.y - 200);
+        g.RunUntilIdle(600, 10);
+        g.Tap(field.center.x, field.center.y);
+        g.Type(new string('\b', 2000) + "Hi");
+        UnityEngine.HostInput.Key(UnityEngine.KeyCode.Return);
+        g.RunUntilIdle(600, 10);
+        Assert.True(Shown("TextField", "Hi"), g.Screen());
     }
 }
