@@ -252,9 +252,10 @@ public class KnightInfoEquipItem :  ListItem, ITouchable
 	
 	public override void SetRowData(object @object)
 	{
-		Data = @object;
-		// Rows filled through SetRowData always use the GeneralHouse layout.
+		// Rows filled through SetRowData always use the GeneralHouse layout; the source is set
+		// before Data, so an empty slot's hidden buttons stay hidden.
 		VisitSource = KnightInfoEquipItem.VisitSourceType.GeneralHouse;
+		Data = @object;
 		if (handlerDelegate != null)
 			handlerDelegate.handleItemAction ("GearEquip_OnInit", this);
 	}

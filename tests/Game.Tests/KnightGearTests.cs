@@ -533,6 +533,16 @@ public class KnightGearTests : IClassFixture<KnightGearGame> {
         Assert.Equal(gold, Num(g.ServerPlayer()["seed"]["citystats"]["city" + g.CityId]["gold"]["a0"]));
     }
 
+    [Fact]
+    public void ARowFilledAgainWithAnEmptySlotHidesTheEnhanceButton() {
+        int uid = g.GiveArms(KnightGearGame.Sword)[0];
+        var row = EquipRow(ArmOf(uid));
+        Assert.True(row.reinforceBtn.isVisible());
+        row.SetRowData(null);
+        Assert.False(row.reinforceBtn.isVisible());
+        Assert.True(row.nullItemPrompt.isVisible());
+    }
+
     // ---- strengthening ----
 
     // A chest of the shop, which holds the enhance item.
