@@ -145,6 +145,11 @@ public class SlideGesture
 				lastV.y = (float)(lastS.y / T);
 			
 		}
+		// data is filled before the callbacks, so OnSlide and OnSlidePress see this move's values.
+		data.V = V;
+		data.S = S;
+		data.lastV = lastV;
+		data.lastS = lastS;
 		if (isBegin)
 		{
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(OnSlide, null))
@@ -168,12 +173,6 @@ public class SlideGesture
 		}
 		lastPosition.x = Input.mousePosition.x;
 		lastPosition.y = Input.mousePosition.y;
-		// data is filled after the callbacks, so OnSlide and OnSlidePress see the previous call's
-		// values in the shared object.
-		data.V = V;
-		data.S = S;
-		data.lastV = lastV;
-		data.lastS = lastS;
 	}
 	
 	/// <summary>
