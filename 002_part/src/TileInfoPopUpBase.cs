@@ -118,10 +118,10 @@ public class TileInfoPopUpBase : ITileInfoPopUp
         slotInfo = _slotInfo;
         mIsDisplaying = true;
         int type = Global.INT32(slotInfo["tileType"]);
-        getDetailInfo(slotInfo);
         int tileID = Global.INT32(slotInfo["tileId"]);
 
         mineData = MineMgr.Instance().GetMineById(tileID);
+        getDetailInfo(slotInfo);
     }
 
     /// <summary>

@@ -58,6 +58,24 @@ public class MapTests : IDisposable
         Assert.Equal(fortress.Global.NumFormat(fortress.Global.INT64(Datas.instance().getGameData()["wildpowerlevels"]["l" + level])), popup.detailInfo.might);
     }
 
+    // The popups' base, whose details of the shown tile a test reads.
+    class BasePopUp : TileInfoPopUpBase { public ITileInfoPopUp.DetailInfo Shown => detailInfo; }
+
+    [Fact]
+    public void ATileHeldAsAMineShowsItsHolderAndTheNextTileDoesNot()
+    {
+        using var g = Boot();
+        var (_, y) = MyCity();
+        HashObject[] woods = Enumerable.Range(1, 800).Select(i => FetchTile(g, i, y)).Where(t => fortress.Global.INT32(t["tileType"]) == 20).Take(2).ToArray();
+        MineMgr.Instance().MineDic[fortress.Global.INT32(woods[1]["tileId"])] = new MineData { uName = "Holder", uMight = 500, uRace = 1, cityId = 999 };
+        var popup = new UnityEngine.GameObject("popup").AddComponent<BasePopUp>();
+        popup.Display(woods[0]);
+        popup.Display(woods[1]);
+        Assert.Equal(("Holder", "500"), (popup.Shown.userName, popup.Shown.might));
+        popup.Display(woods[0]);
+        Assert.NotEqual("Holder", popup.Shown.userName);
+    }
+
     [Fact]
     public void ABookmarkedTileIsListedAtItsPlaceAndCanBeDeleted()
     {
