@@ -170,7 +170,13 @@ public class FteStepActionNGUI : FteStepAction
             object runtimeParams = null;
             if (displayData.StepDoneFunctionParams != null)
             {
-                runtimeParams = new object[displayData.StepDoneFunctionParams.Table.Count];
+                // The configured values, in key order, as one array argument.
+                object[] values = Global.GetObjectValues(displayData.StepDoneFunctionParams);
+                for (int i = 0; i < values.Length; i++)
+                {
+                    values[i] = ((HashObject)values[i]).Value;
+                }
+                runtimeParams = values;
             }
             reciverObj.SendMessage(displayData.stepDoneDelegateStr, runtimeParams);
         }

@@ -79,4 +79,23 @@ public class TutorialTests
         var players = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "server-state.json")))["players"].AsObject();
         Assert.Equal("finish", (string)players.Select(p => p.Value["fte"]).Single(f => f != null)["steps"][FTEConstant.Step.COMPLETE_STEP.ToString()]);
     }
+
+    // A receiver of a widget-UI step's done message (the step's StepDoneReciver).
+    public class StepDoneReceiver : MonoBehaviour
+    {
+        public object[] got;
+        public void OnStepDone(object[] values) => got = values;
+    }
+
+    // A widget-UI step's done message hands its receiver the step's configured values, in key order.
+    [Fact]
+    public void AWidgetStepsDoneMessageCarriesItsConfiguredValues()
+    {
+        EngineHost.Reset();
+        var receiver = new GameObject("StepReceiver").AddComponent<StepDoneReceiver>();
+        var step = new NewFteStep(new NewFteStepData(new JSONParse().Parse("{\"Id\":1,\"GuideAction\":\"ShowDialog\",\"IsNGUIFte\":true,"
+            + "\"StepDoneFunctionName\":\"OnStepDone\",\"StepDoneReciver\":\"StepReceiver\",\"StepDoneFunctionParams\":{\"BtnHandler\":\"OnBag\",\"HitSlot\":\"2\"}}")));
+        step.Complete();
+        Assert.Equal(new object[] { "OnBag", "2" }, receiver.got);
+    }
 }
