@@ -164,11 +164,12 @@ public class NewFteDragIndicatorNGUI : NewFteWidgetBase
 
     /// <summary>
     /// Tests the object's local position, a single point, against bounds measured relative to this
-    /// widget, so both must share one parent space. Needs traceObjGo to be set.
+    /// widget, so both must share one parent space. Without a traced object (not found yet) it is
+    /// never in the target.
     /// </summary>
     private bool IsDragIntoTargetArea()
     {
-        if (mDragTargetArea.Contains(mFteDisplayData.traceObjGo.transform.localPosition))
+        if (mFteDisplayData.traceObjGo != null && mDragTargetArea.Contains(mFteDisplayData.traceObjGo.transform.localPosition))
         {
             dragInTargetHintTex.enabled = true;
             return true;

@@ -98,4 +98,26 @@ public class TutorialTests
         step.Complete();
         Assert.Equal(new object[] { "OnBag", "2" }, receiver.got);
     }
+
+    // A drag step whose traced menu is not open yet: the finger on its drag area is taken, and the hint
+    // shows again on the release (the step waits on).
+    [Fact]
+    public void ADragStepTakesAFingerBeforeItsTracedObjectIsFound()
+    {
+        using var game = NewPlayer.AtTheTutorials();
+        var step = new NewFteStep(new NewFteStepData(new JSONParse().Parse("{\"Id\":1,\"GuideAction\":\"ActionDragIndicatorNGUI\",\"IsNGUIFte\":true,"
+            + "\"TraceUIObject\":\"ConfirmDialog.okBtn\",\"HasDragIndicator\":true,\"IndicatorText\":\"x\",\"TraceDragDroppedTargetObj\":\"ConfirmDialog.cancelBtn\"}")));
+        step.Begin(1);
+        game.Frames(2);
+        GameObject area = GameObject.Find("dragColliderArea");
+        EngineHost.RethrowExceptions = true;
+        try
+        {
+            Assert.True(NGUIHost.Drag(area, new Vector2(10, 0)));
+            Assert.True(NGUIHost.Press(area, false));
+        }
+        finally { EngineHost.RethrowExceptions = false; }
+        Assert.False(step.IsDone);
+        Assert.NotNull(GameObject.Find("hintGo"));
+    }
 }
