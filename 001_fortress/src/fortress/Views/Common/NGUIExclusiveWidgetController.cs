@@ -71,6 +71,7 @@ namespace fortress.Views.Common
             foreach (GameObject each in objectsToPop)
             {
                 PlayTargetTween(each, false);
+                playingObject.Add(each);
             }
             objectsToPop.Clear();
         }
@@ -83,9 +84,9 @@ namespace fortress.Views.Common
             if (objectsToPop.Count > 0)
                 DoPop();
 
-            // Widgets are only deactivated once none of their Once tweens is still enabled; a
-            // tweener disables itself when it ends.
-            if (disableAfterPopOver && playingObject.Count > 0)
+            // Popped widgets are only deactivated (with disableAfterPopOver) once none of their Once
+            // tweens is still enabled; a tweener disables itself when it ends.
+            if (playingObject.Count > 0)
             {
                 // Walks backwards so RemoveAt does not skip the next entry.
                 for (int i = playingObject.Count -1; i >= 0; --i)
@@ -104,7 +105,8 @@ namespace fortress.Views.Common
                     }
                     if (isAnimationOver)
                     {
-                        NGUITools.SetActive(playingObject[i], false);
+                        if (disableAfterPopOver)
+                            NGUITools.SetActive(playingObject[i], false);
                         playingObject.RemoveAt(i);
                     }
                 }
@@ -127,8 +129,8 @@ namespace fortress.Views.Common
                 NGUITools.SetActive(target, true);
             }
             UITweener[] tweenArray = target.GetComponentsInChildren<UITweener>();
-            // With no tweens to wait for, a hidden widget is deactivated at once instead of being
-            // tracked in playingObject.
+            // With no tweens to wait for, a hidden widget is deactivated at once; DoPop still tracks
+            // it in playingObject, so Update switches the mask off.
             if (!forward &&
                 disableAfterPopOver &&
                 tweenArray.Length == 0 &&
@@ -151,8 +153,8 @@ namespace fortress.Views.Common
                     if (disableAfterPopOver &&
                         !forward)
                     {
-                        // The target is added once for each Once tween, so it may appear several
-                        // times; each copy is removed in Update.
+                        // The target is added once for each Once tween besides DoPop's once, so it
+                        // may appear several times; each copy is removed in Update.
                         playingObject.Add(target);
                     }
                 }
