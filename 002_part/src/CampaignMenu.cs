@@ -964,10 +964,10 @@ public partial class CampaignMenu : Menu, IEventHandler
 		toolbarIndex = CheckCouldEnableEliteCampaign()?TOOLBAR_INDEX_ELITE:TOOLBAR_INDEX_CAMPAIGN;
 		// Any non-null parameter overrides the default tab: 0 or 1 picks that tab, 2 picks the
 		// alliance boss tab, and larger values also pick that tab and are kept as the map id to
-		// focus.
+		// focus; a table (a level id, handled above) keeps the alliance boss tab.
 		if (param != null)
 		{
-			int paramIndex = fortress.Global.INT32(param);
+			int paramIndex = (param as Hashtable) != null ? TOOLBAR_INDEX_ALLIENCEBOSS : fortress.Global.INT32(param);
 			if  (paramIndex <= TOOLBAR_INDEX_ELITE)
 				toolbarIndex = paramIndex;
 			else {

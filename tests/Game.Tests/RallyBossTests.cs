@@ -152,6 +152,18 @@ public class RallyBossTests : IDisposable
         Assert.Equal(had + 1, MyItems.instance().countForItem(3200));
     }
 
+    // The campaign opened with a level id (a table, as a battle report's link holds it) shows the alliance boss tab.
+    [Fact]
+    public void TheCampaignOpenedWithALevelIdShowsTheAllianceBoss()
+    {
+        using var g = Start();
+        AllianceTests.Create(g, "Oak");
+        MenuMgr.getInstance().PushMenu("CampaignMenu", new System.Collections.Hashtable { { "lid", 1001001L } }, "trans_immediate");
+        Wait(g, () => MenuMgr.getInstance().GetCurMenu() is CampaignMenu);
+        g.RunUntilIdle(600, 10);
+        Assert.Equal(2, ((CampaignMenu)MenuMgr.getInstance().GetCurMenu()).GetSelectedIndex());
+    }
+
     // The player's alliance (Oak, castle at (100,120)) rallies on Stone's castle Keep; a member on
     // another device has joined with 25 troops before the player joins through the march menu.
     [Fact]
