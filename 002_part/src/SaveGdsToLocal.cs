@@ -319,8 +319,28 @@ public class SaveGdsToLocal :CallBackBase
 			// thread.
 			CallBackUiThread.GetInstance().AddQueue(saveGdsVersion);
 			gdsInfo =null;
-		}catch(Exception)
+		}catch(Exception e)
 		{
+			// A table that fails to save counts as loaded, as one that the server refuses does (memory
+			// keeps what it had), so the start and this writer do not wait for it forever.
+			Debug.Log("Save gds " + gdsInfo.GdsType + " failed: " + e.Message);
+			int gdsType = gdsInfo.GdsType;
+			if(gdsType == STR_GDS && Datas.instance().getRaceId() == gdsInfo.RaceId) loadCompleteStr = true;
+			else if(gdsType == GDS_TEXT) loadCompleteGds = true;
+			else if(gdsType == PVE_GDS) loadCompletePve = true;
+			else if(gdsType == ELITE_PVE_GDS) loadCompleteElitePve = true;
+			else if(gdsType == TROOP_GDS) loadCompleteTroop = true;
+			else if(gdsType == BUILDING_GDS) loadCompleteBuilding = true;
+			else if(gdsType == MYSTRY_GDS) loadCompleteMystry = true;
+			else if(gdsType == GEAR_GDS) loadCompleteGear = true;
+			else if(gdsType == GEARSKILL_GDS) loadCompleteGearSkill = true;
+			else if(gdsType == GEARSKILL_LEVELUP_GDS) loadCompleteGearLevelUp = true;
+			else if(gdsType == GEARENHANCE_GDS) loadCompleteGearEnhance = true;
+			else if(gdsType == GEARSYS_GDS) loadCompleteGearSys = true;
+			else if(gdsType == ALLIANCEBOSS_GDS) loadCompleteAllianceBoss = true;
+			else if(gdsType == JEWEL_GDS) loadCompleteJewel = true;
+			else if(gdsType == KNIGHT_SKILL_GDS) loadCompleteKnightSkill = true;
+			else if(gdsType == MOUNT_GDS) loadCompleteMountGDS = true;
 			gdsInfo =null;
 		}
 		

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -63,5 +64,23 @@ public class StartTests
         Assert.Equal("NewCastleMenu", (MenuMgr.instance.Top() as Menu).menuName);
         Assert.NotNull(GUIRecorder.Find("Castle (Lv 1)", "Label"));
         Assert.Equal(new[] { "Details", "Overview", "Conquests" }, GUIRecorder.Records.Where(r => r.Kind == "Toggle").Select(r => r.Text));
+    }
+
+    // The troop table's download came cut short, so its save throws: it still counts as loaded, as a
+    // table that the server refuses does, where the start waited for it forever.
+    [Fact]
+    public void ATableWhoseSaveFailsStillLetsTheStartGoOn()
+    {
+        SaveGdsToLocal.Init();
+        var table = new fortress.GdsInfo { GdsType = SaveGdsToLocal.TROOP_GDS, ServerGdsVersion = 5, LoadToRam = true,
+            GdsContent = System.Text.Encoding.UTF8.GetBytes("{\"ok\":true,\"ver\":5,\"data\":{\"unit\":") };
+        SaveGdsToLocal.GetInstance().SaveGds(table);
+        try {
+            Assert.True(SpinWait.SpinUntil(() => SaveGdsToLocal.loadCompleteTroop, 3000));
+        } finally {
+            SaveGdsToLocal.GetInstance().QuitThread();
+            Thread.Sleep(300);
+            SaveGdsToLocal.Init();
+        }
     }
 }
