@@ -150,13 +150,6 @@ namespace fortress.Views.Common
                 if (tween.style == UITweener.Style.Once)
                 {
                     tween.Play(forward);
-                    if (disableAfterPopOver &&
-                        !forward)
-                    {
-                        // The target is added once for each Once tween besides DoPop's once, so it
-                        // may appear several times; each copy is removed in Update.
-                        playingObject.Add(target);
-                    }
                 }
             }
         }
